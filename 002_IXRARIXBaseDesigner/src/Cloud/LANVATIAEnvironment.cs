@@ -1,0 +1,17 @@
+namespace IXRARIX.BaseDesigner.Cloud
+{
+    public enum LANVATIAEnvironment
+    {
+        /// <summary>
+        /// Unset is -1 so it can never be mistaken for a real environment.
+        /// </summary>
+        Unset = -1,
+        Development = 0,
+        QA = 1,
+        /// <summary>
+        /// Production is 3, not 2, so stored or compared values must use these explicit numbers
+        /// rather than declaration order.
+        /// </summary>
+        Production = 3
+    }
+}

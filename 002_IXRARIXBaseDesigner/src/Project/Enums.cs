@@ -1,0 +1,5 @@
+namespace IXRARIX.BaseDesigner.Project
+{
+    public enum OperationInputType{ Coordinate, Angle, Distance}
+    public enum OperationType { Basepoint, SelectOne, SelectMany, SelectAdd, SelectRemove, RepeatLast, Angle, Distance}
+}

@@ -1,0 +1,128 @@
+using IXRARIX.BaseDesigner.Drawing;
+using IXRARIX.BaseDesigner.Draw;
+using System.Collections.Generic;
+
+/// <summary>
+/// Value holders whose initialisers are the fallbacks returned when a symbol lacks an attribute.
+/// </summary>
+public class RiserBlockAttributes
+{
+    public class pnPlugAttributes
+    {
+        public string Load { get; set; } = "LOAD";
+    }
+
+    public class pnLoadFixt
+    {
+        public string Load { get; set; } = "LOAD";
+        public string FixtType { get; set; } = "";
+    }
+
+    public class  pnRelay4
+    {
+        public string Relay1 { get; set; } = "LOAD 1";
+        public string Relay2 { get; set; } = "LOAD 2";
+        public string Relay3 { get; set; } = "LOAD 3";
+        public string Relay4 { get; set; } = "LOAD 4";
+    }
+
+    public class pnBridge
+    {
+        public string Port1 { get; set; } = "";
+        public string Port2 { get; set; } = "";
+        public string Port3 { get; set; } = "";
+        public string Port4 { get; set; } = "";
+        public string Port5 { get; set; } = "";
+        public string Port6 { get; set; } = "";
+        public string Port7 { get; set; } = "";
+        public string Port8 { get; set; } = "";
+    }
+
+    /// <summary>
+    /// Each port is copied only when its "PORT n" key exists, so absent ports stay empty strings;
+    /// keys are matched as spelled, with a space before the digit.
+    /// </summary>
+    public static pnBridge riserSetBridgeAttributes(ProductInsert gartelixBlock)
+    {
+        pnBridge bridgeAttr = new pnBridge();
+        if (gartelixBlock.Attributes.ContainsKey("PORT 1"))
+        {
+            bridgeAttr.Port1 = gartelixBlock.Attributes["PORT 1"].Value;
+        }
+        if (gartelixBlock.Attributes.ContainsKey("PORT 2"))
+        {
+            bridgeAttr.Port2 = gartelixBlock.Attributes["PORT 2"].Value;
+        }
+        if (gartelixBlock.Attributes.ContainsKey("PORT 3"))
+        {
+            bridgeAttr.Port3 = gartelixBlock.Attributes["PORT 3"].Value;
+        }
+        if (gartelixBlock.Attributes.ContainsKey("PORT 4"))
+        {
+            bridgeAttr.Port4 = gartelixBlock.Attributes["PORT 4"].Value;
+        }
+        if (gartelixBlock.Attributes.ContainsKey("PORT 5"))
+        {
+            bridgeAttr.Port5 = gartelixBlock.Attributes["PORT 5"].Value;
+        }
+        if (gartelixBlock.Attributes.ContainsKey("PORT 6"))
+        {
+            bridgeAttr.Port6 = gartelixBlock.Attributes["PORT 6"].Value;
+        }
+        if (gartelixBlock.Attributes.ContainsKey("PORT 7"))
+        {
+            bridgeAttr.Port7 = gartelixBlock.Attributes["PORT 7"].Value;
+        }
+        if (gartelixBlock.Attributes.ContainsKey("PORT 8"))
+        {
+            bridgeAttr.Port8 = gartelixBlock.Attributes["PORT 8"].Value;
+        }
+
+        return bridgeAttr;
+    }
+
+    public static pnPlugAttributes riserSetPlugAttributes(ProductInsert gartelixBlock, Dictionary<string, BlockAttribute> gartelixProduct)
+    {
+        pnPlugAttributes plugAttr = new pnPlugAttributes();
+
+        // A null dictionary means no product data, so the "LOAD" default is returned unchanged;
+        // the block argument is not read.
+        if (gartelixProduct != null)
+        {
+            // Only null is guarded: a non-null dictionary without a "LOAD" key throws
+            // KeyNotFoundException instead of keeping the "LOAD" default.
+            plugAttr.Load = gartelixProduct["LOAD"].Value;
+        }
+
+        return plugAttr;
+    }
+
+    public static pnRelay4 riserSetPanelAttributes(ProductInsert gartelixBlock, Dictionary<string, BlockAttribute> gartelixProduct)
+    {
+        pnRelay4 relayAttr = new pnRelay4();
+
+        if (gartelixProduct != null)
+        {
+            // All four keys "LOAD 1" to "LOAD 4" must exist once the dictionary is non-null; one
+            // missing key throws and no partial result is returned.
+            relayAttr.Relay1 = gartelixProduct["LOAD 1"].Value;
+            relayAttr.Relay2 = gartelixProduct["LOAD 2"].Value;
+            relayAttr.Relay3 = gartelixProduct["LOAD 3"].Value;
+            relayAttr.Relay4 = gartelixProduct["LOAD 4"].Value;
+        }
+
+        return relayAttr;
+    }
+
+    public static pnLoadFixt riserSetLoadAttributes(ProductInsert gartelixBlock, Dictionary<string, BlockAttribute> gartelixProduct)
+    {
+        pnLoadFixt loadFixtAttr = new pnLoadFixt();
+
+        // Unlike the plug and relay readers, missing keys fall back to the defaults here, but a
+        // null dictionary throws because there is no null check.
+        if(gartelixProduct.ContainsKey("LOAD")) { loadFixtAttr.Load = gartelixProduct["LOAD"].Value; }
+        if (gartelixProduct.ContainsKey("LUMINAIRE TYPE")) { loadFixtAttr.FixtType = gartelixProduct["LUMINAIRE TYPE"].Value; }
+
+        return loadFixtAttr;
+    }
+}

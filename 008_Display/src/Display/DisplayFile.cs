@@ -1,0 +1,9 @@
+namespace Display
+{
+    /// <summary>
+    /// Declared public with no members.
+    /// </summary>
+    public class DisplayFile
+    {
+    }
+}

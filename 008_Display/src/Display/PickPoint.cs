@@ -1,0 +1,31 @@
+using System;
+using System.Runtime.ExceptionServices;
+namespace Display;
+
+public class PickPoint
+{
+	private unsafe SelmeVex.RenderService.RenderService* renderService;
+	public unsafe void Add(Display.Entities.Entity entity)
+	{
+		SelmeVex.Entities.Entity* m_Instance = entity.m_Instance;
+		if (m_Instance != null)
+		{
+			Module1.jsu(renderService, m_Instance);
+			// Once the entity is handed to the engine, its own handle must not free the native
+			// instance; this flag makes its release a no-op.
+			entity.ownedByDisplay = true;
+		}
+		// Keeps this wrapper reachable until the native call returns, so a finalizer cannot run
+		// mid-call.
+		GC.KeepAlive(this);
+	}
+	public unsafe void Clear()
+	{
+		Module1.jsv(renderService);
+		GC.KeepAlive(this);
+	}
+	internal unsafe PickPoint(SelmeVex.RenderService.RenderService* renderService)
+	{
+		this.renderService = renderService;
+	}
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Runtime.ExceptionServices;
+namespace Display;
+
+public class Preview
+{
+	private unsafe SelmeVex.RenderService.RenderService* renderService;
+	public unsafe void Add(Display.Entities.Entity entity)
+	{
+		SelmeVex.Entities.Entity* m_Instance = entity.m_Instance;
+		if (m_Instance != null)
+		{
+			Module1.jsw(renderService, m_Instance);
+			// The engine now holds the entity, so the managed handle gives up deleting it.
+			entity.ownedByDisplay = true;
+		}
+		GC.KeepAlive(this);
+	}
+	public unsafe void Clear()
+	{
+		Module1.jsx(renderService);
+		GC.KeepAlive(this);
+	}
+	public unsafe void Remove(uint appId)
+	{
+		Module1.jsy(renderService, appId);
+		GC.KeepAlive(this);
+	}
+	internal unsafe Preview(SelmeVex.RenderService.RenderService* renderService)
+	{
+		this.renderService = renderService;
+	}
+}

@@ -1,0 +1,226 @@
+namespace Display
+{
+    using System.Runtime.ExceptionServices;
+    using System.Security.Permissions;
+    using System;
+    using System.Runtime.InteropServices;
+
+    /// <summary>
+    /// Every native call below is followed by GC.KeepAlive(this), so the wrapper stays reachable
+    /// until the call returns and is not collected while m_Instance is still in use.
+    /// </summary>
+    public  class RenderWindow : Display.zRoot.NativeWrapperBase
+    {
+        public Debug_Tools Debug_Tools;
+
+        public HighLight HighLight;
+
+        public Lighting Lighting;
+
+        public Material Material;
+
+        public Picking Picking;
+
+        public PickPoint PickPoint;
+
+        public Preview Preview;
+
+        public Scene Scene;
+
+        public Selected Selected;
+
+        public View View;
+        public unsafe void Draw()
+        {
+            Module1.jtr(this.m_Instance);
+            GC.KeepAlive(this);
+        }
+        /// <summary>
+        /// The count is passed to the native side as is, and the int it returns is handed back
+        /// unchanged.
+        /// </summary>
+        public unsafe int DrawSpeedTest(int numberOfDraw)
+        {
+            int nint = Module1.jtt(this.m_Instance, numberOfDraw);
+            GC.KeepAlive(this);
+            return nint;
+        }
+        public unsafe void Resize(int width, int height)
+        {
+            Module1.jtw(this.m_Instance, width, height);
+            GC.KeepAlive(this);
+        }
+        public unsafe void SaveDepthBuffer()
+        {
+            Module1.jtx(this.m_Instance);
+            GC.KeepAlive(this);
+        }
+        public unsafe void SaveFontMap()
+        {
+            Module1.jtz(this.m_Instance);
+            GC.KeepAlive(this);
+        }
+        public unsafe void SetApertureSize(int size)
+        {
+            Module1.juc(this.m_Instance, size);
+            GC.KeepAlive(this);
+        }
+        public unsafe void SetNumberClipPlanes(int value)
+        {
+            Module1.jtm(this.m_Instance, value);
+            GC.KeepAlive(this);
+        }
+        public unsafe void SetClipValues(double xMin, double xMax, double yMin, double yMax, double zMin, double zMax)
+        {
+            Module1.jtn(this.m_Instance, xMin, xMax, yMin, yMax, zMin, zMax);
+            GC.KeepAlive(this);
+        }
+        /// <summary>
+        /// The cast keeps the numeric value, so each Display.Enum.DisplayMode member must match the
+        /// native FaceDisplayMode member with the same number.
+        /// </summary>
+        public unsafe void SetDisplayMode(Display.Enum.DisplayMode mode)
+        {
+            Module1.jug(this.m_Instance, (SelmeVex.View.FaceDisplayMode)mode);
+            GC.KeepAlive(this);
+        }
+        public unsafe void SetDollHouse([MarshalAs(UnmanagedType.U1)] bool value)
+        {
+            Module1.jue(this.m_Instance, value);
+            GC.KeepAlive(this);
+        }
+        /// <summary>
+        /// The cast keeps the numeric value, so Display.Enum.EdgeDisplayMode must match the native
+        /// EdgeDisplayMode value for value.
+        /// </summary>
+        public unsafe void SetEdgeDisplayMode(Display.Enum.EdgeDisplayMode mode)
+        {
+            Module1.juf(this.m_Instance, (SelmeVex.View.EdgeDisplayMode)mode);
+            GC.KeepAlive(this);
+        }
+        /// <summary>
+        /// SetGridType makes the same native call, so whichever runs last decides whether the grid
+        /// is shown.
+        /// </summary>
+        public unsafe void SetGridDisplay([MarshalAs(UnmanagedType.U1)] bool value)
+        {
+            Module1.juj(this.m_Instance, value);
+            GC.KeepAlive(this);
+        }
+        public unsafe void SetGridOriginDisplay([MarshalAs(UnmanagedType.U1)] bool value)
+        {
+            Module1.jui(this.m_Instance, value);
+            GC.KeepAlive(this);
+        }
+        /// <summary>
+        /// Mode 0 only hides the grid and never sets a style.
+        /// </summary>
+        public unsafe void SetGridType(Display.Enum.GridMode mode)
+        {
+            // Mode 0 is treated as "no grid", so GridMode value 0 must keep that meaning.
+            if ((int)mode == 0)
+            {
+                Module1.juj(this.m_Instance, false);
+            }
+            else
+            {
+                // The grid is switched on before its style is set. The cast relies on nonzero
+                // GridMode values matching GridStyle numerically.
+                Module1.juj(this.m_Instance, true);
+                Module1.juk(this.m_Instance, (SelmeVex.AB_Attributes.GridStyle)mode);
+            }
+            GC.KeepAlive(this);
+        }
+        public unsafe void SetIsPage([MarshalAs(UnmanagedType.U1)] bool value)
+        {
+            Module1.jul(this.m_Instance, value);
+            GC.KeepAlive(this);
+        }
+        public void SetMouseDisplay([MarshalAs(UnmanagedType.U1)] bool value)
+        {
+        }
+        public void SetMouseLocation(Display.Math.Vector2 point)
+        {
+        }
+        public unsafe void SetPerspective([MarshalAs(UnmanagedType.U1)] bool value)
+        {
+            Module1.jun(this.m_Instance, value);
+            GC.KeepAlive(this);
+        }
+        public unsafe void SetSelectionWindowDisplay([MarshalAs(UnmanagedType.U1)] bool value)
+        {
+            Module1.jub(this.m_Instance, value);
+            GC.KeepAlive(this);
+        }
+        public unsafe void SetTriadDisplay([MarshalAs(UnmanagedType.U1)] bool value)
+        {
+            Module1.juo(this.m_Instance, value);
+            GC.KeepAlive(this);
+        }
+        public void SetWorkPlane(Display.Entities.Data.Plane plane)
+        {
+        }
+        public unsafe void TessellateWireframe([MarshalAs(UnmanagedType.U1)] bool value)
+        {
+            Module1.jtl(this.m_Instance, value);
+            GC.KeepAlive(this);
+        }
+        /// <summary>
+        /// Reading and writing go through different native calls. ExtentsX and ExtentsY below can
+        /// only be read.
+        /// </summary>
+        public unsafe double Extents
+        {
+            get
+            {
+                double num = Module1.jtd(this.m_Instance);
+                GC.KeepAlive(this);
+                return num;
+            }
+            set
+            {
+                Module1.jtj(this.m_Instance, value);
+                GC.KeepAlive(this);
+            }
+        }
+        public unsafe double ExtentsX
+        {
+            get
+            {
+                double num = Module1.jte(this.m_Instance);
+                GC.KeepAlive(this);
+                return num;
+            }
+        }
+        public unsafe double ExtentsY
+        {
+            get
+            {
+                double num = Module1.jtf(this.m_Instance);
+                GC.KeepAlive(this);
+                return num;
+            }
+        }
+        /// <summary>
+        /// Units per pixel come from the native view on each read and are not cached here.
+        /// </summary>
+        public unsafe double UnitsToPixelRatioX
+        {
+            get
+            {
+                double num = Module1.jth(this.m_Instance);
+                GC.KeepAlive(this);
+                return num;
+            }
+        }
+        public unsafe double UnitsToPixelRatioY
+        {
+            get
+            {
+                double num = Module1.jti(this.m_Instance);
+                GC.KeepAlive(this);
+                return num;
+            }
+        }
+    } 
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Runtime.ExceptionServices;
+namespace Display;
+
+public class Scene
+{
+	private unsafe SelmeVex.RenderService.RenderService* renderService;
+	public unsafe void Add(Display.Entities.Entity entity)
+	{
+		SelmeVex.Entities.Entity* m_Instance = entity.m_Instance;
+		if (m_Instance != null)
+		{
+			Module1.jta(renderService, m_Instance);
+			// The scene now owns the native entity; the entity handle must not delete it.
+			entity.ownedByDisplay = true;
+			GC.KeepAlive(this);
+			return;
+		}
+		Module1._CxxThrowException(0, 0);
+	}
+	public unsafe void Clear()
+	{
+		Module1.jtb(renderService);
+		GC.KeepAlive(this);
+	}
+	public unsafe void Remove(uint appId)
+	{
+		Module1.jur(renderService, appId);
+		GC.KeepAlive(this);
+	}
+	internal unsafe Scene(SelmeVex.RenderService.RenderService* renderService)
+	{
+		this.renderService = renderService;
+	}
+}

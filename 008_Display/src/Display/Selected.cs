@@ -1,0 +1,22 @@
+using System;
+using System.Runtime.ExceptionServices;
+namespace Display;
+
+public class Selected
+{
+	private unsafe SelmeVex.RenderService.RenderService* renderService;
+	public unsafe void Add(uint appId)
+	{
+		Module1.jus(renderService, appId);
+		GC.KeepAlive(this);
+	}
+	public unsafe void Clear()
+	{
+		Module1.jut(renderService);
+		GC.KeepAlive(this);
+	}
+	internal unsafe Selected(SelmeVex.RenderService.RenderService* renderService)
+	{
+		this.renderService = renderService;
+	}
+}

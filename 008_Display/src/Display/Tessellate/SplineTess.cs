@@ -1,0 +1,10 @@
+using System.Runtime.ExceptionServices;
+
+namespace Display.Tessellate;
+
+public class SplineTess
+{
+	public SplineTess()
+	{
+	}
+}

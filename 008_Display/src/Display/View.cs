@@ -1,0 +1,82 @@
+using System;
+using System.Runtime.ExceptionServices;
+using Display.Math;
+using Display.Entities.Data;
+namespace Display;
+
+public class View
+{
+	private unsafe SelmeVex.RenderService.RenderService* renderService;
+	public unsafe void Pan(double deltaX, double deltaY)
+	{
+		Module1.jva(renderService, deltaX, deltaY);
+		GC.KeepAlive(this);
+	}
+	public unsafe void Rotate(float angleX, float angleY)
+	{
+		Module1.jvb(renderService, angleX, angleY);
+		GC.KeepAlive(this);
+	}
+	public unsafe void RotateCamera(float angleX, float angleY)
+	{
+		Module1.jvc(renderService, angleX, angleY);
+		GC.KeepAlive(this);
+	}
+	public unsafe void ViewByAngle(double horizontalAngle, double verticalAngle)
+	{
+		Module1.jve(renderService, horizontalAngle, verticalAngle);
+		GC.KeepAlive(this);
+	}
+	public unsafe void Zoom(BoundingBox box)
+	{
+		// Both Zoom overloads with a box and a float share one native entry point, distinguished
+		// by argument type.
+		Module1.jvg(renderService, box.m_Instance);
+		GC.KeepAlive(this);
+	}
+	public unsafe void Zoom(double delta, Vector2 origin)
+	{
+		Module1.jvl(renderService, delta, origin.m_Instance);
+		GC.KeepAlive(this);
+	}
+	public unsafe void Zoom(float delta)
+	{
+		// The float delta is widened to double for the native call.
+		Module1.jvg(renderService, (double)delta);
+		GC.KeepAlive(this);
+	}
+	public unsafe void Zoom_NoDraw(BoundingBox box)
+	{
+		Module1.jvh(renderService, box.m_Instance);
+		GC.KeepAlive(this);
+	}
+	public unsafe void ZoomAll()
+	{
+		Module1.jvi(renderService);
+		GC.KeepAlive(this);
+	}
+	public unsafe void ZoomAll_Animate()
+	{
+		Module1.jvj(renderService);
+		GC.KeepAlive(this);
+	}
+	public unsafe void ZoomAll_NoDraw()
+	{
+		Module1.jvk(renderService);
+		GC.KeepAlive(this);
+	}
+	public unsafe void ZoomExtents(double extents)
+	{
+		Module1.jtj(renderService, extents);
+		GC.KeepAlive(this);
+	}
+	public unsafe void ZoomToCenter()
+	{
+		Module1.jvm(renderService);
+		GC.KeepAlive(this);
+	}
+	internal unsafe View(SelmeVex.RenderService.RenderService* renderService)
+	{
+		this.renderService = renderService;
+	}
+}

@@ -1,0 +1,56 @@
+#region Using Directives
+
+using IXRARIX.BaseDesigner.Commands;
+using IXRARIX.BaseDesigner.Drawing;
+using IXRARIX.BaseDesigner.History;
+using IXRARIX.OpenGLDesigner.DesignerClasses;
+using IXRARIX.BaseDesigner;
+
+using IXRARIX.Markers;
+using IXRARIX.OpenGLDesigner.MarkerActions;
+using IXRARIX.Common;
+
+using IXRARIX.Product;
+
+using System.Windows.Forms;
+
+#endregion
+
+namespace IXRARIX.OpenGLDesigner.Commands
+{
+    public class ToggleSnaps : baseOpenGLCommand
+    {
+        public ToggleSnaps(OpenGLDesigner designer) : base(designer)
+        {
+            _id = 29;
+            _name = "ToggleSnaps";
+            _shortcutKey = "f3";
+            base._viewOnly = true;
+            this.StatusBarName = "TOGGLE SNAPS";
+        }
+
+        #region Start/Cancel/Execute
+
+        public override void Start()
+        {
+            Execute();
+        }
+
+        public override void Cancel()
+        {
+            base.Cancel();
+        }
+
+        public override bool Execute()
+        {
+            this.OGdesigner.ToggleSnaps();
+
+            // An empty step message clears any earlier prompt from the status bar.
+            this.RaiseCommandStatusChanged(StatusTypes.Step, "");
+
+            return true;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.ComponentModel;
+
+namespace IXRARIX.Common.Extensions
+{
+  public static class EnumExtensions
+  {
+    /// <summary>
+    /// Reads the first attribute of type T on the enum member; returns null for classes when none
+    /// is set.
+    /// </summary>
+    public static T GetAttribute<T>(this Enum value) where T : Attribute
+    {
+      var attributes = value.GetType()
+                         .GetMember(value.ToString())[0]
+                         .GetCustomAttributes(typeof(T), false);
+
+      if (attributes.Length == 0) { return default(T); }
+
+      return (T)attributes[0];
+    }
+
+    /// <summary>
+    /// Prefers a [Description] text over the member name for display.
+    /// </summary>
+    public static string ToName(this Enum value)
+    {
+      var attr = GetAttribute<DescriptionAttribute>(value);
+      return attr != null ? attr.Description : value.ToString();
+    }
+  }
+}
