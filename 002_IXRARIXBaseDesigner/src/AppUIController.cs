@@ -6,17 +6,13 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Commands;
-using IXRARIX.BaseDesigner.Components;
 using DevComponents.DotNetBar;
 using System.Windows.Forms;
 using IXRARIX.Common;
 using IXRARIX.BaseDesigner.Riser;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.DataPoints;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.DesignerClasses;
-using IXRARIX.BaseDesigner.Forms;
-using IXRARIX.BaseDesigner.Forms.Configurator;
 using IXRARIX.BaseDesigner.Project;
 
 namespace IXRARIX.BaseDesigner

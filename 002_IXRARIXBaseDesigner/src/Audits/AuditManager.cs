@@ -5,14 +5,11 @@ using System.Linq;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Products;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.BaseDesigner.HistoryManager;
 using IXRARIX.ProductLogicFactory;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Project;
 using System.Threading.Tasks;
-using IXRARIX.BaseDesigner.Network;
 using IXRARIX.SharedData.Interfaces;
-using IXRARIX.BaseDesigner.Settings.Audits;
 using IXRARIX.BaseDesigner.Cloud;
 using static IXRARIX.Common.CombinedArea.MapAreas;
 

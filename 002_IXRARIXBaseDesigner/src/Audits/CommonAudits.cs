@@ -8,6 +8,7 @@ using System.Linq;
 
 namespace IXRARIX.BaseDesigner.Audits
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Groups luminaire and relay runs on the default wire into segments split at network-level and
     /// isolator devices, then reports mixed, networked or misplaced critical segments. Messages are

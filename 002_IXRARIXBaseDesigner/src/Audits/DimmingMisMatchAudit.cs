@@ -7,9 +7,7 @@ using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Products;
 using IXRARIX.BaseDesigner.Project;
-using IXRARIX.Common.Controls;
 using IXRARIX.Project;
-using SharedData;
 
 namespace IXRARIX.BaseDesigner.Audits
 {

@@ -11,6 +11,7 @@ using static IXRARIX.BaseDesigner.EntityManager.IDManager;
 
 namespace IXRARIX.BaseDesigner.Audits
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Flags problems in modulus runs: groups of head units and luminaires joined by external or
     /// internal modulus wire. The working state lives in fields and is nulled by Cleanup, so one

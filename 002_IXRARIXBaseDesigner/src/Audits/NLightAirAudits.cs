@@ -2,7 +2,6 @@ using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.BaseDesigner.RadioFrequency;
-using IXRARIX.BaseDesigner.RadioFrequency.Estimations;
 using IXRARIX.Project;
 using System;
 using System.Collections.Generic;
@@ -11,6 +10,7 @@ using System.Linq;
 
 namespace IXRARIX.BaseDesigner.Audits
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Warns when an nLight AIR device, other than an access point, sits in no room on its drawing.
     /// </summary>

@@ -7,6 +7,7 @@ using System.Linq;
 
 namespace IXRARIX.BaseDesigner.Audits
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Checks normal power sensing devices for each room and for each room's radio. Only drawings
     /// the project still holds are checked.

@@ -8,6 +8,7 @@ using System.Security;
 
 namespace IXRARIX.BaseDesigner.Audits
 {
+    using Project = IXRARIX.Project;
     public class PCDMAudit : Audit
     {
         public PCDMAudit()

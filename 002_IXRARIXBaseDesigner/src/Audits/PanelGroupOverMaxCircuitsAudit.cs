@@ -6,6 +6,7 @@ using System.Collections.Generic;
 
 namespace IXRARIX.BaseDesigner.Audits
 {
+    using Project = IXRARIX.Project;
     public class PanelGroupOverMaxCircuitsAudit : Audit
     {
         public PanelGroupOverMaxCircuitsAudit()

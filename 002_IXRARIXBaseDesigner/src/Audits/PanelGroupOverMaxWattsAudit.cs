@@ -9,6 +9,7 @@ using System.Collections.Generic;
 
 namespace IXRARIX.BaseDesigner.Audits
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Warns for each group in a group panel's schedule whose summed wattage is more than its
     /// maxWatts.

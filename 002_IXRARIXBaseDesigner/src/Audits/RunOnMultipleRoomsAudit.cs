@@ -1,11 +1,8 @@
-using IXRARIX.BaseDesigner.Controls.Dialogs;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Products;
 using IXRARIX.BaseDesigner.RadioFrequency;
-using IXRARIX.Common.Controls;
 using IXRARIX.Project;
-using SharedData;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -8,6 +8,7 @@ using System.Linq;
 
 namespace IXRARIX.BaseDesigner.Audits
 {
+    using Project = IXRARIX.Project;
     /**
      * 
      * This audit will verify the following,

@@ -6,6 +6,7 @@ using System.Linq;
 
 namespace IXRARIX.BaseDesigner.Audits
 {
+    using Project = IXRARIX.Project;
     /**
      * This audit looks at each room in the project, sees if there is at least 1 power pack or luminaire with a switch leg, and verifies
      * that all power packs and luminaires in that room have a switch leg.

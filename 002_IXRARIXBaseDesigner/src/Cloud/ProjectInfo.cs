@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using IXRARIX.BaseDesigner.Cloud.Merge;
-using IXRARIX.BaseDesigner.CloudAutomated;
-using IXRARIX.BaseDesigner.Control;
 using IXRARIX.BaseDesigner.Drawing;
 using Newtonsoft.Json;
 using ProtoBuf;

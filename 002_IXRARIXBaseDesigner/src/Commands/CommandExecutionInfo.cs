@@ -1,6 +1,5 @@
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.SharedData;
-using IXRARIX.SharedData.Object_Undo;
 
 namespace IXRARIX.BaseDesigner.Commands
 {

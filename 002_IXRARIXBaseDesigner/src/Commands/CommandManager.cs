@@ -10,6 +10,7 @@ using IXRARIX.BaseDesigner.EntityManager;
 
 namespace IXRARIX.BaseDesigner.Commands
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// A button shown for a running command, with a text or symbol label or a 16-pixel image, a
     /// key, and the action it triggers.

@@ -8,6 +8,7 @@ using IXRARIX.Project;
 
 namespace IXRARIX.BaseDesigner.DesignerClasses
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Checks the file chosen in an open dialog against that dialog's filter.
     /// </summary>

@@ -11,6 +11,7 @@ using static IXRARIX.Project.ApplicationSettings.UserSettingsSection;
 
 namespace IXRARIX.BaseDesigner.DesignerClasses
 {
+    using Project = IXRARIX.Project;
     public static class RibbonXMLReader
     {
         static int cnt = 0;

@@ -7,6 +7,7 @@ using IXRARIX.Project;
 
 namespace IXRARIX.BaseDesigner.DesignerClasses
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Borderless dialog for the spare-item setting. The caller passes the current values in and
     /// reads the public fields back after an OK result.

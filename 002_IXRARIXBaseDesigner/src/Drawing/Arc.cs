@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using nsLogger;
 
 namespace IXRARIX.BaseDesigner.Drawing
 {

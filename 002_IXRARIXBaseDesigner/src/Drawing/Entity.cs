@@ -2,9 +2,7 @@
 using System;
 using System.Drawing;
 using Newtonsoft.Json;
-using IXRARIX.BaseDesigner.Hole;
 using System.ComponentModel;
-using IXRARIX.Common.Interfaces;
 using System.ComponentModel.Design;
 #endregion
 

@@ -1,7 +1,6 @@
 #region Using Directives
 using System;
 using System.Drawing;
-using IXRARIX.BaseDesigner.CoordinateTransforms.Anchors;
 #endregion
 
 namespace IXRARIX.BaseDesigner.Drawing;

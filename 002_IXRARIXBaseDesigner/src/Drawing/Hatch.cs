@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Numerics;
 using System.ComponentModel;
 using System.Collections.Generic;
-using IXRARIX.BaseDesigner.DataParsers;
 using IXRARIX.BaseDesigner.EntityManager;
 #endregion
 

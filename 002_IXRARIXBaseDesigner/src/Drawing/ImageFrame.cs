@@ -2,7 +2,6 @@
 using System;
 using System.Drawing;
 using System.ComponentModel;
-using IXRARIX.BaseDesigner.DataParsers;
 #endregion
 
 namespace IXRARIX.BaseDesigner.Drawing;

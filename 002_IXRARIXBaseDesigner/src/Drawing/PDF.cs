@@ -1,6 +1,5 @@
 #region Using Directives
 using System.Drawing;
-using IXRARIX.BaseDesigner.DataParsers;
 #endregion
 
 namespace IXRARIX.BaseDesigner.Drawing;

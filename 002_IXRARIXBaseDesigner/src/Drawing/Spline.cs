@@ -11,6 +11,7 @@ using ProtoBuf;
 
 namespace IXRARIX.BaseDesigner.Drawing
 {
+    using Project = IXRARIX.Project;
     [DisplayName("Spline")]
 	public class Spline : Shape, IConnectable
     {

@@ -5,6 +5,7 @@ using System.ComponentModel;
 
 namespace IXRARIX.BaseDesigner.Drawing
 {
+    using Project = IXRARIX.Project;
 	public class Text : Rectangle, IConnectable
 	{
 		#region FIELDS

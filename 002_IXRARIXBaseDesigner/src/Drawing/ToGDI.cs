@@ -5,13 +5,12 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Linq;
 using System.Text;
-using HelperMethods;
 using IXRARIX.Project;
-using IXRARIX.Utilities;
 using IXRARIX.BaseDesigner.Information;
 
 namespace IXRARIX.BaseDesigner.Drawing
 {
+    using Project = IXRARIX.Project;
     public class ToGDI
     {
        

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using IXRARIX.BaseDesigner.Drawing.Solids;
 
 namespace IXRARIX.BaseDesigner.Drawing
 {

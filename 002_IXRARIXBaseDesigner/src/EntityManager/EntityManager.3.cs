@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 
 namespace IXRARIX.BaseDesigner.EntityManager
 {
+    using Project = IXRARIX.Project;
     public partial class EntityManager
     {
         public List<Entity> AddPIDLable(IList<ProductInsert> inserts)

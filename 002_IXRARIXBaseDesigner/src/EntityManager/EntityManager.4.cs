@@ -7,13 +7,13 @@ using IXRARIX.SharedData;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Drawing;
 
-using IXRARIX.BaseDesigner.Drawing.Intersectable;
 
 using IXRARIX.Common;
 using IXRARIX.Project;
 
 namespace IXRARIX.BaseDesigner.EntityManager
 {
+    using Project = IXRARIX.Project;
     public partial class EntityManager
     {
         #region Properties

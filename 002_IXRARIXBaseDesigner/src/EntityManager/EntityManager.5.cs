@@ -7,6 +7,7 @@ using IXRARIX.BaseDesigner.Drawing;
 
 namespace IXRARIX.BaseDesigner.EntityManager
 {
+    using Project = IXRARIX.Project;
     public partial class EntityManager 
     {
         /// <summary>

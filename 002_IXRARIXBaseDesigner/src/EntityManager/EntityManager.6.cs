@@ -3,12 +3,11 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using IXRARIX.Common.Interfaces;
 using IXRARIX.BaseDesigner.Drawing;
 
 namespace IXRARIX.BaseDesigner.EntityManager
 {
-    using ProductLogicFactory;
+    using Project = IXRARIX.Project;
 
     public partial class EntityManager
     {

@@ -8,10 +8,10 @@ using IXRARIX.Project;
 using System.Drawing.Drawing2D;
 using Microsoft.VisualBasic;
 using System.Collections;
-using IXRARIX.IXRARIX_Cloud.FileSync.Billable;
 
 namespace IXRARIX.BaseDesigner.EntityManager
 {
+    using Project = IXRARIX.Project;
     public partial class EntityManager
     {
         /// <summary>

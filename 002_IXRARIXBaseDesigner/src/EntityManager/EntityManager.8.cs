@@ -11,17 +11,10 @@ using IXRARIX.BaseDesigner.Information;
 using System.Data;
 using System.Net.Http;
 using EW = IXRARIX.BaseDesigner.Export.EwMessage;
-using IXRARIX.BaseDesigner.Import;
-using IXRARIX.BaseDesigner.Importer;
-using ESG_Live;
-using StrideLive;
-using IXRARIX.BaseDesigner.Tables;
 using IXRARIX.BaseDesigner.Export;
-using IXRARIX.BaseDesigner.Tables.Excel;
 using DevComponents.DotNetBar;
 using System.Windows.Forms;
 using System.Threading.Tasks;
-using IXRARIX.BaseDesigner.Calculators.Lighting.Calcs;
 
 namespace IXRARIX.BaseDesigner.EntityManager
 {

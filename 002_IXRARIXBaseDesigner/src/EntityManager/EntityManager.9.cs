@@ -14,7 +14,6 @@ using IXRARIX.Common;
 
 namespace IXRARIX.BaseDesigner.EntityManager {
     public partial class EntityManager {
-        public delegate void DirtyRFEvent();
         public static int CurrentVersion = 1;
         /// <summary>
         /// Does nothing for a null list.

@@ -11,6 +11,7 @@ using System.Collections.Concurrent;
 using System.Threading.Tasks;
 
 namespace IXRARIX.BaseDesigner.EntityManager {
+    using Project = IXRARIX.Project;
     public class SensorPatternManager2 {
         private EntityManager EntMgr = null;
         private int fillAlpha = 50;

@@ -4,12 +4,12 @@ using System.Linq;
 using System.Text;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.Common.Utilities;
 using System.Drawing;
 using IXRARIX.Project;
 
 namespace IXRARIX.BaseDesigner.EntityManager
 {
+    using Project = IXRARIX.Project;
 	/// <summary>
 	/// Keeps one length label per connection ID on drawn cable splines. It adds, moves, rewrites or
 	/// removes those labels and reports each change as EntityChanges.

@@ -1,16 +1,9 @@
-using IXRARIX.BaseDesigner.Attributes;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
-using IXRARIX.BaseDesigner.Interfaces;
 using IXRARIX.BaseDesigner.Products;
-using IXRARIX.BaseDesigner.ProductWires;
 using IXRARIX.BaseDesigner.Products.WireConnectionRule;
-using IXRARIX.ProductLogic.Base.ProductLogic;
 using IXRARIX.SharedData;
-using IXRARIX.ProductLoad.Models.FidessaModels;
-using IXRARIX.ProductLoad.Products;
 using Newtonsoft.Json;
-using ProductLogicFactory.Factories;
 using ProtoBuf;
 using ProtoBuf.Meta;
 using System;
@@ -21,6 +14,7 @@ using System.Windows.Media.Media3D;
 
 namespace IXRARIX.BaseDesigner.Information
 {
+    using Project = IXRARIX.Project;
 	public partial class Connection
 	{
 		private void AddWireTypeIDIfMissing(ConnectionNode node)

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System;
 using IXRARIX.BaseDesigner.EntityManager;
 using System.ServiceModel.Configuration;
-using IXRARIX.ProductLogicFactory.Constraints;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using IXRARIX.BaseDesigner.Project;

@@ -6,27 +6,21 @@ using System.Drawing;
 using Newtonsoft.Json;
 using System.Windows.Forms;
 using IXRARIX.Project;
-using IXRARIX.WorkSpace;
 using static IXRARIX.BaseDesigner.Info.InfoBoard;
 using static IXRARIX.BaseDesigner.Drawing.EntityControllers;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
-using IXRARIX.BaseDesigner.Report;
-using IXRARIX.Reports;
 using DevComponents.DotNetBar;
 using static IXRARIX.BaseDesigner.Drawing.EntityControllers.EntityMover;
 using System.IO.Compression;
 using System.Xml.Linq;
-using IXRARIX.BaseDesigner.Drawing.PipeAndTrack;
 using System.Collections;
 using static IXRARIX.BaseDesigner.Information.WireTray;
-using IXRARIX.InfoDynamicTable;
 using System.Dynamic;
-using ProductLogic.ScriptIO;
-using IXRARIX.BaseDesigner.Exception;
 
 namespace IXRARIX.BaseDesigner.Information
 {
+    using Project = IXRARIX.Project;
     public partial class Connection
     {
         /// <summary>

@@ -1,7 +1,6 @@
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Products;
-using IXRARIX.Schedule;
 using IXRARIX.Project;
 using System.Linq;
 using System;

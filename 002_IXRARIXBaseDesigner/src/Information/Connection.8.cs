@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
-using IXRARIX.BaseDesigner.EntityManager.EntityDataMath;
 using IXRARIX.BaseDesigner.Products;
 using IXRARIX.BaseDesigner.Project;
 

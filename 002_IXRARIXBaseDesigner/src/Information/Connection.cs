@@ -7,23 +7,15 @@ namespace IXRARIX.BaseDesigner.Information
     using System.Linq;
     using System.Runtime.Serialization;
     using System.Text;
-    using IXRARIX.BaseDesigner.Dct;
     using IXRARIX.BaseDesigner.Drawing;
     using IXRARIX.BaseDesigner.EntityManager;
     using IXRARIX.BaseDesigner.Products;
     using IXRARIX.BaseDesigner.Project;
     using IXRARIX.BaseDesigner.Util;
-    using IXRARIX.DatabaseHandler;
-    using IXRARIX.ProductLogicFactory.Util;
-    using IXRARIXLogic.Logger;
-    using IXRARIX.BaseDesigner.Information.Connections;
     using System.Security.Cryptography;
     using Newtonsoft.Json;
-    using IXRARIX.ProductLogicFactory.Products.Speaker;
     using static IXRARIX.Common.EPPlusWrapper.XmlFunctions;
-    using IXRARIX.BaseDesigner.Manager;
     using static IXRARIX.Logger.SDLogger;
-    using IXRARIX.BaseDesigner.Trace;
     #endregion
     /// <summary>
     ///     Serialized in Info.Connections

@@ -4,14 +4,12 @@ using System.Collections.Generic;
 using IXRARIX.BaseDesigner.Products;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.Project;
-using IXRARIX.BaseDesigner.Utility_Classes;
-using IXRARIX.BaseDesigner.Layouts;
-using IXRARIX.Hardware;
 using System.Linq;
 using Newtonsoft.Json;
 
 namespace IXRARIX.BaseDesigner.Information
 {
+    using Project = IXRARIX.Project;
     public partial class Connection
     {
         static bool CanConnect(Product from, Product to, Product wire)

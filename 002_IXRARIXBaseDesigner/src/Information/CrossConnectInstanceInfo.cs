@@ -3,12 +3,9 @@ using IXRARIX.Project;
 using System;
 using System.ComponentModel;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.Drawing.SketchUp;
 using IXRARIX.BaseDesigner.Reports;
 using System.Windows.Forms;
-using IXRARIX.BaseDesigner.Drawing.Screens;
 using IXRARIX.BaseDesigner.Riser;
-using IXRARIX.BaseDesigner.Drawing.Updaters;
 
 namespace IXRARIX.BaseDesigner.Information
 {

@@ -9,6 +9,7 @@ using IXRARIX.BaseDesigner.Riser;
 
 namespace IXRARIX.BaseDesigner.Information
 {
+    using Project = IXRARIX.Project;
     public class InstanceInfo : BaseInstanceInfo
     {
         [Browsable(false)]

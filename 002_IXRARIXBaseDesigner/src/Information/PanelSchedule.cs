@@ -1,6 +1,5 @@
 using ClipperLib;
 using IXRARIX.BaseDesigner.Grid;
-using IXRARIX.BaseDesigner.Information.ScheduleGrouping;
 using Newtonsoft.Json;
 using System;
 using System.Collections;

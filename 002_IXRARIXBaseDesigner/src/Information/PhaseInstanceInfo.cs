@@ -1,6 +1,4 @@
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.Drawing.Updaters;
-using IXRARIX.BaseDesigner.Materials;
 using IXRARIX.BaseDesigner.Products;
 using IXRARIX.Project;
 using System.ComponentModel;

@@ -5,6 +5,7 @@ using System.ComponentModel;
 
 namespace IXRARIX.BaseDesigner.Information
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Property sheet for a radio attenuation area. Changes to loss or heights raise
     /// AreaRFInfoChanged, which marks the drawing's RF calculations dirty.

@@ -1,10 +1,7 @@
 using IXRARIX.Common;
 using IXRARIX.Project;
-using IXRARIX.Project.PIP;
 using IXRARIX.ProductLogicFactory;
-using IXRARIX.SharedData.BooleanOp;
 using IXRARIX.SharedData.Data;
-using IXRARIX.SharedData.Helpers;
 using IXRARIX.SharedData.Interfaces;
 using Newtonsoft.Json;
 using System;
@@ -18,6 +15,7 @@ using IXRARIX.BaseDesigner.Products;
 
 namespace IXRARIX.BaseDesigner.Information
 {
+    using Project = IXRARIX.Project;
     public class ReadJsonRules
     {
         #region rules and tables

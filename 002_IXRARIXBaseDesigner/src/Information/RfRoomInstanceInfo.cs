@@ -5,6 +5,7 @@ using IXRARIX.SharedData;
 
 namespace IXRARIX.BaseDesigner.Information
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Room sheet that adds signal-loss settings; any change that affects radio coverage raises
     /// RoomRFInfoChanged, which marks the drawing's RF calculations dirty.

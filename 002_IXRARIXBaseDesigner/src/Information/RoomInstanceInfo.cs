@@ -6,6 +6,7 @@ using System.ComponentModel;
 
 namespace IXRARIX.BaseDesigner.Information
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Property sheet for a room. Most values are read from the Room supplied through SetRoom;
     /// until it is set, getters return defaults and setters do nothing.

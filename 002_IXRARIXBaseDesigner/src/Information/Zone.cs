@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using IXRARIX.BaseDesigner.Common;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
 using Newtonsoft.Json;

@@ -3,6 +3,7 @@ using IXRARIX.Project;
 
 namespace IXRARIX.BaseDesigner.Products
 {
+    using Project = IXRARIX.Project;
     public class PDMAttributesToSSO
     {
         VPDService.VisualPublicProductDataSoapClient wsClient;

@@ -1,5 +1,3 @@
-using IXRARIX.BaseDesigner.Manager;
-using IXRARIX.BaseDesigner.Utilities;
 using Entity = IXRARIX.BaseDesigner.Drawing.Entity;
 using Hatch = IXRARIX.BaseDesigner.Drawing.Hatch;
 

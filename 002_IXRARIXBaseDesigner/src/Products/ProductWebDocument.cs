@@ -1,4 +1,3 @@
-using IXRARIX.BaseDesigner.Manager;
 using IXRARIX.BaseDesigner.Drawing;
 using Entity = IXRARIX.BaseDesigner.Drawing.Entity;
 using Hatch = IXRARIX.BaseDesigner.Drawing.Hatch;

@@ -1,6 +1,4 @@
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.Manager;
-using IXRARIX.BaseDesigner.Utilities;
 using Entity = IXRARIX.BaseDesigner.Drawing.Entity;
 
 

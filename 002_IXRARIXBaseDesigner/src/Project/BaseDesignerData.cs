@@ -11,7 +11,6 @@ using IXRARIX.Common;
 using IXRARIX.Project;
 using IXRARIX.BaseDesigner.EntityManager;
 using System.Data.SqlClient;
-using IXRARIX.BaseDesigner.AutoSaver;
 using ProtoBuf.Meta;
 using IXRARIX.BaseDesigner.RadioFrequency;
 

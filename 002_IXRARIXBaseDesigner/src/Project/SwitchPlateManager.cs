@@ -3,7 +3,6 @@ using IXRARIX.BaseDesigner.EntityManager;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using IXRARIX.BaseDesigner.ProductInformation;
 using IXRARIX.Project;
 using ProtoBuf.Meta;
 using System.Data;

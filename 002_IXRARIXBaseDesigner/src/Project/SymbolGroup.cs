@@ -1,17 +1,7 @@
-using IXRARIX.BaseDesigner.DocumentIssues;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.GUI;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.BaseDesigner.Init;
-using IXRARIX.BaseDesigner.Operations.Clipboard;
-using IXRARIX.BaseDesigner.Opening_Designer_Procedures;
-using IXRARIX.BaseDesigner.UOC;
 using IXRARIX.Common;
-using IXRARIX.Localization;
 using IXRARIX.Project;
-using IXRARIX.SharedData.Project;
-using IXRARIX.SharedData.Project.Procedures;
-using IXRARIX.UOC;
 using Newtonsoft.Json;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -11,6 +11,7 @@ using DevComponents.DotNetBar;
 
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Base for one property row. It holds the property's descriptor and every selected object that
     /// shares it, writes edits to all of them inside one undo point, and rolls back when a write

@@ -15,6 +15,7 @@ using DevComponents.DotNetBar.Controls;
 using DevComponents.Editors;
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {
+    using Project = IXRARIX.Project;
     public class ComboProperty : BaseProperty
     {
         public enum dataSources

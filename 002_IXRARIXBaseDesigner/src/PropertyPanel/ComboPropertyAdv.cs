@@ -15,6 +15,7 @@ using static IXRARIX.BaseDesigner.PropertyPanel.LinestyleProperty;
 
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Editor for a distance value, chosen from preset building types in the button's drop-down or
     /// typed into the text box. Every commit is clamped to 1–1000.

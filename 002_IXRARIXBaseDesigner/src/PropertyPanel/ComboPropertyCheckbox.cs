@@ -10,6 +10,7 @@ using System.Windows.Forms;
 
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {
+    using Project = IXRARIX.Project;
     public class ComboPropertyCheckbox : BaseProperty
     {
         private Form DropdownForm;

@@ -10,6 +10,7 @@ using System.Windows.Forms;
 
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// A layer picker for one property. It shows the chosen layer's name and opens a borderless
     /// form with a tree of layers and sublayers. A click, hover and mouse-up, or Enter saves the

@@ -5,13 +5,12 @@ using System.Drawing;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.DesignerClasses;
 using IXRARIX.Common;
-using IXRARIX.A2.ProductLogicFactory;
-using IXRARIX.Project.JSONNode;
 using static IXRARIX.BaseDesigner.PropertyPanel.BaseProperty;
 using IXRARIX.BaseDesigner.Commands;
 
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Edits a Vector3 property for one or more selected objects through X, Y and, in threeD style,
     /// Z text fields. Edits are committed when a field loses focus.

@@ -14,6 +14,7 @@ using ToastNotification = DevComponents.DotNetBar.ToastNotification;
 
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {
+    using Project = IXRARIX.Project;
     public partial class DictionaryManager : MetroForm
     {
         public string SelectedWord { get; private set; }

@@ -9,6 +9,7 @@ using static IXRARIX.BaseDesigner.DesignerClasses.PDFImport;
 
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Shows a file path property by name. The path is replaced only through the Select button,
     /// which imports the file into the project.

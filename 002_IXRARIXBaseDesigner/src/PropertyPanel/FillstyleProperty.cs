@@ -1,5 +1,6 @@
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {
+    using Project = IXRARIX.Project;
     using DevComponents.DotNetBar.Controls;
     using Drawing;
     using IXRARIX.Common;

@@ -7,7 +7,6 @@ using DevComponents.DotNetBar;
 using IXRARIX.Common;
 using Newtonsoft.Json;
 using static IXRARIX.BaseDesigner.DesignerClasses.RibbonXMLReader;
-using IXRARIX.Project.IXRARIXServices;
 using System.Drawing.Text;
 using IXRARIX.BaseDesigner.Drawing;
 

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {
+    using Project = IXRARIX.Project;
 	/// <summary>
 	/// Edits a Font property. The font panel picks family and style, and txtSize sets the size.
 	/// Every change is written to all selected objects.

@@ -5,10 +5,10 @@ using System.Windows.Forms;
 
 using IXRARIX.Project;
 
-using IXRARIXLanguage;
 
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {
+    using Project = IXRARIX.Project;
 	/// <summary>
 	/// This is the GUID Property
 	/// </summary>

@@ -11,6 +11,7 @@ using static IXRARIX.BaseDesigner.PropertyPanel.LinestyleProperty;
 
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Editor for a LineStyle. The style combo lists the openGLStyles members and the weight combo
     /// offers 1–5. A typed weight is accepted up to 10.

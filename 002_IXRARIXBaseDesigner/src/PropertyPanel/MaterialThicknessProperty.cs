@@ -1,5 +1,6 @@
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {
+    using Project = IXRARIX.Project;
     using System;
     using System.ComponentModel;
     using System.Windows.Forms;

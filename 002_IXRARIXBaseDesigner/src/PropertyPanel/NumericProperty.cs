@@ -7,6 +7,7 @@ using System.Windows.Forms;
 
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {
+    using Project = IXRARIX.Project;
 	/// <summary>
 	/// Edits a numeric property, shown as a plain text box or as an up/down spinner. Text is
 	/// committed on Enter, on losing focus, or when inputTimer fires after typing stops.

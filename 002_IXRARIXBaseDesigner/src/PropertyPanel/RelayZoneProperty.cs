@@ -9,10 +9,10 @@ using DevComponents.DotNetBar.Controls;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.Project;
 
-using IXRARIXLanguage;
 
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {
+    using Project = IXRARIX.Project;
 	/// <summary>
 	/// This user control is used to edit the relay zone information (line, feed, dimming type, poles and
 	/// emergency) of the selected objects.

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {
+    using Project = IXRARIX.Project;
     public class ScaleProperty : BaseProperty
     {
         private bool _EnableEvents;

@@ -12,6 +12,7 @@ using IXRARIX.Common.Extensions;
 
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Provides functionality for editing text value.
     /// </summary>

@@ -8,6 +8,7 @@ using IXRARIX.Project;
 
 namespace IXRARIX.BaseDesigner.RadioFrequency
 {
+    using Project = IXRARIX.Project;
     public partial class RFManager
     {
         /// <summary>

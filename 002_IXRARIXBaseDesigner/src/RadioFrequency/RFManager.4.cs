@@ -9,6 +9,7 @@ using Point = IXRARIX.BaseDesigner.Drawing.Point;
 
 namespace IXRARIX.BaseDesigner.RadioFrequency
 {
+    using Project = IXRARIX.Project;
     public partial class RFManager
     {
         public void CalculateBackUpRadios(ProductInsert radio, List<ProductInsert> devicesToCheck)

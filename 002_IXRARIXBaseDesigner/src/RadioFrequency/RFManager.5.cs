@@ -1,8 +1,6 @@
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.Project;
-using IXRARIX.Project.DataTransferObjects;
-using ProductLogicFactory;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -11,6 +9,7 @@ using System.Linq;
 
 namespace IXRARIX.BaseDesigner.RadioFrequency
 {
+    using Project = IXRARIX.Project;
 	public partial class RFManager
 	{
 		/// <summary>

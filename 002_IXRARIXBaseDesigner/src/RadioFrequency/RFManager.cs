@@ -1,6 +1,5 @@
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.Communication.Services;
 using IXRARIX.Project;
 using System;
 using System.Collections.Concurrent;
@@ -8,15 +7,13 @@ using System.Collections.Generic;
 using System.Linq;
 using Point = IXRARIX.BaseDesigner.Drawing.Point;
 using System.Diagnostics;
-using IXRARIX.BaseDesigner.Drawing.PropertyGridEditors;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.BaseDesigner.Information.Jobs;
-using IXRARIX.BaseDesigner.Information.Cloud;
 using System.Diagnostics.Eventing;
 using System.Threading;
 
 namespace IXRARIX.BaseDesigner.RadioFrequency
 {
+    using Project = IXRARIX.Project;
     public partial class RFManager
     {
         private const double NLIGHTFREQUENCY = 915000000; // Hz

@@ -1,5 +1,6 @@
 namespace IXRARIX.BaseDesigner.RadioFrequency 
 {
+    using Project = IXRARIX.Project;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -10,7 +10,6 @@ using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Products;
 using IXRARIX.BaseDesigner.Products.WireConnectionRule;
 using IXRARIX.BaseDesigner.Project;
-using IXRARIX.BaseDesigner.Project.Riser2;
 using IXRARIX.Common;
 using IXRARIX.Print;
 using IXRARIX.Project;
@@ -18,6 +17,7 @@ using Product = IXRARIX.BaseDesigner.Information.Product;
 
 namespace IXRARIX.BaseDesigner.Riser
 {
+    using Project = IXRARIX.Project;
     public class R2Manager
     {
         public const double dpi = 100d;

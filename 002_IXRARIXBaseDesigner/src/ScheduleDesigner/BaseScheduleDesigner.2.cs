@@ -8,12 +8,10 @@ using System.IO;
 using System.Linq;
 using System.Drawing;
 
-using IXRARIX.Business;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.SidePanels;
-using IXRARIX.ProductSchedule.Commands;
 using IXRARIX.Project;
 
 using DevComponents.DotNetBar;
@@ -25,6 +23,7 @@ using System.ServiceModel;
 
 namespace IXRARIX.BaseDesigner.ScheduleDesigner
 {
+    using Project = IXRARIX.Project;
     public partial class BaseScheduleDesigner: BaseDesigner
     {
         public void SetSettingsToButtonValues()

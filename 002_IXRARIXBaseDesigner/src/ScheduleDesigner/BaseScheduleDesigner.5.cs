@@ -9,12 +9,7 @@ using DevComponents.DotNetBar.SuperGrid;
 using DevComponents.DotNetBar.SuperGrid.Style;
 using IXRARIX.BaseDesigner.DesignerClasses;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.BaseDesigner.Integration;
-using IXRARIX.BaseDesigner.Interfaces;
-using IXRARIX.Common.Utilities;
-using IXRARIX.Exceptions;
 using IXRARIX.Project;
-using IXRARIX.Resources;
 
 namespace IXRARIX.BaseDesigner.ScheduleDesigner
 {

@@ -11,7 +11,6 @@ using DevComponents.DotNetBar.Schedule;
 using DevComponents.DotNetBar.SuperGrid;
 using DevComponents.DotNetBar.SuperGrid.Style;
 using IXRARIX.BaseDesigner.Properties;
-using IXRARIX.Shared;
 using Newtonsoft.Json;
 using Point = System.Drawing.Point;
 

@@ -6,9 +6,7 @@ using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.BaseDesigner.SidePanels;
-using IXRARIX.CaliforniaTitle24;
 using IXRARIX.Common;
-using IXRARIX.DCACCalculator;
 using IXRARIX.Project;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
@@ -24,7 +22,8 @@ using System.Xml.Linq;
 
 namespace IXRARIX.BaseDesigner.ScheduleDesigner
 {
-    public partial class BaseScheduleDesigner : BaseDesigner.BaseDesigner
+    using Project = IXRARIX.Project;
+    public partial class BaseScheduleDesigner : BaseDesigner
     {
         public GridColumn returnSortedColum()
         {

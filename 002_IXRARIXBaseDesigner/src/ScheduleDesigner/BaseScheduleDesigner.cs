@@ -15,11 +15,7 @@ using DevComponents.Editors;
 using IXRARIX.BaseDesigner.DesignerClasses;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.Common;
-using IXRARIX.Common.WinApp;
-using IXRARIX.ProductLogicFactory.Helper;
 using IXRARIX.Project;
-using IXRARIX.Project.Draw;
-using IXRARIX.Project.Wiring;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using DevCD = DevComponents.DotNetBar;
@@ -27,6 +23,7 @@ using Path = System.IO.Path;
 
 namespace IXRARIX.BaseDesigner.ScheduleDesigner
 {
+    using Project = IXRARIX.Project;
 	public partial class BaseScheduleDesigner : BaseDesigner
 	{
 		protected ProductManager schedule;

@@ -7,6 +7,7 @@ using IXRARIX.BaseDesigner.Products;
 
 namespace IXRARIX.BaseDesigner.ScheduleDesigner
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Shows one buspower rule as a label plus a numeric textbox, keeping the value within
     /// MinBuspower..MaxBuspower.

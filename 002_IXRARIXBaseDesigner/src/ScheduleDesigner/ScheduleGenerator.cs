@@ -9,6 +9,7 @@ using static IXRARIX.Project.ProductManager;
 
 namespace IXRARIX.BaseDesigner.ScheduleDesigner
 {
+    using Project = IXRARIX.Project;
     public class ScheduleGenerator
     {
         public const string ControlsGroupName = "Controls";

@@ -10,6 +10,7 @@ using IXRARIX.BaseDesigner.DesignerClasses;
 
 namespace IXRARIX.BaseDesigner.ScheduleDesigner
 {
+    using Project = IXRARIX.Project;
     public partial class ServiceCalculator : DevComponents.DotNetBar.Metro.MetroForm
     {
         #region Private Variables

@@ -10,6 +10,7 @@ using System.Windows.Forms;
 
 namespace IXRARIX.BaseDesigner.ScheduleDesigner
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Borderless, top-most dialog listing catalogs left out of the startup-time calculation. It is
     /// dragged by its panel or title.

@@ -6,6 +6,7 @@ using DevComponents.DotNetBar;
 using DevComponents.AdvTree;
 
 namespace IXRARIX.BaseDesigner.SidePanels {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Side panel with three collapsible result columns: Project, Database and Favorites, left to
     /// right. Opening or closing a column grows or shrinks the control by 220 px. Only the

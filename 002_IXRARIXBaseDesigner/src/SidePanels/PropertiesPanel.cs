@@ -2,18 +2,16 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
-using IXRARIX.SharedData.Domain;
 using IXRARIX.BaseDesigner.Information.Product;
-using IXRARIX.BaseDesigner.Rendering;
 using IXRARIX.BaseDesigner.PropertyPanel;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.SuperGrid;
-using IXRARIX.BaseDesigner.Info.State;
 using DevComponents.AdvTree;
 using System.Collections.Generic;
 
 namespace IXRARIX.BaseDesigner.SidePanels
 {
+    using Project = IXRARIX.Project;
     public class PropertiesPanel : BasePropertiesPanel
     {
         private System.ComponentModel.IContainer components;

@@ -15,6 +15,7 @@ using IXRARIX.BaseDesigner.Project.UndoManager;
 
 namespace IXRARIX.BaseDesigner.ViewModifier
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Class designed to set catelog patterns for the 
     /// Advanced Main Catalog of products.

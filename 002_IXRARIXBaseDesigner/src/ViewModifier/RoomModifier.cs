@@ -8,6 +8,7 @@ using System.Linq;
 
 namespace IXRARIX.BaseDesigner.ViewModifier
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Shows rooms filled with a translucent colour and room labels highlighted; all other entities
     /// are dimmed.

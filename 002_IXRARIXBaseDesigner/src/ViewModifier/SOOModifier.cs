@@ -8,6 +8,7 @@ using System.Drawing;
 
 namespace IXRARIX.BaseDesigner.ViewModifier
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Colours rooms by their assigned sequence-of-operations configuration and rewrites room
     /// labels to show it.

@@ -14,6 +14,7 @@ using static IXRARIX.Project.Project.EntityChanged;
 
 namespace IXRARIX.BaseDesigner.ViewModifier
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Class designed to show the user which wireless devices
     /// are connected to which AP. It highlights and labels

@@ -10,6 +10,7 @@ using System.Linq;
 
 namespace IXRARIX.BaseDesigner.ViewModifier
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Colours products and wires by the bridge they hang under, so each bridge's network shows as
     /// one colour on this drawing.

@@ -8,6 +8,7 @@ using System.Drawing;
 
 namespace IXRARIX.BaseDesigner.ViewModifier
 {
+    using Project = IXRARIX.Project;
     /// <summary>
     /// Colours each panel device and the zones wired to its relays with one colour per panel, and
     /// greys out everything else.

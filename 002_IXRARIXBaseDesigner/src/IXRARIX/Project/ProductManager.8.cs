@@ -10,8 +10,6 @@ using Newtonsoft.Json.Linq;
 using ProtoBuf;
 using ProtoBuf.Meta;
 
-using IXRARIX.BaseDesigner.MiscTools.UI.PropertyGrid;
-using IXRARIX.BaseDesigner.MiscTools.UI.SuperGridControls;
 using IXRARIX.BaseDesigner.Products;
 using IXRARIX.BaseDesigner.Project;
 

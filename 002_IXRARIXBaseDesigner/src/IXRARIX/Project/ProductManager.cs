@@ -4,23 +4,18 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Collections.Concurrent;
 using System.Threading;
-using IXRARIX.BaseDesigner.Geometry;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.BaseDesigner.EntityManager;
 using System.Collections;
 using IXRARIX.BaseDesigner.Products;
-using HttpRequester;
-using IXRARIX.BaseDesigner.Reporting;
 using IXRARIX.Common;
 using IXRARIX.BaseDesigner;
-using IXRARIX.BaseDesigner.Plugins;
 using IXRARIX.BaseDesigner.Information;
 using System.IO;
 using System.Linq;
 using System.Data;
 using System.Threading.Tasks;
-using IXRARIX.SoftwareUpdate;
 using IXRARIX.ProductLogicFactory;
 
 namespace IXRARIX.Project

@@ -7,13 +7,10 @@ using System.Reflection;
 using System.Security.Cryptography;
 using System.Linq;
 using System.ComponentModel;
-using IXRARIX.BaseDesigner.Core;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.Common;
-using IXRARIX.Common.Drawing;
 using IXRARIX.BaseDesigner.Products;
-using IXRARIX.BaseDesigner.Plugins;
 
 namespace IXRARIX.Project
 {

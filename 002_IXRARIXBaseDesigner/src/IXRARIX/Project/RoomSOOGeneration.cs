@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Drawing.Design;
 using System.Linq;
 using System.Windows.Forms;
-using IXRARIX.BaseDesigner.Reports.Reports;
 using IXRARIX.BaseDesigner.Products;
 
 namespace IXRARIX.Project
