@@ -85,7 +85,7 @@ namespace IXRARIX.ProductLogic.Audits
         private static void AddQuickFix(AuditMessage msg, Units units)
         {
             // An Option fix only offers advice and does not change any height.
-            AuditQuickFix fix = new AuditQuickFix($"Room ceiling height should not exceed {Distance(units)}", msg, AuditQuickFix.FixType.Option);
+            AuditQuickFix fix = new AuditQuickFix($"Room ceiling height should not exceed {Distance(units)}", msg, AuditQuickFix.FixType.MessageOnly);
             msg.AuditQuickFixes.Add(fix);
         }
     }

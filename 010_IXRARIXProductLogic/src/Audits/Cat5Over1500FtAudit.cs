@@ -21,7 +21,7 @@ namespace IXRARIX.ProductLogic.Audits
 			{
 				Name = $"CAT5 Over {Distance(units)} Audit",
 				Description = $"Check for CAT5 runs that are over {Distance(units)}.",
-				Category = AuditMetaData.Kind.InstallationCheck
+				Category = AuditMetaData.Kind.nLight
 			};
 
 			Requirements.HasConnections = true;
@@ -121,7 +121,7 @@ namespace IXRARIX.ProductLogic.Audits
 
 		static void AddQuickFix(AuditMessage msg, Units units)
 		{
-			AuditQuickFix qf = new AuditQuickFix($"CAT5 cables should never exceed {Distance(units)} in length", msg, AuditQuickFix.FixType.DeleteAll);
+			AuditQuickFix qf = new AuditQuickFix($"CAT5 cables should never exceed {Distance(units)} in length", msg, AuditQuickFix.FixType.MessageOnly);
 			msg.AuditQuickFixes.Add(qf);
 		}
 	}

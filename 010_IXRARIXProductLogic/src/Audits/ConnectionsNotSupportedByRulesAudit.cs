@@ -17,7 +17,7 @@ namespace IXRARIX.ProductLogic.Audits
 			{
 				Name = "Connections Not Supported By Rules Audit",
 				Description = "Check for any connections that are not supported by the product connection rules.",
-				Category = AuditMetaData.Kind.ErrorCheck
+				Category = AuditMetaData.Kind.General
 			};
 
 			Requirements.HasConnections = true;

@@ -16,7 +16,7 @@ namespace IXRARIX.ProductLogic.Audits
 			{
 				Name = "Critical Device Audit",
 				Description = "Check that critical devices are properly isolated from non-critical devices.",
-				Category = AuditMetaData.Kind.OperationCheck
+				Category = AuditMetaData.Kind.Emergency
 			};
 
 			Requirements.HasConnections = true;
@@ -226,7 +226,7 @@ namespace IXRARIX.ProductLogic.Audits
 						segments.Add(curSegment);
 					}
 
-					if (startingProduct.Kind == ProductDefinition.ProductType.Luminaire || (startingProduct.Kind == ProductDefinition.ProductType.Device && startingProduct.IsRelay()))
+					if (startingProduct.Kind == ProductDefinition.ProductType.Luminaire || (startingProduct.Kind == ProductDefinition.ProductType.Control && startingProduct.IsRelay()))
 					{
 						if (startingProduct.IsCritical == true)
 						{
@@ -271,7 +271,7 @@ namespace IXRARIX.ProductLogic.Audits
 					}
 					segments.Add(curSegment);
 				}
-				if (endingProduct.Kind == ProductDefinition.ProductType.Luminaire || (endingProduct.Kind == ProductDefinition.ProductType.Device && endingProduct.IsRelay()))
+				if (endingProduct.Kind == ProductDefinition.ProductType.Luminaire || (endingProduct.Kind == ProductDefinition.ProductType.Control && endingProduct.IsRelay()))
 				{
 					if (endingProduct.IsCritical == true)
 					{

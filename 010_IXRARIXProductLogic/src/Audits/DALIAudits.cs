@@ -23,7 +23,7 @@ namespace IXRARIX.ProductLogic.Audits
             {
                 Name = $"DALI Audits",
                 Description = "Check for issues with DALI connections.",
-                Category = AuditMetaData.Kind.CONNECTIONS,
+                Category = AuditMetaData.Kind.Advanced,
                 CanIgnore = true
             };
             Requirements.HasConnections = true;
@@ -61,7 +61,7 @@ namespace IXRARIX.ProductLogic.Audits
                     cachedProductInfo.emIDs.Add(info.ID);
                 }
 
-                if (info.Kind == ProductInformation.ProductType.Product)
+                if (info.Kind == ProductDefinition.ProductType.Luminaire)
                 {
                     cachedProductInfo.fixtureIDs.Add(info.ID);
 
@@ -90,7 +90,7 @@ namespace IXRARIX.ProductLogic.Audits
 
             // Each run is checked on its own, so address, zone and controller rules never combine
             // devices from two separate DALI runs.
-            Edge[][] runs = Edge.GetRuns(connections, dali.ID);
+            List<Edge[]> runs = Edge.GetRuns(connections, dali.ID);
             foreach (Edge[] run in runs)
             {
                 DaliRunWalkResult result = new DaliRunWalkResult();

@@ -25,7 +25,7 @@ namespace IXRARIX.ProductLogic.Audits
             {
                 Name = $"DMX 32 Device Limit Audit",
                 Description = "Check that the number of connected devices on a DMX run does not exceed 32.",
-                Category = AuditMetaData.Kind.SCHEMA,
+                Category = AuditMetaData.Kind.DMX,
                 CanIgnore = true
             };
             Requirements.HasConnections = true;

@@ -23,7 +23,7 @@ namespace IXRARIX.ProductLogic.Audits
             {
                 Name = "EXT150 Linked Audit",
                 Description = "Check for EXT150s that are connected directly together.",
-                Category = AuditMetaData.Kind.Chicken
+                Category = AuditMetaData.Kind.Fresco
             };
             this.Requirements.HasConnections = true;
             this.Requirements.HasNlight = true;

@@ -19,7 +19,7 @@ namespace IXRARIX.ProductLogic.Audits
             {
                 Name = $"Ethernet/PoE Loop Audit",
                 Description = "Check that users have not created a loop using the Ethernet and PoE cables.",
-                Category = AuditMetaData.Kind.CONNECTIONS,
+                Category = AuditMetaData.Kind.Advanced,
                 CanIgnore = true
             };
             Requirements.HasConnections = true;
@@ -44,7 +44,7 @@ namespace IXRARIX.ProductLogic.Audits
             Guid poeWireID = Guid.Empty;
 
             List<AuditMessage> msgs = new List<AuditMessage>();
-            var w = ProductInformation.GetWire(wireTypes, WireConnectionRule.ConnectionWire.Ethernet);
+            var w = ProductInformation.GetWire(wireTypes, WireConnectionRule.ConnectionWire.CAT5Ethernet);
             if (w != null)
             {
                 ethernetWireID = w.ID;
@@ -111,9 +111,9 @@ namespace IXRARIX.ProductLogic.Audits
                         {
                             // One message lists the From device of every flagged edge; a device
                             // can appear more than once when several of its edges are flagged.
-                            var loopMsg = new AuditMessage("Ethernet and POE Loop", toFlag.Select(x => x.From).ToList());
+                            var loopMsg = new AuditMessage("Ethernet and POE Loop", toFlag.Select(x => x.From).ToList<Entity>());
                             loopMsg.Description = "Cannot create a connection loop using Ethernet and POE wire types.";
-                            loopMsg.Type = AuditMessage.MessageType.Wiring;
+                            loopMsg.Type = AuditMessage.MessageType.Warning;
                             msgs.Add(loopMsg);
                         }
                     }

@@ -26,7 +26,7 @@ namespace IXRARIX.ProductLogic.Audits
             {
                 Name = "Fresco And nLight AIR Buspower Audits",
                 Description = "Check both Fresco and nLight AIR devices for bus power.",
-                Category = AuditMetaData.Kind.Chicken
+                Category = AuditMetaData.Kind.Fresco
             };
             this.Requirements.HasConnections = true;
             this.productDefinitions = productDefinitions;
@@ -49,8 +49,8 @@ namespace IXRARIX.ProductLogic.Audits
 
             var rtn = new List<AuditMessage>();
             
-            var fcsWire = ProductInformation.GetWire(productDefimnitions, WireConnectionRule.ConnectionWire.Fresco);
-            var nlWire = ProductInformation.GetWire(productDefimnitions, WireConnectionRule.ConnectionWire.NLightAir);
+            var fcsWire = ProductInformation.GetWire(productDefimnitions, WireConnectionRule.ConnectionWire.A4);
+            var nlWire = ProductInformation.GetWire(productDefimnitions, WireConnectionRule.ConnectionWire.LowVoltage);
             var checkedRuns = new List<Guid>();
             var wireIds = new List<Guid>();
             bool fcsFirst;
@@ -86,7 +86,7 @@ namespace IXRARIX.ProductLogic.Audits
                         if(lowPower.Count() > 0)
                         {
                             var msg = new AuditMessage("Low Power", lowPower);
-                            msg.Type = AuditMessage.MessageType.Danger;
+                            msg.Type = AuditMessage.MessageType.Error;
                             msg.Description = "Not enough bus power available";
                             rtn.Add(msg);
                         }

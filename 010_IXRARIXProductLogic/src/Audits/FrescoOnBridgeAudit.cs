@@ -26,7 +26,7 @@ namespace IXRARIX.ProductLogic.Audits
             {
                 Name = "Fresco On Bridge Audit",
                 Description = "Check for Fresco devices connected to a bridge.",
-                Category = AuditMetaData.Kind.Recommended
+                Category = AuditMetaData.Kind.Fresco
             };
             this.Requirements.HasConnections = true;
             this.Requirements.HasNlight = true;
@@ -113,7 +113,7 @@ namespace IXRARIX.ProductLogic.Audits
                             }
                             auditMessage = new AuditMessage($"{warningText} on Bridge", new List<Entity> { entity });
                             auditMessage.Description = "Cannot be on network";
-                            auditMessage.Type = AuditMessage.MessageType.Danger;
+                            auditMessage.Type = AuditMessage.MessageType.Error;
                         }
                         else
                         {

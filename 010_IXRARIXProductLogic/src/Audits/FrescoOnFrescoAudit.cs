@@ -26,7 +26,7 @@ namespace IXRARIX.ProductLogic.Audits
             {
                 Name = "Fresco On Fresco Audit",
                 Description = "Check for Fresco devices connected together by CAT5.",
-                Category = AuditMetaData.Kind.Recommended
+                Category = AuditMetaData.Kind.Fresco
             };
             this.Requirements.HasConnections = true;
             this.Requirements.HasFresco = true;
@@ -56,7 +56,7 @@ namespace IXRARIX.ProductLogic.Audits
             var rtn = new List<AuditMessage>();
             if (productDefimnitions.Count() > 0)
             {
-                var wire = IXRARIX.SharedData.Data.ProductInformation.GetWire(productDefimnitions, WireConnectionRule.ConnectionWire.Cat5);
+                var wire = IXRARIX.SharedData.Data.ProductInformation.GetWire(productDefimnitions, WireConnectionRule.ConnectionWire.CAT5);
                 if(wire == null)
                 {
                     return rtn;
@@ -91,7 +91,7 @@ namespace IXRARIX.ProductLogic.Audits
                             {
                                 var msg = new AuditMessage("Fresco on Fresco via CAT5", devicesOnThisRun.Select(x => (Entity)x).ToList());
                                 msg.Description = "Cannot be on CAT5 network of another Fresco";
-                                msg.Type = AuditMessage.MessageType.Danger;
+                                msg.Type = AuditMessage.MessageType.Error;
 
                                 // The fix erases the edge that led to this run.
                                 AddQuickFix(msg, node);

@@ -171,7 +171,7 @@ namespace IXRARIX.ProductLogic.Audits
         {
             // The height is passed as text in OptionalArgs and uses the current culture's format.
             // CanApplyAll lets one fix be applied to every matching message.
-            AuditQuickFix quickFix = new AuditQuickFix("Change Height", msg, AuditQuickFix.FixType.Insert_Event) { Entities = msg.Entities, CanApplyAll = true, OptionalArgs = $"{recommendedHeight}" };
+            AuditQuickFix quickFix = new AuditQuickFix("Change Height", msg, AuditQuickFix.FixType.MountingHeight) { Entities = msg.Entities, CanApplyAll = true, OptionalArgs = $"{recommendedHeight}" };
             msg.AuditQuickFixes.Add(quickFix);
         }
     }

@@ -22,7 +22,7 @@ namespace IXRARIX.ProductLogic.Audits
             {
                 Name = "nLight AIR Devices Outside Rooms Audit",
                 Description = "Check that all nLight AIR devices are located inside rooms (nLight AIR projects only).",
-                Category = AuditMetaData.Kind.SpacingDesign
+                Category = AuditMetaData.Kind.NLightAir
             };
 
             Requirements.HasNlightAir = true;

@@ -121,14 +121,14 @@ namespace IXRARIX.ProductLogic.Audits
         {
           var msg = new AuditMessage("Missing NPS from EM Room", new List<Entity> { r });
           msg.Description = "Rooms that have an \"EM\" device in them require at least 1 \"NPS\" device in them";
-          msg.Type = AuditMessage.MessageType.Required;
+          msg.Type = AuditMessage.MessageType.Error;
           messages.Add(msg);
         }
         else if (npsCount > 3)
         {
           var msg = new AuditMessage("Too many NPS devices in room", new List<Entity> { r });
           msg.Description = "Can only have 3 NPS devices per nAir group";
-          msg.Type = AuditMessage.MessageType.Required;
+          msg.Type = AuditMessage.MessageType.Error;
           messages.Add(msg);
         }
       }
@@ -152,7 +152,7 @@ namespace IXRARIX.ProductLogic.Audits
               tried50ClassMsg.Add(msgLocation.ID);
               var msg = new AuditMessage("Too many NPS devices on a NECY", new List<Entity> { msgLocation });
               msg.Description = "Each NECY can only support up to 50 NPS devices";
-              msg.Type = AuditMessage.MessageType.Required;
+              msg.Type = AuditMessage.MessageType.Error;
               messages.Add(msg);
             }
           }

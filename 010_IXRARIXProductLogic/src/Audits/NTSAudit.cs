@@ -23,7 +23,7 @@ namespace IXRARIX.ProductLogic.Audits
         /// <param name="productLocations">The enumerable of product locations in the model.</param>
         public NTSAudit(IEnumerable<ProductInformation> productDefinitions, IEnumerable<Edge> connections, IEnumerable<ProductLocation> productLocations)
         {
-            Info = new AuditMetaData { Name = "nTS Audit", Description = "Check for nTS devices without power supplies.", Category = AuditMetaData.Kind.Edges };
+            Info = new AuditMetaData { Name = "nTS Audit", Description = "Check for nTS devices without power supplies.", Category = AuditMetaData.Kind.nLight };
             Requirements.HasNlight = true;
             this.productDefinitions = productDefinitions;
             this.connections = connections;
@@ -58,7 +58,7 @@ namespace IXRARIX.ProductLogic.Audits
                 throw new ArgumentNullException();
             }
             List<AuditMessage> messages = new List<AuditMessage>();
-            ProductInformation LVwire = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.LVWire);
+            ProductInformation LVwire = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.LowVoltage);
 
             HashSet<Guid> ntsWithoutPS = new HashSet<Guid>();
             HashSet<Guid> psIDs = new HashSet<Guid>();

@@ -21,7 +21,7 @@ namespace IXRARIX.ProductLogic.Audits
             {
                 Name = "nDTC Audits",
                 Description = "Check that nDTCs have a power supply, aren't networked, and don't have too many connected devicecs.",
-                Category = AuditMetaData.Kind.ConnectionRuleCheck,
+                Category = AuditMetaData.Kind.nLight,
             };
             Requirements.HasConnections = true;
             Requirements.HasNlight = true;
@@ -49,8 +49,8 @@ namespace IXRARIX.ProductLogic.Audits
                 throw new ArgumentNullException();
             }
 
-            var ndtcProdCat5WireType = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.PairedCat5nDTC);
-            var ndtcProdLVWireType = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.BaldWire);
+            var ndtcProdCat5WireType = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.CAT5);
+            var ndtcProdLVWireType = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.LowVoltage);
             // Without both wire definitions no edge can be classified, so the audit reports
             // nothing rather than false alerts.
             if(ndtcProdCat5WireType == null || ndtcProdLVWireType == null)
@@ -93,7 +93,7 @@ namespace IXRARIX.ProductLogic.Audits
                         if (!found_ps150)
                         {
                             var msg = new AuditMessage(string.Format("nDTC needs to be connected to a PS 150 power supply via low voltage wire"), new List<Entity>() { nPWS });
-                            msg.Type = AuditMessage.MessageType.Alert;
+                            msg.Type = AuditMessage.MessageType.Error;
                             msg.Description = string.Format("nDTC needs PS 150");
                             AddBusPowerQuickFix(msg,productDefinitions);
                             messages.Add(msg);
@@ -119,14 +119,14 @@ namespace IXRARIX.ProductLogic.Audits
                     if (deviceCount > 127)
                     {
                         var msg = new AuditMessage(string.Format($"nDTC devices cannot handle over 127 digital devices"), new List<Entity>() { edge.From });
-                        msg.Type = AuditMessage.MessageType.Alert;
+                        msg.Type = AuditMessage.MessageType.Error;
                         msg.Description = string.Format($"nDTC has over 127 devices");
                         messages.Add(msg);
                     }
                     if (hasNetwork)
                     {
                         var msg = new AuditMessage(string.Format($"nDTC devices cannot be connected to network devices like nBRG/nECY"), new List<Entity>() { edge.From });
-                        msg.Type = AuditMessage.MessageType.Alert;
+                        msg.Type = AuditMessage.MessageType.Error;
                         msg.Description = string.Format($"nDTC connected to network device");
                         AuditQuickFix.AddEraseConnectionFixForNode(msg, edge);
                         messages.Add(msg);
@@ -142,7 +142,7 @@ namespace IXRARIX.ProductLogic.Audits
                     if (hasNetwork)
                     {
                         var msg = new AuditMessage(string.Format($"ARPs with DTC option cannot be connected to network devices like nBRG/nECY"), new List<Entity>() { edge.From });
-                        msg.Type = AuditMessage.MessageType.Alert;
+                        msg.Type = AuditMessage.MessageType.Error;
                         msg.Description = string.Format($"ARP DTC connected to network device");
                         AuditQuickFix.AddEraseConnectionFixForNode(msg, edge);
                         messages.Add(msg);
@@ -180,7 +180,7 @@ namespace IXRARIX.ProductLogic.Audits
             HashSet<Guid> arpProdIDs = new HashSet<Guid>();
             // Only entries of kind Product are considered, so wire and other definitions never
             // match here.
-            foreach (var prod in productDefinitions.Where(x => x.Kind == ProductDefinition.ProductType.Product))
+            foreach (var prod in productDefinitions.Where(x => x.Kind == ProductDefinition.ProductType.Control))
             {
                 if (prod.IsNDTC())
                 {

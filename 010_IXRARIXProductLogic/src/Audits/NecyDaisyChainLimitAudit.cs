@@ -21,7 +21,7 @@ namespace IXRARIX.ProductLogic.Audits
             {
                 Name = "nECY Daisy Chain Limit Audit",
                 Description = "Check that the number of nECYs daisy chained together does not exceed 20.",
-                Category = AuditMetaData.Kind.ConnectionRuleCheck,
+                Category = AuditMetaData.Kind.nLight,
             };
             Requirements.HasConnections = true;
             Requirements.HasNlight = true;
@@ -47,7 +47,7 @@ namespace IXRARIX.ProductLogic.Audits
                 throw new ArgumentNullException();
             }
 
-            var ethernetWireType = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.Ethernet);
+            var ethernetWireType = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.CAT5Ethernet);
             if (ethernetWireType == null)
             {
                 return messages;
@@ -92,7 +92,7 @@ namespace IXRARIX.ProductLogic.Audits
                 if (nodeChainCount > 20) {
                     // The message lists every product on the run, not just the chained gateways.
                     var msg = new AuditMessage($"Cannot have over 20 nECYs connected together with ethernet", Edge.GetRunProducts(nodeRun).Select(x => (Entity)x).ToList());
-                    msg.Type = AuditMessage.MessageType.Alert;
+                    msg.Type = AuditMessage.MessageType.Error;
                     msg.Description = $"Over 20 nECYs daisy-chained";
                     messages.Add(msg);
                 }

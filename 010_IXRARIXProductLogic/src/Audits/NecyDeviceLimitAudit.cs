@@ -23,7 +23,7 @@ namespace IXRARIX.ProductLogic.Audits
 			{
 				Name = "nECY Device Limit Audit",
 				Description = "Check that the number of nLight devices on each nECY device does not exceed the maximum.",
-				Category = AuditMetaData.Kind.Network
+				Category = AuditMetaData.Kind.nLight
 			};
 			Requirements.HasConnections = true;
 			Requirements.HasNlight = true;
@@ -117,7 +117,7 @@ namespace IXRARIX.ProductLogic.Audits
 			{
 				return count;
 			}
-			ProductInformation cat5Wire = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.NLight);
+			ProductInformation cat5Wire = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.CAT5);
 			if (cat5Wire != null)
 			{
 				// Only the first control-wire edge touching the insert is followed; the whole run
@@ -136,7 +136,7 @@ namespace IXRARIX.ProductLogic.Audits
 					}
 				}
 			}
-			ProductInformation airWire = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.NLightAir);
+			ProductInformation airWire = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.LowVoltage);
 			IEnumerable<ProductInformation> accessPoints = productDefinitions.Where(x => x.IsNLightAirAccessPoint());
 			if (accessPoints != null)
 			{
@@ -230,7 +230,7 @@ namespace IXRARIX.ProductLogic.Audits
 			}
 			HashSet<Guid> replacementIds = new HashSet<Guid>();
 			HashSet<Guid> airIds = new HashSet<Guid>();
-			foreach (ProductInformation product in productDefinitions.Where(x => x.Kind == ProductDefinition.ProductType.Network))
+			foreach (ProductInformation product in productDefinitions.Where(x => x.Kind == ProductDefinition.ProductType.Control))
 			{
 				if (product.IsNecyRepl())
 				{

@@ -17,7 +17,7 @@ namespace IXRARIX.ProductLogic.Audits
 			{
 				Name = "nECY-nGWY2 GFX Audit",
 				Description = "Check that nECYs do not have 3 connections unless one of them is a nGWY2 GFX.",
-				Category = AuditMetaData.Kind.Network
+				Category = AuditMetaData.Kind.nLight
 			};
 			Requirements.HasConnections = true;
 			Requirements.HasNlight = true;
@@ -48,7 +48,7 @@ namespace IXRARIX.ProductLogic.Audits
 			IEnumerable<ProductInformation> touchScreens = productDefinitions.Where(x => x.IsGatewayTouchscreen());
 			IEnumerable<Guid> controllerIds = controllers.Select(x => x.ID);
 			IEnumerable<Guid> touchScreenIds = touchScreens.Select(x => x.ID);
-			ProductInformation nlightWire = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.NLight);
+			ProductInformation nlightWire = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.CAT5);
 			// nlightWire is dereferenced without a check, so a definition set with no control wire
 			// throws here.
 			var groups = connections

@@ -20,7 +20,7 @@ namespace IXRARIX.ProductLogic.Audits
             Info = new AuditMetaData() {
                 Name = "nLight 128 Device Limit Audit",
                 Description = "Check that the number of nLight devices on a CAT5 run does not exceed 128.",
-                Category = AuditMetaData.Kind.Controls
+                Category = AuditMetaData.Kind.nLight
             };
 
             Requirements.HasConnections = true;
@@ -60,13 +60,13 @@ namespace IXRARIX.ProductLogic.Audits
             Guid nlightCCCWireID = Guid.Empty;
 
             // look for ids
-            var modulusWire = productDefinitions.GetWire(WireConnectionRule.ConnectionWire.ModulusWire);
+            var modulusWire = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.Modulus);
             if (modulusWire != null)
             {
                 modulusWireID = modulusWire.ID;
             }
 
-            var nlightCCCWire = productDefinitions.GetWire(WireConnectionRule.ConnectionWire.NlightCCCwire);
+            var nlightCCCWire = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.InternalModulus);
             if (nlightCCCWire != null)
             {
                 nlightCCCWireID = nlightCCCWire.ID;
@@ -74,7 +74,7 @@ namespace IXRARIX.ProductLogic.Audits
 
             // Without a definition for the nLight wire no run can be walked, so the audit yields
             // no messages.
-            var nlightWireAll = productDefinitions.GetWire(WireConnectionRule.ConnectionWire.Nlight128wire);
+            var nlightWireAll = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.CAT5);
             if (nlightWireAll != null)
             {
 
@@ -190,7 +190,7 @@ namespace IXRARIX.ProductLogic.Audits
             {
                 var lastRunNode = subRun[i];
                 var endOfRunProduct = productDefinitions.Where(x => x.ID == lastRunNode.ProductID).FirstOrDefault();
-                if (endOfRunProduct != null && endOfRunProduct.Kind == ProductDefinition.ProductType.ModControlStation )
+                if (endOfRunProduct != null && endOfRunProduct.Kind == ProductDefinition.ProductType.Control )
                 {
                     sensorCount += endOfRunProduct.DeviceCount();
                 }

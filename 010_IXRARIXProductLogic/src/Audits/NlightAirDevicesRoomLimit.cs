@@ -24,7 +24,7 @@ namespace IXRARIX.ProductLogic.Audits
             {
                 Name = "nLight AIR Devices Room Limit",
                 Description = $"Check if more than {limit} air devices are in one room.",
-                Category = AuditMetaData.Kind.SpacingDesign
+                Category = AuditMetaData.Kind.NLightAir
             };
 
             Requirements.HasNlightAir = true;

@@ -23,7 +23,7 @@ namespace IXRARIX.ProductLogic.Audits
             {
                 Name = "nLight AIR Radio Limit Audit",
                 Description = "Check that the number of nLight AIR devices assigned to a radio does not exceed the limit.",
-                Category = AuditMetaData.Kind.SpacingDesign
+                Category = AuditMetaData.Kind.NLightAir
             };
 
             Requirements.HasNlightAir = true;

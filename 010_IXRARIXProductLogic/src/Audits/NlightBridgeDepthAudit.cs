@@ -20,7 +20,7 @@ namespace IXRARIX.ProductLogic.Audits
                 {
                     Name = "nLight Bridge Depth Audit",
                     Description = "Check for bridges that are nested more than 9 deep in the network tree.",
-                    Category = AuditMetaData.Kind.Network
+                    Category = AuditMetaData.Kind.nLight
                 };
             this.Requirements.HasConnections = true;
             this.Requirements.HasNlight = true;
@@ -51,7 +51,7 @@ namespace IXRARIX.ProductLogic.Audits
             List<AuditMessage> messages = new List<AuditMessage>();
 
             var nlightWire = ProductInformation.GetWire(productDefinitions,
-                WireConnectionRule.ConnectionWire.NlightCat5);
+                WireConnectionRule.ConnectionWire.CAT5);
 
             if (nlightWire != null)
             {

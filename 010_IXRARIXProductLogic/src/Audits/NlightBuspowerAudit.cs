@@ -26,7 +26,7 @@ namespace IXRARIX.ProductLogic.Audits
                 {
                     Name = "nLight Buspower Audit",
                     Description = "Check that each nLight CAT5 run has enough buspower.",
-                    Category = AuditMetaData.Kind.Network
+                    Category = AuditMetaData.Kind.nLight
                 };
             this.Requirements.HasConnections = true;
             this.Requirements.HasNlight = true;
@@ -53,7 +53,7 @@ namespace IXRARIX.ProductLogic.Audits
             List<AuditMessage> messages = new List<AuditMessage>();
 
             var nlightWire = ProductInformation.GetWire(productDefinitions,
-                WireConnectionRule.ConnectionWire.NlightCat5);
+                WireConnectionRule.ConnectionWire.CAT5);
 
             if (nlightWire != null)
             {
@@ -65,7 +65,7 @@ namespace IXRARIX.ProductLogic.Audits
                 {
                     // Each run contributes its power providers to one shared list, so every Low
                     // Power message offers providers found anywhere in the project.
-                    var run = Edge.GetNodeRun(node, connections, selfContained: true);
+                    var run = Edge.GetNodeRun(node, connections, afterOnly: true);
 
                     foreach (var product in Edge.GetRunProducts(run))
                     {
@@ -231,8 +231,8 @@ namespace IXRARIX.ProductLogic.Audits
             {
                 if (prod.IsNetworkLevel() ||
                     connProps.WireConnectionRules == null ||
-                    !connProps.WireConnectionRules.ContainsKey(WireConnectionRule.ConnectionWire.NlightCat5) ||
-                    connProps.WireConnectionRules[WireConnectionRule.ConnectionWire.NlightCat5].Count > 1 ||
+                    !connProps.WireConnectionRules.ContainsKey(WireConnectionRule.ConnectionWire.CAT5) ||
+                    connProps.WireConnectionRules[WireConnectionRule.ConnectionWire.CAT5].Count > 1 ||
                     prod.NLightBusPower.BlocksPower ||
                     prod.NLightBusPower.Buspower == maxPower)
                 {

@@ -21,7 +21,7 @@ namespace IXRARIX.ProductLogic.Audits
                 {
                     Name = "Network Orphans Audit",
                     Description = "Check that all CAT5 nLight runs connect to a system controller if there is one in the project.",
-                    Category = AuditMetaData.Kind.Network
+                    Category = AuditMetaData.Kind.nLight
                 };
             this.Requirements.HasConnections = true;
             this.Requirements.HasNlight = true;
@@ -58,7 +58,7 @@ namespace IXRARIX.ProductLogic.Audits
             // Find all nLight runs
             HashSet<Guid> checkedNodes = new HashSet<Guid>();
             var nlightWire = ProductInformation.GetWire(productDefinitions,
-                WireConnectionRule.ConnectionWire.NlightCat5);
+                WireConnectionRule.ConnectionWire.CAT5);
             if (nlightWire != null)
             {
                 var nodes = Edge.GetTopLevelNodes(connections, nlightWire.ID);
@@ -101,7 +101,7 @@ namespace IXRARIX.ProductLogic.Audits
         private static void AddQuickFix(AuditMessage msg)
         {
             msg.AuditQuickFixes.Add(new AuditQuickFix("Auto-network project", msg, "NetworkAll"));
-            msg.AuditQuickFixes.Add(new AuditQuickFix("Network", msg, AuditQuickFix.FixType.ReattachNetwork) { Entities = msg.Entities });
+            msg.AuditQuickFixes.Add(new AuditQuickFix("Network", msg, AuditQuickFix.FixType.Network) { Entities = msg.Entities });
         }
     }
 }

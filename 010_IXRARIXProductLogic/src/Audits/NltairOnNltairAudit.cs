@@ -19,7 +19,7 @@ namespace IXRARIX.ProductLogic.Audits
                 {
                     Name = "nLTAIR on nLTAIR Audit",
                     Description = "Check for nLight AIR Adapters that are connected directly together.",
-                    Category = AuditMetaData.Kind.NetworkAir
+                    Category = AuditMetaData.Kind.NLightAir
                 };
             this.Requirements.HasConnections = true;
             this.Requirements.HasNlightAir = true;
@@ -48,7 +48,7 @@ namespace IXRARIX.ProductLogic.Audits
             // branch.
             var catalog = "NECYD NLTAIR";
             var productWire = ProductInformation.GetWire(productDefinitions,
-                WireConnectionRule.ConnectionWire.NlightCat5Air);
+                WireConnectionRule.ConnectionWire.CAT5);
 
             return IllegalOnRun(productDefinitions, connections, catalog, catalog, productWire);
         }
@@ -78,7 +78,7 @@ namespace IXRARIX.ProductLogic.Audits
                 {
                     // The run is not self-contained, so products reached beyond the run's own
                     // edges are counted too.
-                    var run = Edge.GetNodeRun(startNode, connections, selfContained: false);
+                    var run = Edge.GetNodeRun(startNode, connections, afterOnly: false);
                     var runProducts = Edge.GetRunProducts(run);
                     var foundAProds = runProducts.Where(x => aProducts.Contains(x.ProductID));
                     var foundBProds = runProducts.Where(x => bProducts.Contains(x.ProductID));

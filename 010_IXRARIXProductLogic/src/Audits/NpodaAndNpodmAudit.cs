@@ -18,7 +18,7 @@ namespace IXRARIX.ProductLogic.Audits
       {
         Name = "nPODA And nPODM Audit",
         Description = "Check that the project doesn't contain both nPODA and nPODM switches.",
-        Category = AuditMetaData.Kind.NLight,
+        Category = AuditMetaData.Kind.nLight,
         CanIgnore = true
       };
 
@@ -72,7 +72,7 @@ namespace IXRARIX.ProductLogic.Audits
         // The message carries no entities because the conflict is project-wide.
         var entities = new List<Entity>();
         var message = new AuditMessage("This project contains both nPODA and nPODM type products.", entities);
-        message.Type = AuditMessage.MessageType.Caution;
+        message.Type = AuditMessage.MessageType.Warning;
         message.Description = "Both nPODA and nPODM in project.";
         AddQuickFix(message);
         messages.Add(message);
@@ -83,7 +83,7 @@ namespace IXRARIX.ProductLogic.Audits
 
     private static void AddQuickFix(AuditMessage msg)
     {
-      var qf = new AuditQuickFix("It is not recommended to mix nPODM and nPODA switches in a project", msg, AuditQuickFix.FixType.NPODAAndNPODM);
+      var qf = new AuditQuickFix("It is not recommended to mix nPODM and nPODA switches in a project", msg, AuditQuickFix.FixType.MessageOnly);
       msg.AuditQuickFixes.Add(qf);
     }
   }

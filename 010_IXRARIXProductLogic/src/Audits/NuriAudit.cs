@@ -21,7 +21,7 @@ namespace IXRARIX.ProductLogic.Audits
       {
         Name = "nURI Audits",
         Description = "Check for nURIs on bridges.",
-        Category = AuditMetaData.Kind.NLight,
+        Category = AuditMetaData.Kind.nLight,
       };
 
       Requirements.HasConnections = true;
@@ -105,7 +105,7 @@ namespace IXRARIX.ProductLogic.Audits
                                        );
 
               m.Description = "More than " + NURI_RUN_CAP.ToString() + " Devices";
-              m.Type = AuditMessage.MessageType.Required;
+              m.Type = AuditMessage.MessageType.Error;
               messages.Add(m);
             }
           }

@@ -19,7 +19,7 @@ namespace IXRARIX.ProductLogic.Audits
       {
         Name = "nURI On nECY Audit",
         Description = "Check for nURI devices connected to nECYs.",
-        Category = AuditMetaData.Kind.NLight
+        Category = AuditMetaData.Kind.nLight
       };
 
       Requirements.HasConnections = true;
@@ -50,7 +50,7 @@ namespace IXRARIX.ProductLogic.Audits
 
       // The wire type is resolved from the product definitions, and the run check itself is
       // delegated.
-      var forbidden = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.Cat5);
+      var forbidden = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.CAT5);
 
       // The strings "URI" and "ECY" select the two product kinds whose shared run is reported.
       return NltairOnNltairAudit.IllegalOnRun(productDefinitions, connections, "URI", "ECY", forbidden);

@@ -64,7 +64,7 @@ namespace IXRARIX.ProductLogic.Audits
       if (pcdmIDs.Count() > 0)
       {
 
-        var forbidden = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire._0_10V);
+        var forbidden = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.zero10);
 
         // If no 0-10V wire is defined, nothing can be checked, so no message is produced.
         if (forbidden != null)

@@ -74,7 +74,7 @@ namespace IXRARIX.ProductLogic.Audits
                   {
                     areaChecked.Add(linesInSamePhase[j].ID);
                     var msg = new AuditMessage("Phase Within Phase", new List<Entity> { linesInSamePhase[j] });
-                    msg.Type = AuditMessage.MessageType.Required;
+                    msg.Type = AuditMessage.MessageType.Error;
                     msg.Description = "Avoid nested or overlapping phase outlines";
                     AddQuickFix(msg);
                     messages.Add(msg);

@@ -19,7 +19,7 @@ namespace IXRARIX.ProductLogic.Audits
             {
                 Name = "Product Overlap Audit",
                 Description = "Check for products that are overlapping each other.",
-                Category = AuditMetaData.Kind.Product
+                Category = AuditMetaData.Kind.General
             };
 
             this.inserts = inserts;
@@ -82,7 +82,7 @@ namespace IXRARIX.ProductLogic.Audits
                             {
                                 var msg = new AuditMessage("Overlap", new List<Entity>() { toplevel, lowlevel });
                                 msg.Description = "Move or delete product";
-                                msg.Type = AuditMessage.MessageType.Failure;
+                                msg.Type = AuditMessage.MessageType.Error;
                                 // Both ID orders are stored because the nested loops meet each
                                 // pair twice, as (a,b) and as (b,a). Recording both keys keeps it
                                 // to one message per pair.

@@ -59,7 +59,7 @@ namespace IXRARIX.ProductLogic.Audits
 					if (conProps.IsnLight)
 					{
 						// Count the nLight controllers and devices
-						if (def.Kind == SharedData.Data.ProductDefinition.ProductType.Controller || def.Kind == SharedData.Data.ProductDefinition.ProductType.Device)
+						if (def.Kind == SharedData.Data.ProductDefinition.ProductType.Control)
 							hasProd.totalDevicesCount += PrdCount.Value;
 						hasProd.HasNlight = true;
 						// This is an else-if chain, so each product sets at most one of these
@@ -133,7 +133,7 @@ namespace IXRARIX.ProductLogic.Audits
 					// A wire whose rules explicitly include the nLight connection takes priority
 					// over any catalog match.
 					if (info.ContainsKey(wire.ID) && info[wire.ID] != null && info[wire.ID].WireConnectionRules != null
-						&& info[wire.ID].WireConnectionRules.ContainsKey(WireConnectionRule.ConnectionWire.Nlight))
+						&& info[wire.ID].WireConnectionRules.ContainsKey(WireConnectionRule.ConnectionWire.CAT5))
 					{
 						return wire.ID;
 					}

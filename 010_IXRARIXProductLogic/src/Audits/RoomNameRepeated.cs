@@ -19,7 +19,7 @@ namespace IXRARIX.ProductLogic.Audits
             {
                 Name = "Room name repeated",
                 Description = "Check for rooms that have the same name",
-                Category = AuditMetaData.Kind.Room,
+                Category = AuditMetaData.Kind.Rooms,
                 CanIgnore = true
             };
 

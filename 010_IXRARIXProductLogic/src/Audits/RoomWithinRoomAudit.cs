@@ -15,7 +15,7 @@ namespace IXRARIX.ProductLogic.Audits
             {
                 Name = "Room Within Room Audit",
                 Description = "Check for rooms that are within or overlapping with other rooms.",
-                Category = AuditMetaData.Kind.Room
+                Category = AuditMetaData.Kind.Rooms
             };
 
             this.rooms = rooms;

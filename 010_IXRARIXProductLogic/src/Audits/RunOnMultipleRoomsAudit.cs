@@ -16,7 +16,7 @@ namespace IXRARIX.ProductLogic.Audits
             {
                 Name = "Run On Multiple Rooms Audit",
                 Description = "Check if a CAT5 connection run has devices in multiple rooms.",
-                Category = AuditMetaData.Kind.Connection,
+                Category = AuditMetaData.Kind.nLight,
                 CanIgnore = true
             };
 
@@ -64,7 +64,7 @@ namespace IXRARIX.ProductLogic.Audits
                 foreach (var s in runs)
                 {
                     // The start node is excluded from each run before its products are read.
-                    var nodes = Edge.GetNodeRun(s, connections, execludeFirstNode:true);
+                    var nodes = Edge.GetNodeRun(s, connections, afterOnly:true);
                     string roomName = null;
 
                     var runInserts = Edge.GetRunProducts(nodes);

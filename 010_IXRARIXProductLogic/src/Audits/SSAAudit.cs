@@ -21,7 +21,7 @@ namespace IXRARIX.ProductLogic.Audits
         /// <param name="roomLookup">The dictionary of rooms and their corresponding lighting points in the model.</param>
         public SSAAudit(IEnumerable<ProductInformation> productDefinitions, Dictionary<Room,IEnumerable<ProductLocation>> roomLookup)
         {
-            Info = new AuditMetaData { Name = "SensorSwitch Air Audits", Description = "Check that rooms with SensorSwitch Air products have both luminaires and controls and that SensorSwitch Air devices aren't too far apart.", Category = AuditMetaData.Kind.Networking };
+            Info = new AuditMetaData { Name = "SensorSwitch Air Audits", Description = "Check that rooms with SensorSwitch Air products have both luminaires and controls and that SensorSwitch Air devices aren't too far apart.", Category = AuditMetaData.Kind.SensorSwitch };
             Requirements.HasSSA = true;
             this.productDefinitions = productDefinitions;
             this.roomLookup = roomLookup;
@@ -95,11 +95,11 @@ namespace IXRARIX.ProductLogic.Audits
                             if (productDefLookup.ContainsKey(location.ProductID))
                             {
                                 ssaLocations.Add(location);
-                                if (productDefLookup[location.ProductID].Kind == ProductDefinition.ProductType.Sync)
+                                if (productDefLookup[location.ProductID].Kind == ProductDefinition.ProductType.Luminaire)
                                 {
                                     hasSync = true;
                                 }
-                                else if(productDefLookup[location.ProductID].Kind == ProductDefinition.ProductType.Controller)
+                                else if(productDefLookup[location.ProductID].Kind == ProductDefinition.ProductType.Control)
                                 {
                                     hasController = true;
                                     // The controller with the lowest X becomes the start of the
@@ -167,7 +167,7 @@ namespace IXRARIX.ProductLogic.Audits
                                 AuditMessage msg = new AuditMessage($"SensorSwitch Air devices possibly too far apart to communicate", new List<Entity>() { kvp.Key });
                                 msg.Type = AuditMessage.MessageType.Warning;
                                 msg.Description = "SensorSwitch Air devices too far apart";
-                                AuditQuickFix quickFix = new AuditQuickFix("SensorSwitch Air devices need to be closer together", msg, AuditQuickFix.FixType.Option);
+                                AuditQuickFix quickFix = new AuditQuickFix("SensorSwitch Air devices need to be closer together", msg, AuditQuickFix.FixType.MessageOnly);
                                 msg.AuditQuickFixes.Add(quickFix);
                                 messages.Add(msg);
                             }

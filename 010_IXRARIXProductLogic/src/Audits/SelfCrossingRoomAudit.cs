@@ -21,7 +21,7 @@ namespace IXRARIX.ProductLogic.Audits
 			{
 				Name = "Self-Crossing Room Audit",
 				Description = "Check for rooms whose boundaries cross themselves (cannot clip sensor patterns).",
-				Category = AuditMetaData.Kind.Space
+				Category = AuditMetaData.Kind.Rooms
 			};
 			this.rooms = rooms;
 		}

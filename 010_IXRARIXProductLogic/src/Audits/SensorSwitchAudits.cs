@@ -31,7 +31,7 @@ namespace IXRARIX.ProductLogic.Audits
 
         public SensorSwitchAudits(IEnumerable<ProductInformation> productDefinitions, IEnumerable<Edge> connections, IEnumerable<ProductLocation> productLocations, Dictionary<Room, IEnumerable<ProductLocation>> roomProducts)
         {
-            this.Info = new AuditMetaData() { Name = "SensorSwitch Audits", Description = "Checks for issues with sensor switch products (requires rooms).", Category = AuditMetaData.Kind.SENSOR_SWITCH, CanIgnore = true };
+            this.Info = new AuditMetaData() { Name = "SensorSwitch Audits", Description = "Checks for issues with sensor switch products (requires rooms).", Category = AuditMetaData.Kind.SensorSwitch, CanIgnore = true };
             this.Requirements.HasSensorSwitch = true;
             this.connections = connections;
             this.productDefinitions = productDefinitions;
@@ -77,14 +77,14 @@ namespace IXRARIX.ProductLogic.Audits
 
             // The power pack wire definition; its ID picks the top-level nodes that start each
             // connected run.
-            var powerPack = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.PowerPack);
+            var powerPack = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.LowVoltage);
 
             // sort sensor switch def ids by type
             foreach (var productDef in productDefinitions)
             {
                 // A definition can pass several of the tests below and then sits in several lists,
                 // which is what the combined checks further down depend on.
-                if (productDef.Kind == ProductDefinition.ProductType.DEVICE && productDef.IsSensorSwitch())
+                if (productDef.Kind == ProductDefinition.ProductType.Control && productDef.IsSensorSwitch())
                 {
                     if (productDef.IsSensorSwitchPowerPack())      powerPackIDs.Add(productDef.ID);
                     if (productDef.IsSensorSwitchPowerPack2P())    powerPack2PIDs.Add(productDef.ID);

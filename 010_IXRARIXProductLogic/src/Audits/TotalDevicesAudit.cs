@@ -20,7 +20,7 @@ namespace IXRARIX.ProductLogic.Audits
         /// <param name="productLocations">The devices in the project.</param>
         public TotalDevicesAudit(IEnumerable<ProductInformation> productDefinitions, IEnumerable<ProductLocation> productLocations)
         {
-            this.Info = new AuditMetaData() { Name = "Total Devices Audit", Description = "Check that the total number of the devices in the project does not exceed 20,000.", Category = AuditMetaData.Kind.PROJECT };
+            this.Info = new AuditMetaData() { Name = "Total Devices Audit", Description = "Check that the total number of the devices in the project does not exceed 20,000.", Category = AuditMetaData.Kind.General };
             this.Requirements.HasConnections = true;
             this.Requirements.HasNlight = true;
             this.Requirements.HasNetworkDevices = true;
@@ -88,7 +88,7 @@ namespace IXRARIX.ProductLogic.Audits
                     // The warning refers to the whole project, so it names no entities.
                     List<Entity> entities = new List<Entity>();
                     AuditMessage warning = new AuditMessage("It is recommended to not have over 20,000 devices in a project", entities);
-                    warning.Type = AuditMessage.MessageType.WARNING;
+                    warning.Type = AuditMessage.MessageType.Warning;
                     warning.Description = "Over 20,000 devices in project.";
                     toReturn.Add(warning);
                 }

@@ -22,7 +22,7 @@ namespace IXRARIX.ProductLogic.Audits
 			{
 				Name = "Unconnected nLight AIR Audit",
 				Description = "Check for nLight AIR devices that are missing low voltage connections.",
-				Category = AuditMetaData.Kind.Equipment
+				Category = AuditMetaData.Kind.NLightAir
 			};
 
 			// This audit is NLightAir specific
@@ -56,7 +56,7 @@ namespace IXRARIX.ProductLogic.Audits
             List<AuditMessage> ret = new List<AuditMessage>();
 
             // Find the Wire reference in the project
-            var wire = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.PowerSupplyConnextions);
+            var wire = ProductInformation.GetWire(productDefinitions, WireConnectionRule.ConnectionWire.LowVoltage);
 
             // If no wire is found, skip analyzing this for errors
             if (wire == null)

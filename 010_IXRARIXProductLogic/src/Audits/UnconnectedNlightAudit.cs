@@ -18,7 +18,7 @@ namespace IXRARIX.ProductLogic.Audits
 			{
 				Name = "Unconnected nLight Audit",
 				Description = "Check for unconnected nLight devices.",
-				Category = AuditMetaData.Kind.nLightWiring
+				Category = AuditMetaData.Kind.nLight
 			};
 
 			// This audit is NLight specific

@@ -80,7 +80,7 @@ namespace IXRARIX.ProductLogic.Common
         /// <param name="polygon"></param>
         /// <param name="point"></param>
         /// <returns></returns>
-        public static bool IsPointFullyInPolygon(Vector3[] polygon, Vector3 point)
+        public static bool IsPointFullyInPolygon(this Vector3[] polygon, Vector3 point)
         {
             bool isInside = false;
             // Starting from the last vertex closes the polygon without needing a repeated first

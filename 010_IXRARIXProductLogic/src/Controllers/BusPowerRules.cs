@@ -133,7 +133,7 @@ namespace IXRARIX.ProductLogic.Controllers
 
             if (IsnLight && !IsnLightAir)
             {
-                if (kind == ProductDefinition.ProductType.SENSOR)
+                if (kind == ProductDefinition.ProductType.Control)
                 {
                     rule.PowersBothWays = true;
                     if (emergency)

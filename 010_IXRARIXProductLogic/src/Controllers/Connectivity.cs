@@ -112,13 +112,13 @@ namespace IXRARIX.ProductLogic.Controllers
                 {
                     int count = 0;
                     int.TryParse(CAT5nLight, out count);
-                    prop.WireConnectionRules.Add(WireConnectionRule.ConnectionWire.CAT5nLight, new WireConnectionRule(count));
+                    prop.WireConnectionRules.Add(WireConnectionRule.ConnectionWire.CAT5, new WireConnectionRule(count));
                 }
                 if (!string.IsNullOrEmpty(Line))
                 {
                     int count = 0;
                     int.TryParse(Line, out count);
-                    prop.WireConnectionRules.Add(WireConnectionRule.ConnectionWire.Line, new WireConnectionRule(count));
+                    prop.WireConnectionRules.Add(WireConnectionRule.ConnectionWire.LineVoltage, new WireConnectionRule(count));
                 }
                 if (!string.IsNullOrEmpty(DMX))
                 {
@@ -142,7 +142,7 @@ namespace IXRARIX.ProductLogic.Controllers
                 {
                     int count = 0;
                     int.TryParse(ZeroTen, out count);
-                    prop.WireConnectionRules.Add(WireConnectionRule.ConnectionWire.ZeroTen, new WireConnectionRule(count));
+                    prop.WireConnectionRules.Add(WireConnectionRule.ConnectionWire.zero10, new WireConnectionRule(count));
                 }
                 if (!string.IsNullOrEmpty(A4))
                 {
@@ -154,7 +154,7 @@ namespace IXRARIX.ProductLogic.Controllers
                 {
                     int count = 0;
                     int.TryParse(LV, out count);
-                    prop.WireConnectionRules.Add(WireConnectionRule.ConnectionWire.LV, new WireConnectionRule(count));
+                    prop.WireConnectionRules.Add(WireConnectionRule.ConnectionWire.LowVoltage, new WireConnectionRule(count));
                 }
                 if (!string.IsNullOrEmpty(CAT5Ethernet))
                 {
@@ -166,7 +166,7 @@ namespace IXRARIX.ProductLogic.Controllers
                 {
                     int count = 0;
                     int.TryParse(PoE, out count);
-                    prop.WireConnectionRules.Add(WireConnectionRule.ConnectionWire.PoE, new WireConnectionRule(count));
+                    prop.WireConnectionRules.Add(WireConnectionRule.ConnectionWire.POE, new WireConnectionRule(count));
                 }
                 if (!string.IsNullOrEmpty(WS485))
                 {
@@ -299,7 +299,7 @@ namespace IXRARIX.ProductLogic.Controllers
                     }
                 }
             }
-            else if (prod.Kind == ProductDefinition.ProductType.Switch)
+            else if (prod.Kind == ProductDefinition.ProductType.Control)
             {
                 // nLight AIR has no wire rules so we need to make sure we are returning all attributes correctly
                 // we read in the default (aka nLight). We need to know if it is nLight AIR

@@ -27,7 +27,7 @@ namespace IXRARIX.ProductLogic.Controllers
 
             info.Connectivity = connectivity.DetermineConnectivityProperties(product);
 
-            if (product.Kind == ProductDefinition.ProductType.Switch || product.Kind == ProductDefinition.ProductType.Luminaire)
+            if (product.Kind == ProductDefinition.ProductType.Control || product.Kind == ProductDefinition.ProductType.Luminaire)
             {
                 // A catalog-specific nLight bus-power rule takes priority. Defaults are used only
                 // when none is found, and they are based on connectivity when it is known.
