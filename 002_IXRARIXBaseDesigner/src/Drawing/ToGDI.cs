@@ -1142,7 +1142,7 @@ namespace IXRARIX.BaseDesigner.Drawing
                     {
                         ImageFrameToGraphics((ImageFrame)ent, blockScale);
                     }
-                    else if (ent is IXRARIX.BaseDesigner.Rectangle)
+                    else if (ent is IXRARIX.BaseDesigner.Drawing.Rectangle)
                     {
                         RectangleToGraphics((Rectangle)ent, blockScale, colorOverride);
                     }
@@ -1182,7 +1182,7 @@ namespace IXRARIX.BaseDesigner.Drawing
 
 
 
-        protected void RectangleToGraphics(IXRARIX.BaseDesigner.Rectangle ent, double blockScale, Color? overRide = null)
+        protected void RectangleToGraphics(IXRARIX.BaseDesigner.Drawing.Rectangle ent, double blockScale, Color? overRide = null)
         {
             SetTransformation(ent, blockScale);
             Pen p = CreatePen(ent.Color, lineScale(blockScale, ent.Style.Thickness));

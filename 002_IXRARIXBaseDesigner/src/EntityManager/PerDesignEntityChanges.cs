@@ -11,7 +11,7 @@ namespace IXRARIX.BaseDesigner.EntityManager
 	/// </summary>
 	public class PerDesignEntityChanges
 	{
-		Dictionary<int, EntityManager.EntityChanges> designerChanges;
+		Dictionary<int, EntityChanges> designerChanges;
 
 		public PerDesignEntityChanges()
 		{

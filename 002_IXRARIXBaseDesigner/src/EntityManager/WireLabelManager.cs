@@ -84,14 +84,14 @@ namespace IXRARIX.BaseDesigner.EntityManager
 		/// <summary>
 		/// Add "measurement" labels on all wires if they're on. Otherwise all labels are removed.
 		/// </summary>
-		public EntityManager.EntityChanges SyncLabels(ICollection<Entity> modified = null)
+		public EntityChanges SyncLabels(ICollection<Entity> modified = null)
 		{
 			// These project settings are read again on every sync, so edits made after
 			// construction are picked up.
 			UserDistances = Project.Project.Instance.Connections.UseUserDistanceOverrides;
 			LengthMultiplier = Project.Project.Instance.Connections.WireLengthMultiplier;
 
-			EntityManager.EntityChanges retchanges = new EntityManager.EntityChanges();
+			EntityChanges retchanges = new EntityChanges();
 			retchanges.ShiftRepeatsToModified = false;
 
 			if(ShownWireLabelProductIDs == null)
@@ -513,7 +513,7 @@ namespace IXRARIX.BaseDesigner.EntityManager
 		/// <summary>
 		/// Only reports the labels as removed; the entities are not removed from EntMgr here.
 		/// </summary>
-		public EntityManager.EntityChanges RemoveAll()
+		public EntityChanges RemoveAll()
 		{
 			EntityChanges changes = new EntityChanges();
 
