@@ -5,6 +5,16 @@ namespace Display;
 
 public class Camera : CameraHandle
 {
+	internal unsafe Camera(SelmeVex.View.Camera* instance) : base(instance)
+	{
+	}
+
+	/// <summary>Moves the point the camera looks at; its direction stays.</summary>
+	public unsafe void ViewCenter(Vector3 center)
+	{
+		m_Instance->origin = center.m_Instance;
+	}
+
 	public unsafe Vector3 Origin
 	{
 		get

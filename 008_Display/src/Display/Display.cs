@@ -84,6 +84,15 @@ namespace Display
         {
             renderService->Scene().Attribute().HighLight().Clear();
         }
+        public void Add(System.Collections.Generic.IEnumerable<uint> appIds)
+        {
+            foreach (uint appId in appIds)
+                Add(appId);
+        }
+        public unsafe void SetColor(ColorRGBA color)
+        {
+            renderService->Scene().Attribute().HighLight().SetColor(color.ToNative());
+        }
     }
 }
 
@@ -140,6 +149,14 @@ namespace Display
         {
             renderService->Scene().Lighting().SunLight_On(value);
         }
+        public unsafe void SunLight_Color(ColorRGBA value)
+        {
+            renderService->Scene().Lighting().SunLight_Color(value.ToNative());
+        }
+        public unsafe void SunLight_Direction(Vector3 value)
+        {
+            renderService->Scene().Lighting().SunLight_Direction(value.m_Instance);
+        }
         /// <summary>
         /// All three values go to the native call unchanged and in this order: step_xy, step_z,
         /// offset_z.
@@ -187,6 +204,10 @@ namespace Display
         {
             renderService->Scene().Attribute().FaceMaterial().Clear();
         }
+        public unsafe void Remove(string appName)
+        {
+            renderService->Scene().Attribute().FaceMaterial().Remove(appName);
+        }
     }
 }
 
@@ -203,7 +224,8 @@ namespace Display
         public enum WindowMode
         {
             INSIDE = 0,
-            INSIDE_CROSSING = 1
+            INSIDE_CROSSING = 1,
+            CROSSING = INSIDE_CROSSING
         }
         unsafe SelmeVex.RenderService.RenderService* renderService;
         internal unsafe Picking(SelmeVex.RenderService.RenderService* renderService)
@@ -217,6 +239,22 @@ namespace Display
         public unsafe void SetGeneration(bool value)
         {
             renderService->Scene().Picking().SetGeneration(value);
+        }
+        /// <summary>
+        /// Ids of the entities within the pick aperture around the pixel, the one drawn on top
+        /// first.
+        /// </summary>
+        public unsafe System.Collections.Generic.List<uint> GetEntityIds(int positionX, int positionY)
+        {
+            return renderService->Scene().Picking().GetEntityIds(positionX, positionY);
+        }
+        /// <summary>
+        /// Ids of the entities in the window between two pixel corners: INSIDE takes those wholly
+        /// inside, INSIDE_CROSSING also those crossing its border.
+        /// </summary>
+        public unsafe System.Collections.Generic.List<uint> GetEntityIds(Vector2 corner1, Vector2 corner2, WindowMode mode)
+        {
+            return renderService->Scene().Picking().GetEntityIds(corner1.m_Instance, corner2.m_Instance, mode == WindowMode.INSIDE);
         }
     }
 }

@@ -5,7 +5,7 @@ using Display.zRoot;
 
 namespace Display;
 
-public unsafe class ProjectExplorer : xo
+public unsafe class ProjectExplorer : NativeHandle
 {
 	public enum DataType
 	{
@@ -22,7 +22,21 @@ public unsafe class ProjectExplorer : xo
 		M,
 		MI,
 		MO,
-		PARENT
+		PARENT,
+		Invalid = NONE,
+		Reflectance = REFL,
+		Transmittance = TRANS,
+		ParentID = PARENT,
+		FormFactor,
+		InitialIlluminance,
+		InterIlluminance,
+		FinalIlluminance,
+		InitialExitance,
+		InterExitance,
+		FinalExitance,
+		InitialFlux,
+		InterFlux,
+		FinalFlux
 	}
 
 	public enum SurfaceType
@@ -31,7 +45,61 @@ public unsafe class ProjectExplorer : xo
 		MOTHER,
 		DISC,
 		LUMS,
-		BLOCKER
+		BLOCKER,
+		User = USER,
+		Mother = MOTHER,
+		Disc = DISC,
+		Lums = LUMS,
+		Blocker = BLOCKER
+	}
+
+	/// <summary>Opens the calculation folder; FileReadErrors tells whether it could be read.</summary>
+	public ProjectExplorer(string directory) : base(Module1.ProjectExplorer_New(directory))
+	{
+	}
+
+	// The Display methods below draw the explorer's data for the given surface type into the
+	// window's scene; an explorer holding no surfaces adds nothing.
+	public void DisplayEdges(RenderWindow renderWindow, SurfaceType type)
+	{
+		Module1.ProjectExplorer_Display(m_Instance, renderWindow.m_Instance, "Edges", (int)type);
+		GC.KeepAlive(this);
+	}
+
+	public void DisplayFaces(RenderWindow renderWindow, SurfaceType type)
+	{
+		Module1.ProjectExplorer_Display(m_Instance, renderWindow.m_Instance, "Faces", (int)type);
+		GC.KeepAlive(this);
+	}
+
+	public void DisplayText(RenderWindow renderWindow, SurfaceType type, bool displayIDs, DataType dataType)
+	{
+		Module1.ProjectExplorer_Display(m_Instance, renderWindow.m_Instance, displayIDs ? "TextIDs" : "Text", (int)type, (int)dataType);
+		GC.KeepAlive(this);
+	}
+
+	public void DisplayFaceMarkers(RenderWindow renderWindow, SurfaceType type, int surfaceID)
+	{
+		Module1.ProjectExplorer_Display(m_Instance, renderWindow.m_Instance, "FaceMarkers", (int)type, surfaceID);
+		GC.KeepAlive(this);
+	}
+
+	public void DisplayCalcGrid(RenderWindow renderWindow, int calcPlaneID, int calcType, int heatMapType)
+	{
+		Module1.ProjectExplorer_Display(m_Instance, renderWindow.m_Instance, "CalcGrid", calcPlaneID, calcType, heatMapType);
+		GC.KeepAlive(this);
+	}
+
+	public void DisplayAuxiliaryEntities(RenderWindow renderWindow)
+	{
+		Module1.ProjectExplorer_Display(m_Instance, renderWindow.m_Instance, "AuxiliaryEntities");
+		GC.KeepAlive(this);
+	}
+
+	public void DisplayAuxiliaryText(RenderWindow renderWindow)
+	{
+		Module1.ProjectExplorer_Display(m_Instance, renderWindow.m_Instance, "AuxiliaryText");
+		GC.KeepAlive(this);
 	}
 
 	/// <summary>

@@ -9,7 +9,7 @@ namespace Display
     /// Every native call below is followed by GC.KeepAlive(this), so the wrapper stays reachable
     /// until the call returns and is not collected while m_Instance is still in use.
     /// </summary>
-    public  class RenderWindow : Display.zRoot.NativeWrapperBase
+    public partial class RenderWindow : Display.zRoot.RenderServiceHandle
     {
         public Debug_Tools Debug_Tools;
 

@@ -28,6 +28,13 @@ public class Scene
 		Module1.jur(renderService, appId);
 		GC.KeepAlive(this);
 	}
+	public void Remove(System.Collections.Generic.IEnumerable<uint> appIds)
+	{
+		foreach (uint appId in appIds)
+		{
+			Remove(appId);
+		}
+	}
 	internal unsafe Scene(SelmeVex.RenderService.RenderService* renderService)
 	{
 		this.renderService = renderService;

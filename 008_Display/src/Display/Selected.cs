@@ -15,6 +15,18 @@ public class Selected
 		Module1.jut(renderService);
 		GC.KeepAlive(this);
 	}
+	public void Add(System.Collections.Generic.IEnumerable<uint> appIds)
+	{
+		foreach (uint appId in appIds)
+		{
+			Add(appId);
+		}
+	}
+	public unsafe void SetColor(Display.Entities.Data.ColorRGBA color)
+	{
+		Module1.Selected_SetColor(renderService, color.ToNative());
+		GC.KeepAlive(this);
+	}
 	internal unsafe Selected(SelmeVex.RenderService.RenderService* renderService)
 	{
 		this.renderService = renderService;

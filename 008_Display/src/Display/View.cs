@@ -75,6 +75,38 @@ public class View
 		Module1.jvm(renderService);
 		GC.KeepAlive(this);
 	}
+	/// <summary>A copy of the current camera on each read; setting it copies the given camera in.</summary>
+	public unsafe Camera Camera
+	{
+		get
+		{
+			Camera camera = new Camera(Module1.View_GetCamera(renderService));
+			GC.KeepAlive(this);
+			return camera;
+		}
+		set
+		{
+			Module1.View_SetCamera(renderService, value.m_Instance);
+			GC.KeepAlive(this);
+		}
+	}
+	/// <summary>Ends at the second camera and extents; the stand-in renderer shows no frames between.</summary>
+	public unsafe void ViewChangeAnimate(Camera before, double beforeExtents, Camera after, double afterExtents)
+	{
+		Camera = after;
+		Module1.jtj(renderService, afterExtents);
+		Module1.jtr(renderService);
+		GC.KeepAlive(this);
+	}
+	/// <summary>Shows the plan rectangle between two model corners.</summary>
+	public unsafe void ZoomWindow_Animate(Vector2 corner1, Vector2 corner2)
+	{
+		BoundingBox box = new BoundingBox();
+		box.Add(new Vector3(corner1.X, corner1.Y, 0));
+		box.Add(new Vector3(corner2.X, corner2.Y, 0));
+		Zoom(box);
+		GC.KeepAlive(this);
+	}
 	internal unsafe View(SelmeVex.RenderService.RenderService* renderService)
 	{
 		this.renderService = renderService;

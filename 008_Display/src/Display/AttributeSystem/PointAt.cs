@@ -1,6 +1,6 @@
 namespace Display.AttributeSystem
 {
-    public class PointAt : Attributes
+    public partial class PointAt : Attributes
     {
         /// <summary>
         /// Copies the native attribute by value into the caller's buffer and returns that same

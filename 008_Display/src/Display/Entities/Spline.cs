@@ -5,7 +5,7 @@ using Display.Math;
 
 namespace Display.Entities
 {
-    public class Spline  : Entity
+    public partial class Spline  : Entity
     {
         /// <summary>
         /// Both constructors pass an empty segment list; the shorter overload also sets closed to

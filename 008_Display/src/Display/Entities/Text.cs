@@ -3,7 +3,7 @@ using Display.zRoot;
 
 namespace Display.Entities
 {
-    public class Text : Entity
+    public partial class Text : Entity
     {
         public double TextWidth
         {

@@ -3,7 +3,7 @@ namespace Display.FaceMaterials
     /// <summary>
     /// Basic material; it adds only shininess.
     /// </summary>
-    public class FM_Basic : FaceMaterial
+    public partial class FM_Basic : FaceMaterial
     {
         public float shininess;
 

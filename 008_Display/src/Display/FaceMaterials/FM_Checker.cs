@@ -5,7 +5,7 @@ namespace Display.FaceMaterials
     /// <summary>
     /// Checker material mixing two colours at the given scale.
     /// </summary>
-    public class FM_Checker : FaceMaterial
+    public partial class FM_Checker : FaceMaterial
     {
         public float scale;
         public float shininess;

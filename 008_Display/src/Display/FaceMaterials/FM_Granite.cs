@@ -5,7 +5,7 @@ namespace Display.FaceMaterials
     /// <summary>
     /// Granite material; noiseScale and scale are kept as separate values.
     /// </summary>
-    public class FM_Granite : FaceMaterial
+    public partial class FM_Granite : FaceMaterial
     {
         public float noiseScale;
         public float scale;

@@ -5,7 +5,7 @@ namespace Display.FaceMaterials
     /// <summary>
     /// Marble material with a base colour and a separate vein colour.
     /// </summary>
-    public class FM_Marble : FaceMaterial
+    public partial class FM_Marble : FaceMaterial
     {
         public float scale;
         public float shininess;

@@ -6,7 +6,7 @@ namespace Display.FaceMaterials
     /// Texture material loaded from a colour-map file and a normal-map file; the names are stored
     /// as given.
     /// </summary>
-    public class FM_Texture : FaceMaterial
+    public partial class FM_Texture : FaceMaterial
     {
         public float scale;
         public float shininess;

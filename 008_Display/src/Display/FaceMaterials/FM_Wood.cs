@@ -6,7 +6,7 @@ namespace Display.FaceMaterials
     /// <summary>
     /// Wood material with the most parameters: grain, ring and noise values plus two colours.
     /// </summary>
-    public class FM_Wood : FaceMaterial
+    public partial class FM_Wood : FaceMaterial
     {
         public float darkGrains;
         public float grainScale;

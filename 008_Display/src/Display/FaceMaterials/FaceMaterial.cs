@@ -6,7 +6,7 @@ namespace Display.FaceMaterials
     /// <summary>
     /// Base for every face material; appName is a public field the caller sets.
     /// </summary>
-    public abstract class FaceMaterial : FaceMaterialRoot
+    public abstract partial class FaceMaterial : FaceMaterialRoot
     {
         public string  appName;
 
