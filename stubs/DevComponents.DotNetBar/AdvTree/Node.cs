@@ -66,6 +66,8 @@ namespace DevComponents.AdvTree
             }
         }
 
+        public CheckState CheckState { get => Checked ? CheckState.Checked : CheckState.Unchecked; set => Checked = value != CheckState.Unchecked; }
+
         /// <summary>True when the node and all its parents are visible and the parents are expanded.</summary>
         public bool IsVisible
         {
@@ -178,7 +180,22 @@ namespace DevComponents.AdvTree
 
         public void AddRange(Node[] nodes) { foreach (Node n in nodes) Add(n); }
 
-        public Node Find(string name) => this.FirstOrDefault(n => n.Name == name);
+        /// <summary>Nodes whose Name matches the key (an empty key matches unnamed nodes), optionally at every depth.</summary>
+        public Node[] Find(string key, bool searchAllChildren)
+        {
+            var found = new System.Collections.Generic.List<Node>();
+            Collect(this, key, searchAllChildren, found);
+            return found.ToArray();
+        }
+
+        private static void Collect(NodeCollection nodes, string key, bool deep, System.Collections.Generic.List<Node> found)
+        {
+            foreach (Node n in nodes)
+            {
+                if (string.IsNullOrEmpty(key) ? string.IsNullOrEmpty(n.Name) : string.Equals(n.Name, key, StringComparison.OrdinalIgnoreCase)) found.Add(n);
+                if (deep) Collect(n.Nodes, key, true, found);
+            }
+        }
 
         protected override void InsertItem(int index, Node item)
         {

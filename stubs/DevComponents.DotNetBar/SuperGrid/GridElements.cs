@@ -166,6 +166,8 @@ namespace DevComponents.DotNetBar.SuperGrid
             }
         }
 
+        public void AddRange(GridCell[] cells) { foreach (GridCell c in cells) Add(c); }
+
         public GridCell this[GridColumn column] => column != null && column.ColumnIndex < Count ? this[column.ColumnIndex] : null;
 
         protected override void InsertItem(int index, GridCell item)
