@@ -1,6 +1,6 @@
 using IXRARIX.Project;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
 using System.IO;
 
 namespace IXRARIX.SubmittalGenerator

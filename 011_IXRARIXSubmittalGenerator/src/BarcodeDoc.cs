@@ -1,13 +1,12 @@
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.BaseDesigner.Products;
-using IXRARIX.BaseDesigner.ProjectStandards.Standards.Subnetting;
 using IXRARIX.Project;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.Rendering;
-using PdfSharp.Drawing;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.Rendering;
+using PdfSharpCore.Drawing;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -21,8 +20,8 @@ using IXRARIX.BaseDesigner.ScheduleDesigner;
 using Microsoft.Office.Interop.Excel;
 using IXRARIX.Common;
 
-using Style = MigraDoc.DocumentObjectModel.Style;
-using Image = MigraDoc.DocumentObjectModel.Shapes.Image;
+using Style = MigraDocCore.DocumentObjectModel.Style;
+using Image = MigraDocCore.DocumentObjectModel.Shapes.Image;
 using Color = System.Drawing.Color;
 
 namespace IXRARIX.SubmittalGenerator
@@ -256,7 +255,7 @@ namespace IXRARIX.SubmittalGenerator
 
             Section section = document.AddSection();
             section.PageSetup = document.DefaultPageSetup.Clone();
-            section.PageSetup.Orientation = this.useLandscape ? MigraDoc.DocumentObjectModel.Orientation.Landscape : MigraDoc.DocumentObjectModel.Orientation.Portrait;
+            section.PageSetup.Orientation = this.useLandscape ? MigraDocCore.DocumentObjectModel.Orientation.Landscape : MigraDocCore.DocumentObjectModel.Orientation.Portrait;
 
             section.PageSetup.TopMargin = "1in";
             section.PageSetup.BottomMargin = "0.5in"; //Modified in v1.8.0.36
@@ -303,7 +302,7 @@ namespace IXRARIX.SubmittalGenerator
             pb4.Style = "Heading2Last" + this.styleID;
             pb4.AddText(string.Format("Location: {0}", Project.Project.Instance.Properties.FullAddress));
 
-            MigraDoc.DocumentObjectModel.Tables.Table table = null;
+            MigraDocCore.DocumentObjectModel.Tables.Table table = null;
             var productQuantities = Project.Project.Instance.ProductSchedule.GetProjectQuantitiesGrouped(null, this.sortMode, true, true);
             // A null or empty includedGroups means every group is printed. Otherwise only groups
             // whose key is listed are kept.
@@ -335,7 +334,7 @@ namespace IXRARIX.SubmittalGenerator
                 foreach (BaseDesigner.Drawing.DrawingEntity drawingEntity in SortInstances(entDict[group].ToList()))
                 {
                     Row row = table.AddRow();
-                    row.HeightRule = MigraDoc.DocumentObjectModel.Tables.RowHeightRule.Exactly; //Modified in v1.8.0.36
+                    row.HeightRule = MigraDocCore.DocumentObjectModel.Tables.RowHeightRule.Exactly; //Modified in v1.8.0.36
                     int colIndex = 0;
 
                     var pDef = Project.Project.Instance.ProductSchedule.GetProduct(((BaseDesigner.Drawing.ProductInsert)drawingEntity.Ent).ProductID);
@@ -398,7 +397,7 @@ namespace IXRARIX.SubmittalGenerator
                     if (AddRowForLumWithSensor(pDef))
                     {
                         row = table.AddRow();
-                        row.HeightRule = MigraDoc.DocumentObjectModel.Tables.RowHeightRule.Exactly; //Modified in v1.8.0.36
+                        row.HeightRule = MigraDocCore.DocumentObjectModel.Tables.RowHeightRule.Exactly; //Modified in v1.8.0.36
                         row.Height = $"{lines * 0.2025 + 0.1}in";
                         colIndex = 0;
 
@@ -483,7 +482,7 @@ namespace IXRARIX.SubmittalGenerator
         }
 
         //Modified in v1.8.0.36
-        private void AddTableHeaderRow(ref MigraDoc.DocumentObjectModel.Tables.Table table, string grouppLabel)
+        private void AddTableHeaderRow(ref MigraDocCore.DocumentObjectModel.Tables.Table table, string grouppLabel)
         {
             table.Style = "Table" + this.styleID;
             table.Borders.Visible = true;
@@ -886,12 +885,6 @@ namespace IXRARIX.SubmittalGenerator
                 workBook.SaveAs(path, XlFileFormat.xlOpenXMLWorkbook, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Microsoft.Office.Interop.Excel.XlSaveAsAccessMode.xlNoChange, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
                 workBook.Close(true, Missing.Value, Missing.Value);
                 appExcel.Quit();
-
-                // The COM objects are released after Quit so the Excel process does not stay alive
-                // in the background.
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(appExcel);
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(workBook);
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(workSheet);
             }//end excel file exists
         }
     }

@@ -50,6 +50,15 @@ namespace IXRARIX.SubmittalGenerator
             this.Doc = doc;
         }
 
+        /// <summary>
+        /// Brings the editor into view in the column that hosts it.
+        /// </summary>
+        public virtual void ShowPreview()
+        {
+            Visible = true;
+            BringToFront();
+        }
+
         public virtual void OnDocUpdated(SectionUpdatedEventArgs e)
         {
             // The sender passed to handlers is the section (Doc), not this editor. Nothing happens

@@ -1,18 +1,13 @@
 using System;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
 using System.IO;
-using MigraDoc.DocumentObjectModel.Tables;
-using IXRARIX.ProductionData;
+using MigraDocCore.DocumentObjectModel.Tables;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.Fonts;
-using IXRARIX.ImageCombiner;
 using System.Drawing;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.ScheduleDesigner;
 using IXRARIX.Common;
-using IXRARIX.Panels;
-using IXRARIX.Product;
 using IXRARIX.Project;
 
 namespace IXRARIX.SubmittalGenerator
@@ -337,7 +332,7 @@ namespace IXRARIX.SubmittalGenerator
                 // without an image otherwise.
                 if (File.Exists(Project.Project.Instance.Properties.ProjectLogoPath))
                 {
-                    MigraDoc.DocumentObjectModel.Shapes.Image image = this.section.Headers.Primary.AddImage(Project.Project.Instance.Properties.ProjectLogoPath);
+                    MigraDocCore.DocumentObjectModel.Shapes.Image image = this.section.Headers.Primary.AddImage(Project.Project.Instance.Properties.ProjectLogoPath);
                     image.Height = ".33in";
                     image.LockAspectRatio = true;
                     image.RelativeVertical = RelativeVertical.Line;

@@ -1,6 +1,6 @@
 using IXRARIX.Common;
 using IXRARIX.Project;
-using MigraDoc.Rendering;
+using MigraDocCore.Rendering;
 using System;
 using System.Drawing;
 using System.IO;
@@ -48,18 +48,18 @@ namespace IXRARIX.SubmittalGenerator
             DocToRender = CreatePDF();
         }
 
-        public MigraDoc.DocumentObjectModel.Document DocToRender { get; set; }
+        public MigraDocCore.DocumentObjectModel.Document DocToRender { get; set; }
 
         /// <summary>
         /// Clears Errors and starts a new temp-file list on every build, so paths recorded by
         /// earlier previews are no longer tracked for cleanup.
         /// </summary>
-        internal MigraDoc.DocumentObjectModel.Document CreatePDF()
+        internal MigraDocCore.DocumentObjectModel.Document CreatePDF()
         {
             Errors = null;
             _pdfFilePath = new System.Collections.Generic.List<string>();
 
-            var document = new MigraDoc.DocumentObjectModel.Document();
+            var document = new MigraDocCore.DocumentObjectModel.Document();
 
             // A build failure is recorded in Errors instead of thrown, so the caller still gets a
             // document, possibly empty or half built.
@@ -80,12 +80,12 @@ namespace IXRARIX.SubmittalGenerator
             return document;
         }
 
-        internal virtual void DefineStyles(MigraDoc.DocumentObjectModel.Document document)
+        internal virtual void DefineStyles(MigraDocCore.DocumentObjectModel.Document document)
         {
 
         }
 
-        internal virtual void CreatePage(MigraDoc.DocumentObjectModel.Document document)
+        internal virtual void CreatePage(MigraDocCore.DocumentObjectModel.Document document)
         {
 
         }

@@ -21,6 +21,8 @@ namespace IXRARIX.SubmittalGenerator
         /// </summary>
         internal List<string> _pdfFilePath;     // has list of file path for this section only (not for child pages)
 
+        static BaseSubmittalSection() { PdfSetup.Ensure(); }
+
         public abstract void GetPDF();
 
         public int MaxPreviewPages { get; set; } = 50;

@@ -4,13 +4,12 @@ using System.Collections.Concurrent;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.IO;
-using PdfSharp.Pdf;
+using PdfSharpCore.Pdf;
 
 using IXRARIX.Print;
 using IXRARIX.Project;
 using IXRARIX.PrintPageDesigner.DesignerClasses;
 using IXRARIX.PrintPageDesigner.PageItems;
-using IXRARIX.BaseDesigner.Symbols;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Riser;
@@ -218,7 +217,7 @@ namespace IXRARIX.SubmittalGenerator
                 try
                 {
                     // Import mode is what lets PdfSharp copy these pages into another document.
-                    PdfDocument inputDocument = PdfSharp.Pdf.IO.PdfReader.Open(file, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import);
+                    PdfDocument inputDocument = PdfSharpCore.Pdf.IO.PdfReader.Open(file, PdfSharpCore.Pdf.IO.PdfDocumentOpenMode.Import);
                     int count = inputDocument.PageCount;
                     //Copy the pages from the external documents into the created document
                     for (int i = 0; i < count; i++)

@@ -6,9 +6,9 @@ using System.Linq;
 using System.Text;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Drawing;
-using PdfSharp.Drawing;
-using PdfSharp.Drawing.Layout;
-using PdfSharp.Pdf.IO;
+using PdfSharpCore.Drawing;
+using PdfSharpCore.Drawing.Layout;
+using PdfSharpCore.Pdf.IO;
 using Rectangle = IXRARIX.BaseDesigner.Drawing.Rectangle;
 using Text = IXRARIX.BaseDesigner.Drawing.Text;
 
@@ -391,14 +391,14 @@ namespace IXRARIX.SubmittalGenerator
         private string AddInfoToCut(string inputFile, string catalog, string project, string date, System.Drawing.Image symbol_image)
         {
             // Open the document
-            PdfSharp.Pdf.PdfDocument document = PdfReader.Open(inputFile, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Modify);
+            PdfSharpCore.Pdf.PdfDocument document = PdfReader.Open(inputFile, PdfSharpCore.Pdf.IO.PdfDocumentOpenMode.Modify);
 
             // Create font
             XFont font = new XFont("Tahoma", 8);
             XBrush brush = XBrushes.Black;
 
             // Get first page
-            PdfSharp.Pdf.PdfPage page = document.Pages[0];
+            PdfSharpCore.Pdf.PdfPage page = document.Pages[0];
 
             // Stamp positions are measured in inches from the page's top-left corner, all in one
             // row at 0.55 in down. Catalog goes at 1.25 to 4.25 in, date at 4.3 to 5.3 in, project
@@ -424,7 +424,7 @@ namespace IXRARIX.SubmittalGenerator
             XImage symbolImage = null;
             if (symbol_image != null)
             {
-                symbolImage = XImage.FromGdiPlusImage(symbol_image);
+                symbolImage = XImage.FromStream(() => { var ms = new MemoryStream(); symbol_image.Save(ms, System.Drawing.Imaging.ImageFormat.Png); ms.Position = 0; return ms; });
             }
 
             using (XGraphics gfx = XGraphics.FromPdfPage(page))

@@ -3,7 +3,7 @@ using System.IO;
 using System.Windows.Forms;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.Project;
-using PdfSharp.Pdf.IO;
+using PdfSharpCore.Pdf.IO;
 
 namespace IXRARIX.SubmittalGenerator
 {

@@ -4,8 +4,8 @@ using System.IO;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Cloud;
 using IXRARIX.Project;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
 
 namespace IXRARIX.SubmittalGenerator
 {
@@ -32,7 +32,7 @@ namespace IXRARIX.SubmittalGenerator
         /// </summary>
         internal override void DefineStyles(Document document)
         {
-            MigraDoc.DocumentObjectModel.Font font = document.Styles.AddStyle(styleID, "Normal").Font;
+            MigraDocCore.DocumentObjectModel.Font font = document.Styles.AddStyle(styleID, "Normal").Font;
             font.Name = FontName;
             Style style1 = document.Styles.AddStyle("Title", styleID);
             style1.Font.Size = 36;
@@ -62,16 +62,16 @@ namespace IXRARIX.SubmittalGenerator
 
             Style style5 = document.Styles.AddStyle("Heading2", styleID);
             // A cast from a number gives points, so this is 16 pt text with 12 pt spacing.
-            style5.Font.Size = (MigraDoc.DocumentObjectModel.Unit)16;
+            style5.Font.Size = (MigraDocCore.DocumentObjectModel.Unit)16;
             style5.Font.Bold = true;
             style5.Font.Color = Colors.Black;
             style5.ParagraphFormat.PageBreakBefore = false;
-            style5.ParagraphFormat.SpaceBefore = (MigraDoc.DocumentObjectModel.Unit)12;
-            style5.ParagraphFormat.SpaceAfter = (MigraDoc.DocumentObjectModel.Unit)12;
+            style5.ParagraphFormat.SpaceBefore = (MigraDocCore.DocumentObjectModel.Unit)12;
+            style5.ParagraphFormat.SpaceAfter = (MigraDocCore.DocumentObjectModel.Unit)12;
             style5.ParagraphFormat.Alignment = ParagraphAlignment.Center;
 
             Style style6 = document.Styles.AddStyle("Link", styleID);
-            style6.Font.Size = (MigraDoc.DocumentObjectModel.Unit)16;
+            style6.Font.Size = (MigraDocCore.DocumentObjectModel.Unit)16;
             style6.Font.Bold = false;
             style6.Font.Color = Colors.Blue;
             style6.Font.Underline = Underline.Single;
@@ -80,7 +80,7 @@ namespace IXRARIX.SubmittalGenerator
 
         internal override void CreatePage(Document document)
         {
-            MigraDoc.DocumentObjectModel.Section section = document.AddSection();
+            MigraDocCore.DocumentObjectModel.Section section = document.AddSection();
             // Cloned so that these settings don't alter the document defaults. US Letter portrait
             // with 0.5 in margins leaves a 7.5 in by 10 in body.
             section.PageSetup = document.DefaultPageSetup.Clone();
@@ -96,7 +96,7 @@ namespace IXRARIX.SubmittalGenerator
             // ratio kept.
             if (File.Exists(Project.Project.Instance.Properties.ProjectLogoPath))
             {
-                MigraDoc.DocumentObjectModel.Shapes.Image image = section.Headers.Primary.AddImage(Project.Project.Instance.Properties.ProjectLogoPath);
+                MigraDocCore.DocumentObjectModel.Shapes.Image image = section.Headers.Primary.AddImage(Project.Project.Instance.Properties.ProjectLogoPath);
                 image.Height = Unit.FromInch(1);
                 image.LockAspectRatio = true;
                 image.RelativeVertical = RelativeVertical.Line;
@@ -105,7 +105,7 @@ namespace IXRARIX.SubmittalGenerator
                 image.Left = ShapePosition.Center;
                 image.WrapFormat.Style = WrapStyle.TopBottom;
             }
-            MigraDoc.DocumentObjectModel.Paragraph paragraph1 = section.AddParagraph();
+            MigraDocCore.DocumentObjectModel.Paragraph paragraph1 = section.AddParagraph();
             paragraph1.Style = "Title";
             paragraph1.AddFormattedText("Lumenfield Systems" + Environment.NewLine + "Submittal Package");
 
@@ -119,23 +119,23 @@ namespace IXRARIX.SubmittalGenerator
             }
 
             section.AddParagraph().Style = "Spacer";
-            MigraDoc.DocumentObjectModel.Paragraph paragraph2 = section.AddParagraph();
+            MigraDocCore.DocumentObjectModel.Paragraph paragraph2 = section.AddParagraph();
             paragraph2.Style = "Heading1";
             paragraph2.AddText(Project.Project.Instance.Properties.Title);
-            MigraDoc.DocumentObjectModel.Paragraph paragraph3 = section.AddParagraph();
+            MigraDocCore.DocumentObjectModel.Paragraph paragraph3 = section.AddParagraph();
             paragraph3.Style = "Heading2";
             paragraph3.AddText(Project.Project.Instance.Properties.FullAddress);
-            MigraDoc.DocumentObjectModel.Paragraph paragraph4 = section.AddParagraph();
+            MigraDocCore.DocumentObjectModel.Paragraph paragraph4 = section.AddParagraph();
             paragraph4.Style = "Heading2";
             paragraph4.AddText(string.Format("Project # {0}", (object)Project.Project.Instance.Properties.ProjectNumber));
             if (!string.IsNullOrWhiteSpace(PO))
             {
-                MigraDoc.DocumentObjectModel.Paragraph purchNum = section.AddParagraph();
+                MigraDocCore.DocumentObjectModel.Paragraph purchNum = section.AddParagraph();
                 purchNum.Style = "Heading2";
                 purchNum.AddText($"PO # {PO}");
             }
 
-            MigraDoc.DocumentObjectModel.Paragraph paragraph5 = section.AddParagraph();
+            MigraDocCore.DocumentObjectModel.Paragraph paragraph5 = section.AddParagraph();
             paragraph5.Style = "Heading2";
             paragraph5.AddText(DateString);
 

@@ -1,8 +1,8 @@
 using IXRARIX.BaseDesigner.KeyNoteManager;
 using IXRARIX.Project;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Tables;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

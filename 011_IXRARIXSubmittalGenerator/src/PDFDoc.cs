@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using IXRARIX.Project;
-using PdfSharp;
+using PdfSharpCore;
 using System.IO;
-using PdfSharp.Pdf.IO;
+using PdfSharpCore.Pdf.IO;
 using IXRARIX.Common;
 
 namespace IXRARIX.SubmittalGenerator
@@ -125,8 +125,8 @@ namespace IXRARIX.SubmittalGenerator
 						System.Threading.Thread.Sleep(100);
 					}
 
-					PdfSharp.Pdf.PdfDocument sourcePDF = PdfReader.Open(file, PdfDocumentOpenMode.Import);
-					PdfSharp.Pdf.PdfDocument dupePDF = new PdfSharp.Pdf.PdfDocument();
+					PdfSharpCore.Pdf.PdfDocument sourcePDF = PdfReader.Open(file, PdfDocumentOpenMode.Import);
+					PdfSharpCore.Pdf.PdfDocument dupePDF = new PdfSharpCore.Pdf.PdfDocument();
 
 					//We don't need to investigate where specific pages begin and end, since we just copy the whole content of the pdf
 					int sourceCount = sourcePDF.PageCount;

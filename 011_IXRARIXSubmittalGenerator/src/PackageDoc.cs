@@ -115,6 +115,7 @@ namespace IXRARIX.SubmittalGenerator
             General,
             nLightAir,
             Pathway,
+            Report,
         }
     }
 }

@@ -1,6 +1,6 @@
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Tables;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -50,7 +50,7 @@ namespace IXRARIX.SubmittalGenerator
 			heading1.Font.Bold = true;
 			heading1.Font.Color = Colors.Black;
 			heading1.ParagraphFormat.SpaceAfter = 6;
-			heading1.ParagraphFormat.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Center;
+			heading1.ParagraphFormat.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Center;
 
 			//  page titles in red
 			Style heading1Red = document.Styles.AddStyle("HeadingRed" + styleID, styleID);
@@ -58,7 +58,7 @@ namespace IXRARIX.SubmittalGenerator
 			heading1Red.Font.Bold = true;
 			heading1Red.Font.Color = Colors.Red;
 			heading1Red.ParagraphFormat.SpaceAfter = 6;
-			heading1Red.ParagraphFormat.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Center;
+			heading1Red.ParagraphFormat.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Center;
 
 			//  table headers
 			Style tableHeading = document.Styles.AddStyle("Heading2" + styleID, styleID);
@@ -83,7 +83,7 @@ namespace IXRARIX.SubmittalGenerator
 			date.Font.Color = Colors.Black;
 			date.ParagraphFormat.SpaceBefore = 4;
 			date.ParagraphFormat.SpaceAfter = 4;
-			date.ParagraphFormat.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Right;
+			date.ParagraphFormat.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Right;
 		}
 
 		internal override void CreatePage(Document document)
@@ -91,7 +91,7 @@ namespace IXRARIX.SubmittalGenerator
 			// each panel schedule will get it's own page in the submittal generator
 			Section section = document.AddSection();
 			section.PageSetup = document.DefaultPageSetup.Clone();
-			section.PageSetup.Orientation = MigraDoc.DocumentObjectModel.Orientation.Landscape;
+			section.PageSetup.Orientation = MigraDocCore.DocumentObjectModel.Orientation.Landscape;
 			section.PageSetup.BottomMargin = ".5in";
 			section.PageSetup.LeftMargin = ".5in";
 			section.PageSetup.RightMargin = ".5in";
@@ -226,7 +226,7 @@ namespace IXRARIX.SubmittalGenerator
 			// Header and page number/project info
 			if (File.Exists(Project.Project.Instance.Properties.ProjectLogoPath))
 			{
-				MigraDoc.DocumentObjectModel.Shapes.Image img = section.Headers.Primary.AddImage(Project.Project.Instance.Properties.ProjectLogoPath);
+				MigraDocCore.DocumentObjectModel.Shapes.Image img = section.Headers.Primary.AddImage(Project.Project.Instance.Properties.ProjectLogoPath);
 				img.Height = ".33in";
 				img.LockAspectRatio = true;
 				img.RelativeVertical = RelativeVertical.Line;
@@ -385,7 +385,7 @@ namespace IXRARIX.SubmittalGenerator
 									// data row under it is drawn without the heavy border.
 									markRowLeft = false;
 									groupRow.Cells[0].Borders.Top.Width = new Unit(1);
-									groupRow.Cells[0].Borders.Top.Color = MigraDoc.DocumentObjectModel.Color.FromRgb(0, 0, 0);
+									groupRow.Cells[0].Borders.Top.Color = new MigraDocCore.DocumentObjectModel.Color(0, 0, 0);
 								}
 							}
 						}
@@ -402,7 +402,7 @@ namespace IXRARIX.SubmittalGenerator
 							if (markRowLeft)
 							{
 								row.Cells[cellIndex].Borders.Top.Width = new Unit(1);
-								row.Cells[cellIndex].Borders.Top.Color = MigraDoc.DocumentObjectModel.Color.FromRgb(0, 0, 0);
+								row.Cells[cellIndex].Borders.Top.Color = new MigraDocCore.DocumentObjectModel.Color(0, 0, 0);
 							}
 							cellIndex++;
 						}
@@ -429,7 +429,7 @@ namespace IXRARIX.SubmittalGenerator
 							if (markRowRight)
 							{
 								row.Cells[cellIndex].Borders.Top.Width = new Unit(1);
-								row.Cells[cellIndex].Borders.Top.Color = MigraDoc.DocumentObjectModel.Color.FromRgb(0, 0, 0);
+								row.Cells[cellIndex].Borders.Top.Color = new MigraDocCore.DocumentObjectModel.Color(0, 0, 0);
 							}
 							cellIndex++;
 						}
@@ -492,17 +492,17 @@ namespace IXRARIX.SubmittalGenerator
 			}
 		}
 
-		private MigraDoc.DocumentObjectModel.ParagraphAlignment GetAlignmentFromSizeMode(BaseDesigner.Grid.EGrid.HorizontalAlignments align)
+		private MigraDocCore.DocumentObjectModel.ParagraphAlignment GetAlignmentFromSizeMode(BaseDesigner.Grid.EGrid.HorizontalAlignments align)
 		{
 			switch (align)
 			{
 				case BaseDesigner.Grid.EGrid.HorizontalAlignments.Left:
-					return MigraDoc.DocumentObjectModel.ParagraphAlignment.Left;
+					return MigraDocCore.DocumentObjectModel.ParagraphAlignment.Left;
 				case BaseDesigner.Grid.EGrid.HorizontalAlignments.Right:
-					return MigraDoc.DocumentObjectModel.ParagraphAlignment.Right;
+					return MigraDocCore.DocumentObjectModel.ParagraphAlignment.Right;
 				case BaseDesigner.Grid.EGrid.HorizontalAlignments.Center:
 				default:
-					return MigraDoc.DocumentObjectModel.ParagraphAlignment.Center;
+					return MigraDocCore.DocumentObjectModel.ParagraphAlignment.Center;
 			}
 		}
 

@@ -6,9 +6,9 @@ using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Products;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.Common;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Tables;
 
 namespace IXRARIX.SubmittalGenerator
 {
@@ -116,7 +116,7 @@ namespace IXRARIX.SubmittalGenerator
             // failing the page.
             if (System.IO.File.Exists(Project.Project.Instance.Properties.ProjectLogoPath))
             {
-                MigraDoc.DocumentObjectModel.Shapes.Image logo = section.Headers.Primary.AddImage(Project.Project.Instance.Properties.ProjectLogoPath);
+                MigraDocCore.DocumentObjectModel.Shapes.Image logo = section.Headers.Primary.AddImage(Project.Project.Instance.Properties.ProjectLogoPath);
                 logo.Height = ".33in";
                 logo.LockAspectRatio = true;
                 logo.RelativeVertical = RelativeVertical.Line;
@@ -164,7 +164,7 @@ namespace IXRARIX.SubmittalGenerator
                 // order; a null name is grouped under the empty string so it can be a dictionary
                 // key.
                 Dictionary<string, List<ProductInsert>> insertsByName = new Dictionary<string, List<ProductInsert>>();
-                List<ProductInsert> inserts = drawData.EntMgr.GetAllProducts();
+                List<ProductInsert> inserts = drawData.EntMgr.GetAllProducts().ToList();
                 foreach (ProductInsert insert in inserts)
                 {
                     if (networkDevices.Contains(insert.ProductID))

@@ -1,4 +1,3 @@
-using IXRARIX.BaseDesigner.Baseclasses.DrawingItems;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.Common;
 using IXRARIX.PrintPageDesigner.DesignerClasses;
@@ -35,7 +34,9 @@ namespace IXRARIX.SubmittalGenerator
             Risers,
             Panels,
             SOO,
-            Misc
+            Misc,
+            All = None,
+            Riser = Risers
         }
 
         /// <summary>
@@ -62,7 +63,7 @@ namespace IXRARIX.SubmittalGenerator
         }
 
         public PageFilter Filter { get; set; }
-        private string BrandFilter { get; set; }
+        internal string BrandFilter { get; set; }
 
         public override void GetPDF()
         {

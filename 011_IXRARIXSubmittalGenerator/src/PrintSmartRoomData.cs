@@ -1,14 +1,11 @@
 using IXRARIX.BaseDesigner;
-using IXRARIX.BaseDesigner.Information.ReadJsonRules;
-using IXRARIX.BaseDesigner.Items;
-using IXRARIX.BaseDesigner.Report;
 using IXRARIX.BaseDesigner.SidePanels;
 using IXRARIX.Common;
 using IXRARIX.Project;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.Rendering;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.Rendering;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -90,7 +87,7 @@ namespace IXRARIX.SubmittalGenerator {
                      // document default untouched. The width of 11in and height of 17in are set
                      // after Landscape.
                      section.PageSetup = doc.DefaultPageSetup.Clone();
-                     section.PageSetup.Orientation = MigraDoc.DocumentObjectModel.Orientation.Landscape;
+                     section.PageSetup.Orientation = MigraDocCore.DocumentObjectModel.Orientation.Landscape;
                      section.PageSetup.BottomMargin = ".5in";
                      section.PageSetup.LeftMargin = ".5in";
                      section.PageSetup.RightMargin = ".5in";
@@ -134,6 +131,7 @@ namespace IXRARIX.SubmittalGenerator {
       }
 
       static void PrintPDF(Document doc, string filePath) {
+         PdfSetup.Ensure();
          PdfDocumentRenderer renderer = new PdfDocumentRenderer();
          renderer.Document = doc;
          try {
@@ -525,7 +523,7 @@ namespace IXRARIX.SubmittalGenerator {
                } else {
                   // A colour cell gets shading only and no paragraph. A blank colour gives an
                   // empty paragraph instead.
-                  row.Cells[curCol].Shading.Color = new MigraDoc.DocumentObjectModel.Color(soocolor.Color.A, soocolor.Color.R, soocolor.Color.G, soocolor.Color.B);
+                  row.Cells[curCol].Shading.Color = new MigraDocCore.DocumentObjectModel.Color(soocolor.Color.A, soocolor.Color.R, soocolor.Color.G, soocolor.Color.B);
                }
             } else {
                var text = GetWrappedText(val.ToString(), row.Table.Columns[curCol].Width.Inch * 100, 5, 5, "Tahoma", 11);
@@ -666,7 +664,7 @@ namespace IXRARIX.SubmittalGenerator {
          Style refStyle = document.Styles.AddStyle("Reference" + styleID, styleID);
          refStyle.ParagraphFormat.SpaceBefore = ".2in";
          refStyle.ParagraphFormat.SpaceAfter = ".2in";
-         refStyle.ParagraphFormat.TabStops.AddTabStop("16cm", MigraDoc.DocumentObjectModel.TabAlignment.Right);
+         refStyle.ParagraphFormat.TabStops.AddTabStop("16cm", MigraDocCore.DocumentObjectModel.TabAlignment.Right);
 
          // Heading1 Style
          Style style1 = document.Styles.AddStyle("Heading1" + styleID, styleID);

@@ -18,7 +18,7 @@ namespace IXRARIX.SubmittalGenerator
         /// The version argument is not used here; every model gets the version 1 layout. A null
         /// model falls back to the process-wide default model.
         /// </summary>
-        public static RuntimeTypeModel DefineEntityMetaInfo(RuntimeTypeModel model, int version)
+        public static RuntimeTypeModel DefineEntityMetaInfo(RuntimeTypeModel model = null, int version = 1)
         {
             if (model == null)
                 model = RuntimeTypeModel.Default;

@@ -4,20 +4,18 @@ using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.Project;
-using MigraDoc.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel.Tables;
 using System.Diagnostics;
-using MigraDoc.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Shapes;
 using System.IO;
-using MigraDoc.RendererGdi;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes.Charts;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes.Charts;
 using System.Data;
 using System.Linq;
 using System.Diagnostics.Eventing.Reader;
 using IXRARIX.BaseDesigner.Properties;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
-using IXRARIX.BaseDesigner.Information.Appliances;
 using IXRARIX.PrintPageDesigner.PageItems;
 using IXRARIX.PrintPageDesigner.DesignerClasses;
 using System.Drawing;
@@ -95,23 +93,23 @@ namespace IXRARIX.SubmittalGenerator
             var refStyle = document.Styles.AddStyle("Reference" + this.styleID, this.styleID);
             refStyle.ParagraphFormat.SpaceBefore = ".2in";
             refStyle.ParagraphFormat.SpaceAfter = ".2in";
-            refStyle.ParagraphFormat.TabStops.AddTabStop("16cm", MigraDoc.DocumentObjectModel.TabAlignment.Right);
+            refStyle.ParagraphFormat.TabStops.AddTabStop("16cm", MigraDocCore.DocumentObjectModel.TabAlignment.Right);
 
             var h1 = document.Styles.AddStyle("Heading1" + this.styleID, this.styleID);
             h1.Font.Name = this.FontName;
             h1.Font.Size = 16;
             h1.Font.Bold = true;
-            h1.Font.Color = MigraDoc.DocumentObjectModel.Colors.Black;
+            h1.Font.Color = MigraDocCore.DocumentObjectModel.Colors.Black;
             h1.ParagraphFormat.SpaceAfter = 6;
-            h1.ParagraphFormat.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Center;
+            h1.ParagraphFormat.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Center;
 
             var h1red = document.Styles.AddStyle("HeadingRed" + this.styleID, this.styleID);
             h1red.Font.Name = this.FontName;
             h1red.Font.Size = 14;
             h1red.Font.Bold = true;
-            h1red.Font.Color = MigraDoc.DocumentObjectModel.Colors.Red;
+            h1red.Font.Color = MigraDocCore.DocumentObjectModel.Colors.Red;
             h1red.ParagraphFormat.SpaceAfter = 6;
-            h1red.ParagraphFormat.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Center;
+            h1red.ParagraphFormat.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Center;
 
             var h2 = document.Styles.AddStyle("Heading2" + this.styleID, this.styleID);
             h2.Font.Name = this.FontName;
@@ -129,14 +127,14 @@ namespace IXRARIX.SubmittalGenerator
             h2last.ParagraphFormat.SpaceBefore = 6;
             h2last.ParagraphFormat.SpaceAfter = ".5in";
 
-            MigraDoc.DocumentObjectModel.Style footer = document.Styles.AddStyle("Header" + this.styleID, this.styleID);
+            MigraDocCore.DocumentObjectModel.Style footer = document.Styles.AddStyle("Header" + this.styleID, this.styleID);
             footer.Font.Name = this.FontName;
             footer.Font.Size = 10;
             footer.Font.Bold = false;
-            footer.ParagraphFormat.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Right;
+            footer.ParagraphFormat.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Right;
         }
 
-        internal override void CreatePage(MigraDoc.DocumentObjectModel.Document document)
+        internal override void CreatePage(MigraDocCore.DocumentObjectModel.Document document)
         {
             // -1 means no limit. In preview the image pass and the room pass stop once more than
             // 60 rooms have been processed, and the not-in-room section is skipped if that count
@@ -223,7 +221,7 @@ namespace IXRARIX.SubmittalGenerator
                         {
                             var witSection = document.AddSection();
                             witSection.PageSetup = document.DefaultPageSetup.Clone();
-                            witSection.PageSetup.Orientation = MigraDoc.DocumentObjectModel.Orientation.Portrait;
+                            witSection.PageSetup.Orientation = MigraDocCore.DocumentObjectModel.Orientation.Portrait;
                             witSection.PageSetup.PageWidth = "8.5in";
                             witSection.PageSetup.PageHeight = "11in";
                             witSection.PageSetup.BottomMargin = ".5in";
@@ -249,7 +247,7 @@ namespace IXRARIX.SubmittalGenerator
             {
                 var roomSection = document.AddSection();
                 roomSection.PageSetup = document.DefaultPageSetup.Clone();
-                roomSection.PageSetup.Orientation = MigraDoc.DocumentObjectModel.Orientation.Portrait;
+                roomSection.PageSetup.Orientation = MigraDocCore.DocumentObjectModel.Orientation.Portrait;
                 roomSection.PageSetup.PageWidth = "8.5in";
                 roomSection.PageSetup.PageHeight = "11in";
                 roomSection.PageSetup.BottomMargin = ".5in";
@@ -417,7 +415,7 @@ namespace IXRARIX.SubmittalGenerator
                 var table = section.AddTable();
                 table.Style = "Table" + this.styleID;
                 table.Borders.Visible = true;
-                table.Borders.Color = MigraDoc.DocumentObjectModel.Colors.LightGray;
+                table.Borders.Color = MigraDocCore.DocumentObjectModel.Colors.LightGray;
                 if (!string.IsNullOrEmpty(productBridgeGroupLackel) && !notInRoom)
                     AddTableHeaderRow(ref table,roomLbl + " Products - Networked To " + productBridgeGroupLackel);
                 else
@@ -592,7 +590,7 @@ namespace IXRARIX.SubmittalGenerator
         {
             table.Style = "Table" + this.styleID;
             table.Borders.Visible = true;
-            table.Borders.Color = MigraDoc.DocumentObjectModel.Colors.LightGray;
+            table.Borders.Color = MigraDocCore.DocumentObjectModel.Colors.LightGray;
             var columns = GetColumns();
             foreach (var col in columns)
             {

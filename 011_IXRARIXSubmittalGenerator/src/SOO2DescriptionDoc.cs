@@ -1,8 +1,8 @@
 using IXRARIX.Project;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.Rendering;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.Rendering;
 using System.Collections.Generic;
 using System.Drawing;
 using IO = System.IO;
@@ -111,7 +111,7 @@ namespace IXRARIX.SubmittalGenerator
 
             if (IO.File.Exists(Project.Project.Instance.Properties.ProjectLogoPath))
             {
-                MigraDoc.DocumentObjectModel.Shapes.Image image = section.Headers.Primary.AddImage(Project.Project.Instance.Properties.ProjectLogoPath);
+                MigraDocCore.DocumentObjectModel.Shapes.Image image = section.Headers.Primary.AddImage(Project.Project.Instance.Properties.ProjectLogoPath);
                 image.Height = Unit.FromInch(.33);
                 image.LockAspectRatio = true;
                 // The logo is placed against the header line and margin, and TopBottom wrapping

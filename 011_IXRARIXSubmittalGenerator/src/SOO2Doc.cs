@@ -1,10 +1,10 @@
 using IXRARIX.Common;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.Project;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.Rendering;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.Rendering;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -71,14 +71,14 @@ namespace IXRARIX.SubmittalGenerator
             Heading1Style.Font.Bold = true;
             Heading1Style.Font.Color = Colors.Black;
             Heading1Style.ParagraphFormat.SpaceAfter = 6;
-            Heading1Style.ParagraphFormat.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Center;
+            Heading1Style.ParagraphFormat.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Center;
 
             Style Heading1RedStyle = document.Styles.AddStyle("HeadingRed" + styleID, styleID);
             Heading1RedStyle.Font.Size = 14;
             Heading1RedStyle.Font.Bold = true;
             Heading1RedStyle.Font.Color = Colors.Red;
             Heading1RedStyle.ParagraphFormat.SpaceAfter = 6;
-            Heading1RedStyle.ParagraphFormat.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Center;
+            Heading1RedStyle.ParagraphFormat.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Center;
 
             Style Heading2Style = document.Styles.AddStyle("Heading2" + styleID, styleID);
             Heading2Style.Font.Size = 12;
@@ -106,7 +106,7 @@ namespace IXRARIX.SubmittalGenerator
         /// Builds the section: a landscape 11 by 17 inch page with the name in the header, the main
         /// table when an SOO manager exists, then a borderless table of general notes.
         /// </summary>
-        internal override void CreatePage(MigraDoc.DocumentObjectModel.Document document)
+        internal override void CreatePage(MigraDocCore.DocumentObjectModel.Document document)
         {
             // With both the SOO column and the room column off, rows would have no identifying
             // column, so the SOO column is turned back on.
@@ -114,12 +114,12 @@ namespace IXRARIX.SubmittalGenerator
                 colSooTypeVisible = true;
             }
 
-            MigraDoc.DocumentObjectModel.Section section = document.AddSection();
+            MigraDocCore.DocumentObjectModel.Section section = document.AddSection();
 
             // The section gets a copy of the page setup so the landscape and size changes do not
             // alter the document default used by other sections.
             section.PageSetup = document.DefaultPageSetup.Clone();
-            section.PageSetup.Orientation = MigraDoc.DocumentObjectModel.Orientation.Landscape;
+            section.PageSetup.Orientation = MigraDocCore.DocumentObjectModel.Orientation.Landscape;
 
             section.PageSetup.BottomMargin = ".5in";
             section.PageSetup.LeftMargin = ".5in";
@@ -128,7 +128,7 @@ namespace IXRARIX.SubmittalGenerator
             section.PageSetup.PageHeight = "17in";
             section.PageSetup.TopMargin = "1in";
 
-            MigraDoc.DocumentObjectModel.Paragraph paragraph;
+            MigraDocCore.DocumentObjectModel.Paragraph paragraph;
 
             paragraph = section.Headers.Primary.AddParagraph();
             paragraph.Style = "Heading1" + styleID;
@@ -211,7 +211,7 @@ namespace IXRARIX.SubmittalGenerator
                 //Find the length of the longest note in inches. Cap it at a max size so it doesn't cover the whole table
                 foreach (SOO2Configuration cfg in sooMgr.GetAllConfigurations()) {
                     if (!string.IsNullOrWhiteSpace(cfg.configurationNote)) {
-                        System.Drawing.SizeF sz = Project.Project.Instance.TextBoundsHelper.GetTextBounds(new IXRARIX.BaseDesigner.Drawing.Text(-1, cfg.configurationNote) { Font = new System.Drawing.Font("Tahoma", 11) });
+                        var sz = Project.Project.Instance.TextBoundsHelper.GetTextBounds(new IXRARIX.BaseDesigner.Drawing.Text(-1, cfg.configurationNote) { Font = new System.Drawing.Font("Tahoma", 11) });
 
                         // Text bounds are divided by 8.51 to get inches, then the label width is
                         // added. For example, a note measuring 170.2 units gives 20 + 0.2 = 20.2,

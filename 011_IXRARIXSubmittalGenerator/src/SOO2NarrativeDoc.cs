@@ -1,7 +1,7 @@
 using IXRARIX.Project;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Tables;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
@@ -128,7 +128,7 @@ namespace IXRARIX.SubmittalGenerator
 
             if (System.IO.File.Exists(Project.Project.Instance.Properties.ProjectLogoPath))
             {
-                MigraDoc.DocumentObjectModel.Shapes.Image logo = section.Headers.Primary.AddImage(Project.Project.Instance.Properties.ProjectLogoPath);
+                MigraDocCore.DocumentObjectModel.Shapes.Image logo = section.Headers.Primary.AddImage(Project.Project.Instance.Properties.ProjectLogoPath);
                 logo.Height = ".33in";
                 logo.LockAspectRatio = true;
                 logo.RelativeVertical = RelativeVertical.Line;

@@ -2,11 +2,11 @@ using System.IO;
 using IXRARIX.Project;
 using IXRARIX.BaseDesigner;
 
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.Rendering;
-using MigraDoc.DocumentObjectModel.IO;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.Rendering;
+using MigraDocCore.DocumentObjectModel.IO;
 
 namespace IXRARIX.SubmittalGenerator
 {

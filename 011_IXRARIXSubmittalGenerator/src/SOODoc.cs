@@ -1,14 +1,16 @@
 using IXRARIX.BaseDesigner;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.Rendering;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.Rendering;
 using IXRARIX.Project;
 using System;
 using System.Data;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Orientation = MigraDocCore.DocumentObjectModel.Orientation;
+using TabAlignment = MigraDocCore.DocumentObjectModel.TabAlignment;
 
 namespace IXRARIX.SubmittalGenerator
 {

@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using IXRARIX.Project;
-using IXRARIX.Alerts;
-using MigraDoc.DocumentObjectModel;
-using Document = MigraDoc.DocumentObjectModel.Document;
-using Color = MigraDoc.DocumentObjectModel.Color;
-using MigraDoc.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel;
+using Document = MigraDocCore.DocumentObjectModel.Document;
+using Color = MigraDocCore.DocumentObjectModel.Color;
+using MigraDocCore.DocumentObjectModel.Tables;
 using System.Drawing;
 using System.Drawing.Imaging;
-using IXRARIX.DataArgus;
 using IXRARIX.Common;
 
 namespace IXRARIX.SubmittalGenerator
@@ -181,7 +179,7 @@ namespace IXRARIX.SubmittalGenerator
                     SOO2DataManager.SOOColor ssoColor = (SOO2DataManager.SOOColor)o;
                     // Builds a 32-pixel swatch filled with the configuration colour. It is passed
                     // to MigraDoc as a "base64:" string, so no image file is written to disk.
-                    Bitmap bit = ImageHelper.ColorFilledImage(32, ssoColor.Color);
+                    Bitmap bit = IXRARIX.Common.ImageHelper.ColorFilledImage(32, ssoColor.Color);
                     var converter = new ImageConverter();
                     byte[] buffer = (byte[])converter.ConvertTo(bit, typeof(byte[]));
                     var image = r.Cells[2].AddImage(ImgToBase64(buffer));

@@ -1,9 +1,8 @@
 using System;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.Rendering;
-using MigraDoc.DocumentObjectModel.Shapes;
-using IXRARIX.FileRepository;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.Rendering;
+using MigraDocCore.DocumentObjectModel.Shapes;
 using IXRARIX.Project;
 using System.IO;
 
@@ -56,7 +55,7 @@ namespace IXRARIX.SubmittalGenerator
             style.Font.Name = FontName;
             style.Font.Size = 48;
             style.Font.Bold = true;
-            style.Font.Color = MigraDoc.DocumentObjectModel.Colors.Black;
+            style.Font.Color = MigraDocCore.DocumentObjectModel.Colors.Black;
             // Pushes the title about two inches down from the top margin.
             style.ParagraphFormat.SpaceBefore = "2in";
             style.ParagraphFormat.SpaceAfter = 6;

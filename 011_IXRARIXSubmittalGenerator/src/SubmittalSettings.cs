@@ -9,7 +9,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using static IXRARIX.SubmittalGenerator.PackageDoc;
 using System.Drawing.Imaging;
-using MigraDoc.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Shapes;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.Common;
 
@@ -681,7 +681,7 @@ namespace IXRARIX.SubmittalGenerator
 				{
 					UpdateStatus("Rendering " + section.Name);
 					var section2 = (BaseRenderedPDF)section;
-					MigraDoc.Rendering.PdfDocumentRenderer renderer = new MigraDoc.Rendering.PdfDocumentRenderer();
+					MigraDocCore.Rendering.PdfDocumentRenderer renderer = new MigraDocCore.Rendering.PdfDocumentRenderer();
 					renderer.Document = section2.DocToRender;
 					renderer.RenderDocument();
 
@@ -720,7 +720,7 @@ namespace IXRARIX.SubmittalGenerator
 			// not stop the merge.
 			UpdateStatus("combining pages...");
 			StringBuilder sb = new StringBuilder();
-			PdfSharp.Pdf.PdfDocument outputDocument = new PdfSharp.Pdf.PdfDocument();
+			PdfSharpCore.Pdf.PdfDocument outputDocument = new PdfSharpCore.Pdf.PdfDocument();
 
 			foreach (var section in Sections)
 			{
@@ -743,12 +743,12 @@ namespace IXRARIX.SubmittalGenerator
 									tries++;
 								}
 
-								PdfSharp.Pdf.PdfDocument inputDocument = PdfSharp.Pdf.IO.PdfReader.Open(file, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import);
+								PdfSharpCore.Pdf.PdfDocument inputDocument = PdfSharpCore.Pdf.IO.PdfReader.Open(file, PdfSharpCore.Pdf.IO.PdfDocumentOpenMode.Import);
 								int count = inputDocument.PageCount;
 								int count2 = outputDocument.PageCount;
 								for (int idx = 0; idx < count; idx++)
 								{
-									PdfSharp.Pdf.PdfPage page = inputDocument.Pages[idx];
+									PdfSharpCore.Pdf.PdfPage page = inputDocument.Pages[idx];
 									var p = outputDocument.AddPage(page);
 									var outlineName = "";
 									//section changes for rooms
@@ -823,11 +823,11 @@ namespace IXRARIX.SubmittalGenerator
 			CreationReport = sb.ToString();
 		}
 
-		private void AddPageNumbers(PdfSharp.Pdf.PdfDocument file)
+		private void AddPageNumbers(PdfSharpCore.Pdf.PdfDocument file)
 		{
 			UpdateStatus("Adding page numbers...");
-			PdfSharp.Drawing.XFont smallHeaderFont = new PdfSharp.Drawing.XFont("Tahoma", 8);
-			PdfSharp.Drawing.XBrush brush = PdfSharp.Drawing.XBrushes.Black;
+			PdfSharpCore.Drawing.XFont smallHeaderFont = new PdfSharpCore.Drawing.XFont("Tahoma", 8);
+			PdfSharpCore.Drawing.XBrush brush = PdfSharpCore.Drawing.XBrushes.Black;
 			int count = 1;
 			foreach (var page in file.Pages)
 			{
@@ -835,21 +835,21 @@ namespace IXRARIX.SubmittalGenerator
 				// page shows "2".
 				if (count > 1)
 				{
-					var boundingRect = new PdfSharp.Drawing.XRect(0, page.Height - smallHeaderFont.Height * 1.25, page.Width - smallHeaderFont.Height, smallHeaderFont.Height);
-					using (PdfSharp.Drawing.XGraphics g = PdfSharp.Drawing.XGraphics.FromPdfPage(page))
+					var boundingRect = new PdfSharpCore.Drawing.XRect(0, page.Height - smallHeaderFont.Height * 1.25, page.Width - smallHeaderFont.Height, smallHeaderFont.Height);
+					using (PdfSharpCore.Drawing.XGraphics g = PdfSharpCore.Drawing.XGraphics.FromPdfPage(page))
 					{
-						g.DrawString("" + count, smallHeaderFont, brush, boundingRect, PdfSharp.Drawing.XStringFormats.CenterRight);
+						g.DrawString("" + count, smallHeaderFont, brush, boundingRect, PdfSharpCore.Drawing.XStringFormats.CenterRight);
 					}
 				}
 				count++;
 			}
 		}
 
-		private void AddBranding(PdfSharp.Pdf.PdfDocument file)
+		private void AddBranding(PdfSharpCore.Pdf.PdfDocument file)
 		{
 			UpdateStatus("Wrapping up...");
-			PdfSharp.Drawing.XFont smallHeaderFont = new PdfSharp.Drawing.XFont("Tahoma", 8);
-			PdfSharp.Drawing.XBrush brush = PdfSharp.Drawing.XBrushes.Black;
+			PdfSharpCore.Drawing.XFont smallHeaderFont = new PdfSharpCore.Drawing.XFont("Tahoma", 8);
+			PdfSharpCore.Drawing.XBrush brush = PdfSharpCore.Drawing.XBrushes.Black;
 			string vcText = "Created in Visual Controls";
 
 			int count = 0;
@@ -858,10 +858,10 @@ namespace IXRARIX.SubmittalGenerator
 				// The first page, normally the cover, gets no branding line.
 				if (count > 0)
 				{
-					var boundingRect = new PdfSharp.Drawing.XRect(smallHeaderFont.Height, page.Height - smallHeaderFont.Height * 1.25, 1.25, smallHeaderFont.Height);
-					using (PdfSharp.Drawing.XGraphics g = PdfSharp.Drawing.XGraphics.FromPdfPage(page))
+					var boundingRect = new PdfSharpCore.Drawing.XRect(smallHeaderFont.Height, page.Height - smallHeaderFont.Height * 1.25, 1.25, smallHeaderFont.Height);
+					using (PdfSharpCore.Drawing.XGraphics g = PdfSharpCore.Drawing.XGraphics.FromPdfPage(page))
 					{
-						g.DrawString(vcText, smallHeaderFont, brush, boundingRect, PdfSharp.Drawing.XStringFormats.CenterLeft);
+						g.DrawString(vcText, smallHeaderFont, brush, boundingRect, PdfSharpCore.Drawing.XStringFormats.CenterLeft);
 					}
 				}
 				count++;

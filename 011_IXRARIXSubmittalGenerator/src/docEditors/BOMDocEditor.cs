@@ -1,7 +1,7 @@
 using DevComponents.DotNetBar;
 using IXRARIX.BaseDesigner.Products;
 using IXRARIX.Project;
-using IXRARIX.Project.ProductManager;
+using static IXRARIX.Project.ProductManager;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,4 @@
 using DevComponents.Editors;
-using DevComponents.Editors.DateTimeAdv;
-using DevComponents.Instrumentation;
-using DevComponents.WinForms.Drawing;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.DesignerClasses;
 using IXRARIX.Common;
