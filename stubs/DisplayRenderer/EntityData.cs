@@ -73,8 +73,8 @@ namespace SelmeVex.Entities
                     parts.Add(Box().Select(Plane.ToModel).ToArray());
                     break;
                 case "BlockInstance":
-                    EntityData block;
-                    if (depth < 32 && state.Blocks.TryGetValue(BlockId, out block))
+                    EntityData block = depth < 32 ? state.FindBlock(BlockId) : null;
+                    if (block != null)
                         foreach (EntityData child in block.Children)
                             if (child.Kind != "Block")
                                 foreach (Vector3[] part in child.Parts(state, depth + 1))

@@ -104,7 +104,11 @@ internal unsafe partial class Module1
         if (s.WindowHandle == IntPtr.Zero) return;
         try
         {
-            using (System.Drawing.Bitmap bm = s.Render(s.Width, s.Height, null))
+            // The window shows the scene with the preview and pick points over it.
+            List<EntityData> shown = new List<EntityData>(s.Scene);
+            shown.AddRange(s.Preview);
+            shown.AddRange(s.PickPoints);
+            using (System.Drawing.Bitmap bm = s.Render(s.Width, s.Height, shown))
             using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(s.WindowHandle))
                 g.DrawImageUnscaled(bm, 0, 0);
         }

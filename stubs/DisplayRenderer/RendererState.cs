@@ -104,6 +104,26 @@ namespace SelmeVex.RenderService
             foreach (EntityData c in e.Children) RegisterBlocks(c);
         }
 
+        /// <summary>A block definition from the scene, else one handed to the preview.</summary>
+        public EntityData FindBlock(uint appId)
+        {
+            EntityData block;
+            if (Blocks.TryGetValue(appId, out block)) return block;
+            return FindIn(Preview, appId);
+        }
+
+        private static EntityData FindIn(List<EntityData> list, uint appId)
+        {
+            foreach (EntityData e in list)
+            {
+                if (e.Kind != "Block") continue;
+                if (e.AppId == appId) return e;
+                EntityData inner = FindIn(e.Children, appId);
+                if (inner != null) return inner;
+            }
+            return null;
+        }
+
         public void RemoveFromScene(uint appId)
         {
             Scene.RemoveAll(e => e.AppId == appId);

@@ -17,6 +17,16 @@ namespace Display.Entities.Data
             iA = a;
         }
 
+        /// <summary>Channels given as fractions 0-1, opaque.</summary>
+        public ColorRGBA(float r, float g, float b) : this(r, g, b, 1f)
+        {
+        }
+
+        public ColorRGBA(float r, float g, float b, float a)
+            : this((int)System.Math.Round(r * 255), (int)System.Math.Round(g * 255), (int)System.Math.Round(b * 255), (int)System.Math.Round(a * 255))
+        {
+        }
+
         public float R { get { return iR / 255f; } }
         public float G { get { return iG / 255f; } }
         public float B { get { return iB / 255f; } }
