@@ -289,7 +289,7 @@ namespace DevComponents.DotNetBar
             if (View == null || View.IsDisposed) return;
             View.Visible = _visible;
             View.Enabled = _enabled;
-            if (!(View is TextBoxBase) && !(View is ComboBox)) View.Text = _text;
+            if (!(View is TextBoxBase) && !(View is ComboBox)) View.Text = Markup.Plain(_text);
             if (View is ButtonBase bb) bb.Image = _image;
             if (View is Label lb) lb.Image = _image;
             SharedTip.SetToolTip(View, _tooltip);
@@ -335,7 +335,7 @@ namespace DevComponents.DotNetBar
         internal virtual ToolStripItem CreateMenuItem()
         {
             if (!Visible) return null;
-            var m = new ToolStripMenuItem(Text, Image) { Enabled = Enabled, ToolTipText = Tooltip, Tag = this };
+            var m = new ToolStripMenuItem(Markup.Plain(Text), Image) { Enabled = Enabled, ToolTipText = Tooltip, Tag = this };
             foreach (var i in SubItems) { var s = i.CreateMenuItem(); if (s != null) m.DropDownItems.Add(s); }
             if (SubItems.Count == 0) m.Click += (s, e) => RaiseClick();
             return m;

@@ -66,6 +66,12 @@ namespace DevComponents.DotNetBar
             Controls.Add(TitlePanel);
         }
 
+        protected override void OnControlAdded(ControlEventArgs e)
+        {
+            base.OnControlAdded(e);
+            if (e.Control != TitlePanel) TitlePanel?.SendToBack();
+        }
+
         public PanelEx TitlePanel { get; }
         public ItemStyle TitleStyle => TitlePanel.Style;
         public string TitleText { get => TitlePanel.Text; set => TitlePanel.Text = value; }
