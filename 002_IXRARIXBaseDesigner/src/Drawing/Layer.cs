@@ -138,7 +138,12 @@ namespace IXRARIX.BaseDesigner.Drawing
 
         public void RemoveChild(Layer child) => Children?.Remove(child);
 
-        public void RemoveChildren() => Children?.Clear();
+        public void RemoveChildren(IEnumerable<Layer> children)
+        {
+            if (children == null || Children == null) return;
+            foreach (var child in children)
+                Children.Remove(child);
+        }
 
         /// <summary>
         /// Takes over the display settings of another layer; raises LayerChanged once when asked

@@ -1,0 +1,72 @@
+using System.Globalization;
+using System.Xml;
+
+namespace IXRARIX.Print
+{
+    /// <summary>
+    /// Page setup for printing: paper name and size (in inches, as the paper lies when
+    /// LandScape is false) and margins. Saved in the settings file as a "printsettings" element.
+    /// </summary>
+    public class PrintSettings
+    {
+        public PrintSettings()
+        {
+            PaperName = "Letter";
+            PageWidth = 8.5;
+            PageHeight = 11;
+            LandScape = true;
+            MarginTop = MarginBottom = MarginLeft = MarginRight = 0.5;
+        }
+
+        public string PaperName { get; set; }
+        public double PageWidth { get; set; }
+        public double PageHeight { get; set; }
+        public bool LandScape { get; set; }
+        public double MarginTop { get; set; }
+        public double MarginBottom { get; set; }
+        public double MarginLeft { get; set; }
+        public double MarginRight { get; set; }
+
+        public PrintSettings Clone() => (PrintSettings)MemberwiseClone();
+
+        public XmlNode ToXMLNode(XmlDocument doc)
+        {
+            XmlElement node = doc.CreateElement("printsettings");
+            void Add(string name, string value)
+            {
+                XmlElement child = doc.CreateElement(name);
+                child.InnerText = value;
+                node.AppendChild(child);
+            }
+            Add("papername", PaperName ?? "");
+            Add("pagewidth", PageWidth.ToString(CultureInfo.InvariantCulture));
+            Add("pageheight", PageHeight.ToString(CultureInfo.InvariantCulture));
+            Add("landscape", LandScape.ToString());
+            Add("margintop", MarginTop.ToString(CultureInfo.InvariantCulture));
+            Add("marginbottom", MarginBottom.ToString(CultureInfo.InvariantCulture));
+            Add("marginleft", MarginLeft.ToString(CultureInfo.InvariantCulture));
+            Add("marginright", MarginRight.ToString(CultureInfo.InvariantCulture));
+            return node;
+        }
+
+        /// <summary>
+        /// Reads what a "printsettings" element holds; missing or unreadable values keep their
+        /// current value. A null node changes nothing.
+        /// </summary>
+        public void FromXMLNode(XmlNode node)
+        {
+            if (node == null) return;
+            string Get(string name) => node.SelectSingleNode(name)?.InnerText;
+            double Num(string name, double current) =>
+                double.TryParse(Get(name), NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : current;
+            PaperName = Get("papername") ?? PaperName;
+            PageWidth = Num("pagewidth", PageWidth);
+            PageHeight = Num("pageheight", PageHeight);
+            if (bool.TryParse(Get("landscape"), out var landscape)) LandScape = landscape;
+            MarginTop = Num("margintop", MarginTop);
+            MarginBottom = Num("marginbottom", MarginBottom);
+            MarginLeft = Num("marginleft", MarginLeft);
+            MarginRight = Num("marginright", MarginRight);
+        }
+    }
+}
