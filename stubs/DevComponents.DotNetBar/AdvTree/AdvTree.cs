@@ -146,7 +146,7 @@ namespace DevComponents.AdvTree
 
         private void OnSelectionDone(Node node, eTreeAction action)
         {
-            RecalcLayout();
+            RequestLayout();
             AfterNodeSelect?.Invoke(this, new AdvTreeNodeEventArgs(action, node));
             SelectionChanged?.Invoke(this, EventArgs.Empty);
             SelectedIndexChanged?.Invoke(this, EventArgs.Empty);
@@ -164,6 +164,7 @@ namespace DevComponents.AdvTree
 
         private void ExtendSelection(Node node, eTreeAction action)
         {
+            EnsureLayout();
             Node anchor = SelectedNode;
             int a = rows.IndexOf(anchor), b = rows.IndexOf(node);
             if (a < 0 || b < 0) { SelectNode(node, action); return; }
@@ -209,6 +210,7 @@ namespace DevComponents.AdvTree
         /// <summary>The shown node whose row holds the client point, or null.</summary>
         public Node GetNodeAt(int x, int y)
         {
+            EnsureLayout();
             foreach (Node n in rows)
                 if (y >= n.Bounds.Top && y < n.Bounds.Bottom && x >= 0 && x < Math.Max(ClientSize.Width, n.Bounds.Right)) return n;
             return null;
@@ -225,7 +227,21 @@ namespace DevComponents.AdvTree
             return n.Cells[0];
         }
 
-        internal void OnNodesChanged() => RecalcLayout();
+        internal void OnNodesChanged() => RequestLayout();
+
+        private bool layoutPending;
+
+        /// <summary>Marks the layout stale; it is redone before the next paint or hit test.</summary>
+        internal void RequestLayout()
+        {
+            layoutPending = true;
+            Invalidate();
+        }
+
+        internal void EnsureLayout()
+        {
+            if (layoutPending && updateCount == 0) RecalcLayout();
+        }
 
         internal void OnNodeRemoved(Node n)
         {
@@ -243,7 +259,7 @@ namespace DevComponents.AdvTree
 
         internal void RaiseAfterExpandCollapse(Node node, bool expand, eTreeAction action)
         {
-            RecalcLayout();
+            RequestLayout();
             var e = new AdvTreeNodeEventArgs(action, node);
             if (expand) AfterExpand?.Invoke(this, e); else AfterCollapse?.Invoke(this, e);
         }
@@ -294,7 +310,8 @@ namespace DevComponents.AdvTree
         /// <summary>Works out which nodes are shown and where, and sizes the scroll area.</summary>
         public void RecalcLayout()
         {
-            if (updateCount > 0) return;
+            if (updateCount > 0) { layoutPending = true; return; }
+            layoutPending = false;
             rows.Clear();
             AddRows(Nodes);
             var spans = ColumnSpans();
@@ -359,6 +376,8 @@ namespace DevComponents.AdvTree
 
         protected override void OnFontChanged(EventArgs e) { base.OnFontChanged(e); RecalcLayout(); }
 
+        protected override void OnClientSizeChanged(EventArgs e) { base.OnClientSizeChanged(e); RecalcLayout(); }
+
         private static readonly Regex Markup = new Regex("<[^>]+>");
         private static string PlainText(string s) => s == null ? "" : Markup.Replace(s, "");
 
@@ -375,6 +394,7 @@ namespace DevComponents.AdvTree
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
+            EnsureLayout();
             Graphics g = e.Graphics;
             var spans = ColumnSpans();
             Color lineColor = GridLinesColor.IsEmpty ? SystemColors.ControlLight : GridLinesColor;
@@ -640,6 +660,7 @@ namespace DevComponents.AdvTree
         {
             base.OnKeyDown(e);
             if (e.Handled) return;
+            EnsureLayout();
             Node n = SelectedNode;
             int i = rows.IndexOf(n);
             switch (e.KeyCode)
@@ -663,6 +684,7 @@ namespace DevComponents.AdvTree
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
             base.OnKeyPress(e);
+            EnsureLayout();
             if (e.Handled || !KeyboardSearchEnabled || char.IsControl(e.KeyChar) || rows.Count == 0) return;
             int start = rows.IndexOf(SelectedNode);
             for (int k = 1; k <= rows.Count; k++)

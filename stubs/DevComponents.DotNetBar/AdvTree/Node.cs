@@ -51,7 +51,8 @@ namespace DevComponents.AdvTree
         public DevComponents.DotNetBar.eCheckBoxStyle CheckBoxStyle { get; set; }
         public DevComponents.DotNetBar.BaseItem HostedItem { get => Cells[0].HostedItem; set => Cells[0].HostedItem = value; }
         public Control HostedControl { get => Cells[0].HostedControl; set => Cells[0].HostedControl = value; }
-        public Rectangle Bounds { get; internal set; }
+        private Rectangle bounds;
+        public Rectangle Bounds { get { TreeControl?.EnsureLayout(); return bounds; } internal set => bounds = value; }
         public Cell SelectedCell { get; internal set; }
         public bool IsSelected => TreeControl != null && TreeControl.SelectedNodes.Contains(this);
 

@@ -44,10 +44,11 @@ namespace DevComponents.DotNetBar.SuperGrid
 
         internal void SetSelected(bool value) => isSelected = value;
 
-        public Rectangle Bounds { get; internal set; }
+        private Rectangle bounds;
+        public Rectangle Bounds { get { SuperGrid?.EnsureLayout(); return bounds; } internal set => bounds = value; }
 
         public void InvalidateRender() => SuperGrid?.Invalidate();
-        public void InvalidateLayout() => SuperGrid?.RecalcLayout();
+        public void InvalidateLayout() => SuperGrid?.RequestLayout();
     }
 
     /// <summary>An element that holds rows (panel, row with child rows, group).</summary>

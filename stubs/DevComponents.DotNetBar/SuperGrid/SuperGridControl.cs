@@ -260,10 +260,25 @@ namespace DevComponents.DotNetBar.SuperGrid
             return w;
         }
 
+        private bool layoutPending;
+
+        /// <summary>Marks the layout stale; it is redone before the next paint or hit test.</summary>
+        internal void RequestLayout()
+        {
+            layoutPending = true;
+            Invalidate();
+        }
+
+        internal void EnsureLayout()
+        {
+            if (layoutPending && updateCount == 0 && !IsDisposed) RecalcLayout();
+        }
+
         /// <summary>Works out the column edges, the shown rows and groups, and the scroll area.</summary>
         public void RecalcLayout()
         {
-            if (updateCount > 0 || IsDisposed) return;
+            if (updateCount > 0 || IsDisposed) { layoutPending = true; return; }
+            layoutPending = false;
             lines.Clear();
             AddLines(Panel, 0);
             var cols = Panel.Columns.GetDisplayColumns();
@@ -325,6 +340,8 @@ namespace DevComponents.DotNetBar.SuperGrid
 
         protected override void OnFontChanged(EventArgs e) { base.OnFontChanged(e); RecalcLayout(); }
 
+        protected override void OnClientSizeChanged(EventArgs e) { base.OnClientSizeChanged(e); RecalcLayout(); }
+
         protected override void OnScroll(ScrollEventArgs se)
         {
             base.OnScroll(se);
@@ -358,6 +375,7 @@ namespace DevComponents.DotNetBar.SuperGrid
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
+            EnsureLayout();
             Graphics g = e.Graphics;
             Color panelBack = PickColor(new List<VisualStyle> { Panel.DefaultVisualStyles.GridPanelStyle, DefaultVisualStyles.GridPanelStyle }, s => s.Background?.Fill ?? Color.Empty, BackColor);
             using (var b = new SolidBrush(panelBack)) g.FillRectangle(b, ClientRectangle);
@@ -524,9 +542,9 @@ namespace DevComponents.DotNetBar.SuperGrid
 
         #region Hit testing and mouse
 
-        private GridElement LineAt(int y) => lines.Select(l => l.item).FirstOrDefault(e => y >= e.Bounds.Top && y < e.Bounds.Bottom);
+        private GridElement LineAt(int y) { EnsureLayout(); return lines.Select(l => l.item).FirstOrDefault(e => y >= e.Bounds.Top && y < e.Bounds.Bottom); }
 
-        private GridColumn ColumnAt(int x) => spans.Where(s => x >= s.x + AutoScrollPosition.X && x < s.x + s.w + AutoScrollPosition.X).Select(s => s.col).FirstOrDefault();
+        private GridColumn ColumnAt(int x) { EnsureLayout(); return spans.Where(s => x >= s.x + AutoScrollPosition.X && x < s.x + s.w + AutoScrollPosition.X).Select(s => s.col).FirstOrDefault(); }
 
         /// <summary>The cell under a client point, or null.</summary>
         public GridCell GetCellAt(Point p)
@@ -544,6 +562,7 @@ namespace DevComponents.DotNetBar.SuperGrid
 
         private GridColumn ResizeEdgeAt(Point p)
         {
+            EnsureLayout();
             if (!HeaderShown || p.Y >= ColumnHeaderHeight || p.Y < GroupHeaderHeight) return null;
             foreach (var s in spans)
             {
@@ -605,6 +624,7 @@ namespace DevComponents.DotNetBar.SuperGrid
         protected override void OnMouseClick(MouseEventArgs e)
         {
             base.OnMouseClick(e);
+            EnsureLayout();
             if (Cursor == Cursors.VSplit) return;
             int headerHeight = ColumnHeaderHeight;
             if (HeaderShown && e.Y < headerHeight)
