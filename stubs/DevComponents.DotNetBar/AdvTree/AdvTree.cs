@@ -139,7 +139,7 @@ namespace DevComponents.AdvTree
             {
                 SelectedNodes.Add(node);
                 node.EnsureVisible();
-                if (node.SelectedCell == null) node.SelectedCell = node.Cells[0];
+                if (node.SelectedCell == null) node.SelectedCell = node.Cells.FirstOrDefault();
             }
             OnSelectionDone(node, action);
         }
@@ -224,7 +224,7 @@ namespace DevComponents.AdvTree
             if (n == null) return null;
             foreach (Cell c in n.Cells)
                 if (c.Bounds.Contains(x, y)) return c;
-            return n.Cells[0];
+            return n.Cells.FirstOrDefault();
         }
 
         internal void OnNodesChanged() => RequestLayout();
@@ -276,10 +276,14 @@ namespace DevComponents.AdvTree
             {
                 Image img = SafeImage(c.Images.Current(n.Expanded));
                 if (img != null) h = Math.Max(h, img.Height + 2);
-                if (c.HostedControl != null) h = Math.Max(h, c.HostedControl.Height + 2);
+                Control hosted = HostedView(c);
+                if (hosted != null) h = Math.Max(h, hosted.Height + 2);
             }
             return h + Math.Max(0, NodeSpacing - 1);
         }
+
+        /// <summary>The control shown in the cell: its hosted control, or the view of its hosted item.</summary>
+        private Control HostedView(Cell c) => c.HostedControl ?? c.HostedItem?.GetView(this);
 
         private static Image SafeImage(Image img)
         {
@@ -330,12 +334,14 @@ namespace DevComponents.AdvTree
                     int cx = spans[i].x + AutoScrollPosition.X, cw = spans[i].w;
                     if (i == 0) { cx += indent; cw -= indent; }
                     c.Bounds = new Rectangle(cx, y, Math.Max(0, cw), h);
-                    if (c.HostedControl != null)
+                    Control hosted = HostedView(c);
+                    if (hosted != null)
                     {
-                        if (c.HostedControl.Parent != this) Controls.Add(c.HostedControl);
-                        c.HostedControl.Bounds = new Rectangle(c.Bounds.X + 1, y + 1, Math.Max(1, c.Bounds.Width - 2), Math.Max(1, h - 2));
-                        c.HostedControl.Visible = true;
-                        shownHosted.Add(c.HostedControl);
+                        if (hosted.Parent != this) Controls.Add(hosted);
+                        int hw = c.HostedControl != null ? Math.Max(1, c.Bounds.Width - 2) : Math.Min(hosted.Width, Math.Max(1, c.Bounds.Width - 2));
+                        hosted.Bounds = new Rectangle(c.Bounds.X + 1, y + 1, hw, Math.Max(1, h - 2));
+                        hosted.Visible = true;
+                        shownHosted.Add(hosted);
                     }
                 }
                 y += h;
@@ -438,15 +444,10 @@ namespace DevComponents.AdvTree
                         if (!far && !center) x += img.Width + 3;
                     }
                     else c.ImageBounds = Rectangle.Empty;
-                    if (c.HostedControl == null && text.Length > 0 && c != editCell)
+                    if (c.HostedControl == null && c.HostedItem == null && text.Length > 0 && c != editCell)
                     {
                         var tr = new Rectangle(x, r.Y, Math.Max(0, r.Right - x), r.Height);
                         TextRenderer.DrawText(g, text, Font, tr, selected && Focused ? SystemColors.HighlightText : TextColorOf(n, c),
-                            TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
-                    }
-                    else if (c.HostedItem != null && c.HostedControl == null && !string.IsNullOrEmpty(c.HostedItem.Text))
-                    {
-                        TextRenderer.DrawText(g, PlainText(c.HostedItem.Text), Font, new Rectangle(x, r.Y, Math.Max(0, r.Right - x), r.Height), TextColorOf(n, c),
                             TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
                     }
                 }
@@ -676,7 +677,7 @@ namespace DevComponents.AdvTree
                     if (n != null && n.CheckBoxVisible) { ToggleCheck(n.Cells[0], eTreeAction.Keyboard); e.Handled = true; }
                     break;
                 case Keys.F2:
-                    if (n != null && CellEdit) { BeginCellEdit(n.SelectedCell ?? n.Cells[0]); e.Handled = true; }
+                    if (n != null && CellEdit) { BeginCellEdit(n.SelectedCell ?? n.Cells.FirstOrDefault()); e.Handled = true; }
                     break;
             }
         }
@@ -705,7 +706,7 @@ namespace DevComponents.AdvTree
 
         private bool IsEditable(Cell c)
         {
-            if (!c.Editable || c.Parent == null || !c.Parent.Editable || c.HostedControl != null) return false;
+            if (!c.Editable || c.Parent == null || !c.Parent.Editable || c.HostedControl != null || c.HostedItem != null) return false;
             int i = c.Parent.Cells.IndexOf(c);
             return i >= Columns.Count || Columns[i].Editable;
         }

@@ -22,7 +22,17 @@ namespace DevComponents.AdvTree
 
         public Node(string text) : this() { Text = text; }
 
-        public string Text { get => Cells[0].Text; set { Cells[0].Text = value; Invalidate(); } }
+        /// <summary>The first cell, which holds the node's own text, image and check box (made again if the cells were cleared).</summary>
+        private Cell First
+        {
+            get
+            {
+                if (Cells.Count == 0) Cells.Add(new Cell());
+                return Cells[0];
+            }
+        }
+
+        public string Text { get => First.Text; set { First.Text = value; Invalidate(); } }
         public string Name { get; set; }
         public object Tag { get; set; }
         public string TagString { get; set; }
@@ -37,20 +47,20 @@ namespace DevComponents.AdvTree
         public AdvTree TreeControl => Parent != null ? Parent.TreeControl : OwnerTree;
         public bool HasChildNodes => Nodes.Count > 0;
         public int Level => Parent == null ? 0 : Parent.Level + 1;
-        public Image Image { get => Cells[0].Images.Image; set { Cells[0].Images.Image = value; Invalidate(); } }
-        public Image ImageExpanded { get => Cells[0].Images.ImageExpanded; set => Cells[0].Images.ImageExpanded = value; }
-        public eCellPartAlignment ImageAlignment { get => Cells[0].ImageAlignment; set => Cells[0].ImageAlignment = value; }
+        public Image Image { get => First.Images.Image; set { First.Images.Image = value; Invalidate(); } }
+        public Image ImageExpanded { get => First.Images.ImageExpanded; set => First.Images.ImageExpanded = value; }
+        public eCellPartAlignment ImageAlignment { get => First.ImageAlignment; set => First.ImageAlignment = value; }
         public bool Editable { get; set; } = true;
         public DevComponents.DotNetBar.ElementStyle Style { get; set; }
-        public string Tooltip { get => Cells[0].Tooltip; set => Cells[0].Tooltip = value; }
+        public string Tooltip { get => First.Tooltip; set => First.Tooltip = value; }
         public bool Visible { get; set; } = true;
         public bool Enabled { get; set; } = true;
         public bool Selectable { get; set; } = true;
         public bool DragDropEnabled { get; set; } = true;
-        public bool CheckBoxVisible { get => Cells[0].CheckBoxVisible; set { Cells[0].CheckBoxVisible = value; Invalidate(); } }
+        public bool CheckBoxVisible { get => First.CheckBoxVisible; set { First.CheckBoxVisible = value; Invalidate(); } }
         public DevComponents.DotNetBar.eCheckBoxStyle CheckBoxStyle { get; set; }
-        public DevComponents.DotNetBar.BaseItem HostedItem { get => Cells[0].HostedItem; set => Cells[0].HostedItem = value; }
-        public Control HostedControl { get => Cells[0].HostedControl; set => Cells[0].HostedControl = value; }
+        public DevComponents.DotNetBar.BaseItem HostedItem { get => First.HostedItem; set => First.HostedItem = value; }
+        public Control HostedControl { get => First.HostedControl; set => First.HostedControl = value; }
         private Rectangle bounds;
         public Rectangle Bounds { get { TreeControl?.EnsureLayout(); return bounds; } internal set => bounds = value; }
         public Cell SelectedCell { get; internal set; }
@@ -125,7 +135,7 @@ namespace DevComponents.AdvTree
             Collapse();
         }
 
-        public void BeginEdit() => TreeControl?.BeginCellEdit(Cells[0]);
+        public void BeginEdit() => TreeControl?.BeginCellEdit(First);
 
         public void Remove()
         {
@@ -161,7 +171,11 @@ namespace DevComponents.AdvTree
             if (IsDisposed) return;
             IsDisposed = true;
             foreach (Cell c in Cells)
+            {
                 if (c.HostedControl != null && c.HostedControl.Parent != null) c.HostedControl.Parent.Controls.Remove(c.HostedControl);
+                Control view = c.HostedItem?.View;
+                if (view != null && view.Parent != null) view.Parent.Controls.Remove(view);
+            }
         }
 
         public override string ToString() => Text;
