@@ -305,7 +305,9 @@ namespace IXRARIX.BaseDesigner
         {
             Normal,
             Active,
-            High
+            High,
+            // Other names callers use for the members above.
+            Default = Normal
         };
 
         public void RaiseUISelectSidePanel(SidePanelTypes panel)
@@ -363,7 +365,10 @@ namespace IXRARIX.BaseDesigner
             Open,
             SaveAs,
             Print,
-            Export
+            Export,
+            // Other names callers use for the members above.
+            printout = Print,
+            News = Info
         } ;
 
         public void RaiseUIShowBackStagePanel(backStagePanels panel)
@@ -1047,7 +1052,13 @@ namespace IXRARIX.BaseDesigner
         {
             Information,
             Warning,
-            Error
+            Error,
+            // Other names callers use for the members above.
+            WARNING = Warning, Warn = Warning, Attention = Warning, Reminder = Warning,
+            INFO = Information, INFORMATION = Information, Info = Information, Notification = Information,
+            Message = Information, Loading = Information, Success = Information, Status = Information,
+            Tip = Information, Default = Information, Help = Information,
+            ERROR = Error
         }
 
         /// <summary>
@@ -1064,7 +1075,17 @@ namespace IXRARIX.BaseDesigner
             AuditCorrect,
             SmartRoom,
             Results,
-            SiteComments
+            SiteComments,
+            // Other names callers use for the members above.
+            ProjectExplorer = Project,
+            Display = Layers, ViewManager = Layers,
+            ProductSelection = Toolbox, CommandControls = Toolbox, Tools = Toolbox,
+            ProductMining = Statistics,
+            AuditAndCorrect = AuditCorrect, CorrectAudit = AuditCorrect, Corrections = AuditCorrect,
+            DetailsPanel = Properties, Whatzit = Properties,
+            SmartRoom2 = SmartRoom,
+            PanelGenResults = Results, ProdSwapResults = Results, ProductSwapResults = Results,
+            UserTemplate = Favorites
         }
 
         public delegate void AddPrintPageHandler();

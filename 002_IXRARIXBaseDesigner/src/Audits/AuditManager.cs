@@ -11,7 +11,6 @@ using IXRARIX.BaseDesigner.Project;
 using System.Threading.Tasks;
 using IXRARIX.SharedData.Interfaces;
 using IXRARIX.BaseDesigner.Cloud;
-using static IXRARIX.Common.CombinedArea.MapAreas;
 
 namespace IXRARIX.BaseDesigner.Audits
 {

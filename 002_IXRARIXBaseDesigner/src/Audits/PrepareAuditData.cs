@@ -9,6 +9,7 @@ using System.Linq;
 
 namespace IXRARIX.BaseDesigner.Audits
 {
+    using BaseDesigner = IXRARIX.BaseDesigner;
     public class PrepareAuditData
     {
         internal static (AuditData data, BaseDesigner.Cloud.MappingToCloud map) PrepareData(IXRARIX.Project.Project aProject, AuditManager auditMgr = null)

@@ -15,6 +15,14 @@ namespace IXRARIX.BaseDesigner.Commands
         Controls = 7,
         Objects = 8,
         Recent = 9,
-        Product = 10
+        Product = 10,
+        // Other names callers use for the members above.
+        OptionsControl = Controls,
+        Action = Modify, Edit = Modify, DesignerEditor = Modify,
+        Draw = Contruct,
+        Global = Home,
+        Measurement = View,
+        Debug = none, Hidden = none,
+        Registers = Insert
     }
 }

@@ -26,7 +26,9 @@ namespace IXRARIX.BaseDesigner.Commands
         public commandButtonActions Action { get; set; }
         public enum commandButtonActions
         {
-            Apply, Cancel, Custom
+            Apply, Cancel, Custom,
+            // Other names callers use for the members above.
+            Click = Custom, Command = Custom
         }
         public CommandButton(string nameOrSymbol, string tooltip, string key, commandButtonActions action, BaseCommand cmd)
         {

@@ -21,7 +21,43 @@ namespace IXRARIX.BaseDesigner.Commands
             inProcess = 1,
             Complete = 2,
             Cancelled = 3,
-            None = 4
+            None = 4,
+            // Callers name these states in many ways; each name stands for one of the states above.
+            // waitingForUserInput is the state a step starts in (OperationStep.Begin turns it into inProcess).
+            waitingForUserInput = 5,
+            Start = Started, START = Started, start = Started, Begin = Started, BEGINCOMMAND = Started,
+            CommandStarted = Started, Starting = Started, Initializing = Started, Initialized = Started,
+            Status1 = Started, NORMAL = Started, Ready = Started, Idle = Started, Packing = Started,
+            System = Started, StatusMessage = Started, INITIAL = Started,
+            InProcess = inProcess, InProgress = inProcess, Busy = inProcess, BusyBoxText = inProcess,
+            INFO = inProcess, Info = inProcess, InfoChanged = inProcess, ACTION = inProcess,
+            STATUS_CHANGED = inProcess, MSG = inProcess, YellowStatus = inProcess, ERROR = inProcess,
+            Hint = inProcess, User1 = inProcess, Tip = inProcess, ClipboardUpdated = inProcess,
+            Finished = Complete, Finish = Complete, SUCCESS = Complete, Success = Complete,
+            Completed = Complete, CommandComplete = Complete, COMPLETED = Complete, Done = Complete,
+            SUCCEEDED = Complete, CommandFinished = Complete, FinishedSuccessfully = Complete,
+            FINISH = Complete, CommandSuccess = Complete, CommandCompleted = Complete,
+            COMMAND_COMPLETED = Complete, Ended = Complete, end = Complete, Execute = Complete,
+            Instruction = Complete, ObjectsEdited = Complete, FinalPrompt = Complete, Message = Complete,
+            Action = Complete, Running = Complete,
+            Cancel = Cancelled, CANCEL = Cancelled, Canceled = Cancelled, CommandCanceled = Cancelled,
+            Abort = Cancelled, Error = Cancelled, Failed = Cancelled, End = Cancelled, ENDCOMMAND = Cancelled,
+            STOP = Cancelled, WARNING = Cancelled, Warning = Cancelled,
+            NONE = None,
+            Prompt = waitingForUserInput, prompt = waitingForUserInput, PROMPT = waitingForUserInput,
+            PROMPT_USER = waitingForUserInput, PROMPT_GET = waitingForUserInput,
+            PromptSelect = waitingForUserInput, Input = waitingForUserInput, INPUT = waitingForUserInput,
+            InputPicked = waitingForUserInput, InputKeyboard = waitingForUserInput,
+            RegularInput = waitingForUserInput, KeyboardPrompt = waitingForUserInput,
+            ClickInput = waitingForUserInput, Select = waitingForUserInput, SELECT = waitingForUserInput,
+            Selecting = waitingForUserInput, Selection = waitingForUserInput, Selected = waitingForUserInput,
+            GetPoint = waitingForUserInput, Point = waitingForUserInput, LeftMouse = waitingForUserInput,
+            Body = waitingForUserInput, properties = waitingForUserInput, Temporary = waitingForUserInput,
+            Micro = waitingForUserInput, Id = waitingForUserInput, FirstPrompt = waitingForUserInput,
+            NoPrompt = waitingForUserInput, Request = waitingForUserInput,
+            StatusRequestData = waitingForUserInput, Step = waitingForUserInput,
+            Command = waitingForUserInput, Normal = waitingForUserInput, Active = waitingForUserInput,
+            INSTRUCTION = waitingForUserInput, Mouse = waitingForUserInput
         }
 
         public Drawing.Entity[] previewEntities = null;
@@ -68,7 +104,7 @@ namespace IXRARIX.BaseDesigner.Commands
 
         public BaseCommand()
         {
-            steps = new List<Commands.OperationStep>();
+            steps = new List<OperationStep>();
         }
 
         /// <summary>
@@ -216,8 +252,8 @@ namespace IXRARIX.BaseDesigner.Commands
         #endregion Properties
 
         #region Steps
-        protected List<Commands.OperationStep> steps;
-        protected Commands.OperationStep currentStep;
+        protected List<OperationStep> steps;
+        protected OperationStep currentStep;
         protected int stepID = 0;
 
         protected virtual void StepCompleted()

@@ -2,8 +2,8 @@ using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Metro;
 using IXRARIX.Common;
 using IXRARIX.BaseDesigner.Drawing;
-using PdfSharp.Pdf;
-using PdfSharp.Pdf.IO;
+using PdfSharpCore.Pdf;
+using PdfSharpCore.Pdf.IO;
 using DevComponents.AdvTree;
 using DevComponents.DotNetBar.Controls;
 using DevComponents.Editors;
@@ -24,7 +24,10 @@ namespace IXRARIX.BaseDesigner.DesignerClasses
     public class PDFImport : MetroForm
     {        
         private BaseDesigner sourceDesigner;
-        public enum SearchType { PDF, Image, All};
+        public enum SearchType { PDF, Image, All,
+            // Other names callers use for the members above.
+            PDFOrImageInFolder = All,
+            None = PDF};
         /// <summary>
         /// This is static, so the chosen global scale carries over to the next dialog instance.
         /// SetupUI keeps it through SetUpScaleDropdown(false) unless it is zero or negative. Every
@@ -1038,13 +1041,13 @@ namespace IXRARIX.BaseDesigner.DesignerClasses
         /// </summary>
         private Dictionary<int, string> GetOutline()
         {
-            Dictionary<PdfSharp.Pdf.PdfPage, string> dict = new Dictionary<PdfSharp.Pdf.PdfPage, string>();
+            Dictionary<PdfSharpCore.Pdf.PdfPage, string> dict = new Dictionary<PdfSharpCore.Pdf.PdfPage, string>();
             Dictionary<int, string> returnBookmarks = new Dictionary<int, string>();
             try
             {
-                using (PdfSharp.Pdf.PdfDocument doc = PdfSharp.Pdf.IO.PdfReader.Open(SelectedFilename, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import))
+                using (PdfSharpCore.Pdf.PdfDocument doc = PdfSharpCore.Pdf.IO.PdfReader.Open(SelectedFilename, PdfSharpCore.Pdf.IO.PdfDocumentOpenMode.Import))
                 {
-                    foreach (PdfSharp.Pdf.PdfOutline outline in doc.Outlines)
+                    foreach (PdfSharpCore.Pdf.PdfOutline outline in doc.Outlines)
                     {
                         if (outline.DestinationPage != null)
                         {
@@ -1074,7 +1077,7 @@ namespace IXRARIX.BaseDesigner.DesignerClasses
         /// This walks an outline entry and its children through /First and /Next, recursing at each
         /// level. Titles are recorded against their destination page.
         /// </summary>
-        private void PrintBookmark(PdfSharp.Pdf.PdfDictionary bookmark, ref Dictionary<PdfSharp.Pdf.PdfPage, string> bookmarks)
+        private void PrintBookmark(PdfSharpCore.Pdf.PdfDictionary bookmark, ref Dictionary<PdfSharpCore.Pdf.PdfPage, string> bookmarks)
         {
             if (bookmark != null)
             {
@@ -1082,7 +1085,7 @@ namespace IXRARIX.BaseDesigner.DesignerClasses
                 string dest = bookmark.Elements.GetString("/Dest");
                 string A = bookmark.Elements.GetString("/A");
 
-                if (bookmark is PdfSharp.Pdf.PdfOutline outline)
+                if (bookmark is PdfSharpCore.Pdf.PdfOutline outline)
                 {
                     string t = bookmark.Elements.GetString("/Title");
                     bookmarks[outline.DestinationPage] = t;
@@ -1093,7 +1096,7 @@ namespace IXRARIX.BaseDesigner.DesignerClasses
                 while (child != null)
                 {
                     
-                    if (child is PdfSharp.Pdf.PdfOutline childOutline)
+                    if (child is PdfSharpCore.Pdf.PdfOutline childOutline)
                     {
                         string ct = child.Elements.GetString("/Title");
                         bookmarks[childOutline.DestinationPage] = ct;                        

@@ -10,6 +10,10 @@ public struct LineCap
         None,
         Arrow,
         S_Cap,
+        // Other names callers use for the members above.
+        Round = None, ROUND = None, SquareCap = None, Square = None, Anchor = None,
+        ArrowCap = Arrow, ArrowClosed = Arrow, ArrowOpen = Arrow,
+        SymbolCap = S_Cap, Jump = S_Cap
     }
 
     public CapStyle Style;

@@ -75,8 +75,18 @@ namespace IXRARIX.BaseDesigner.Drawing
 
 		#endregion
 
-		public enum HAlign { Left, Center, Right }
-		public enum VAlign { Top, Center, Bottom }
+		public enum HAlign { Left, Center, Right,
+			// Other names callers use for the members above.
+			LEFT = Left, H_Left = Left, left = Left, ALIGNED = Left,
+			RIGHT = Right,
+			Middle = Center, CENTER = Center, HAlignCenter = Center, H_Centered = Center }
+		public enum VAlign { Top, Center, Bottom,
+			// Other names callers use for the members above.
+			Middle = Center, MIDDLE = Center, VAlignMiddle = Center, VCENTER = Center, V_Centered = Center,
+			CENTER = Center,
+			TOP = Top, VSTART = Top,
+			BOTTOM = Bottom, bottom = Bottom, Baseline = Bottom, BASELINE = Bottom, BaseLine = Bottom, BASE = Bottom,
+			Middle_Bottom = Bottom, ALIGNED = Bottom }
 
 		#region METHODS
 

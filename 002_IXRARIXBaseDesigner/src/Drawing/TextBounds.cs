@@ -164,7 +164,7 @@ namespace IXRARIX.BaseDesigner.Drawing
         }
 
 
-        public IXRARIX.ProductLogicFactory.Rectangle GetTextBounds(Text txt)
+        public IXRARIX.BaseDesigner.Drawing.Rectangle GetTextBounds(Text txt)
         {
             List<string> lines;
             double width;
@@ -174,7 +174,7 @@ namespace IXRARIX.BaseDesigner.Drawing
 
             // The rectangle is placed centred on the basepoint; the alignment moves below shift it
             // by half its size.
-            IXRARIX.ProductLogicFactory.Rectangle bounds = new IXRARIX.ProductLogicFactory.Rectangle(-1, txt.Basepoint, width, height);
+            IXRARIX.BaseDesigner.Drawing.Rectangle bounds = new IXRARIX.BaseDesigner.Drawing.Rectangle(-1, txt.Basepoint, width, height);
 
             if (txt.HorizontalAlignment == Text.HAlign.Left)
             {

@@ -1,7 +1,7 @@
 using IXRARIX.ProductLogicFactory;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using Rectangle = IXRARIX.ProductLogicFactory.Rectangle;
+using Rectangle = IXRARIX.BaseDesigner.Drawing.Rectangle;
 
 namespace IXRARIX.BaseDesigner.Drawing
 {
@@ -12,7 +12,7 @@ namespace IXRARIX.BaseDesigner.Drawing
         /// length so the aspect ratio is kept; returns null for empty input or non-positive size.
         /// </summary>
         public static System.Drawing.Bitmap CreateEntityImage(Entity[] ents,
-            int size, System.Drawing.Color c, int rescale = 1, IXRARIX.ProductLogicFactory.Rectangle boundsOverride = null)
+            int size, System.Drawing.Color c, int rescale = 1, IXRARIX.BaseDesigner.Drawing.Rectangle boundsOverride = null)
         {
             if (ents != null && ents.Length > 0 && size > 0)
             {
@@ -69,7 +69,7 @@ namespace IXRARIX.BaseDesigner.Drawing
         }
 
         public static System.Drawing.Bitmap CreateEntityImage(Entity[] ents,
-            int width, System.Drawing.Color c, IXRARIX.ProductLogicFactory.Rectangle bounds)
+            int width, System.Drawing.Color c, IXRARIX.BaseDesigner.Drawing.Rectangle bounds)
         {
             if (ents != null && ents.Length > 0 && width > 0 && bounds != null)
             {

@@ -10,7 +10,6 @@ using System.Linq;
 using System.Windows.Forms;
 
 using DevComponents.DotNetBar.Controls;
-using ClipperLib;
 
 using Point = IXRARIX.BaseDesigner.Drawing.Point;
 using Rectangle = IXRARIX.BaseDesigner.Drawing.Rectangle;

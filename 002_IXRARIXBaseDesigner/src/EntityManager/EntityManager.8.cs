@@ -10,8 +10,6 @@ using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
 using System.Data;
 using System.Net.Http;
-using EW = IXRARIX.BaseDesigner.Export.EwMessage;
-using IXRARIX.BaseDesigner.Export;
 using DevComponents.DotNetBar;
 using System.Windows.Forms;
 using System.Threading.Tasks;

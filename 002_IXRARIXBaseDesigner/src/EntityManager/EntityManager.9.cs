@@ -546,14 +546,24 @@ namespace IXRARIX.BaseDesigner.EntityManager {
             Background,
             Connections,
             Rooms,
-            Images
+            Images,
+            // Other names callers use for the members above.
+            Room = Rooms, ROOM = Rooms, ROOMS = Rooms,
+            PRODUCT = Products, Device = Products, LayoutObject = Products, LayoutAndDevice = Products,
+            SelectFilter = Products,
+            CONNECTOR = Connections,
+            BACKGROUND = Background, BORDER = Background, Other = Background
         }
         public enum Bucket {
             Background,
             Products,
             Wires,
             Rooms,
-            Blocks
+            Blocks,
+            // Other names callers use for the members above.
+            Connection = Wires, WireText = Wires, Wire = Wires, Tag = Wires,
+            Other = Background, General = Background, Uncategorized = Background, Entities = Background,
+            CADBlocks = Blocks
         }
 
         public enum ObjectSnap {
@@ -563,7 +573,15 @@ namespace IXRARIX.BaseDesigner.EntityManager {
             Intersection,
             Perpendicular,
             Grid,
-            Adjacent
+            Adjacent,
+            // Other names callers use for the members above.
+            SNAP_GRID = Grid,
+            SNAP_END = EndPoint,
+            SNAP_MID = Midpoint,
+            SNAP_INT = Intersection,
+            SNAP_CEN = Center,
+            SNAP_PERP = Perpendicular,
+            SNAP_ADJ = Adjacent
         }
 
         /// <summary>

@@ -105,6 +105,17 @@ namespace IXRARIX.BaseDesigner.EntityManager
             BridgeRuns,
             PDFimg,
             Phase,
+            // Other names callers use for the members above.
+            Bridge = BridgeRuns,
+            PDFGroup = PDFimg, PDFPack = PDFimg,
+            Model = Background, Default = Background, Ungrouped = Background, Paper = Background,
+            Standard = Background, GeneralPurpose = Background,
+            AP = Products, PRODUCT = Products, FixturePlacement = Products, Symbols = Products,
+            Product = Products,
+            ProductConnections = Connections, Wires = Connections, CONNECTION = Connections,
+            ConnectionLine = Connections,
+            Luminaires = Products_Luminaires,
+            Service = Products_Controls
         }
 
 

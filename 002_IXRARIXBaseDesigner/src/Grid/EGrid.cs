@@ -30,7 +30,10 @@ namespace IXRARIX.BaseDesigner.Grid
             NotSet = 0,
             Bottom,
             Middle,
-            Top
+            Top,
+            // Other names callers use for the members above.
+            Center = Middle, MIDDLE = Middle,
+            TOP = Top
         }
 
         /// <summary>
@@ -41,7 +44,10 @@ namespace IXRARIX.BaseDesigner.Grid
             NotSet = 0,
             Left,
             Center,
-            Right
+            Right,
+            // Other names callers use for the members above.
+            CENTER = Center,
+            RIGHT = Right
         }
         /// <summary>
         /// Enum representing visual size modes.
@@ -63,7 +69,12 @@ namespace IXRARIX.BaseDesigner.Grid
             /// <summary>
             /// Fits content size of header(usually wider than a cell).
             /// </summary>
-            AutoHeader
+            AutoHeader,
+            // Other names callers use for the members above.
+            SizeModeFixed = Manual, manual = Manual,
+            SizeModeFill = Fill,
+            SizeModeAutoSize = Auto, AUTOSIZE_ALL = Auto, AUTOSIZE_ADAPT = Auto,
+            AUTOSIZE_HEADER = AutoHeader
         }
         private ConcurrentDictionary<uint, ColInfo> columns;
         private ConcurrentDictionary<uint, RowInfo> rows;

@@ -9,7 +9,7 @@ using IXRARIX.Project;
 using IXRARIX.BaseDesigner.Project;
 using DevComponents.DotNetBar;
 using IXRARIX.BaseDesigner.Products;
-using IXRARIX.BaseDesigner.Project.ProductGroupManager;
+using static IXRARIX.BaseDesigner.Project.ProductGroupManager;
 
 namespace IXRARIX.BaseDesigner.Information
 {

@@ -1,7 +1,7 @@
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Products;
-using IXRARIX.BaseDesigner.Products.WireConnectionRule;
+using static IXRARIX.BaseDesigner.Products.WireConnectionRule;
 using IXRARIX.SharedData;
 using Newtonsoft.Json;
 using ProtoBuf;

@@ -1,21 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static IXRARIX.BaseDesigner.Drawing.HelperFunction;
 using System.Drawing;
 using Newtonsoft.Json;
 using System.Windows.Forms;
 using IXRARIX.Project;
-using static IXRARIX.BaseDesigner.Info.InfoBoard;
-using static IXRARIX.BaseDesigner.Drawing.EntityControllers;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using DevComponents.DotNetBar;
-using static IXRARIX.BaseDesigner.Drawing.EntityControllers.EntityMover;
 using System.IO.Compression;
 using System.Xml.Linq;
 using System.Collections;
-using static IXRARIX.BaseDesigner.Information.WireTray;
 using System.Dynamic;
 
 namespace IXRARIX.BaseDesigner.Information

@@ -14,8 +14,6 @@ namespace IXRARIX.BaseDesigner.Information
     using IXRARIX.BaseDesigner.Util;
     using System.Security.Cryptography;
     using Newtonsoft.Json;
-    using static IXRARIX.Common.EPPlusWrapper.XmlFunctions;
-    using static IXRARIX.Logger.SDLogger;
     #endregion
     /// <summary>
     ///     Serialized in Info.Connections

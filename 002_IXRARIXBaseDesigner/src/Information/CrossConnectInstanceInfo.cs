@@ -3,7 +3,6 @@ using IXRARIX.Project;
 using System;
 using System.ComponentModel;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.Reports;
 using System.Windows.Forms;
 using IXRARIX.BaseDesigner.Riser;
 

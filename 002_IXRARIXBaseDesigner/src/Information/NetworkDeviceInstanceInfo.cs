@@ -6,7 +6,6 @@ using IXRARIX.BaseDesigner.Riser;
 using IXRARIX.Project;
 using System.Collections.Generic;
 using System.ComponentModel;
-using static IXRARIX.BaseDesigner.Reports.SearchPanel;
 
 namespace IXRARIX.BaseDesigner.Information
 {

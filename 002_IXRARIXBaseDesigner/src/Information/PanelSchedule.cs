@@ -1,4 +1,3 @@
-using ClipperLib;
 using IXRARIX.BaseDesigner.Grid;
 using Newtonsoft.Json;
 using System;

@@ -16,6 +16,8 @@ using IXRARIX.BaseDesigner.Products;
 namespace IXRARIX.BaseDesigner.Information
 {
     using Project = IXRARIX.Project;
+    using BuspowerRule = IXRARIX.SharedData.Data.BuspowerRule;
+    using ConnectivityProperties = IXRARIX.BaseDesigner.Products.ConnectivityProperties;
     public class ReadJsonRules
     {
         #region rules and tables

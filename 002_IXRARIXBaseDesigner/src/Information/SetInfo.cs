@@ -6,9 +6,9 @@ using IXRARIX.Project;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.BaseDesigner.KeyNoteManager;
-using IXRARIX.BaseDesigner.Project.ProductGroupManager;
+using static IXRARIX.BaseDesigner.Project.ProductGroupManager;
 
-using ConnectionNodeJump = IXRARIX.BaseDesigner.Project.ConnectionNode;
+using ConnectionNodeJump = IXRARIX.BaseDesigner.Information.ConnectionNode;
 using Rectangle = IXRARIX.BaseDesigner.Drawing.Rectangle;
 using ProtoBuf.Meta;
 

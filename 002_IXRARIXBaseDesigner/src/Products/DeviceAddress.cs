@@ -14,7 +14,10 @@ namespace IXRARIX.BaseDesigner.Products
 			Unknown = 0,
 			LegacyNLightWired = 1,
 			LegacyNLightAir = 2,
-			SSI = 3
+			SSI = 3,
+			// Other names callers use for the members above.
+			LegacyWired = LegacyNLightWired, WiredEndpoint = LegacyNLightWired,
+			LegacyAir = LegacyNLightAir, WirelessEndpoint = LegacyNLightAir
 		}
 
 		private DeviceAddress() { }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using IXRARIX.BaseDesigner.Project.Units;
+using static IXRARIX.BaseDesigner.Project.Units;
 using IXRARIX.BaseDesigner.VPDService;
 using IXRARIX.Common;
 

@@ -22,7 +22,14 @@ namespace IXRARIX.BaseDesigner.Project
     /// </summary>
     public class BaseDesignerData
     {
-        public enum Kind { Layout, Print, SymbolGroup };
+        public enum Kind { Layout, Print, SymbolGroup,
+            // Other names callers use for the members above.
+            Normal = Layout, AcuityFixtures = Layout, SpaceDesign = Layout, DRAWING = Layout, Drawing = Layout,
+            Space = Layout, Design = Layout, Drawing2D_Wireframe = Layout, LM_DESIGNER = Layout,
+            RiserDiagram = Layout, Elevation = Layout,
+            PrintPage = Print, OpenGLPrintPage = Print,
+            Symbol = SymbolGroup, SYMBOL = SymbolGroup, SymbolGroup_Drawing = SymbolGroup,
+            InsideSymbolGroup = SymbolGroup, SymbolGroupInsert = SymbolGroup };
         private int id;
 
         public BaseDesignerData(int id, Guid guid, string name, bool createFolder = true, Kind? kind = null)

@@ -21,7 +21,11 @@ namespace IXRARIX.BaseDesigner.Project
             Feet,
             Millimeters,
             Centimeters,
-            Meters
+            Meters,
+            // Other names callers use for the members above.
+            FEET = Feet, Imperial_unit = Feet,
+            Metric_unit = Meters, meter = Meters,
+            In = Inches
         }
         /// <summary>
         /// Layout defaults to feet, and IsImperial is true only while it stays feet.

@@ -90,7 +90,10 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
         public enum PropertyTypes
         {
             Entity,
-            Command
+            Command,
+            // Other names callers use for the members above.
+            PHASEPOLYLINE = Entity, Object = Entity,
+            GUI = Command, CommandProperties = Command
         }
 
         protected float dpiScale = 1f;

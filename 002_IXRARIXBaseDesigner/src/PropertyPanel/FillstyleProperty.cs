@@ -20,7 +20,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
     {
         private IContainer components;
         private DevComponents.DotNetBar.Controls.ComboBoxEx cmbWeight;
-        protected BaseDesigner.Drawing.FillStyle initialValue;
+        protected IXRARIX.BaseDesigner.Drawing.FillStyle initialValue;
         protected bool isMultipleValues;
         private Panel panel1;
         private DevComponents.DotNetBar.ColorPickerButton colorPickerButton1;
@@ -145,7 +145,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
             this.valueList = new List<int>();
             try
             {
-                this.initialValue = (BaseDesigner.Drawing.FillStyle)value;
+                this.initialValue = (IXRARIX.BaseDesigner.Drawing.FillStyle)value;
                 // For a mixed selection the controls keep their previous contents. Only the colour
                 // text changes to "[...]".
                 if (allSelectionsTheSame)
@@ -241,7 +241,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
                 fillChanged = !(initialValue.Solid.R == tempColor.R && initialValue.Solid.G == tempColor.G && initialValue.Solid.B == tempColor.B);
             }
 
-            var newValue = new BaseDesigner.Drawing.FillStyle() { hasFill = hasFill, Solid = tempColor };
+            var newValue = new IXRARIX.BaseDesigner.Drawing.FillStyle() { hasFill = hasFill, Solid = tempColor };
             // The full ARGB and the fill flag are compared, so re-rendering an unchanged value
             // writes nothing. initialValue then tracks what was saved.
             if (newValue.hasFill != initialValue.hasFill || newValue.Solid != initialValue.Solid)

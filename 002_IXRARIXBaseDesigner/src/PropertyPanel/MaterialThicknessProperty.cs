@@ -20,7 +20,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
         private IContainer components;
         protected double initialThickness;
         protected int initialMaterialID;
-        protected BaseDesigner.RadioFrequency.MaterialThickness material;
+        protected IXRARIX.BaseDesigner.RadioFrequency.MaterialThickness material;
         protected bool entered;
         private System.Windows.Forms.ToolTip toolTip1;
         private DevComponents.DotNetBar.Controls.TextBoxX textBoxX1;
@@ -51,7 +51,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
             }
 
             this.comboBoxEx1.Enabled = !this.MyProperty.ReadOnly;
-            this.material = obj as BaseDesigner.RadioFrequency.MaterialThickness;
+            this.material = obj as IXRARIX.BaseDesigner.RadioFrequency.MaterialThickness;
 
             this.comboBoxEx1.SelectedIndexChanged += ComboBoxEx1_SelectedIndexChanged;
             this.comboBoxEx1.KeyDown += ComboBoxEx1_KeyDown;
@@ -82,12 +82,12 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
 
             // use MyProperty.Value instead of value for property grid controls as hand controlled expanded
             // properties do not get the correct value passed in
-            var thick = this.MyProperty.Value as BaseDesigner.RadioFrequency.MaterialThickness;
+            var thick = this.MyProperty.Value as IXRARIX.BaseDesigner.RadioFrequency.MaterialThickness;
             if (thick != null)
             {
-                if (thick is BaseDesigner.RadioFrequency.MaterialThickness)
+                if (thick is IXRARIX.BaseDesigner.RadioFrequency.MaterialThickness)
                 {
-                    var minthick = thick as BaseDesigner.RadioFrequency.MaterialThickness;
+                    var minthick = thick as IXRARIX.BaseDesigner.RadioFrequency.MaterialThickness;
 
                     this.initialMaterialID = minthick.MaterialID;
                     // Rounding to DecimalPlaces makes the comparisons below ignore digits that are
@@ -110,7 +110,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
             {
 
                 // Every property object must hold a MaterialThickness, or this cast throws.
-                var materialThickness = (BaseDesigner.RadioFrequency.MaterialThickness)propertyObject.defaultValue;
+                var materialThickness = (IXRARIX.BaseDesigner.RadioFrequency.MaterialThickness)propertyObject.defaultValue;
                 
                     var r = materialThickness.MaterialID;
                     var t = Math.Round(materialThickness.Thickness, DecimalPlaces);
@@ -233,7 +233,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
                 }
 
                 
-                var newValue = new BaseDesigner.RadioFrequency.MaterialThickness(materialID, thickness);
+                var newValue = new IXRARIX.BaseDesigner.RadioFrequency.MaterialThickness(materialID, thickness);
 
                 this.SaveToSelectedObjects(newValue);
                  
@@ -254,11 +254,11 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
 
             foreach (var propertyObject in this.MyProperty.PropertyObjects)
             {
-                var oldMaterialThickness = (BaseDesigner.RadioFrequency.MaterialThickness)propertyObject.defaultValue;
+                var oldMaterialThickness = (IXRARIX.BaseDesigner.RadioFrequency.MaterialThickness)propertyObject.defaultValue;
 
                 // Each object gets its own new instance, so selected objects never share one
                 // MaterialThickness.
-                var materialThickness = new BaseDesigner.RadioFrequency.MaterialThickness(oldMaterialThickness.MaterialID, oldMaterialThickness.Thickness);
+                var materialThickness = new IXRARIX.BaseDesigner.RadioFrequency.MaterialThickness(oldMaterialThickness.MaterialID, oldMaterialThickness.Thickness);
 
 
 

@@ -8,7 +8,7 @@ using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Products;
-using IXRARIX.BaseDesigner.Products.WireConnectionRule;
+using static IXRARIX.BaseDesigner.Products.WireConnectionRule;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.Common;
 using IXRARIX.Print;

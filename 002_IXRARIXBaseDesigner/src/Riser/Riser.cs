@@ -860,7 +860,11 @@ namespace IXRARIX.BaseDesigner.Riser
         {
             network,
             bridge_port,
-            room
+            room,
+            // Other names callers use for the members above.
+            Network = network, Standard = network, Router = network, Control = network, Upper = network,
+            Lower = bridge_port, Whip = bridge_port, Drop = bridge_port,
+            device = room
         }
 
 

@@ -18,7 +18,6 @@ using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.SuperGrid;
 using DevComponents.DotNetBar.SuperGrid.Records;
 using System.Collections.Concurrent;
-using ClipperLib;
 using System.ServiceModel;
 
 namespace IXRARIX.BaseDesigner.ScheduleDesigner

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
-using IXRARIX.BaseDesigner.Information.Product;
+using static IXRARIX.BaseDesigner.Information.Product;
 using IXRARIX.BaseDesigner.PropertyPanel;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.SuperGrid;

@@ -10,8 +10,7 @@ using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.Project;
-using IXRARIX.BaseDesigner.Information.ReadJsonRules;
-using IXRARIX.BaseDesigner.Project.UndoManager;
+using static IXRARIX.BaseDesigner.Information.ReadJsonRules;
 
 namespace IXRARIX.BaseDesigner.ViewModifier
 {

@@ -7,8 +7,6 @@ using IXRARIX.Project;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.BaseDesigner.Project.UndoManager;
-using static IXRARIX.Project.Project.EntityChanged;
 
 namespace IXRARIX.BaseDesigner.ViewModifier
 {

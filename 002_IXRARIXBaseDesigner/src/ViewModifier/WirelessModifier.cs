@@ -10,7 +10,6 @@ using IXRARIX.Project;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Information;
-using static IXRARIX.Project.Project.EntityChanged;
 
 namespace IXRARIX.BaseDesigner.ViewModifier
 {

@@ -904,7 +904,9 @@ namespace IXRARIX.Project
             public enum Themes
             {
                 Light,
-                Dark
+                Dark,
+                // Other names callers use for the members above.
+                light = Light, Default = Light
             }
 
             public enum Quality

@@ -8,7 +8,6 @@ using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.Common;
-using IXRARIX.Common.Settings;
 
 namespace IXRARIX.Project
 {
@@ -57,7 +56,7 @@ namespace IXRARIX.Project
             return fakenews;
         }
 
-        public EntityManager.EntityManager ModelFromCAD(string cadFilename, double scaleFactor, Project.Units.Length units)
+        public BaseDesigner.EntityManager.EntityManager ModelFromCAD(string cadFilename, double scaleFactor, BaseDesigner.Project.Units.Length units)
         {
             return Project.Instance.CADController.ImportCADFile(cadFilename,
                     Project.Instance.Properties.ProjectTempPath, scaleFactor, units, false, true, -1);

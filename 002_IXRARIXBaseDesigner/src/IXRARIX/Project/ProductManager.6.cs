@@ -73,7 +73,7 @@ namespace IXRARIX.Project
                 // The 4C copy's polyline style is swapped between solid and dotted, so the two
                 // conductor variants draw differently. First throws if the symbol has no Polyline.
                 Polyline line4c = (Polyline)dc2dc4cProduct.Model2D.Symbol.First(x => x is Polyline);
-                (line4c as Polyline).Style = new LineStyle(line4c.Style.Thickness, line4c.Style.Style == LineStyle.openGLStyles.Solid ? LineStyle.openGLStyles.Dotted : LineStyle.openGLStyles.Solid);
+                (line4c as Polyline).Style = new LineStyle(line4c.Style.Thickness, line4c.Style.Style == LineStyle.openGLStyles.SOLID ? LineStyle.openGLStyles.DOT : LineStyle.openGLStyles.SOLID);
             }
 
             // These are the connection node IDs whose DC2DC run counts as 4-conductor. Any other

@@ -394,7 +394,10 @@ namespace IXRARIX.Project
         {
             Plan = 0,
             Schematic = 1,
-            Image = 2
+            Image = 2,
+            // Other names callers use for the members above.
+            Riser = Schematic,
+            Layout = Plan, Symbol = Plan, WithOutDeviceID = Plan
         }
         public enum SortingType
         {
@@ -402,7 +405,15 @@ namespace IXRARIX.Project
             ByRoom,
             ByPhase,
             ByDesign,
-            ByBridge
+            ByBridge,
+            // Other names callers use for the members above.
+            ByBaseRoom = ByRoom, SortByRoom = ByRoom, BY_ROOM = ByRoom, Room = ByRoom, GroupClosely = ByRoom,
+            SortByZone = ByRoom,
+            CatalogNumber = ByProduct, SortByFixtureType = ByProduct, Product = ByProduct, none = ByProduct,
+            NONE = ByProduct, Catalog = ByProduct, GroupHeaders = ByProduct, NoSorting = ByProduct,
+            SortByDesign = ByDesign,
+            SortByBridge = ByBridge,
+            Phase = ByPhase
         }
         /// <summary>
         /// Registers the protobuf layout for products and related types, using

@@ -2756,7 +2756,11 @@ namespace IXRARIX.Project
         {
             capabilities,
             name,
-            room
+            room,
+            // Other names callers use for the members above.
+            CapabilitiesAndSequence = capabilities,
+            Name = name,
+            Room = room
         }
 
         /// <summary>
