@@ -53,6 +53,8 @@ namespace DevComponents.DotNetBar
                 SetFlowBreak(views[i], false);
             }
             ResumeLayout(true);
+            Parent?.PerformLayout();
+            Parent?.Parent?.PerformLayout();
         }
     }
 
@@ -68,7 +70,7 @@ namespace DevComponents.DotNetBar
         internal ItemControl(BaseItem root)
         {
             _root = root;
-            Layout = new ItemLayoutPanel(_root.SubItems) { Dock = DockStyle.Top, AutoSize = true };
+            Layout = new ItemLayoutPanel(_root.SubItems) { Dock = DockStyle.Top };
             Controls.Add(Layout);
             _root._container = this;
             _root.SubItems.Changed += (s, e) => Layout.Rebuild();
@@ -101,10 +103,12 @@ namespace DevComponents.DotNetBar
         public void RefreshItems() => Layout.Rebuild();
         public override void Refresh() { Layout.Rebuild(); base.Refresh(); }
 
-        protected override void OnSizeChanged(EventArgs e)
+        public override Size GetPreferredSize(Size proposedSize)
         {
-            base.OnSizeChanged(e);
-            if (Layout != null) Layout.MaximumSize = new Size(Math.Max(0, ClientSize.Width), 0);
+            var pref = Layout.GetPreferredSize(Size.Empty);
+            int below = Controls.Cast<Control>().Where(c => c != Layout && c.Visible && c.Dock == DockStyle.Bottom).Sum(c => c.Height);
+            int wide = Controls.Cast<Control>().Where(c => c != Layout && c.Visible && c.Dock == DockStyle.Bottom).Select(c => c.PreferredSize.Width).DefaultIfEmpty(0).Max();
+            return new Size(Math.Max(pref.Width, wide) + 2, pref.Height + below + 2);
         }
 
         protected override void OnPaintBackground(PaintEventArgs e)

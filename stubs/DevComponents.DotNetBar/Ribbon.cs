@@ -114,43 +114,59 @@ namespace DevComponents.DotNetBar
         #region merging the active MDI child's ribbon bars
 
         private readonly List<RibbonBarMergeContainer> _merged = new List<RibbonBarMergeContainer>();
+        private Form _mergedChild;
+
+        protected override void OnHandleCreated(EventArgs e) { base.OnHandleCreated(e); OnParentChanged(e); }
 
         private void OnMdiChildActivate(object sender, EventArgs e)
         {
-            foreach (var m in _merged.ToList()) m.RemoveMergedRibbonBars(this);
             var child = _hookedForm?.ActiveMdiChild;
+            if (child == _mergedChild) return;
+            foreach (var m in _merged.ToList()) m.RemoveMergedRibbonBars(this);
+            if (_mergedChild != null) { _mergedChild.ControlAdded -= OnChildControlAdded; _mergedChild.ControlRemoved -= OnChildControlRemoved; }
+            _mergedChild = child;
             if (child == null) return;
+            child.ControlAdded += OnChildControlAdded;
+            child.ControlRemoved += OnChildControlRemoved;
             var containers = child.Controls.OfType<RibbonBarMergeContainer>().ToList();
             foreach (var m in containers) m.MergeRibbonBars(this);
-            var first = containers.Select(m => m.MergedTab).FirstOrDefault(t => t != null && t.Visible);
-            if (containers.Any(m => m.AutoActivateTab) && first != null) SelectedRibbonTabItem = first;
+            var first = containers.Where(m => m.AutoActivateTab).Select(m => m.MergedTab).FirstOrDefault(t => t != null && t.Visible);
+            if (first != null) SelectedRibbonTabItem = first;
         }
 
+        private void OnChildControlAdded(object sender, ControlEventArgs e) => (e.Control as RibbonBarMergeContainer)?.MergeRibbonBars(this);
+        private void OnChildControlRemoved(object sender, ControlEventArgs e) => (e.Control as RibbonBarMergeContainer)?.RemoveMergedRibbonBars(this);
+
+        /// <summary>Moves the container's ribbon bars into a new tab, placed at its merge index.</summary>
         internal void Merge(RibbonBarMergeContainer c)
         {
-            var tab = new RibbonTabItem { Text = c.RibbonTabText ?? c.Name, Name = c.Name,  Panel = new RibbonPanel() };
+            var row = new FlowLayoutPanel { Dock = DockStyle.Fill, WrapContents = false, AutoScroll = true };
+            var tab = new RibbonTabItem { Text = c.RibbonTabText ?? c.Name, Name = c.Name, Panel = new RibbonPanel() };
+            tab.Panel.Controls.Add(row);
             tab.MergedFrom = c;
             c.MergedTab = tab;
-            c.Parent?.Controls.Remove(c);
-            c.Dock = DockStyle.Fill;
-            c.Visible = true;
-            tab.Panel.Controls.Add(c);
-            int tabIndex = Math.Max(0, Math.Min(c.MergeRibbonTabItemIndex, Items.Count));
-            Items.Insert(tabIndex, tab);
+            foreach (var bar in c.Controls.Cast<Control>().ToList())
+            {
+                c.MovedBars.Add(bar);
+                bar.Dock = DockStyle.None;
+                row.Controls.Add(bar);
+            }
+            Items.Insert(Math.Max(0, Math.Min(c.MergeRibbonTabItemIndex, Items.Count)), tab);
             _merged.Add(c);
         }
 
+        /// <summary>Gives the container its ribbon bars back and takes its tab out.</summary>
         internal void Unmerge(RibbonBarMergeContainer c)
         {
             var tab = c.MergedTab;
             if (tab == null) return;
-            if (_selected == tab) _selected = null;
             Items.Remove(tab);
-            tab.Panel.Controls.Remove(c);
+            if (_selected == tab) { _selected = null; SelectFirstVisibleRibbonTab(); }
+            foreach (var bar in c.MovedBars) c.Controls.Add(bar);
+            c.MovedBars.Clear();
+            tab.Panel.Parent?.Controls.Remove(tab.Panel);
             tab.Panel.Dispose();
             c.MergedTab = null;
-            c.Visible = false;
-            c.HomeParent?.Controls.Add(c);
             _merged.Remove(c);
         }
 
@@ -167,14 +183,12 @@ namespace DevComponents.DotNetBar
         public bool AutoActivateTab { get; set; } = true;
         public bool StretchLastRibbonBar { get; set; }
         internal RibbonTabItem MergedTab;
-        internal Control HomeParent;
+        internal readonly List<Control> MovedBars = new List<Control>();
 
         /// <summary>Shows this container's ribbon bars as a tab of the ribbon.</summary>
         public void MergeRibbonBars(RibbonControl ribbon)
         {
-            if (MergedTab != null) return;
-            HomeParent = Parent;
-            ribbon.Merge(this);
+            if (MergedTab == null) ribbon?.Merge(this);
         }
 
         /// <summary>Takes this container's tab out of the ribbon again.</summary>
