@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using IXRARIX.Common;
+using PdfSharpCore.Drawing;
+using Xunit;
+using SharpDoc = PdfSharpCore.Pdf.PdfDocument;
+
+namespace IXRARIX.Tests
+{
+    public class CommonTests
+    {
+        /// <summary>A two-page letter PDF (612 x 792 pt); page 1 has a black square in its top-left corner.</summary>
+        private static string MakePdf()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "common_" + Guid.NewGuid().ToString("N") + ".pdf");
+            using (var doc = new SharpDoc())
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    var page = doc.AddPage();
+                    page.Width = 612;
+                    page.Height = 792;
+                    if (i == 0)
+                        using (var g = XGraphics.FromPdfPage(page))
+                            g.DrawRectangle(XBrushes.Black, 0, 0, 200, 200);
+                }
+                doc.Save(path);
+            }
+            return path;
+        }
+
+        [Fact]
+        public void PdfPageCountAndPageImage()
+        {
+            string pdf = MakePdf();
+            try
+            {
+                Assert.Equal(2, IronPdfHelper.GetPageCount(pdf));
+
+                using (var img = (Bitmap)IronPdfHelper.PDFPageToImage(pdf, 0, 72, 0))
+                {
+                    Assert.InRange(img.Width, 610, 614);
+                    Assert.InRange(img.Height, 790, 794);
+                    Assert.True(img.GetPixel(50, 50).GetBrightness() < 0.2);
+                    Assert.True(img.GetPixel(400, 600).GetBrightness() > 0.8);
+                }
+
+                // A quarter turn asked for by the caller turns the image and swaps the reported size.
+                using (var img = (Bitmap)IronPdfHelper.PDFPageToFixedWidthImage(pdf, 0, 306, 90))
+                {
+                    Assert.InRange(img.Width, 394, 398);
+                    Assert.Equal(306, img.Height);
+                    Assert.True(img.GetPixel(img.Width - 20, 20).GetBrightness() < 0.2);
+                }
+                Assert.Equal(new SizeF(792, 612), IronPdfHelper.PDFPageSize(pdf, 0, 90));
+            }
+            finally
+            {
+                File.Delete(pdf);
+            }
+        }
+
+        [Fact]
+        public void SplitPdfWritesOnePagePerFileAndSkipsMissingPages()
+        {
+            string pdf = MakePdf();
+            string dir = Path.Combine(Path.GetTempPath(), "common_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                var files = IronPdfHelper.SplitPDF(pdf, dir, new List<int> { 1, 5 });
+                Assert.Equal(new[] { 1 }, files.Keys.ToArray());
+                Assert.EndsWith("_2.pdf", files[1]);
+                Assert.Equal(1, IronPdfHelper.GetPageCount(files[1]));
+            }
+            finally
+            {
+                File.Delete(pdf);
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void SpellCheckSuggestsDictionaryWordsForMisspelling()
+        {
+            string dict = Path.GetTempFileName();
+            File.WriteAllLines(dict, new[] { "light", "switch", "spelling", "sensor", "dimming" });
+            try
+            {
+                var spell = new SpellCheck();
+                spell.LoadWordList(dict, null);
+                Assert.False(spell.SpelledCorrect("speling"));
+                Assert.Contains("spelling", spell.CorrectionOptions("Speling"));
+                Assert.Null(spell.CorrectionOptions("sensor"));
+                Assert.Equal("The cat, the.", SpellCheck.ReplaceMisspelling("Teh cat, teh.", "teh", "the"));
+                Assert.Equal("SWITCH on", SpellCheck.ReplaceMisspelling("SWICH on", "SWICH", "switch"));
+            }
+            finally
+            {
+                File.Delete(dict);
+            }
+        }
+
+        [Fact]
+        public void XmlSettingsNodesReadBackWhatWasWritten()
+        {
+            var doc = new XmlDocument();
+            var root = doc.CreateElement("settings");
+            doc.AppendChild(root);
+            XMLHelper.ToNode(root, doc, "ShowGrid", true);
+            XMLHelper.ToNode(root, doc, "Scale", 1.5);
+            XMLHelper.ToNode(root, doc, "BackColor", Color.FromArgb(255, 128, 0));
+            XMLHelper.ToNode(root, doc, "Count", 7);
+
+            var read = new XmlDocument();
+            read.LoadXml(doc.OuterXml);
+            XmlNode node = read.DocumentElement;
+            Assert.True(XMLHelper.GetBoolFromChildNode(node, "ShowGrid"));
+            Assert.Equal(1.5, XMLHelper.GetDoubleFromChildNode(node, "Scale"));
+            Assert.Equal(Color.FromArgb(255, 128, 0).ToArgb(), XMLHelper.GetColorFromChildNode(node, "BackColor").ToArgb());
+            Assert.Equal(7, XMLHelper.GetIntFromChildNode(node, "Count"));
+            // Missing values fall back to the given defaults.
+            Assert.Equal(3, XMLHelper.GetIntFromChildNode(node, "Missing", 3));
+            Assert.Equal(Color.Red, XMLHelper.GetColorFromChildNode(node, "Missing", Color.Red));
+        }
+
+        [Fact]
+        public void ArchitecturalDimensionText()
+        {
+            Assert.Equal("5' 6-3/8\"", StringHelper.ToArchitectural(5.53125));
+            Assert.Equal("6'", StringHelper.ToArchitectural(5.99, includeFractions: false));
+            Assert.Equal("AB", StringHelper.ConvertInttoAlpha(28));
+            Assert.Equal(28, StringHelper.ConvertFromAlpha("ab"));
+        }
+
+        private class Room
+        {
+            public string Name { get; set; }
+        }
+
+        [Fact]
+        public void SortByPropertyUsesNaturalOrder()
+        {
+            var rooms = new[] { "Room 10", "Room 2", "21d", "1e", "room 1" }.Select(n => new Room { Name = n }).ToList();
+            var sorted = StringHelper.sortCollectionByProperty(rooms, "Name").Select(r => r.Name).ToArray();
+            Assert.Equal(new[] { "1e", "21d", "room 1", "Room 2", "Room 10" }, sorted);
+        }
+    }
+}
