@@ -29,7 +29,7 @@ namespace DevComponents.AdvTree
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw
                 | ControlStyles.UserPaint | ControlStyles.Selectable, true);
             Nodes = new NodeCollection(null, this);
-            SelectedNodes = new NodeCollection();
+            SelectedNodes = new NodeCollection(this);
             Columns = new ColumnHeaderCollection(this);
             AutoScroll = true;
             BackColor = SystemColors.Window;
@@ -325,7 +325,7 @@ namespace DevComponents.AdvTree
             foreach (Node n in rows)
             {
                 int h = RowHeight(n);
-                int indent = (n.Level) * Indent + ExpandWidth;
+                int indent = n.Level * Indent + ExpandSpace;
                 n.Bounds = new Rectangle(AutoScrollPosition.X + indent, y, Math.Max(10, width - indent), h);
                 for (int i = 0; i < n.Cells.Count; i++)
                 {
@@ -470,10 +470,13 @@ namespace DevComponents.AdvTree
             }
         }
 
+        /// <summary>Room left of each node for its expand button.</summary>
+        private int ExpandSpace => ExpandButtonType == eExpandButtonType.None ? 0 : Math.Max(ExpandWidth, ExpandBoxSize + 2);
+
         private Rectangle ExpandButtonBounds(Node n)
         {
             int size = Math.Max(ExpandBoxSize, Math.Min(ExpandButtonSize.Width, 16));
-            return new Rectangle(n.Bounds.X - ExpandWidth + Math.Max(0, (ExpandWidth - size) / 2), n.Bounds.Y + (n.Bounds.Height - size) / 2, size, size);
+            return new Rectangle(n.Bounds.X - ExpandSpace + Math.Max(0, (ExpandSpace - size) / 2), n.Bounds.Y + (n.Bounds.Height - size) / 2, size, size);
         }
 
         private void DrawExpandButton(Graphics g, Node n)

@@ -187,11 +187,16 @@ namespace DevComponents.AdvTree
         private readonly Node ownerNode;
         private readonly AdvTree ownerTree;
 
+        private readonly AdvTree viewer;
+
         public NodeCollection() { }
         internal NodeCollection(Node ownerNode, AdvTree ownerTree) { this.ownerNode = ownerNode; this.ownerTree = ownerTree; }
 
+        /// <summary>A list that only names nodes (the tree's selection); changes repaint the tree.</summary>
+        internal NodeCollection(AdvTree viewer) { this.viewer = viewer; }
+
         private bool Owns => ownerNode != null || ownerTree != null;
-        private AdvTree Tree => ownerTree ?? ownerNode?.TreeControl;
+        private AdvTree Tree => ownerTree ?? ownerNode?.TreeControl ?? viewer;
 
         public void AddRange(Node[] nodes) { foreach (Node n in nodes) Add(n); }
 
