@@ -230,6 +230,7 @@ namespace DevComponents.AdvTree
         internal void OnNodesChanged() => RequestLayout();
 
         private bool layoutPending;
+        private Point layoutScroll;
 
         /// <summary>Marks the layout stale; it is redone before the next paint or hit test.</summary>
         internal void RequestLayout()
@@ -240,7 +241,7 @@ namespace DevComponents.AdvTree
 
         internal void EnsureLayout()
         {
-            if (layoutPending && updateCount == 0) RecalcLayout();
+            if ((layoutPending || layoutScroll != AutoScrollPosition) && updateCount == 0) RecalcLayout();
         }
 
         internal void OnNodeRemoved(Node n)
@@ -316,6 +317,7 @@ namespace DevComponents.AdvTree
         {
             if (updateCount > 0) { layoutPending = true; return; }
             layoutPending = false;
+            layoutScroll = AutoScrollPosition;
             rows.Clear();
             AddRows(Nodes);
             var spans = ColumnSpans();

@@ -261,6 +261,7 @@ namespace DevComponents.DotNetBar.SuperGrid
         }
 
         private bool layoutPending;
+        private Point layoutScroll;
 
         /// <summary>Marks the layout stale; it is redone before the next paint or hit test.</summary>
         internal void RequestLayout()
@@ -271,7 +272,7 @@ namespace DevComponents.DotNetBar.SuperGrid
 
         internal void EnsureLayout()
         {
-            if (layoutPending && updateCount == 0 && !IsDisposed) RecalcLayout();
+            if ((layoutPending || layoutScroll != AutoScrollPosition) && updateCount == 0 && !IsDisposed) RecalcLayout();
         }
 
         /// <summary>Works out the column edges, the shown rows and groups, and the scroll area.</summary>
@@ -279,6 +280,7 @@ namespace DevComponents.DotNetBar.SuperGrid
         {
             if (updateCount > 0 || IsDisposed) { layoutPending = true; return; }
             layoutPending = false;
+            layoutScroll = AutoScrollPosition;
             lines.Clear();
             AddLines(Panel, 0);
             var cols = Panel.Columns.GetDisplayColumns();
