@@ -200,8 +200,8 @@ namespace IXRARIX.SubmittalGenerator
 
                             var f = new FileInfo(p);
                             // Deletes only files that sit directly in the project temp folder; the
-                            // comparison requires the temp path to end with a backslash.
-                            if (f.DirectoryName + "\\" == tempDir.FullName)
+                            // comparison requires the temp path to end with a directory separator.
+                            if (f.DirectoryName + Path.DirectorySeparatorChar == tempDir.FullName)
                             {
                                 try
                                 {

@@ -181,7 +181,7 @@ namespace IXRARIX.SubmittalGenerator
                             // Services folder.
                             if (prod.product.Type == IXRARIX.BaseDesigner.Information.Product.ObjectType.Service && !File.Exists(cutpath))
                             {
-                                cutpath = Path.Combine(Project.Project.Instance.Properties.CommonProductsPath, "Services\\", prod.product.SpecSheetFile);
+                                cutpath = Path.Combine(Project.Project.Instance.Properties.CommonProductsPath, "Services", prod.product.SpecSheetFile);
                             }
 
                             if (File.Exists(cutpath))
