@@ -263,7 +263,7 @@ namespace DevComponents.DotNetBar
         /// <summary>Gets the item's view, making it on first use, and hooks the common events.</summary>
         internal Control GetView(Control host)
         {
-            _container = host;
+            if (host != null) _container = host;
             if (View == null || View.IsDisposed)
             {
                 View = CreateView();
@@ -338,6 +338,10 @@ namespace DevComponents.DotNetBar
             var m = new ToolStripMenuItem(Markup.Plain(Text), Image) { Enabled = Enabled, ToolTipText = Tooltip, Tag = this };
             foreach (var i in SubItems) { var s = i.CreateMenuItem(); if (s != null) m.DropDownItems.Add(s); }
             if (SubItems.Count == 0) m.Click += (s, e) => RaiseClick();
+            m.MouseDown += (s, e) => MouseDown?.Invoke(this, e);
+            m.MouseUp += (s, e) => MouseUp?.Invoke(this, e);
+            m.MouseEnter += (s, e) => MouseEnter?.Invoke(this, e);
+            m.MouseLeave += (s, e) => MouseLeave?.Invoke(this, e);
             return m;
         }
 
@@ -493,7 +497,7 @@ namespace DevComponents.DotNetBar
         public Color WatermarkColor { get => TextBox.WatermarkColor; set => TextBox.WatermarkColor = value; }
         public void Focus() => TextBox.Focus();
         internal override Control CreateView() => TextBox;
-        internal override ToolStripItem CreateMenuItem() => Visible ? new ToolStripControlHost(TextBox) : null;
+        internal override ToolStripItem CreateMenuItem() => Visible ? new ToolStripControlHost(GetView(null)) : null;
     }
 
     /// <summary>An item holding a combo box.</summary>
@@ -520,7 +524,7 @@ namespace DevComponents.DotNetBar
         public int SelectedIndex { get => ComboBoxEx.SelectedIndex; set => ComboBoxEx.SelectedIndex = value; }
         public object SelectedItem { get => ComboBoxEx.SelectedItem; set => ComboBoxEx.SelectedItem = value; }
         internal override Control CreateView() => ComboBoxEx;
-        internal override ToolStripItem CreateMenuItem() => Visible ? new ToolStripControlHost(ComboBoxEx) : null;
+        internal override ToolStripItem CreateMenuItem() => Visible ? new ToolStripControlHost(GetView(null)) : null;
     }
 
     /// <summary>Arguments of a check-box item's CheckedChanged.</summary>
@@ -582,7 +586,7 @@ namespace DevComponents.DotNetBar
         public eMenuVisibility MenuVisibility { get; set; }
         internal override Control CreateView() => _control;
         internal override void UpdateView() { if (_control != null) _control.Visible = Visible; }
-        internal override ToolStripItem CreateMenuItem() => Visible && _control != null ? new ToolStripControlHost(_control) : null;
+        internal override ToolStripItem CreateMenuItem() => Visible && _control != null ? new ToolStripControlHost(GetView(null)) : null;
     }
 
     /// <summary>A container laying out its sub-items in a row or column.</summary>
