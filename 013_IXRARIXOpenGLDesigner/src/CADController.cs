@@ -8,8 +8,7 @@ using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.BaseDesigner.Project.Units;
-using IXRARIX.BaseDesigner.Util;
+using static IXRARIX.BaseDesigner.Project.Units;
 
 using IXRARIX.CADImportExport;
 using Ent = IXRARIX.BaseDesigner.Drawing.Entity;

@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.OpenGLDesigner.Display.Math;
-using Vector2 = IXRARIX.OpenGLDesigner.Display.Math.Vector2;
-using Vector3 = IXRARIX.OpenGLDesigner.Display.Math.Vector3;
+using Vector2 = Display.Math.Vector2;
+using Vector3 = Display.Math.Vector3;
 
 namespace IXRARIX.OpenGLDesigner
 {

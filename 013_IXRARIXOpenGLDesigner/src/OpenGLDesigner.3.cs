@@ -1,13 +1,11 @@
 using Display;
 using Display.AttributeSystem;
 using Display.Entities;
-using Display.Entities.Attributes;
 using Display.Entities.Data;
 using Display.Enum;
 using Display.Math;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.OpenGLDesigner.Display;
 using IXRARIX.Project;
 using System;
 using System.Collections.Generic;
@@ -426,7 +424,7 @@ namespace IXRARIX.OpenGLDesigner
                 return;
 
             Vector3 point = EntityConvert.toVector(pickPointData.Point);
-            PointAt pointAt = new PointAt(EntityConvert.toColor(color), pickPointData.PointType);
+            PointAt pointAt = EntityConvert.toPointAt(EntityConvert.toColor(color), pickPointData.PointType);
             Point dispPoint = new Point(PreviewId(), point, pointAt);
 
             renderWindow.PickPoint.Add(dispPoint);

@@ -1,6 +1,6 @@
 using Display;
 using Display.Math;
-using Display.Picking;
+using static Display.Picking;
 using IXRARIX.OpenGLDesigner.DesignerClasses;
 using System;
 using System.Collections.Generic;
@@ -14,22 +14,11 @@ namespace IXRARIX.OpenGLDesigner
     public partial class OpenGLDesigner : IXRARIX.BaseDesigner.BaseDesigner
     {
       
-        /// <summary>
-        /// Static, so every instance of this designer shares one render window, and the page size,
-        /// cursor display, aperture, selection-window display and perspective state below are
-        /// shared as well.
-        /// </summary>
-        private static RenderWindow? renderWindow;
         int previewId = 1000000;
         Dictionary<int, HashSet<int>> SceneBlockDefLookup = new Dictionary<int, HashSet<int>>();
         Dictionary<int, int> BlkDefSize = new Dictionary<int, int>();
-        private static int apertureSize;
         private Random clsRandom = new Random();
-        private static Vector2 pageSize;
-        private static bool mouseDisplay;
-        private static bool selectionWindowDisplay;
         private Vector2 lastMouse = new Vector2(0, 0);
-        private static bool perspective;
 
 
         public OpenGLDesigner()

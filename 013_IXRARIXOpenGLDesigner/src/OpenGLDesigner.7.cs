@@ -7,24 +7,16 @@ using System.Threading;
 using System.Windows.Forms;
 
 using Display;
-using Display.Enums;
 using Display.Math;
 using DevComponents.DotNetBar;
 using System.Security.Permissions;
-using IXRARIX.OpenGLDesigner.Utility;
 using System.IO.Compression;
 using DevComponents.DotNetBar.SuperGrid;
-using IXRARIX.ProductCatalog;
-using IXRARIX.BaseDesigner.SelectionModifier;
 using Product = IXRARIX.BaseDesigner.Product;
 using Newtonsoft.Json;
 using System.Runtime.Serialization.Json;
-using SharedData;
 using static IXRARIX.BaseDesigner.EntityManager.EntityManager;
 using IXRARIX.OpenGLDesigner.DesignerClasses;
-using IXRARIX.Libraries.CAD;
-using ZModels;
-using IXRARIX.ZoomModifier;
 
 namespace IXRARIX.OpenGLDesigner
 {

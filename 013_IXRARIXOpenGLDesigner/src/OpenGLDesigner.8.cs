@@ -5,41 +5,19 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using IXRARIX.CADImportExport;
 using IXRARIX.BaseDesigner;
-using IXRARIX.Common.Utility;
 
 
 using Display;
 using Display.Entities;
 using Display.Entities.Data;
-using Display.Graphics;
-using Display.Graphics.OpenGL;
 using Display.Math;
-using Display.Themes;
-using Display.Utilities;
-using Display.Operations;
 
-using IXRARIX.OpenGLDesigner.EntityWrapper;
-using IXRARIX.Common.ProductSelection;
-using IXRARIX.Common.ProductSelection.Entities;
-using IXRARIX.Common.Shared;
-using IXRARIX.BaseDesigner.Dialog;
 using Newtonsoft.Json;
-using IXRARIX.OpenGLDesigner.CADImportExport;
-using Display.Project;
 
 namespace IXRARIX.OpenGLDesigner
 {
     public partial class OpenGLDesigner : BaseDesigner.BaseDesigner
     {
-        public partial class EntityConvert
-        {
-            /// <summary>
-            /// Process-wide switch: being static, setting it affects every designer instance, not
-            /// just the one doing the conversion.
-            /// </summary>
-            public static bool Invert { get; set; }
-        }
-
         /// <summary>
         /// Keyed by an outer string to a per-key property map; static, so all designer instances
         /// share and see each other's entries.

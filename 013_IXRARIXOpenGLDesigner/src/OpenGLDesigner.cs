@@ -4,8 +4,6 @@ using DevComponents.DotNetBar;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
-using IXRARIX.OpenGLDesigner.DesignerClasses.Snapping;
-using IXRARIX.BaseDesigner.ClipperHelpers;
 using IXRARIX.Common;
 using IXRARIX.OpenGLDesigner.DesignerClasses;
 using System;
@@ -25,7 +23,6 @@ using System.IO;
 using CI = CADImportExport;
 using DC = IXRARIX.BaseDesigner.DesignerClasses;
 using CD = ControlUtilities.ControlDocking;
-using IXRARIX.Common.DataTypes;
 using static IXRARIX.OpenGLDesigner.SettingsManager;
 
 namespace IXRARIX.OpenGLDesigner

@@ -5,14 +5,12 @@ using System.Linq;
 using System.Windows.Forms;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.Editing2D;
 using IXRARIX.Common;
 using DText = IXRARIX.BaseDesigner.Drawing.Text;
 using IXRARIX.Project;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.BaseDesigner.Interior;
 using Entity = IXRARIX.BaseDesigner.Drawing.Entity;
 using Point = IXRARIX.BaseDesigner.Drawing.Point;
 using Polyline = IXRARIX.BaseDesigner.Drawing.Polyline;
@@ -108,7 +106,7 @@ namespace IXRARIX.OpenGLDesigner
                     OGdesigner.PickPointAdd(polyLine);
                     // dash line
                     wa = new Display.AttributeSystem.WireAt(OGdesigner.PickPointColor, Display.AttributeSystem.LineStyle.DASH_D, 1);
-                    polyLine = new Display.Entities.PolyLine(OGdesigner.PreviewId(), new List<IXRARIX.OpenGLDesigner.Display.Math.Vector3> { pickPoint, pickPointData.AlignedPoints[0] }, wa);
+                    polyLine = new Display.Entities.PolyLine(OGdesigner.PreviewId(), new List<Display.Math.Vector3> { pickPoint, pickPointData.AlignedPoints[0] }, wa);
                     OGdesigner.PickPointAdd(polyLine);
                     polyLine = new Display.Entities.PolyLine(OGdesigner.PreviewId(), new List<Display.Math.Vector3> { pickPointData.AlignedPoints[0], pickPointData.AlignedPoints[1] }, wa);
                     OGdesigner.PickPointAdd(polyLine);

@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using IXRARIX.BaseDesigner.EntityManager;
 using Entity = IXRARIX.BaseDesigner.Drawing.Entity;
 using Polyline = IXRARIX.BaseDesigner.Drawing.Polyline;
-using IXRARIX.BaseDesigner.Editing2D;
 
 namespace IXRARIX.OpenGLDesigner
 {

@@ -12,11 +12,7 @@ using IXRARIX.BaseDesigner.DesignerClasses;
 using IXRARIX.OpenGLDesigner.DesignerClasses;
 using IXRARIX.BaseDesigner.EntityManager;
 
-using Display.OpenGL;
-using IXRARIX.DataManager;
 
-using IXRARIXUtility.ShapeFile;
-using IXRARIXUtility;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {

@@ -7,7 +7,6 @@ using System.Drawing;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.DesignerUIControls;
 using IXRARIX.BaseDesigner;
 using IXRARIX.Common;
 using IXRARIX.Project;

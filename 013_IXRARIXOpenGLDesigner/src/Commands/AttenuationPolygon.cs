@@ -22,7 +22,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             _shortcutKey = "pl";
             StatusBarName = "ATTENUATION POLYGON";
             LineColor = System.Drawing.Color.CadetBlue;
-            LineStyle = new LineStyle(2, LineStyle.openGLStyles.DASHED_LINE);
+            LineStyle = new LineStyle(2, LineStyle.openGLStyles.DASHED);
 
         }
 

@@ -21,7 +21,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             _shortcutKey = "pl";
             StatusBarName = "ATTENUATION RECTANGLE";
             aColor = System.Drawing.Color.CadetBlue;
-            aLineStyle = new LineStyle(2, LineStyle.openGLStyles.DASHED_LINE);
+            aLineStyle = new LineStyle(2, LineStyle.openGLStyles.DASHED);
         }
 
         [Browsable(true), DisplayName("Barrier Loss"), Category("Attenuation Area"), Editor("combo", "rfMaterials")]

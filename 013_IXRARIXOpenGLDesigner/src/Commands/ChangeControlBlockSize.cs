@@ -9,10 +9,7 @@ using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.EntityManager;
-using IXRARIX.OpenGLDesigner.Controls;
-using IXRARIX.OpenGLDesigner.EntitiesOpenGL;
 using IXRARIX.Project;
-using ModernGL;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {

@@ -10,7 +10,6 @@ using IXRARIX.BaseDesigner.Project;
 using IXRARIX.CADImportExport;
 using IXRARIX.Common;
 using System.ComponentModel;
-using AB_VisualDisplay;
 using IXRARIX.Project;
 
 

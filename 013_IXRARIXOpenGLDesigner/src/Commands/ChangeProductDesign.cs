@@ -3,7 +3,6 @@ using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Project;
-using IXRARIX.OpenGLDesigner.Data_Access.CommandClasses;
 using IXRARIX.Project;
 using System;
 using System.Collections.Generic;

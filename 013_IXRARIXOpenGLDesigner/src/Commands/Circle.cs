@@ -37,7 +37,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             DefineSteps();
 
             LineColor = Color.Black;
-            lineStyle = new LineStyle(1, LineStyle.openGLStyles.Solid);
+            lineStyle = new LineStyle(1, LineStyle.openGLStyles.SOLID);
         }
 
         [Browsable(true), DisplayName("Color"), Description("Color of line")]

@@ -17,7 +17,6 @@ namespace IXRARIX.OpenGLDesigner.Commands
     using IXRARIX.BaseDesigner.Information;
     using IXRARIX.BaseDesigner.ViewModifier;
     using IXRARIX.Common;
-    using IXRARIX.Common.TreeStructure;
     using IXRARIX.Project;
     using System.Linq;
 

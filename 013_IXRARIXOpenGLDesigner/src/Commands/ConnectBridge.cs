@@ -6,13 +6,11 @@ using System.Linq;
 using System.Windows.Forms;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Commands;
-using IXRARIX.BaseDesigner.Commands.Steps;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Products;
 using IXRARIX.BaseDesigner.Project;
-using IXRARIX.Common.DotNetBarExtended;
 using IXRARIX.Project;
 
 namespace IXRARIX.OpenGLDesigner.Commands
@@ -55,7 +53,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
 
             LineColor = Color.FromArgb(76, 174, 76);
-            LineStyle = new LineStyle(1, LineStyle.openGLStyles.Solid);//added a new LineStyle using a open gl style. 
+            LineStyle = new LineStyle(1, LineStyle.openGLStyles.SOLID);//added a new LineStyle using a open gl style. 
         }
 
         #endregion Constructors

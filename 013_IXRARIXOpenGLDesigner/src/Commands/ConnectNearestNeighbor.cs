@@ -6,12 +6,8 @@ using System.Windows.Forms;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.BaseDesigner.AppUIController;
-using IXRARIX.BaseDesigner.EditControlWrapper;
+using static IXRARIX.BaseDesigner.AppUIController;
 using IXRARIX.BaseDesigner.EntityManager;
-using ConnectProduct2;
-using IXRARIX.CADImportExport.CAD;
-using IXRARIX.CADImportExport.CAD.DWG;
 
 
 namespace IXRARIX.OpenGLDesigner.Commands

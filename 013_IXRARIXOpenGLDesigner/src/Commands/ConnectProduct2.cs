@@ -82,7 +82,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             showEndButton = true;
             DefineSteps();
             LineColor = Color.FromArgb(76, 174, 76);
-            LineStyle = new LineStyle(1, LineStyle.openGLStyles.LINE_SOLID);
+            LineStyle = new LineStyle(1, LineStyle.openGLStyles.SOLID);
 
             CurveHeight = Project.Project.Instance.Units.ConvertFeetTo(Project.Project.Instance.settings.User.DefaultWireHeight, true);
             DynamicHeight = Project.Project.Instance.settings.User.DynamicWireHeight;
@@ -583,7 +583,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             // black solid when not given.
             spline.ControlPoints = cps ?? spline.ControlPoints;
             spline.Color = c ?? Color.Black;
-            spline.Style = ls ?? new LineStyle(1, LineStyle.openGLStyles.LINE_SOLID);
+            spline.Style = ls ?? new LineStyle(1, LineStyle.openGLStyles.SOLID);
             spline.CreateCombinedKnotsCps();
             return spline;
         }

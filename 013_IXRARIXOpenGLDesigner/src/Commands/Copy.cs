@@ -10,7 +10,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using IXRARIX.BaseDesigner.Commands.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.BaseDesigner.ViewModifier;

@@ -5,12 +5,8 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using IXRARIX.BaseDesigner.Commands;
-using IXRARIX.BaseDesigner.Commands.OpenGL;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.Drawing.AcadKeywords;
 using IXRARIX.BaseDesigner.Project;
-using IXRARIX.BaseDesigner.Scene.LayoutScene;
-using IXRARIX.BaseDesigner.Scene.ViewporterScene;
 using IXRARIX.Project;
 using Rectangle = IXRARIX.BaseDesigner.Drawing.Rectangle;
 

@@ -193,7 +193,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 //Preview polyline
                 Polyline polyline = new Polyline(OGdesigner.PreviewId(), curvePoints.ToArray());
                 polyline.Color = System.Drawing.Color.FromArgb(0, 255, 0);
-                polyline.Style = new LineStyle(1, LineStyle.openGLStyles.STAR);
+                polyline.Style = new LineStyle(1, LineStyle.openGLStyles.WIDEDOT);
                 OGdesigner.PreviewAdd(polyline);
             }
         }

@@ -7,25 +7,9 @@ using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 
-using _3DModelUtils.Solid;
 using System.Drawing;
-using OpenTK.Graphics.OpenGL;
-using IXRARIX.BaseDesigner.UImanager;
 using System.ComponentModel;
 using IXRARIX.Project;
-using IXRARIX.Common.UDCLParameter;
-using IXRARIX.OpenGLDesigner.Drawing;
-using IDev.Constraints;
-using IDev.Snapping;
-using IXRARIX.Observer;
-using IXRARIX.ProductData;
-using IXRARIX.BaseDesigner.Drawing.Tags;
-using IXRARIX.BaseDesigner.Drawing.Symbols;
-using IXRARIX.Conversion;
-using IXRARIX.ObserverControl;
-using IXRARIX.ProductSelection.Ballast;
-using IXRARIX.ProductSelection.FixtureData;
-using IXRARIX.BaseDesigner.Drawing.Collections;
 
 
 namespace IXRARIX.OpenGLDesigner.Commands
@@ -39,7 +23,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             _id = 311;
             _name = "HatchRectangular";
             _shortcutKey = "rcr";
-            aLineStyle = new LineStyle(3, LineStyle.openGLStyles.SOLID_LINE);
+            aLineStyle = new LineStyle(3, LineStyle.openGLStyles.SOLID);
             aColor = Color.Red;
             StatusBarName = "OUT OF SCOPE RECTANGULAR";
             DefineSteps();
@@ -137,7 +121,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             _id = 311;
             _name = "RevCloudRectangular";
             _shortcutKey = "rcr";
-            aLineStyle = new LineStyle(3, LineStyle.openGLStyles.SOLID_LINE);
+            aLineStyle = new LineStyle(3, LineStyle.openGLStyles.SOLID);
             aColor = Color.Red;
             StatusBarName = "REV CLOUD RECTANGULAR";
             DefineSteps();
@@ -249,7 +233,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
         #region properties
         public Color Color { get; set; } = Color.Red;
-        public LineStyle LineStyle { get; set; } = new LineStyle(3, LineStyle.openGLStyles.SOLID_LINE);
+        public LineStyle LineStyle { get; set; } = new LineStyle(3, LineStyle.openGLStyles.SOLID);
         private int positionX;
         private int positionY;
         /// <summary>

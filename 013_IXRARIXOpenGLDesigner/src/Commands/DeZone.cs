@@ -1,5 +1,4 @@
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.ProductSelection.DataStructures;
 using System;
 using System.Collections.Generic;
 using System.Linq;

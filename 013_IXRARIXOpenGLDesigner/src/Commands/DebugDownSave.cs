@@ -5,7 +5,7 @@ using System.Drawing;
 using System.ComponentModel;
 
 using IXRARIX.BaseDesigner;
-using IXRARIX.BaseDesigner.AppUIController;
+using static IXRARIX.BaseDesigner.AppUIController;
 
 using IXRARIX.BaseDesigner.DesignerClasses;
 
@@ -18,19 +18,13 @@ using IXRARIX.BaseDesigner.Project;
 
 using IXRARIX.OpenGLDesigner.DesignerClasses;
 
-using Display.OpenGL;
-using sdScripting;
 using Display;
 
 
 using IXRARIX.CADImportExport;
 
-using IXRARIX.DataManager;
-using IXRARIX.Project.Menu;
-using IXRARIX.Information;
 using IXRARIX.ProductSelection;
 
-using ExceptionHandling;
 
 using System.Windows;
 using System.Windows.Documents;

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner;
-using Display.OpenGL;
 using System.ComponentModel;
 
 namespace IXRARIX.OpenGLDesigner.Commands

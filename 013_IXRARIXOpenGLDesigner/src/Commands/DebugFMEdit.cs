@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner;
-using Display.OpenGL;
 using System.ComponentModel;
 
 namespace IXRARIX.OpenGLDesigner.Commands

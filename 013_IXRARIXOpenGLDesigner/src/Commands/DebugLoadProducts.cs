@@ -1,5 +1,4 @@
 using IXRARIX.BaseDesigner.Commands;
-using IXRARIX.BaseDesigner.Commands.OpenGL;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Products;

@@ -1132,7 +1132,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     Polyline obLines = new Polyline(-1, points.Location, adj.Location)
                     {
                         Color = Color.Blue,
-                        Style = new LineStyle(1, LineStyle.openGLStyles.Dash_short_lg_x2)
+                        Style = new LineStyle(1, LineStyle.openGLStyles.PHANTOM)
                     };
 
                     OGdesigner.PreviewAdd(obLines);
@@ -1267,7 +1267,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                     Polyline pathLine = new Polyline(-1, last, point.point.Location)
                                     {
                                         Color = Color.Blue,
-                                        Style = new LineStyle(1, LineStyle.openGLStyles.Dash_short_lg_x2)
+                                        Style = new LineStyle(1, LineStyle.openGLStyles.PHANTOM)
                                     };
 
                                     OGdesigner.PreviewAdd(pathLine);

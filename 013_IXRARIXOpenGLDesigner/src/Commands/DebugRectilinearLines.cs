@@ -178,14 +178,14 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
         private void DrawLine(Vector3[] pts, System.Drawing.Color color)
         {
-            LineStyle style = new LineStyle(3, LineStyle.openGLStyles.solid);
+            LineStyle style = new LineStyle(3, LineStyle.openGLStyles.SOLID);
 
             wires.Add(designer.EntManager.CreateLine(pts, color, style));
         }
 
         private void DrawCircle(Vector3 top, double radius, System.Drawing.Color color)
         {
-            LineStyle style = new LineStyle(3, LineStyle.openGLStyles.solid);
+            LineStyle style = new LineStyle(3, LineStyle.openGLStyles.SOLID);
 
             wires.Add(designer.EntManager.CreateArc(new Vector3(top.X, top.Y - radius, 0), radius, 0, 360, color, style));
         }

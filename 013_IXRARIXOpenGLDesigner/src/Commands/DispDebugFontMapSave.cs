@@ -5,10 +5,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.EntityManager;
-using IXRARIX.OpenGLDesigner.Controls;
-using IXRARIX.OpenGLDesigner.EntitiesOpenGL;
 using IXRARIX.Project;
-using ModernGL;
 using IXRARIX.SharedData;
 
 namespace IXRARIX.OpenGLDesigner.Commands

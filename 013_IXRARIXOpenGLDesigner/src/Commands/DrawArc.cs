@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.DesignerUIControls;
 using System.Drawing;
 using Point = IXRARIX.BaseDesigner.Drawing.Point;
 
@@ -37,7 +36,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             DefineSteps();
 
             LineColor = Color.Black;
-            lineStyle = new LineStyle(1, LineStyle.openGLStyles.Solid);
+            lineStyle = new LineStyle(1, LineStyle.openGLStyles.SOLID);
         }
 
         #region properties

@@ -29,7 +29,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             cmdType = typeof(Wall);
             Points = new List<Vector3>();
             LineColor = Color.Black;
-            LineStyle = new LineStyle(1, LineStyle.openGLStyles.solid);
+            LineStyle = new LineStyle(1, LineStyle.openGLStyles.SOLID);
         }
 
         public override bool Execute()

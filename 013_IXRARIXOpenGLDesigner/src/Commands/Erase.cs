@@ -3,7 +3,6 @@ using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.BaseDesigner.ProductManagement;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.BaseDesigner.ViewModifier;
 using IXRARIX.Common;

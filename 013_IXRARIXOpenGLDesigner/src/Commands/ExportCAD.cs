@@ -3,7 +3,6 @@ using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.EntityManager;
 using System.IO;
 using System.Windows.Forms;
-using IXRARIX.BaseDesigner.EntityConverter;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {

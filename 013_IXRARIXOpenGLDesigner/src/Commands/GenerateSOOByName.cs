@@ -9,11 +9,8 @@ using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.EntityManager;
-using IXRARIX.OpenGLDesigner.Controls;
-using IXRARIX.OpenGLDesigner.EntitiesOpenGL;
 using IXRARIX.Project;
-using ModernGL;
-using IXRARIX.BaseDesigner.AppUIController;
+using static IXRARIX.BaseDesigner.AppUIController;
 
 
 namespace IXRARIX.OpenGLDesigner.Commands

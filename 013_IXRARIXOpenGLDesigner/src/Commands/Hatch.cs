@@ -10,10 +10,7 @@ using IXRARIX.Common;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Windows;
-using IXRARIX.Common.Drawing;
-using IXRARIX.BaseDesigner.AppUI.InputBox;
 using IXRARIX.SharedData;
-using IXRARIX.BaseDesigner.EntityManager.HandleEvents;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {

@@ -212,7 +212,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                 new Vector3[] { productInsert.Basepoint - product.Value + offset, productInsert.Basepoint + offset });
                             p.Color = movedColor;
                             // Moves are always drawn as thick arrows, whatever useLinework says.
-                            p.Style = new LineStyle() { Style = LineStyle.openGLStyles.Solid, Thickness = 3 };
+                            p.Style = new LineStyle() { Style = LineStyle.openGLStyles.SOLID, Thickness = 3 };
                             p.EndCap = new LineCap(LineCap.CapStyle.Arrow);
                             sds.Add(p);
                         }

@@ -2,14 +2,11 @@ using System.Windows.Forms;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Commands;
-using IXRARIX.BaseDesigner.Commands.Shortcut;
-using IXRARIX.BaseDesigner.DataManagers;
-using IXRARIX.BaseDesigner.DialogOptions;
+using static IXRARIX.BaseDesigner.Commands.Shortcut;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Products;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.Project;
-using IXRARIX.Project.OpenGL;
 using IXRARIX.ProductSelection;
 using Vector2 = IXRARIX.BaseDesigner.Drawing.Vector2;
 

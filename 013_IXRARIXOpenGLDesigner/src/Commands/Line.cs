@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
-using OpenGLDesigner;
 using System.Drawing;
 using System.ComponentModel;
 
@@ -45,7 +44,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             cmdType = typeof(Polyline);
             Points = new List<Vector3>();
             lineColor = Color.Black;
-            lineStyle = new LineStyle(1, LineStyle.openGLStyles.Simple);
+            lineStyle = new LineStyle(1, LineStyle.openGLStyles.SOLID);
         }
         [Browsable(true),
         DisplayName("Color"),

@@ -1,9 +1,7 @@
-using IXRARIX.BaseDesigner.Base;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Products;
-using OpenGLDesigner;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -542,7 +540,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         Polyline horizontalGuide = new Polyline(OGdesigner.PreviewId(), curPoint, dragPoint)
                         {
                             Color = Color.Navy,
-                            Style = new LineStyle(1, openGLStyles.MEDWEIGHTLINE_DASHOT_MEDDASH)
+                            Style = new LineStyle(1, openGLStyles.DASHDOT)
                         };
 
                         entitiesToPreview.Add(horizontalGuide);

@@ -5,7 +5,6 @@ using IXRARIX.BaseDesigner.Drawing;
 using System.ComponentModel;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Project;
-using IXRARIX.OpenGLDesigner.Controls;
 using System.Windows.Forms;
 using IXRARIX.Project;
 

@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Display.GlobalValues;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.OpenGLDesigner.Views;
 using IXRARIX.Project;
-using IXRARIX.SharedData.Utility;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {

@@ -1,7 +1,6 @@
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
-using OpenGLDesigner;
 using System;
 using System.ComponentModel;
 using System.Drawing;

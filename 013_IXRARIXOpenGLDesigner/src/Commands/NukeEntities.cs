@@ -1,10 +1,8 @@
 using System.Windows.Forms;
-using IXRARIX.BaseDesigner.AppUIController;
+using static IXRARIX.BaseDesigner.AppUIController;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.Labels;
 using IXRARIX.BaseDesigner.Project;
-using IXRARIX.BaseDesigner.UndoRedo;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {

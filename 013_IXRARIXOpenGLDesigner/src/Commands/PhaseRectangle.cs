@@ -28,7 +28,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 			_shortcutKey = "h2";
 			StatusBarName = "PHASE RECTANGLE";
 			DefineSteps();
-			aLineStyle = new LineStyle(2, LineStyle.openGLStyles.Arch);
+			aLineStyle = new LineStyle(2, LineStyle.openGLStyles.SOLID);
 			aColor = Color.Green;
 		}
 

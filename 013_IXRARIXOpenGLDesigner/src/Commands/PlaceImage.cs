@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows.Forms;
 using IXRARIX.BaseDesigner.DesignerClasses;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.RenderingEngine;
 using IXRARIX.Common;
 using IXRARIX.Project;
 
@@ -229,7 +228,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             PDFImport.SearchType searchDir = PDFImport.SearchType.All;
             bool isPdf = false;
             int rotation = 0;
-            ImageFrame.ReferenceType refType = IXRARIX.BaseDesigner.Drawing.ImageFrame.ReferenceType.ModelSpace;
+            ImageFrame.ReferenceType refType = IXRARIX.BaseDesigner.Drawing.ImageFrame.ReferenceType.Unknown;
 
             using (PDFImport pdfImport = new PDFImport(designer))
             {

@@ -3,10 +3,9 @@ using System.Linq;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner;
 using System.ComponentModel;
-using IXRARIX.BaseDesigner.Commands.Shortcut;
+using static IXRARIX.BaseDesigner.Commands.Shortcut;
 using System.Windows.Forms;
 using IXRARIX.BaseDesigner.Commands;
-using IXRARIX.BaseDesigner.DataManagers;
 using IXRARIX.Project;
 using IXRARIX.BaseDesigner.KeyNoteManager;
 
@@ -119,7 +118,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             _id = 4;
             _name = "PlaceNoteCallout";
             _shortcutKey = "k";
-            _shortCutKeyModifier = KeyboardModifiers.Control;
+            _shortCutKeyModifier = KeyboardModifiers.CTL;
             StatusBarName = "PLACE KEYNOTE";
             
             _content = "Content";

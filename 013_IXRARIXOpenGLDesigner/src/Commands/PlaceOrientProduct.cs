@@ -531,7 +531,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 Vector3 end = pickData.Point;
                 CustomSpline customSpline = new CustomSpline(connectToOther.Basepoint, end, new List<Vector3>());
                 Spline wire = CreateWire(customSpline, previewColor,
-                                new LineStyle(2, openGLStyles.Normal), true);
+                                new LineStyle(2, openGLStyles.SOLID), true);
 
                 // The previous preview wire is deleted before a new one is added, so only one
                 // preview wire is ever shown.
@@ -852,7 +852,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             // style falls back to black and a width-1 normal line.
             spline.ControlPoints = cps ?? spline.ControlPoints;
             spline.Color = c ?? Color.Black;
-            spline.Style = ls ?? new LineStyle(1, LineStyle.openGLStyles.Normal);
+            spline.Style = ls ?? new LineStyle(1, LineStyle.openGLStyles.SOLID);
             spline.CreateCombinedKnotsCps();
             return spline;
         }

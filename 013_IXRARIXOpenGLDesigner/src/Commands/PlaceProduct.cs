@@ -5,14 +5,11 @@ using System.Windows.Forms;
 using System.ComponentModel;
 
 using IXRARIX.Project;
-using IXRARIX.Resources;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
 
-using Display = IXRARIX.OpenGLDesigner.Renderer;
-using IXRARIX.BaseDesigner.Controllers;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {

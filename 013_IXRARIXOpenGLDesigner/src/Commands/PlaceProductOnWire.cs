@@ -5,8 +5,7 @@ using System.Windows.Forms;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
 using System.Text.RegularExpressions;
-using IXRARIX.BaseDesigner.Products.WireConnectionRule;
-using IXRARIX.BaseDesigner.Sensor;
+using static IXRARIX.BaseDesigner.Products.WireConnectionRule;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {

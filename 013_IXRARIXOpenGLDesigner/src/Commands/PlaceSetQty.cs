@@ -1,9 +1,7 @@
 using System.ComponentModel;
 
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.Symbology;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.BaseDesigner.Lighting;
 using IXRARIX.BaseDesigner.Commands;
 
 namespace IXRARIX.OpenGLDesigner.Commands

@@ -29,7 +29,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             _shortcutKey = "h2";
             StatusBarName = "CATALOG GROUP RECTANGLE";
             aColor = Color.Magenta;
-            aLineStyle = new BaseDesigner.Drawing.LineStyle(2, BaseDesigner.Drawing.LineStyle.openGLStyles.solid);
+            aLineStyle = new BaseDesigner.Drawing.LineStyle(2, BaseDesigner.Drawing.LineStyle.openGLStyles.SOLID);
         }
 
         #endregion

@@ -1,5 +1,5 @@
 using IXRARIX.BaseDesigner;
-using IXRARIX.BaseDesigner.AppUIController;
+using static IXRARIX.BaseDesigner.AppUIController;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.RadioFrequency;
@@ -395,15 +395,15 @@ namespace IXRARIX.OpenGLDesigner.Commands
             // click would pick, and thin dashed lines other candidates.
             if (isCurrentAssignment)
             {
-                line.Style = new LineStyle(3, LineStyle.openGLStyles.Solid);
+                line.Style = new LineStyle(3, LineStyle.openGLStyles.SOLID);
             }
             else if (isNextRadio)
             {
-                line.Style = new LineStyle(3, LineStyle.openGLStyles.Dashed);
+                line.Style = new LineStyle(3, LineStyle.openGLStyles.DASHED);
             }
             else
             {
-                line.Style = new LineStyle(1, LineStyle.openGLStyles.Dashed);
+                line.Style = new LineStyle(1, LineStyle.openGLStyles.DASHED);
             }
 
             OGdesigner.PreviewAdd(line);

@@ -5,7 +5,6 @@ using IXRARIX.BaseDesigner.Drawing;
 using System.Windows.Forms;
 using IXRARIX.Project;
 using System.Windows;
-using IXRARIX.Common.Drawing;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {

@@ -35,7 +35,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
             aColor = Color.Black;
             Points = new List<Vector3>();
-            aLineStyle = new LineStyle((byte)1, BaseDesigner.Drawing.LineStyle.openGLStyles.Ribbon);
+            aLineStyle = new LineStyle((byte)1, BaseDesigner.Drawing.LineStyle.openGLStyles.SOLID);
         }
 
         private bool lineStarted

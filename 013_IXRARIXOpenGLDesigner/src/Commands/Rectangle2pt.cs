@@ -1,8 +1,6 @@
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Project;
-using IXRARIX.BaseDesigner.Schedule;
-using IXRARIX.BaseDesigner.UndoRedo;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -34,7 +32,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             DefineSteps();
             //defaults
             aColor = Color.Black;
-            aLineStyle = new LineStyle(1, LineStyle.openGLStyles.DEFAULT);
+            aLineStyle = new LineStyle(1, LineStyle.openGLStyles.SOLID);
         }
 
         [Browsable(true)]

@@ -17,7 +17,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             _id = 201;
             _name = "Redo";
             _shortcutKey = "R";
-            _shortCutKeyModifier = Shortcut.KeyboardModifiers.Control;
+            _shortCutKeyModifier = Shortcut.KeyboardModifiers.CTL;
             CanBeRepeatedWithRightClick = false;
             focusOpenGLStart = false;
             StatusBarName = "REDO";

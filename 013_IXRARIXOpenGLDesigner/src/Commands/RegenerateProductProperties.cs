@@ -3,8 +3,6 @@ using IXRARIX.BaseDesigner.Drawing;
 using System.Windows.Forms;
 using IXRARIX.Project;
 using System.Windows;
-using IXRARIX.Common.Drawing;
-using IXRARIX.Project.Labels;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {

@@ -1,11 +1,8 @@
-using IXRARIX.BaseDesigner.AppUIController;
+using static IXRARIX.BaseDesigner.AppUIController;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Project;
-using IXRARIX.BaseDesigner.UndoRedo;
 using IXRARIX.Project;
-using IXRARIX.Settings;
-using IXRARIX.ToolPalette;
 using System.Windows.Forms;
 
 namespace IXRARIX.OpenGLDesigner.Commands

@@ -9,7 +9,6 @@ using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Project;
-using IXRARIX.BaseDesigner.ProductSelection;
 
 using IXRARIX.OpenGLDesigner.Commands;
 using IXRARIX.Project;

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
-using IXRARIX.OpenGLDesigner.OpenglControl;
 using IXRARIX.Project;
 using static IXRARIX.BaseDesigner.Commands.BaseCommand;
 

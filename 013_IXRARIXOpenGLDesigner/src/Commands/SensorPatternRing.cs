@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.Commands.Tools;
 using IXRARIX.BaseDesigner.EntityManager;
 using System.Windows.Forms;
-using IXRARIX.IXRARIXDesignSoftware.BaseDesigner.Commands;
 using IXRARIX.Project;
 using IXRARIX.Common;
 using IXRARIX.CADImportExport;
-using AB_VisualDisplay;
 using IXRARIX.BaseDesigner;
-using IXRARIX.BaseDesigner.Commands.Tools.Rooms;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {

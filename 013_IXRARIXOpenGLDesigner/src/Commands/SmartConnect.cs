@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using IXRARIX.BaseDesigner;
-using IXRARIX.BaseDesigner.AppUIController;
+using static IXRARIX.BaseDesigner.AppUIController;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
@@ -535,7 +535,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 CustomSpline cs = null;
 
                 Color wireColor = Color.Black;
-                LineStyle wireStyle = new LineStyle(2, LineStyle.openGLStyles.Solid);
+                LineStyle wireStyle = new LineStyle(2, LineStyle.openGLStyles.SOLID);
                 string wireText = "";
                 nextInsert = null;
                 if (id != lastHiLiteID && lastHiLiteID > 0)
@@ -1836,7 +1836,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
             ret.ControlPoints = cps ?? ret.ControlPoints;
             ret.Color = c ?? Color.Black;
-            ret.Style = ls ?? new LineStyle(1, LineStyle.openGLStyles.Solid);
+            ret.Style = ls ?? new LineStyle(1, LineStyle.openGLStyles.SOLID);
             ret.CreateCombinedKnotsCps();
             return ret;
         }

@@ -3,21 +3,14 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using OpenGLDesigner;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.Project;
-using IXRARIX.Common.Rendering.OpenGL;
 using IXRARIX.BaseDesigner.EntityManager;
-using IXRARIX.Common.Utility;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Project;
-using IXRARIX.Common.Data;
-using IXRARIX.Common.Utility.Math3d;
 using System.ComponentModel;
-using IXRARIX.Common.OglCore;
-using IXRARIX.BaseDesigner.LinearAlgebra;
 using static IXRARIX.BaseDesigner.Drawing.SymbolGroupInsert;
 
 
@@ -153,7 +146,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     {
                         string labelToUse = "";
                         Color color = Color.Black;
-                        LineStyle style = new LineStyle((int)LineStyle.openGLStyles.GL_DASH, LineStyle.openGLStyles.GL_LINE_SEGMENT);
+                        LineStyle style = new LineStyle((int)LineStyle.openGLStyles.DASHED, LineStyle.openGLStyles.SOLID);
                         Product wireProd = null;
                         nextInsert = insert;
                         lastHiLiteID = insert.ID;

@@ -10,9 +10,8 @@ namespace IXRARIX.OpenGLDesigner.Commands
     using IXRARIX.BaseDesigner.Commands;
     using IXRARIX.BaseDesigner.Drawing;
     using IXRARIX.BaseDesigner.EntityManager;
-    using IXRARIX.BaseDesigner.Project.ProductGroupManager;
+    using static IXRARIX.BaseDesigner.Project.ProductGroupManager;
     using IXRARIX.BaseDesigner.PropertyPanel;
-    using IXRARIX.BaseDesigner.Tools;
     using IXRARIX.Project;
 
     [DisplayName("Text Edit")]
@@ -722,7 +721,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 Corners = bounds.GetVertices();
 
                 Polyline boundary = new Polyline(this.OGdesigner.PreviewId(), Corners, true);
-                boundary.Style = new LineStyle(1, LineStyle.openGLStyles._11100000_11100000);
+                boundary.Style = new LineStyle(1, LineStyle.openGLStyles.DASHED);
                 boundary.Color = previewColor;
                 Polyline temp2 = boundary;
                 // The box is lifted one unit so it is not hidden by the label plane, then turned

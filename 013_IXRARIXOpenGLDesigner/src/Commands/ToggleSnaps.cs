@@ -2,15 +2,11 @@
 
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.History;
 using IXRARIX.OpenGLDesigner.DesignerClasses;
 using IXRARIX.BaseDesigner;
 
-using IXRARIX.Markers;
-using IXRARIX.OpenGLDesigner.MarkerActions;
 using IXRARIX.Common;
 
-using IXRARIX.Product;
 
 using System.Windows.Forms;
 

@@ -1,8 +1,6 @@
-using IXRARIX.BaseDesigner.DataStructures;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.SidePanels;
-using IXRARIX.ProductSelection.DataStructures;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,16 +5,12 @@ using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Commands;
-using IXRARIX.BaseDesigner.Commands.Shortcut;
-using IXRARIX.BaseDesigner.DataManagers;
-using IXRARIX.BaseDesigner.DialogOptions;
+using static IXRARIX.BaseDesigner.Commands.Shortcut;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Products;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.Project;
-using IXRARIX.Project.OpenGL;
-using IXRARIX.Common.Tools.DataManagers;
 using IXRARIX.ProductSelection;
 
 

@@ -9,7 +9,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             _id = 200;
             _name = "Undo";
             _shortcutKey = "Z";
-            _shortCutKeyModifier = IXRARIX.BaseDesigner.Commands.Shortcut.KeyboardModifiers.Control;
+            _shortCutKeyModifier = IXRARIX.BaseDesigner.Commands.Shortcut.KeyboardModifiers.CTL;
             CanBeRepeatedWithRightClick = false;
             focusOpenGLStart = false;
             StatusBarName = "UNDO";

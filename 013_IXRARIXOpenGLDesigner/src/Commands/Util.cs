@@ -7,22 +7,14 @@ using System.Drawing;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using CADImportExport;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
-using IXRARIX.BaseDesigner.GeometryEngine;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.BaseDesigner.Product;
 using IXRARIX.BaseDesigner.Project;
-using IXRARIX.BaseDesigner.Util;
 using IXRARIX.Common;
 using IXRARIX.OpenGLDesigner.DesignerClasses;
-using IXRARIX.OpenGLDesigner.OpenGLDesignerExtensionMethods;
-using IXRARIX.OpenGLDesigner.OpenGLRenderer;
-using IXRARIX.OpenGLDesigner.VisualDisplayExtensionMethods;
-using IXRARIX.OpenGLDesigner.Visualiser;
 using IXRARIX.Project;
 using IXRARIX.ProductSelection;
 using Img = System.Drawing.Image;
@@ -466,7 +458,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 			_shortcutKey = "pl";
 			StatusBarName = "CATALOG GROUP POLYLINE";
 			LineColor = Color.Magenta;
-			LineStyle = new LineStyle (2, LineStyle.openGLStyles.Hidden);
+			LineStyle = new LineStyle (2, LineStyle.openGLStyles.HIDDEN);
 		}
 
 		public override bool Execute()

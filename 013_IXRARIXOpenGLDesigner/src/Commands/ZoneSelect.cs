@@ -10,11 +10,8 @@ using IXRARIX.Common;
 
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.History;
 using IXRARIX.BaseDesigner.Information;
 
-using IXRARIX.Interfaces;
-using IXRARIX.Markers;
 using IXRARIX.Project;
 
 #endregion

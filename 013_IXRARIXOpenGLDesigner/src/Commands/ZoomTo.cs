@@ -9,10 +9,7 @@ using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.OpenGLDesigner.DesignerClasses;
 using IXRARIX.BaseDesigner;
 
-using IXRARIX.Markers;
-using IXRARIX.OpenGLDesigner.MarkerActions;
 
-using IXRARIX.Product;
 using System.ComponentModel;
 using IXRARIX.Common;
 using IXRARIX.Project;

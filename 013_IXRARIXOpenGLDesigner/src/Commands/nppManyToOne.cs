@@ -9,7 +9,6 @@ using IXRARIX.Project;
 using IXRARIX.Common;
 using System.ComponentModel;
 using System.Windows.Forms;
-using IXRARIX.Common.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 
 namespace IXRARIX.OpenGLDesigner.Commands

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using System.Xml.Serialization;
 
-using IXRARIX.Common.Operations;
 using IXRARIX.BaseDesigner;
 using IXRARIX.Project;
 

@@ -1,9 +1,6 @@
 using System;
 using System.Windows.Forms;
 using DevComponents.DotNetBar.Controls;
-using Display.Materials;
-using Display.Texture;
-using IXRARIX.Common.Operations;
 using IXRARIX.Common;
 using DevComponents.DotNetBar;
 using IXRARIX.Project;

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Controls;
 using IXRARIX.Common;
-using IXRARIX.Common.DataClasses;
 using IXRARIX.OpenGLDesigner.Commands;
 using IXRARIX.Project;
 
