@@ -11,7 +11,6 @@ namespace IXRARIX.BaseDesigner.Information
     using IXRARIX.BaseDesigner.EntityManager;
     using IXRARIX.BaseDesigner.Products;
     using IXRARIX.BaseDesigner.Project;
-    using IXRARIX.BaseDesigner.Util;
     using System.Security.Cryptography;
     using Newtonsoft.Json;
     #endregion

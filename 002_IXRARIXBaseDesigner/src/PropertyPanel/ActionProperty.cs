@@ -1,6 +1,5 @@
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Controls;
-using DevComponents.DotNetBar.Schedule;
 using IXRARIX.BaseDesigner.Commands;
 using System;
 using System.Windows.Forms;

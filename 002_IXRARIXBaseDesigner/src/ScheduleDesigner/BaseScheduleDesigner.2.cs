@@ -16,7 +16,6 @@ using IXRARIX.Project;
 
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.SuperGrid;
-using DevComponents.DotNetBar.SuperGrid.Records;
 using System.Collections.Concurrent;
 using System.ServiceModel;
 

@@ -1,0 +1,69 @@
+// The data types of the product-data service that Reference.cs and Service.cs name and no file held,
+// written in the form the service reference generator gives them, with the members the client and
+// its callers use (only the attribute pairs are read).
+namespace IXRARIX.BaseDesigner.VPDService {
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    public class attributetItem {
+        public string Name { get; set; }
+        public string Value { get; set; }
+    }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    public class brandItem { }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    public class webPageItem { }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    public class brandWithWebpages { }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    public class productGroup { }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    public class seriesDetails { }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    public class documentItem { }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    public class optionValue { }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    public class optionValueGroup { }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    public class photometryListItem { }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    public class photometryFile { }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    public class controlListItem { }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    public class controlItem { }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    public class searchItem { }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    public class imageItem { }
+
+    [System.ServiceModel.MessageContractAttribute(WrapperName="GetProductZipFile", WrapperNamespace="http://www.visual-3d.com/", IsWrapped=true)]
+    public class GetProductZipFileRequest {
+
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://www.visual-3d.com/", Order=0)]
+        public string BrandAcronym;
+
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://www.visual-3d.com/", Order=1)]
+        public string ProductType;
+
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://www.visual-3d.com/", Order=2)]
+        public string WebPageName;
+
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://www.visual-3d.com/", Order=3)]
+        public string DownloadType;
+    }
+}
