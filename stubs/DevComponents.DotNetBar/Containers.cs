@@ -77,6 +77,13 @@ namespace DevComponents.DotNetBar
         }
 
         public SubItemsCollection Items => _root.SubItems;
+
+        /// <summary>Keeps the item row docked first, so controls docked Fill take the space below it.</summary>
+        protected override void OnControlAdded(ControlEventArgs e)
+        {
+            base.OnControlAdded(e);
+            if (Layout != null && e.Control != Layout) Layout.SendToBack();
+        }
         public event EventHandler ItemClick;
         void IItemHost.OnItemClick(BaseItem item) => ItemClick?.Invoke(item, EventArgs.Empty);
 
@@ -161,6 +168,12 @@ namespace DevComponents.DotNetBar
 
         public RibbonBar() { Controls.Add(_title); Dock = DockStyle.Left; AutoSize = true; AutoSizeMode = AutoSizeMode.GrowAndShrink; }
         public override string Text { get => base.Text; set { base.Text = value; _title.Text = value; } }
+
+        protected override void OnControlAdded(ControlEventArgs e)
+        {
+            base.OnControlAdded(e);
+            if (e.Control != _title) _title?.SendToBack();
+        }
         public bool TitleVisible { get => _title.Visible; set => _title.Visible = value; }
         public ElementStyle TitleStyle { get; } = new ElementStyle();
         public ElementStyle TitleStyleMouseOver { get; } = new ElementStyle();

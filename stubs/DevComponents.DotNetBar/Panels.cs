@@ -78,7 +78,7 @@ namespace DevComponents.DotNetBar
         public int TitleHeight { get => TitlePanel.Height; set => TitlePanel.Height = value; }
         public int AnimationTime { get; set; }
         public eCollapseDirection CollapseDirection { get; set; }
-        public bool HideControlsWhenCollapsed { get; set; }
+        public bool HideControlsWhenCollapsed { get; set; } = true;
         public bool ExpandOnTitleClick { get; set; }
         public bool ExpandButtonVisible { get; set; } = true;
         public Image ButtonImageExpand { get; set; }
@@ -92,7 +92,8 @@ namespace DevComponents.DotNetBar
             {
                 if (_expanded == value) return;
                 _expanded = value;
-                bool sideways = CollapseDirection == eCollapseDirection.LeftToRight || CollapseDirection == eCollapseDirection.RightToLeft;
+                bool sideways = CollapseDirection == eCollapseDirection.LeftToRight || CollapseDirection == eCollapseDirection.RightToLeft
+                    || Dock == DockStyle.Left || Dock == DockStyle.Right;
                 if (!value)
                 {
                     _expandedHeight = Height; _expandedWidth = Width;

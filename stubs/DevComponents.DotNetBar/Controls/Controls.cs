@@ -12,9 +12,19 @@ namespace DevComponents.DotNetBar.Controls
     /// <summary>A check box whose value can also be read as CheckValue.</summary>
     public class CheckBoxX : CheckBox
     {
+        private CheckState _raised;
+
         public CheckBoxX()
         {
-            CheckStateChanged += (s, e) => CheckValueChanged?.Invoke(this, EventArgs.Empty);
+            CheckStateChanged += (s, e) => RaiseCheckValueChanged();
+            CheckedChanged += (s, e) => RaiseCheckValueChanged();
+        }
+
+        private void RaiseCheckValueChanged()
+        {
+            if (_raised == CheckState) return;
+            _raised = CheckState;
+            CheckValueChanged?.Invoke(this, EventArgs.Empty);
         }
         public ElementStyle BackgroundStyle { get; } = new ElementStyle();
         public eDotNetBarStyle Style { get; set; }
