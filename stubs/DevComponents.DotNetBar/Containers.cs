@@ -239,7 +239,6 @@ namespace DevComponents.DotNetBar
             control.MouseUp += OnControlMouseUp;
         }
 
-        public BaseItem GetContextMenuEx(Control control) => _menus.TryGetValue(control, out var m) ? m : null;
 
         private void OnControlMouseUp(object sender, MouseEventArgs e)
         {

@@ -25,7 +25,6 @@ namespace DevComponents.DotNetBar
     public static class MessageBoxEx
     {
         public static bool EnableGlass { get; set; }
-        public static bool UseSystemLocalizedString { get; set; }
         public static DialogResult Show(string text) => MessageBox.Show(text);
         public static DialogResult Show(string text, string caption) => MessageBox.Show(text, caption);
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons) => MessageBox.Show(text, caption, buttons);
@@ -48,10 +47,8 @@ namespace DevComponents.DotNetBar
         public string Title { get; set; }
         public string Header { get; set; }
         public string Text { get; set; }
-        public string FooterText { get; set; }
         public eTaskDialogIcon TaskDialogIcon { get; set; }
         public eTaskDialogButton DialogButtons { get; set; }
-        public eTaskDialogButton DefaultButton { get; set; }
     }
 
     /// <summary>A task dialog, shown as a message box with the same buttons.</summary>
@@ -86,7 +83,6 @@ namespace DevComponents.DotNetBar
     public static class ToastNotification
     {
         public static Color ToastBackColor { get; set; } = Color.FromArgb(64, 64, 64);
-        public static Color ToastForeColor { get; set; } = Color.White;
         public static Color CustomGlowColor { get; set; }
 
         public static void Show(Control parent, string message) => Show(parent, message, null, 3000, eToastGlowColor.None, eToastPosition.BottomCenter);
@@ -96,7 +92,7 @@ namespace DevComponents.DotNetBar
             if (parent == null || parent.IsDisposed) return;
             var l = new Label
             {
-                Text = message, Image = image, AutoSize = true, BackColor = ToastBackColor, ForeColor = ToastForeColor,
+                Text = message, Image = image, AutoSize = true, BackColor = ToastBackColor, ForeColor = Color.White,
                 Padding = new Padding(10), ImageAlign = ContentAlignment.MiddleLeft, TextAlign = ContentAlignment.MiddleRight
             };
             parent.Controls.Add(l);
@@ -127,10 +123,8 @@ namespace DevComponents.DotNetBar
     {
         public StyleManagerAmbient() { }
         public StyleManagerAmbient(IContainer container) { container?.Add(this); }
-        public void SetEnableAmbientSettings(Control control, eAmbientSettings settings) { }
     }
 
-    [Flags] public enum eAmbientSettings { None = 0, All = 1 }
 }
 
 namespace DevComponents.DotNetBar.Metro

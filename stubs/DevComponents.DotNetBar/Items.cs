@@ -676,7 +676,6 @@ namespace DevComponents.DotNetBar
         public int Maximum { get => _max; set { _max = value; UpdateView(); } }
         public eProgressItemType ProgressType { get; set; }
         public Color ChunkColor { get; set; }
-        public Color ChunkColor2 { get; set; }
         public int ChunkGradientAngle { get; set; }
         public ElementStyle BackStyle { get; } = new ElementStyle();
         public eMenuVisibility MenuVisibility { get; set; }
@@ -701,7 +700,6 @@ namespace DevComponents.DotNetBar
         public eCircularProgressType ProgressBarType { get; set; }
         public Color ProgressColor { get; set; }
         public Color SpokeBorderLight { get; set; }
-        public Color SpokeBorderDark { get; set; }
         public bool IsRunning { get => _running; set { _running = value; ProgressType = value ? eProgressItemType.Marquee : eProgressItemType.Standard; UpdateView(); } }
         public void Start() => IsRunning = true;
         public void Stop() => IsRunning = false;
@@ -718,7 +716,6 @@ namespace DevComponents.DotNetBar
         private readonly Dictionary<BaseItem, eItemDock> _dock = new Dictionary<BaseItem, eItemDock>();
         public bool LastChildFill { get; set; }
         public void SetDock(BaseItem item, eItemDock dock) { _dock[item] = dock; OnSubItemsChanged(); }
-        public eItemDock GetDock(BaseItem item) => _dock.TryGetValue(item, out var d) ? d : eItemDock.Left;
 
         internal override Control CreateView()
         {

@@ -75,7 +75,6 @@ namespace DevComponents.DotNetBar
         public PanelEx TitlePanel { get; }
         public ItemStyle TitleStyle => TitlePanel.Style;
         public string TitleText { get => TitlePanel.Text; set => TitlePanel.Text = value; }
-        public int TitleHeight { get => TitlePanel.Height; set => TitlePanel.Height = value; }
         public int AnimationTime { get; set; }
         public eCollapseDirection CollapseDirection { get; set; }
         public bool HideControlsWhenCollapsed { get; set; } = true;

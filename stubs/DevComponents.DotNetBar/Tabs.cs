@@ -150,13 +150,6 @@ namespace DevComponents.DotNetBar
             set => SelectedTab = value >= 0 && value < Tabs.Count ? Tabs[value] as SuperTabItem : null;
         }
 
-        public void CloseTab(SuperTabItem tab)
-        {
-            var e = new SuperTabStripTabItemCloseEventArgs(tab);
-            TabItemClose?.Invoke(this, e);
-            if (!e.Cancel) Tabs.Remove(tab);
-        }
-
         private void AttachPanels()
         {
             foreach (var t in Tabs.OfType<SuperTabItem>())
@@ -207,8 +200,6 @@ namespace DevComponents.DotNetBar
         public List<BackgroundColorBlend> TabItemHotBackgroundColorBlend { get; } = new List<BackgroundColorBlend>();
         public List<BackgroundColorBlend> TabItemSelectedBackgroundColorBlend { get; } = new List<BackgroundColorBlend>();
         public Color TabItemSelectedText { get; set; }
-        public Color TabBackground { get; set; }
-        public Color TabItemText { get; set; }
     }
 
     /// <summary>Arguments of TabStrip.SelectedTabChanged.</summary>

@@ -34,19 +34,16 @@ namespace DevComponents.DotNetBar.Controls
             set => CheckAlign = value == eCheckBoxPosition.Right ? ContentAlignment.MiddleRight : ContentAlignment.MiddleLeft;
         }
         public Color TextColor { get => ForeColor; set => ForeColor = value; }
-        public object CheckValueChecked { get; set; } = "Y";
-        public object CheckValueUnchecked { get; set; } = "N";
-        public object CheckValueIndeterminate { get; set; }
         public event EventHandler CheckValueChanged;
 
-        /// <summary>The check state as a value: CheckValueChecked / CheckValueUnchecked / CheckValueIndeterminate.</summary>
+        /// <summary>The check state as a value: "Y" checked, "N" unchecked, null indeterminate.</summary>
         public object CheckValue
         {
-            get => CheckState == CheckState.Checked ? CheckValueChecked : CheckState == CheckState.Unchecked ? CheckValueUnchecked : CheckValueIndeterminate;
+            get => CheckState == CheckState.Checked ? "Y" : CheckState == CheckState.Unchecked ? "N" : null;
             set
             {
-                if (Equals(value, CheckValueChecked) || value is bool b && b) CheckState = CheckState.Checked;
-                else if (Equals(value, CheckValueUnchecked) || value is bool c && !c) CheckState = CheckState.Unchecked;
+                if (Equals(value, "Y") || value is bool b && b) CheckState = CheckState.Checked;
+                else if (Equals(value, "N") || value is bool c && !c) CheckState = CheckState.Unchecked;
                 else CheckState = ThreeState ? CheckState.Indeterminate : CheckState.Unchecked;
             }
         }
@@ -206,7 +203,6 @@ namespace DevComponents.DotNetBar.Controls
         }
 
         public event EventHandler CloseClick;
-        public event EventHandler OptionsClick;
         public override string Text { get => _text.Text; set { base.Text = value; _text.Text = DevComponents.DotNetBar.Markup.Plain(value); } }
         public Image Image { get => _text.Image; set { _text.Image = value; _text.Padding = new Padding(value != null ? value.Width + 4 : 0, 0, 0, 0); } }
         public eWarningBoxColorScheme ColorScheme { get; set; }
