@@ -1,8 +1,7 @@
-using IXRARIX.BaseDesigner.Project.AsyncManager;
+using static IXRARIX.BaseDesigner.Project.AsyncManager;
 using IXRARIX.BaseDesigner.ProjectDeltaCache;
 using IXRARIX.Common;
 using IXRARIX.Project;
-using IXRARIX.Project.Utilities;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

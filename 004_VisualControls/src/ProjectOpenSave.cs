@@ -18,16 +18,13 @@ using IXRARIX.PrintPageDesigner;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.Common;
 using IXRARIX.OpenGLDesigner;
-using VisualControls.SubmittalManager;
 using IXRARIX.Project;
 using IXRARIX.PrintPageDesigner.DesignerClasses;
-using VisualControls.SubmittalStages;
 using IXRARIX.PrintPageDesigner.PageItems;
-using VisualControls.SubmittalStagesUserControls;
 using IXRARIX.BaseDesigner.Riser;
 using IXRARIX.BaseDesigner.Products;
 using DevComponents.DotNetBar;
-using IXRARIX.BaseDesigner.Project.AsyncManager;
+using static IXRARIX.BaseDesigner.Project.AsyncManager;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.ControlsDesigner.DesignerClasses;
 

@@ -1,7 +1,7 @@
 using DevComponents.DotNetBar;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Cloud;
-using IXRARIX.BaseDesigner.Project.AsyncManager;
+using static IXRARIX.BaseDesigner.Project.AsyncManager;
 using IXRARIX.BaseDesigner.ProjectDesigner;
 using IXRARIX.BaseDesigner.SidePanels;
 using IXRARIX.Common;

@@ -1,4 +1,3 @@
-using VisualControls.Commands.Settings;
 
 namespace VisualControls
 {
@@ -8,53 +7,20 @@ namespace VisualControls
 	using System.ServiceModel;
 
 	using DevComponents.DotNetBar;
-	using DevComponents.DotNetBar.Rendering;
-	using LT.HardwareManager;
 
 	using Message = System.Windows.Forms.Message;
 	using IXRARIX.BaseDesigner;
-	using IXRARIX.Geometry;
 	using IXRARIX.Project;
 	using IXRARIX.OpenGLDesigner;
-	using IXRARIX.LayoutDesigner;
-	using IXRARIX.LightingDesigner;
-	using IXRARIX.SmartRoom;
-	using IXRARIX.Product;
-	using IXRARIX.ProjectFileCollections;
-	using IXRARIX.SmartStore;
 	using IXRARIX.ControlsDesigner;
-	using SQLCommands;
-	using PrintPageDesigner;
-	using IXRARIX.MemoryMonitor;
-	using IXRARIX.Commands;
-	using VisualControls.Commands.IpScan;
-	using HWM = LT.HardwareManager;
 	using Panel = System.Windows.Forms.Panel;
-	using IXRARIX.DesignPack;
-	using IXRARIX.SpecGrade;
-	using NDSharp;
-	using IXRARIX.Backup;
-	using CYA = IXRARIX.Utility.CYA;
-	using CYASQL = CYA.SQL.SQLite;
 	using System.Reflection.Emit;
 	using System.Linq.Expressions;
-	using PPE = PrintPageDesigner.PrintPageEnums;
-	using Microsoft.AppCenter.Analytics;
-	using System.Runtime.Caching;
-	using System.Data.SqlServerCe;
-	using IXRARIX.Account;
 	using Newtonsoft.Json.Linq;
 	using Newtonsoft.Json;
 	using Newtonsoft.Json.Serialization;
 	using System.Collections.Concurrent;
-	using LT.Cloud;
 	using LANVATIA.Cloud;
-	using LANVATIA.Cloud.Proxy.Async;
-	using IXRARIX.LayoutDesigner.UndoRedo;
-	using IXRARIX.ProjectConnect;
-	using IXRARIX.Utility;
-	using IXRARIX.AppStore;
-	using IXRARIX.OpenGLDesigner.Rooms.Wrappers;
 	#endregion
 
 	public partial class frmMain : RibbonForm

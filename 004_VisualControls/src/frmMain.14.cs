@@ -7,13 +7,12 @@ using System.Windows.Forms;
 
 using DevComponents.DotNetBar;
 using IXRARIX.BaseDesigner;
-using IXRARIX.BaseDesigner.AppUIController;
+using static IXRARIX.BaseDesigner.AppUIController;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.DesignerClasses;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.ControlsDesigner;
 using IXRARIX.ControlsDesigner.Commands;
-using IXRARIX.ControlsDesigner.Interfaces;
 using IXRARIX.ControlsDesigner.Schedule;
 using IXRARIX.OpenGLDesigner;
 using IXRARIX.OpenGLDesigner.Commands;

@@ -2,7 +2,7 @@ namespace VisualControls
 {
 	using DevComponents.DotNetBar;
 	using IXRARIX.BaseDesigner;
-	using IXRARIX.BaseDesigner.AppUIController;
+	using static IXRARIX.BaseDesigner.AppUIController;
 	using IXRARIX.BaseDesigner.Commands;
 	using IXRARIX.BaseDesigner.Drawing;
 	using IXRARIX.BaseDesigner.EntityManager;
@@ -10,22 +10,15 @@ namespace VisualControls
 	using IXRARIX.BaseDesigner.Project;
 	using IXRARIX.BaseDesigner.ScheduleDesigner;
 	using IXRARIX.BaseDesigner.SidePanels;
-	using IXRARIX.BaseDesigner.Utility;
-	using IXRARIX.BaseDesigner.Utility.PanelUIElements;
 	using IXRARIX.Common;
 	using IXRARIX.ControlsDesigner;
 	using IXRARIX.ControlsDesigner.SidePanels;
-	using IXRARIX.ControlsDesigner.Utility;
 	using IXRARIX.OpenGLDesigner;
 	using IXRARIX.OpenGLDesigner.Commands;
 	using IXRARIX.PrintPageDesigner;
 	using IXRARIX.PrintPageDesigner.DesignerClasses;
 	using IXRARIX.PrintPageDesigner.PageItems;
-	using IXRARIX.ProductSelection.Controls;
-	using IXRARIX.ProductSelection.Controls.FixtureTable;
 	using IXRARIX.Project;
-	using IXRARIX.Property.Config;
-	using IXRARIX.SettingsDefaults;
 	using LANVATIA.Cloud.CloudJson;
 	using System;
 	using System.Collections.Generic;
@@ -35,7 +28,6 @@ namespace VisualControls
 	using System.Reflection;
 	using System.Threading.Tasks;
 	using System.Windows.Forms;
-	using Utility;
 	using VisualControls.BackStage;
 	using VisualControls.Class;
 

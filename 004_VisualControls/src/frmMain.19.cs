@@ -14,8 +14,6 @@ using IXRARIX.BaseDesigner.Project;
 using IXRARIX.PrintPageDesigner.PageItems;
 using IXRARIX.PrintPageDesigner.DesignerClasses;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.Drawings.DrawingObjects;
-using IXRARIX.BaseDesigner.Dialogs;
 using Newtonsoft.Json;
 
 namespace VisualControls

@@ -10,22 +10,12 @@ using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.SuperGrid;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.DesignerClasses;
-using IXRARIX.BaseDesigner.Information.ReadJsonRules;
+using static IXRARIX.BaseDesigner.Information.ReadJsonRules;
 using IXRARIX.Common;
 using IXRARIX.ControlsDesigner;
-using IXRARIX.ControlsDesigner.Luminaire;
-using IXRARIX.ControlsDesigner.Profiles;
-using IXRARIX.ControlsDesigner.Reports;
-using IXRARIX.ControlsDesigner.ThermalGraph;
-using IXRARIX.ControlsDesigner.Unified;
-using IXRARIX.ControlsDesigner.Visualsolutions;
-using IXRARIX.LILogicLayer.Project;
 using IXRARIX.Project;
 using IXRARIX.SharedData;
 using IXRARIX.SubmittalGenerator;
-using IXRARIX.SubmittalGenerator.Output;
-using IXRARIX.X_Database;
-using LT.CloudBase;
 
 namespace VisualControls
 {

@@ -13,11 +13,9 @@ using IXRARIX.Common;
 using IXRARIX.Project;
 using IXRARIX.ProductSelection;
 using VisualControls.BackStage;
-using VisualControls.CloudControls;
 using VisualControls.Class;
 using VisualControls.Dialogs;
 using VisualControls.SidePanels;
-using VisualControls.Controls.TreePanel;
 using DevComponents.DotNetBar;
 using System.IO;
 using LANVATIA.Cloud;
@@ -26,8 +24,6 @@ using LT_Cloud_Base;
 using static IXRARIX.Project.ApplicationSettings.UserSettingsSection;
 using System.ServiceModel;
 using System.Net.Http;
-using IXRARIX.ControlsDesigner.Widgets;
-using LT_Cloud_Base.api;
 
 namespace VisualControls
 {

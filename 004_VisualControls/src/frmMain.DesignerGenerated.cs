@@ -1,5 +1,4 @@
 using DevComponents.DotNetBar;
-using DevComponents.DotNetBar.Rendering;
 using System;
 using System.Windows.Forms;
 

@@ -9,27 +9,11 @@ namespace VisualControls.BackStage
     using IXRARIX.BaseDesigner;
     using IXRARIX.BaseDesigner.DesignerClasses;
     using IXRARIX.BaseDesigner.Project;
-    using IXRARIX.BaseDesigner.Project.ProductSchedule;
-    using IXRARIX.BaseDesigner.Utilities;
-    using IXRARIX.Common.Serialization;
     using IXRARIX.Common.WindowsControls;
-    using IXRARIX.Controls.Designer;
-    using IXRARIX.Controls.Settings.WidgetUI;
-    using IXRARIX.Data.ViewModel;
-    using IXRARIX.Denali;
-    using IXRARIX.ImportWizard;
-    using IXRARIX.LintechModels;
-    using IXRARIX.Logging;
     using IXRARIX.PrintPageDesigner;
     using IXRARIX.Project;
-    using IXRARIX.RenderController;
     using IXRARIX.SharedData;
-    using IXRARIX.LANVATIADenali;
 
-    using IXRARIX.Submittal;
-    using IXRARIX.TreeFile.DataStructure;
-    using LT.CloudClient;
-    using LT.CloudClient.Structures;
     using System;
     using System.Drawing;
     using System.IO;

@@ -5,25 +5,10 @@ namespace VisualControls.BackStage
     #region References
     using IXRARIX.BaseDesigner.DesignerClasses;
     using IXRARIX.BaseDesigner.Project;
-    using IXRARIX.BaseDesigner.Project.ProductSchedule;
-    using IXRARIX.BaseDesigner.Utilities;
-    using IXRARIX.Common.Serialization;
-    using IXRARIX.Common.Utilities;
     using IXRARIX.Common.WindowsControls;
-    using IXRARIX.Data.ViewModel;
-    using IXRARIX.Denali;
-    using IXRARIX.ImportWizard;
-    using IXRARIX.LintechModels;
-    using IXRARIX.Logging;
     using IXRARIX.PrintPageDesigner;
     using IXRARIX.Project;
-    using IXRARIX.RenderController;
     using IXRARIX.SharedData;
-    using IXRARIX.LANVATIADenali;
-    using IXRARIX.Submittal;
-    using IXRARIX.TreeFile.DataStructure;
-    using LT.CloudClient;
-    using LT.CloudClient.Structures;
     using System;
     using System.Diagnostics;
     using System.IO;

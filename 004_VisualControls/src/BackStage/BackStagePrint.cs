@@ -5,7 +5,6 @@ using IXRARIX.Common;
 using IXRARIX.Print;
 using IXRARIX.PrintPageDesigner.DesignerClasses;
 using IXRARIX.Project;
-using IXRARIX.SharedData.Project;
 using IXRARIX.SubmittalGenerator;
 using System;
 using System.Collections.Generic;

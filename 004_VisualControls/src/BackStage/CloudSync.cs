@@ -8,7 +8,6 @@ using IXRARIX.PrintPageDesigner.DesignerClasses;
 using IXRARIX.Project;
 using LANVATIA.Cloud;
 using LANVATIA.Cloud.CloudJson;
-using LANVATIA.Cloud.NIA.Client;
 using LANVATIA.Cloud.UI;
 using LANVATIA.Org;
 using System;

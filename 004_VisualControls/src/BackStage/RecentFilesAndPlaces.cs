@@ -6,16 +6,13 @@ using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using Environment=System.Environment;
 
-using IESDB.Classes;
 
-using ICP.Common.Units;
 
 using DevComponents.DotNetBar.Controls;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.Project;
 using Color = System.Drawing.Color;
 using Image = System.Drawing.Image;
-using IXRARIX.BaseDesigner.Project.ClassDefinition;
 using IXRARIX.BaseDesigner.DesignerClasses;
 using IXRARIX.Common;
 

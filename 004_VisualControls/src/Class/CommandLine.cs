@@ -1,17 +1,12 @@
 using System;
 using System.IO;
-using LogicNP.EZZip;
 
-using IXRARIX.Forms;
 
 using LANVATIA.Cloud;
-using Evvarix.Licensing;
 using LT_Cloud_Base;
 
-using IXRARIX.App;
 using IXRARIX.Project;
 
-using IXRARIX.OpenGLDesigner.Interface;
 using ip = IXRARIX.Project;
 using VisualControls.Dialogs;
 

@@ -1,9 +1,5 @@
 using System.Reflection;
-using ES.Controls;
 using IXRARIX.ControlsDesigner;
-using IXRARIX.Data;
-using IXRARIX.OpenGLDesigner.Interface;
-using LT.ProductSelection;
 
 namespace VisualControls.Class
 {

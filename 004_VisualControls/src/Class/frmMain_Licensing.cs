@@ -1,18 +1,10 @@
 using System;
 using System.Windows.Forms;
-using IXRARIX.Forms;
 using LANVATIA.Cloud;
-using Evvarix.Licensing;
 using LT_Cloud_Base;
-using LT.CloudClient;
-using IXRARIX.App;
 using ip = IXRARIX.Project;
-using VisualSolutions;
 using System.Net.Http;
-using IXRARIX.OpenGLDesigner.Interface;
 using VisualControls.Dialogs;
-using LT.ProductSelection;
-using LT.WebAPI;
 using System.Net.NetworkInformation;
 using System.Reflection;
 

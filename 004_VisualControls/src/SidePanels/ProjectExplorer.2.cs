@@ -11,7 +11,6 @@ using IXRARIX.BaseDesigner.Information;
 using IXRARIX.PrintPageDesigner;
 using IXRARIX.PrintPageDesigner.DesignerClasses;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.Tools;
 using IXRARIX.PrintPageDesigner.PageItems;
 using DevComponents.DotNetBar;
 using System.Drawing;
@@ -20,7 +19,6 @@ using DevComponents.DotNetBar.SuperGrid;
 using IXRARIX.ProductSelection;
 using IXRARIX.Project;
 using IXRARIX.Common.Extensions;
-using IXRARIX.Common.Extensions.DevCompExt;
 
 #endregion Using Directives
 namespace VisualControls.SidePanels

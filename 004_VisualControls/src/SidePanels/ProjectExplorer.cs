@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 using DevComponents.AdvTree;
-using VisualControls.Controls;
 using VisualControls.Dialogs;
 using System.Threading.Tasks;
 using DevComponents.DotNetBar;
