@@ -1,25 +1,16 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using IXRARIX.Common.MiscHelpers;
 using IXRARIX.Project;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.PanelDesigner;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.Drawing.CadHelpers;
-using IXRARIX.BaseDesigner.Drawing.CoordinateSystems;
-using IXRARIX.BaseDesigner.Drawing.EntityOperations;
-using IXRARIX.BaseDesigner.Drawing.Helpers;
-using IXRARIX.ProductSelect;
-using IXRARIX.Project.Commands;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.SuperGrid;
 using DevComponents.DotNetBar.SuperGrid.Style;
 using IXRARIX.Common.WindowsControls;
 using IXRARIX.BaseDesigner.Grid;
-using IXRARIX.Common.Symbols;
-using IXRARIX.Common.Printing;
 
 namespace IXRARIX.ControlsDesigner
 {

@@ -1,9 +1,8 @@
-using AB_VisualDisplay;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.SuperGrid;
 using DevComponents.DotNetBar.SuperGrid.Style;
 using IXRARIX.BaseDesigner;
-using IXRARIX.BaseDesigner.AppUIController;
+using static IXRARIX.BaseDesigner.AppUIController;
 using IXRARIX.BaseDesigner.Grid;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.PanelDesigner;

@@ -2,8 +2,6 @@ using DevComponents.DotNetBar.SuperGrid;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Grid;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.BaseDesigner.UnitsAndProtection.UnitsMode;
-using IXRARIX.BaseDesigner.UnitsAndProtection.UnitsMode.KeyValueItems;
 using IXRARIX.ControlsDesigner.DesignerClasses;
 using System;
 using System.Collections.Generic;

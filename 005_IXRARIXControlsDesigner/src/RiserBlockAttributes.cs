@@ -1,5 +1,4 @@
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.Draw;
 using System.Collections.Generic;
 
 /// <summary>

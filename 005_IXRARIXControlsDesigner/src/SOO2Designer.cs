@@ -22,6 +22,7 @@ using IXRARIX.Common.WindowsControls;
 
 namespace IXRARIX.ControlsDesigner
 {
+    using Point = System.Drawing.Point;
     public class SOO2Designer : BaseGridDesigner
     {
         private static bool isActive = false;

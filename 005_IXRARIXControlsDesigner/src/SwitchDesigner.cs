@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
-using IXRARIX.BaseDesigner.ClosetDesigner;
 using IXRARIX.BaseDesigner.DesignerClasses;
 using IXRARIX.BaseDesigner.GridDesigner;
 using IXRARIX.BaseDesigner.Information;

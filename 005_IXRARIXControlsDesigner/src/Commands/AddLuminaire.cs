@@ -1,14 +1,11 @@
 using System;
 using System.Windows.Forms;
 using IXRARIX.BaseDesigner;
-using IXRARIX.BaseDesigner.AppUIController;
+using static IXRARIX.BaseDesigner.AppUIController;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.DesignerClasses;
-using IXRARIX.BaseDesigner.IO;
-using IXRARIX.BaseDesigner.Selecting;
 using IXRARIX.BaseDesigner.ViewModifier;
 using IXRARIX.OpenGLDesigner.Commands;
-using IXRARIX.BaseDesigner.Renderer;
 using IXRARIX.ControlsDesigner.DesignerClasses;
 
 namespace IXRARIX.ControlsDesigner.Commands

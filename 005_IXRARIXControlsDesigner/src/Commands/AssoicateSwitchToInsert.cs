@@ -3,7 +3,6 @@ using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.PropertyPanel;
-using IXRARIX.BaseDesigner.Undo;
 using IXRARIX.OpenGLDesigner;
 using IXRARIX.OpenGLDesigner.Commands;
 using IXRARIX.Project;

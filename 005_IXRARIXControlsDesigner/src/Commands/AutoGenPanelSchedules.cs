@@ -206,8 +206,8 @@ namespace IXRARIX.ControlsDesigner.Commands
                     {
                         working.Add(outlineEnt.Value);
                     }
-                    PanelGenResult res = new PanelGenResult(PanelGenResult.ResultTypes.Error, "Multi-Pole Dimming", "Brightvale does not support multi-pole zones for any dimming type other than 0-10V.", working);
-                    Results[PanelGenResult.ResultTypes.Error].Add(res);
+                    PanelGenResult res = new PanelGenResult(PanelGenResult.ResultTypes.Failed, "Multi-Pole Dimming", "Brightvale does not support multi-pole zones for any dimming type other than 0-10V.", working);
+                    Results[PanelGenResult.ResultTypes.Failed].Add(res);
                     relayZones.Remove(z);
                 }
             }
@@ -304,8 +304,8 @@ namespace IXRARIX.ControlsDesigner.Commands
                                         {
                                             working.Add(outlineEnt.Value);
                                         }
-                                        PanelGenResult res = new PanelGenResult(PanelGenResult.ResultTypes.Error, prob, problem, working);
-                                        Results[PanelGenResult.ResultTypes.Error].Add(res);
+                                        PanelGenResult res = new PanelGenResult(PanelGenResult.ResultTypes.Failed, prob, problem, working);
+                                        Results[PanelGenResult.ResultTypes.Failed].Add(res);
                                     }
                                     else
                                     {
@@ -1290,12 +1290,12 @@ namespace IXRARIX.ControlsDesigner.Commands
 
             foreach (string failedCat in failedCats)
             {
-                PanelGenResult resLoc = new PanelGenResult(PanelGenResult.ResultTypes.Error, "Failed Product Load", "Failed to load catalog: " + failedCat, new List<DrawingEntity>());
-                if (!Results.ContainsKey(PanelGenResult.ResultTypes.Error))
+                PanelGenResult resLoc = new PanelGenResult(PanelGenResult.ResultTypes.Failed, "Failed Product Load", "Failed to load catalog: " + failedCat, new List<DrawingEntity>());
+                if (!Results.ContainsKey(PanelGenResult.ResultTypes.Failed))
                 {
-                    Results.Add(PanelGenResult.ResultTypes.Error, new HashSet<PanelGenResult>());
+                    Results.Add(PanelGenResult.ResultTypes.Failed, new HashSet<PanelGenResult>());
                 }
-                Results[PanelGenResult.ResultTypes.Error].Add(resLoc);
+                Results[PanelGenResult.ResultTypes.Failed].Add(resLoc);
             }
 
             foreach (PanelSchedule sched in catsBySchedule.Keys)
@@ -1390,8 +1390,8 @@ namespace IXRARIX.ControlsDesigner.Commands
                         {
                             desc += "Unnamed";
                         }
-                        PanelGenResult res = new PanelGenResult(PanelGenResult.ResultTypes.Success, desc, desc, working);
-                        Results[PanelGenResult.ResultTypes.Success].Add(res);
+                        PanelGenResult res = new PanelGenResult(PanelGenResult.ResultTypes.Succeeded, desc, desc, working);
+                        Results[PanelGenResult.ResultTypes.Succeeded].Add(res);
                         double spacing = 2.5 * design.EntMgr.SensorPatternMgr.BaseBlkDefScale;
                         pos = new Vector3(pos.X + spacing, pos.Y, pos.Z);
                     }

@@ -141,7 +141,7 @@ namespace IXRARIX.ControlsDesigner.Commands
 
             // These are fallbacks. The wire type set below can replace the colour and style.
             LineColor = Color.FromArgb(76, 174, 76);
-            LineStyle = new LineStyle(1, LineStyle.openGLStyles.solid);
+            LineStyle = new LineStyle(1, LineStyle.openGLStyles.SOLID);
             WireType = Project.Project.Instance.ProductSchedule?.GetDefaultWireType(true);
 
             if (WireType != null && WireType.Model2D != null)

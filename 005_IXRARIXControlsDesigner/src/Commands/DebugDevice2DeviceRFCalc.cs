@@ -11,7 +11,6 @@ using TreeNode = DevComponents.AdvTree.Node;
 using TreeClass = IXRARIX.ProductSelection.ProductTreeClass;
 using IXRARIX.OpenGLDesigner;
 using Common = IXRARIX.Common;
-using IXRARIX.ControlsDesigner.Controls;
 using IXRARIX.ControlsDesigner.DesignerClasses;
 
 #endregion Using directives

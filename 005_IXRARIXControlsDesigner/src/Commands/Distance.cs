@@ -2,8 +2,6 @@ using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
-using IXRARIX.BaseDesigner.Operations;
-using IXRARIX.Common.Interface;
 using IXRARIX.OpenGLDesigner;
 using IXRARIX.OpenGLDesigner.Commands;
 using System.Collections.Generic;

@@ -3,13 +3,11 @@ using System.Windows.Forms;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.BaseDesigner.UtilityClasses;
 using IXRARIX.ControlsDesigner.Schedule;
 using IXRARIX.OpenGLDesigner;
 using IXRARIX.OpenGLDesigner.Commands;
-using IXRARIX.OpenGLDesigner.Commands.PopupStep;
 using IXRARIX.Project;
-using IXRARIX.Project.ProductManager;
+using static IXRARIX.Project.ProductManager;
 
 namespace IXRARIX.ControlsDesigner.Commands
 {

@@ -4,13 +4,11 @@ using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.DesignerClasses;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.Rules;
-using IXRARIX.BaseDesigner.Selecting;
 using IXRARIX.OpenGLDesigner;
 using IXRARIX.OpenGLDesigner.Commands;
 using System.Linq;
 using System.Drawing;
-using IXRARIX.BaseDesigner.AppUIController;
+using static IXRARIX.BaseDesigner.AppUIController;
 using System.Windows.Forms;
 
 namespace IXRARIX.ControlsDesigner.Commands
@@ -31,7 +29,7 @@ namespace IXRARIX.ControlsDesigner.Commands
 
             this.StatusBarName = "MEASURE AREA";
             this.LineColor = Color.Gray;
-            this.LineStyle = new LineStyle(1, LineStyle.openGLStyles.hidden);
+            this.LineStyle = new LineStyle(1, LineStyle.openGLStyles.HIDDEN);
 
 
             // Both hints include the status bar name, so it must be set before this line.

@@ -24,6 +24,7 @@ using Rectangle = IXRARIX.BaseDesigner.Drawing.Rectangle;
 
 namespace IXRARIX.ControlsDesigner.Commands
 {
+    using SymbolGroup = IXRARIX.BaseDesigner.Project.SymbolGroup;
     [System.ComponentModel.DisplayName("Network All")]
     public class NetworkAll : baseOpenGLCommand
     {

@@ -5,12 +5,9 @@ using System.Windows.Forms;
 using IXRARIX.OpenGLDesigner;
 using IXRARIX.OpenGLDesigner.Commands;
 using IXRARIX.BaseDesigner;
-using IXRARIX.BaseDesigner.Settings;
-using IXRARIX.BaseDesigner.Geometry;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Commands;
-using IXRARIX.BaseDesigner.Symbol;
 using IXRARIX.Project;
 
 namespace IXRARIX.ControlsDesigner.Commands

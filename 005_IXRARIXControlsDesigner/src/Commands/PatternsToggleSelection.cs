@@ -14,7 +14,7 @@ public PatternsToggleSelection(LayoutDesigner designer) : base(designer)
     _id = 37;
     _name = "PatternsToggleSelection";
     _shortcutKey = "f5";
-    _shortCutKeyModifier = Shortcut.KeyboardModifiers.Shift;
+    _shortCutKeyModifier = Shortcut.KeyboardModifiers.SHIFT;
     this.CanBeRepeatedWithRightClick = false;
     this.StatusBarName = "PATTERNS TOGGLE SELECTION";
 }

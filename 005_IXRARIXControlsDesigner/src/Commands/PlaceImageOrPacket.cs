@@ -16,8 +16,6 @@ using System.Runtime.InteropServices;
 using System.IO;
 using IXRARIX.Common;
 using IXRARIX.Project;
-using IXRARIX.ControlsDesigner.Entities.Products;
-using IXRARIX.ProductSelection.BaseTypes;
 using IXRARIX.CADImportExport;
 using System.Linq;
 
@@ -159,7 +157,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             Size size = new Size(0, 0);
             string destFilename = null;
             int scale = (Project.Project.Instance.settings.LastImportScaleFactor);
-            ImageFrame.ReferenceType imageType = ImageFrame.ReferenceType.PLAN;
+            ImageFrame.ReferenceType imageType = ImageFrame.ReferenceType.Unknown;
             bool fileIsPdf = true;
 
             // A caller-supplied existing file path overrides the passed filename and forces scale

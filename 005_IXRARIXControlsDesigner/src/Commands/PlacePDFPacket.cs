@@ -1,4 +1,3 @@
-using AB_VisualDisplay;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.DesignerClasses;
@@ -561,7 +560,7 @@ namespace IXRARIX.ControlsDesigner.Commands
 
             if (open.ShowDialog() == DialogResult.OK && OpenFileDialogResultVerification.VerifyFileFilter(open))
             {
-                this.ImportPacket(open.FileName, null, 0, ImageFrame.ReferenceType.Plan);
+                this.ImportPacket(open.FileName, null, 0, ImageFrame.ReferenceType.Unknown);
             }
             else
             {

@@ -38,7 +38,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             this.aColor = Color.Magenta;
             // Default border look for the placed assembly: a dotted magenta outline, both editable
             // in the property grid.
-            this.aLineStyle = new LineStyle(2, LineStyle.openGLStyles.LineStipple | LineStyle.openGLStyles.Dotted);
+            this.aLineStyle = new LineStyle(2, LineStyle.openGLStyles.DASHED | LineStyle.openGLStyles.DOT);
 
             DefineSteps();
         }

@@ -8,9 +8,7 @@ using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Project;
-using IXRARIX.BaseDesigner.Kernel.Reader;
 using IXRARIX.Common;
-using IXRARIX.Common.Forms;
 using IXRARIX.Common.Windows;
 using IXRARIX.ControlsDesigner;
 using IXRARIX.ControlsDesigner.DesignerClasses;
@@ -24,7 +22,7 @@ namespace IXRARIX.ControlsDesigner.Commands
     class ReplaceBackgrounds : baseOpenGLCommand
     {
         Dictionary<int, int> backgroundsToReplace;
-        ImageFrame.ReferenceType imageType = ImageFrame.ReferenceType.Background;
+        ImageFrame.ReferenceType imageType = ImageFrame.ReferenceType.Unknown;
         int rotation;
         bool performCloud;
         string filePath;

@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.Linq;
 
-using IXRARIX.OpenGLDesigner.Mouse;
-using IXRARIX.OpenGLDesigner.Keyboard;
 using IXRARIX.OpenGLDesigner.Commands;
 using IXRARIX.OpenGLDesigner;
 using IXRARIX.BaseDesigner.Commands;
@@ -12,6 +10,7 @@ using IXRARIX.BaseDesigner.Drawing;
 
 namespace IXRARIX.ControlsDesigner.Commands
 {
+    using Rectangle = IXRARIX.OpenGLDesigner.Commands.Rectangle;
     /// <summary>
     /// Draws a rectangular room from three points: two along one side and a third that sets the
     /// depth.

@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.Linq;
 
-using IXRARIX.OpenGLDesigner.Mouse;
-using IXRARIX.OpenGLDesigner.Keyboard;
 using IXRARIX.OpenGLDesigner.Commands;
 using IXRARIX.OpenGLDesigner;
 using IXRARIX.BaseDesigner.Commands;

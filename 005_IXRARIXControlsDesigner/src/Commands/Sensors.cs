@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
+using Shortcut = IXRARIX.BaseDesigner.Commands.Shortcut;
 
 namespace IXRARIX.ControlsDesigner.Commands;
 
@@ -27,7 +28,7 @@ internal class PatternOffBySelection : baseOpenGLCommand
         _id = 26;
         _name = "PatternOffBySelection";
         _shortcutKey = "f5";
-        _shortCutKeyModifier = Shortcut.KeyboardModifiers.Shift;
+        _shortCutKeyModifier = Shortcut.KeyboardModifiers.SHIFT;
         CanBeRepeatedWithRightClick = false;
         StatusBarName = "PATTERN OFF BY SELECTION";
         showEndButton = true;
@@ -164,7 +165,7 @@ internal class PatternOnBySelection : baseOpenGLCommand
         _id = 26;
         _name = "PatternOnBySelection";
         _shortcutKey = "f5";
-        _shortCutKeyModifier = Shortcut.KeyboardModifiers.Control;
+        _shortCutKeyModifier = Shortcut.KeyboardModifiers.CTL;
         CanBeRepeatedWithRightClick = false;
         StatusBarName = "PATTERN ON BY SELECTION";
         showEndButton = true;

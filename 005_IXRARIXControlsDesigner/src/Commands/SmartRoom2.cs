@@ -8,11 +8,8 @@ using IXRARIX.BaseDesigner.Drawing;
 using Information = IXRARIX.BaseDesigner.Information;
 using IXRARIX.ControlsDesigner;
 using IXRARIX.BaseDesigner;
-using IXRARIX.BaseDesigner.CADExchanger;
-using IXRARIX.BaseDesigner.AppSettings;
 using Common = IXRARIX.Common;
 using Document = IXRARIX.Project.Document;
-using IXRARIX.ControlsDesigner.Controls.Layout;
 using IXRARIX.ControlsDesigner.DesignerClasses;
 using Project = IXRARIX.Project;
 namespace IXRARIX.ControlsDesigner.Commands

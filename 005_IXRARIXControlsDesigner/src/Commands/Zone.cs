@@ -8,11 +8,8 @@ using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.ControlsDesigner.Abstract;
-using IXRARIX.ControlsDesigner.Drawing;
 using IXRARIX.OpenGLDesigner;
 using IXRARIX.OpenGLDesigner.Commands;
-using IXRARIX.OpenGLDesigner.Drawing;
 using IXRARIX.Project;
 
 namespace IXRARIX.ControlsDesigner.Commands

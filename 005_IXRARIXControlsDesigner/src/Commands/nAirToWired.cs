@@ -4,7 +4,6 @@ using System.Collections.Concurrent;
 using System.Linq;
 using System.Threading.Tasks;
 using IXRARIX.BaseDesigner;
-using IXRARIX.BaseDesigner.Calculations;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Products;
@@ -18,6 +17,8 @@ using IXRARIX.ProductSelection;
 
 namespace IXRARIX.ControlsDesigner.Commands
 {
+    using Rectangle = IXRARIX.BaseDesigner.Drawing.Rectangle;
+    using SymbolGroup = IXRARIX.BaseDesigner.Project.SymbolGroup;
     /// <summary>
     /// Command that swaps wireless control devices in the project for wired ones. Start gathers
     /// options and swap rules, then hands off to an asynchronous product load; the conversion runs

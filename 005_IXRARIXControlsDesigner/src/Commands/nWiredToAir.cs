@@ -1,7 +1,7 @@
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.BaseDesigner.Information.ReadJsonRules;
+using static IXRARIX.BaseDesigner.Information.ReadJsonRules;
 using IXRARIX.BaseDesigner.Products;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.Common;
@@ -20,6 +20,8 @@ using System.Windows.Forms;
 
 namespace IXRARIX.ControlsDesigner.Commands
 {
+    using Rectangle = IXRARIX.BaseDesigner.Drawing.Rectangle;
+    using SymbolGroup = IXRARIX.BaseDesigner.Project.SymbolGroup;
     /// <summary>
     /// Converts nLight wired products in the project to nLight Air. Start collects the swap rules
     /// and begins loading catalogs. When loading finishes, AirToWiredProdLoader calls

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Controls;
-using IXRARIX.BaseDesigner.IO;
 
 namespace IXRARIX.ControlsDesigner.DesignerClasses
 {

@@ -6,24 +6,13 @@ using System.Drawing.Design;
 using System.Linq;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
-using DevComponents.DotNetBar.Rendering;
 using DevComponents.DotNetBar.SuperGrid;
 using DevComponents.DotNetBar.SuperGrid.Style;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.DesignerClasses;
-using IXRARIX.BaseDesigner.DesignerClasses.ERXData;
-using IXRARIX.BaseDesigner.DesignerClasses.LoadCalc.DataManager;
 using IXRARIX.BaseDesigner.PropertyPanel;
-using IXRARIX.Common.AVGeneration;
-using IXRARIX.Common.CADCommon;
-using IXRARIX.Common.DistributedAVC;
-using IXRARIX.Common.Drawings;
-using IXRARIX.Common.PlotLogging;
-using IXRARIX.CommonIXRARIXSettings;
 using IXRARIX.ControlsDesigner.DesignerClasses;
-using IXRARIX.OpenGLDesigner.DesignerClasses.Interfaces;
 using IXRARIX.Project;
-using IXRARIX.Project.LoadCalcs.DataManager;
 
 namespace IXRARIX.ControlsDesigner.DesignerClasses
 {

@@ -2,7 +2,7 @@ using DevComponents.DotNetBar.SuperGrid;
 using DevComponents.DotNetBar.SuperGrid.Style;
 using IXRARIX.BaseDesigner;
 using IXRARIX.Project;
-using IXRARIX.Project.SOO2DataManager;
+using static IXRARIX.Project.SOO2DataManager;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -7,9 +7,7 @@ using System.Windows.Forms;
 using DevComponents.DotNetBar.SuperGrid;
 using DevComponents.DotNetBar.SuperGrid.Style;
 using IXRARIX.BaseDesigner;
-using IXRARIX.Utilities;
 using IXRARIX.Project;
-using IXRARIX.Product;
 using IXRARIX.ControlsDesigner;
 
 using dnb = DevComponents.DotNetBar;
@@ -17,6 +15,7 @@ using ixrarix = IXRARIX.Utilities;
 
 namespace IXRARIX.ControlsDesigner.DesignerClasses
 {
+    using Padding = System.Windows.Forms.Padding;
     public partial class SOO2SpaceConfigurationUI : UserControl
     {
         #region Private Struct
@@ -204,7 +203,6 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
 
         #region Public Events
 
-        public delegate void SelectionChanged();
         #endregion
 
         #region Notes Panel

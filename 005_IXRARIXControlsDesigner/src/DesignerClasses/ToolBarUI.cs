@@ -10,7 +10,6 @@ using IXRARIX.Common;
 using IXRARIX.OpenGLDesigner;
 using IXRARIX.OpenGLDesigner.Commands;
 using IXRARIX.Project;
-using IXRARIX.Project.GenericLibraries;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -7,7 +7,6 @@ using DevComponents.DotNetBar.Controls;
 using DevComponents.DotNetBar.Metro;
 using IXRARIX.BaseDesigner.Grid;
 using IXRARIX.Common;
-using IXRARIX.Common.Compatibility;
 using IXRARIX.Project;
 using DevComponents.DotNetBar.Controls;
 

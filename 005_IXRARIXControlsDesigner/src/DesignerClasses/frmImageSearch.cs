@@ -16,7 +16,7 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
 using System.Threading.Tasks;
-using IXRARIX.BaseDesigner.AppUIController;
+using static IXRARIX.BaseDesigner.AppUIController;
 using System.Drawing.Imaging;
 
 namespace IXRARIX.ControlsDesigner.DesignerClasses

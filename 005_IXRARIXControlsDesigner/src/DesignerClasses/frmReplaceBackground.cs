@@ -10,7 +10,7 @@ using DevComponents.DotNetBar.Metro;
 using DevComponents.DotNetBar.SuperGrid;
 using DevComponents.DotNetBar.SuperGrid.Style;
 using IXRARIX.BaseDesigner.DesignerClasses;
-using IXRARIX.BaseDesigner.Drawing.ImageFrame;
+using static IXRARIX.BaseDesigner.Drawing.ImageFrame;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.Common;
 using IXRARIX.ProductSelection;

@@ -13,7 +13,7 @@ using DevComponents.DotNetBar.SuperGrid;
 
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.BaseDesigner.Information.ReadJsonRules;
+using static IXRARIX.BaseDesigner.Information.ReadJsonRules;
 using IXRARIX.Common.WindowsControls;
 using IXRARIX.ControlsDesigner.Commands;
 using IXRARIX.Project;

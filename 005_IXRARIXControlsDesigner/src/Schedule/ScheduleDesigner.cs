@@ -11,20 +11,15 @@ using IXRARIX.Common;
 using System.Xml.XPath;
 using System.Threading.Tasks;
 using IXRARIX.Project;
-using IXRARIX.Project.ProductManager;
+using static IXRARIX.Project.ProductManager;
 using IXRARIX.CADImportExport;
 using IXRARIX.ControlsDesigner.DesignerClasses;
 using IXRARIX.ProductSelection;
 using IXRARIX.BaseDesigner.ScheduleDesigner;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.BaseDesigner.BimObjects;
 using System.Collections.Concurrent;
 using IXRARIX.BaseDesigner.SidePanels;
-using IXRARIX.BaseDesigner.Symbols;
-using IXRARIX.BaseDesigner.Common;
-using IXRARIX.BaseDesigner.DXF;
-using IXRARIX.BaseDesigner.SimpleControls;
 using IXRARIX.BaseDesigner.Drawing;
 
 namespace IXRARIX.ControlsDesigner.Schedule

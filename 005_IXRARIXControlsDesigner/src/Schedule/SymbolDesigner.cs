@@ -12,7 +12,6 @@ using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.EntityManager;
-using IXRARIX.BaseDesigner.LineStyleModifier;
 using IXRARIX.BaseDesigner.Products;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.BaseDesigner.ScheduleDesigner;

@@ -21,6 +21,7 @@ using IXRARIX.Project;
 
 namespace IXRARIX.ControlsDesigner.SidePanels
 {
+    using Rectangle = System.Drawing.Rectangle;
 	public partial class FavoriteProducts : BaseFavoritesPanel
     {
         #region Fields

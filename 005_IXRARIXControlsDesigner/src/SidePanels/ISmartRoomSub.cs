@@ -2,13 +2,9 @@
 
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.CADImportExport;
-using IXRARIX.Common.Types;
-using IXRARIX.ProductSelection.Filters;
 using IXRARIX.Project;
 using IXRARIX.BaseDesigner.SidePanels;
 using IXRARIX.BaseDesigner;
-using IXRARIX.Structures;
-using IXRARIX.Project.VE.Attribute.Processor;
 using IXRARIX.Common;
 
 #endregion Imports

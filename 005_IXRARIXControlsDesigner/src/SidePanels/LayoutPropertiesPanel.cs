@@ -9,7 +9,7 @@ using IXRARIX.BaseDesigner.SidePanels;
 #endregion Usings
 namespace IXRARIX.ControlsDesigner.SidePanels
 {
-	public class LayoutPropertiesPanel : BasePropertiesPanel
+	public partial class LayoutPropertiesPanel : BasePropertiesPanel
 	{
 		#region Constructor
 

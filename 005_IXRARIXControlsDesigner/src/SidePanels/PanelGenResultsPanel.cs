@@ -1,10 +1,9 @@
 using DevComponents.AdvTree;
 using DevComponents.DotNetBar;
 using IXRARIX.BaseDesigner;
-using IXRARIX.BaseDesigner.AppUIController;
+using static IXRARIX.BaseDesigner.AppUIController;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.Helpers;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.Common;
@@ -89,14 +88,14 @@ namespace IXRARIX.ControlsDesigner.SidePanels
             warningNode = null;
             // A null Results leaves the tree empty.
             if (Results == null) return;
-            if (Results.ContainsKey(PanelGenResult.ResultTypes.Failure) && Results[PanelGenResult.ResultTypes.Failure].Count > 0)
+            if (Results.ContainsKey(PanelGenResult.ResultTypes.Failed) && Results[PanelGenResult.ResultTypes.Failed].Count > 0)
             {
                 failureNode = new Node();
-                failureNode.Tag = PanelGenResult.ResultTypes.Failure;
+                failureNode.Tag = PanelGenResult.ResultTypes.Failed;
                 // The header count is the number of result nodes created, not the size of the set.
                 // For example, result A with parts in drawings X and Y, B in X, and C whose parts
                 // no longer resolve give 2 + 1 + 0 = 3.
-                int num = GenNodes(failureNode, Results[PanelGenResult.ResultTypes.Failure]);
+                int num = GenNodes(failureNode, Results[PanelGenResult.ResultTypes.Failed]);
                 failureNode.Text = string.Format("Failures ({0})", num);
                 treeMain.Nodes.Add(failureNode);
             }
@@ -108,11 +107,11 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                 warningNode.Text = string.Format("Warnings ({0})", num);
                 treeMain.Nodes.Add(warningNode);
             }
-            if (Results.ContainsKey(PanelGenResult.ResultTypes.Success) && Results[PanelGenResult.ResultTypes.Success].Count > 0)
+            if (Results.ContainsKey(PanelGenResult.ResultTypes.Succeeded) && Results[PanelGenResult.ResultTypes.Succeeded].Count > 0)
             {
                 successNode = new Node();
-                successNode.Tag = PanelGenResult.ResultTypes.Success;
-                int num = GenNodes(successNode, Results[PanelGenResult.ResultTypes.Success]);
+                successNode.Tag = PanelGenResult.ResultTypes.Succeeded;
+                int num = GenNodes(successNode, Results[PanelGenResult.ResultTypes.Succeeded]);
                 successNode.Text = string.Format("Generated Panels ({0})", num);
                 treeMain.Nodes.Add(successNode);
             }

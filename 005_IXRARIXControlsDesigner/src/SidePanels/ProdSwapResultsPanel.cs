@@ -1,6 +1,6 @@
 using DevComponents.AdvTree;
 using IXRARIX.BaseDesigner;
-using IXRARIX.BaseDesigner.AppUIController;
+using static IXRARIX.BaseDesigner.AppUIController;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Products;
 using IXRARIX.BaseDesigner.Project;

@@ -13,7 +13,6 @@ using IXRARIX.ControlsDesigner.Schedule;
 using IXRARIX.OpenGLDesigner.Commands;
 using IXRARIX.ProductSelection;
 using IXRARIX.Project;
-using IXRARIX.Project.Settings;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -4,13 +4,12 @@ using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.BaseDesigner.Information.ReadJsonRules;
+using static IXRARIX.BaseDesigner.Information.ReadJsonRules;
 using IXRARIX.BaseDesigner.Products;
 using IXRARIX.BaseDesigner.SidePanels;
 using IXRARIX.Common;
 using IXRARIX.Common.WindowsControls;
 using IXRARIX.OpenGLDesigner;
-using IXRARIX.OpenGLDesigner.SelectionBox;
 using IXRARIX.Project;
 using IXRARIX.ProductSelection;
 using System;
@@ -24,7 +23,7 @@ using System.IO;
 using System.Drawing;
 using System.Collections.Generic;
 using System.Drawing.Imaging;
-using IXRARIX.BaseDesigner.AppUIController;
+using static IXRARIX.BaseDesigner.AppUIController;
 
 namespace IXRARIX.ControlsDesigner.SidePanels
 {

@@ -12,13 +12,14 @@ using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.SidePanels;
 using IXRARIX.BaseDesigner.Project;
-using IXRARIX.BaseDesigner.Information.ReadJsonRules;
+using static IXRARIX.BaseDesigner.Information.ReadJsonRules;
 using DevComponents.DotNetBar;
 using WindowsControls = IXRARIX.Common.WindowsControls;
 using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace IXRARIX.ControlsDesigner.SidePanels
 {
+    using Point = System.Drawing.Point;
     public partial class SmartRoomSubDefine : UserControl, ISmartRoomSub
     {
         /// <summary>

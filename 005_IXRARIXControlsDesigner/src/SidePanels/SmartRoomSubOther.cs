@@ -2,7 +2,6 @@
 
 using DevComponents.DotNetBar.SuperGrid;
 using DevComponents.DotNetBar.SuperGrid.Style;
-using IXRARIX.Common.Database.Tools;
 using IXRARIX.Common.WindowsControls;
 using IXRARIX.Project;
 using System;

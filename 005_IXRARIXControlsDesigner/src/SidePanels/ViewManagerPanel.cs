@@ -16,6 +16,8 @@ using IXRARIX.Common.Extensions;
 
 namespace IXRARIX.ControlsDesigner.SidePanels
 {
+    using Rectangle = System.Drawing.Rectangle;
+    using Point = System.Drawing.Point;
     /// <summary>
     /// Side panel that lists the drawing's layers and the legends of the available views in one
     /// tree. Layer rows are tagged with their Int32 ID, view headers with their BaseViewModifier,

@@ -1,6 +1,4 @@
-using AB_VisualDisplay;
 using DevComponents.DotNetBar;
-using IXRARIX.Positioning;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.SidePanels;
 using IXRARIX.ControlsDesigner.Commands;
@@ -9,8 +7,6 @@ using IXRARIX.BaseDesigner.DesignerClasses;
 using IXRARIX.OpenGLDesigner;
 using IXRARIX.OpenGLDesigner.Commands;
 using IXRARIX.Project;
-using IXRARIX.RF.Engine4.Common;
-using IXRARIX.Common.DesignerClasses;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -24,6 +20,8 @@ using IXRARIX.ControlsDesigner.DesignerClasses;
 
 namespace IXRARIX.BaseDesigner
 {
+    using Zone = IXRARIX.BaseDesigner.Information.Zone;
+    using SymbolGroup = IXRARIX.BaseDesigner.Project.SymbolGroup;
     public partial class LayoutDesigner : IXRARIX.OpenGLDesigner.OpenGLDesigner
     {
         /// <summary>

@@ -4,12 +4,10 @@ using System.Linq;
 using IXRARIXDrawing = IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.ControlsDesigner.UndoRedo;
-using IXRARIX.BaseDesigner.Drawing.Primitives;
-using IXRARIX.BaseDesigner.Controls;
-using IXRARIX.ProductSelection.Controls;
 
 namespace IXRARIX.BaseDesigner
 {
+    using Project = IXRARIX.Project;
     public partial class LayoutDesigner : OpenGLDesigner.OpenGLDesigner
     {
         /// <summary>

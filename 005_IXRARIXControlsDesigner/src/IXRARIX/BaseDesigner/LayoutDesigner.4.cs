@@ -12,8 +12,6 @@ using IXRARIX.BaseDesigner.ViewModifier;
 using IXRARIX.Project;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.KeyNoteManager;
-using IXRARIX.BaseDesigner.Magnetic;
-using IXRARIX.BaseDesigner.Products.DataStructures;
 using IXRARIX.BaseDesigner.RadioFrequency;
 using IXRARIX.OpenGLDesigner;
 using Timer = System.Windows.Forms.Timer;
@@ -21,6 +19,7 @@ using SelectionGroup = IXRARIX.BaseDesigner.Drawing.SelectionGroup;
 
 namespace IXRARIX.BaseDesigner
 {
+    using Project = IXRARIX.Project;
     public partial class LayoutDesigner : OpenGLDesigner.OpenGLDesigner
     {
         #region Undo Redo

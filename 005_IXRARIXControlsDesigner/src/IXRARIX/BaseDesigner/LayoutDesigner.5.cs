@@ -12,19 +12,14 @@ using IXRARIX.ControlsDesigner.Commands;
 using IXRARIX.Project;
 using IXRARIX.OpenGLDesigner;
 using IXRARIX.OpenGLDesigner.Commands;
-using IXRARIX.OpenGLDesigner.Drawing;
-using IXRARIX.OpenGLDesigner.EntityManager;
-using IXRARIX.Resource;
 
 using IXRARIX.Common;
 
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Project;
-using IXRARIX.BaseDesigner.IXRARIXLibrary;
 using IXRARIX.ControlsDesigner.DesignerClasses;
 using IXRARIX.ControlsDesigner.SidePanels;
-using AB_VisualDisplay.FloorLayout.ImportCAD;
 using IXRARIX.CADImportExport;
 
 

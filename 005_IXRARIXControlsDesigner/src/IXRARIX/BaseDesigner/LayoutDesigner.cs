@@ -5,22 +5,16 @@ using System.Windows.Forms;
 using System.Configuration;
 using System.Security.AccessControl;
 
-using IXRARIX.BaseDesigner.Canvas;
 using IXRARIX.BaseDesigner.DesignerClasses;
 using IXRARIX.BaseDesigner.SidePanels;
 using IXRARIX.BaseDesigner.Commands;
-using IXRARIX.BaseDesigner.Canvas.Items;
 
 using IXRARIX.OpenGLDesigner;
 using IXRARIX.OpenGLDesigner.SidePanels;
-using IXRARIX.OpenGLDesigner.Canvas.Items;
 
-using IXRARIX.ControlsDesigner.Canvas;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.SuperGrid;
 using DevComponents.DotNetBar.SuperGrid.Style;
-using IXRARIX.ControlsDesigner.Canvas.Items;
-using Project = IXRARIX.Project;
 using IXRARIX.ControlsDesigner.SidePanels;
 using IXRARIX.OpenGLDesigner.Commands;
 using IXRARIX.ControlsDesigner.Commands;
@@ -28,6 +22,7 @@ using WinFormsMouseButtons = System.Windows.Forms.MouseButtons;
 
 namespace IXRARIX.BaseDesigner
 {
+    using Project = IXRARIX.Project;
     public partial class LayoutDesigner : IXRARIX.OpenGLDesigner.OpenGLDesigner
     {
         #region Start

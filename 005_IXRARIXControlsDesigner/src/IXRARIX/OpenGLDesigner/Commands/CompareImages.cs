@@ -7,7 +7,6 @@ using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Contour;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
-using IXRARIX.BaseDesigner.UndoRedo.Commands;
 using IXRARIX.Common;
 using IXRARIX.Common.ImageMatching;
 using IXRARIX.BaseDesigner.Information;
@@ -299,7 +298,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                             {
                                 if (preview)
                                 {
-                                    RevisionCloud cloud = new RevisionCloud(OGdesigner.PreviewId(), line.Verticies, ArcSize, new LineStyle(2, LineStyle.openGLStyles.SOLID_LINE));
+                                    RevisionCloud cloud = new RevisionCloud(OGdesigner.PreviewId(), line.Verticies, ArcSize, new LineStyle(2, LineStyle.openGLStyles.SOLID));
                                     cloud.Color = System.Drawing.Color.Red;
                                     entities.Add(cloud);
                                 }
@@ -307,7 +306,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                     entities.Add(entMgr.CreateRevisionCloud(ArcSize, 
                                         line.Verticies,
                                         System.Drawing.Color.Red,
-                                        new LineStyle(2, LineStyle.openGLStyles.SOLID_LINE),
+                                        new LineStyle(2, LineStyle.openGLStyles.SOLID),
                                         layerID));
                             }
                         }

@@ -1,6 +1,5 @@
 using IXRARIX.ControlsDesigner.DesignerClasses;
 using IXRARIX.ControlsDesigner.SidePanels;
-using IXRARIX.ControlsDesigner.WarningPanel;
 using IXRARIX.ProductSelection;
 
 namespace IXRARIX.OpenGLDesigner.Commands
