@@ -480,7 +480,7 @@ namespace IXRARIX.BaseDesigner
         /// <summary>
         /// Sends empty action names, so the handler gets no text for the undo and redo buttons.
         /// </summary>
-        public void SetUndoUI(Boolean enableUndo, Boolean enableRedo)
+        public void SetUndoUI(Boolean enableUndo = false, Boolean enableRedo = false)
         {
             if (this.UISetUndo != null)
             {

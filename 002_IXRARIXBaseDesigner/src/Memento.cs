@@ -15,8 +15,8 @@ namespace IXRARIX.BaseDesigner
     {
         public Entity[] Ents;
         public int DesignerID;
-        public Dictionary<int, Entity[]> OtherDesignUndo = new Dictionary<int, Entity[]>();
-        public List<ConnectionNode> Nodes = new List<ConnectionNode>();
+        public Dictionary<int, IList<Entity>> OtherDesignUndo = new Dictionary<int, IList<Entity>>();
+        public ConnectionNode[] Nodes = new ConnectionNode[0];
 
         /// <summary>
         /// keepReferences keeps the given entity objects instead of copying them.
@@ -29,7 +29,7 @@ namespace IXRARIX.BaseDesigner
 
         protected Memento() { }
 
-        public ConnectionNode[] GetNodes => Nodes.ToArray();
+        public ConnectionNode[] GetNodes => Nodes;
 
         static Entity[] Snapshot(IEnumerable<Entity> ents, bool keepReferences)
         {
@@ -43,13 +43,15 @@ namespace IXRARIX.BaseDesigner
         /// </summary>
         public void AdditionalDesignUndo(int designerID, IEnumerable<Entity> ents)
         {
+            if (OtherDesignUndo == null)
+                OtherDesignUndo = new Dictionary<int, IList<Entity>>();
             OtherDesignUndo[designerID] = Snapshot(ents, false);
         }
 
         public void AddNodes(IEnumerable<ConnectionNode> nodes)
         {
             if (nodes != null)
-                Nodes.AddRange(nodes.Where(n => n != null));
+                Nodes = (Nodes ?? new ConnectionNode[0]).Concat(nodes.Where(n => n != null)).ToArray();
         }
 
         /// <summary>

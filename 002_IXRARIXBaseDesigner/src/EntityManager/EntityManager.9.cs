@@ -90,7 +90,7 @@ namespace IXRARIX.BaseDesigner.EntityManager {
         /// Always builds on the shared default model when null is passed, which is what every
         /// caller here does.
         /// </summary>
-        public static RuntimeTypeModel DefineEntityMetaInfo(RuntimeTypeModel model, int version) {
+        public static RuntimeTypeModel DefineEntityMetaInfo(RuntimeTypeModel model = null, int version = -1) {
             if (model == null) model = RuntimeTypeModel.Default;
 
             model = MetaInfoVersion1(model);
