@@ -1,9 +1,12 @@
 // Stand-in for the ClipperLibrary polygon clipper and its DisplayMath.Vector3: the members
-// ClipperLibraryDrawing calls. Subject paths are cut where they cross the clip polygons; the pieces
-// inside the even-odd filled clip area (intersection) or outside it (difference) are returned.
+// ClipperLibraryDrawing calls. Closed subjects are clipped as filled areas (the result outlines
+// come back closed, their first point repeated at the end); open subjects are cut into the pieces
+// inside the clip area (intersection) or outside it (difference). The work is done by the region
+// engine of the ClipperLib stand-in.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ClipperLib;
 
 namespace DisplayMath
 {
@@ -29,6 +32,9 @@ namespace ClipperLibrary
 
         public Clipper(int initOptions) { }
 
+        /// <summary>
+        /// Clip paths are always taken as closed outlines.
+        /// </summary>
         public bool AddPath(List<Vector3> path, PolyType polyType, bool Closed)
         {
             if (path == null || path.Count < 2) return false;
@@ -40,70 +46,62 @@ namespace ClipperLibrary
         public bool Execute(ClipType clipType, ref List<List<Vector3>> solution, PolyFillType subjFillType, PolyFillType clipFillType)
         {
             solution = new List<List<Vector3>>();
-            bool keepInside = clipType == ClipType.ctIntersection;
-            foreach (var (pts, closed) in subjects)
-            {
-                var path = new List<Vector3>(pts);
-                if (closed && !Same(path[0], path[path.Count - 1])) path.Add(path[0]);
-                var pieces = new List<List<Vector3>>();
-                List<Vector3> cur = null;
-                for (int i = 0; i + 1 < path.Count; i++)
+            BoolOp op = clipType == ClipType.ctIntersection ? BoolOp.Intersection : BoolOp.Difference;
+            var clip = clips.Select(ToPoints).ToList();
+
+            // Result points keep the height of the input point they came from; new points take the
+            // first subject's.
+            var heights = new Dictionary<(double, double), double>();
+            foreach (var p in subjects.SelectMany(s => s.pts).Concat(clips.SelectMany(c => c)))
+                if (!heights.ContainsKey((p.X, p.Y))) heights[(p.X, p.Y)] = p.Z;
+            double z = subjects.Count > 0 ? subjects[0].pts[0].Z : 0;
+            Func<PointD, Vector3> back = p => new Vector3(p.X, p.Y, heights.TryGetValue((p.X, p.Y), out double h) ? h : z);
+
+            var closed = subjects.Where(s => s.closed).Select(s => ToPoints(s.pts)).ToList();
+            if (closed.Count > 0)
+                foreach (var loop in Regions.Combine(closed, clip, op, FillRule.EvenOdd, FillRule.EvenOdd))
                 {
-                    // Each segment is split at every crossing with a clip edge; a part is kept when its
-                    // middle lies on the wanted side.
-                    var cuts = new List<double> { 0, 1 };
-                    foreach (var poly in clips)
-                        for (int j = 0; j < poly.Count; j++)
-                            if (Intersect(path[i], path[i + 1], poly[j], poly[(j + 1) % poly.Count], out double t)) cuts.Add(t);
-                    cuts = cuts.Distinct().OrderBy(t => t).ToList();
-                    for (int k = 0; k + 1 < cuts.Count; k++)
+                    // An outline equal to an input outline comes back in that input's own order.
+                    var input = subjects.Where(s => s.closed).Select(s => s.pts).Concat(clips).FirstOrDefault(pts => SameOutline(loop, pts));
+                    if (input != null)
                     {
-                        if (cuts[k + 1] - cuts[k] < 1e-12) continue;
-                        Vector3 a = Lerp(path[i], path[i + 1], cuts[k]), b = Lerp(path[i], path[i + 1], cuts[k + 1]);
-                        bool inside = Inside(Lerp(a, b, 0.5));
-                        if (inside == keepInside)
-                        {
-                            if (cur == null || !Same(cur[cur.Count - 1], a)) { cur = new List<Vector3> { a }; pieces.Add(cur); }
-                            cur.Add(b);
-                        }
-                        else cur = null;
+                        solution.Add(new List<Vector3>(input));
+                        continue;
                     }
+                    var path = loop.Select(back).ToList();
+                    path.Add(path[0]);
+                    solution.Add(path);
                 }
-                // A closed subject that is kept across its start point joins its last piece to the first.
-                if (closed && pieces.Count > 1 && Same(pieces[pieces.Count - 1].Last(), pieces[0][0]))
-                {
-                    var last = pieces[pieces.Count - 1];
-                    last.AddRange(pieces[0].Skip(1));
-                    pieces.RemoveAt(0);
-                }
-                solution.AddRange(pieces);
-            }
+
+            var open = subjects.Where(s => !s.closed).Select(s => s.pts.Select(p => new PointD(p.X, p.Y)).ToList()).ToList();
+            if (open.Count > 0)
+                foreach (var piece in Regions.ClipOpen(open, clip, op, FillRule.EvenOdd))
+                    solution.Add(piece.Select(back).ToList());
             return true;
         }
 
-        private bool Inside(Vector3 p)
+        private static List<PointD> ToPoints(List<Vector3> pts)
         {
-            bool inside = false;
-            foreach (var poly in clips)
-                for (int i = 0, j = poly.Count - 1; i < poly.Count; j = i++)
-                    if ((poly[i].Y > p.Y) != (poly[j].Y > p.Y) &&
-                        p.X < (poly[j].X - poly[i].X) * (p.Y - poly[i].Y) / (poly[j].Y - poly[i].Y) + poly[i].X)
-                        inside = !inside;
-            return inside;
+            return pts.Select(p => new PointD(p.X, p.Y)).ToList();
         }
 
-        private static bool Intersect(Vector3 a, Vector3 b, Vector3 c, Vector3 d, out double t)
+        /// <summary>
+        /// The same points in the same cyclic order, either way round.
+        /// </summary>
+        private static bool SameOutline(List<PointD> loop, List<Vector3> input)
         {
-            t = 0;
-            double rx = b.X - a.X, ry = b.Y - a.Y, sx = d.X - c.X, sy = d.Y - c.Y;
-            double den = rx * sy - ry * sx;
-            if (Math.Abs(den) < 1e-12) return false;
-            t = ((c.X - a.X) * sy - (c.Y - a.Y) * sx) / den;
-            double u = ((c.X - a.X) * ry - (c.Y - a.Y) * rx) / den;
-            return t > 0 && t < 1 && u >= 0 && u <= 1;
+            var pts = Regions.Clean(ToPoints(input));
+            if (pts.Count != loop.Count) return false;
+            int start = pts.FindIndex(p => p.X == loop[0].X && p.Y == loop[0].Y);
+            if (start < 0) return false;
+            bool forward = true, backward = true;
+            for (int i = 0; i < loop.Count; i++)
+            {
+                PointD f = pts[(start + i) % pts.Count], b = pts[(start - i + pts.Count) % pts.Count];
+                forward &= f.X == loop[i].X && f.Y == loop[i].Y;
+                backward &= b.X == loop[i].X && b.Y == loop[i].Y;
+            }
+            return forward || backward;
         }
-
-        private static Vector3 Lerp(Vector3 a, Vector3 b, double t) => new Vector3(a.X + (b.X - a.X) * t, a.Y + (b.Y - a.Y) * t, a.Z + (b.Z - a.Z) * t);
-        private static bool Same(Vector3 a, Vector3 b) => Math.Abs(a.X - b.X) < 1e-9 && Math.Abs(a.Y - b.Y) < 1e-9;
     }
 }
