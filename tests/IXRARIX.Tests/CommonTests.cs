@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using IXRARIX.Common;
+using IXRARIX.Common.ImageMatching;
 using PdfSharpCore.Drawing;
 using Xunit;
 using SharpDoc = PdfSharpCore.Pdf.PdfDocument;
@@ -148,6 +149,39 @@ namespace IXRARIX.Tests
             var rooms = new[] { "Room 10", "Room 2", "21d", "1e", "room 1" }.Select(n => new Room { Name = n }).ToList();
             var sorted = StringHelper.sortCollectionByProperty(rooms, "Name").Select(r => r.Name).ToArray();
             Assert.Equal(new[] { "1e", "21d", "room 1", "Room 2", "Room 10" }, sorted);
+        }
+
+        [Fact]
+        public void QrCodeImageIsSquareOfModules()
+        {
+            using (var img = (Bitmap)QrCode.CreateQRCode("https://127.0.0.1/connect?token=abc", 1, 10))
+            {
+                Assert.Equal(img.Width, img.Height);
+                Assert.Equal(0, img.Width % 10);
+                // The quiet zone is light; the top-left finder pattern starts dark four modules in.
+                Assert.True(img.GetPixel(5, 5).GetBrightness() > 0.8);
+                Assert.True(img.GetPixel(45, 45).GetBrightness() < 0.2);
+            }
+        }
+
+        [Fact]
+        public void BlockMatchingFindsTheCutOutPatch()
+        {
+            using (var background = new Bitmap(120, 80))
+            {
+                using (var g = Graphics.FromImage(background))
+                {
+                    g.Clear(Color.White);
+                    var rnd = new Random(7);
+                    for (int i = 0; i < 40; i++)
+                        g.FillRectangle(Brushes.Black, rnd.Next(0, 115), rnd.Next(0, 75), rnd.Next(2, 9), rnd.Next(2, 9));
+                }
+                using (var search = background.Clone(new Rectangle(50, 30, 30, 20), background.PixelFormat))
+                {
+                    var matches = new ImageBlockMatching().FindAllMatches(background, search, 0.99f);
+                    Assert.Contains(matches, m => m.Bounds.Location == new Point(50, 30));
+                }
+            }
         }
     }
 }
