@@ -632,7 +632,7 @@ namespace IXRARIX.ControlsDesigner
                 // The move is recorded as its own undo step only if MoveColumn reports success.
                 // Otherwise the snapshot is discarded. Either way the designer is refreshed, which
                 // puts the grid back in line with the schedule.
-                UndoRedo changes = BeforeChange();
+                BaseDesigner.UndoRedo changes = BeforeChange();
                 if (MoveColumn(oldIndex, newIndex))
                 {
                     AfterChange(changes);

@@ -53,7 +53,7 @@ namespace IXRARIX.ControlsDesigner
         void Grid_CellValueChanged(object sender, GridCellValueChangedEventArgs e)
         {
             if (!EnableEvents) return;
-            UndoRedo snapshot = BeforeChange();
+            BaseDesigner.UndoRedo snapshot = BeforeChange();
             ClearCopyBorder();
 
             CellInfo bCi = e.GridCell.Tag as CellInfo;
@@ -260,7 +260,7 @@ namespace IXRARIX.ControlsDesigner
                     bool GridL_OldEnableEvents = EnableEvents;
                     EnableEvents = false;
 
-                    UndoRedo snapshot = null;
+                    BaseDesigner.UndoRedo snapshot = null;
                     if (doUndo) snapshot = BeforeChange();
 
                     // The new row is created in the model, then moved directly below the target
@@ -456,7 +456,7 @@ namespace IXRARIX.ControlsDesigner
             EGrid eg = theGrid.PrimaryGrid.Tag as EGrid;
             if (eg != null)
             {
-                UndoRedo snapshot = BeforeChange();
+                BaseDesigner.UndoRedo snapshot = BeforeChange();
 
                 // The selection is gathered again here rather than reusing selectedCells, so it
                 // reflects the grid at the time of clearing.
@@ -476,7 +476,7 @@ namespace IXRARIX.ControlsDesigner
         {
             // The snapshot is taken before the copy border is cleared and the paste is applied, so
             // undo restores the state before the paste.
-            UndoRedo snapshot = BeforeChange();
+            BaseDesigner.UndoRedo snapshot = BeforeChange();
             ClearCopyBorder();
 
             HashSet<CellInfo> selectedCells = GetSelectedCellInfos(gridL.PrimaryGrid);
@@ -635,7 +635,7 @@ namespace IXRARIX.ControlsDesigner
             }
             if (cutAfterCopy)
             {
-                UndoRedo snapshot = BeforeChange();
+                BaseDesigner.UndoRedo snapshot = BeforeChange();
 
                 ClearCells(toCopyCells, toCopyGridPanel, toCopyGrid);
 

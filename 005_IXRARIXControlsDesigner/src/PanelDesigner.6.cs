@@ -309,7 +309,7 @@ namespace IXRARIX.ControlsDesigner
             bool restoreEvents = EnableEvents;
             EnableEvents = false;
 
-            UndoRedo undoVal = null;
+            BaseDesigner.UndoRedo undoVal = null;
             if (doUndo)
             {
                 undoVal = BeforeChange();
@@ -409,7 +409,7 @@ namespace IXRARIX.ControlsDesigner
             bool restoreEvents = EnableEvents;
             EnableEvents = false;
 
-            UndoRedo undoVal = null;
+            BaseDesigner.UndoRedo undoVal = null;
             if (doUndo)
             {
                 undoVal = BeforeChange();
@@ -462,7 +462,7 @@ namespace IXRARIX.ControlsDesigner
             bool restoreEvents = EnableEvents;
             EnableEvents = false;
 
-            UndoRedo undoVal = null;
+            BaseDesigner.UndoRedo undoVal = null;
             if (doUndo)
             {
                 undoVal = BeforeChange();
@@ -616,7 +616,7 @@ namespace IXRARIX.ControlsDesigner
             bool restoreEvents = EnableEvents;
             EnableEvents = false;
 
-            UndoRedo undoVal = null;
+            BaseDesigner.UndoRedo undoVal = null;
             if (doUndo)
             {
                 undoVal = BeforeChange();

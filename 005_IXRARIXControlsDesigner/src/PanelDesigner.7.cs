@@ -53,7 +53,7 @@ namespace IXRARIX.ControlsDesigner
 			if (schedule == null || colIndex == 0) return;
 			bool oldUEE = EnableEvents;
 			EnableEvents = false;
-			UndoRedo undoRedo = null;
+			BaseDesigner.UndoRedo undoRedo = null;
 			if (doUndo)
 			{
 				undoRedo = BeforeChange();
@@ -301,7 +301,7 @@ namespace IXRARIX.ControlsDesigner
 			if (schedule == null || colIndex == 0) return;
 			bool oldUEE = EnableEvents;
 			EnableEvents = false;
-			UndoRedo undoRedo = null;
+			BaseDesigner.UndoRedo undoRedo = null;
 			if (doUndo)
 			{
 				undoRedo = BeforeChange();

@@ -20,7 +20,7 @@ namespace IXRARIX.ControlsDesigner
         Dictionary<string, ButtonItem> ribbonButtonLookup = new Dictionary<string, ButtonItem>();
         Dictionary<string, RibbonBar> ribbonBarLookup = new Dictionary<string, RibbonBar>();
 
-        UndoRedo OverallUndoRedo = null;
+        BaseDesigner.UndoRedo OverallUndoRedo = null;
 
         HashSet<CellInfo> toCopyCells = null;
         EGrid toCopyGrid = null;
@@ -88,7 +88,7 @@ namespace IXRARIX.ControlsDesigner
             UndoRedo = new UndoCommandController(this, 20);
             LayoutDesigner ld = new LayoutDesigner("layout", "", insertDrawID, null);
             ld.SetDesignerData(Project.Project.Instance.GetDrawingData(insertDrawID), false);
-            OverallUndoRedo = new UndoRedo(ld);
+            OverallUndoRedo = new BaseDesigner.UndoRedo(ld);
 
             designerIcon16 = RibbonXMLReader.IconHelper("PanelSchedule", 16);
             SetFormIcon(designerIcon16);

@@ -1,6 +1,7 @@
 using System;
 
 using IXRARIX.OpenGLDesigner;
+using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Commands;
 
 namespace IXRARIX.ControlsDesigner.Commands {

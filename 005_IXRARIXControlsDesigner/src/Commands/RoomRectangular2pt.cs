@@ -5,6 +5,7 @@ using System.Linq;
 
 using IXRARIX.OpenGLDesigner.Commands;
 using IXRARIX.OpenGLDesigner;
+using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 

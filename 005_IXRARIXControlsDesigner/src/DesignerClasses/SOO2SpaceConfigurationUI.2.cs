@@ -16,6 +16,7 @@ using IXRARIX.Project;
 
 namespace IXRARIX.ControlsDesigner.DesignerClasses
 {
+    using UndoRedo = IXRARIX.BaseDesigner.UndoRedo;
     /// <summary>
     /// User Interface for editing a project's SOO2 space configurations.
     /// </summary>

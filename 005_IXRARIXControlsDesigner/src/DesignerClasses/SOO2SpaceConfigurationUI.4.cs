@@ -21,8 +21,6 @@ using System.Xml.Linq;
 
 namespace IXRARIX.ControlsDesigner.DesignerClasses
 {
-    using HeaderImageKey = KeyValuePair<string, Color>;
-    using CellCopyInfo = KeyValuePair<GridCell, SOO2ColumnType>;
     using IXRARIX.CADImportExport;
 
     public partial class SOO2SpaceConfigurationUI : UserControl

@@ -12,6 +12,7 @@ using System.Xml.Linq;
 
 namespace IXRARIX.ControlsDesigner.DesignerClasses
 {
+    using UndoRedo = IXRARIX.BaseDesigner.UndoRedo;
     public partial class SOO2SpaceConfigurationUI : UserControl
     {
         /// <summary>

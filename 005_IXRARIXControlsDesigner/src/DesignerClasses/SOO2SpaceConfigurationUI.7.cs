@@ -15,6 +15,7 @@ using ixrarix = IXRARIX.Utilities;
 
 namespace IXRARIX.ControlsDesigner.DesignerClasses
 {
+    using UndoRedo = IXRARIX.BaseDesigner.UndoRedo;
     using Padding = System.Windows.Forms.Padding;
     public partial class SOO2SpaceConfigurationUI : UserControl
     {

@@ -14,6 +14,7 @@ using IXRARIX.Project;
 
 namespace IXRARIX.ControlsDesigner.DesignerClasses
 {
+    using UndoRedo = IXRARIX.BaseDesigner.UndoRedo;
     public partial class SOO2SpaceConfigurationUI : UserControl
     {
         public const int rowHeight = 22;

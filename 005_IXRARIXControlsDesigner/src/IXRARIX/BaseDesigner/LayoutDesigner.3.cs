@@ -7,7 +7,6 @@ using IXRARIX.ControlsDesigner.UndoRedo;
 
 namespace IXRARIX.BaseDesigner
 {
-    using Project = IXRARIX.Project;
     public partial class LayoutDesigner : OpenGLDesigner.OpenGLDesigner
     {
         /// <summary>
@@ -36,7 +35,7 @@ namespace IXRARIX.BaseDesigner
                 foreach (ConnectionNode originalNode in originalNodes)
                 {
                     // The lookup key is product ID, drawing ID and wire type.
-                    ConnectionNode currentNode = Project.Project.Instance.Connections.FindProductNode(((IXRARIXDrawing.Entity)originalNode.Product).ID, originalNode.DrawingID, originalNode.WireTypeID);
+                    ConnectionNode currentNode = IXRARIX.Project.Project.Instance.Connections.FindProductNode(((IXRARIXDrawing.Entity)originalNode.Product).ID, originalNode.DrawingID, originalNode.WireTypeID);
 
                     if (currentNode is null)
                     {

@@ -19,7 +19,6 @@ using SelectionGroup = IXRARIX.BaseDesigner.Drawing.SelectionGroup;
 
 namespace IXRARIX.BaseDesigner
 {
-    using Project = IXRARIX.Project;
     public partial class LayoutDesigner : OpenGLDesigner.OpenGLDesigner
     {
         #region Undo Redo
@@ -35,9 +34,9 @@ namespace IXRARIX.BaseDesigner
             LayoutMemento fromMemento = (LayoutMemento)changeFrom;
             // The existing-inserts lookup is rebuilt before the early return below, so it runs
             // even when the memento is not applied.
-            if (Project.Project.Instance.PhaseManager != null)
+            if (IXRARIX.Project.Project.Instance.PhaseManager != null)
             {
-                Project.Project.Instance.PhaseManager.UpdateExistingInsertsLookup();
+                IXRARIX.Project.Project.Instance.PhaseManager.UpdateExistingInsertsLookup();
             }
             //Fix for issue #8872 origin issue similar to 10447
             if (!DesignsHaveOriginalConnectionConditions(changeFrom))
@@ -55,7 +54,7 @@ namespace IXRARIX.BaseDesigner
             {
                 foreach (int desID in fromMemento.OtherDesignUndo.Keys)
                 {
-                    var drawingData = Project.Project.Instance.GetDrawingData(desID);
+                    var drawingData = IXRARIX.Project.Project.Instance.GetDrawingData(desID);
 
                     if (drawingData != null && fromMemento.OtherDesignUndo[desID] != null)
                     {
@@ -68,7 +67,7 @@ namespace IXRARIX.BaseDesigner
             {
                 foreach (int desID in toMemento.OtherDesignUndo.Keys)
                 {
-                    var drawingData = Project.Project.Instance.GetDrawingData(desID);
+                    var drawingData = IXRARIX.Project.Project.Instance.GetDrawingData(desID);
 
                     if (drawingData != null && toMemento.OtherDesignUndo[desID] != null)
                     {
@@ -116,7 +115,7 @@ namespace IXRARIX.BaseDesigner
                         var polylines = changeFrom.Ents.OfType<Polyline>();
                         foreach (Polyline polyline in polylines)
                         {
-                            if (Project.Project.Instance.RFProperties.GetAllDrawingAreas(DesignerID)
+                            if (IXRARIX.Project.Project.Instance.RFProperties.GetAllDrawingAreas(DesignerID)
                                 .Any(x => x.Key.EntityID == polyline.ID))
                             {
                                 EntManager.RaiseClearRFCalcs();
@@ -141,7 +140,7 @@ namespace IXRARIX.BaseDesigner
                     // for the entities being left, and again below for the restored ones.
                     if (ViewManager != null && ViewManager.ActiveView == Scenes.ThreeD_Iso)
                     {
-                        Project.Project.Instance.Connections.AirConnectionTree.ProductsChanged(changeFrom.Ents, DesignerID);
+                        IXRARIX.Project.Project.Instance.Connections.AirConnectionTree.ProductsChanged(changeFrom.Ents, DesignerID);
                     }
                 }
 
@@ -169,13 +168,13 @@ namespace IXRARIX.BaseDesigner
                 // these managers.
                 if (toMemento.ProductSchedule != null)
                 {
-                    Project.Project.Instance.ProductSchedule =
+                    IXRARIX.Project.Project.Instance.ProductSchedule =
                         ProtobufHelper<ProductManager>.ByteToObject(toMemento.ProductSchedule, tempModel);
                 }
 
                 if (toMemento.SymbolGroups != null)
                 {
-                    Project.Project.Instance.SymGroupManager = 
+                    IXRARIX.Project.Project.Instance.SymGroupManager = 
                         ProtobufHelper<SymbolGroupManager>.ByteToObject(toMemento.SymbolGroups, tempModel);
                 }
                 
@@ -202,16 +201,16 @@ namespace IXRARIX.BaseDesigner
                         // found in both gets its entity manager rebuilt from the restored bytes.
                         if (!toMemento.SymbolGroupEntManagers.ContainsKey(key))
                         {
-                            Design d = Project.Project.Instance.GetSpaceFromDesignerID(key);
+                            Design d = IXRARIX.Project.Project.Instance.GetSpaceFromDesignerID(key);
 
                             if (d != null)
                             {
-                                Project.Project.Instance.RemoveDesign(d, BaseDesignerData.Kind.SymbolGroup_Drawing, true);
+                                IXRARIX.Project.Project.Instance.RemoveDesign(d, BaseDesignerData.Kind.SymbolGroup_Drawing, true);
                             }
                         }
                         else
                         {
-                            BaseDesignerData bDD = Project.Project.Instance.GetDrawingData(key);
+                            BaseDesignerData bDD = IXRARIX.Project.Project.Instance.GetDrawingData(key);
                             if (bDD != null)
                             {
                                 bDD.EntMgr = ProtobufHelper<EntityManager.EntityManager>.ByteToObject(
@@ -231,15 +230,15 @@ namespace IXRARIX.BaseDesigner
                             // The restored symbol groups must hold a group for this drawing ID,
                             // and the restored schedule must hold its product; both results are
                             // dereferenced directly.
-                            SymbolGroup symGrp = Project.Project.Instance.SymGroupManager.GetGroupFromInsertDrawingID(key);
-                            Information.Product p =  Project.Project.Instance.ProductSchedule.GetProduct(symGrp.ProductID);
-                            Design des = Project.Project.Instance.AddDesign( p.Label, 0);
+                            SymbolGroup symGrp = IXRARIX.Project.Project.Instance.SymGroupManager.GetGroupFromInsertDrawingID(key);
+                            Information.Product p =  IXRARIX.Project.Project.Instance.ProductSchedule.GetProduct(symGrp.ProductID);
+                            Design des = IXRARIX.Project.Project.Instance.AddDesign( p.Label, 0);
                             // A recreated symbol-group design gets a fresh Guid every time; only
                             // the designer ID comes from the memento key.
                             BaseDesignerData bDD =
                                 new BaseDesignerData(key, Guid.NewGuid(), p.Label, true );
                             bDD.KindOfDesigner = BaseDesignerData.Kind.SymbolGroup_Drawing;
-                            Project.Project.Instance.RegisterNewDesignerData(des, bDD, false);
+                            IXRARIX.Project.Project.Instance.RegisterNewDesignerData(des, bDD, false);
 
                             bDD.EntMgr = ProtobufHelper<EntityManager.EntityManager>.ByteToObject(
                                 toMemento.SymbolGroupEntManagers[key], tempModel);
@@ -252,23 +251,23 @@ namespace IXRARIX.BaseDesigner
                 // The user setting chooses between two approaches. One replaces the whole
                 // connection tree from serialized bytes. The other applies node-level changes: it
                 // removes the nodes of the state being left and adds the restored ones.
-                if (Project.Project.Instance.settings.User.UseConnectionMgrUndo)
+                if (IXRARIX.Project.Project.Instance.settings.User.UseConnectionMgrUndo)
                 {
                     if (toMemento.ConnectionMgr != null)
                     {
-                        Project.Project.Instance.Connections.SetConnectionTree(
+                        IXRARIX.Project.Project.Instance.Connections.SetConnectionTree(
                             ProtobufHelper<Connection>.ByteToObject(toMemento.ConnectionMgr, tempModel), EntManager);
                     }
                 }
                 else
                 {
-                    Project.Project.Instance.Connections.RemoveUndoChange( fromMemento.GetNodes);
-                    Project.Project.Instance.Connections.AddUndoChanges(toMemento.GetNodes);
+                    IXRARIX.Project.Project.Instance.Connections.RemoveUndoChange( fromMemento.GetNodes);
+                    IXRARIX.Project.Project.Instance.Connections.AddUndoChanges(toMemento.GetNodes);
 
                     if (fromMemento.GetNodes != null || toMemento.GetNodes != null)
                     {
                         // Tree listeners are notified only when either side carried node changes.
-                        Project.Project.Instance.Connections.RaiseTreeUpdated();
+                        IXRARIX.Project.Project.Instance.Connections.RaiseTreeUpdated();
                     }
 
                     if (toMemento != null && toMemento.Ents != null)
@@ -303,17 +302,17 @@ namespace IXRARIX.BaseDesigner
                 // Connection end points are recomputed after the connection tree is restored, and
                 // the entities they touch are marked modified.
                 changes.ModifiedEnts(
-                    Project.Project.Instance.Connections.UpdateConnectionEndPoints(DesignerID));
+                    IXRARIX.Project.Project.Instance.Connections.UpdateConnectionEndPoints(DesignerID));
 
                 if (toMemento.AirConnections != null)
                 {
                     AirConnections ac = ProtobufHelper<AirConnections>.ByteToObject(toMemento.AirConnections, tempModel);
-                    Project.Project.Instance.Connections.SetAirConnectionTree(ac);
+                    IXRARIX.Project.Project.Instance.Connections.SetAirConnectionTree(ac);
                 }
 
                 if (toMemento.ZoneMgr != null)
                 {
-                    Project.Project.Instance.ZoneManager.SetZoneList(ProtobufHelper<ZoneController>.ByteToObject(toMemento.ZoneMgr, tempModel), this);
+                    IXRARIX.Project.Project.Instance.ZoneManager.SetZoneList(ProtobufHelper<ZoneController>.ByteToObject(toMemento.ZoneMgr, tempModel), this);
                 }
 
                 if (toMemento.PhaseMgr != null)
@@ -321,8 +320,8 @@ namespace IXRARIX.BaseDesigner
                     PhaseController phaseController = ProtobufHelper<PhaseController>.ByteToObject(toMemento.PhaseMgr, tempModel);
                     // Phase outlines are synced from the restored controller before the labels,
                     // and the label changes join the change set.
-                    Project.Project.Instance.PhaseManager.SyncOutlinesOnUndo(phaseController, DesignerID);
-                    EntityChanges phaseLabelChanges = Project.Project.Instance.PhaseManager.SyncLabels(DesignerID, null);
+                    IXRARIX.Project.Project.Instance.PhaseManager.SyncOutlinesOnUndo(phaseController, DesignerID);
+                    EntityChanges phaseLabelChanges = IXRARIX.Project.Project.Instance.PhaseManager.SyncLabels(DesignerID, null);
                     changes.Combine(phaseLabelChanges);
                 }
 
@@ -447,7 +446,7 @@ namespace IXRARIX.BaseDesigner
                                 Dictionary<EntityManager.EntityManager, Layer> checkFor = new Dictionary<EntityManager.EntityManager, Layer>();
                                 
                                 bool haveOthers = false;
-                                foreach (BaseDesignerData bdd in Project.Project.Instance.DesignerData.Values)
+                                foreach (BaseDesignerData bdd in IXRARIX.Project.Project.Instance.DesignerData.Values)
                                 {
                                     Layer temp = bdd.EntMgr.Layers.FindLayerFromGlobal(existing.GlobalID);
 
@@ -543,7 +542,7 @@ namespace IXRARIX.BaseDesigner
 
                 if (toMemento.SwitchMgr != null)
                 {
-                    Project.Project.Instance.SwitchSchedule =
+                    IXRARIX.Project.Project.Instance.SwitchSchedule =
                         ProtobufHelper<SwitchPlateManager>.ByteToObject(toMemento.SwitchMgr, tempModel);
                 }
 
@@ -556,19 +555,19 @@ namespace IXRARIX.BaseDesigner
 
                 if (toMemento.ProductGroups != null)
                 {
-                    Project.Project.Instance.ProdGroupManager =
+                    IXRARIX.Project.Project.Instance.ProdGroupManager =
                         ProtobufHelper<ProductGroupManager>.ByteToObject(toMemento.ProductGroups, tempModel);
                 }
 
                 if (toMemento.Keynotes != null)
                 {
-                    Project.Project.Instance.KeyNoteManager =
+                    IXRARIX.Project.Project.Instance.KeyNoteManager =
                         ProtobufHelper<KeyNoteManager.KeyNoteManager>.ByteToObject(toMemento.Keynotes, tempModel);
                 }
 
                 if (toMemento.RFMgr != null)
                 {
-                    Project.Project.Instance.RFProperties = ProtobufHelper<RFPropertiesManager>.ByteToObject(toMemento.RFMgr, tempModel);
+                    IXRARIX.Project.Project.Instance.RFProperties = ProtobufHelper<RFPropertiesManager>.ByteToObject(toMemento.RFMgr, tempModel);
                 }
 
                 // Despite the names, oldManager holds the state being restored (toMemento) and
@@ -577,7 +576,7 @@ namespace IXRARIX.BaseDesigner
                 // fails Matches is updated from the restored copy. One found only in the state
                 // being left is removed. Example: restored {A, B} and leaving {B', C} give add A,
                 // update B when it differs from B', and delete C.
-                if (toMemento.SOO2Mgr != null && fromMemento.SOO2Mgr != null && Project.Project.Instance.SOO2Manager != null)
+                if (toMemento.SOO2Mgr != null && fromMemento.SOO2Mgr != null && IXRARIX.Project.Project.Instance.SOO2Manager != null)
                 {
                     SOO2DataManager oldManager = ProtobufHelper<SOO2DataManager>.ByteToObject(toMemento.SOO2Mgr, tempModel);
                     SOO2DataManager newManager = ProtobufHelper<SOO2DataManager>.ByteToObject(fromMemento.SOO2Mgr, tempModel);
@@ -629,20 +628,20 @@ namespace IXRARIX.BaseDesigner
                         foreach (SOO2Configuration c in addConfigs)
                         {
                             //create this puppy and put it in tha manager
-                            Project.Project.Instance.SOO2Manager.CreateCopyOfConfiguration(c, null);
+                            IXRARIX.Project.Project.Instance.SOO2Manager.CreateCopyOfConfiguration(c, null);
                         }
 
                         foreach (SOO2Configuration c in updateConfigs)
                         {
                             // The live configuration is looked up by the restored configuration's
                             // ID, while the pairing above was done by Name.
-                            SOO2DataManager.CopyConfigurationProperties(c, Project.Project.Instance.SOO2Manager.GetConfiguration(c.ID));
+                            SOO2DataManager.CopyConfigurationProperties(c, IXRARIX.Project.Project.Instance.SOO2Manager.GetConfiguration(c.ID));
                         }
 
                         foreach (SOO2Configuration c in deleteConfigs)
                         {
                             //scrap this puppy and take it out of deh manager
-                            Project.Project.Instance.SOO2Manager.RemoveConfiguration(c.ID);
+                            IXRARIX.Project.Project.Instance.SOO2Manager.RemoveConfiguration(c.ID);
                         }
 
                         // The names are swapped here too: oldLinks holds the room assignments of
@@ -661,19 +660,19 @@ namespace IXRARIX.BaseDesigner
                                 //need to see if the config exists
                                 //if it is not in the manager currently, we have already processed it above
 
-                                if (Project.Project.Instance.SOO2Manager.HasConfiguration(configID))
+                                if (IXRARIX.Project.Project.Instance.SOO2Manager.HasConfiguration(configID))
                                 {
                                     //add all the rooms associated with this config
                                     foreach (DrawingEntity ent in newLinks[configID])
                                     {
-                                        BaseDesignerData bdd = Project.Project.Instance.GetDrawingData(ent.DrawingID);
+                                        BaseDesignerData bdd = IXRARIX.Project.Project.Instance.GetDrawingData(ent.DrawingID);
                                         if (bdd != null && bdd.EntMgr != null)
                                         {
                                             Entity origEnt = bdd.EntMgr.GetEntity(ent.EntityID);
                                             if (origEnt is Room r)
                                             {
-                                                Project.Project.Instance.SOO2Manager.AssignRoomToConfiguration(
-                                                    Project.Project.Instance.SOO2Manager.GetConfiguration(configID),
+                                                IXRARIX.Project.Project.Instance.SOO2Manager.AssignRoomToConfiguration(
+                                                    IXRARIX.Project.Project.Instance.SOO2Manager.GetConfiguration(configID),
                                                     r, ent.DrawingID);
                                             }
                                         }
@@ -706,14 +705,14 @@ namespace IXRARIX.BaseDesigner
                                     else
                                     {
                                         //this pairing didn't match something in the old links and we need to add it
-                                        BaseDesignerData bdd = Project.Project.Instance.GetDrawingData(ent.DrawingID);
+                                        BaseDesignerData bdd = IXRARIX.Project.Project.Instance.GetDrawingData(ent.DrawingID);
                                         if (bdd != null && bdd.EntMgr != null)
                                         {
                                             Entity origEnt = bdd.EntMgr.GetEntity(ent.EntityID);
                                             if (origEnt is Room r)
                                             {
-                                                Project.Project.Instance.SOO2Manager.AssignRoomToConfiguration(
-                                                    Project.Project.Instance.SOO2Manager.GetConfiguration(configID), r,
+                                                IXRARIX.Project.Project.Instance.SOO2Manager.AssignRoomToConfiguration(
+                                                    IXRARIX.Project.Project.Instance.SOO2Manager.GetConfiguration(configID), r,
                                                     ent.DrawingID);
                                             }
                                         }
@@ -728,14 +727,14 @@ namespace IXRARIX.BaseDesigner
                         {
                             foreach (DrawingEntity ent in oldLinks[configID])
                             {
-                                BaseDesignerData bdd = Project.Project.Instance.GetDrawingData(ent.DrawingID);
+                                BaseDesignerData bdd = IXRARIX.Project.Project.Instance.GetDrawingData(ent.DrawingID);
                                 if (bdd != null && bdd.EntMgr != null)
                                 {
                                     Entity origEnt = bdd.EntMgr.GetEntity(ent.EntityID);
                                     if (origEnt is Room r)
                                     {
-                                        Project.Project.Instance.SOO2Manager.UnassignRoomFromConfiguration(
-                                            Project.Project.Instance.SOO2Manager.GetConfiguration(configID), r, ent.DrawingID);
+                                        IXRARIX.Project.Project.Instance.SOO2Manager.UnassignRoomFromConfiguration(
+                                            IXRARIX.Project.Project.Instance.SOO2Manager.GetConfiguration(configID), r, ent.DrawingID);
                                     }
                                 }
                             }
@@ -754,7 +753,7 @@ namespace IXRARIX.BaseDesigner
                 // remains afterwards are the corrections to remove. Corrections only in the
                 // restored state are added, and shared keys whose entries compare unequal are
                 // replaced.
-                if (toMemento.CorrectionsMgr != null && fromMemento.CorrectionsMgr != null && Project.Project.Instance.CorrectionManager != null)
+                if (toMemento.CorrectionsMgr != null && fromMemento.CorrectionsMgr != null && IXRARIX.Project.Project.Instance.CorrectionManager != null)
                 {
                     CorrectionsManager originalManager = ProtobufHelper<CorrectionsManager>.ByteToObject(toMemento.CorrectionsMgr, tempModel);
                     CorrectionsManager newManager = ProtobufHelper<CorrectionsManager>.ByteToObject(fromMemento.CorrectionsMgr, tempModel);
@@ -797,26 +796,26 @@ namespace IXRARIX.BaseDesigner
                         // restored one leaves a single entry per ID.
                         foreach (Correction c in addExisting)
                         {
-                            Project.Project.Instance.CorrectionManager.RemoveCorrection(c.ID);
+                            IXRARIX.Project.Project.Instance.CorrectionManager.RemoveCorrection(c.ID);
                             c.DeepCopy();
-                            c.AssignToManager(Project.Project.Instance.CorrectionManager);
+                            c.AssignToManager(IXRARIX.Project.Project.Instance.CorrectionManager);
                         }
 
                         // A correction is replaced only while the live manager still holds its ID;
                         // otherwise the restored value is dropped.
                         foreach (Correction c in updateExisting)
                         {
-                            if (Project.Project.Instance.CorrectionManager.HasCorrection(c.ID))
+                            if (IXRARIX.Project.Project.Instance.CorrectionManager.HasCorrection(c.ID))
                             {
-                                Project.Project.Instance.CorrectionManager.RemoveCorrection(c.ID);
+                                IXRARIX.Project.Project.Instance.CorrectionManager.RemoveCorrection(c.ID);
                                 c.DeepCopy();
-                                c.AssignToManager(Project.Project.Instance.CorrectionManager);
+                                c.AssignToManager(IXRARIX.Project.Project.Instance.CorrectionManager);
                             }
                         }
                        
                         foreach (Correction c in currentCorrections.Values)
                         {
-                            Project.Project.Instance.CorrectionManager.RemoveCorrection(c.ID);
+                            IXRARIX.Project.Project.Instance.CorrectionManager.RemoveCorrection(c.ID);
                         }
 
                         if (AuditCorrectPanel != null)
@@ -838,7 +837,7 @@ namespace IXRARIX.BaseDesigner
 
                     if (ViewManager != null && ViewManager.ActiveView == Scenes.ThreeD_Iso)
                     {
-                        Project.Project.Instance.Connections.AirConnectionTree.ProductsChanged(changeTo.Ents, DesignerID);
+                        IXRARIX.Project.Project.Instance.Connections.AirConnectionTree.ProductsChanged(changeTo.Ents, DesignerID);
                     }
 
                     if (RFManager != null)
@@ -870,7 +869,7 @@ namespace IXRARIX.BaseDesigner
                                 var polylines = changeTo.Ents.OfType<Polyline>();
                                 foreach (Polyline polyline in polylines)
                                 {
-                                    if (Project.Project.Instance.RFProperties.GetAllDrawingAreas(DesignerID)
+                                    if (IXRARIX.Project.Project.Instance.RFProperties.GetAllDrawingAreas(DesignerID)
                                         .Any(x => x.Key.EntityID == polyline.ID))
                                     {
                                         EntManager.RaiseClearRFCalcs();
@@ -902,7 +901,7 @@ namespace IXRARIX.BaseDesigner
                     }
                 }
 
-                Project.Project.Instance.Connections.UpdateProductInsertReferences(EntManager);
+                IXRARIX.Project.Project.Instance.Connections.UpdateProductInsertReferences(EntManager);
                 UI.RaiseDesignerPropsChanged(this);
 
                 // Rooms collected for RF refresh are marked modified only if they are not already
@@ -937,12 +936,12 @@ namespace IXRARIX.BaseDesigner
             // A single refresh covers all accumulated additions, modifications and removals.
             RefreshDesigner(changes.Added, changes.Modified, changes.Removed);
 
-            Project.Project.Instance.UI.RaiseUpdateRoomLabelsVisibility();
-            Project.Project.Instance.UI.RaiseUpdateViewManagerPanel();
+            IXRARIX.Project.Project.Instance.UI.RaiseUpdateRoomLabelsVisibility();
+            IXRARIX.Project.Project.Instance.UI.RaiseUpdateViewManagerPanel();
 
-            bool wasRiserSetting = Project.Project.Instance.Properties.AutogenerateRisers;
+            bool wasRiserSetting = IXRARIX.Project.Project.Instance.Properties.AutogenerateRisers;
             bool roomNamesChanged = false;
-            Project.Project.Instance.Properties.AutogenerateRisers = false;
+            IXRARIX.Project.Project.Instance.Properties.AutogenerateRisers = false;
 
             if (changeTo.Ents != null && changeFrom.Ents != null)
             {
@@ -962,7 +961,7 @@ namespace IXRARIX.BaseDesigner
                                 }
 
                                 roomNamesChanged = true;
-                                Project.Project.Instance.UI.UpdateRisersForRoomRenamed(rFrom.Label, rTo.Label);
+                                IXRARIX.Project.Project.Instance.UI.UpdateRisersForRoomRenamed(rFrom.Label, rTo.Label);
                                 break;
                             }
                         }
@@ -972,20 +971,20 @@ namespace IXRARIX.BaseDesigner
 
             if (wasRiserSetting)
             {
-                Project.Project.Instance.Properties.AutogenerateRisers = true;
+                IXRARIX.Project.Project.Instance.Properties.AutogenerateRisers = true;
                 if (roomNamesChanged)
                 {
-                    Project.Project.Instance.UI.RaiseAfterRisersRegenerated();
+                    IXRARIX.Project.Project.Instance.UI.RaiseAfterRisersRegenerated();
                 }
 
             }
 
             // Riser regeneration is flagged on every undo or redo, not only on room renames.
-            Project.Project.Instance.RiserManager.regenerationRequired = true;
-            Project.Project.Instance.ProdGroupManager.SetRefreshIfRequired(DesignerID, changes.AllChanges);
+            IXRARIX.Project.Project.Instance.RiserManager.regenerationRequired = true;
+            IXRARIX.Project.Project.Instance.ProdGroupManager.SetRefreshIfRequired(DesignerID, changes.AllChanges);
 
             SetSensorPatternUI();
-            Project.Project.Instance.UI.RaiseUpdateNPSVisibility();
+            IXRARIX.Project.Project.Instance.UI.RaiseUpdateNPSVisibility();
         }
 
         #endregion

@@ -22,7 +22,6 @@ using WinFormsMouseButtons = System.Windows.Forms.MouseButtons;
 
 namespace IXRARIX.BaseDesigner
 {
-    using Project = IXRARIX.Project;
     public partial class LayoutDesigner : IXRARIX.OpenGLDesigner.OpenGLDesigner
     {
         #region Start
@@ -72,7 +71,7 @@ namespace IXRARIX.BaseDesigner
             // the setting later does not show or hide these buttons from here.
             if (cmdBtnLookup.ContainsKey("ToggleDeviceAddressVisibility"))
                 foreach (ButtonItem btn in cmdBtnLookup["ToggleDeviceAddressVisibility"])
-                    btn.Visible = Project.Project.Instance.settings.User.LANVATIAEnabled;
+                    btn.Visible = IXRARIX.Project.Project.Instance.settings.User.LANVATIAEnabled;
 
             //Connect default event handler to command buttons that toggle something
             string[] toggleCmds = new string[] {"ToggleTag", "ToggleZoneLabel", "ToggleSwitchIxnotiaVisibility", "ToggleLoadIxnotiaVisiblity",
@@ -238,7 +237,7 @@ namespace IXRARIX.BaseDesigner
         /// controls exist before the ribbon menu and bar are set up. The panels are created next,
         /// and commands are registered last.
         /// </summary>
-        public LayoutDesigner(string title, string summary, int id, Project.Design design)
+        public LayoutDesigner(string title, string summary, int id, IXRARIX.Project.Design design)
             : base(title, summary, id, design)
         {
             // Must precede every line that touches a designer-created field.
