@@ -195,6 +195,7 @@ namespace IXRARIX.BaseDesigner.RadioFrequency
             ProductInsert[] inserts = EntMgr.Products;
 
             EndDevices.Clear();
+            RepeaterCapableDevices.Clear();
 
             List<ProductInsert> removalRadios = new List<ProductInsert>();
             foreach(var r in Radios)
