@@ -434,8 +434,6 @@ namespace VisualControls
             UI_HandleError(message, ex, source, otherInfo, true);
         }
 
-        DateTime lastErrorTime;
-        string lastErrorMessage;
         /// <summary>
         /// Reports true when the same exception message came in less than 5 seconds after the last
         /// one, so the caller can skip sending it online again. The time and message are recorded
@@ -998,10 +996,6 @@ namespace VisualControls
         }
         #endregion
 
-        private async void UI_CopyPasteFromOtherProject(string jsonLocation)
-        {
-            await CopyPasteFromOtherProject(jsonLocation);
-        }
 
         /// <summary>
         /// If entities are added to a drawing via copy - paste, their images can get muddled up unless unique filenames are given

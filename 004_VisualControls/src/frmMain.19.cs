@@ -22,13 +22,11 @@ namespace VisualControls
   {
     #region Members
 
-    private System.ComponentModel.IContainer components;
 
     #endregion
 
     #region Properties
 
-    public virtual BaseDesigner ActiveDesigner { get; set; }
 
     #endregion
 

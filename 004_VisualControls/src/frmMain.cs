@@ -305,7 +305,6 @@ namespace VisualControls
         /// </summary>
         public int lastMDICount;
 
-        private Priority lastPriority;
         /// <summary>
         /// errorDialogOpen and lastErrorMessage exist together so an error being shown can be
         /// recognised while its dialog is still open.
