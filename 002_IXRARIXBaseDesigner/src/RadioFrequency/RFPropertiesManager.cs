@@ -536,7 +536,7 @@ namespace IXRARIX.BaseDesigner.RadioFrequency
             // before those dictionaries can be serialized.
             if (!model.IsDefined(typeof(DrawingEntity)))
             {
-                EntityManager.EntityManager.DefineEntityMetaInfo(model, EntityManager.EntityManager.CurrentVersion);
+                EntityManager.DefineEntityMetaInfo(model, EntityManager.CurrentVersion);
             }
 
             if (!model.IsDefined(typeof(RFPropertiesManager)))

@@ -550,7 +550,7 @@ namespace IXRARIX.BaseDesigner.Riser
         private R2ParasiteNode GetParasiteNode(int drawingID, int insertID, IXRARIX.BaseDesigner.Information.ConnectionNode node = null)
         {
             ProductInsert ins = Project.Project.Instance.GetProductInsert(drawingID, insertID);
-            int nLineID = Project.Project.Instance.ProductSchedule.GetDefaultWireType(nl: true).ID;
+            int nLineID = Project.Project.Instance.ProductSchedule.GetDefaultWireType(true).ID;
             if (ins != null)
             {
                 Product prod = Project.Project.Instance.ProductSchedule.GetProduct(ins.ProductID);
@@ -969,13 +969,13 @@ namespace IXRARIX.BaseDesigner.Riser
                         {
                             if (childLayer.Name.ToUpper().IndexOf("BOUNDINGBOX") >= 0)
                             {
-                                prodEM.RemoveLayer(childLayer.ID);
+                                prodEM.RemoveLayer(childLayer.ID, true);
                             }
                         }
                     }
                 }
 
-                Product prod = new Product(-1, Product.ObjectType.Control);
+                Product prod = new Product(-1, Product.ObjectType.Control, "");
                 Project.Project.Instance.ProductSchedule.ProductFromCAD(prodEM, prod);
 
                 return new BlockDefinition(id, prod.Model2D);
@@ -1255,8 +1255,8 @@ namespace IXRARIX.BaseDesigner.Riser
                     }
                 }
             }
-            int defaultWireTypeID = Project.Project.Instance.ProductSchedule.GetDefaultWireType(nl: true).ID;
-            int ethernetWireTypeID = Project.Project.Instance.ProductSchedule.GetEthernetWireType(nl: true).ID;
+            int defaultWireTypeID = Project.Project.Instance.ProductSchedule.GetDefaultWireType(true).ID;
+            int ethernetWireTypeID = Project.Project.Instance.ProductSchedule.GetEthernetWireType(true).ID;
 
             ConcurrentBag<IXRARIX.BaseDesigner.Information.ConnectionNode> networkStartNodes = new ConcurrentBag<IXRARIX.BaseDesigner.Information.ConnectionNode>();
             ConcurrentDictionary<int, ConcurrentHashSet<int>> networkIDParasites = new ConcurrentDictionary<int, ConcurrentHashSet<int>>();
@@ -1863,7 +1863,7 @@ namespace IXRARIX.BaseDesigner.Riser
                 {
                     Product prod = Project.Project.Instance.ProductSchedule.GetProduct(node.Product.ProductID);
                     Product parentProd = Project.Project.Instance.ProductSchedule.GetProduct(node.Parent.Product.ProductID);
-                    if (prod != null && parentProd != null && node.WireTypeID == Project.Project.Instance.ProductSchedule.GetDefaultWireType(nl: true).ID && prod.IsGatewayTouchscreen() && parentProd.IsGateway())
+                    if (prod != null && parentProd != null && node.WireTypeID == Project.Project.Instance.ProductSchedule.GetDefaultWireType(true).ID && prod.IsGatewayTouchscreen() && parentProd.IsGateway())
                     {
                         if (unconnectedInserts.ContainsKey(node.DrawingID))
                         {
@@ -3218,7 +3218,7 @@ namespace IXRARIX.BaseDesigner.Riser
         /// CAT5Ethernet comes first, then CAT5, and Generic comes last. Parts with the same title
         /// stay in the order the set gave them.
         /// </summary>
-        private List<Riser2> SortRiserGroup(ICollection<Riser2> unsorted)
+        private List<Riser2> SortRiserGroup(IEnumerable<Riser2> unsorted)
         {
             List<Riser2> retRisers = new List<Riser2>();
             if (unsorted == null)
