@@ -7,6 +7,7 @@ using IXRARIX.BaseDesigner.DesignerClasses;
 using IXRARIX.BaseDesigner.GridDesigner;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Drawing;
+using IXRARIX.BaseDesigner.ClosetDesigner;
 
 using IXRARIX.BaseDesigner;
 using IXRARIX.Project;

@@ -11,7 +11,6 @@ using IXRARIX.Project;
 using IXRARIX.ControlsDesigner;
 
 using dnb = DevComponents.DotNetBar;
-using ixrarix = IXRARIX.Utilities;
 
 namespace IXRARIX.ControlsDesigner.DesignerClasses
 {
