@@ -680,7 +680,7 @@ namespace IXRARIX.BaseDesigner.EntityManager
         /// </summary>
         /// <param name="ID">The identifier.</param>
         /// <returns></returns>
-        public Entity GetProductInstance(int ID)
+        public ProductInsert GetProductInstance(int ID)
         {
             if (products.ContainsKey(ID))
             {

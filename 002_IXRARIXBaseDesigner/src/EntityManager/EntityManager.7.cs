@@ -665,7 +665,7 @@ namespace IXRARIX.BaseDesigner.EntityManager
             list.AddRange(blocks.Values);
             return list.ToArray();
         }
-        public Entity[] GetAllRooms()
+        public Room[] GetAllRooms()
         {
             // Null is returned only when the room store itself is null; an empty store gives an
             // empty array.
