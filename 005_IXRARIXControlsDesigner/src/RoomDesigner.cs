@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using IXRARIX.BaseDesigner.Grid;
 using IXRARIX.ControlsDesigner.Properties;
 using IXRARIX.Project;
-using ProductType = IXRARIX.BaseDesigner.Drawing.ProductType;
 
 namespace IXRARIX.ControlsDesigner
 {

@@ -249,7 +249,7 @@ namespace IXRARIX.ControlsDesigner
         /// Only commands whose args are named "undo" or "redo" are handled, whatever CommandID is.
         /// False lets the caller handle anything else.
         /// </summary>
-        public override bool ExecuteCommand(int CommandID, Commands.CommandArgs OptionalCommandArgs)
+        public override bool ExecuteCommand(int CommandID, BaseDesigner.Commands.CommandArgs OptionalCommandArgs)
         {
             if (OptionalCommandArgs!=null && OptionalCommandArgs.Name == "undo")
             {

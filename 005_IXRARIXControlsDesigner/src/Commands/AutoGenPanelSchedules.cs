@@ -59,9 +59,9 @@ namespace IXRARIX.ControlsDesigner.Commands
             usedPanelTags = new HashSet<string> { };
             needToolboxRefresh = false;
 
-            HashSet<Zone> relayZones = new HashSet<Zone> { };
+            HashSet<BaseDesigner.Information.Zone> relayZones = new HashSet<BaseDesigner.Information.Zone> { };
             Dictionary<int, double> relayUsableWattage = new Dictionary<int, double> { };
-            foreach (Zone zone in Project.Project.Instance.ZoneManager.Zones.Values)
+            foreach (BaseDesigner.Information.Zone zone in Project.Project.Instance.ZoneManager.Zones.Values)
             {
                 if (zone.RelayInfo != null)
                 {
@@ -69,7 +69,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                     if (design != null && design.KindOfDesigner == BaseDesignerData.Kind.AcuityFixtures && design.Name != PanelDesignerName)
                     {
                         bool found = false;
-                        foreach (Zone other in relayZones)
+                        foreach (BaseDesigner.Information.Zone other in relayZones)
                         {
                             if (zone.Label == other.Label && RelayZoneInfo.Matches(zone.RelayInfo, other.RelayInfo))
                             {
@@ -194,10 +194,10 @@ namespace IXRARIX.ControlsDesigner.Commands
             }
 
             // Create error results for multi-pole zones with an unsupported dimming type
-            Zone[] zoneArray = relayZones.ToArray();
+            BaseDesigner.Information.Zone[] zoneArray = relayZones.ToArray();
             for (int i = 0; i < zoneArray.Length; ++i)
             {
-                Zone z = zoneArray[i];
+                BaseDesigner.Information.Zone z = zoneArray[i];
                 if (z.RelayInfo.Poles > 1 && !IsNonDimmingOrPlug(z.RelayInfo.Dimming) && z.RelayInfo.Dimming != "0-10V")
                 {
                     DrawingEntity? outlineEnt = GetZoneOutline(z);
@@ -213,7 +213,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             }
 
             // Get all relay zones grouped by line
-            Dictionary<PanelCircuitInfo, HashSet<Zone>> zonesByLine = new Dictionary<PanelCircuitInfo, HashSet<Zone>> { };
+            Dictionary<PanelCircuitInfo, HashSet<BaseDesigner.Information.Zone>> zonesByLine = new Dictionary<PanelCircuitInfo, HashSet<BaseDesigner.Information.Zone>> { };
 
             // Create list of all panel locations
             Dictionary<int, HashSet<PanelLoc>> allPanelLocs = new Dictionary<int, HashSet<PanelLoc>> { };
@@ -254,7 +254,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                                 drawingEntsByLine[cLine].Add(new DrawingEntity(drawing.ID, panLoc));
                             }
 
-                            foreach (Zone z in relayZones.ToArray())
+                            foreach (BaseDesigner.Information.Zone z in relayZones.ToArray())
                             {
                                 if (ZoneBelongsOnCircuit(z, circ))
                                 {
@@ -311,7 +311,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                                     {
                                         if (!zonesByLine.ContainsKey(circ))
                                         {
-                                            zonesByLine.Add(circ, new HashSet<Zone> { });
+                                            zonesByLine.Add(circ, new HashSet<BaseDesigner.Information.Zone> { });
                                         }
                                         zonesByLine[circ].Add(z);
                                     }
@@ -341,12 +341,12 @@ namespace IXRARIX.ControlsDesigner.Commands
                     foreach (PanelLoc pl in kvp.Value)
                     {
                         bool isController = true;
-                        List<Zone> plZones = zonesByLine.Where(z => z.Value.Any(zone => pl.Circuits.Any(cxx => ZoneBelongsOnCircuit(zone, cxx)))).SelectMany(z => z.Value).Distinct().ToList();
+                        List<BaseDesigner.Information.Zone> plZones = zonesByLine.Where(z => z.Value.Any(zone => pl.Circuits.Any(cxx => ZoneBelongsOnCircuit(zone, cxx)))).SelectMany(z => z.Value).Distinct().ToList();
                         if (plZones.Count == 0)
                         {
                             plZones.AddRange(relayZones);
                         }
-                        foreach (Zone zone in plZones)
+                        foreach (BaseDesigner.Information.Zone zone in plZones)
                         {
                             string dimming = zone.RelayInfo.Dimming?.ToLowerInvariant() ?? "";
                             if (!dimming.Contains("non") && !dimming.Contains("0-10"))
@@ -384,7 +384,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                 allPanelLocs[relayDesign.ID].Add(catchAll);
 
                 // Create warning results for the catchall circuits
-                foreach (Zone z in relayZones)
+                foreach (BaseDesigner.Information.Zone z in relayZones)
                 {
                     DrawingEntity? outlineEnt = GetZoneOutline(z);
                     List<DrawingEntity> working = new List<DrawingEntity> { };
@@ -410,7 +410,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                         circ.Line = z.RelayInfo.Line;
                         circ.Emergency = z.RelayInfo.Emergency;
                         catchAll.Circuits.Add(circ);
-                        zonesByLine.Add(circ, new HashSet<Zone> { });
+                        zonesByLine.Add(circ, new HashSet<BaseDesigner.Information.Zone> { });
                         zonesByLine[circ].Add(z);
                     }
                 }
@@ -482,7 +482,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                     {
                         if (zonesByLine.ContainsKey(circ))
                         {
-                            foreach (Zone z in zonesByLine[circ])
+                            foreach (BaseDesigner.Information.Zone z in zonesByLine[circ])
                             {
                                 if (allSelfContained || (!IsNonDimmingOrPlug(z.RelayInfo.Dimming) && z.RelayInfo.Dimming != "0-10V"))
                                 {
@@ -760,7 +760,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             }
         }
 
-        public DrawingEntity? GetZoneOutline(Zone zone)
+        public DrawingEntity? GetZoneOutline(BaseDesigner.Information.Zone zone)
         {
             if (zone == null)
             {
@@ -795,7 +795,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             return null;
         }
 
-        public bool ZoneBelongsOnCircuit(Zone zone, PanelCircuitInfo circ)
+        public bool ZoneBelongsOnCircuit(BaseDesigner.Information.Zone zone, PanelCircuitInfo circ)
         {
             if (zone == null || circ == null)
             {
@@ -1207,7 +1207,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             public string Description { get; set; }
             public string Zone { get; set; }
 
-            public RelayInfo(Zone zone, PanelCircuitInfo circ, double watts)
+            public RelayInfo(BaseDesigner.Information.Zone zone, PanelCircuitInfo circ, double watts)
             {
                 Zone = zone.Label ?? "";
                 Load = zone.UserLoadDescription ?? "";

@@ -8,7 +8,6 @@ using BaseDesigner = IXRARIX.BaseDesigner.BaseDesigner;
 using Entity = IXRARIX.BaseDesigner.Drawing.Entity;
 using BaseEntity = IXRARIX.BaseDesigner.Drawing.Entity;
 using TreeNode = DevComponents.AdvTree.Node;
-using TreeClass = IXRARIX.ProductSelection.ProductTreeClass;
 using IXRARIX.OpenGLDesigner;
 using Common = IXRARIX.Common;
 using IXRARIX.ControlsDesigner.DesignerClasses;

@@ -11,7 +11,6 @@ using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.EntityManager;
 using System.Drawing.Drawing2D;
-using IXRARIXGroup = IXRARIX.BaseDesigner.Drawing.Group;
 using Rectangle = IXRARIX.BaseDesigner.Drawing.Rectangle;
 using IXRARIX.OpenGLDesigner.Commands;
 using Information = IXRARIX.BaseDesigner.Information;

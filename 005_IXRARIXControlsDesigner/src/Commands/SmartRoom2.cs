@@ -9,7 +9,6 @@ using Information = IXRARIX.BaseDesigner.Information;
 using IXRARIX.ControlsDesigner;
 using IXRARIX.BaseDesigner;
 using Common = IXRARIX.Common;
-using Document = IXRARIX.Project.Document;
 using IXRARIX.ControlsDesigner.DesignerClasses;
 using Project = IXRARIX.Project;
 namespace IXRARIX.ControlsDesigner.Commands

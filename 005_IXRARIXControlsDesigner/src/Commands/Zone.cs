@@ -48,7 +48,7 @@ namespace IXRARIX.ControlsDesigner.Commands
         [System.ComponentModel.Description("Color when highlighting zone")]
         public Color HighlightColor { get; set; }
 
-        public Zone(LayoutDesigner designer) : base((OpenGLDesigner)designer)
+        public Zone(LayoutDesigner designer) : base((OpenGLDesigner.OpenGLDesigner)designer)
         {
             this._id = 10;
             this._name = "Zone";

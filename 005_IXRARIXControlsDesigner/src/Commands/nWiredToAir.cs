@@ -64,7 +64,7 @@ namespace IXRARIX.ControlsDesigner.Commands
 
         private ConcurrentDictionary<int, ConcurrentDictionary<int, Vector3[]>> productInsertVerts;
 
-        public nWiredToAir(IXRARIX.BaseDesigner.LayoutDesigner designer) : base((OpenGLDesigner)designer)
+        public nWiredToAir(IXRARIX.BaseDesigner.LayoutDesigner designer) : base((OpenGLDesigner.OpenGLDesigner)designer)
         {
             _id = 26;
             _name = "nWiredToAir";

@@ -34,6 +34,12 @@ namespace IXRARIX.ControlsDesigner.Schedule
 		{
 			InitializeComponent();
 		}
+		public ScheduleDesigner(string title, string summary, int id, IXRARIX.Project.Design design)
+			: base(title, summary, id, design)
+		{
+			InitializeComponent();
+			sc = new SelectionController();
+		}
 		#region overriden code
 
 		private void SetupDesignerBtns(List<BaseItem> btns)

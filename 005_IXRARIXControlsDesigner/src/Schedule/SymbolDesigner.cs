@@ -38,12 +38,12 @@ namespace IXRARIX.ControlsDesigner.Schedule
             DesignerName = "symbol";
             showAttributePoints = true;
             this.Title = title;
-            DesignerClasses.RibbonXMLReader.Read(this, "SymbolRibbon.xml");
+            BaseDesigner.DesignerClasses.RibbonXMLReader.Read(this, "SymbolRibbon.xml");
             SetupDesignerBtns();
 
             PropertyPanel = new LayoutPropertiesPanel(this);
 
-            designerIcon16 = DesignerClasses.RibbonXMLReader.IconHelper("Symbol");
+            designerIcon16 = BaseDesigner.DesignerClasses.RibbonXMLReader.IconHelper("Symbol");
             SetFormIcon(designerIcon16);
 
             // Registered as hidden, so it is reached by name rather than from the ribbon.
