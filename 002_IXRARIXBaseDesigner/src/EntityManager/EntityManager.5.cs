@@ -615,7 +615,7 @@ namespace IXRARIX.BaseDesigner.EntityManager
         /// </summary>
         /// <param name="ID">The identifier.</param>
         /// <returns></returns>
-        public Entity GetBlock(int ID)
+        public BlockDefinition GetBlock(int ID)
         {
             // Drawing blocks take precedence over product blocks when both hold the same ID.
             if (blocks.ContainsKey(ID))
