@@ -13,17 +13,10 @@ using System.Drawing.Imaging;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using D = Display;
 using DM = Display.Math;
-using QP = QueryProduct;
 using E = IXRARIX.BaseDesigner.Drawing;
-using S = IXRARIX.Common.Sketch_Tools;
-using BM = BIM_META;
 using System.IO;
-using CI = CADImportExport;
 using DC = IXRARIX.BaseDesigner.DesignerClasses;
-using CD = ControlUtilities.ControlDocking;
-using static IXRARIX.OpenGLDesigner.SettingsManager;
 
 namespace IXRARIX.OpenGLDesigner
 {
@@ -222,7 +215,7 @@ namespace IXRARIX.OpenGLDesigner
             byte[] tempBuffer = renderWindow.DrawToPixels(width2, height2, dispEntities).ToArray();
 
             Bitmap bm = new Bitmap(width2, height2, PixelFormat.Format24bppRgb);
-            BitmapData bmData = bm.LockBits(new Rectangle(0, 0, bm.Width, bm.Height), ImageLockMode.WriteOnly, bm.PixelFormat);
+            BitmapData bmData = bm.LockBits(new System.Drawing.Rectangle(0, 0, bm.Width, bm.Height), ImageLockMode.WriteOnly, bm.PixelFormat);
 
             // Marshal.Copy writes the whole buffer from Scan0 and takes no account of Stride. This
             // only lines up when each row of width2 * 3 bytes is already a multiple of 4, as it is

@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using IXRARIX.BaseDesigner.EntityManager;
 using Entity = IXRARIX.BaseDesigner.Drawing.Entity;
 using Polyline = IXRARIX.BaseDesigner.Drawing.Polyline;
+using Rectangle = IXRARIX.BaseDesigner.Drawing.Rectangle;
 
 namespace IXRARIX.OpenGLDesigner
 {

@@ -192,7 +192,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
         {
             public Vector3[] CreateBoundary(List<ProductInsert> products)
             {
-                var rects = new List<Rectangle>();
+                var rects = new List<BaseDesigner.Drawing.Rectangle>();
                 foreach (var product in products)
                 {
                     rects.Add(product.GetBounds(false));
@@ -209,7 +209,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
         {
             public Vector3[] CreateBoundary(List<ProductInsert> products)
             {
-                var rects = new List<Rectangle>();
+                var rects = new List<BaseDesigner.Drawing.Rectangle>();
                 foreach (var product in products)
                 {
                     rects.Add(product.GetBounds(false));

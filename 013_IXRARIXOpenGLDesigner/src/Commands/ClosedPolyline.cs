@@ -10,6 +10,8 @@ using IXRARIX.OpenGLDesigner;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {
+    using PickPointData = IXRARIX.OpenGLDesigner.OpenGLDesigner.PickPointData;
+    using PickPointType = IXRARIX.OpenGLDesigner.OpenGLDesigner.PickPointType;
     [DisplayName("Polygon")]
     public class ClosedPolyline : Line
     {

@@ -11,6 +11,7 @@ using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
+using Entity = IXRARIX.BaseDesigner.Drawing.Entity;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {

@@ -92,14 +92,14 @@ namespace IXRARIX.OpenGLDesigner.Commands
             OGdesigner.PreviewEnd();
             
             // We need to determine if a selected Product is a valid SymbolGroup for us to insert the connection into. If it isn't, we need to prompt the client to select which insert is to be inserted into.
-            HashSet<(ProductInsert Insert, SymbolGroup Group)> invalidSymbolGroups = [];
+            HashSet<(ProductInsert Insert, BaseDesigner.Project.SymbolGroup Group)> invalidSymbolGroups = [];
             // Products already accepted on an earlier pick are skipped, so repeated steps don't
             // add them twice.
             foreach (Entity ent in selectedEntities.Where(x => !SelectedProducts.Contains(x)))
             {
                 if (ent is ProductInsert insertGrp)
                 {
-                    SymbolGroup grp = Project.Project.Instance.SymGroupManager.GetGroup(insertGrp.ProductID);
+                    BaseDesigner.Project.SymbolGroup grp = Project.Project.Instance.SymGroupManager.GetGroup(insertGrp.ProductID);
                     if (grp != null)
                     {
                         // this product is SymbolGroup, we need to determine if they need to pick the insert to connect to.
@@ -124,7 +124,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
             // Only a single unresolved symbol group triggers the prompt. With two or more, none of
             // them is added, and the loop goes on without asking.
-            if (invalidSymbolGroups.Count == 1 && invalidSymbolGroups.First() is (ProductInsert first, SymbolGroup symbolGroup))
+            if (invalidSymbolGroups.Count == 1 && invalidSymbolGroups.First() is (ProductInsert first, BaseDesigner.Project.SymbolGroup symbolGroup))
             {
                 // We need to prompt the client to select which insert of the symbol group to connect to
                 selectedSymbolGroupInsert = first;
@@ -342,7 +342,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             {
                 if (ent is ProductInsert insert)
                 {
-                    SymbolGroup grp = Project.Project.Instance.SymGroupManager.GetGroup(insert.ProductID);
+                    BaseDesigner.Project.SymbolGroup grp = Project.Project.Instance.SymGroupManager.GetGroup(insert.ProductID);
                     if (grp != null)
                     {
                         // This is a SymbolGroup, we need to check if the entity has a set of sub inserts that can be matched.

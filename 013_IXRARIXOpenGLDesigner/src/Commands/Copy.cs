@@ -8,15 +8,18 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using Point = System.Drawing.Point;
 using System.Linq;
 using System.Windows.Forms;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.BaseDesigner.ViewModifier;
 using IXRARIX.OpenGLDesigner;
+using static IXRARIX.Project.Project;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {
+    using Project = IXRARIX.Project.Project;
     public class Copy : baseSideBySideSnapCmd
     {
         #region Inputs
@@ -171,7 +174,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
         {
             // A source ID of zero or less falls back to the current drawing.
             int tagsDwgId = this.sourceDesignerID > 0 ? this.sourceDesignerID : this.designer.DesignerID;
-            List<IOutlineLabelController> tagsControllers = Project.Project.Instance.GetRelevantLabelControllers(tagsDwgId);
+            List<IOutlineLabelController> tagsControllers = Project.Instance.GetRelevantLabelControllers(tagsDwgId);
 
             foreach (IOutlineLabelController labelCtrl in tagsControllers)
             {

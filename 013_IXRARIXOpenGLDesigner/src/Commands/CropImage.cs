@@ -214,7 +214,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 if (CropImagePoly.ValidCropPath( imgToCrop, advCropBoundary ))
                 {
                     RectangleF scaledImageRectF = new RectangleF( 0, 0, 1, 1 );
-                    Rectangle boundary = new Rectangle( -1 );
+                    BaseDesigner.Drawing.Rectangle boundary = new BaseDesigner.Drawing.Rectangle( -1 );
                     List<PointF> updatedImageCrop = CropImagePoly.ConvertBoundaryToPercentage( imgToCrop, advCropBoundary, ref scaledImageRectF, ref boundary );
 
                     // A random file name keeps repeated crops from overwriting each other; each

@@ -90,7 +90,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
                 if (currentPickPoint.Directions.Count > 0)
                 {
-                    Arrow arrow = new Arrow(this.OGdesigner.PreviewId(), currentPickPoint.Point, currentPickPoint.Directions[0])
+                    BaseDesigner.Drawing.Arrow arrow = new BaseDesigner.Drawing.Arrow(this.OGdesigner.PreviewId(), currentPickPoint.Point, currentPickPoint.Directions[0])
                     {
                         Color = previewColor,
                         Size=0.5
@@ -104,7 +104,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
                 if (currentPickPoint.Directions.Count > 0)
                 {
-                    Arrow arrow = new Arrow(this.OGdesigner.PreviewId(), currentPickPoint.Point, currentPickPoint.Directions[0])
+                    BaseDesigner.Drawing.Arrow arrow = new BaseDesigner.Drawing.Arrow(this.OGdesigner.PreviewId(), currentPickPoint.Point, currentPickPoint.Directions[0])
                     {
                         Color = previewColor,
                         Size = 0.5

@@ -60,7 +60,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 points.Add(pt2.Location);
                 points.Add(new Vector3(pt2.Location.X, pt1.Location.Y));
                 points.Add(pt1.Location);
-                Hatch hatch = designer.EntManager.CreateHatch(points, aColor, aLineStyle);
+                BaseDesigner.Drawing.Hatch hatch = designer.EntManager.CreateHatch(points, aColor, aLineStyle);
                 OGdesigner.SceneAdd(new Entity[] { hatch }, true);
                 OGdesigner.Draw();
                 selectedEntities.Add(hatch);
@@ -94,7 +94,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 // The preview uses the cursor as the opposite corner, in the same closed
                 // five-point order as the final shape.
                 List<Vector3> lst = new List<Vector3>() { pt1.Location, new Vector3(pt1.Location.X, point.Y), point, new Vector3(point.X, pt1.Location.Y), pt1.Location };
-                Hatch preview = new Hatch(OGdesigner.PreviewId(), lst.ToArray(), aLineStyle, IXRARIX.Project.Project.Instance.Units.ConvertFeetTo(1.0, true));
+                BaseDesigner.Drawing.Hatch preview = new BaseDesigner.Drawing.Hatch(OGdesigner.PreviewId(), lst.ToArray(), aLineStyle, IXRARIX.Project.Project.Instance.Units.ConvertFeetTo(1.0, true));
                 preview.Color = previewColor;
 
                 OGdesigner.PreviewAdd(preview);

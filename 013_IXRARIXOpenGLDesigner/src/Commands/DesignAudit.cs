@@ -75,7 +75,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                             // Each side is at least 20.8 so tightly grouped items still get a
                             // usable view, then scaled by 1.2 about the basepoint, so a 10 by 30
                             // box becomes 24.96 by 36.
-                            ret = new Rectangle(-1, ret.Basepoint, Math.Max(20.8, ret.Width), Math.Max(20.8, ret.Length));
+                            ret = new BaseDesigner.Drawing.Rectangle(-1, ret.Basepoint, Math.Max(20.8, ret.Width), Math.Max(20.8, ret.Length));
                             ret.Scale(ret.Basepoint, 1.2, 1.2);
                             OGdesigner.ZoomRectangle(ret);
                         }
@@ -90,13 +90,13 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         {
                             // A single product gets a fixed 25 by 25 view anchored at its
                             // basepoint, only when it has a block reference.
-                            Rectangle newbounds = new Rectangle(-1, pi.Basepoint, 25, 25);
+                            BaseDesigner.Drawing.Rectangle newbounds = new BaseDesigner.Drawing.Rectangle(-1, pi.Basepoint, 25, 25);
                             OGdesigner.ZoomRectangle(newbounds);
                         }
                     }
                     else if (Msg.Entities[0] is Room)
                     {
-                        Rectangle ret = ((Room)Msg.Entities[0]).GetBounds();
+                        BaseDesigner.Drawing.Rectangle ret = ((Room)Msg.Entities[0]).GetBounds();
                         if (ret != null)
                         {
                             ret.Scale(ret.Basepoint, 1.2, 1.2);

@@ -13,6 +13,7 @@ using Display;
 using Display.Entities;
 using IXRARIX.BaseDesigner.ViewModifier;
 using IXRARIX.BaseDesigner.Project;
+using Entity = IXRARIX.BaseDesigner.Drawing.Entity;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {

@@ -320,7 +320,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         if (checkSymbolGroups)
                         {
                             //Update Symbol Group Counts
-                            SymbolGroup group = Project.Project.Instance.SymGroupManager.GetGroup(pi.ProductID);
+                            BaseDesigner.Project.SymbolGroup group = Project.Project.Instance.SymGroupManager.GetGroup(pi.ProductID);
                             if (group != null)
                             {
                                 group.RemovedInsert(dwgID, pi.ID);
@@ -430,7 +430,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 ProductInsert inst = ins as ProductInsert;
                 if (inst != null)
                 {
-                    SymbolGroup _group = Project.Project.Instance.SymGroupManager.GetGroup(inst.ProductID);
+                    BaseDesigner.Project.SymbolGroup _group = Project.Project.Instance.SymGroupManager.GetGroup(inst.ProductID);
                     if (_group != null)
                     {
                         BaseDesignerData bd = _group.GetDrawDataForInsert(designer.DesignerID, inst.ID);
@@ -623,7 +623,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                 if (checkSymbolGroups)
                                 {
                                     //Update Symbol Group Counts
-                                    SymbolGroup group = Project.Project.Instance.SymGroupManager.GetGroup(pi.ProductID);
+                                    BaseDesigner.Project.SymbolGroup group = Project.Project.Instance.SymGroupManager.GetGroup(pi.ProductID);
                                     if (group != null)
                                         group.RemovedInsert(designer.DesignerID, pi.ID);
                                 }

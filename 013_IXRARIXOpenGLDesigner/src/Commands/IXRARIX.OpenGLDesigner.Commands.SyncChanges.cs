@@ -172,7 +172,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                             {
                                 // A 3 by 3 filled square at the base point marks a device flagged
                                 // for removal.
-                                Rectangle rect = new Rectangle(OGdesigner.PreviewId());
+                                BaseDesigner.Drawing.Rectangle rect = new BaseDesigner.Drawing.Rectangle(OGdesigner.PreviewId());
                                 rect.Color = removedColor;
                                 rect.Basepoint = AcDbProductInsert.Basepoint;
                                 rect.Width = 3;

@@ -9,6 +9,8 @@ using System.ComponentModel;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {
+    using PickPointData = IXRARIX.OpenGLDesigner.OpenGLDesigner.PickPointData;
+    using PickPointType = IXRARIX.OpenGLDesigner.OpenGLDesigner.PickPointType;
     public class Line : baseOpenGLCommand
     {
         protected Type cmdType;

@@ -13,6 +13,8 @@ using Color = System.Drawing.Color;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {
+    using PickPointData = IXRARIX.OpenGLDesigner.OpenGLDesigner.PickPointData;
+    using PickPointType = IXRARIX.OpenGLDesigner.OpenGLDesigner.PickPointType;
     [DisplayName("Stretch")]
     public class LineEdit : baseOpenGLCommand
     {
@@ -49,7 +51,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
         /// </summary>
         private Entity Original;
         private RepeatStep repeat;
-        private Rectangle editRectangle;
+        private BaseDesigner.Drawing.Rectangle editRectangle;
         private Vector3 curPoint;
         private Vector3 dragPoint;
         /// <summary>
@@ -182,17 +184,17 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         break;
                     }
 
-                    if (entity is Rectangle)
+                    if (entity is BaseDesigner.Drawing.Rectangle)
                     {
                         Original = entity;
                         Type type = entity.GetType();
 
-                        editRectangle = entity as Rectangle;
+                        editRectangle = entity as BaseDesigner.Drawing.Rectangle;
                         // Subclassed rectangles stay as rectangles and are rebuilt from the edited
                         // vertices in Execute. A plain rectangle is instead swapped for a new
                         // closed line entity, and editRectangle is cleared so Add and Remove stay
                         // allowed.
-                        if (type.IsSubclassOf(typeof(Rectangle)))
+                        if (type.IsSubclassOf(typeof(BaseDesigner.Drawing.Rectangle)))
                         {
                             editLine = new Polyline(editRectangle.ID, editRectangle.GetVertices());
                             Mode = EditMode.Stretch;
@@ -897,7 +899,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         // A line taken from a plain rectangle that is still axis-aligned after
                         // editing becomes a rectangle again. The temporary line entity is then
                         // removed.
-                        if (Original is Rectangle rectangle && IsRectangle(editLine))
+                        if (Original is BaseDesigner.Drawing.Rectangle rectangle && IsRectangle(editLine))
                         {
                             double width = Vector3.Distance(editLine.Vertices[1], editLine.Vertices[0]);
                             double length = Vector3.Distance(editLine.Vertices[2], editLine.Vertices[1]);
@@ -981,7 +983,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                     polyline.Vertices = editLine.Vertices;
                                     editLine = polyline;
                                 }
-                                else if (Original is Rectangle rect)
+                                else if (Original is BaseDesigner.Drawing.Rectangle rect)
                                 {
                                     designer.EntManager.RemoveEntity(Original); //removes Rectangle
                                 }
@@ -1008,7 +1010,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                 {
                                     if (designer.EntManager.SensorPatternMgr.SomePatternsVisible)
                                     {
-                                        Rectangle bounds = editLine.GetBounds();
+                                        BaseDesigner.Drawing.Rectangle bounds = editLine.GetBounds();
                                         // Products within a 60-unit margin around the edited room
                                         // or wall may have sensor patterns that changed, so those
                                         // patterns are recomputed.

@@ -10,6 +10,8 @@ using IXRARIX.Project;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {
+    using PickPointData = IXRARIX.OpenGLDesigner.OpenGLDesigner.PickPointData;
+    using PickPointType = IXRARIX.OpenGLDesigner.OpenGLDesigner.PickPointType;
     public class Move : baseSideBySideSnapCmd
     {
         SelectionStep select;

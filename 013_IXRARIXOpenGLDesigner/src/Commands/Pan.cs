@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.Common;
 using System.Drawing;
+using Point = System.Drawing.Point;
 using IXRARIX.BaseDesigner.Drawing;
 
 namespace IXRARIX.OpenGLDesigner.Commands

@@ -10,6 +10,8 @@ using System.Windows.Forms;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {
+    using PickPointData = IXRARIX.OpenGLDesigner.OpenGLDesigner.PickPointData;
+    using PickPointType = IXRARIX.OpenGLDesigner.OpenGLDesigner.PickPointType;
 
     /// <summary>
     /// Phase polyline command class

@@ -171,7 +171,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 					var phaseLayer = DetermineLayer();
 
 					//create the text and rectangle
-					var rect = new Rectangle(-1, center, width, height);
+					var rect = new BaseDesigner.Drawing.Rectangle(-1, center, width, height);
 					var rectPoly = designer.EntManager.CreateLine(rect.GetVertices());
 					rectPoly.Closed = true;
 					rectPoly.Color = aColor;

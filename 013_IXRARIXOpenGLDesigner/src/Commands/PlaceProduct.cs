@@ -45,7 +45,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
         /// command starts, so new symbols can line up with those already placed.
         /// </summary>
         protected List<Vector3> previousLocations = new List<Vector3>();
-        Dictionary<int, Rectangle> boundsLookup = new Dictionary<int, Rectangle>();
+        Dictionary<int, BaseDesigner.Drawing.Rectangle> boundsLookup = new Dictionary<int, BaseDesigner.Drawing.Rectangle>();
 
         public PlaceProduct(OpenGLDesigner designer) : base(designer)
         {
@@ -545,7 +545,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     
                     if (previewP != null)
                     {
-                        Rectangle bounds = previewP.GetBounds(false);
+                        BaseDesigner.Drawing.Rectangle bounds = previewP.GetBounds(false);
                         symbolWidth = bounds.Width;
                         symbolHeight = bounds.Length;
                         previewP.Color = this.previewColor;
@@ -591,7 +591,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 }
                 if (blockDef != null)
                 {
-                    Rectangle bounds = blockDef.GetBounds(false);
+                    BaseDesigner.Drawing.Rectangle bounds = blockDef.GetBounds(false);
                     symbolWidth = bounds.Width;
                     symbolHeight = bounds.Length;
                     ProductInsert previewProd = new ProductInsert(OGdesigner.PreviewId(), product.ID, new Vector3(), blockDef);
@@ -686,7 +686,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
                 if (product.Model2D != null)
                 {
-                    Rectangle rect = product.Model2D.GetBounds(false);
+                    BaseDesigner.Drawing.Rectangle rect = product.Model2D.GetBounds(false);
                     OGdesigner.PointPickAdjacentProduct = true;
                 }
                 // The snap lookup is run once now, so snapping works before the first mouse move.

@@ -83,11 +83,11 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
                     // A single product has zero-size bounds, so a 2 x 2 box around its basepoint
                     // stands in for it.
-                    Rectangle bounds = new Rectangle(-1);
+                    BaseDesigner.Drawing.Rectangle bounds = new BaseDesigner.Drawing.Rectangle(-1);
                     if (verts.Count > 1)
                         bounds = new Polyline(-1, verts.ToArray()).GetBounds();
                     else
-                        bounds = new Rectangle(-1, prods[0].Basepoint, 2.0, 2.0);
+                        bounds = new BaseDesigner.Drawing.Rectangle(-1, prods[0].Basepoint, 2.0, 2.0);
 
                     if (bounds != null)
                     {

@@ -9,6 +9,7 @@ using IXRARIX.BaseDesigner.Project;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {
+    using Project = IXRARIX.Project.Project;
     [DisplayName("Scale")]
     class Scale : baseOpenGLCommand
     {

@@ -16,6 +16,8 @@ using Point = System.Drawing.Point;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {
+    using PickPointData = IXRARIX.OpenGLDesigner.OpenGLDesigner.PickPointData;
+    using PickPointType = IXRARIX.OpenGLDesigner.OpenGLDesigner.PickPointType;
     public class Select : baseOpenGLCommand
     {
         private SelectionStep pick;
@@ -314,7 +316,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         vertices.Add(entity.GetBasepoint());
                 }
 
-                Rectangle rect = new Polyline(-1, vertices.ToArray()).GetBounds();
+                BaseDesigner.Drawing.Rectangle rect = new Polyline(-1, vertices.ToArray()).GetBounds();
                 if (rect != null)
                 {
                     rect.Width += 4;
@@ -328,7 +330,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 // other single entities are scaled 3 times. Zero-size bounds are not zoomed.
                 if (select[0] is ProductInsert insert)
                 {
-                    Rectangle rect = insert.GetBounds(false);
+                    BaseDesigner.Drawing.Rectangle rect = insert.GetBounds(false);
                     if (rect != null)
                     {
                         if (rect.Width > 0 && rect.Length > 0)
@@ -340,7 +342,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 }
                 else
                 {
-                    Rectangle rect = new BlockDefinition(-1, select.ToArray()).GetBounds();
+                    BaseDesigner.Drawing.Rectangle rect = new BlockDefinition(-1, select.ToArray()).GetBounds();
                     if (rect != null)
                         if (rect.Width > 0 && rect.Length > 0)
                         {
@@ -1248,7 +1250,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     selectedEntities.Add(ent);
                     if (ent is Polyline)
                     {
-                        Rectangle rect = (ent as Polyline).GetBounds();
+                        BaseDesigner.Drawing.Rectangle rect = (ent as Polyline).GetBounds();
                         if (rect != null)
                         {
                             rect.Width += 4;

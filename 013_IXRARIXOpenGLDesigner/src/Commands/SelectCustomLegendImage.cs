@@ -195,7 +195,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
 				//check the image and make sure the crop shape is inside the bg
 				//cast our ImageFrame to a rectangle so we can get it's vertices quickly
-				Vector3[] imgVertices = ((Rectangle)imgToCrop).GetVertices();
+				Vector3[] imgVertices = ((BaseDesigner.Drawing.Rectangle)imgToCrop).GetVertices();
 
 				//figure out if the user selected corners fit in the image
 				if (!GeometryUtilities.IsPointInPolygon(imgVertices, pt1.Location) || !GeometryUtilities.IsPointInPolygon(imgVertices, pt2.Location))
@@ -234,7 +234,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 				//convert the crop points into an object we can use for the ImageHelper.PerformCrop method.  These points are measured in
 				//percentages based off the size of the image bounds
 				RectangleF finalBounds = new RectangleF(0, 0, 1, 1);
-				Rectangle boundRect = new Rectangle(-1);
+				BaseDesigner.Drawing.Rectangle boundRect = new BaseDesigner.Drawing.Rectangle(-1);
 				List<PointF> imgPointsF = CropImagePoly.ConvertBoundaryToPercentage(imgToCrop, cropCorners, ref finalBounds, ref boundRect);
 
 				//get the file name of the iamge

@@ -1420,7 +1420,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             {
                 if (currentData.KindOfDesigner == BaseDesignerData.Kind.InsideSymbolGroup && selectedSymbolGroupInsert != null)
                 {
-                    SymbolGroup symGroup = Project.Project.Instance.SymGroupManager.GetGroup(selectedSymbolGroupInsert.ProductID);
+                    BaseDesigner.Project.SymbolGroup symGroup = Project.Project.Instance.SymGroupManager.GetGroup(selectedSymbolGroupInsert.ProductID);
                     if (symGroup != null)
                     {
                         BaseDesignerData symGroupDrawing = symGroup.GetDrawDataForInsert(Project.Project.Instance.PreviousDesignerData.ID, selectedSymbolGroupInsert.ID);
@@ -1915,7 +1915,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             HashSet<DrawingEntity> NextInserts  = new HashSet<DrawingEntity>();
             if(nextSymbolGroupSubInsert == null)
             {
-                SymbolGroup potentialSymGroup = Project.Project.Instance.SymGroupManager.GetGroup(nextInsert.ProductID);
+                BaseDesigner.Project.SymbolGroup potentialSymGroup = Project.Project.Instance.SymGroupManager.GetGroup(nextInsert.ProductID);
                 if(potentialSymGroup != null)
                 {
                     BaseDesignerData symGroupDrawing = potentialSymGroup.GetDrawDataForInsert(drawData.ID, nextInsert.ID);
@@ -3173,7 +3173,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
         /// </summary>
         public static DrawingEntity? AutoFindSymbolGroupSubInsertToConnect(int drawingID, ProductInsert symbolGrpInsert, List<Product> possibleWireTypes = null)
         {
-            SymbolGroup symGroup = Project.Project.Instance.SymGroupManager.GetGroup(symbolGrpInsert.ProductID);
+            BaseDesigner.Project.SymbolGroup symGroup = Project.Project.Instance.SymGroupManager.GetGroup(symbolGrpInsert.ProductID);
             if (symGroup == null || symGroup.IsDCHUB)
                 return null;
 

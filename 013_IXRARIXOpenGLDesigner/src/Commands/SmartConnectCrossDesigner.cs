@@ -434,7 +434,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             {
                 if (currentData.KindOfDesigner == (BaseDesignerData.Kind.SymbolGroup) && selectedSymbolGroupInsert != null)
                 {
-                    SymbolGroup connectionsSymGroup = Project.Project.Instance.SymGroupManager.GetGroup(selectedSymbolGroupInsert.ProductID);
+                    BaseDesigner.Project.SymbolGroup connectionsSymGroup = Project.Project.Instance.SymGroupManager.GetGroup(selectedSymbolGroupInsert.ProductID);
                     if (connectionsSymGroup != null)
                     {
                         // Only a switch into the symbol group drawing that belongs to the selected

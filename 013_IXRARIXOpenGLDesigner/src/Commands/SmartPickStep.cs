@@ -112,7 +112,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         ProductInsert picked = nextInsert as ProductInsert;
                         if (picked != null)
                         {
-                            SymbolGroup group = Project.Project.Instance.SymGroupManager.GetGroup(picked.ProductID);
+                            BaseDesigner.Project.SymbolGroup group = Project.Project.Instance.SymGroupManager.GetGroup(picked.ProductID);
                             if (group != null)
                             {
                                 bool selectedSubInsert = false;
@@ -173,7 +173,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                             if (product != null && product.IsSymbolGroup)
                             {
                                 //if its a symbolgroup, select the internal subinsert
-                                SymbolGroup group = Project.Project.Instance.SymGroupManager.GetGroup(SmartConnectCommand.nextInsert.ProductID);
+                                BaseDesigner.Project.SymbolGroup group = Project.Project.Instance.SymGroupManager.GetGroup(SmartConnectCommand.nextInsert.ProductID);
                                 if (group != null)
                                 {
                                     bool selectedSubInsert = false;

@@ -13,6 +13,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
     using static IXRARIX.BaseDesigner.Project.ProductGroupManager;
     using IXRARIX.BaseDesigner.PropertyPanel;
     using IXRARIX.Project;
+    using Project = IXRARIX.Project;
 
     [DisplayName("Text Edit")]
     public class TextEdit : baseOpenGLCommand

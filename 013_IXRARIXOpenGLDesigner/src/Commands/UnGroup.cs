@@ -124,7 +124,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     // Only non-DC-hub symbol-group inserts that have a symbol group and draw data
                     // with an entity manager are queued for expansion; all other entities are only
                     // ungrouped.
-                    HashSet<(ProductInsert pi, Product p, SymbolGroup sym, BaseDesignerData data)> productBlockToDataIds = new HashSet<(ProductInsert pi, Product p, SymbolGroup sym, BaseDesignerData data)>();
+                    HashSet<(ProductInsert pi, Product p, BaseDesigner.Project.SymbolGroup sym, BaseDesignerData data)> productBlockToDataIds = new HashSet<(ProductInsert pi, Product p, BaseDesigner.Project.SymbolGroup sym, BaseDesignerData data)>();
                     foreach(Entity e in selectedEntities)
                     {
                         if(e is ProductInsert pi)
@@ -135,7 +135,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                             {
                                 if (!p.IsDCHub())
                                 {
-                                    SymbolGroup sym = Project.Project.Instance.SymGroupManager.GetGroup(p.ID);
+                                    BaseDesigner.Project.SymbolGroup sym = Project.Project.Instance.SymGroupManager.GetGroup(p.ID);
                                     if (sym != null)
                                     {
 
@@ -159,7 +159,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     HashSet<ConnectionNode> mementoNodes = new HashSet<ConnectionNode>();
                     HashSet<ConnectionNode> mementoReverseNodes = new HashSet<ConnectionNode>();
                     //ProductInserts need to be put where they are in the symbol group.    
-                    foreach ((ProductInsert pi, Product p, SymbolGroup sym, BaseDesignerData data) pb in productBlockToDataIds)
+                    foreach ((ProductInsert pi, Product p, BaseDesigner.Project.SymbolGroup sym, BaseDesignerData data) pb in productBlockToDataIds)
                     {
                         ProductInsert pi = pb.pi;
                         BaseDesignerData data = pb.data;

@@ -143,7 +143,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     // Only the product base points feed the bounds. A zone holding one luminaire
                     // gives a zero-size rectangle, so the padding below keeps the zoom from
                     // collapsing onto a point.
-                    Rectangle r = new Polyline(-1, vects.ToArray()).GetBounds();
+                    BaseDesigner.Drawing.Rectangle r = new Polyline(-1, vects.ToArray()).GetBounds();
                     if (r != null)
                     {
                         // Pads each side before scaling. For example, a 20 by 10 box becomes 26 by

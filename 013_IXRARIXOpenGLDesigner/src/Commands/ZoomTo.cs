@@ -231,7 +231,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
     [DisplayName("Zoom Rectangle")]
     public class ZoomRectangle : baseOpenGLCommand
     {
-        public Rectangle rect;
+        public BaseDesigner.Drawing.Rectangle rect;
 
         public ZoomRectangle(OpenGLDesigner designer)
             : base(designer)
@@ -278,7 +278,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                 double width = Math.Abs(x - x2);
                                 double length = Math.Abs(y - y2);
 
-                                this.rect = new Rectangle( -1 , new Vector3(Math.Min(x, x2) + width / 2.0, Math.Min(y, y2) + length / 2.0, 0 ), width, length );
+                                this.rect = new BaseDesigner.Drawing.Rectangle( -1 , new Vector3(Math.Min(x, x2) + width / 2.0, Math.Min(y, y2) + length / 2.0, 0 ), width, length );
 
                                 this.Execute();
                                 return;

@@ -13,7 +13,6 @@ using IXRARIX.BaseDesigner.DesignerClasses;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.SidePanels;
-using IXRARIX.SharedData.Data;
 using TextEditor = IXRARIX.BaseDesigner.PropertyPanel.TextEditor;
 using ColumnHeader = DevComponents.AdvTree.ColumnHeader;
 using Point = System.Drawing.Point;
@@ -28,6 +27,7 @@ using IXRARIX.BaseDesigner.Audits;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.Common;
 using IXRARIX.OpenGLDesigner.Commands;
+using AuditMetaData = IXRARIX.SharedData.Data.AuditMetaData;
 
 namespace IXRARIX.OpenGLDesigner.SidePanels
 {
