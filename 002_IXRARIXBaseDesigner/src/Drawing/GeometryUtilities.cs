@@ -71,7 +71,7 @@ namespace IXRARIX.BaseDesigner.Drawing
         /// point within 0.1 of any edge is rejected afterwards. The edge loop stops at Count-1, so
         /// the polygon is expected to be closed, with its last point repeating the first.
         /// </summary>
-        public static bool IsPointFullyInPolygon(Vector3[] polygon, Vector3 point)
+        public static bool IsPointFullyInPolygon(this Vector3[] polygon, Vector3 point)
         {
             var result = false;
             var j = polygon.Last();
@@ -1102,7 +1102,7 @@ namespace IXRARIX.BaseDesigner.Drawing
                 // the Room passed in, and the change stays after the call.
                 if (VisualMath.Polygon2DWindingIsCW(r) == isCW)
                 {
-                    r.Vertices = r.Vertices.Reverse().ToArray();
+                    r.Vertices = Enumerable.Reverse(r.Vertices).ToArray();
                 }
                 // The winding is recomputed after the possible reversal, so the contour
                 // orientation given to the tessellator matches the vertices as they now are.

@@ -73,6 +73,17 @@ namespace IXRARIX.BaseDesigner.Drawing
             return new Rectangle(ID, new Vector3((minX + maxX) / 2, (minY + maxY) / 2, Basepoint.Z), maxX - minX, maxY - minY);
         }
 
+        public bool PointInRectangle(Vector3 pt) => VisualMath.PointInRectangle(this, pt);
+
+        /// <summary>
+        /// Grows the rectangle by x on its left and right sides and by y on its top and bottom.
+        /// </summary>
+        public void Buffer(double x, double y)
+        {
+            Width += 2 * x;
+            Length += 2 * y;
+        }
+
         /// <summary>
         /// The centre is scaled about basepoint and the sides by the same factors.
         /// </summary>

@@ -114,7 +114,7 @@ namespace IXRARIX.BaseDesigner.Drawing
                     FontFamily fm = new FontFamily(fontName);
                     GraphicsPath path = new GraphicsPath();
 
-                    Point ptOrigin = new Point(0, 0);
+                    System.Drawing.Point ptOrigin = new System.Drawing.Point(0, 0);
                     StringFormat stringFormat = new StringFormat(StringFormat.GenericTypographic);
                     stringFormat.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;                    
                     // The height of a rendered "M" becomes the scale divisor for every width, so

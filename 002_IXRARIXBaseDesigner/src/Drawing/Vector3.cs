@@ -49,6 +49,8 @@ namespace IXRARIX.BaseDesigner.Drawing
 
         public Vector3 FitPointInRectangle(Rectangle rect) => VisualMath.FitPointInRectangle(this, rect);
 
+        public Vector3 MidPointOfLine(Vector3 other) => VisualMath.MidPointOfLine(this, other);
+
         public static double Distance(Vector3 a, Vector3 b)
         {
             double dx = a.X - b.X, dy = a.Y - b.Y, dz = a.Z - b.Z;

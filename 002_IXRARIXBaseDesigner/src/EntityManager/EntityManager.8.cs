@@ -7,6 +7,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using IXRARIX.BaseDesigner.Drawing;
+using Point = IXRARIX.BaseDesigner.Drawing.Point;
 using IXRARIX.BaseDesigner.Information;
 using System.Data;
 using System.Net.Http;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using IXRARIX.BaseDesigner.Drawing;
+using Rectangle = IXRARIX.BaseDesigner.Drawing.Rectangle;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Products;
 using IXRARIX.BaseDesigner.Project;

@@ -290,7 +290,7 @@ namespace IXRARIX.BaseDesigner.Information
           {
             if (IXRARIX.Project.Project.Instance.settings.User.EnableRFFeatures)
             {
-              RFAreaProperties p = IXRARIX.Project.Project.Instance.RFProperties.GetAreaProperties(drawingID, ent.ID);
+              RadioFrequency.AreaProperties p = IXRARIX.Project.Project.Instance.RFProperties.GetAreaProperties(drawingID, ent.ID);
               if (p != null) return new RFAreaInfo(drawingID, ent);
             }
             // These two are excluded after the RF check, so an RF area still wins even when it is
