@@ -519,10 +519,10 @@ namespace IXRARIX.BaseDesigner.Drawing
             LineCap tempCap = StartCap;
             LineCap tempCap2 = EndCap;
 
-            this.Knots = this.Knots.Reverse().ToArray();
+            this.Knots = Enumerable.Reverse(this.Knots).ToArray();
             // Control point order reverses with the knots so each segment's pair swaps into the
             // right order for the reversed direction.
-            this.ControlPoints = this.ControlPoints.Reverse().ToArray();
+            this.ControlPoints = Enumerable.Reverse(this.ControlPoints).ToArray();
             CreateCombinedKnotsCps();
 
             StartCap = tempCap2;
@@ -531,8 +531,8 @@ namespace IXRARIX.BaseDesigner.Drawing
 
         public void ReversePreserveLineCaps()
         {
-            this.Knots = this.Knots.Reverse().ToArray();
-            this.ControlPoints = this.ControlPoints.Reverse().ToArray();
+            this.Knots = Enumerable.Reverse(this.Knots).ToArray();
+            this.ControlPoints = Enumerable.Reverse(this.ControlPoints).ToArray();
             CreateCombinedKnotsCps();
         }
 

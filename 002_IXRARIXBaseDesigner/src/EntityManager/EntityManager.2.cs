@@ -354,7 +354,7 @@ namespace IXRARIX.BaseDesigner.EntityManager
                 // bends the same way as before the move.
                 if ((oldTestX != CPtestX) || (oldTestY != CPtestY))
                 {
-                    wire.ControlPoints = Spline.CPsForWireArc(end, start, wireProduct, dynamicHeight, IXRARIX.Project.Project.Instance.Units.ConvertFeetTo(curveHeight, true)).Reverse().ToArray<Vector3>();
+                    wire.ControlPoints = Enumerable.Reverse(Spline.CPsForWireArc(end, start, wireProduct, dynamicHeight, IXRARIX.Project.Project.Instance.Units.ConvertFeetTo(curveHeight, true))).ToArray<Vector3>();
                 }
                 wire.CreateCombinedKnotsCps();
             }

@@ -959,7 +959,7 @@ namespace IXRARIX.BaseDesigner.Information
 						{
 							// Enumerable.Reverse is used for the array, which gives a new
 							// sequence, while List.Reverse reverses wires in place.
-							var reverseIt = products.Reverse();
+							var reverseIt = Enumerable.Reverse(products);
 							wires.Reverse();
 
 							return AddConnections2(reverseIt.ToArray(), wires, WireProductID, ref reversed, false);
@@ -1010,7 +1010,7 @@ namespace IXRARIX.BaseDesigner.Information
 					{
 						if (CanTryReverse)
 						{
-							var reverseIt = products.Reverse();
+							var reverseIt = Enumerable.Reverse(products);
 							wires.Reverse();
 
 							return AddConnections2(reverseIt.ToArray(), wires, WireProductID, ref reversed, false);
