@@ -1,31 +1,33 @@
+using System;
 using System.Globalization;
 using System.Xml;
 
 namespace IXRARIX.Print
 {
     /// <summary>
-    /// Page setup for printing: paper name and size (in inches, as the paper lies when
-    /// LandScape is false) and margins. Saved in the settings file as a "printsettings" element.
+    /// Page setup for printing: paper name and size (in hundredths of an inch, as the paper lies
+    /// when LandScape is false, like System.Drawing.Printing's PaperSize) and margins (same
+    /// units). Saved in the settings file as a "printsettings" element.
     /// </summary>
     public class PrintSettings
     {
         public PrintSettings()
         {
             PaperName = "Letter";
-            PageWidth = 8.5;
-            PageHeight = 11;
+            PageWidth = 850;
+            PageHeight = 1100;
             LandScape = true;
-            MarginTop = MarginBottom = MarginLeft = MarginRight = 0.5;
+            MarginTop = MarginBottom = MarginLeft = MarginRight = 50;
         }
 
         public string PaperName { get; set; }
-        public double PageWidth { get; set; }
-        public double PageHeight { get; set; }
+        public int PageWidth { get; set; }
+        public int PageHeight { get; set; }
         public bool LandScape { get; set; }
-        public double MarginTop { get; set; }
-        public double MarginBottom { get; set; }
-        public double MarginLeft { get; set; }
-        public double MarginRight { get; set; }
+        public int MarginTop { get; set; }
+        public int MarginBottom { get; set; }
+        public int MarginLeft { get; set; }
+        public int MarginRight { get; set; }
 
         public PrintSettings Clone() => (PrintSettings)MemberwiseClone();
 
@@ -57,8 +59,8 @@ namespace IXRARIX.Print
         {
             if (node == null) return;
             string Get(string name) => node.SelectSingleNode(name)?.InnerText;
-            double Num(string name, double current) =>
-                double.TryParse(Get(name), NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : current;
+            int Num(string name, int current) =>
+                double.TryParse(Get(name), NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? (int)Math.Round(v) : current;
             PaperName = Get("papername") ?? PaperName;
             PageWidth = Num("pagewidth", PageWidth);
             PageHeight = Num("pageheight", PageHeight);
