@@ -544,7 +544,7 @@ namespace IXRARIX.BaseDesigner
         /// Always reports the error as handled, with empty extra information. Use the four-argument
         /// overload to supply extra information.
         /// </summary>
-        public void HandleError(string message, Exception ex, string source)
+        public void HandleError(string message, Exception ex, string source = "")
         {
             if (this.UIHandleError != null)
             {
@@ -617,7 +617,7 @@ namespace IXRARIX.BaseDesigner
         /// Goes to a separate event from HandleError, so the caller does not need to know how the
         /// window shows or hides errors.
         /// </summary>
-        public void SilentlyLogError(string message, Exception ex, string source, string otherInfo)
+        public void SilentlyLogError(string message, Exception ex, string source = "", string otherInfo = "")
         {
             if (this.UIHandleSilentError != null)
             {

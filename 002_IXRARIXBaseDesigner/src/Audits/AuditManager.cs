@@ -170,7 +170,7 @@ namespace IXRARIX.BaseDesigner.Audits
 			List<IXRARIX.SharedData.Data.AuditMetaData> metaDatas = new();
 			// The provider is created here only if it does not exist yet, so metadata can be read
 			// before any audit has run.
-			productLogic ??= Factory.CreateAuditProvider();
+			productLogic ??= Factory.CreateAuditProvider(IXRARIX.Project.Project.Instance.Properties.CommonProductsPath);
 			List<IXRARIX.SharedData.Data.AuditMetaData> productLogicMetaDatas = productLogic?.GetAuditMetaDatas();
 			if (productLogicMetaDatas != null)
 			{
@@ -238,7 +238,7 @@ namespace IXRARIX.BaseDesigner.Audits
 					IXRARIX.Project.Project.Instance.SymGroupManager.isDrawingGroupInsertDrawing(bdd.ID))
 					LayoutOrGroupSymbolInsertDrawDatas.Add(bdd);
 			}
-			ControlCounts = IXRARIX.Project.Project.Instance.ProductSchedule.GetDesignQuantities().ToArray();
+			ControlCounts = IXRARIX.Project.Project.Instance.ProductSchedule.GetDesignQuantities(null, IXRARIX.Project.ProductManager.SortingType.ByProduct, true, false, false, false, false, false, false, true, true, false, true).ToArray();
 
 			DetermineRequiredAudits();
 			//here we need to populate the static to make ordering and intersection checks fast.

@@ -94,7 +94,7 @@ namespace IXRARIX.BaseDesigner.Audits
                 // current drawing.
                 drawData.EntMgr.InvalidateLookups();
                 var drawing = Convert(drawData);
-                if (drawData.KindOfDesigner == BaseDesignerData.DesignerType.Layout)
+                if (drawData.KindOfDesigner == BaseDesignerData.Kind.Layout)
                 {
                     // Only layouts get a drawing ID mapping. Symbol group drawings still get
                     // entity mappings below.
@@ -274,8 +274,8 @@ namespace IXRARIX.BaseDesigner.Audits
         internal static SharedData.Data.Units Convert(BaseDesigner.Project.Units units)
         {
             var converted = new SharedData.Data.Units();
-            converted.LayoutUnits = units.LayoutUnits;
-            converted.PageUnits = units.PageUnits;
+            converted.LayoutUnits = (SharedData.Data.Units.Length)units.LayoutUnits;
+            converted.PageUnits = (SharedData.Data.Units.Length)units.PageUnits;
 
             return converted;
         }
@@ -492,7 +492,7 @@ namespace IXRARIX.BaseDesigner.Audits
                         var cloudMsg = new AuditMessage(null, 0, aMessage.Title, drawing.ID, ConvertAuditEnts(entities));
                         cloudMsg.Description = aMessage.Description;
                         cloudMsg.AuditName = aMessage.Source.Name;
-                        cloudMsg.Type = aMessage.Type;
+                        cloudMsg.Type = (AuditMessage.MessageType)aMessage.Type;
                         if (aMessage.AuditQuickFixes != null)
                         {
                             Convert(aMessage.AuditQuickFixes, cloudMsg);
@@ -506,7 +506,7 @@ namespace IXRARIX.BaseDesigner.Audits
                 var cloudMsg = new AuditMessage(null, 0, aMessage.Title, -1, null);
                 cloudMsg.Description = aMessage.Description;
                 cloudMsg.AuditName = aMessage.Source.Name;
-                cloudMsg.Type = aMessage.Type;
+                cloudMsg.Type = (AuditMessage.MessageType)aMessage.Type;
 
                 messages.Add(cloudMsg);
             }
@@ -519,7 +519,7 @@ namespace IXRARIX.BaseDesigner.Audits
             List<AuditQuickFix> ret = new List<AuditQuickFix>();
             foreach (var fix in fixes)
             {
-                AuditQuickFix cloudFix = new AuditQuickFix(fix.Message, msg, fix.Type);
+                AuditQuickFix cloudFix = new AuditQuickFix(fix.Message, msg, (AuditQuickFix.FixType)fix.Type);
                 cloudFix.CanApplyAll = fix.CanApplyAll;
                 cloudFix.CommandName = fix.CommandName;
                 cloudFix.OptionalArgs = fix.OptionalArgs;

@@ -26,7 +26,7 @@ namespace IXRARIX.BaseDesigner.Audits
                 HashSet<string> duplicateNames = new HashSet<string>();
                 foreach (var drawData in AuditMgr.LayoutOrGroupSymbolInsertDrawDatas)
                 {
-                    foreach (var room in drawData.EntMgr.GetAllRooms())
+                    foreach (Room room in drawData.EntMgr.GetAllRooms())
                     {
                         // Labels are grouped across all drawings with case-sensitive string keys.
                         // A name seen a second time is what marks it as a candidate.

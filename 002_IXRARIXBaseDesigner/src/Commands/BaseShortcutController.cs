@@ -267,7 +267,7 @@ namespace IXRARIX.BaseDesigner.Commands
         /// stops quietly at the first entry for sc's own command and parameter. A null sc does
         /// nothing.
         /// </summary>
-        public static void CheckDuplicateShortcut(Shortcut sc, List<Shortcut> shortcuts, bool checkFlag)
+        public static void CheckDuplicateShortcut(Shortcut sc, List<Shortcut> shortcuts, bool checkFlag = false)
         {
             if (sc != null)
             {

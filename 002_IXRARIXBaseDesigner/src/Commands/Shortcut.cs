@@ -699,7 +699,7 @@ namespace IXRARIX.BaseDesigner.Commands
 
         #region Constructors
         //Create
-        public Shortcut(string name, string cmdName, string key, bool canEdit, string optionalParam = null) {
+        public Shortcut(string name, string cmdName, string key, bool canEdit = true, string optionalParam = null) {
             this.Editable = canEdit;
             this.Name = name;
             this.CommandName = cmdName;
@@ -709,7 +709,7 @@ namespace IXRARIX.BaseDesigner.Commands
             this.OptionalParam = optionalParam;
         }
         //Create
-        public Shortcut(string name, string cmdName, string key, KeyboardModifiers modifier, bool canEdit, string optionalParam = null) {
+        public Shortcut(string name, string cmdName, string key, KeyboardModifiers modifier, bool canEdit = true, string optionalParam = null) {
             this.Editable = canEdit;
             this.Name = name;
             this.CommandName = cmdName;

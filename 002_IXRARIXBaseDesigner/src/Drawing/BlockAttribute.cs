@@ -140,7 +140,7 @@ namespace IXRARIX.BaseDesigner.Drawing
         /// <summary>
         /// Empty or whitespace values produce no Text at all, so callers must handle null.
         /// </summary>
-        public static Text ConvertAttribute(int id, BlockAttribute ixnotia, Vector3 offset, System.Drawing.Color? symbolColor)
+        public static Text ConvertAttribute(int id, BlockAttribute ixnotia, Vector3 offset = default, System.Drawing.Color? symbolColor = null)
         {
             if (string.IsNullOrWhiteSpace(ixnotia.Value))
             { return null; }

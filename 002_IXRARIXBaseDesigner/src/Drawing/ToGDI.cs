@@ -423,7 +423,7 @@ namespace IXRARIX.BaseDesigner.Drawing
 
                 if (ent.Style.Thickness > 1)
                 {
-                    p.SetLineCap( LineCap.Square, LineCap.Square, DashCap.Flat);
+                    p.SetLineCap( System.Drawing.Drawing2D.LineCap.Square, System.Drawing.Drawing2D.LineCap.Square, DashCap.Flat);
                 }
 
                 p.DashStyle = ToDashPattern(ent.Style.Style);
@@ -434,7 +434,7 @@ namespace IXRARIX.BaseDesigner.Drawing
                 PointF vector = ToPoint(new Vector3(.15, 0, 0), blockScale);
                 AdjustableArrowCap arrow = new AdjustableArrowCap(2 * vector.X,3*vector.X, true);
 
-                arrow.BaseCap = LineCap.Round;
+                arrow.BaseCap = System.Drawing.Drawing2D.LineCap.Round;
                 arrow.StrokeJoin = LineJoin.Bevel;
 
                 if (ent.StartCap.Style == LineCap.CapStyle.Arrow)
@@ -520,7 +520,7 @@ namespace IXRARIX.BaseDesigner.Drawing
             PointF vector = ToPoint(new Vector3(.15, 0, 0), blockScale);
             AdjustableArrowCap arrow = new AdjustableArrowCap(2 * vector.X, 3 * vector.X, true);
 
-            arrow.BaseCap = LineCap.Round;
+            arrow.BaseCap = System.Drawing.Drawing2D.LineCap.Round;
             arrow.StrokeJoin = LineJoin.Bevel;
 
             if (ent.StartCap.Style == LineCap.CapStyle.Arrow)

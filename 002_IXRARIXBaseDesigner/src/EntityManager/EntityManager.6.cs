@@ -142,7 +142,7 @@ namespace IXRARIX.BaseDesigner.EntityManager
 								var t = BlockAttribute.ConvertAttribute(this.IdentityManager.GetNewID(), a, offset);
 								if (t != null)
 								{
-									AddToManager(insert.Layer, t);
+									AddToManager(insert.Layer, t, Bucket.Background);
 									responseEntities.Add(t);
 								}
 							}

@@ -277,7 +277,7 @@ namespace IXRARIX.BaseDesigner.EntityManager
                 {
                     foreach (var oldZone in zonesToCopy.Keys)
                     {
-                        var newZone = IXRARIX.Project.Project.Instance.ZoneManager.AddZone(ParentDesignerID);
+                        var newZone = IXRARIX.Project.Project.Instance.ZoneManager.AddZone(ParentDesignerID, new List<ProductInsert>());
                         newZone.HightlightColor = oldZone.HightlightColor;
                         newZone.LineStyle = oldZone.LineStyle;
                         newZone.Label = oldZone.Label;
@@ -387,7 +387,7 @@ namespace IXRARIX.BaseDesigner.EntityManager
                         var zone = IXRARIX.Project.Project.Instance.ZoneManager.GetZoneFromOutline(orig, id);
                         if (zone != null)
                         {
-                            var newZone = IXRARIX.Project.Project.Instance.ZoneManager.AddZone(ParentDesignerID);
+                            var newZone = IXRARIX.Project.Project.Instance.ZoneManager.AddZone(ParentDesignerID, new List<ProductInsert>());
                             newZone.HightlightColor = zone.HightlightColor;
                             newZone.LineStyle = zone.LineStyle;
                             newZone.Label = zone.Label;

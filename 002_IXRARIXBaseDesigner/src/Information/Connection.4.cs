@@ -308,7 +308,7 @@ namespace IXRARIX.BaseDesigner.Information
         /// Rebuilds only when the table is older than the given interval. The absolute value also
         /// forces a rebuild if the clock has moved backwards.
         /// </summary>
-        public void GetRecentProductLookup(int milliseconds)
+        public void GetRecentProductLookup(int milliseconds = 0)
         {
             if (productLookUp == null)
             {

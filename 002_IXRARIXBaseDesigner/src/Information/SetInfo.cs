@@ -8,7 +8,6 @@ using IXRARIX.BaseDesigner.Project;
 using IXRARIX.BaseDesigner.KeyNoteManager;
 using static IXRARIX.BaseDesigner.Project.ProductGroupManager;
 
-using ConnectionNodeJump = IXRARIX.BaseDesigner.Information.ConnectionNode;
 using Rectangle = IXRARIX.BaseDesigner.Drawing.Rectangle;
 using ProtoBuf.Meta;
 
@@ -477,7 +476,7 @@ namespace IXRARIX.BaseDesigner.Information
                 // -1.
                 if (ConnectionID >= 0)
                 {
-                    ConnectionNodeJump node = IXRARIX.Project.Project.Instance.Connections.FindNode(ConnectionID);
+                    ConnectionNode node = IXRARIX.Project.Project.Instance.Connections.FindNode(ConnectionID);
                     if (node != null)
                     {
                         return node.ChildNumber;
@@ -491,7 +490,7 @@ namespace IXRARIX.BaseDesigner.Information
                 // Port numbers below 1 and unknown nodes are ignored without any error.
                 if (value > 0 && ConnectionID >= 0)
                 {
-                    ConnectionNodeJump node = IXRARIX.Project.Project.Instance.Connections.FindNode(ConnectionID);
+                    ConnectionNode node = IXRARIX.Project.Project.Instance.Connections.FindNode(ConnectionID);
                     if (node != null)
                     {
                         node.ChildNumber = value;

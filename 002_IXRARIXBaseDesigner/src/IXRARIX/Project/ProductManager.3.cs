@@ -13,7 +13,7 @@ namespace IXRARIX.Project
 {
     public partial class ProductManager
     {
-        public Product[] GetSchedule(Product.ObjectType? kind)
+        public Product[] GetSchedule(Product.ObjectType? kind = null)
         {
             // A null schedule gives an empty array rather than null. The result is a copy, so
             // callers can change it without touching the schedule.
