@@ -205,7 +205,7 @@ namespace IXRARIX.ControlsDesigner.Schedule
 			// A single SymbolDesigner is created once and reused for every later product.
 			if (symbolDesigner == null)
 			{
-				symbolDesigner = new SymbolDesigner(title, "", 90000000);
+				symbolDesigner = new SymbolDesigner(title, "", 90000000, null);
 			}
 			symbolDesigner.SetSymbol(product, type, schedule);
 

@@ -215,7 +215,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 // These are filled by reference with the crop bounds as fractions of the image,
                 // starting from the whole image (0,0 to 1,1).
                 System.Drawing.RectangleF boundF = new System.Drawing.RectangleF(0, 0, 1, 1);
-                Rectangle boundBox = new Rectangle(-1);
+                IXRARIX.BaseDesigner.Drawing.Rectangle boundBox = new IXRARIX.BaseDesigner.Drawing.Rectangle(-1);
                 List<System.Drawing.PointF> polyPts = CropImagePoly.ConvertBoundaryToPercentage(imgToCrop, pts, ref boundF, ref boundBox);
                 System.IO.FileInfo pth = new System.IO.FileInfo(imgToCrop.Filename);
                 System.Drawing.Bitmap cropped = IXRARIX.Common.ImageHelper.PerformCrop(imgToCrop.GetActiveImagePath, boundF, polyPts);
@@ -257,7 +257,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
             // Maps product ID to the bounds of that product's base symbol. Only products with a
             // base symbol mark an occupied area.
-            Dictionary<int, Rectangle> occupiedBounds = new Dictionary<int, Rectangle>();
+            Dictionary<int, IXRARIX.BaseDesigner.Drawing.Rectangle> occupiedBounds = new Dictionary<int, IXRARIX.BaseDesigner.Drawing.Rectangle>();
             foreach (KeyValuePair<int, IXRARIX.BaseDesigner.Drawing.BlockDefinition> kvp in designer.EntManager.SensorPatternMgr.GetProductBaseSymbols())
             {
                 occupiedBounds[kvp.Key] = kvp.Value.GetBounds(false);
@@ -269,7 +269,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     // The shared symbol bounds are deep-copied before they are moved. Setting
                     // Basepoint and Orientation on the stored rectangle would change it for every
                     // later product with the same ID.
-                    Rectangle rec = (Rectangle)occupiedBounds[pi.ProductID].DeepCopy();
+                    IXRARIX.BaseDesigner.Drawing.Rectangle rec = (IXRARIX.BaseDesigner.Drawing.Rectangle)occupiedBounds[pi.ProductID].DeepCopy();
                     rec.Basepoint = pi.Basepoint;
                     rec.Orientation = pi.Orientation;
                     occupiedAreas.Add(rec.GetVertices());
