@@ -41,7 +41,6 @@ namespace VisualControls
         {
             this.mainForm = mainForm;
             client = new ServiceSoapClient();
-            client.Endpoint.Address = new System.ServiceModel.EndpointAddress("https://www.cloudservice.example/account/services/service.asmx");
             if (client.Endpoint.Address.ToString().ToLower().Contains("https"))
             {
                 ((BasicHttpsBinding)client.Endpoint.Binding).Security.Mode = BasicHttpsSecurityMode.Transport;

@@ -31,6 +31,7 @@ using System.Security.Claims;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using VisualControls.Class;
+using VisualSolutions.Properties;
 
 
 namespace VisualControls
