@@ -414,5 +414,74 @@ namespace IXRARIX.ControlsDesigner.SidePanels
         }
         
         #endregion
+        /// <summary>
+        /// A background-element row puts that element's geometry into the drawing; the "Custom DWG"
+        /// row first asks for a geometry file and adds it to the user's elements.
+        /// </summary>
+        private void gridElements_CellClick(object sender, GridCellClickEventArgs e)
+        {
+            GridRow row = e.GridCell?.GridRow;
+            if (row == null || parent == null)
+                return;
+            string geomFile = row.Tag as string;
+            if (geomFile == null)
+            {
+                using (OpenFileDialog dlg = new OpenFileDialog { Filter = "Drawing geometry (*.geom)|*.geom" })
+                {
+                    if (dlg.ShowDialog(this) != DialogResult.OK)
+                        return;
+                    string userDir = Project.Project.Instance.Properties.CommonApplicationPath + @"Templates\User\SmartRoomBack\";
+                    Directory.CreateDirectory(userDir);
+                    geomFile = Path.Combine(userDir, Path.GetFileName(dlg.FileName));
+                    File.Copy(dlg.FileName, geomFile, true);
+                    AddNewUserDWG(geomFile);
+                }
+            }
+            if (Project.Project.Instance.CADController == null || parent.designer.EntManager == null)
+                return;
+            Project.Project.Instance.CADController.ImportCADFile(geomFile, parent.designer.EntManager, parent.designer, true, false);
+            parent.designer.UI.SetIsDirtyTrue();
+            (parent.designer as BaseDesigner.LayoutDesigner)?.Draw();
+        }
+
+        private void btnRectangle_Click(object sender, EventArgs e)
+        {
+            btnRectangle.Checked = true;
+            btnPolygon.Checked = false;
+            btnExisting.Checked = false;
+            previousBtn = ButtonValue.rect;
+            BaseDesigner.LayoutDesigner layout = parent.designer as BaseDesigner.LayoutDesigner;
+            if (layout != null)
+                layout.StartCommand(new Commands.RoomRectangular(layout));
+        }
+
+        private void btnPolygon_Click(object sender, EventArgs e)
+        {
+            btnRectangle.Checked = false;
+            btnPolygon.Checked = true;
+            btnExisting.Checked = false;
+            previousBtn = ButtonValue.poly;
+            BaseDesigner.LayoutDesigner layout = parent.designer as BaseDesigner.LayoutDesigner;
+            if (layout != null)
+                layout.StartCommand(new Commands.RoomPolygonal(layout));
+        }
+
+        /// <summary>
+        /// With a room drawn the shape buttons are locked; without one, the previously chosen way
+        /// of making the room starts again.
+        /// </summary>
+        private void SetupRoomButtons()
+        {
+            bool roomMade = parent != null && parent.room != null;
+            UpdateButtonStatus(roomMade);
+            if (roomMade || parent == null)
+                return;
+            switch (previousBtn)
+            {
+                case ButtonValue.rect: btnRectangle_Click(this, EventArgs.Empty); break;
+                case ButtonValue.poly: btnPolygon_Click(this, EventArgs.Empty); break;
+                default: btnExisting_Click(this, EventArgs.Empty); break;
+            }
+        }
     }
 }

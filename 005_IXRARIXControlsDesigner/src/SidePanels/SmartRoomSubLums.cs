@@ -250,5 +250,51 @@ namespace IXRARIX.ControlsDesigner.SidePanels
             // Passes true when no luminaire was found.
             this.parent.NextStatus(!hasLuminairesInRoom);
         }
+        /// <summary>
+        /// The first row adds a luminaire (and starts placing it); on a luminaire row the edit
+        /// column opens its definition, the delete column removes it from the schedule after asking,
+        /// and any other column starts placing it in the drawing.
+        /// </summary>
+        private void gridLums_CellClick(object sender, GridCellClickEventArgs e)
+        {
+            GridRow row = e.GridCell?.GridRow;
+            if (row == null || parent == null)
+                return;
+            Product prod = row.Tag as Product;
+            if (prod == null)
+            {
+                using (DesignerClasses.frmLuminaireDefine dlg = new DesignerClasses.frmLuminaireDefine(parent.designer) { PlaceAfterAdd = true })
+                {
+                    if (dlg.ShowDialog(this) == DialogResult.OK)
+                        LoadGrid();
+                }
+                return;
+            }
+            switch (e.GridCell.ColumnIndex)
+            {
+                case 2:
+                    using (DesignerClasses.frmLuminaireDefine dlg = new DesignerClasses.frmLuminaireDefine(parent.designer))
+                    {
+                        dlg.SetLuminaire(prod);
+                        dlg.SetOKText("Save");
+                        if (dlg.ShowDialog(this) == DialogResult.OK)
+                            LoadGrid();
+                    }
+                    break;
+                case 3:
+                    if (parent.designer.UI.ShowMessageBox("Delete Luminaire", string.Format("Remove {0} from the schedule?", prod.Label), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
+                    {
+                        Project.Project.Instance.ProductSchedule.RemoveItem(prod.ID);
+                        LoadGrid();
+                        CheckForLuminairesInRoom();
+                    }
+                    break;
+                default:
+                    OpenGLDesigner.Commands.PlaceOrientProduct command = new OpenGLDesigner.Commands.PlaceOrientProduct((OpenGLDesigner.OpenGLDesigner)parent.designer);
+                    command.product = prod;
+                    parent.designer.StartCommand(command);
+                    break;
+            }
+        }
     }
 }

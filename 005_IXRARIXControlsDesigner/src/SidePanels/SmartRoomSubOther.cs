@@ -240,5 +240,20 @@ namespace IXRARIX.ControlsDesigner.SidePanels
             gridDevices.Size = new Size(gridDevices.Width,this.Height - gridDevices.Location.Y - (gridRequirements.PrimaryGrid.Rows.Count * 31) - 25);
         }
         #endregion Methods
+        /// <summary>
+        /// Clicking a product row starts placing that product (found or added by catalog) in the drawing.
+        /// </summary>
+        private void gridDevices_CellClick(object sender, GridCellClickEventArgs e)
+        {
+            var srp = e.GridCell?.GridRow?.Tag as IXRARIX.BaseDesigner.Information.ReadJsonRules.SmartRoom2Products;
+            if (srp == null || parent == null)
+                return;
+            IXRARIX.BaseDesigner.Information.Product product = parent.GetProduct(srp.Catalog);
+            if (product == null)
+                return;
+            OpenGLDesigner.Commands.PlaceOrientProduct command = new OpenGLDesigner.Commands.PlaceOrientProduct((OpenGLDesigner.OpenGLDesigner)parent.designer);
+            command.product = product;
+            parent.designer.StartCommand(command);
+        }
     }
 }

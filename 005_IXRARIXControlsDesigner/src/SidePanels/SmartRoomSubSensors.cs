@@ -242,5 +242,20 @@ namespace IXRARIX.ControlsDesigner.SidePanels
 
             gridSensors.Size = new Size(gridSensors.Width, Height - gridSensors.Location.Y - specialReqHeight - 25);
         }
+        /// <summary>
+        /// Clicking a product row starts placing that product (found or added by catalog) in the drawing.
+        /// </summary>
+        private void gridSensors_CellClick(object sender, GridCellClickEventArgs e)
+        {
+            var srp = e.GridCell?.GridRow?.Tag as IXRARIX.BaseDesigner.Information.ReadJsonRules.SmartRoom2Products;
+            if (srp == null || parent == null)
+                return;
+            IXRARIX.BaseDesigner.Information.Product product = parent.GetProduct(srp.Catalog);
+            if (product == null)
+                return;
+            OpenGLDesigner.Commands.PlaceOrientProduct command = new OpenGLDesigner.Commands.PlaceOrientProduct((OpenGLDesigner.OpenGLDesigner)parent.designer);
+            command.product = product;
+            parent.designer.StartCommand(command);
+        }
     }
 }
