@@ -33,7 +33,7 @@ namespace VisualControls
 		/// side panels, logging, print pages, risers, results tabs and layers. Any event added here
 		/// needs a matching removal in DeWireMDIChildEvents.
 		/// </summary>
-		public void WireMDIChildEvents( BaseDesigner ActiveDesigner, bool isFirstFormLoad )
+		public void WireMDIChildEvents( BaseDesigner ActiveDesigner, bool isFirstFormLoad = false )
 		{
 			// A null designer has nothing to subscribe to. The designer held in
 			// Project.Instance.PreviousDesigner is also skipped here, so its event wiring is left
@@ -164,7 +164,7 @@ namespace VisualControls
 		/// with the same event, delegate type and handler method. A subscription added on one side
 		/// only stays live after switching designers, so the old designer keeps driving this form.
 		/// </summary>
-		public void DeWireMDIChildEvents(BaseDesigner ActiveDesigner, bool isFirstFormLoad)
+		public void DeWireMDIChildEvents(BaseDesigner ActiveDesigner, bool isFirstFormLoad = false)
 		{
 			// Only a null designer is skipped. Unlike wiring, there is no check against the
 			// previous designer, so any designer can be unwired.

@@ -419,7 +419,7 @@ namespace VisualControls
             }
         }
 
-        public void UI_HandleError(string message, Exception ex, string source)
+        public void UI_HandleError(string message, Exception ex, string source = "")
         {
             var activeDesiger = this.ActiveDesigner;
             string otherInfo = string.Empty;
@@ -511,7 +511,7 @@ namespace VisualControls
             errorDialogOpen = false;
         }
 
-        public async void UI_HandleSilentErrorLog(string message, Exception ex, string source, string otherInfo)
+        public async void UI_HandleSilentErrorLog(string message, Exception ex, string source = "", string otherInfo = "")
         {
             // A null task means the async manager would not register the work, and then nothing is
             // sent.

@@ -23,6 +23,7 @@ using VisualControls.Class;
 
 namespace VisualControls
 {
+    using Shortcut = IXRARIX.BaseDesigner.Commands.Shortcut;
     public partial class frmMain : RibbonForm
     {
         #region Import Project
@@ -396,7 +397,7 @@ namespace VisualControls
                         }
                         else
                         {
-                            OpenProjectFile(item.Tag.ToString(), asTemplate: false);
+                            OpenProjectFile(item.Tag.ToString(), creatingComparisonFile: false);
                             // The "SMART ROOM" check ignores case, because the item text is
                             // compared in upper case.
                             if (item.Text.ToUpper().Contains("SMART ROOM"))
@@ -445,7 +446,7 @@ namespace VisualControls
                     // A missing file is not opened. The user can choose to drop it from the recent
                     // files list.
                     if (File.Exists(path))
-                        OpenProjectFile(item.Tag.ToString(), asTemplate: false);
+                        OpenProjectFile(item.Tag.ToString(), creatingComparisonFile: false);
                     else
                     {
                         if (MessageBox.Show(MainForm, @"File does not exist." + Environment.NewLine + Environment.NewLine + path + Environment.NewLine + Environment.NewLine + @"Want to remove it from the list?", @"Error", MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes)

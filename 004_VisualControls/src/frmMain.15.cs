@@ -34,6 +34,8 @@ using Newtonsoft.Json;
 
 namespace VisualControls
 {
+    using Project = IXRARIX.Project;
+    using Rectangle = System.Drawing.Rectangle;
     public partial class frmMain : RibbonForm
     { 
         public void OrganizeTabs(bool removePrint = false)

@@ -38,6 +38,7 @@ using IXRARIX.SharedData.Data;
 
 namespace VisualControls
 {
+    using Entity = IXRARIX.BaseDesigner.Drawing.Entity;
     public partial class frmMain : RibbonForm
     {
         public static string ProgramaDataFolderName = "Visual Controls";

@@ -209,7 +209,7 @@ namespace VisualControls
             }
             bool enableSmartConnectEvents = EnableSmartConnectEvents;
             EnableSmartConnectEvents = false;
-            List<GridRow> allRowsWithSelectedCells = GetAllRowsWithSelectedCells(gridSmartConnect);
+            List<GridRow> allRowsWithSelectedCells = GetAllRowsWithSelectedCells(gridSmartConnect).ToList();
             foreach (GridRow item in allRowsWithSelectedCells)
             {
                 // Only tagged rows are removed from the rule list and the grid. The untagged entry

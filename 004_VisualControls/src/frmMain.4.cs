@@ -154,7 +154,7 @@ namespace VisualControls
             EnableSmartRoomEvents = false;
 
             // Rows are collected first so removing them does not disturb the selection being read.
-            List<GridRow> selectedRows = GetAllRowsWithSelectedCells(gridSmartRoom);
+            List<GridRow> selectedRows = GetAllRowsWithSelectedCells(gridSmartRoom).ToList();
             foreach (GridRow row in selectedRows)
             {
                 if (row.Tag is Tuple<string, string, string, string> oldValues)

@@ -526,7 +526,7 @@ namespace VisualControls
 			btnSCDeleteRowMenuItem = new ButtonItem("btnSCDeleteRowMenuItem");
 			btnSCDeleteRowMenuItem.Size = new Size(214, 30);
 			btnSCDeleteRowMenuItem.Text = "Delete Rules";
-			btnSCDeleteRowMenuItem.Image = RibbonXMLReader.IconHelper("SOORowDelete");
+			btnSCDeleteRowMenuItem.Image = RibbonXMLReader.IconHelper("SOORowDelete", 16);
 
 			cell_SCContextMenu = new ButtonItem("cell_SCContextMenu");
 			cell_SCContextMenu.AutoExpandOnClick = true;
@@ -560,7 +560,7 @@ namespace VisualControls
 			GridPanel panel = gridSmartConnect.PrimaryGrid;
 
 			// Updates are batched so the grid redraws once after columns and rows are rebuilt.
-			gridSmartConnect.BegingUpdates();
+			ControlHelper.BegingUpdates(gridSmartConnect);
 
 			SCHideDropdown();
 
@@ -636,7 +636,7 @@ namespace VisualControls
 			panel.Columns.Add(wireCol);
 
 			// End signifies to the GridControl to finalize its update request and re-draw the grid to accomadate the newly updated grid.
-			gridSmartConnect.EndUpdates();
+			ControlHelper.EndUpdates(gridSmartConnect);
 		}
 		#endregion
 	}

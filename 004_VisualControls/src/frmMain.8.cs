@@ -564,7 +564,7 @@ namespace VisualControls
             lblStatus3.Text = msg;
         }
 
-        public void ShowUIBusy(bool isBusy, bool showCircleProgress)
+        public void ShowUIBusy(bool isBusy, bool showCircleProgress = false)
         {
             // The busy state disables the ribbon and both side bars. The progress bar is hidden
             // only when the busy state ends.
