@@ -233,7 +233,7 @@ namespace IXRARIX.ControlsDesigner
             int count = 0;
             if (eg != null)
             {
-                RowInfo[] rows = eg.GetAllRows();
+                RowInfo[] rows = eg.GetAllRows().ToArray();
                 for (int i = 0; i < rows.Length; i++)
                 {
                     // Voltage barrier rows are excluded from the count.

@@ -381,18 +381,18 @@ namespace IXRARIX.ControlsDesigner
 						frmCreatePanel.PreviousPanelType = frmCreatePanel.PanelTypes.Group;
 						// Group panels allow 4 rows per group. The maximum is 3, 6 or 9 groups for
 						// the lmps, lmpm and lmpl prefixes.
-						frmCreatePanel.PreviousMaxRowsPerGroup = 4u;
+						frmCreatePanel.PreviousMaxRowsPerGroup = 4;
 						if (catalogLower.StartsWith("lmps"))
 						{
-							frmCreatePanel.PreviousMaxGroups = 3u;
+							frmCreatePanel.PreviousMaxGroups = 3;
 						}
 						else if (catalogLower.StartsWith("lmpm"))
 						{
-							frmCreatePanel.PreviousMaxGroups = 6u;
+							frmCreatePanel.PreviousMaxGroups = 6;
 						}
 						else if (catalogLower.StartsWith("lmpl"))
 						{
-							frmCreatePanel.PreviousMaxGroups = 9u;
+							frmCreatePanel.PreviousMaxGroups = 9;
 						}
 					}
 				}
@@ -407,8 +407,8 @@ namespace IXRARIX.ControlsDesigner
 					schedule.DoublePanel = frm.PanelType == frmCreatePanel.PanelTypes.DoubleCol;
 					schedule.GroupPanel = frm.PanelType == frmCreatePanel.PanelTypes.Group;
 					// MaxGroups and MaxRowsPerGroup are never stored as zero.
-					schedule.MaxGroups = ((frm.MaxGroups > 0) ? frm.MaxGroups : 1u);
-					schedule.MaxRowsPerGroup = ((frm.MaxRowsPerGroup > 0) ? frm.MaxRowsPerGroup : 1u);
+					schedule.MaxGroups = ((frm.MaxGroups > 0) ? frm.MaxGroups : 1);
+					schedule.MaxRowsPerGroup = ((frm.MaxRowsPerGroup > 0) ? frm.MaxRowsPerGroup : 1);
 					schedule.LGrid = new EGrid();
 					if (!string.IsNullOrWhiteSpace(catalog))
 					{
