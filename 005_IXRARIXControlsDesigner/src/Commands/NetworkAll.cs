@@ -2339,12 +2339,12 @@ namespace IXRARIX.ControlsDesigner.Commands
 
             if (designer.DesignerID == DrawEntB.DrawingID)
             {
-                OGdesigner.SceneAdd(new[] { wireHalfText1, newSpline1 });
+                OGdesigner.SceneAdd(new Entity[] { wireHalfText1, newSpline1 });
             }
 
             if (designer.DesignerID == DrawEntA.DrawingID)
             {
-                OGdesigner.SceneAdd(new[] { wireHalfText0, newSpline0 });
+                OGdesigner.SceneAdd(new Entity[] { wireHalfText0, newSpline0 });
             }
             #endregion
         }
@@ -2768,7 +2768,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                                 BaseDesignerData sgData = sg.GetDrawDataForInsert(dData.ID, insert.ID);
                                 if (sgData != null && sgData.EntMgr != null)
                                 {
-                                    List<ProductInsert> insertsInRoom = sgData.EntMgr.GetAllProducts();
+                                    List<ProductInsert> insertsInRoom = sgData.EntMgr.GetAllProducts().ToList();
                                     foreach (ProductInsert sgInsert in insertsInRoom)
                                     {
                                         prod = Project.Project.Instance.ProductSchedule.GetProduct(sgInsert.ProductID);
