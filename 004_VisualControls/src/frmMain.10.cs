@@ -512,7 +512,7 @@ namespace VisualControls
         /// directory, and the template file itself is not the target. A template is written through
         /// this call only when saveAsTemplate is true.
         /// </summary>
-        public virtual bool SaveProjectFile(string fileName, bool saveAsTemplate)
+        public virtual bool SaveProjectFile(string fileName, bool saveAsTemplate = false)
         {
             if (!saveAsTemplate && OpenSave.isTemplate)
             {

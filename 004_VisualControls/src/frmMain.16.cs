@@ -80,7 +80,7 @@ namespace VisualControls
 			UI.ShowProgressBar(true, (int)(e.Progress * 100), 100);
 		}
 
-		private void btnChangeUser_Click(object sender)
+		private void btnChangeUser_Click(object sender, EventArgs e = null)
 		{
 			LicenseStatus lStatus = CheckLicenseInfo();
 			ForceLogin(lStatus, true);

@@ -632,7 +632,7 @@ namespace VisualControls
             circularProgressItem2.Text = text;
         }
 
-        public void ShowToastNote(string msg, bool isError)
+        public void ShowToastNote(string msg, bool isError = false)
         {
             if (isError)
             {

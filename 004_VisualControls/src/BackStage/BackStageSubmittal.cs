@@ -14,6 +14,7 @@ using Panel = System.Windows.Forms.Panel;
 
 namespace VisualControls.BackStage
 {
+    using Project = IXRARIX.Project;
     public class BackStageSubmittal
     {
         private frmMain mainForm;
