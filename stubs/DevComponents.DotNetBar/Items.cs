@@ -676,7 +676,7 @@ namespace DevComponents.DotNetBar
         public int Maximum { get => _max; set { _max = value; UpdateView(); } }
         public eProgressItemType ProgressType { get; set; }
         public Color ChunkColor { get; set; }
-        public int ChunkGradientAngle { get; set; }
+        public float ChunkGradientAngle { get; set; }
         public ElementStyle BackStyle { get; } = new ElementStyle();
         public eMenuVisibility MenuVisibility { get; set; }
         public bool RecentlyUsed { get; set; }
