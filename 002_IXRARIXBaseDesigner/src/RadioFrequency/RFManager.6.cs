@@ -154,6 +154,8 @@ namespace IXRARIX.BaseDesigner.RadioFrequency
                 if (Dirty || DiffractionGridObstructionLosses.Count == 0)
                 {
                     ClearRFCalcs();
+                    RadiosToRecalculate.IntersectWith(Radios);
+                    DevicesToRecalculate.IntersectWith(EndDevices);
                     SetAllProgress(0, gridPoints.GetLength(0), "Calculating Obstructions");
                     CalculateGridObstructionLosses();
                 }
