@@ -12,6 +12,12 @@ namespace IXRARIX.BaseDesigner.Cloud
         /// Production is 3, not 2, so stored or compared values must use these explicit numbers
         /// rather than declaration order.
         /// </summary>
-        Production = 3
+        Production = 3,
+        /// <summary>
+        /// A design cloud on this machine.
+        /// </summary>
+        Local = 4,
+        // Other names callers use for the members above.
+        Release = Production
     }
 }

@@ -15,7 +15,7 @@ namespace IXRARIX.BaseDesigner.Cloud
 {
     public static class ProjectInfoFactory
     {
-        public static ProjectInfo CreateInfo(IXRARIX.Project.Project aProject, Guid projectGuid, Guid[] includedDesigners)
+        public static ProjectInfo CreateInfo(IXRARIX.Project.Project aProject, Guid projectGuid, Guid[] includedDesigners = null)
         {
             var info = new ProjectInfo();
             var map = new MappingToCloud();

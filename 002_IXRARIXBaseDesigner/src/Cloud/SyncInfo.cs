@@ -12,7 +12,7 @@ namespace IXRARIX.BaseDesigner.Cloud
     {
         public LANVATIAEnvironment Environment { get; set; } = LANVATIAEnvironment.Unset;
 
-        public SyncInfo(string userName, DateTime date, string siteName, LANVATIAEnvironment environment, Guid siteId, Guid projectId, UploadRecord[] records, Guid[] includedDesigns)
+        public SyncInfo(string userName, DateTime date, string siteName, LANVATIAEnvironment environment, Guid siteId, Guid projectId, UploadRecord[] records, Guid[] includedDesigns = null)
         {
             UserName = userName;
             Date = date;
@@ -210,6 +210,12 @@ namespace IXRARIX.BaseDesigner.Cloud
             project,
             riser,
             drawables,
+            // Other names callers use for the members above.
+            Design = design, Designs = design, Products = product, ProductDefinition = product,
+            Room = room, Rooms = room, ProductLocation = productLocation, ProductLocations = productLocation,
+            DesignDrawing = designDrawing, DesignBackground = designDrawing, Project = project,
+            Risers = riser, Drawable = drawables, DesignDrawable = drawables,
+            Productbatch = product, ProductLocationbatch = productLocation, ProjectFilebatch = designDrawing, Riserbatch = riser,
         }
 
     }

@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LANVATIA.Cloud.CloudJson.CloudDTO;
 using LANVATIA.Projects;
 using IXRARIX.BaseDesigner;
 using LANVATIA.Cloud.CloudJson.DataContainers;
 using IXRARIX.BaseDesigner.Cloud;
-using static IXRARIX.BaseDesigner.Cloud.EntityFormater;
-using IXRARIX.ProductDefinitions;
-using static IXRARIX.Common.AsyncEnumerableExtensions;
 using System.Runtime.InteropServices;
 
 namespace LANVATIA.Cloud.CloudJson

@@ -15,5 +15,15 @@ namespace LANVATIA.Cloud.CloudJson
                 .GroupBy(x => x.inx / maxItems)
                 .Select(g => g.Select(x => x.item));
         }
+
+        /// <summary>
+        /// True when both arrays hold the same bytes, or both are null.
+        /// </summary>
+        public static bool ByteArrayCompare(this byte[] a, byte[] b)
+        {
+            if (a == null || b == null)
+                return a == b;
+            return a.SequenceEqual(b);
+        }
     }
 }

@@ -6,9 +6,7 @@ using IXRARIX.Common;
 using System.Windows.Forms;
 using Newtonsoft.Json;
 using DevComponents.DotNetBar;
-using IXRARIX.ProductSelection.Objects;
 using LANVATIA.Cloud.CloudJson.Interface;
-using LANVATIA.Cloud.CloudProject.PreCreationDataContainers;
 using XData = IXRARIX.BaseDesigner.Cloud;
 using IXRARIX.BaseDesigner.Cloud;
 using IXRARIX.BaseDesigner.Project;
@@ -17,11 +15,10 @@ using IXRARIX.BaseDesigner.Cloud.DataIntegration;
 using LANVATIA.Cloud.CloudJson;
 using LANVATIA.Cloud.CloudJson.DataContainers;
 using IXRARIX.BaseDesigner;
-using IXRARIX.BaseDesigner.Cloud.DataIntegration.IDValidation;
 using JsonDiffPatchDotNet;
 using JsonDiffPatchDotNet.Formatters.JsonPatch;
 using LANVATIA.Cloud.CloudJson.v1_DesignAPI;
-using LANVATIA.Cloud.CloudJson.v1_DesignAPI.Lanvatia_Sofit5;
+using LANVATIA.Projects;
 
 namespace LANVATIA.Cloud.CloudJson
 {

@@ -1,4 +1,4 @@
-using IXRARIX.BaseDesigner.Project.Units;
+using static IXRARIX.BaseDesigner.Project.Units;
 using LANVATIA.Cloud.CloudJson.v1_DesignAPI;
 using IXRARIX.Project;
 using System;
@@ -7,14 +7,11 @@ using System.Linq;
 using System.Threading.Tasks;
 using IXRARIX.Common;
 using Newtonsoft.Json;
-using LANVATIA.Cloud.CloudJson.JsonModels;
-using LANVATIA.Cloud.CloudJson.v1_DesignAPI.Lanvatia_Sofit5;
 using XData = IXRARIX.BaseDesigner.Cloud;
 using IXRARIX.BaseDesigner.Cloud;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.BaseDesigner.Cloud.DataIntegration;
 using IXRARIX.BaseDesigner;
-using LANVATIA.Cloud.CloudProject;
 
 namespace LANVATIA.Cloud.CloudJson
 {

@@ -3,15 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using IXRARIX.BaseDesigner.Cloud;
 using IXRARIX.BaseDesigner.Cloud.Merge;
-using IXRARIX.Common.ProgressiveLoad;
-using IXRARIX.Common.UI;
 using IXRARIX.Project;
 using JsonDiffPatchDotNet;
 using Newtonsoft.Json;
 using LANVATIA.Cloud.CloudJson;
 using LANVATIA.Cloud.CloudJson.Interface;
 using LANVATIA.Cloud.CloudJson.v1_DesignAPI;
+using LANVATIA.Projects;
 using LANVATIA.Cloud.UI;
+using DataIntegration = IXRARIX.BaseDesigner.Cloud.DataIntegration;
 
 namespace LANVATIA.Cloud.CloudJson
 {

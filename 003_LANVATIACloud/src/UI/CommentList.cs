@@ -1,10 +1,6 @@
 using DevComponents.DotNetBar;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.SerializationInformation;
-using IXRARIX.Common.Primitives;
 using IXRARIX.Common.WindowsControls;
-using IXRARIX.Devices;
-using IXRARIX.Devices.ExtendedInformation;
 using IXRARIX.Project;
 using LANVATIA.Cloud.CloudJson;
 using LANVATIA.Cloud.UI;
@@ -24,6 +20,7 @@ using static IXRARIX.Project.ApplicationSettings.UserSettingsSection;
 
 namespace LANVATIA.Cloud.UI
 {
+    using Point = System.Drawing.Point;
     public partial class CommentList : IXRARIX.BaseDesigner.SidePanels.BaseAuditPanel
     {
         public delegate void EntityNoteClickHander(Guid id);
@@ -71,7 +68,7 @@ namespace LANVATIA.Cloud.UI
         private Point contextLocation;
 
         private string iconPath;
-        public CommentList(LanvatiaApiWrapper client, Guid projectId, Guid siteId, IXRARIX.Project.ApplicationSettings settings, string iconPath)
+        public CommentList(LanvatiaApiWrapper client, Guid projectId, Guid siteId, IXRARIX.Project.ApplicationSettings settings, string iconPath = null)
         {
             InitializeComponent();
             btnAddComment.Enabled = false;

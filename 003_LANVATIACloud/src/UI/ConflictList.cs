@@ -16,6 +16,7 @@ using System.Linq;
 using System.Windows.Forms;
 using BaseDesigner = IXRARIX.BaseDesigner;
 using Project = IXRARIX.Project;
+using LANVATIA.Projects;
 
 namespace LANVATIA.Cloud.UI
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using IXRARIX.BaseDesigner.Cloud;
 using IXRARIX.Project;
 using LANVATIA.Cloud.CloudJson.Interface;
+using LANVATIA.Projects;
 
 namespace LANVATIA.Cloud.CloudJson.v1_DesignAPI
 {

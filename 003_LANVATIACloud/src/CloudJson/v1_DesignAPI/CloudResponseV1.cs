@@ -780,13 +780,13 @@ namespace LANVATIA.Cloud.CloudJson.v1_DesignAPI
         {
             // A missing alignment defaults to Left and Bottom.
             if (!h.HasValue) return IXRARIX.BaseDesigner.Drawing.Text.HAlign.Left;
-            return h.Value;
+            return (IXRARIX.BaseDesigner.Drawing.Text.HAlign)h.Value;
         }
 
         private static IXRARIX.BaseDesigner.Drawing.Text.VAlign Convert(TextVerticalAlignment? v)
         {
             if (!v.HasValue) return IXRARIX.BaseDesigner.Drawing.Text.VAlign.Bottom;
-            return v.Value;
+            return (IXRARIX.BaseDesigner.Drawing.Text.VAlign)v.Value;
         }
 
         private static System.Drawing.Color Convert(Color c)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.DataAnnotations;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -9,7 +8,7 @@ using System.Text;
 using System.Threading.Tasks;
 using IXRARIX.BaseDesigner.Cloud;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.Information.Product;
+using static IXRARIX.BaseDesigner.Information.Product;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.Common;
 using IXRARIX.SubmittalGenerator;
