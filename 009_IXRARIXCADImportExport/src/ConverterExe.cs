@@ -48,7 +48,9 @@ namespace IXRARIX.CADImportExport
                         }
                     }
                 }
-                return String.Empty;
+                // Without a registry entry: the converter installed beside the program.
+                var besideProgram = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RealDWGConverter.exe");
+                return File.Exists(besideProgram) ? besideProgram : String.Empty;
             }
         }
     }

@@ -381,7 +381,7 @@ namespace IXRARIX.CADImportExport
                 {
                     // Layers in Default color mode write the entity's RGB. Other modes defer to
                     // the layer.
-                    if (matchedLayer.ColorMode == Layer.ColorModes.Default)
+                    if (matchedLayer.ColorMode == Layer.ColorModes.ByEntity)
                     {
                         BinaryFileWriter.WriteColor(bw, ent.Color, enumColorMode.byRGB, true);
                     }
@@ -544,7 +544,7 @@ namespace IXRARIX.CADImportExport
                 BinaryFileWriter.WriteInt(bw, layer.ID); //Handle
                 BinaryFileWriter.WriteColor(bw, layer.Color, enumColorMode.byRGB, false); //Color
                 // A layer counts as on unless it is frozen, and as unlocked unless it is locked.
-                BinaryFileWriter.WriteBool(bw, layer.Mode != Layer.Modes.Frozen); //On?
+                BinaryFileWriter.WriteBool(bw, layer.Mode != Layer.Modes.Hidden); //On?
                 BinaryFileWriter.WriteBool(bw, layer.Mode != Layer.Modes.Locked);
             }
         }
@@ -1327,7 +1327,7 @@ namespace IXRARIX.CADImportExport
                 else if (blk.Layer != 0 && fileLayerDict.ContainsKey(blk.Layer))
                 {
                     var clrLayer = fileLayerDict[blk.Layer];
-                    if (clrLayer.ColorMode == Layer.ColorModes.Color)
+                    if (clrLayer.ColorMode == Layer.ColorModes.ByLayer)
                     {
                         mtext.Color = clrLayer.Color; //get color from layer
                     }

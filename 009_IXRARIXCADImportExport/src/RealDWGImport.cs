@@ -228,10 +228,10 @@ namespace IXRARIX.CADImportExport
 
             // the command line gets the name of the input file,
             // the output directory.
-            startInfo.Arguments = "-import \"" + cadFilename + "\" \"" + sTempDir;
+            startInfo.Arguments = "-import \"" + cadFilename + "\" \"" + sTempDir + "\"";
             if (flagExplodeMTexts)
             {
-                startInfo.Arguments += "\" -explode";
+                startInfo.Arguments += " -explode";
             }
 
             // import, flag deletion of GEOM file after readin is done.
@@ -548,7 +548,7 @@ namespace IXRARIX.CADImportExport
             var insUnits = (enumInsUnits)BinaryFileReader.ReadLong(binReader);
 
             // do the scaling
-            if (insUnits == enumInsUnits.kUnitsUnitless && lunits == enumLUnits.Architectural)
+            if (insUnits == enumInsUnits.kUnitsUndefined && lunits == enumLUnits.Architectural)
             {
                 // Units.ConvertTo(1.0, from, to) gives the size of one source unit expressed in
                 // the target units.
@@ -1514,8 +1514,8 @@ namespace IXRARIX.CADImportExport
 
                 // Make the layer - color Black until thaw.
                 var lidColor = Color.Black;
-                var lidType = Layer.ColorModes.NoOverride;
-                var lidMode = Layer.Modes.Default;
+                var lidType = Layer.ColorModes.ByEntity;
+                var lidMode = Layer.Modes.Editable;
                 var lid = new Layer
                     (index, LayerGroupList[count].LayerGroupName, lidColor, lidType, lidMode);
 
@@ -1528,7 +1528,7 @@ namespace IXRARIX.CADImportExport
                     if (LayerGroupList[count].LayerGroupName == LayerList[layerCount].LayerGroupName)
                     {
                         // make the layer - if I'm going to hardwire this let me really do it...
-                        var colortype = Layer.ColorModes.NoOverride;
+                        var colortype = Layer.ColorModes.ByEntity;
                         var itemColor = GetLayerColor(LayerList[layerCount].EntColor, true);
 
                         // frozeness
@@ -1547,7 +1547,7 @@ namespace IXRARIX.CADImportExport
                 }
 
                 //  the group layer starts frozen and locked.
-                lid.Mode = Layer.Modes.Frozen | Layer.Modes.Locked;
+                lid.Mode = Layer.Modes.Hidden | Layer.Modes.Locked;
             }
 
 
@@ -1659,10 +1659,10 @@ namespace IXRARIX.CADImportExport
         {
 
             // Invisibility is checked first, so a layer that is both hidden and not editable
-            // becomes Frozen, not Locked.
+            // becomes Hidden, not Locked.
             if (xLayer.IsVisible == 0)
             {
-                return Layer.Modes.Frozen;
+                return Layer.Modes.Hidden;
             }
 
             if (xLayer.IsEditable == 0)
@@ -1670,7 +1670,7 @@ namespace IXRARIX.CADImportExport
                 return Layer.Modes.Locked;
             }
 
-            return Layer.Modes.Default;
+            return Layer.Modes.Editable;
         }
 
 

@@ -120,7 +120,7 @@ namespace IXRARIX.CADImportExport
                 var imageLayerList = new Dictionary<int, int>();
 
                 //create Visual (root) layer
-                var visualRootLayer = entMgr.Layers.AddLayer(visualFileName, Color.Black, Layer.ColorModes.Inherited, Layer.Modes.InheritMasterLayers); 
+                var visualRootLayer = entMgr.Layers.AddLayer(visualFileName, Color.Black, Layer.ColorModes.ByEntity, Layer.Modes.ByLayer); 
 
                 //create sublayers
                 foreach (var layer in importedLayers)
@@ -244,13 +244,13 @@ namespace IXRARIX.CADImportExport
             var visualId = BinaryFileReader.ReadLong(br);
             var name = BinaryFileReader.ReadRLEChars(br);
             int color = BinaryFileReader.ReadLong(br);
-            var colorMode = Layer.ColorModes.Custom;
+            var colorMode = Layer.ColorModes.ByLayer;
 
 
             Color drawingColor = Color.Black;
             if (color == -1)
             {
-                colorMode = Layer.ColorModes.Inherited;
+                colorMode = Layer.ColorModes.ByEntity;
             }
             else
             {
@@ -275,9 +275,9 @@ namespace IXRARIX.CADImportExport
                 newLayer.AddChildFromDeserialization(childLayer);
             }
 
-            if(newLayer.HasChildren == false && newLayer.Mode == Layer.Modes.InheritMasterLayers)
+            if(newLayer.HasChildren == false && newLayer.Mode == Layer.Modes.ByLayer)
             {
-                newLayer.Mode = Layer.Modes.Visible;
+                newLayer.Mode = Layer.Modes.Editable;
             }
 
             return newLayer;
@@ -293,9 +293,9 @@ namespace IXRARIX.CADImportExport
             else if (isUnlocked == 0)
                 return Layer.Modes.Locked;
             else if (isVisible == -1)
-                return Layer.Modes.InheritMasterLayers;
+                return Layer.Modes.ByLayer;
 
-            return Layer.Modes.Visible;
+            return Layer.Modes.Editable;
         }
 
         //

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Drawing;
 using IXRARIX.CADImportExport;
-using IXRARIX.BaseDesigner.Drawing.Additional;
 using System.IO;
 
 namespace IXRARIX.CADImportExport
@@ -151,7 +150,7 @@ namespace IXRARIX.CADImportExport
             var id = br.ReadInt32();
             var name = readRLEChars(br);
             var col = br.ReadInt32();
-            var colmode = Layer.ColorModes.Manual;
+            var colmode = Layer.ColorModes.ByLayer;
             var realCol = Color.Black;
             // -1 means the colour comes from the layer, and the colour then stays black.
             if (col == -1)
@@ -163,16 +162,16 @@ namespace IXRARIX.CADImportExport
         }
 
         /// <summary>
-        /// A first flag of 0 gives Screen whatever the second flag is. Only after that does a
-        /// second flag of 0 give No_Print.
+        /// A first flag of 0 gives Hidden whatever the second flag is. A layer shown but not
+        /// printed (second flag 0) has no mode of its own and stays Editable.
         /// </summary>
         public Layer.Modes readLayerMode(BinaryReader br)
         {
             var mD = br.ReadInt32();
             var mP = br.ReadInt32();
-            if (mD == 0) return Layer.Modes.Screen;
-            if (mP == 0) return Layer.Modes.No_Print;
-            return Layer.Modes.Normal;
+            if (mD == 0) return Layer.Modes.Hidden;
+            if (mP == 0) return Layer.Modes.Editable;
+            return Layer.Modes.Editable;
         }
 
         /// <summary>
