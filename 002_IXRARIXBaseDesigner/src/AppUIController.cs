@@ -450,7 +450,7 @@ namespace IXRARIX.BaseDesigner
         /// <summary>
         /// showCircleProgress chooses the busy indicator style when isBusy is true.
         /// </summary>
-        public void ShowUIBusy(Boolean isBusy, bool showCircleProgress)
+        public void ShowUIBusy(Boolean isBusy, bool showCircleProgress = false)
         {
             if (this.UIShowUIBusy != null)
             {
@@ -560,7 +560,7 @@ namespace IXRARIX.BaseDesigner
             }
         }
 
-        public void AddLogEntry(string message, string features, string parameters)
+        public void AddLogEntry(string message, string features = "", string parameters = "")
         {
             if (this.UIAddLogEntry != null)
             {
@@ -776,12 +776,12 @@ namespace IXRARIX.BaseDesigner
         /// Shows the box directly instead of through an event, with the project's MDI form as
         /// owner, so it works even with no subscriber. Note that message is passed before title.
         /// </summary>
-        public DialogResult ShowMessageBox(string title, string message, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultbutton)
+        public DialogResult ShowMessageBox(string title, string message, MessageBoxButtons buttons = MessageBoxButtons.OK, MessageBoxIcon icon = MessageBoxIcon.None, MessageBoxDefaultButton defaultbutton = MessageBoxDefaultButton.Button1)
         {
             return MessageBoxEx.Show(IXRARIX.Project.Project.Instance.MDIForm, message, title, buttons, icon, defaultbutton);
         }
 
-        public void ShowToastNote(string message, bool isError)
+        public void ShowToastNote(string message, bool isError = false)
         {
             if (UIShowToastNote != null)
             {

@@ -304,7 +304,7 @@ namespace IXRARIX.BaseDesigner.Commands
         /// Only cmd's own name and ID are recorded; cmdName and AddToQuickList are not used. A
         /// duplicate name throws instead of returning false.
         /// </summary>
-        public void RegisterCMD(BaseCommand cmd, CommandCategory category, string cmdName, Image image, bool AddToQuickList)
+        public void RegisterCMD(BaseCommand cmd, CommandCategory category, string cmdName, Image image = null, bool AddToQuickList = false)
         {
             // verify there is no duplicate name
             if (VerifyCDM(cmd))

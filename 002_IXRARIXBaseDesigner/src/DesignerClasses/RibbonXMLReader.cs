@@ -621,7 +621,7 @@ namespace IXRARIX.BaseDesigner.DesignerClasses
         /// scaled, so a themed 32 icon wins over an exact-size Shared one. At size 32 only the two
         /// exact lookups run.
         /// </summary>
-        public static Image IconHelper(string name, int size)
+        public static Bitmap IconHelper(string name, int size = 16)
         {
             string path = null;
 
@@ -663,7 +663,7 @@ namespace IXRARIX.BaseDesigner.DesignerClasses
         /// Always starts from the 32 icon and scales it to x by y, so unequal x and y stretch the
         /// picture.
         /// </summary>
-        public static Image IconHelper(string name, int x, int y)
+        public static Bitmap IconHelper(string name, int x, int y)
         {
             string path = null;
 

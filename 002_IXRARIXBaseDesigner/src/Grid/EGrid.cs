@@ -1038,7 +1038,7 @@ namespace IXRARIX.BaseDesigner.Grid
         /// <param name="dataType">The type of data the column will display. Data can be other colInfo subclasses, or primitive types.</param>
         /// <param name="defaultVal">The default value for all cells in this column.</param>
         /// <returns></returns>
-        public ColInfo CreateColumn(Type colType, Type dataType, object defaultVal)
+        public ColInfo CreateColumn(Type colType, Type dataType, object defaultVal = null)
         {
             // colType must be ColInfo or a subclass with a parameterless constructor. Otherwise
             // null is returned and nothing is added.
@@ -1049,7 +1049,8 @@ namespace IXRARIX.BaseDesigner.Grid
             columns.TryAdd(col.colIndex, col);
 
             col.dataType = dataType;
-            col.defaultValue = defaultVal;
+            // Without a given default the column starts from its data type's own empty value.
+            col.defaultValue = defaultVal ?? (dataType == typeof(string) ? "" : dataType.IsValueType ? Activator.CreateInstance(dataType) : null);
 
             for (uint r = 0; r < rows.Count; r++)
             {
@@ -1145,8 +1146,9 @@ namespace IXRARIX.BaseDesigner.Grid
         /// </summary>
         /// <param name="colIndex">The cell's column index.</param>
         /// <param name="rowIndex">The cell's row index.</param>
+        /// <param name="replaceDefaultWithNA">Text columns get "N/A" instead of their default.</param>
         /// <returns></returns>
-        public bool ClearCellValue(uint colIndex, uint rowIndex, bool ignoreReadOnly = false)
+        public bool ClearCellValue(uint colIndex, uint rowIndex, bool ignoreReadOnly = false, bool replaceDefaultWithNA = true)
         {
             ColInfo col = GetColumn(colIndex);
             if (col == null) { return false; }
@@ -1154,7 +1156,8 @@ namespace IXRARIX.BaseDesigner.Grid
             {
                 return false;
             }
-            return SetCellValue(colIndex, rowIndex, col.defaultValue, ignoreReadOnly);
+            object cleared = replaceDefaultWithNA && col.dataType == typeof(string) ? "N/A" : col.defaultValue;
+            return SetCellValue(colIndex, rowIndex, cleared, ignoreReadOnly);
         }
         /// <summary>
         /// Attempts to merge a cell with cells below and to the right of it using the specified width and height parameters.
