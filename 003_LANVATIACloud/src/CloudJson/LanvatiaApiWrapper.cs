@@ -269,23 +269,34 @@ namespace LANVATIA.Cloud.CloudJson
         /// </summary>
         public async Task UploadNewProject(Guid siteKey, Project project, IProgress<ProgressData> progress, Version vcVersion, Guid[] includedDesigns = null)
         {
-            SyncErrors.Clear();
-            BatchedErrors.Clear();
             Guid projectId = Guid.NewGuid();
             progress?.Report(new ProgressData("Preparing project", 0.05));
             var info = ProjectInfoFactory.CreateInfo(project, projectId, includedDesigns);
-            var container = new CreationFactoryV1().CreateContainer(info, siteKey, project.Properties.ProjectTempPath, true, vcVersion);
+            var hashes = await UploadNewProject(siteKey, info, project.Properties.ProjectTempPath, progress, vcVersion);
+
+            project.Properties.LANVATIAProjectGuid = projectId;
+            project.Properties.LANVATIASiteGuid = siteKey;
+            await RecordSync(project, siteKey, projectId, hashes, includedDesigns, progress);
+            progress?.Report(new ProgressData("Done", 1d));
+        }
+
+        /// <summary>
+        /// Creates the project of the site from the project data (its id is the project id) and
+        /// sends every record; returns the content hash of each record sent.
+        /// </summary>
+        internal async Task<Dictionary<Guid, string>> UploadNewProject(Guid siteKey, ProjectInfo info, string tempPath, IProgress<ProgressData> progress, Version vcVersion)
+        {
+            SyncErrors.Clear();
+            BatchedErrors.Clear();
+            Guid projectId = info.Properties.Id;
+            var container = new CreationFactoryV1().CreateContainer(info, siteKey, tempPath, true, vcVersion);
 
             progress?.Report(new ProgressData("Creating project", 0.1));
             var projectDto = ResponseToCreation.Project(container.GetProject<ProjectCreationDto>(), projectId, null);
             await Send<object>(HttpMethod.Put, $"api/projects/{projectId}?siteId={siteKey}", projectDto, Api.Projects);
 
             await UploadRecords(projectId, container, null, container.CreationHashes.Keys, progress);
-
-            project.Properties.LANVATIAProjectGuid = projectId;
-            project.Properties.LANVATIASiteGuid = siteKey;
-            await RecordSync(project, siteKey, projectId, container.CreationHashes, includedDesigns, progress);
-            progress?.Report(new ProgressData("Done", 1d));
+            return container.CreationHashes;
         }
 
         /// <summary>
