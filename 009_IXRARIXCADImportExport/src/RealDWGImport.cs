@@ -400,12 +400,12 @@ namespace IXRARIX.CADImportExport
 
             // the command line gets the name of the input file,
             // (hacked) the output directory.
-            startInfo.Arguments = "-import \"" + cadFilename + "\" \"" + sTempDir;
+            startInfo.Arguments = "-import \"" + cadFilename + "\" \"" + sTempDir + "\"";
 
             // exploded blocks
             if (flagExplodeMTexts)
             {
-                startInfo.Arguments += "\" -explode";
+                startInfo.Arguments += " -explode";
             }
 
             // write the new GEOM files out ... need the file to not be locked
