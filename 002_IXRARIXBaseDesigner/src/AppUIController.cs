@@ -14,6 +14,7 @@ using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.DesignerClasses;
 using IXRARIX.BaseDesigner.Project;
+using Point = System.Drawing.Point;
 
 namespace IXRARIX.BaseDesigner
 {

@@ -88,6 +88,7 @@ namespace DevComponents.DotNetBar
         public static Color CustomGlowColor { get; set; }
 
         public static void Show(Control parent, string message) => Show(parent, message, null, 3000, eToastGlowColor.None, eToastPosition.BottomCenter);
+        public static void Show(Control parent, string message, eToastPosition position) => Show(parent, message, null, 3000, eToastGlowColor.None, position);
         public static void Show(Control parent, string message, int timeoutMs, eToastPosition position) => Show(parent, message, null, timeoutMs, eToastGlowColor.None, position);
         public static void Show(Control parent, string message, Image image, int timeoutMs, eToastGlowColor glow, eToastPosition position)
         {

@@ -33,4 +33,13 @@ namespace DevComponents.DotNetBar
         public bool LabelVisible { get; }
         public int SliderWidth { get; }
     }
+
+    /// <summary>Edits a text property by picking among comma-separated choices (several when multiSelect).</summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public class PropertyMultiChoiceEditorAttribute : Attribute
+    {
+        public PropertyMultiChoiceEditorAttribute(string choices, bool multiSelect = false) { Choices = choices; MultiSelect = multiSelect; }
+        public string Choices { get; }
+        public bool MultiSelect { get; }
+    }
 }

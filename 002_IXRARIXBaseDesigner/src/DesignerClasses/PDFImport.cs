@@ -18,6 +18,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using IXRARIX.Project;
+using Point = System.Drawing.Point;
 
 namespace IXRARIX.BaseDesigner.DesignerClasses
 {

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
+using Point = System.Drawing.Point;
 
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {

@@ -46,7 +46,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
   /// Each field keeps the last value of its own kind. Rendering overwrites only the field that
   /// matches the new value's type, so the others keep what an earlier render put there.
   /// </summary>
-  private DrawingEntity drawEnt = null;
+  private DrawingEntity drawEnt;
   private int intVal = 0;
   private IXRARIX.BaseDesigner.Riser.R2Identifier? riserID = null;
   private IXRARIX.BaseDesigner.Project.SymbolGroup group = null;

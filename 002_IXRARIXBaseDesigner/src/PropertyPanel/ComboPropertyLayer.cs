@@ -7,6 +7,8 @@ using System.Drawing;
 using System.Linq;
 using System.Timers;
 using System.Windows.Forms;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {

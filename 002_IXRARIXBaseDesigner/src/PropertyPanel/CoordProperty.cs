@@ -7,6 +7,7 @@ using IXRARIX.BaseDesigner.DesignerClasses;
 using IXRARIX.Common;
 using static IXRARIX.BaseDesigner.PropertyPanel.BaseProperty;
 using IXRARIX.BaseDesigner.Commands;
+using Point = System.Drawing.Point;
 
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {

@@ -1,6 +1,7 @@
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {
     using Project = IXRARIX.Project;
+    using Point = System.Drawing.Point;
     using DevComponents.DotNetBar.Controls;
     using Drawing;
     using IXRARIX.Common;

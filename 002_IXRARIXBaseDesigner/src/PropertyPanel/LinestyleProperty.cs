@@ -8,6 +8,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using IXRARIX.Project;
 using static IXRARIX.BaseDesigner.PropertyPanel.LinestyleProperty;
+using Point = System.Drawing.Point;
 
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {

@@ -14,6 +14,7 @@ using IXRARIX.BaseDesigner.SidePanels;
 using IXRARIX.Common;
 using IXRARIX.Project;
 using System.Diagnostics;
+using Point = System.Drawing.Point;
 
 namespace IXRARIX.BaseDesigner.PropertyPanel
 {

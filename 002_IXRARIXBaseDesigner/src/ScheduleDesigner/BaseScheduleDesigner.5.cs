@@ -421,7 +421,7 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
 			{
 				customLegendImg_ContextMenu
 			});
-			customLegendImg_ContextMenuBar.Margin = new Padding(4, 4, 4, 4);
+			customLegendImg_ContextMenuBar.Margin = new System.Windows.Forms.Padding(4, 4, 4, 4);
 			customLegendImg_ContextMenuBar.Name = "customLegendImg_ContextMenuBar";
 			customLegendImg_ContextMenuBar.Size = new Size(441, 28);
 			customLegendImg_ContextMenuBar.Stretch = true;

@@ -26,7 +26,7 @@ namespace IXRARIX.BaseDesigner.ViewModifier
         {
             this.Active = false;
             this.Name = "Product Categories";
-            this.view = IXRARIX.BaseDesigner.Scenes.ProductCategory;
+            this.view = Scenes.ProductCategory;
         }
 
         private Int32 fill = 10;
