@@ -1,9 +1,7 @@
-using IXRARIX.BaseDesigner.Helper;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Products;
 using IXRARIX.Common;
 using IXRARIX.Project;
-using IXRARIX.Project.Extensions;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -163,7 +161,7 @@ namespace IXRARIX.ProductSelection
                 AfterLoadingComplete();
                 return;
             }
-            LoadProductsFromPDM(catsFromPdm);
+            LoadProductsFromPDM(catsFromPdm.ToList());
         }
 
         private async Task RefreschCachedProduct(List<string> catalogs)

@@ -106,7 +106,19 @@ namespace IXRARIX.ProductSelection
         }
     }
 
+    /// <summary>
+    /// The picks made in the selection dialog.
+    /// </summary>
     public class Selection
     {
+        public List<PickItem> Items = new List<PickItem>();
+
+        /// <summary>
+        /// The pick with this catalog entry ID, or null.
+        /// </summary>
+        public PickItem GetItem(int id)
+        {
+            return Items.Find(x => x.ID == id);
+        }
     }
 }

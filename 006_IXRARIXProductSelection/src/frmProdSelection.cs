@@ -10,9 +10,7 @@ using DevComponents.AdvTree;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Controls;
 using DevComponents.DotNetBar.Metro;
-using IXRARIX.BaseDesigner.DataServices;
 using IXRARIX.BaseDesigner.DesignerClasses;
-using IXRARIX.BaseDesigner.Impl;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.Common;
@@ -180,9 +178,13 @@ namespace IXRARIX.ProductSelection
 
 		#region Constructor
 
+		/// <summary>
+		/// The stand-alone program's start: the application's default settings and a controller of
+		/// its own.
+		/// </summary>
 		public frmProdSelection()
+            : this(IXRARIX.Project.Project.Instance.settings, System.IO.Path.GetTempPath(), null, new SelectionController())
         {
-            InitializeComponent();
         }
 
         /// <summary>
@@ -1011,7 +1013,7 @@ namespace IXRARIX.ProductSelection
                         }
                     }
                     if(removeList.Count > 0)
-                        itPnlThumbnails.Items.RemoveRange(removeList.ToArray());
+                        removeList.ForEach(x => itPnlThumbnails.Items.Remove(x));
                 }
                 
                 itPnlThumbnails.VerticalScroll.Value = 0;

@@ -3,6 +3,8 @@ namespace IXRARIX.ProductSelection.PPServicePre
     using System.ServiceModel;
     
     
+    // Mono's client never completes a task-returning service operation, so each ...Async call
+    // runs the synchronous operation on the thread pool.
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     public class PublicPhotometrySoapClient : System.ServiceModel.ClientBase<PublicPhotometrySoap>, PublicPhotometrySoap {
@@ -31,7 +33,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<photometryListItem[]> GetPhotometryListAsync(int seriesID, orderTreeItemList[] orderTrees, string searchText, int maxResultCount, string appKey) {
-            return base.Channel.GetPhotometryListAsync(seriesID, orderTrees, searchText, maxResultCount, appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetPhotometryList(seriesID, orderTrees, searchText, maxResultCount, appKey));
         }
         
         public searchItem[] GetCatalogs(string search, bool InLuminaires, bool InControls) {
@@ -39,7 +41,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<searchItem[]> GetCatalogsAsync(string search, bool InLuminaires, bool InControls) {
-            return base.Channel.GetCatalogsAsync(search, InLuminaires, InControls);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetCatalogs(search, InLuminaires, InControls));
         }
         
         public photometryFile GetPhotometryByID(int photomID, string appKey) {
@@ -47,7 +49,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<photometryFile> GetPhotometryByIDAsync(int photomID, string appKey) {
-            return base.Channel.GetPhotometryByIDAsync(photomID, appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetPhotometryByID(photomID, appKey));
         }
         
         public photometryFile GetPhotometryByProductGUID(string GUID, string appKey) {
@@ -55,7 +57,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<photometryFile> GetPhotometryByProductGUIDAsync(string GUID, string appKey) {
-            return base.Channel.GetPhotometryByProductGUIDAsync(GUID, appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetPhotometryByProductGUID(GUID, appKey));
         }
         
         public modelItem[] GetModelList(int seriesID, orderTreeItemList[] attributes, string searchText, modeltypes modeltype, string appKey) {
@@ -63,7 +65,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<modelItem[]> GetModelListAsync(int seriesID, orderTreeItemList[] attributes, string searchText, modeltypes modeltype, string appKey) {
-            return base.Channel.GetModelListAsync(seriesID, attributes, searchText, modeltype, appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetModelList(seriesID, attributes, searchText, modeltype, appKey));
         }
         
         public modelCADFile GetModelCADFile(int modelID, string appKey) {
@@ -71,7 +73,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<modelCADFile> GetModelCADFileAsync(int modelID, string appKey) {
-            return base.Channel.GetModelCADFileAsync(modelID, appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetModelCADFile(modelID, appKey));
         }
         
         public modelBIMFile GetModelBIMFile(int modelID, string appKey) {
@@ -79,7 +81,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<modelBIMFile> GetModelBIMFileAsync(int modelID, string appKey) {
-            return base.Channel.GetModelBIMFileAsync(modelID, appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetModelBIMFile(modelID, appKey));
         }
         
         public brandItem[] GetBrands(string appKey) {
@@ -87,7 +89,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<brandItem[]> GetBrandsAsync(string appKey) {
-            return base.Channel.GetBrandsAsync(appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetBrands(appKey));
         }
         
         public brandItem GetBrand(string acronym, string appKey) {
@@ -95,7 +97,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<brandItem> GetBrandAsync(string acronym, string appKey) {
-            return base.Channel.GetBrandAsync(acronym, appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetBrand(acronym, appKey));
         }
         
         public brandItem[] GetBrandsStructure(bool includeEmptrySeries, string appKey) {
@@ -103,7 +105,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<brandItem[]> GetBrandsStructureAsync(bool includeEmptrySeries, string appKey) {
-            return base.Channel.GetBrandsStructureAsync(includeEmptrySeries, appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetBrandsStructure(includeEmptrySeries, appKey));
         }
         
         public brandItem GetBrandStructure(string brand, bool includeEmptrySeries, bool cachedData, string appKey) {
@@ -111,7 +113,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<brandItem> GetBrandStructureAsync(string brand, bool includeEmptrySeries, bool cachedData, string appKey) {
-            return base.Channel.GetBrandStructureAsync(brand, includeEmptrySeries, cachedData, appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetBrandStructure(brand, includeEmptrySeries, cachedData, appKey));
         }
         
         public seriesItem[] GetSeriesList(string brandAcronym, attibuteItem[] attributes, string searchText, int maxResultCount, string appKey) {
@@ -119,7 +121,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<seriesItem[]> GetSeriesListAsync(string brandAcronym, attibuteItem[] attributes, string searchText, int maxResultCount, string appKey) {
-            return base.Channel.GetSeriesListAsync(brandAcronym, attributes, searchText, maxResultCount, appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetSeriesList(brandAcronym, attributes, searchText, maxResultCount, appKey));
         }
         
         public attributeWithValues[] GetAttributes(string BrandAcronym, string Series, string Webpage, string Nomenclature, string appKey) {
@@ -127,7 +129,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<attributeWithValues[]> GetAttributesAsync(string BrandAcronym, string Series, string Webpage, string Nomenclature, string appKey) {
-            return base.Channel.GetAttributesAsync(BrandAcronym, Series, Webpage, Nomenclature, appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetAttributes(BrandAcronym, Series, Webpage, Nomenclature, appKey));
         }
         
         public documentItem[] GetDocumentsBySeries(int seriesID, string searchPattern, docTypes documentType, string appKey) {
@@ -135,7 +137,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<documentItem[]> GetDocumentsBySeriesAsync(int seriesID, string searchPattern, docTypes documentType, string appKey) {
-            return base.Channel.GetDocumentsBySeriesAsync(seriesID, searchPattern, documentType, appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetDocumentsBySeries(seriesID, searchPattern, documentType, appKey));
         }
         
         public documentItem GetDocumentByID(int documentID, docTypes documentType, string appKey) {
@@ -143,7 +145,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<documentItem> GetDocumentByIDAsync(int documentID, docTypes documentType, string appKey) {
-            return base.Channel.GetDocumentByIDAsync(documentID, documentType, appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetDocumentByID(documentID, documentType, appKey));
         }
         
         public seriesDetails GetSeriesDetails(int seriesID) {
@@ -151,7 +153,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<seriesDetails> GetSeriesDetailsAsync(int seriesID) {
-            return base.Channel.GetSeriesDetailsAsync(seriesID);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetSeriesDetails(seriesID));
         }
         
         public seriesItem GetSeriesItemByID(int seriesID, string appKey) {
@@ -159,7 +161,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<seriesItem> GetSeriesItemByIDAsync(int seriesID, string appKey) {
-            return base.Channel.GetSeriesItemByIDAsync(seriesID, appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetSeriesItemByID(seriesID, appKey));
         }
         
         public seriesItem GetSeriesItemByName(string seriesName, string brandAcronym, string appKey) {
@@ -167,7 +169,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<seriesItem> GetSeriesItemByNameAsync(string seriesName, string brandAcronym, string appKey) {
-            return base.Channel.GetSeriesItemByNameAsync(seriesName, brandAcronym, appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetSeriesItemByName(seriesName, brandAcronym, appKey));
         }
         
         public seriesAssets GetSeriesAssets2(int seriesID, string seriesName, bool cached, string appKey) {
@@ -175,7 +177,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<seriesAssets> GetSeriesAssets2Async(int seriesID, string seriesName, bool cached, string appKey) {
-            return base.Channel.GetSeriesAssets2Async(seriesID, seriesName, cached, appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetSeriesAssets2(seriesID, seriesName, cached, appKey));
         }
         
         public seriesAssets GetSeriesAssets(int seriesID, string seriesName, bool cached, string appKey) {
@@ -183,7 +185,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<seriesAssets> GetSeriesAssetsAsync(int seriesID, string seriesName, bool cached, string appKey) {
-            return base.Channel.GetSeriesAssetsAsync(seriesID, seriesName, cached, appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetSeriesAssets(seriesID, seriesName, cached, appKey));
         }
         
         public imageItem[] GetSeriesImages(int[] SeriesIDs) {
@@ -191,7 +193,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<imageItem[]> GetSeriesImagesAsync(int[] SeriesIDs) {
-            return base.Channel.GetSeriesImagesAsync(SeriesIDs);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetSeriesImages(SeriesIDs));
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -210,7 +212,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
         System.Threading.Tasks.Task<GetImageFromURLResponse> PublicPhotometrySoap.GetImageFromURLAsync(GetImageFromURLRequest request) {
-            return base.Channel.GetImageFromURLAsync(request);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetImageFromURL(request));
         }
         
         public System.Threading.Tasks.Task<GetImageFromURLResponse> GetImageFromURLAsync(string imageURL, string imageKey, int maxSize) {
@@ -237,7 +239,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
         System.Threading.Tasks.Task<GetImageFromURL_TestResponse> PublicPhotometrySoap.GetImageFromURL_TestAsync(GetImageFromURL_TestRequest request) {
-            return base.Channel.GetImageFromURL_TestAsync(request);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetImageFromURL_Test(request));
         }
         
         public System.Threading.Tasks.Task<GetImageFromURL_TestResponse> GetImageFromURL_TestAsync(string imageURL, string imageKey, int maxSize) {
@@ -253,7 +255,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<attibuteItem[]> GetAttributesLookUpTableAsync(string optionalBrandAcronym) {
-            return base.Channel.GetAttributesLookUpTableAsync(optionalBrandAcronym);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetAttributesLookUpTable(optionalBrandAcronym));
         }
         
         public orderTreeItemList[] GetOrderTreeOptions(int seriesID) {
@@ -261,7 +263,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<orderTreeItemList[]> GetOrderTreeOptionsAsync(int seriesID) {
-            return base.Channel.GetOrderTreeOptionsAsync(seriesID);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetOrderTreeOptions(seriesID));
         }
         
         public orderTreeItemList[] GetOrderTreeOptionsFromNomenclature(string brandAcronym, string seriesName) {
@@ -269,7 +271,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<orderTreeItemList[]> GetOrderTreeOptionsFromNomenclatureAsync(string brandAcronym, string seriesName) {
-            return base.Channel.GetOrderTreeOptionsFromNomenclatureAsync(brandAcronym, seriesName);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetOrderTreeOptionsFromNomenclature(brandAcronym, seriesName));
         }
         
         public orderTreeItemList[] GetOrderTreeOptionsFromPDM(int seriesID) {
@@ -277,7 +279,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<orderTreeItemList[]> GetOrderTreeOptionsFromPDMAsync(int seriesID) {
-            return base.Channel.GetOrderTreeOptionsFromPDMAsync(seriesID);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetOrderTreeOptionsFromPDM(seriesID));
         }
         
         public controlListItem[] GetControlsList(int seriesID, orderTreeItemList[] orderTrees, string searchText, string appKey) {
@@ -285,7 +287,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<controlListItem[]> GetControlsListAsync(int seriesID, orderTreeItemList[] orderTrees, string searchText, string appKey) {
-            return base.Channel.GetControlsListAsync(seriesID, orderTrees, searchText, appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetControlsList(seriesID, orderTrees, searchText, appKey));
         }
         
         public controlListItem[] GetControlsListFromProductList(string listKey, string listPath, string appKey) {
@@ -293,7 +295,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<controlListItem[]> GetControlsListFromProductListAsync(string listKey, string listPath, string appKey) {
-            return base.Channel.GetControlsListFromProductListAsync(listKey, listPath, appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetControlsListFromProductList(listKey, listPath, appKey));
         }
         
         public ProductListItem[] GetProductListStructure(string listKey, string appKey) {
@@ -301,7 +303,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<ProductListItem[]> GetProductListStructureAsync(string listKey, string appKey) {
-            return base.Channel.GetProductListStructureAsync(listKey, appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetProductListStructure(listKey, appKey));
         }
         
         public controlItem GetControl(int controlID, bool IncludeFileAttributes, string appKey) {
@@ -309,7 +311,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<controlItem> GetControlAsync(int controlID, bool IncludeFileAttributes, string appKey) {
-            return base.Channel.GetControlAsync(controlID, IncludeFileAttributes, appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetControl(controlID, IncludeFileAttributes, appKey));
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
@@ -329,7 +331,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
         System.Threading.Tasks.Task<GetProductZipFileResponse> PublicPhotometrySoap.GetProductZipFileAsync(GetProductZipFileRequest request) {
-            return base.Channel.GetProductZipFileAsync(request);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetProductZipFile(request));
         }
         
         public System.Threading.Tasks.Task<GetProductZipFileResponse> GetProductZipFileAsync(string BrandAcronym, string ProductType, string Family, string DownloadType) {
@@ -346,7 +348,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<downloadItem> GetDownloadInfoAsync(string uniqueName) {
-            return base.Channel.GetDownloadInfoAsync(uniqueName);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetDownloadInfo(uniqueName));
         }
         
         public bool HasProductUpdates(int productID, ProductTypes productType) {
@@ -354,7 +356,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<bool> HasProductUpdatesAsync(int productID, ProductTypes productType) {
-            return base.Channel.HasProductUpdatesAsync(productID, productType);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.HasProductUpdates(productID, productType));
         }
         
         public string GetTestResponse(string param, string appKey) {
@@ -362,7 +364,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public System.Threading.Tasks.Task<string> GetTestResponseAsync(string param, string appKey) {
-            return base.Channel.GetTestResponseAsync(param, appKey);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetTestResponse(param, appKey));
         }
     }
 }

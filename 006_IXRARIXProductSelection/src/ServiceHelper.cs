@@ -1,0 +1,85 @@
+using System;
+using System.ServiceModel;
+using System.Threading.Tasks;
+using IXRARIX.ProductSelection.PPServicePre;
+
+namespace IXRARIX.ProductSelection
+{
+    /// <summary>
+    /// Sets up clients of the photometry/catalog service. The address comes from the program's
+    /// configuration (endpoint "PublicPhotometrySoap").
+    /// </summary>
+    public static class ServiceHelper
+    {
+        /// <summary>
+        /// The key the program sends with each catalog request.
+        /// </summary>
+        public static string GetAppKey()
+        {
+            return "IXRARIX";
+        }
+
+        /// <summary>
+        /// Lets the client take the large answers (image and file blobs) the catalog sends.
+        /// </summary>
+        public static void SetupProdSelectionEndPoint(PublicPhotometrySoapClient ws)
+        {
+            var binding = ws.Endpoint.Binding as BasicHttpBinding;
+            if (binding != null)
+            {
+                binding.MaxReceivedMessageSize = int.MaxValue;
+                binding.ReaderQuotas.MaxArrayLength = int.MaxValue;
+                binding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
+            }
+        }
+
+        public static PublicPhotometrySoapClient CreateClient()
+        {
+            var ws = new PublicPhotometrySoapClient();
+            SetupProdSelectionEndPoint(ws);
+            return ws;
+        }
+    }
+
+    /// <summary>
+    /// Catalog searches for the designers' product panels.
+    /// </summary>
+    public class ServiceEndpointController
+    {
+        /// <summary>
+        /// Controls whose catalog matches the search; null when the service cannot be reached.
+        /// </summary>
+        public searchItem[] GetCatalogSearchItems(string search)
+        {
+            try
+            {
+                using (var ws = ServiceHelper.CreateClient())
+                {
+                    return ws.GetCatalogs(search, false, true);
+                }
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// An unreachable service gives an empty result.
+        /// </summary>
+        public async Task<searchItem[]> GetCatalogSearchItemsAsync(string search, bool inLuminaires, bool inControls)
+        {
+            try
+            {
+                using (var ws = ServiceHelper.CreateClient())
+                {
+                    return await ws.GetCatalogsAsync(search, inLuminaires, inControls) ?? new searchItem[0];
+                }
+            }
+            catch (Exception)
+            {
+                return new searchItem[0];
+            }
+        }
+    }
+}
