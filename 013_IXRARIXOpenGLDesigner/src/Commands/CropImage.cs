@@ -194,7 +194,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             {
                 // The undo snapshot has to come before any change to the frame, so an invalid or
                 // failed crop still leaves a matching undo/redo pair.
-                undoRedo.CreateUndo( imgToCrop );
+                undoRedo.CreateUndo( new Entity[] { imgToCrop } );
 
                 List<Vector3> advCropBoundary = new List<Vector3>();
 
@@ -255,13 +255,13 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     // Removing and re-adding the frame makes the scene pick up the new file and
                     // size.
                     OGdesigner.SceneRemove( imgToCrop.ID );
-                    OGdesigner.SceneAdd( imgToCrop, true );
-                    undoRedo.CreateRedo( imgToCrop );
+                    OGdesigner.SceneAdd( new Entity[] { imgToCrop }, true );
+                    undoRedo.CreateRedo( new Entity[] { imgToCrop } );
                     CreateUndoItem( null );
                 }
                 else
                 {
-                    this.designer.UI?.ShowNotificationBar( "Invalid crop boundary", AppUIController.NotificationType.Error, 4000 );
+                    this.designer.UI?.ShowNotificationBar( "Invalid crop boundary", BaseDesigner.AppUIController.NotificationType.Error, 4000 );
                 }
                 this.RaiseCommandStatusChanged( StatusTypes.Finished, string.Format( "{0} - Image cropped", this.StatusBarName ) );
             }
