@@ -434,7 +434,13 @@ namespace LANVATIA.Cloud.CloudJson
             {
                 var previous = Previous<ProductLocationCanonicalResponseDto>(cloud?.ProductLocations, l.Id.Value)
                     ?? new ProductLocationCanonicalResponseDto() { Connections = new List<ConnectionCanonicalResponseDto>() };
-                await Put("productLocations", l.Id.Value, () => ResponseToCreation.ProductLocation(l.ProductLocation, l.Id.Value, previous));
+                await Put("productLocations", l.Id.Value, () =>
+                {
+                    var record = ResponseToCreation.ProductLocation(l.ProductLocation, l.Id.Value, previous);
+                    record.StatusFlags = previous.StatusFlags;
+                    record.LifeCycle = previous.LifeCycle;
+                    return record;
+                });
                 List<ManyConnectionsCreationDto> outgoing;
                 if (send.Contains(l.Id.Value) && connections.TryGetValue(l.Id.Value, out outgoing))
                 {
