@@ -175,7 +175,7 @@ namespace IXRARIX.BaseDesigner
             UICondenseDesigner?.Invoke(ToActivate);
         }
 
-        public void RaiseActivateDesigner(BaseDesigner ToActivate, BaseDesigner ActivatedFrom, object args)
+        public void RaiseActivateDesigner(BaseDesigner ToActivate, BaseDesigner ActivatedFrom, object args = null)
         {
             if (this.UIActivateDesigner != null)
             {
@@ -975,7 +975,7 @@ namespace IXRARIX.BaseDesigner
         /// Notifications share one bar per controller. It is created on first use and reused after
         /// that, so messages are added to the same bar instead of stacking new controls.
         /// </summary>
-        public void ShowNotificationBar(string msg, NotificationType type, int timeout = 0, bool showCloseButtons = true)
+        public void ShowNotificationBar(string msg, NotificationType type = NotificationType.Information, int timeout = 0, bool showCloseButtons = true)
         {
             // The bar is rebuilt when its host disposes it, which happens when the designer it was
             // added to closes. Without the IsDisposed test, the next message would go to a dead

@@ -301,7 +301,7 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
 			}
 		}
 
-		private void UpdateSpecSheetCellText(Product product, GridCell cell, string msg)
+		private void UpdateSpecSheetCellText(Product product, GridCell cell, string msg = null)
 		{
 			// Detaches the change handler while setting the value, so this write does not come
 			// back in as a user edit.

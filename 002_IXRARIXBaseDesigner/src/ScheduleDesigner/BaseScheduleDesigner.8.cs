@@ -162,7 +162,7 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
             {
                 // When sorting by product number, the controls group gets no header row. Every
                 // other group is written.
-                if (sortType != SortType.ProductNumber || GroupName != ControlsGroupName)
+                if (sortType != IXRARIX.Project.ProductManager.SortingType.ByDesign || GroupName != ControlsGroupName)
                 {
                     // Column headers are written only while nothing has been written yet, that is,
                     // just before the first group row. WriteColumnHeaders moves count past them.
@@ -371,7 +371,7 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
 
             public override void AddGroup(string GroupName)
             {
-                if (sortType != SortType.ProductNumber || GroupName != ControlsGroupName)
+                if (sortType != IXRARIX.Project.ProductManager.SortingType.ByDesign || GroupName != ControlsGroupName)
                 {
                     CSVHelper.AddCell(0, count, "Group Header", ref values);
                     CSVHelper.AddCell(2, count, GroupName, ref values);

@@ -405,7 +405,7 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
 			btnNonCat5.Checked = Project.Project.Instance.settings.User.scheduleIncludeNonCat5;
 			btnHideZero.Checked = !Project.Project.Instance.settings.User.scheduleIncludeZeros;
 
-			if (Project.Project.Instance.settings.User.scheduleSortType == SortType.SortBySymbol)
+			if (Project.Project.Instance.settings.User.scheduleSortType == ProductManager.SortingType.ByProduct)
 			{
 				this.btnSymbolGroups.Enabled = true;
 				this.btnSymbolGroups.Checked = Project.Project.Instance.settings.User.scheduleShowSymbolGroups;

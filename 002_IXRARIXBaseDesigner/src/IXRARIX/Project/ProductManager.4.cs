@@ -441,7 +441,7 @@ namespace IXRARIX.Project
 		/// <summary>
 		/// Copies specs to path and sets file, returns false if fails
 		/// </summary>
-		public bool SetManualSpecSheet(Product product, string filename, bool maintainFilename)
+		public bool SetManualSpecSheet(Product product, string filename, bool maintainFilename = false)
 		{
 			string newFile;
 			FileInfo file;
