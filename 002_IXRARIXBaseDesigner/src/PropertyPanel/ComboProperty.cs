@@ -508,7 +508,8 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
                     comboBoxEx1.Text = MyProperty.Value as string;
 
                     //The custom coverage option is only offered for this sensor type.
-                    if (PropertyType == SensorType.BACnet)
+                    if (MyProperty.PropertyObjects.Any(po => po.ParentClass is ProductInsert pi
+                        && Project.Project.Instance.ProductSchedule.GetProduct(pi.ProductID)?.SOOAttributes?.BACnet == true))
                     {
                         // Custom is listed before the standard lenses and only for BACnet sensors.
                         comboBoxEx1.Items.Add(new ComboboxItem("Custom", "Custom"));
