@@ -451,7 +451,7 @@ namespace IXRARIX.BaseDesigner
         /// <summary>
         /// showCircleProgress chooses the busy indicator style when isBusy is true.
         /// </summary>
-        public void ShowUIBusy(Boolean isBusy, bool showCircleProgress = false)
+        public void ShowUIBusy(Boolean isBusy = true, bool showCircleProgress = false)
         {
             if (this.UIShowUIBusy != null)
             {
@@ -489,7 +489,7 @@ namespace IXRARIX.BaseDesigner
             }
         }
 
-        public void SetUndoUI(Boolean enableUndo, string undoActionName, Boolean enableRedo, string redoActionName)
+        public void SetUndoUI(Boolean enableUndo, string undoActionName, Boolean enableRedo = false, string redoActionName = null)
         {
             if (this.UISetUndo != null)
             {

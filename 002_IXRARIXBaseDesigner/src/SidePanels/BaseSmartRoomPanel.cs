@@ -228,8 +228,11 @@ namespace IXRARIX.BaseDesigner.SidePanels
             return v == "true" || v == "yes" || v == "y" || v == "x";
         }
 
-        /// <summary>The same test against a room's generated configuration.</summary>
-        public bool HasRequirement(string col, IXRARIX.Project.SOO2Configuration config)
+        /// <summary>
+        /// The same test against a room's generated configuration. (Generic so that a plain
+        /// null second argument still picks the dictionary form.)
+        /// </summary>
+        public bool HasRequirement<T>(string col, T config) where T : IXRARIX.Project.SOO2Configuration
         {
             return HasRequirement(col, config?.Values ?? new Dictionary<string, string>());
         }

@@ -35,7 +35,7 @@ namespace IXRARIX.BaseDesigner.SidePanels
 
         public BaseDesigner Designer { get; protected set; }
         public ToolManager Tools;
-        protected IXRARIX.Project.FavoritesManager favManager;
+        public IXRARIX.Project.FavoritesManager favManager;
 
         public TextBoxX txtSearch;
         protected ButtonX btnAdd;
