@@ -370,7 +370,7 @@ namespace IXRARIX.OpenGLDesigner
         /// <summary>
         /// This function gives PickPointData related information to the point given and the entity given
         /// </summary>
-        public PickPointData GetSnapOnEntity(BaseDesigner.Drawing.Vector3 point, BaseDesigner.Drawing.Entity ent, List<uint> datas, List<BaseDesigner.Drawing.Vector3> points, bool smartSnap, bool endSnap, bool midSnap, bool centerSnap, bool perpSnap)
+        public PickPointData GetSnapOnEntity(BaseDesigner.Drawing.Vector3 point, BaseDesigner.Drawing.Entity ent, List<uint> datas, List<BaseDesigner.Drawing.Vector3> points, bool smartSnap, bool endSnap, bool midSnap, bool centerSnap, bool perpSnap = false)
         {
             // Rectangle, Arc and insert snaps use 1% of the last extents. Polyline snaps start
             // from the looser 5% of the current render extents.

@@ -10,6 +10,8 @@ using System.Windows.Forms;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {
+    using EntityManager = IXRARIX.BaseDesigner.EntityManager;
+    using Information = IXRARIX.BaseDesigner.Information;
     /// <summary>
     /// Draws rooms around wired control runs whose products are all outside any room. Rooms it
     /// creates are kept per designer ID so Execute can add them to the scene.

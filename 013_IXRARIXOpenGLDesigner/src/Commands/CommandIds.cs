@@ -41,3 +41,13 @@ namespace IXRARIX.BaseDesigner.Commands
         PlaceImage = 442
     }
 }
+
+namespace IXRARIX.OpenGLDesigner.Commands
+{
+    // Names the commands give their steps.
+    public enum StepTypes
+    {
+        Select,
+        GetBasepoint
+    }
+}

@@ -8,6 +8,7 @@ using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Information;
 using static IXRARIX.BaseDesigner.AppUIController;
 using IXRARIX.BaseDesigner.EntityManager;
+using static IXRARIX.OpenGLDesigner.Commands.ConnectProduct2;
 
 
 namespace IXRARIX.OpenGLDesigner.Commands

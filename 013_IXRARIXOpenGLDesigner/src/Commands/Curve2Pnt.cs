@@ -49,7 +49,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             // A point already set by mouse move is reused, and the screen position is only a
             // fallback. It is never cleared here, so it keeps the last hover result.
             if (currentPickPoint == null)
-                currentPickPoint = this.OGdesigner.PickGetPointData(positionX, positionY, PickPts, filter: null);
+                currentPickPoint = this.OGdesigner.PickGetPointData(positionX, positionY, PickPts, overrideFilter: null);
 
             pickPoints.Add(currentPickPoint);
         }
@@ -120,7 +120,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
                 // This overwrites the unfiltered pick above; the arrow uses the earlier result,
                 // while the curve uses this one, which is snapped against the first point.
-                currentPickPoint = this.OGdesigner.PickGetPointData(e.X, e.Y, PickPts, filter: null);
+                currentPickPoint = this.OGdesigner.PickGetPointData(e.X, e.Y, PickPts, overrideFilter: null);
                 newpickPoints.Add(currentPickPoint);
 
                 CreateCurvePoints(newpickPoints);

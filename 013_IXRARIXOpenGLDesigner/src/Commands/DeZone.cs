@@ -1,3 +1,4 @@
+using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using System;
 using System.Collections.Generic;

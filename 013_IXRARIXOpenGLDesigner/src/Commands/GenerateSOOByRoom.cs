@@ -45,7 +45,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             select.CmdFilter = new EntityManager.SelectionFilter[] { EntityManager.SelectionFilter.Room };
             // The repeat step loops back to selection, so rooms build up until a right-click runs
             // Execute.
-            RepeatStep getBasePoint = new RepeatStep(select, this, StatusTypes.Step, string.Format("{0} - Select more rooms or right-click to complete", StatusBarName), "GetBasepoint", repeat: 1);
+            RepeatStep getBasePoint = new RepeatStep(select, this, StatusTypes.Step, string.Format("{0} - Select more rooms or right-click to complete", StatusBarName), "GetBasepoint", stepsBack: 1);
 
             steps = new List<OperationStep>() { select, getBasePoint };
         }

@@ -8,7 +8,6 @@ using IXRARIX.BaseDesigner.Products;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.Project;
 using IXRARIX.ProductSelection;
-using Vector2 = IXRARIX.BaseDesigner.Drawing.Vector2;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {

@@ -10,6 +10,7 @@ using IXRARIX.Project;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {
+    using EntityConvert = IXRARIX.OpenGLDesigner.OpenGLDesigner.EntityConvert;
     using PickPointData = IXRARIX.OpenGLDesigner.OpenGLDesigner.PickPointData;
     using PickPointType = IXRARIX.OpenGLDesigner.OpenGLDesigner.PickPointType;
     public class Move : baseSideBySideSnapCmd

@@ -50,15 +50,15 @@ namespace IXRARIX.OpenGLDesigner.Commands
         private void DefineSteps()
         {
             select = new SelectionStep(
-                parent: this,
-                templateStatusType: BaseCommand.StatusTypes.Normal,
+                command: this,
+                status: BaseCommand.StatusTypes.Normal,
                 hint: $"{StatusBarName} - Left-click to select object to offset",
-                commandName: "Select");
+                name: "Select");
             repeatSelect = new RepeatStep(
                 select, this,
                 BaseCommand.StatusTypes.Select,
                 $"{StatusBarName} - {selectionCount} object(s) selected, select more or right-click to continue - Press Control + left-click to deselect an object",
-                commandName: "GetBasepoint");
+                name: "GetBasepoint");
             basepoint = new BasepointStep(
                 this,
                 BaseCommand.StatusTypes.Select,

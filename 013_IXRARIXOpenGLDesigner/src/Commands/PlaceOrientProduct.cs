@@ -72,6 +72,10 @@ namespace IXRARIX.OpenGLDesigner.Commands
             joinToWire = new PlaceProductOnWire(designer);
         }
 
+        // Indexes of the steps in the list DefineSteps builds.
+        const int BasepointStepId = 0;
+        const int RepeatStepId = 2;
+
         private void DefineSteps()
         {
             basepoint = new BasepointStep(this, StatusTypes.Active, string.Format("{0} - Left-click to place Product", StatusBarName), "GetBasepoint");

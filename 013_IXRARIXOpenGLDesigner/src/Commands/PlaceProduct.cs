@@ -201,9 +201,9 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
         private void DefineSteps()
         {           
-            basepoint = new BasepointStep(this, Commands.BaseCommand.StatusTypes.Input, string.Format("{0} - Left-click to place Product", StatusBarName), "GetBasepoint");
+            basepoint = new BasepointStep(this, BaseCommand.StatusTypes.Input, string.Format("{0} - Left-click to place Product", StatusBarName), "GetBasepoint");
 
-            repeat = new RepeatStep(basepoint, this, Commands.BaseCommand.StatusTypes.Input, string.Format("{0} - Left-click to place additional Products or right-click to complete", StatusBarName), "GetBasepoint", 1);
+            repeat = new RepeatStep(basepoint, this, BaseCommand.StatusTypes.Input, string.Format("{0} - Left-click to place additional Products or right-click to complete", StatusBarName), "GetBasepoint", 1);
                        
             steps = new List<OperationStep>() { basepoint, repeat };
         }
@@ -649,9 +649,9 @@ namespace IXRARIX.OpenGLDesigner.Commands
             if (product != null)
             {
                 designer.UseWaitCursor = true;
-                RaiseCommandStatusChanged(Commands.BaseCommand.StatusTypes.Input, string.Format("{0} - Loading Symbol...", StatusBarName));
+                RaiseCommandStatusChanged(BaseCommand.StatusTypes.Input, string.Format("{0} - Loading Symbol...", StatusBarName));
                 product = DetermineProduct(product);
-                RaiseCommandStatusChanged(Commands.BaseCommand.StatusTypes.Input, string.Format("{0} - Generating preview...", StatusBarName));
+                RaiseCommandStatusChanged(BaseCommand.StatusTypes.Input, string.Format("{0} - Generating preview...", StatusBarName));
                 
                 // Assigning the property clears any block built for the old height.
                 MountingHeight = product.CalcMountingHeight();
@@ -664,7 +664,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             }
             else
             {
-                RaiseCommandStatusChanged(Commands.BaseCommand.StatusTypes.Complete, String.Format("{0} - No Product selected", StatusBarName));
+                RaiseCommandStatusChanged(BaseCommand.StatusTypes.Complete, String.Format("{0} - No Product selected", StatusBarName));
             }
 
             if (product == null)
@@ -719,9 +719,9 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
             //Change Status
             if (placedCount > 0)
-                RaiseCommandStatusChanged(Commands.BaseCommand.StatusTypes.Complete, String.Format("{2} - {0} {1} placed", placedCount, product.Label, StatusBarName));
+                RaiseCommandStatusChanged(BaseCommand.StatusTypes.Complete, String.Format("{2} - {0} {1} placed", placedCount, product.Label, StatusBarName));
             else
-                RaiseCommandStatusChanged(Commands.BaseCommand.StatusTypes.Cancelled, String.Format("{0} - No Products placed", StatusBarName));
+                RaiseCommandStatusChanged(BaseCommand.StatusTypes.Cancelled, String.Format("{0} - No Products placed", StatusBarName));
 
             if (product != null)
                 designer.UI.RaiseDesignerPropsChanged(designer);

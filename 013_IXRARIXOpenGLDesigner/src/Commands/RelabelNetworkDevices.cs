@@ -1,6 +1,8 @@
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.Project;
+using IXRARIX.BaseDesigner.Project;
+using static IXRARIX.BaseDesigner.AppUIController;
 using System;
 using System.Collections.Generic;
 using System.Linq;
