@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using BD = IXRARIX.BaseDesigner;
 using System.ComponentModel;
+using ClipperLib;
 using System.Drawing;
 
 namespace IXRARIX.OpenGLDesigner.Commands
