@@ -193,7 +193,7 @@ namespace IXRARIX.BaseDesigner.Audits
 				Name = audit.DisplayName,
 				Description = audit.Description,
 				CanIgnore = audit.canIgnore,
-				Category = IXRARIX.SharedData.Data.AuditMetaData.Kind.Designer
+				Category = IXRARIX.SharedData.Data.AuditMetaData.Kind.General
 			};
 		}
 		/// <summary>

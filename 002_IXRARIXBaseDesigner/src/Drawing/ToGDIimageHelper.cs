@@ -61,7 +61,7 @@ namespace IXRARIX.BaseDesigner.Drawing
 
                 if (rescale != 1)
                 {
-                    return IXRARIX.BaseDesigner.ScheduleDesigner.BaseScheduleDesigner.ResizeImage(bmp, size, size);
+                    return (Bitmap)IXRARIX.BaseDesigner.ScheduleDesigner.BaseScheduleDesigner.ResizeImage(bmp, size, size);
                 }
                 return bmp;
             }

@@ -162,7 +162,7 @@ namespace IXRARIX.BaseDesigner.EntityManager
         /// is none. Passing an empty or null value keeps an existing attribute's text. An attribute
         /// is only shown when it is visible and its text is non-empty.
         /// </summary>
-        public void AddAttribue(ref ProductInsert insert, string ixnotiaName, string value, bool visible)
+        public void AddAttribue(ref ProductInsert insert, string ixnotiaName, string value, bool visible = true)
         {
             var pos = BlockAttribute.Position.Top;
             if (Project.Project.Instance.settings.User.DefaultAttributePositions != null && Project.Project.Instance.settings.User.DefaultAttributePositions.ContainsKey(ixnotiaName))

@@ -255,7 +255,7 @@ namespace IXRARIX.BaseDesigner.EntityManager {
         /// </summary>
         public void CreateAllLayoutProductBlocks( ) {
             EntMgr.SymbolType = ProductManager.SymbolVariation.Plan;
-            List<Product> products = Project.Project.Instance.ProductSchedule.GetSchedule( );
+            List<Product> products = Project.Project.Instance.ProductSchedule.GetSchedule( ).ToList();
             foreach (Product product in products) {
                 if (product.Type == Product.ObjectType.Sensor || product.Type == Product.ObjectType.Luminaire) {
                     EntMgr.CreateAndStoreProductBlock(product, true);

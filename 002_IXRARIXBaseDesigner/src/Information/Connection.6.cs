@@ -245,7 +245,7 @@ namespace IXRARIX.BaseDesigner.Information
                 // processed twice.
                 HashSet<ConnectionNode> childrenNodes = GetConnectionNodesByDrawingID(drawingID, false).ToHashSet();
                 
-                List<SymbolGroup> groups = IXRARIX.Project.Project.Instance.SymGroupManager.GetAllGroups();
+                List<SymbolGroup> groups = IXRARIX.Project.Project.Instance.SymGroupManager.GetAllGroups().ToList();
                 
                 foreach (SymbolGroup group in groups)
                 {

@@ -130,7 +130,7 @@ namespace IXRARIX.BaseDesigner.Information
                return 0;
             }
 
-            return IXRARIX.Project.Connection.GetGatewayDeviceCount(Ent.ID, designerID);
+            return Connection.GetGatewayDeviceCount(Ent.ID, designerID);
          }
       }
 

@@ -93,7 +93,7 @@ namespace IXRARIX.BaseDesigner.Information
             }
             // Refreshes the grid because the change may have swapped aPhase to a different or new
             // phase.
-            IXRARIX.Project.Project.Instance.ActiveDesigner.PropertyPanel.UpdateProperties(BaseDesigner.PropertyPanel.BaseProperty.PropertyTypes.Entity);
+            IXRARIX.Project.Project.Instance.ActiveDesigner.PropertyPanel.UpdateProperties(IXRARIX.BaseDesigner.PropertyPanel.BaseProperty.PropertyTypes.Entity);
            
          }
       }

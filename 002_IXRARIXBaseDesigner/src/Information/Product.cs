@@ -17,6 +17,8 @@ namespace IXRARIX.BaseDesigner.Information
 
     public class Product : IComparable<Product>
     {
+        /// <summary>The first part of the label of a product made for a group of catalogs ("header|group").</summary>
+        public const string CATALOG_HEADER = "Catalog";
         private string _label;
 
         public enum ObjectType
@@ -57,7 +59,7 @@ namespace IXRARIX.BaseDesigner.Information
         /// Controls also get connectivity properties with at most one child, no network level and
         /// nLight off.
         /// </summary>
-        public Product(int id, ObjectType type, string label)
+        public Product(int id, ObjectType type, string label = "")
         {
             ID = id;
             Type = type;
@@ -920,7 +922,7 @@ namespace IXRARIX.BaseDesigner.Information
                 }
                 if (connProp.BusPowerRules != null && connProp.WireConnectionRules != null && connProp.BusPowerRules.ContainsKey("nLight Buspower") && connProp.WireConnectionRules.ContainsKey(WireConnectionRule.ConnectionWire.CAT5))
                 {
-                    BusPowerRule rule = connProp.BusPowerRules["nLight Buspower"];
+                    var rule = connProp.BusPowerRules["nLight Buspower"];
                     if (rule.BlocksPower && rule.Buspower == 0 && connProp.WireConnectionRules[WireConnectionRule.ConnectionWire.CAT5].Count >= 1)
                     {
                         return true;

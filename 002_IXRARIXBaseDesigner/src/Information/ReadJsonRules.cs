@@ -636,7 +636,7 @@ namespace IXRARIX.BaseDesigner.Information
         {
             // A catalog-specific rule wins. Otherwise defaults are chosen from the product's
             // nLight, air, type, network and emergency traits.
-            var rule = powerRules.GetProductRule(prodDef.Catalog, BuspowerRule.Kind.Normal);
+            var rule = powerRules.GetProductRule(prodDef.Catalog, BuspowerRule.Kind.nLight);
             if (rule == null)
                 return powerRules.GetProductNLightBusPowerDefaults(prodDef.IsnLightEnabled(), prodDef.IsnLightAir(),
                     Audits.PrepareAuditData.Convert(prodDef.Type), prodDef.IsNetworkLevel(), prodDef.IsEmergency);
@@ -691,7 +691,7 @@ namespace IXRARIX.BaseDesigner.Information
         {
             if (prodDef != null)
             {
-                var rule = powerRules.GetProductRule(prodDef.Catalog, BuspowerRule.Kind.NLightAir);
+                var rule = powerRules.GetProductRule(prodDef.Catalog, BuspowerRule.Kind.nLightAir);
                 if (rule != null)
                     return rule.Buspower;
             }
@@ -1657,7 +1657,7 @@ namespace IXRARIX.BaseDesigner.Information
         {
             // Only luminaires with both a catalog and a manufacturer are changed. colorOptionRules
             // must have been read, or the loop below throws on null.
-            if (prod == null || prod.Type != ProductType.Luminaire || string.IsNullOrWhiteSpace(prod.Catalog) || string.IsNullOrWhiteSpace(prod.Manufacturer) || string.IsNullOrWhiteSpace(desiredOption))
+            if (prod == null || prod.Type != Product.ObjectType.Luminaire || string.IsNullOrWhiteSpace(prod.Catalog) || string.IsNullOrWhiteSpace(prod.Manufacturer) || string.IsNullOrWhiteSpace(desiredOption))
                 return false;
             string prodCatLow = prod.Catalog.ToLowerInvariant();
             string prodManLow = prod.Manufacturer.ToLowerInvariant();

@@ -439,7 +439,7 @@ namespace IXRARIX.BaseDesigner.KeyNoteManager
                 // The layer is created globally under "System Layers". The drawing-local
                 // counterpart is then looked up by global ID, because the leader needs the
                 // drawing's layer ID.
-                keynotePen = IXRARIX.Project.Project.Instance.GlobalLayers.AddLayer("Keynotes", System.Drawing.Color.Black, BaseDesigner.Drawing.Layer.ColorModes.ByEntity, BaseDesigner.Drawing.Layer.Modes.Editable, systemLayers, true, -1, -1);
+                keynotePen = IXRARIX.Project.Project.Instance.GlobalLayers.AddLayer("Keynotes", System.Drawing.Color.Black, IXRARIX.BaseDesigner.Drawing.Layer.ColorModes.ByEntity, IXRARIX.BaseDesigner.Drawing.Layer.Modes.Editable, systemLayers, true, -1, -1);
                 keynotePen = entMgr.Layers.FindLayerFromGlobal(keynotePen.ID);
             }
             if (note != null)

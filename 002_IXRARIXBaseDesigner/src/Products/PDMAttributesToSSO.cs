@@ -39,7 +39,7 @@ namespace IXRARIX.BaseDesigner.Products
         {
             // Only parts with a catalog number are looked up; other products keep their
             // attributes.
-            if (product != null && !string.IsNullOrEmpty(product.Catalog) && product.Type == Information.Product.ProductType.Part)
+            if (product != null && !string.IsNullOrEmpty(product.Catalog) && product.Type == Information.Product.ObjectType.Control)
             {
                 // get attributes from service
                 VPDService.attributetItem[] attributes = GetPDMAttributes(product.Catalog);

@@ -143,7 +143,7 @@ namespace IXRARIX.BaseDesigner.Project
                     }
                 }
                 //remove groupinsert from productschedule
-                Project.Instance.ProductSchedule.RemoveItem(grp.ProductID, schedRecalc: false, keepGroups: false, shouldReplace: true);
+                Project.Instance.ProductSchedule.RemoveItem(grp.ProductID, false, false, true);
                 return true;
             }
             return false;
@@ -541,7 +541,7 @@ namespace IXRARIX.BaseDesigner.Project
             {
                 // Only hidden stock products count as drivers or modules; the catalog compare
                 // ignores case, and modules whose catalog contains "ezph" are left out.
-                if (prod.Type == Product.ProductType.Stock && prod.Hidden)
+                if (prod.Type == Product.ObjectType.Control && prod.Hidden)
                 {
                     var cat = prod.Catalog.ToLowerInvariant();
                     if (cat == "dd")

@@ -106,7 +106,7 @@ namespace IXRARIX.Project
                 BaseDesignerData printer = Project.Instance.GetDrawingData(id);
                 if (printer != null)
                {
-                    if (printer.KindOfDesigner == IXRARIX.BaseDesigner.KINDS_OF_DESIGNER.LAYOUT)
+                    if (printer.KindOfDesigner == BaseDesignerData.Kind.Layout)
                   {
                 return printer;
               }

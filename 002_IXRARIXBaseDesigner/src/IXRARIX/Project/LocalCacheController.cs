@@ -101,7 +101,7 @@ namespace IXRARIX.Project
             }
 
             //Ensure we are using a single-part product. 
-            if (product.Type != Product.SectionType.Primary)
+            if (product.Type != Product.ObjectType.Control)
             {
                 // Products of any other section type are never written.
                 return false;

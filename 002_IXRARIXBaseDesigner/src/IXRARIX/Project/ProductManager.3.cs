@@ -363,7 +363,7 @@ namespace IXRARIX.Project
 
             // Default sizes are given in feet and are converted, along with the font size, when
             // the layout uses other units.
-            if (Project.Instance.Units.LayoutUnits != Project.Units.Length.Feet)
+            if (Project.Instance.Units.LayoutUnits != BaseDesigner.Project.Units.Length.Feet)
             {
                 width = Project.Instance.Units.ConvertFeetTo(width, true);
                 height = Project.Instance.Units.ConvertFeetTo(height, true);
@@ -480,7 +480,7 @@ namespace IXRARIX.Project
             return alpha;
         }
 
-        public string ControlLabelFromCatalog(string catalog, string currentLabel, bool appendnumber, string manufacturer = "")
+        public string ControlLabelFromCatalog(string catalog, string currentLabel, bool appendnumber = true, string manufacturer = "")
         {
             string lbl = "";
             // When numbering, only the letters of the current label are kept so that the new

@@ -58,7 +58,7 @@ namespace IXRARIX.Project
 					// The entities are taken out of the entity manager, but the layer stays in the
 					// layer list. The entities live on only in these dictionaries, so they must be
 					// moved on their own when the origin shifts below.
-					Entity[] value = entManager.RemoveLayer(list2[i].ID, includeChildLayers: true, removeFromLayerManager: false);
+					Entity[] value = entManager.RemoveLayer(list2[i].ID, true);
 					// The outline layer goes in under key 0. Dictionary.Add throws
 					// ArgumentException on a duplicate key, so a second outline layer, or a
 					// "COVERAGE [0]" layer, throws. When called from Model2DFromCAD, that
@@ -77,14 +77,14 @@ namespace IXRARIX.Project
 					{
 						text = text.Substring(num2 + 1, num3 - num2 - 1);
 						num = Convert.ToInt32(text);
-						Entity[] value2 = entManager.RemoveLayer(list2[i].ID, includeChildLayers: true, removeFromLayerManager: false);
+						Entity[] value2 = entManager.RemoveLayer(list2[i].ID, true);
 						dictionary.Add(num, value2);
 					}
 					else
 					{
 						// An empty or null result leaves the second dictionary untouched, so it
 						// does not trigger SetOccupancySensorProperties.
-						Entity[] array = entManager.RemoveLayer(list2[i].ID, includeChildLayers: true, removeFromLayerManager: false);
+						Entity[] array = entManager.RemoveLayer(list2[i].ID, true);
 						if (array != null && array.Length != 0)
 						{
 							// Unnumbered coverage layers go in under key 0 of the second
@@ -96,7 +96,7 @@ namespace IXRARIX.Project
 				}
 				else if (text.IndexOf("SOUND WAVES") >= 0)
 				{
-					Entity[] array2 = entManager.RemoveLayer(list2[i].ID, includeChildLayers: true, removeFromLayerManager: false);
+					Entity[] array2 = entManager.RemoveLayer(list2[i].ID, true);
 					if (array2 != null && array2.Length != 0)
 					{
 						dictionary2[1] = array2;
@@ -147,7 +147,7 @@ namespace IXRARIX.Project
 							Text text3 = (Text)entity3;
 							if (string.IsNullOrEmpty(text3.Content))
 							{
-								entManager.RemoveEntity(text3.ID, remove: true);
+								entManager.RemoveEntity(text3.ID, true);
 							}
 						}
 					}
@@ -164,7 +164,7 @@ namespace IXRARIX.Project
 					Polyline val = backgroundEntity as Polyline;
 					if (val != null && val.Vertices.Length > 100 && val.AverageSegmentLength() < 0.015)
 					{
-						entManager.RemoveEntity(val.ID, remove: true);
+						entManager.RemoveEntity(val.ID, true);
 					}
 				}
 			}
@@ -236,7 +236,7 @@ namespace IXRARIX.Project
 			{
 				foreach (Text item2 in list)
 				{
-					entManager.RemoveEntity(item2, remove: true);
+					entManager.RemoveEntity(item2, true);
 				}
 			}
 			// In pattern-only loading, the existing 2D symbol and its layers are kept, and only
@@ -442,7 +442,7 @@ namespace IXRARIX.Project
 								dictionary.Add(text, value);
 							}
 							flag = true;
-							entityManager.RemoveEntity(text2.ID, remove: true);
+							entityManager.RemoveEntity(text2.ID, true);
 						}
 					}
 				}
@@ -450,7 +450,7 @@ namespace IXRARIX.Project
 				{
 					// The bounding-box layer is dropped from the entities but kept in the layer
 					// list.
-					entityManager.RemoveLayer(list[i].ID, includeChildLayers: true, removeFromLayerManager: false);
+					entityManager.RemoveLayer(list[i].ID, true);
 				}
 			}
 			blockDefinition.Attributes = dictionary;
@@ -494,7 +494,7 @@ namespace IXRARIX.Project
 				}
 				else
 				{
-					entManager.RemoveLayer(list[i].ID, includeChildLayers: true, removeFromLayerManager: false);
+					entManager.RemoveLayer(list[i].ID, true);
 				}
 			}
 			thisProduct.Model2D = blockDefinition;
@@ -530,7 +530,7 @@ namespace IXRARIX.Project
 				if (list[i].Name.ToUpper().IndexOf("CUTTINGPOLYGON") >= 0)
 				{
 					flag = true;
-					entManager.RemoveLayer(list[i].ID, includeChildLayers: true, removeFromLayerManager: false);
+					entManager.RemoveLayer(list[i].ID, true);
 				}
 				else
 				{
@@ -800,7 +800,7 @@ namespace IXRARIX.Project
 						BaseDesignerData drawingData = Project.Instance.GetDrawingData(designerDataID);
 						// Only BaseDesigner_v1 drawings are counted. Missing drawing IDs are
 						// skipped.
-						if (drawingData != null && drawingData.KindOfDesigner == DrawingData.Designer.BaseDesigner_v1)
+						if (drawingData != null && drawingData.KindOfDesigner == BaseDesignerData.Kind.Layout)
 						{
 							list.Add(drawingData);
 						}

@@ -133,7 +133,7 @@ namespace IXRARIX.Project
                     continue;
                 }
 
-                if (dd.KindOfDesigner == BaseDesignerData.DesignerKind.LightDesigner)
+                if (dd.KindOfDesigner == BaseDesignerData.Kind.Layout)
                 {
                     var productsByRoom = dd.EntMgr.GetProductsGroupedByRoom();
                     // Only phases that hold products on this drawing are kept, so "Not Phased"

@@ -183,7 +183,7 @@ namespace IXRARIX.Project
                 // missing-connection warning.
                 if (product.Type == Product.ObjectType.Luminaire && product.GetProperty<ConnectivityProperties>() == null)
                 {
-                    product.SetConnectivityProperties(1, ModulusCompatible: false, sendsMissingWarning: true);
+                    product.SetConnectivityProperties(1, false, false);
                 }
                 ConnectivityProperties connectivityProperties2;
                 if ((connectivityProperties2 = product.GetProperty<ConnectivityProperties>()) == null || connectivityProperties2.WireConnectionRules == null)
@@ -712,7 +712,7 @@ namespace IXRARIX.Project
                 Manufacturer = "",
                 Catalog = catalog,
                 ShortDescription = "",
-                Label = ControlLabelFromCatalog("", "GRP", customLabel: true, ""),
+                Label = ControlLabelFromCatalog("", "GRP", appendnumber: true, ""),
                 Category = "Group",
                 IsProductGroup = true,
                 Model2D = new BlockDefinition(-1, CreateDefaultProdGroupSymbol(color))
@@ -766,7 +766,7 @@ namespace IXRARIX.Project
             {
                 entity.Color = Color.Red;
             }
-            product.SetConnectivityProperties(1, ModulusCompatible: false, sendsMissingWarning: false);
+            product.SetConnectivityProperties(1, false, false);
             schedule.Add(product);
             return product;
         }

@@ -271,19 +271,19 @@ namespace IXRARIX.Project
 					return b;
 				}
 			}
-			else if (columnType == typeof(Project.SOO2DataManager.TimeOfDayEntry)) {
-				var ret = Project.SOO2DataManager.TimeOfDayEntry.FromString(Value);
+			else if (columnType == typeof(SOO2DataManager.TimeOfDayEntry)) {
+				var ret = SOO2DataManager.TimeOfDayEntry.FromString(Value);
 				if(ret != null) {
 					return ret;
 				}
 			}
-			else if(columnType == typeof(Project.SOO2DataManager.SOOColor)) {
+			else if(columnType == typeof(SOO2DataManager.SOOColor)) {
 				// A colour that cannot be parsed yields the SOOColor(true) value rather than
 				// falling back to the column default.
 				try {
-					return new Project.SOO2DataManager.SOOColor(Value);
+					return new SOO2DataManager.SOOColor(Value);
 				}catch {
-					return new Project.SOO2DataManager.SOOColor(true);
+					return new SOO2DataManager.SOOColor(true);
 				}
 			}
 			else {
