@@ -13,6 +13,7 @@ using IXRARIX.Project;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {
+    using ViewModifier = IXRARIX.BaseDesigner.ViewModifier;
     /// <summary>
     /// Copies the selected objects into a grid of XCount columns by YCount rows. The grid is spread
     /// between a base point and a destination point. The originals take the first cell, so XCount

@@ -13,6 +13,7 @@ using IXRARIX.BaseDesigner.Information;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {
+    using ViewModifier = IXRARIX.BaseDesigner.ViewModifier;
     [DisplayName("Place Product")]
     public partial class PlaceProduct : baseSideBySideSnapCmd
     {

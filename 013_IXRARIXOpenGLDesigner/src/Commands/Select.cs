@@ -16,6 +16,7 @@ using Point = System.Drawing.Point;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {
+    using ViewModifier = IXRARIX.BaseDesigner.ViewModifier;
     using PickPointData = IXRARIX.OpenGLDesigner.OpenGLDesigner.PickPointData;
     using PickPointType = IXRARIX.OpenGLDesigner.OpenGLDesigner.PickPointType;
     public class Select : baseOpenGLCommand

@@ -1,3 +1,4 @@
+using IXRARIX.BaseDesigner.Project;
 using System;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;

@@ -1,3 +1,4 @@
+using IXRARIX.BaseDesigner.Project;
 using System;
 using System.Collections.Generic;
 using IXRARIX.BaseDesigner.Commands;

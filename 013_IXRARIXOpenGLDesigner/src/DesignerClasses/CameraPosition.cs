@@ -6,6 +6,7 @@ using IXRARIX.Project;
 
 namespace IXRARIX.OpenGLDesigner.DesignerClasses
 {
+    using ViewModifier = IXRARIX.BaseDesigner.ViewModifier;
     /// <summary>
     /// Pairs a camera with the size of the scene it looks at and an optional preset view.
     /// </summary>
