@@ -108,7 +108,7 @@ namespace IXRARIX.BaseDesigner.Cloud
                     Dictionary<int, System.Drawing.Color> layerColors = new Dictionary<int, System.Drawing.Color>();
                     foreach (var l in d.EntMgr.Layers.GetAllLayers())
                     {
-                        if (l.ColorMode != LayerColorMode.None)
+                        if (l.ColorMode != Layer.ColorModes.ByEntity)
                         {
                             layerColors[l.ID] = l.Color;
                         }

@@ -116,10 +116,15 @@ namespace IXRARIX.BaseDesigner.Drawing
         /// <summary>
         /// Adds (or replaces) a label placed at the given position on the symbol's bounds.
         /// </summary>
-        public BlockAttribute AddAttribute(string label, string value, double textHeight = 1, BlockAttribute.Position position = BlockAttribute.Position.Center)
+        public BlockAttribute AddAttribute(string label, string value, double textHeight = 1, BlockAttribute.Position position = BlockAttribute.Position.Center,
+            Vector3? basepoint = null, Text.HAlign? hAlign = null, Text.VAlign? vAlign = null)
         {
-            var attribute = new BlockAttribute(label, value, (float)textHeight, BlockDefinition.DetermineLabelLocationOnBounds(position, BlockReference));
+            // A given basepoint places the label there instead of on the symbol's bounds, and given
+            // alignments replace the ones the position implies.
+            var attribute = new BlockAttribute(label, value, (float)textHeight, basepoint ?? BlockDefinition.DetermineLabelLocationOnBounds(position, BlockReference));
             attribute.ChangeAlignment(position);
+            if (hAlign.HasValue) attribute.HorizontalAlignment = hAlign.Value;
+            if (vAlign.HasValue) attribute.VerticalAlignment = vAlign.Value;
             Attributes[label] = attribute;
             return attribute;
         }

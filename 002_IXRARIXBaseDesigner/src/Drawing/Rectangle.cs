@@ -24,10 +24,10 @@ namespace IXRARIX.BaseDesigner.Drawing
         protected Rectangle() : base() { }
 
         [Browsable(true), Category("Rectangle")]
-        public double Width { get; set; }
+        public virtual double Width { get; set; }
 
         [Browsable(true), Category("Rectangle")]
-        public double Length { get; set; }
+        public virtual double Length { get; set; }
 
         [Browsable(false), DisplayName("Area"), Category("Rectangle")]
         public virtual double Area => Math.Abs(Width * Length);

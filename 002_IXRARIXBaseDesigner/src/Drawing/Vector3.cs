@@ -87,5 +87,6 @@ namespace IXRARIX.BaseDesigner.Drawing
         public override int GetHashCode() => (X, Y, Z).GetHashCode();
 
         public override string ToString() => $"{X}, {Y}, {Z}";
+        public string ToString(string format) => $"{X.ToString(format)}, {Y.ToString(format)}, {Z.ToString(format)}";
     }
 }

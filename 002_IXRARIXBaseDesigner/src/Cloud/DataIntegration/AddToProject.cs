@@ -179,11 +179,10 @@ namespace IXRARIX.BaseDesigner.Cloud.DataIntegration
 
                             if (p_info.Scans != null)
                             {
-                                // Every scan calls SetAddress with the same value for both
-                                // arguments. With several scans, the last one is the address that
-                                // remains.
+                                // Every scan sets the address. With several scans, the last one is
+                                // the address that remains.
                                 foreach(var deviceAddr in p_info.Scans)
-                                    insert.SetAddress(deviceAddr.Address, deviceAddr.Address);
+                                    insert.SetAddress(deviceAddr);
                             }
 
                         }
