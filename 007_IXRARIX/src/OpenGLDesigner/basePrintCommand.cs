@@ -6,7 +6,6 @@ using DR = Display.Entities;
 using DisplayData = Display.Entities.Data;
 using System.Windows.Forms;
 using IOG = IXRARIX.OpenGLDesigner.OpenGLDesigner;
-using DBG = Display.Graphics;
 using IXRARIX.PrintPageDesigner;
 using IXRARIX.PrintPageDesigner.PageItems;
 

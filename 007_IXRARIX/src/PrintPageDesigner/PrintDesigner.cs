@@ -132,7 +132,7 @@ namespace IXRARIX.PrintPageDesigner
         /// <param name="summary"></param>
         /// <param name="id"></param>
         /// <param name="design"></param>
-        public PrintDesigner(string title, string summary, int id, Design design)
+        public PrintDesigner(string title, string summary, int id, Design design = null)
             : base(title, summary, id, design)
         {
             InitializeComponent();

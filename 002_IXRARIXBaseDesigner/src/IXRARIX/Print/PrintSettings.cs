@@ -18,6 +18,7 @@ namespace IXRARIX.Print
             PageHeight = 1100;
             LandScape = true;
             MarginTop = MarginBottom = MarginLeft = MarginRight = 50;
+            Copies = 1;
         }
 
         public string PaperName { get; set; }
@@ -28,6 +29,7 @@ namespace IXRARIX.Print
         public int MarginBottom { get; set; }
         public int MarginLeft { get; set; }
         public int MarginRight { get; set; }
+        public int Copies { get; set; }
 
         public PrintSettings Clone() => (PrintSettings)MemberwiseClone();
 
@@ -48,6 +50,7 @@ namespace IXRARIX.Print
             Add("marginbottom", MarginBottom.ToString(CultureInfo.InvariantCulture));
             Add("marginleft", MarginLeft.ToString(CultureInfo.InvariantCulture));
             Add("marginright", MarginRight.ToString(CultureInfo.InvariantCulture));
+            Add("copies", Copies.ToString(CultureInfo.InvariantCulture));
             return node;
         }
 
@@ -69,6 +72,7 @@ namespace IXRARIX.Print
             MarginBottom = Num("marginbottom", MarginBottom);
             MarginLeft = Num("marginleft", MarginLeft);
             MarginRight = Num("marginright", MarginRight);
+            Copies = Num("copies", Copies);
         }
     }
 }

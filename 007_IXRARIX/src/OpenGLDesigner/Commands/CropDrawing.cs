@@ -184,7 +184,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 // The drawing's bounds are scaled from the origin and then moved to the block
                 // basepoint, giving its placed extent. Every crop vertex is fitted into that
                 // rectangle.
-                Rectangle box = drawing.BoundingBox();
+                IXRARIX.BaseDesigner.Drawing.Rectangle box = drawing.BoundingBox();
                 // An empty or zero-sized box leaves the vertices unfitted.
                 if (box != null && box.Width > 0 && box.Length > 0)
                 {

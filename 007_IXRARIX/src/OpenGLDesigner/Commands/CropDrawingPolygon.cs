@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using System.Linq;
 using IBD = IXRARIX.BaseDesigner.Drawing;
 using IBEM = IXRARIX.BaseDesigner.EntityManager;
-using IXRARIX.OpenGLDesigner.Messages;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {

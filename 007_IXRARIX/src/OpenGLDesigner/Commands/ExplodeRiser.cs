@@ -5,14 +5,9 @@ using System.Windows.Forms;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
-using IXRARIX.BaseDesigner.Misc;
-using IXRARIX.BaseDesigner.UI;
-using IXRARIX.BaseDesigner.UI.Forms;
 using IXRARIX.OpenGLDesigner.Properties;
 using IXRARIX.PrintPageDesigner.Commands;
-using IXRARIX.Common.Geometry;
 using IXRARIX.PrintPageDesigner.PageItems;
-using IXRARIX.PrintPageDesigner.UI.PrintPanel;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {

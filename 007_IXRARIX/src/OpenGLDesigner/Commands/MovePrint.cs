@@ -6,7 +6,6 @@ using IBD = IXRARIX.BaseDesigner.Drawing;
 using IBD_C = IXRARIX.BaseDesigner.Commands;
 using IBEM = IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.OpenGLDesigner.Commands;
-using IXRARIX.OpenGLDesigner.Messages;
 using System.ComponentModel;
 using IXRARIX.PrintPageDesigner;
 using IXRARIX.PrintPageDesigner.PageItems;

@@ -159,7 +159,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
             // Bounds come from the last BlockDefinition in the draw data. With none, the item
             // keeps its default basepoint.
-            Rectangle bounds = null;
+            IXRARIX.BaseDesigner.Drawing.Rectangle bounds = null;
             if (item.DrawData == null)
             {
                 return null;

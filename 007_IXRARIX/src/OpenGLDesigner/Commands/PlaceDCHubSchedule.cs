@@ -1,6 +1,5 @@
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.Controls.MessageBoxCustom;
 using IXRARIX.OpenGLDesigner.Commands;
 using IXRARIX.PrintPageDesigner.PageItems;
 using IXRARIX.Project;
@@ -95,7 +94,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             return true;
         }
 
-        Drawing.Entity[] CreatePageItem(bool isPreview)
+        BaseDesigner.Drawing.Entity[] CreatePageItem(bool isPreview)
         {
             // The schedule is built from the product insert resolved in Start; that insert must be
             // set before this runs.

@@ -7,11 +7,9 @@ using Display.Entities;
 using Display.Entities.Data;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Commands;
-using IXRARIX.BaseDesigner.DesignerCommon;
 using IXRARIX.BaseDesigner.DesignerClasses;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
-using IXRARIX.BaseDesigner.History;
 using IXRARIX.PrintPageDesigner;
 using Entity = IXRARIX.BaseDesigner.Drawing.Entity;
 using System.ComponentModel;
@@ -196,7 +194,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 {
                     designer.UI.ShowNotificationBar(
                         string.Format("No entities were imported! Make sure the file isn't open in another program and that it has entities in it. "),
-                        NotificationType.Error
+                        BaseDesigner.AppUIController.NotificationType.Error
                     );
                 }
             }

@@ -7,8 +7,6 @@ using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using System.Linq;
 using DDT = Display.Entities.Data;
-using Display.Enums;
-using IXRARIX.BaseDesigner.Database;
 using IXRARIX.BaseDesigner.Properties;
 using IXRARIX.PrintPageDesigner;
 using IXRARIX.PrintPageDesigner.PageItems;

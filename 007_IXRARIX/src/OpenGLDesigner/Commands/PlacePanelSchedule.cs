@@ -1,6 +1,5 @@
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.DrawingHelpers;
 using IXRARIX.PrintPageDesigner;
 using IXRARIX.PrintPageDesigner.PageItems;
 using System;

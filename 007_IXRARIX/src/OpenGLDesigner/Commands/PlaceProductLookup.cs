@@ -1,10 +1,9 @@
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.Controls.MessageBoxCustom;
 using IXRARIX.OpenGLDesigner.Commands;
 using IXRARIX.PrintPageDesigner.PageItems;
 using IXRARIX.Project;
-using IXRARIX.Project.ProductManager;
+using static IXRARIX.Project.ProductManager;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -107,7 +106,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             return true;
         }
 
-        Drawing.Entity[] CreateLegendPageItem(bool isPreview)
+        BaseDesigner.Drawing.Entity[] CreateLegendPageItem(bool isPreview)
         {
             // The drawing IDs list is passed directly to the page item.
             ProductLookupPageItem product = new ProductLookupPageItem(PrintDesigner.PageItems)
@@ -130,7 +129,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 {
                     return null;
                 }
-                foreach (Drawing.Entity d in product.DrawData)
+                foreach (BaseDesigner.Drawing.Entity d in product.DrawData)
                 {
                     // Preview entities are recoloured so they can be told apart from placed items.
                     d.Color = previewColor;

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Linq;
 using Display.Entities.Data;
 using Display.Entities;
-using IXRARIX.OpenGLDesigner.Utilities.DWGHatchConversion;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.PrintPageDesigner;
 using System.ComponentModel;
@@ -15,10 +14,7 @@ using Entity = IXRARIX.BaseDesigner.Drawing.Entity;
 using Color = System.Drawing.Color;
 using BlockDefinition = IXRARIX.BaseDesigner.Drawing.BlockDefinition;
 using IXRARIX.BaseDesigner.Project;
-using IXRARIX.BaseDesigner.AppUIController;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.History;
-using IXRARIX.Common.History;
 using IXRARIX.PrintPageDesigner.PageItems;
 
 namespace IXRARIX.OpenGLDesigner.Commands

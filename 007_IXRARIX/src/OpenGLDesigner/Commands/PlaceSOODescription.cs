@@ -1,6 +1,5 @@
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.Controls.MessageBoxCustom;
 using IXRARIX.OpenGLDesigner.Commands;
 using IXRARIX.PrintPageDesigner.PageItems;
 using IXRARIX.Project;
@@ -91,7 +90,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             return true;
         }
 
-        Drawing.Entity[] CreatePageItem(bool isPreview)
+        BaseDesigner.Drawing.Entity[] CreatePageItem(bool isPreview)
         {
             // The basepoint is read from the step even for the preview, where it may not be set
             // yet; the preview instance supplies the position instead.

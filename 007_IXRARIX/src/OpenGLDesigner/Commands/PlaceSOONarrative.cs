@@ -2,7 +2,6 @@ using Display;
 using Display.Entities;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Commands;
-using IXRARIX.BaseDesigner.DesignerCommon;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.OpenGLDesigner;

@@ -1,6 +1,5 @@
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.Controls.MessageBoxCustom;
 using IXRARIX.OpenGLDesigner.Commands;
 using IXRARIX.PrintPageDesigner.PageItems;
 using IXRARIX.Project;
@@ -98,7 +97,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             return true;
         }
 
-        Drawing.Entity[] CreatePanelPageItem(bool isPreview)
+        BaseDesigner.Drawing.Entity[] CreatePanelPageItem(bool isPreview)
         {
             SwitchScheduleItem ps = new SwitchScheduleItem(PrintDesigner.PageItems);
             ps.switchID = SwitchID;

@@ -1,7 +1,5 @@
-using IXRARIX.BaseDesigner.AppUIController;
+using static IXRARIX.BaseDesigner.AppUIController;
 using IXRARIX.BaseDesigner.Commands;
-using IXRARIX.BaseDesigner.DrawingHelpers;
-using IXRARIX.OpenGLDesigner.EntityConverter;
 using IXRARIX.PrintPageDesigner;
 using IXRARIX.PrintPageDesigner.PageItems;
 using System;
@@ -19,6 +17,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
     [DisplayName("Erase")]
     public class PrintErase : Erase
     {
+        private const int noticationBarTimeout = LongNotificationTime;
         public PrintErase(PrintDesigner designer) : base(designer)
         {
             _id = (int)DesignerCommandIDEnum.Erase;

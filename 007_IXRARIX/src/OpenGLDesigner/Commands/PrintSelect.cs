@@ -1,12 +1,9 @@
 using IXRARIX.BaseDesigner;
-using IXRARIX.BaseDesigner.AppUIController;
+using static IXRARIX.BaseDesigner.AppUIController;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
-using IXRARIX.BaseDesigner.EntityManager.SelectionFilters;
 using IXRARIX.BaseDesigner.Information;
-using IXRARIX.BaseDesigner.Information.Properties;
-using IXRARIX.BaseDesigner.UndoRedo;
 using IXRARIX.OpenGLDesigner;
 using IXRARIX.PrintPageDesigner.PageItems;
 using IXRARIX.Project;

@@ -9,7 +9,7 @@ using IXRARIX.BaseDesigner.PropertyPanel;
 using IXRARIX.PrintPageDesigner;
 using IXRARIX.PrintPageDesigner.PageItems;
 using System.Linq;
-using IXRARIX.BaseDesigner.AppUIController;
+using static IXRARIX.BaseDesigner.AppUIController;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {
@@ -709,7 +709,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             // create corner points and rectangle
             if (selectedItem.BlockInstance != null)
             {
-                Rectangle rect = null;
+                IXRARIX.BaseDesigner.Drawing.Rectangle rect = null;
                 bool move = true;
 
                 LayoutDrawingPageItem lay = selectedItem as LayoutDrawingPageItem;

@@ -466,6 +466,20 @@ namespace IXRARIX.PrintPageDesigner.Class
             }
         }
 
+        /// <summary>
+        /// A symbol group's button carries the group's internal drawing ID in its tag; the
+        /// drawing is placed like a linked layout.
+        /// </summary>
+        private void SymbolGroupDrawingSubBtn_Click(object sender, EventArgs e)
+        {
+            var btn = sender as ButtonItem;
+            if (btn?.Tag == null)
+                return;
+            BaseCommand cmd = designer.CMDController.GetCMDByName("PlaceDrawing");
+            if (cmd != null)
+                designer.ExecuteCommand(cmd.ID, new CommandArgs(cmd.ID, cmd.Name, btn.Tag.ToString()));
+        }
+
         private void RiserScale_Click(object sender, EventArgs e)
         {
             ButtonItem dropButton = sender as ButtonItem;

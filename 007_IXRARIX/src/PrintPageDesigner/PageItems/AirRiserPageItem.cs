@@ -4,7 +4,6 @@ using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.BaseDesigner.PropertyPanel;
-using IXRARIX.BaseDesigner.PropertyPanel.BaseProperty;
 using IXRARIX.ControlsDesigner.DesignerClasses;
 using IXRARIX.Project;
 using System.Collections.Generic;

@@ -15,7 +15,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
     {
         internal PageItemController controller;
 
-        protected BasePageItem()
+        public BasePageItem()
         {
         }
 

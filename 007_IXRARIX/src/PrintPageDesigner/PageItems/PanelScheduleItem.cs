@@ -3,6 +3,7 @@ using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.Common;
 using IXRARIX.OpenGLDesigner.Commands;
+using Rectangle = IXRARIX.BaseDesigner.Drawing.Rectangle;
 using IXRARIX.Project;
 using System;
 using System.Collections.Generic;
@@ -394,7 +395,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
 
                     if(BaseDesigner.Information.PanelSchedule.RowIsVB(eg, row.rowIndex + 1))
                     {
-                        added.Add(controller.data.EntMgr.CreateLine(new Vector3[] { new Vector3(sx, sy), new Vector3(sx + TotalColumnWidth, sy) }, Color.Black, new LineStyle(2, LineStyle.openGLStyles.solid))); 
+                        added.Add(controller.data.EntMgr.CreateLine(new Vector3[] { new Vector3(sx, sy), new Vector3(sx + TotalColumnWidth, sy) }, Color.Black, new LineStyle(2, LineStyle.openGLStyles.SOLID))); 
                     }
                     else
                         added.Add(controller.data.EntMgr.CreateLine(new Vector3[] { new Vector3(sx, sy), new Vector3(sx + TotalColumnWidth, sy) }, Color.LightGray));

@@ -3,7 +3,7 @@ using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.ScheduleDesigner;
 using IXRARIX.Project;
-using IXRARIX.Project.ProductManager;
+using static IXRARIX.Project.ProductManager;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

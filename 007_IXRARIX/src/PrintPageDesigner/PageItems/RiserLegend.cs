@@ -323,7 +323,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
 
         private IXRARIX.BaseDesigner.Drawing.Entity CreateLine(double X1, double Y1, double X2, double Y2)
         {
-            Line ln = controller.data.EntMgr.CreateLine(new Vector3[] { new Vector3(X1, Y1, 0), new Vector3(X2, Y2, 0) });
+            Polyline ln = controller.data.EntMgr.CreateLine(new Vector3[] { new Vector3(X1, Y1, 0), new Vector3(X2, Y2, 0) });
             return ln;
         }
     }

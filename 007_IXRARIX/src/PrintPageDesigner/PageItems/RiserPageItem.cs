@@ -9,9 +9,7 @@ using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.Common;
-using IXRARIX.ControlsDesigner.Controls;
 using IXRARIX.ControlsDesigner.DesignerClasses;
-using IXRARIX.PrintPageDesigner.Controls.Content;
 using IXRARIX.Project;
 
 

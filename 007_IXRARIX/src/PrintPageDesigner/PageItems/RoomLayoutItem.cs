@@ -1,18 +1,15 @@
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
-using IXRARIX.BaseDesigner.Events.DataChanged;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.BaseDesigner.ViewModifier;
-using IXRARIX.Common.Events;
 using IXRARIX.OpenGLDesigner.Commands;
-using IXRARIX.OpenGLDesigner.OpenGLDrawing;
+using Rectangle = IXRARIX.BaseDesigner.Drawing.Rectangle;
 using IXRARIX.Project;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Drawing.Printing;
-using IXRARIX.BaseDesigner.Drawing.TextControls;
 
 namespace IXRARIX.PrintPageDesigner.PageItems
 {

@@ -8,7 +8,6 @@ using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.OpenGLDesigner;
 using IXRARIX.OpenGLDesigner.Commands;
 using System.Windows.Forms;
-using IXRARIX.Project.Widgets;
 using IXRARIX.Common;
 using System.ComponentModel;
 using Rectangle = IXRARIX.BaseDesigner.Drawing.Rectangle;

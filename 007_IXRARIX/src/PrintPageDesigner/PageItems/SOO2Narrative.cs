@@ -1,12 +1,8 @@
 using IXRARIX.BaseDesigner.Commands;
-using IXRARIX.BaseDesigner.Commands.CommandParams;
 using IXRARIX.BaseDesigner.Drawing;
-using IXRARIX.BaseDesigner.Drawing.TextControls;
 using IXRARIX.Common;
 using IXRARIX.OpenGLDesigner.Commands;
-using IXRARIX.OpenGLDesigner.OpenGLDrawing;
 using IXRARIX.Project;
-using OpenGL;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

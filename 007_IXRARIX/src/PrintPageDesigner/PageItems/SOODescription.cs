@@ -105,7 +105,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
 				BlockDefinition bDef = controller.data.EntMgr.CreateBlock(entities);
 				BlockInstance = controller.data.EntMgr.AddBlockLocation(Basepoint, bDef);
 
-				DrawData = new[] { bDef, BlockInstance };
+				DrawData = new Entity[] { bDef, BlockInstance };
 
 				if (wasSelect)
 				{

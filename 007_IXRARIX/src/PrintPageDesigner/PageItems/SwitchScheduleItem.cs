@@ -5,7 +5,7 @@ using System.Linq;
 using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.EntityManager;
 using System.Drawing;
-using IXRARIX.BaseDesigner.Project.SwitchPlateManager;
+using static IXRARIX.BaseDesigner.Project.SwitchPlateManager;
 
 namespace IXRARIX.PrintPageDesigner.PageItems
 {
@@ -105,7 +105,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
 				var bDef = controller.data.EntMgr.CreateBlock(removedEnties);
 				BlockInstance = controller.data.EntMgr.AddBlockLocation(Basepoint, bDef);
 
-				DrawData = new[] { bDef, BlockInstance };
+				DrawData = new Entity[] { bDef, BlockInstance };
 
 				if (wasSelect)
 				{

@@ -3,7 +3,7 @@ using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.Common;
 using IXRARIX.OpenGLDesigner;
 using IXRARIX.Project;
-using IXRARIX.Project.RevisionHistory;
+using static IXRARIX.Project.RevisionHistory;
 using IXRARIX.Print;
 using System;
 using System.Collections.Generic;
@@ -180,7 +180,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
             titleFontHeight = 0.25f;
             detailFontHeight = 0.125f;
             defaultLineWeight = 1;
-            borderStyle = LineStyle.openGLStyles.Solid;
+            borderStyle = LineStyle.openGLStyles.SOLID;
 
             // The size given here is a placeholder; text creation uses only the family name with
             // titleFontHeight or detailFontHeight.
