@@ -114,7 +114,15 @@ namespace IXRARIX.BaseDesigner.Drawing
         /// <summary>
         /// The names from the top of the tree down to this layer, joined by " > ".
         /// </summary>
-        public string FullName => Parent == null ? Name : Parent.FullName + " > " + Name;
+        /// <summary>
+        /// The path of names from the root layer, unless an import set the name it was read under.
+        /// </summary>
+        public string FullName
+        {
+            get => fullName ?? (Parent == null ? Name : Parent.FullName + " > " + Name);
+            set => fullName = value;
+        }
+        private string fullName;
 
         public void AddChild(Layer child)
         {
