@@ -25,7 +25,7 @@ namespace LANVATIA.Cloud.CloudJson
             foreach (IXRARIX.Project.Design design in Project.Instance.Designs.ToArray())
             {
                 if (!design.isPrintPacket)
-                    Project.Instance.RemoveDesign(design);
+                    Project.Instance.RemoveDesign(design, null);
             }
             // Progress reports below use 0.97, 0.99 and 1, so the fetch is expected to cover the
             // range before that.
@@ -46,7 +46,7 @@ namespace LANVATIA.Cloud.CloudJson
                 projInfo.ProjectNumber = info.Properties.ProjectNumber;
                 projInfo.ConvertOldLocation(info.Properties.Location);
                 projInfo.PreparedFor = info.Properties.PreparedFor;
-                Project.Instance.Units.LayoutUnits = info.Properties.ImperialUnits ? Length.FEET_AND_FRACTIONAL_INCHES : Length.METERS;
+                Project.Instance.Units.LayoutUnits = info.Properties.ImperialUnits ? Length.Feet : Length.Meters;
                 Project.Instance.Properties.LANVATIAProjectGuid = info.Properties.Id;
                 Project.Instance.Properties.LANVATIASiteGuid = siteId;
                 

@@ -69,7 +69,7 @@ namespace LANVATIA.Cloud.CloudJson.v1_DesignAPI {
 
 			// Converts wire kind to something that can be compared
 			// because it is not available on the connection.
-			var wireRules = info.ProductDefinitions.Where(x => x.Type == ObjectType.Wiring);
+			var wireRules = info.ProductDefinitions.Where(x => x.Type == ObjectType.Wire);
 			Dictionary<Guid, IXRARIX.BaseDesigner.Products.WireConnectionRule.ConnectionWire> wireTypes = new Dictionary<Guid, IXRARIX.BaseDesigner.Products.WireConnectionRule.ConnectionWire>();
 			foreach (var wr in wireRules) {
 				if (wr.WireConnectionRules != null) {
@@ -318,7 +318,7 @@ namespace LANVATIA.Cloud.CloudJson.v1_DesignAPI {
 				}
 			};
 			
-			if (aProduct.Type == ObjectType.Wiring) {
+			if (aProduct.Type == ObjectType.Wire) {
 				if (aProduct.WireConnectionRules != null && aProduct.WireConnectionRules.Count > 0) {
 					// A wire's type comes from its first rule. Without rules it falls back to the
 					// user-created type.
@@ -354,7 +354,7 @@ namespace LANVATIA.Cloud.CloudJson.v1_DesignAPI {
 			switch(kind) {
 						case ObjectType.Service:
 							return ProductDefinitionTypeSerialization.Service;
-						case ObjectType.Wiring:
+						case ObjectType.Wire:
 							return ProductDefinitionTypeSerialization.Wire;
 						case ObjectType.Luminaire:
 							return ProductDefinitionTypeSerialization.Luminaire;
