@@ -9,7 +9,7 @@ namespace IXRARIX.Common
     /// A set that several threads may fill and read at once (the loaders add from parallel
     /// tasks). Enumerating gives a snapshot; the order is not defined.
     /// </summary>
-    public class ConcurrentHashSet<T> : IEnumerable<T>
+    public class ConcurrentHashSet<T> : ICollection<T>
     {
         private readonly ConcurrentDictionary<T, byte> items = new ConcurrentDictionary<T, byte>();
 
@@ -19,6 +19,11 @@ namespace IXRARIX.Common
         public bool Add(T item)
         {
             return items.TryAdd(item, 0);
+        }
+
+        void ICollection<T>.Add(T item)
+        {
+            items.TryAdd(item, 0);
         }
 
         public void AddRange(IEnumerable<T> range)
@@ -40,6 +45,21 @@ namespace IXRARIX.Common
         public int Count
         {
             get { return items.Count; }
+        }
+
+        public bool IsReadOnly
+        {
+            get { return false; }
+        }
+
+        public void Clear()
+        {
+            items.Clear();
+        }
+
+        public void CopyTo(T[] array, int arrayIndex)
+        {
+            items.Keys.CopyTo(array, arrayIndex);
         }
 
         public T[] ToArray()

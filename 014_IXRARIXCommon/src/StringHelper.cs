@@ -15,7 +15,7 @@ namespace IXRARIX.Common
     /// </summary>
     public static class StringHelper
     {
-        public static string RemoveLineBreaks(string s)
+        public static string RemoveLineBreaks(this string s)
         {
             if (string.IsNullOrEmpty(s))
             {
@@ -31,7 +31,7 @@ namespace IXRARIX.Common
         /// Removes every whitespace character, including those between words, not only leading and
         /// trailing ones.
         /// </summary>
-        public static string TrimWhitespace(string s)
+        public static string TrimWhitespace(this string s)
         {
             if (string.IsNullOrEmpty(s))
             {
@@ -157,7 +157,7 @@ namespace IXRARIX.Common
         /// Digits are joined regardless of position, e.g. "Rm 12-B3" -&gt; 123. Returns -1 when the
         /// input is empty or has no digits.
         /// </summary>
-        public static int IntFromDirtyString(string s)
+        public static int IntFromDirtyString(this string s)
         {
             if (string.IsNullOrEmpty(s))
             {
@@ -201,7 +201,7 @@ namespace IXRARIX.Common
             return rtn;
         }
 
-        public static string LettersFromDirtyString(string s)
+        public static string LettersFromDirtyString(this string s)
         {
             if (string.IsNullOrEmpty(s))
             {
@@ -272,7 +272,7 @@ namespace IXRARIX.Common
             return new string(arr, 0, numOut);
         }
 
-        public static string RemoveAccentCharacters(string text)
+        public static string RemoveAccentCharacters(this string text)
         {
             StringBuilder sb = new StringBuilder();
             // FormD splits a letter such as e-acute into a base letter plus a combining mark.
@@ -290,7 +290,7 @@ namespace IXRARIX.Common
         /// <summary>
         /// Given a sentence, create an acronym with all the initial words
         /// </summary>
-        public static string Abbreviate(string str)
+        public static string Abbreviate(this string str)
         {
             if (string.IsNullOrEmpty(str))
             {
@@ -343,7 +343,7 @@ namespace IXRARIX.Common
         /// Remove invalid characters from a Windows filename string
         /// Examples of illegal characters are \ / : * ? “ < > |
         /// </summary>
-        public static string SanitizeFileNameString(string origFileName)
+        public static string SanitizeFileNameString(this string origFileName)
         {
             // LOAD invalid filename chars
             char[] invalidFilenameChars = Path.GetInvalidFileNameChars();
@@ -496,7 +496,7 @@ namespace IXRARIX.Common
             return -1;
         }
 
-        public static string NumbersOnly(string str, bool include_periods = false)
+        public static string NumbersOnly(this string str, bool include_periods = false)
         {
             if (!string.IsNullOrEmpty(str))
             {
@@ -596,7 +596,7 @@ namespace IXRARIX.Common
         /// Returns a list of objects, sorted by a specific property (in T1 object)
         /// NOTE: Be sure and cast the objects when you return them from the list
         /// </summary>
-        public static List<T1> sortCollectionByProperty<T1>(ICollection<T1> unsorted, string propName, bool sortDescending = false, bool convertStringsToInts = false)
+        public static List<T1> sortCollectionByProperty<T1>(this ICollection<T1> unsorted, string propName, bool sortDescending = false, bool convertStringsToInts = false)
         {
             // Null items are dropped, except when the property is not found, in which case the
             // input comes back in its original order.
@@ -724,7 +724,7 @@ namespace IXRARIX.Common
         /// public property wins over a public field of the same name. Null items are skipped, and
         /// an unknown name gives an empty dictionary.
         /// </summary>
-        public static Dictionary<object, List<T1>> groupCollectionByProperty<T1>(ICollection<T1> ungrouped, string propName)
+        public static Dictionary<object, List<T1>> groupCollectionByProperty<T1>(this ICollection<T1> ungrouped, string propName)
         {
             Dictionary<object, List<T1>> rtn = new Dictionary<object, List<T1>>();
 
@@ -793,7 +793,7 @@ namespace IXRARIX.Common
         /// <summary>
         /// Like piping in a script; sort by grp1, then sort within grp1 by grp2, then by grp3, etc.
         /// </summary>
-        public static List<T> sortCollectionByProperties<T>(ICollection<T> ungrouped, List<string> propNames)
+        public static List<T> sortCollectionByProperties<T>(this ICollection<T> ungrouped, List<string> propNames)
         {
             // With no names the input order is kept and nulls are included. Otherwise each level
             // groups by one name and orders the groups by the string form of their keys.

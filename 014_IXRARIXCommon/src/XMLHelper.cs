@@ -15,7 +15,7 @@ namespace IXRARIX.Common
 	/// Reads and writes values as XML text. Writers lowercase element and attribute names; most
 	/// child-node readers lowercase the requested name too, so those lookups ignore case.
 	/// </summary>
-	public class XMLHelper
+	public static class XMLHelper
 	{
 		#region Misc
 		/// <summary>
@@ -51,7 +51,7 @@ namespace IXRARIX.Common
 		#region XML To String Helpers
 
 		#region Attribute
-		public static XmlAttribute ToAttribute(XmlElement parentNode, string name, string value, XmlDocument doc)
+		public static XmlAttribute ToAttribute(this XmlElement parentNode, string name, string value, XmlDocument doc)
 		{
 			// Lowercased so the lowercasing readers find it.
 			XmlAttribute a = doc.CreateAttribute(name.ToLower());
@@ -63,7 +63,7 @@ namespace IXRARIX.Common
 			parentNode.Attributes.Append(a);
 			return a;
 		}
-		public static XmlAttribute ToAttribute(XmlElement parentNode, string name, bool value, XmlDocument doc)
+		public static XmlAttribute ToAttribute(this XmlElement parentNode, string name, bool value, XmlDocument doc)
 		{
 			// Booleans are stored as "1"/"0", and readers treat only "1" as true.
 			string val = (value) ? "1" : "0";
@@ -73,7 +73,7 @@ namespace IXRARIX.Common
 
 
 		#region Node
-		public static XmlNode ToNode(XmlElement parentNode, XmlDocument doc, string name, string value)
+		public static XmlNode ToNode(this XmlElement parentNode, XmlDocument doc, string name, string value)
 		{
 			// Same lowercase naming rule as attributes.
 			XmlNode n = doc.CreateElement(name.ToLower());
@@ -86,36 +86,36 @@ namespace IXRARIX.Common
 			return n;
 		}
 
-		public static XmlNode ToNode(XmlElement parentNode, XmlDocument doc, string name, bool value)
+		public static XmlNode ToNode(this XmlElement parentNode, XmlDocument doc, string name, bool value)
 		{
 			string val = (value) ? "1" : "0";
 			return ToNode(parentNode, doc, name, val);
 		}
 
-		public static XmlNode ToNode(XmlElement parentNode, XmlDocument doc, string name, int value)
+		public static XmlNode ToNode(this XmlElement parentNode, XmlDocument doc, string name, int value)
 		{
 			return ToNode(parentNode, doc, name, value.ToString());
 		}
 
-		public static XmlNode ToNode(XmlElement parentNode, XmlDocument doc, string name, float value)
+		public static XmlNode ToNode(this XmlElement parentNode, XmlDocument doc, string name, float value)
 		{
 			// Invariant culture keeps "." as the decimal separator, so 1.5 is written "1.5" on any
 			// locale and never clashes with the comma list separator.
 			return ToNode(parentNode, doc, name, value.ToString(CultureInfo.InvariantCulture));
 		}
 
-		public static XmlNode ToNode(XmlElement parentNode, XmlDocument doc, string name, double value)
+		public static XmlNode ToNode(this XmlElement parentNode, XmlDocument doc, string name, double value)
 		{
 			return ToNode(parentNode, doc, name, value.ToString(CultureInfo.InvariantCulture));
 		}
 
-		public static XmlNode ToNode(XmlElement parentNode, XmlDocument doc, string name, Color value)
+		public static XmlNode ToNode(this XmlElement parentNode, XmlDocument doc, string name, Color value)
 		{
 			string sVal = String.Concat(value.R, ",", value.G, ",", value.B);
 			return ToNode(parentNode, doc, name, sVal);
 		}
 
-		public static XmlNode ToNode(XmlElement parentNode, XmlDocument doc, string name, DateTime value)
+		public static XmlNode ToNode(this XmlElement parentNode, XmlDocument doc, string name, DateTime value)
 		{
 			// Written with the invariant "G" pattern and read back with the same culture by
 			// GetDateFromChildNode. Sub-second precision and Kind are lost.
@@ -126,7 +126,7 @@ namespace IXRARIX.Common
 		/// Stored as one comma-separated text, e.g. {1.5, 2} becomes "1.5,2". A null array gives an
 		/// empty element.
 		/// </summary>
-		public static XmlNode ToNode(XmlElement parentNode, XmlDocument doc, string name, double[] array)
+		public static XmlNode ToNode(this XmlElement parentNode, XmlDocument doc, string name, double[] array)
 		{
 			if (array != null)
 			{
@@ -141,7 +141,7 @@ namespace IXRARIX.Common
 			return ToNode(parentNode, doc, name, "");
 		}
 
-		public static XmlNode ToNode(XmlElement parentNode, XmlDocument doc, string name, int[] array)
+		public static XmlNode ToNode(this XmlElement parentNode, XmlDocument doc, string name, int[] array)
 		{
 			if (array != null)
 			{
@@ -156,7 +156,7 @@ namespace IXRARIX.Common
 			return ToNode(parentNode, doc, name, "");
 		}
 
-		public static XmlNode ToNode(XmlElement parentNode, XmlDocument doc, string name, List<string> list)
+		public static XmlNode ToNode(this XmlElement parentNode, XmlDocument doc, string name, List<string> list)
 		{
 			// A null list is written like an empty array.
 			if (list == null) return ToNode(parentNode, doc, name, new string[0]);
@@ -167,7 +167,7 @@ namespace IXRARIX.Common
 		/// Unlike numeric arrays, each string gets its own child s0, s1, ..., so commas inside
 		/// strings survive. The reader takes children in order and ignores their names.
 		/// </summary>
-		public static XmlNode ToNode(XmlElement parentNode, XmlDocument doc, string name, string[] array)
+		public static XmlNode ToNode(this XmlElement parentNode, XmlDocument doc, string name, string[] array)
 		{
 			if (array != null)
 			{
@@ -194,7 +194,7 @@ namespace IXRARIX.Common
 		/// An empty value counts as missing, so defValue also replaces an element that is present
 		/// but has no text.
 		/// </summary>
-		public static string GetStringFromChildNode(XmlNode parentNode, string nodeName, string defValue)
+		public static string GetStringFromChildNode(this XmlNode parentNode, string nodeName, string defValue)
 		{
 			string ret = GetStringFromChildNode(parentNode, nodeName);
 			if (string.IsNullOrEmpty(ret)) ret = defValue;
@@ -205,7 +205,7 @@ namespace IXRARIX.Common
 		/// Only direct children are searched, and the first match wins. Returns "" when none
 		/// matches.
 		/// </summary>
-		public static string GetStringFromChildNode(XmlNode parentNode, string nodeName)
+		public static string GetStringFromChildNode(this XmlNode parentNode, string nodeName)
 		{
 			string returnValue = "";
 			nodeName = nodeName.ToLower();
@@ -223,7 +223,7 @@ namespace IXRARIX.Common
 		/// A missing or unparsable value yields a new Guid on every call, so repeated reads of the
 		/// same element differ.
 		/// </summary>
-		public static Guid GetGuidOrNewGuidFromChildNode(XmlNode parentNode, string nodeName)
+		public static Guid GetGuidOrNewGuidFromChildNode(this XmlNode parentNode, string nodeName)
 		{
 			Guid g = Guid.Empty;
 			nodeName = nodeName.ToLower();
@@ -241,7 +241,7 @@ namespace IXRARIX.Common
 		/// <summary>
 		/// A missing or unparsable value gives the default Guid; no new one is generated.
 		/// </summary>
-		public static Guid GetGuidFromChildNode(XmlNode parentNode, string nodeName)
+		public static Guid GetGuidFromChildNode(this XmlNode parentNode, string nodeName)
 		{
 			Guid g = Guid.Empty;
 			nodeName = nodeName.ToLower();
@@ -259,7 +259,7 @@ namespace IXRARIX.Common
 		/// <summary>
 		/// Compares the attribute name case-insensitively, unlike GetStringFromAttribute.
 		/// </summary>
-		public static string GetStringFromNodeAttributes(XmlNode parentNode, string nodeName)
+		public static string GetStringFromNodeAttributes(this XmlNode parentNode, string nodeName)
 		{
 			string returnValue = "";
 			nodeName = nodeName.ToLower();
@@ -273,7 +273,7 @@ namespace IXRARIX.Common
 			return returnValue;
 		}
 
-		public static DateTime GetDateFromChildNode(XmlNode parentNode, string nodeName)
+		public static DateTime GetDateFromChildNode(this XmlNode parentNode, string nodeName)
 		{
 			DateTime dt;
 			string s = GetStringFromChildNode(parentNode, nodeName);
@@ -285,7 +285,7 @@ namespace IXRARIX.Common
 			return dt;
 		}
 
-		public static DateTime GetDateFromChildNode(XmlNode parentNode, string nodeName, DateTime emptyValue)
+		public static DateTime GetDateFromChildNode(this XmlNode parentNode, string nodeName, DateTime emptyValue)
 		{
 			DateTime dt;
 			string s = GetStringFromChildNode(parentNode, nodeName);
@@ -296,7 +296,7 @@ namespace IXRARIX.Common
 			return dt;
 		}
 
-		public static Color GetColorFromChildNode(XmlNode parentNode, string nodeName)
+		public static Color GetColorFromChildNode(this XmlNode parentNode, string nodeName)
 		{
 			// Needs exactly three "R,G,B" parts, or the result is White. A non-numeric or
 			// out-of-range part makes Parse or FromArgb throw; that is swallowed and White
@@ -315,7 +315,7 @@ namespace IXRARIX.Common
 			return c;
 		}
 
-		public static Color GetColorFromChildNode(XmlNode parentNode, string nodeName, Color defaultValue)
+		public static Color GetColorFromChildNode(this XmlNode parentNode, string nodeName, Color defaultValue)
 		{
 			string[] sVal = GetStringFromChildNode(parentNode, nodeName).Split(',');
 			Color c = Color.White;
@@ -333,7 +333,7 @@ namespace IXRARIX.Common
 			return c;
 		}
 
-		public static double[] GetDoubleArrayFromChildNode(XmlNode parentNode, string nodeName)
+		public static double[] GetDoubleArrayFromChildNode(this XmlNode parentNode, string nodeName)
 		{
 			// Split never returns null or an empty array. A missing element gives one empty part,
 			// so the result is an empty array. Unparsable and NaN parts are dropped, e.g. "1,x,3"
@@ -351,7 +351,7 @@ namespace IXRARIX.Common
 			return ret.ToArray();
 		}
 
-		public static int[] GetIntArrayFromChildNode(XmlNode parentNode, string nodeName)
+		public static int[] GetIntArrayFromChildNode(this XmlNode parentNode, string nodeName)
 		{
 			// Same rules as the double version: missing gives an empty array, and bad entries are
 			// skipped.
@@ -367,12 +367,12 @@ namespace IXRARIX.Common
 			return ret.ToArray();
 		}
 
-		public static bool GetBoolFromChildNode(XmlNode parentNode, string nodeName)
+		public static bool GetBoolFromChildNode(this XmlNode parentNode, string nodeName)
 		{
 			return GetBoolFromChildNode(parentNode, nodeName, false);
 		}
 
-		public static bool GetBoolFromChildNode(XmlNode parentNode, string nodeName, bool defValue)
+		public static bool GetBoolFromChildNode(this XmlNode parentNode, string nodeName, bool defValue)
 		{
 			string s = GetStringFromChildNode(parentNode, nodeName);
 			if (string.IsNullOrEmpty(s)) return defValue;
@@ -380,14 +380,14 @@ namespace IXRARIX.Common
 			return s == "1";
 		}
 
-		public static int GetIntFromChildNode(XmlNode parentNode, string nodeName)
+		public static int GetIntFromChildNode(this XmlNode parentNode, string nodeName)
 		{
 			int ret = 0;
 			// Missing or unparsable text yields 0.
 			int.TryParse(GetStringFromChildNode(parentNode, nodeName), NumberStyles.Any, CultureInfo.InvariantCulture, out ret);
 			return ret;
 		}
-		public static float GetFloatFromChildNode(XmlNode parentNode, string nodeName)
+		public static float GetFloatFromChildNode(this XmlNode parentNode, string nodeName)
 		{
 			float ret = 0;
 			float.TryParse(GetStringFromChildNode(parentNode, nodeName), NumberStyles.Any, CultureInfo.InvariantCulture, out ret);
@@ -395,7 +395,7 @@ namespace IXRARIX.Common
 		}
 
 
-		public static int GetIntFromChildNode(XmlNode parentNode, string nodeName, int defValue)
+		public static int GetIntFromChildNode(this XmlNode parentNode, string nodeName, int defValue)
 		{
 			int ret = 0;
 			// The default goes in as text before parsing, so a missing element parses defValue
@@ -404,7 +404,7 @@ namespace IXRARIX.Common
 			return ret;
 		}
 
-		public static double GetDoubleFromChildNode(XmlNode parentNode, string nodeName, double valueIfMissing = 0)
+		public static double GetDoubleFromChildNode(this XmlNode parentNode, string nodeName, double valueIfMissing = 0)
 		{
 			double ret = valueIfMissing;
 			// TryParse sets ret to 0 on failure, so unparsable text gives 0 rather than
@@ -417,7 +417,7 @@ namespace IXRARIX.Common
 
 		#region Attribute
 
-		public static string GetStringFromAttribute(XmlNode thisNode, string nodeName)
+		public static string GetStringFromAttribute(this XmlNode thisNode, string nodeName)
 		{
 			// GetNamedItem matches the exact name. Writers lowercase names, so pass the lowercase
 			// form.
@@ -426,7 +426,7 @@ namespace IXRARIX.Common
 			return "";
 		}
 
-		public static DateTime GetDateFromAttribute(XmlNode thisNode, string nodeName)
+		public static DateTime GetDateFromAttribute(this XmlNode thisNode, string nodeName)
 		{
 			DateTime tmpDate;
 			try
@@ -445,14 +445,14 @@ namespace IXRARIX.Common
 			return tmpDate;
 		}
 
-		public static bool GetBoolFromAttribute(XmlNode thisNode, string nodeName)
+		public static bool GetBoolFromAttribute(this XmlNode thisNode, string nodeName)
 		{
 			bool ret = false;
 			if (GetStringFromAttribute(thisNode, nodeName) == "1") ret = true;
 			return ret;
 		}
 
-		public static int GetIntFromAttribute(XmlNode thisNode, string nodeName)
+		public static int GetIntFromAttribute(this XmlNode thisNode, string nodeName)
 		{
 			int ret = 0;
 			XmlNode a = thisNode.Attributes.GetNamedItem(nodeName);
@@ -464,7 +464,7 @@ namespace IXRARIX.Common
 			return ret;
 		}
 
-		public static float GetFloatFromAttribute(XmlNode thisNode, string nodeName)
+		public static float GetFloatFromAttribute(this XmlNode thisNode, string nodeName)
 		{
 			float ret = 0;
 			XmlNode a = thisNode.Attributes.GetNamedItem(nodeName);
@@ -484,7 +484,7 @@ namespace IXRARIX.Common
 		/// becomes one entry in document order, whatever its name. Duplicate matching elements are
 		/// concatenated.
 		/// </summary>
-		public static List<string> GetStringListFromChildNode(XmlNode parentNode, string nodeName)
+		public static List<string> GetStringListFromChildNode(this XmlNode parentNode, string nodeName)
 		{
 			var ret = new List<string>();
 			foreach (XmlNode node in parentNode.ChildNodes)
@@ -505,14 +505,14 @@ namespace IXRARIX.Common
 			return ret;
 		}
 
-		public static string[] GetStringArrayFromChildNode(XmlNode parentNode, string nodeName)
+		public static string[] GetStringArrayFromChildNode(this XmlNode parentNode, string nodeName)
 		{
 			return XMLHelper.GetStringListFromChildNode(parentNode, nodeName).ToArray();
 		}
 		#endregion
 
 		#region GetChildNode
-		public static XmlNode GetChildNode(XmlNode parentNode, string nodeName)
+		public static XmlNode GetChildNode(this XmlNode parentNode, string nodeName)
 		{
 			XmlNode ret = null;
 			nodeName = nodeName.ToLower();

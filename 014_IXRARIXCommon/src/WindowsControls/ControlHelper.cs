@@ -10,7 +10,7 @@ namespace IXRARIX.Common.WindowsControls
     /// Wraps WM_SETREDRAW to freeze a control's painting during bulk changes. Calls must be paired,
     /// because a control left with redraw off stops painting.
     /// </summary>
-    public class ControlHelper
+    public static class ControlHelper
     {
         private const int WM_SETREDRAW = 11;
 
@@ -36,7 +36,7 @@ namespace IXRARIX.Common.WindowsControls
         /// Stop Redraw
         /// </summary>
         /// <param name="parent">the parent control in which we will suspend drawing</param>
-        public static void BegingUpdates(Control parent)
+        public static void BegingUpdates(this Control parent)
         {
             try
             {
@@ -51,7 +51,7 @@ namespace IXRARIX.Common.WindowsControls
         /// Allow Redraw
         /// </summary>
         /// <param name="parent">parent</param>
-        public static void EndUpdates(Control parent)
+        public static void EndUpdates(this Control parent)
         {
             try
             {
