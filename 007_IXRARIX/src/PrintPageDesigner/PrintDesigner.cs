@@ -653,8 +653,8 @@ namespace IXRARIX.PrintPageDesigner
                 }
             }
 
-            SetSelectionFilter();
-            HideSelectionFilters();
+            SetSelectionFilter(false);
+            HideSelectionFilters(false);
 
             UI.RaiseUpdateUIStatus1("Activating OpenGL");
 

@@ -475,7 +475,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 if (this.convertToBlack)
                 {
                     pageItem.GrayscaleOverride = true;
-                    pageItem.LayerMgr.SetLayerColorsForGrayScalePrint();
+                    pageItem.LayerMgr.SetLayerColorsForGrayScalePrint(null);
                 }
 
                 pageItem.ProductIDs = mgr.ShowPID;
@@ -549,7 +549,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     }
                 }
 
-                BaseDesigner.Drawing.Entity[] ents = mgr.GetAllVisibileEnts();
+                BaseDesigner.Drawing.Entity[] ents = mgr.GetAllVisibileEnts(null);
                 if (ents != null && ents.Length > 0)
                 {
                     // The drawing's bounds basepoint is scaled and subtracted from a point half a
@@ -609,7 +609,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
         {
             //Determine the size of the block
 
-            BaseDesigner.Drawing.Entity[] visible = drawing.EntManager.GetAllVisibileEnts();
+            BaseDesigner.Drawing.Entity[] visible = drawing.EntManager.GetAllVisibileEnts(null);
 
             BaseDesigner.Drawing.Rectangle block = (new BaseDesigner.Drawing.BlockDefinition(0, visible)).GetBounds(false);
             double blockWidth = block.Width;
@@ -641,7 +641,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 return;
             }
 
-            BaseDesigner.Drawing.Entity[] ents = mgr.GetAllVisibileEnts();
+            BaseDesigner.Drawing.Entity[] ents = mgr.GetAllVisibileEnts(null);
             if (ents == null || ents.Length == 0)
             {
                 CornerDragSnapValues = new Dictionary<double, string>();
@@ -668,7 +668,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 return;
             }
 
-            BaseDesigner.Drawing.Entity[] ents = mgr.GetAllVisibileEnts();
+            BaseDesigner.Drawing.Entity[] ents = mgr.GetAllVisibileEnts(null);
             if (ents == null || ents.Length == 0)
             {
                 return;
@@ -729,7 +729,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 }
                 else
                 {
-                    BaseDesigner.Drawing.Entity[] ents = mgr.GetAllVisibileEnts();
+                    BaseDesigner.Drawing.Entity[] ents = mgr.GetAllVisibileEnts(null);
                     if (ents == null || ents.Length == 0)
                     {
                         designer.UI.ShowNotificationBar("Cannot place drawing, no visible entities on the drawing.", BaseDesigner.AppUIController.NotificationType.Error, 7000);

@@ -620,7 +620,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             {
                 originalBlockInstanceBasepoint = item.BlockInstance.Basepoint;
                 if (item.BlockInstance.BlockReference != null)
-                    if(item.BlockInstance.BlockReference.TotalEntityCount() > 1000)
+                    if(item.BlockInstance.BlockReference.TotalEntityCount(1000) > 1000)
                     {
                         this.rectangleDragPreview = true;
                     }

@@ -310,7 +310,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                 // is generated.
                 if (bridge.EntityID != -1)
                 {
-                    entMgr = gen.CreateNAirRiser(Columns, AirBridge);
+                    entMgr = gen.CreateNAirRiser(Columns, AirBridge, false);
                 }
             }
 

@@ -310,7 +310,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
         {
             LayerManager mgr = LayerManager.byteToObject(layers.ToByteArray());
             // Grayscale is applied to a serialized copy, so the source layers keep their colours.
-            mgr.SetLayerColorsForGrayScalePrint();
+            mgr.SetLayerColorsForGrayScalePrint(null);
             return mgr;
         }
 

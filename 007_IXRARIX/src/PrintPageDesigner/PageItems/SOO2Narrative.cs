@@ -107,7 +107,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
             // With column labels shown, configurations sort numerically by label; otherwise they
             // sort by display text.
             if (Project.Project.Instance.SOO2Manager.columnLabelVisible)
-                sortedList = StringHelper.sortCollectionByProperty(Project.Project.Instance.SOO2Manager.GetAllConfigurations(), "label", isNumeric: true);
+                sortedList = StringHelper.sortCollectionByProperty(Project.Project.Instance.SOO2Manager.GetAllConfigurations(), "label", convertStringsToInts: true);
             else
                 sortedList = StringHelper.sortCollectionByProperty(Project.Project.Instance.SOO2Manager.GetAllConfigurations(), "displayText");
 
