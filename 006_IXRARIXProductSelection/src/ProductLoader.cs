@@ -161,7 +161,7 @@ namespace IXRARIX.ProductSelection
                 AfterLoadingComplete();
                 return;
             }
-            LoadProductsFromPDM(catsFromPdm.ToList());
+            LoadProductsFromPDM(catsFromPdm);
         }
 
         private async Task RefreschCachedProduct(List<string> catalogs)
