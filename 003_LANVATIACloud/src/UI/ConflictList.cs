@@ -1140,10 +1140,8 @@ namespace LANVATIA.Cloud.UI
             if (productLocation != null)
             {
                 var product = Project.Project.Instance.ProductSchedule.GetProduct(productLocation.Definition);
-                BaseDesigner.Drawing.ProductInsert p = new BaseDesigner.Drawing.ProductInsert(-1, product.ID, productLocation.Position, entMgr.GetProductBlock(product.ID))
-                {
-                    Orientation = BaseDesigner.Drawing.VisualMath.QuaterionToMatrix(productLocation.Orientation),
-                };
+                BaseDesigner.Drawing.ProductInsert p = new BaseDesigner.Drawing.ProductInsert(-1, product.ID, productLocation.Position, entMgr.GetProductBlock(product.ID));
+                p.SetOrientationByQuaterion(productLocation.Orientation);
 
                 if (product.Label != null)
                 {

@@ -375,7 +375,7 @@ namespace LANVATIA.Cloud.CloudJson.v1_DesignAPI {
 					return nameof(IXRARIX.BaseDesigner.Products.WireConnectionRule.ConnectionWire.DALI);
 				case IXRARIX.BaseDesigner.Products.WireConnectionRule.ConnectionWire.Zero_10_V:
 					return "Zero-10 Dimming";
-				case IXRARIX.BaseDesigner.Products.WireConnectionRule.ConnectionWire.CAT5:
+				case IXRARIX.BaseDesigner.Products.WireConnectionRule.ConnectionWire.CAT5Ethernet:
 					return "CAT5Ethernet";
 				case IXRARIX.BaseDesigner.Products.WireConnectionRule.ConnectionWire.Modulus:
 					return nameof(IXRARIX.BaseDesigner.Products.WireConnectionRule.ConnectionWire.Modulus);
@@ -389,8 +389,6 @@ namespace LANVATIA.Cloud.CloudJson.v1_DesignAPI {
 					return nameof(IXRARIX.BaseDesigner.Products.WireConnectionRule.ConnectionWire.DCC2);
 				case IXRARIX.BaseDesigner.Products.WireConnectionRule.ConnectionWire.DC2DC:
 					return "DC2DC";
-				case IXRARIX.BaseDesigner.Products.WireConnectionRule.ConnectionWire.RS485:
-					return nameof(IXRARIX.BaseDesigner.Products.WireConnectionRule.ConnectionWire.RS485);
 				case IXRARIX.BaseDesigner.Products.WireConnectionRule.ConnectionWire.User:
 					return "User Created";
 				case IXRARIX.BaseDesigner.Products.WireConnectionRule.ConnectionWire.Internal_Modulus:
