@@ -307,6 +307,7 @@ namespace IXRARIX.BaseDesigner
             Normal,
             Active,
             High,
+            Rejected,
             // Other names callers use for the members above.
             Default = Normal
         };
@@ -367,6 +368,7 @@ namespace IXRARIX.BaseDesigner
             SaveAs,
             Print,
             Export,
+            Save,
             // Other names callers use for the members above.
             printout = Print,
             News = Info
@@ -1077,13 +1079,15 @@ namespace IXRARIX.BaseDesigner
             SmartRoom,
             Results,
             SiteComments,
+            ProductMining,
+            DetailsPanel,
+            Spec,
             // Other names callers use for the members above.
             ProjectExplorer = Project,
             Display = Layers, ViewManager = Layers,
             ProductSelection = Toolbox, CommandControls = Toolbox, Tools = Toolbox,
-            ProductMining = Statistics,
             AuditAndCorrect = AuditCorrect, CorrectAudit = AuditCorrect, Corrections = AuditCorrect,
-            DetailsPanel = Properties, Whatzit = Properties,
+            Whatzit = Properties,
             SmartRoom2 = SmartRoom,
             PanelGenResults = Results, ProdSwapResults = Results, ProductSwapResults = Results,
             UserTemplate = Favorites

@@ -381,10 +381,11 @@ namespace IXRARIX.BaseDesigner.EntityManager {
                 pattermgr.Add(7, "UseBeams");
                 pattermgr.Add(8, "FillRings");
 
-                // Color and Font are saved through the surrogate structs below rather than member
-                // by member.
+                // Color, Font and Image are saved through the surrogate structs below rather than
+                // member by member.
                 model.Add(typeof(Color), false).SetSurrogate(typeof(ProtoColor));
                 model.Add(typeof(Font), false).SetSurrogate(typeof(ProtoFont));
+                model.Add(typeof(Image), false).SetSurrogate(typeof(ProtoImage));
                 MetaType vec3 = model.Add(typeof(Vector3), false);
                 vec3.Add(1, "X");
                 vec3.Add(2, "Y");
@@ -540,6 +541,31 @@ namespace IXRARIX.BaseDesigner.EntityManager {
                 return new ProtoFont();
             }
 		}
+
+        /// <summary>
+        /// An image (a PDF page's picture) is stored as PNG bytes; no image is stored as none.
+        /// </summary>
+        [ProtoContract]
+        private struct ProtoImage
+        {
+            [ProtoMember(1)]
+            public byte[] png;
+            public static implicit operator Image(ProtoImage i)
+            {
+                if (i.png == null || i.png.Length == 0) return null;
+                using (var ms = new MemoryStream(i.png))
+                    return new Bitmap(Image.FromStream(ms));
+            }
+            public static implicit operator ProtoImage(Image img)
+            {
+                if (img == null) return new ProtoImage();
+                using (var ms = new MemoryStream())
+                {
+                    img.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                    return new ProtoImage { png = ms.ToArray() };
+                }
+            }
+        }
 
         public enum SelectionFilter {
             Products,

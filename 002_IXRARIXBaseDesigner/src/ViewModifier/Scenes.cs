@@ -52,6 +52,10 @@ namespace IXRARIX.BaseDesigner.ViewModifier
         [Description("DC2DC Network")]
         DC2DC,
 
+        // Views callers test for that no view modifier shows.
+        RCP,
+        ProposedResults,
+
         // Other names callers use for the members above.
         None = Default, DEFAULT = Default, Normal = Default, Undefined = Default, LayoutReduced = Default,
         ArchitecturalProjectLegend = Default, AsBuildView = Default, ModelView2D = Default, AREA2D = Default,
