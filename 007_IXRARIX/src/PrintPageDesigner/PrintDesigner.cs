@@ -433,7 +433,7 @@ namespace IXRARIX.PrintPageDesigner
                     {
                         // Layers are set to view only so nothing on a locked page can be selected.
                         // Unlocking restores view and select on every layer.
-                        l.Mode = Layer.Modes.ViewOnly;
+                        l.Mode = Layer.Modes.Locked;
                     }
                 }
 
@@ -447,7 +447,7 @@ namespace IXRARIX.PrintPageDesigner
                 {
                     foreach (var l in EntManager.Layers.GetLayers)
                     {
-                        l.Mode = Layer.Modes.ViewAndSelect;
+                        l.Mode = Layer.Modes.Editable;
                     }
                 }
             }

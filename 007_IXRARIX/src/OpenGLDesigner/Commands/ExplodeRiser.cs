@@ -111,9 +111,9 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 {
                     // The exploded shapes go on the Model layer, so a hidden or disabled Model
                     // layer is switched back to Normal; otherwise the result would not be visible.
-                    if (systemLayer.Mode == Layer.Modes.Hide || systemLayer.Mode == Layer.Modes.Disable)
+                    if (systemLayer.Mode == Layer.Modes.Hidden || systemLayer.Mode == Layer.Modes.Locked)
                     {
-                        systemLayer.Mode = Layer.Modes.Normal;
+                        systemLayer.Mode = Layer.Modes.Editable;
                     }
                 }
 

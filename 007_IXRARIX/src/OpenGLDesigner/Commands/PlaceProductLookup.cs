@@ -143,7 +143,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
         public override void Start()
         {
             layoutIDs = new List<int>();
-            SortingType sort = SortingType.UNIT_TYPE;
+            SortingType sort = SortingType.ByProduct;
             if (!string.IsNullOrEmpty(OptionalParameter))
             {
                 int drawingId = -1;

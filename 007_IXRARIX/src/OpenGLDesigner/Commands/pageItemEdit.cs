@@ -635,7 +635,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             if (this.selectedItem is LayoutDrawingPageItem)
             {
                 OGdesigner.LayersPanel.HideToolbar(false);
-                OGdesigner.UI.RaiseUISetSidePanelVisibility(SidePanelTypes.LayerDesigner, true);
+                OGdesigner.UI.RaiseUISetSidePanelVisibility(SidePanelTypes.Layers, true);
             }
 
             // doUpdate is false because the item has not been changed yet and only needs its
@@ -700,7 +700,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                             for (int i = 0; i < selectedItem.DrawData.Length; i++)
                             {
                                 if (selectedItem.DrawData[i] != null)
-                                    OGdesigner.SceneAdd(selectedItem.DrawData[i]);
+                                    OGdesigner.SceneAdd(new[] { selectedItem.DrawData[i] });
                             }
                         }
                     }

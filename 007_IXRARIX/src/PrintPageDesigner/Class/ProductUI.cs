@@ -40,7 +40,7 @@ namespace IXRARIX.PrintPageDesigner.Class
 
             IList<ProductCount> productList = Project.Project.Instance.ProductSchedule.GetDesignQuantities(
                 designs: null,
-                SortingType.CatalogAscending,   
+                SortingType.CatalogNumber,   
                 includeFixtureTypes: true,      
                 includeMounting: true,          
                 includeVoltage: false,          

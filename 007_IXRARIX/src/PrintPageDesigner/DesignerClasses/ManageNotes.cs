@@ -314,7 +314,7 @@ namespace IXRARIX.PrintPageDesigner.DesignerClasses
             ofd.Title = "Save Note As...";
             ofd.InitialDirectory = Project.Project.Instance.settings.LastFolderBrowsed;
 
-            if (ofd.ShowDialog() == System.Windows.Forms.DialogResult.OK && ofd.FileName != "" && ofd.VerifyFileFilter())
+            if (ofd.ShowDialog() == System.Windows.Forms.DialogResult.OK && ofd.FileName != "" && OpenFileDialogResultVerification.VerifyFileFilter(ofd))
             {
                 // Imported drawings are copied into the common application's
                 // Templates\User\CADNotes folder, overwriting any file with the same name.

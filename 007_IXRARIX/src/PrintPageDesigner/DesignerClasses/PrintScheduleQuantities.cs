@@ -43,5 +43,18 @@ namespace IXRARIX.PrintPageDesigner
         {
             return schedule.GetDesignQuantities(null, ProductManager.SortingType.ByProduct, true, true, true, true, false, false, true);
         }
+
+        /// <summary>
+        /// The placed controls and luminaires the print ribbon's product-image menu lists. The
+        /// catalog-text flags have no counterpart here: each count carries its product, from
+        /// which the menu reads images and spec sheets. Deleted (hidden) products only when asked.
+        /// </summary>
+        public static List<ProductCount> GetDesignQuantities(this ProductManager schedule, IList<Design> designs, ProductManager.SortingType sortType,
+            bool includeFixtureTypes, bool includeMounting, bool includeVoltage, bool includeLampQty, bool includeBallastLamp, bool includeLampCRI,
+            bool includeFinish, bool includeLens, bool includeAccessory, bool includeProductCatalog, bool includeAccessoryTypeQty,
+            bool forSingleAccessories, bool forSingleFixturesInBundle, bool showDeletedProducts)
+        {
+            return schedule.GetDesignQuantities(designs, sortType, true, true, false, false, false, false, false, IncludeHiddenProducts: showDeletedProducts);
+        }
     }
 }

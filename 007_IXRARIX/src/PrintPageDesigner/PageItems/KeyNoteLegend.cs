@@ -242,7 +242,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
 							if (viewport.SyncLayersToDesign)
 							{
 								var layer = data.EntMgr.Layers.GetLayer(leader.Layer);
-								if (layer != null && layer.ColorMode == Layer.ColorModes.Override)
+								if (layer != null && layer.ColorMode == Layer.ColorModes.ByLayer)
 								{
 									return layer.Color;
 								}
@@ -250,7 +250,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
 							else if (viewport.LayerMgr != null)
 							{
 								var layer = viewport.LayerMgr.GetLayer(leader.Layer);
-								if (layer != null && layer.ColorMode == Layer.ColorModes.Override)
+								if (layer != null && layer.ColorMode == Layer.ColorModes.ByLayer)
 								{
 									return layer.Color;
 								}

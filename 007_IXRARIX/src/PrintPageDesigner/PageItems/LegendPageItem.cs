@@ -947,7 +947,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
 
             // Only full-colour layers tint the symbol. Color.Empty leaves the symbol's own colours
             // unchanged.
-            if (layer != null && layer.ColorMode == Layer.ColorModes.FullColor)
+            if (layer != null && layer.ColorMode == Layer.ColorModes.ByLayer)
             {
                 return layer.Color;
             }

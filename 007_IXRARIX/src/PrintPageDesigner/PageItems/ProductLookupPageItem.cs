@@ -277,7 +277,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
         {
             int id = -1;
 
-            if (sort == SortingType.ProductId && Int32.TryParse(key, out id))
+            if (sort == SortingType.ByProduct && Int32.TryParse(key, out id))
             {
                 var prod = Project.Project.Instance.ProductSchedule.GetProduct(id);
                 if (prod != null)

@@ -338,7 +338,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                     Layer productLayer = viewLayers.FindLayer(prod.Label, sysLayer.GetChildren);
                     // The layer color is used only when that layer is in Color mode; otherwise the
                     // symbols keep their own colors.
-                    if (productLayer != null && productLayer.ColorMode == Layer.ColorModes.Color) {
+                    if (productLayer != null && productLayer.ColorMode == Layer.ColorModes.ByLayer) {
                         vizLayerColor = productLayer.Color;
                     }
                 }

@@ -398,13 +398,13 @@ namespace IXRARIX.PrintPageDesigner.SidePanels
             Image img;
             switch (mode)
             {
-                case Layer.Modes.off:
+                case Layer.Modes.Hidden:
                     img = LayerHidden;
                     break;
-                case Layer.Modes.on:
+                case Layer.Modes.Locked:
                     img = LayerLocked;
                     break;
-                case Layer.Modes.byLayer:
+                case Layer.Modes.ByLayer:
                     img = ByLayer;
                     break;
                 default:
@@ -433,7 +433,7 @@ namespace IXRARIX.PrintPageDesigner.SidePanels
             if (isLocked)
                 return LayerLocked;
 
-            if (mode == Layer.ColorModes.custom)
+            if (mode == Layer.ColorModes.ByLayer)
             {
                 // A new 15x15 bitmap filled with the layer colour is made on every call and handed
                 // to the caller's cell.
@@ -602,7 +602,7 @@ namespace IXRARIX.PrintPageDesigner.SidePanels
                     // always ends in one shared mode. Layers locked by their parent are skipped.
                     case "LayerMode":
                         bool first = false;
-                        Layer.Modes firstVal = Layer.Modes.editable;
+                        Layer.Modes firstVal = Layer.Modes.Editable;
 
                         foreach (Node node in advTree1.SelectedNodes)
                         {
@@ -623,8 +623,8 @@ namespace IXRARIX.PrintPageDesigner.SidePanels
                                         // locked by cycling.
                                         if (layerManager.ActiveLayer == m)
                                         {
-                                            m.Mode = Layer.Modes.editable;
-                                            firstVal = Layer.Modes.editable;
+                                            m.Mode = Layer.Modes.Editable;
+                                            firstVal = Layer.Modes.Editable;
                                         }
                                         else
                                             firstVal = m.Mode;
@@ -736,7 +736,7 @@ namespace IXRARIX.PrintPageDesigner.SidePanels
 
                     if (layerManager.ActiveLayer != null)
                     {
-                        layerManager.ActiveLayer.Mode = Layer.Modes.editable; 
+                        layerManager.ActiveLayer.Mode = Layer.Modes.Editable; 
                     }
 
                     initializeLayers();
@@ -874,7 +874,7 @@ namespace IXRARIX.PrintPageDesigner.SidePanels
 
         private void btnAddLayer_Click(object sender, EventArgs e)
         {
-            var l = layerManager.AddLayer("New Layer", System.Drawing.Color.Black, Layer.ColorModes.byLayer, Layer.Modes.byLayer);
+            var l = layerManager.AddLayer("New Layer", System.Drawing.Color.Black, Layer.ColorModes.ByEntity, Layer.Modes.ByLayer);
             layerManager.ActiveLayer = l;
             initializeLayers();
         }
@@ -883,7 +883,7 @@ namespace IXRARIX.PrintPageDesigner.SidePanels
         {
             var parent = GetFirstSelectedLayer();
             // parent is null when no user layer is selected.
-            var l = layerManager.AddLayer("New Layer", System.Drawing.Color.Black, Layer.ColorModes.byLayer, Layer.Modes.byLayer, parent);
+            var l = layerManager.AddLayer("New Layer", System.Drawing.Color.Black, Layer.ColorModes.ByEntity, Layer.Modes.ByLayer, parent);
             layerManager.ActiveLayer = l;
             initializeLayers();
         }
