@@ -503,7 +503,7 @@ namespace IXRARIX.OpenGLDesigner
                     var elements = dbSpline.GetJumpEndCap(IXRARIX.Project.Project.Instance.Units.ConvertFeetTo(0.2f), dbSpline.CombinedKnotsCps.First());
                     foreach (var item in elements)
                     {
-                        result.AddRange(toDispEntity(item, color));
+                        result.AddRange(toDispEntity(item, color, false));
                     }
                 }
 
@@ -523,7 +523,7 @@ namespace IXRARIX.OpenGLDesigner
                     var elements = dbSpline.GetJumpEndCap(IXRARIX.Project.Project.Instance.Units.ConvertFeetTo(0.2f), dbSpline.CombinedKnotsCps.Last());
                     foreach (var item in elements)
                     {
-                        result.AddRange(toDispEntity(item, color));
+                        result.AddRange(toDispEntity(item, color, false));
                     }
                 }
 

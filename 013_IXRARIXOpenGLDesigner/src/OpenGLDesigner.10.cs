@@ -473,7 +473,8 @@ namespace IXRARIX.OpenGLDesigner
             INTERSECTION,
             PERPENDICULAR,
             ON_LINE,
-            ORTHO
+            ORTHO,
+            NONE
         }
     }
 }

@@ -129,7 +129,7 @@ namespace IXRARIX.OpenGLDesigner
                                 B1 = new BaseDesigner.Drawing.Vector3(nextLine.Vertices[k].X, nextLine.Vertices[k].Y, 0.0f);
                                 B2 = new BaseDesigner.Drawing.Vector3(nextLine.Vertices[k + 1].X, nextLine.Vertices[k + 1].Y, 0.0f);
                                 Vector3 test = new Vector3();
-                                if (VisualMath.CalculateLineLineIntersection2D(A1, A2, B1, B2, ref test))
+                                if (VisualMath.CalculateLineLineIntersection2D(A1, A2, B1, B2, out test))
                                 {
                                     double dist = clickPointNoSnap.Distance(test);
                                     if (dist < minDist)
@@ -299,7 +299,7 @@ namespace IXRARIX.OpenGLDesigner
                                 B1 = new BaseDesigner.Drawing.Vector3(nextLine.Vertices[k].X, nextLine.Vertices[k].Y, 0.0f);
                                 B2 = new BaseDesigner.Drawing.Vector3(nextLine.Vertices[k + 1].X, nextLine.Vertices[k + 1].Y, 0.0f);
                                 Vector3 test = new Vector3();
-                                if (VisualMath.CalculateLineLineIntersection2D(A1, A2, B1, B2, ref test))
+                                if (VisualMath.CalculateLineLineIntersection2D(A1, A2, B1, B2, out test))
                                 {
                                     double dist = pt3d.Distance(test);
                                     if (dist < minDist)
@@ -476,7 +476,7 @@ namespace IXRARIX.OpenGLDesigner
                                                 ort = new Vector3(lv.Y, -lv.X, 0);
                                             }
                                             Vector3 direction = new Vector3();
-                                            VisualMath.CalculateLineLineIntersection(ent2.Vertices[i], ent2.Vertices[(i + 1) % ent2.Vertices.Length], lp, lp + ort, ref direction);
+                                            VisualMath.CalculateLineLineIntersection(ent2.Vertices[i], ent2.Vertices[(i + 1) % ent2.Vertices.Length], lp, lp + ort, out direction);
                                             if (point == pntOn)
                                             {
                                                 type = PickPointType.PERPENDICULAR;

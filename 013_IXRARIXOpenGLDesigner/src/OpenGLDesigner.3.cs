@@ -780,7 +780,7 @@ namespace IXRARIX.OpenGLDesigner
             }
 
             // Only what ViewManager.PrepareForDisplay returns is drawn, not the raw input.
-            added = ViewManager.PrepareForDisplay(entitiesToDisp);
+            added = ViewManager.PrepareForDisplay(entitiesToDisp.ToList());
 
             foreach (var item in added)
             {
@@ -1079,6 +1079,14 @@ namespace IXRARIX.OpenGLDesigner
             if (renderWindow == null)
                 return;
             renderWindow.SetGridOriginDisplay(on);
+        }
+
+        /// <summary>
+        /// The grid style from the settings; its values are the renderer's grid modes (None is OFF).
+        /// </summary>
+        public void GridType(IXRARIX.Project.ApplicationSettings.UserSettingsSection.GridStyle gridStyle)
+        {
+            GridType((GridMode)gridStyle);
         }
 
         public void GridType(GridMode gridMode)

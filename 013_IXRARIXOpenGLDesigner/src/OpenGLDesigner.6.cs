@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using IXRARIX.BaseDesigner.Information;
 using Ent = IXRARIX.BaseDesigner.Drawing;
-using Line = IXRARIX.BaseDesigner.Drawing.Line;
 using Math = System.Math;
 using IXRARIX.BaseDesigner.Commands;
 using IXRARIX.BaseDesigner.EntityManager;
@@ -410,7 +409,7 @@ namespace IXRARIX.OpenGLDesigner
                 var attribChanges = EntManager.SyncAttributesOnRefreshFlag(false);
 
                 //update the sensor patterns - they're set up like attributes
-                var sensorPattChanges = EntManager.SensorPatternMgr.UpdatePatterns(attribChanges.Modified, dbTrackEditChanges: false);
+                var sensorPattChanges = EntManager.SensorPatternMgr.UpdatePatterns(attribChanges.Modified);
                 var zoneManagerChanges = Project.Project.Instance.ZoneManager.SyncZonesOutlineEnts(DesignerID);
                 var connChanges = Project.Project.Instance.Connections.SyncBridgeTags(DesignerID);
                 var roomLabelChanges = EntManager.RoomLabels.SyncLabels(updated);
@@ -419,7 +418,7 @@ namespace IXRARIX.OpenGLDesigner
 
                 // The room lookup is built from the explicit changes only, before the sync results
                 // are combined in.
-                foreach (var room in EntManager.UpdateRoomsLookup(entityChanges.AllChanges))
+                foreach (var room in EntManager.UpdateRoomsLookup(entityChanges.AllChanges.ToList()))
                 {
                     entityChanges.ModifiedEnt(room);
                 }

@@ -12,7 +12,6 @@ using DevComponents.DotNetBar;
 using System.Security.Permissions;
 using System.IO.Compression;
 using DevComponents.DotNetBar.SuperGrid;
-using Product = IXRARIX.BaseDesigner.Product;
 using Newtonsoft.Json;
 using System.Runtime.Serialization.Json;
 using static IXRARIX.BaseDesigner.EntityManager.EntityManager;

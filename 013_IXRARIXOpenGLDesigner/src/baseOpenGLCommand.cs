@@ -14,7 +14,6 @@ using IXRARIX.BaseDesigner.Information;
 using Entity = IXRARIX.BaseDesigner.Drawing.Entity;
 using Point = IXRARIX.BaseDesigner.Drawing.Point;
 using Polyline = IXRARIX.BaseDesigner.Drawing.Polyline;
-using Font = IXRARIX.BaseDesigner.Drawing.Font;
 using Rectangle = IXRARIX.BaseDesigner.Drawing.Rectangle;
 using Spline = IXRARIX.BaseDesigner.Drawing.Spline;
 
@@ -243,7 +242,7 @@ namespace IXRARIX.OpenGLDesigner
 
                 // Label text is the segment length, formatted as architectural units in imperial
                 // or metric by the project's setting.
-                string dim = StringHelper.ToArchitectural(Vector3.Distance(start, end), as_imperial: Project.Project.Instance.Units.IsImperial);
+                string dim = StringHelper.ToArchitectural(Vector3.Distance(start, end), imperial: Project.Project.Instance.Units.IsImperial);
 
                 IXRARIX.BaseDesigner.Drawing.Text label = new IXRARIX.BaseDesigner.Drawing.Text(this.OGdesigner.PreviewId())
                 {

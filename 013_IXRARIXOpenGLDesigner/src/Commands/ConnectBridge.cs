@@ -657,7 +657,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 if (layerAdded)
                 {
                     OGdesigner.LayersPanel.UpdateLayers(designer.EntManager.Layers);
-                    OGdesigner.RefreshDesigner(selectedEntities.ToArray());
+                    OGdesigner.RefreshDesigner(selectedEntities.ToArray(), null, null);
                 } 
                 else
                 {

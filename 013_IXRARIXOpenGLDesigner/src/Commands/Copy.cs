@@ -486,7 +486,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                                     // connection made in this placement, so the same
                                                     // link is not created twice when both ends are
                                                     // visited.
-                                                    List<ConnectionNode> conns = Project.Instance.Connections.AddConnections2(new DrawingEntity[] { parent, childProd }, new List<Spline> { (Spline)copyDict[oldEnt] }, node.WireTypeID, ref copyCreatedConnections, copyTreeItem: true);
+                                                    List<ConnectionNode> conns = Project.Instance.Connections.AddConnections2(new DrawingEntity[] { parent, childProd }, new List<Spline> { (Spline)copyDict[oldEnt] }, node.WireTypeID, ref copyCreatedConnections);
                                                     if (conns != null)
                                                         foreach (ConnectionNode nod in conns)
                                                             if (nod != null)
@@ -548,7 +548,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                             //create a new default zone for the new drawing
                                             if (!addedToZone)
                                             {
-                                                Zone newZone = Project.Instance.ZoneManager.AddZone(designer.DesignerID);
+                                                Zone newZone = Project.Instance.ZoneManager.AddZone(designer.DesignerID, new List<ProductInsert>());
                                                 newZone.Label = z.Label;
                                                 newZone.AddToZone(newInsert);
 

@@ -57,7 +57,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 if (group != null)
                 {
                     // The group is always locked while cycling.
-                    group.Mode = BaseDesigner.Drawing.Layer.Modes.LOCKED;
+                    group.Mode = BaseDesigner.Drawing.Layer.Modes.Locked;
                     var children = group.GetChildren;
 
                     //Show the next background if there are at least two
@@ -75,7 +75,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                 next = c;
                                 break;
                             }
-                            if (children[c].Mode != BaseDesigner.Drawing.Layer.Modes.OFF)
+                            if (children[c].Mode != BaseDesigner.Drawing.Layer.Modes.Hidden)
                             {
                                 pre = c;
                                 next = 0;
@@ -132,17 +132,17 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                     // Only layers whose mode actually changes are added or
                                     // removed. Entities already shown or hidden are not touched
                                     // twice.
-                                    if (children[c].Mode != BaseDesigner.Drawing.Layer.Modes.NORMAL)
+                                    if (children[c].Mode != BaseDesigner.Drawing.Layer.Modes.Editable)
                                     {
-                                        children[c].Mode = BaseDesigner.Drawing.Layer.Modes.NORMAL;
+                                        children[c].Mode = BaseDesigner.Drawing.Layer.Modes.Editable;
                                         addToScene.AddRange(this.OGdesigner.EntManager.GetEntitiesByLayer(children[c].ID));
                                     }
                                 }
                                 else
                                 {
-                                    if (children[c].Mode != BaseDesigner.Drawing.Layer.Modes.OFF)
+                                    if (children[c].Mode != BaseDesigner.Drawing.Layer.Modes.Hidden)
                                     {
-                                        children[c].Mode = BaseDesigner.Drawing.Layer.Modes.OFF;
+                                        children[c].Mode = BaseDesigner.Drawing.Layer.Modes.Hidden;
                                         removeFromScene.AddRange(this.OGdesigner.EntManager.GetEntitiesByLayer(children[c].ID));
                                     }
                                 }

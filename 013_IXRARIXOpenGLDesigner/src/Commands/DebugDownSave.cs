@@ -94,7 +94,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                             productList.Add(jump.Parent.Product);
                             // A plain wire is drawn from the parent product's basepoint to the
                             // jump product's basepoint to replace the jump.
-                            wires.Add(data.EntMgr.CreateSplineWire(((Shape)jump.Parent.Product).Basepoint, ((Shape)jump.Product).Basepoint, true));
+                            wires.Add(data.EntMgr.CreateSplineWire(((Shape)jump.Parent.Product).Basepoint, ((Shape)jump.Product).Basepoint, true, Project.Project.Instance.settings.User.DefaultWireHeight));
 
                             List<int> wireIDs = new List<int>() { wires[0].ID };
 

@@ -138,7 +138,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
         {
             // The product list is rebuilt from the project on each run, so the table reflects the
             // design at the moment it is placed.
-            Products = Project.Project.Instance.ProductSchedule.GetDesignQuantities();
+            Products = Project.Project.Instance.ProductSchedule.GetDesignQuantities(null, ProductManager.SortingType.ByProduct, true, true, true, true, false, false, true);
 
 
             List<Entity> final = new List<Entity>();

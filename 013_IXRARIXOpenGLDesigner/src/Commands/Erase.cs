@@ -252,12 +252,12 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 // changes.
                 changes.RemovedEnts(ents);
 
-                // Filled by the out parameter. RemoveZones uses it only after the wire changes are
+                // Filled by the ref parameter. RemoveZones uses it only after the wire changes are
                 // gathered.
                 List<Zone> zones = new List<Zone>();
 
                 //Find zones to remove
-                EntityChanges zoneChanges = Project.Project.Instance.ZoneManager.GetZoneEntityChangesBeforeDelete(dwgID, ents.ToList(), out zones);
+                EntityChanges zoneChanges = Project.Project.Instance.ZoneManager.GetZoneEntityChangesBeforeDelete(dwgID, ents.ToList(), ref zones);
                 // Modified zone entities that are being erased anyway are not also logged as
                 // modified.
                 foreach (var ent in zoneChanges.Modified)

@@ -90,15 +90,15 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
             // The limit is checked once up front, not per room, so one run may still add several
             // configurations past it.
-            if (SOOMgr.configurationCount >= ProjectConstants.MAX_ALLOWED_SOOS)
+            if (SOOMgr.configurationCount >= SOO2DataManager.maxNumberOfConfigurations)
             {
-                designer.UI.ShowMessageBox("Cannot Generate Configuration", string.Format("The project cannot have more than {0} configurations.", ProjectConstants.MAX_ALLOWED_SOOS), MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+                designer.UI.ShowMessageBox("Cannot Generate Configuration", string.Format("The project cannot have more than {0} configurations.", SOO2DataManager.maxNumberOfConfigurations), MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                 return false;
             }
 
             // With nothing selected, every unassigned room in this drawing is used.
             if (selectionCount == 0)
-                selectedEntities = unassignedRooms.ToHashSet();
+                selectedEntities = unassignedRooms.ToHashSet<Entity>();
 
             OGdesigner.PreviewEnd();
             // The undo snapshot is taken after the limit check, so a refused run leaves no undo
@@ -116,7 +116,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         string name = StringHelper.TrimRoomNumbers(room.Label);
                         // The counter is passed by ref and kept between runs, so generated
                         // configurations keep taking new numbers.
-                        SOO2Configuration cfg = RoomSOOGeneration.GenerateRoomSOOConfig(designer.DesignerID, room.ID, SOOMgr, true, ref counter);
+                        SOO2Configuration cfg = RoomSOOGeneration.GenerateRoomSOOConfig(designer.DesignerID, room.ID, SOOMgr, true, ref counter, true);
 
                         // Find existing configuration to add the room to (that has the same product pallette).  If no configuration exists with given pallette, then
                         // try finding a configuration that has a unique name not entirely comprised of rooms.

@@ -86,16 +86,16 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
             // Checked once before the loop, so one run can still add several configurations past
             // the limit.
-            if (SOOMgr.configurationCount >= ProjectConstants.MAX_ALLOWED_SOOS)
+            if (SOOMgr.configurationCount >= SOO2DataManager.maxNumberOfConfigurations)
             {
-                designer.UI.ShowMessageBox("Cannot Generate Configuration", string.Format("The project cannot have more than {0} configurations.", ProjectConstants.MAX_ALLOWED_SOOS), MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+                designer.UI.ShowMessageBox("Cannot Generate Configuration", string.Format("The project cannot have more than {0} configurations.", SOO2DataManager.maxNumberOfConfigurations), MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                 return false;
             }
 
             // With nothing selected, every unassigned room in this drawing gets its own
             // configuration.
             if (selectionCount == 0)
-                selectedEntities = unassignedRooms.ToHashSet();
+                selectedEntities = unassignedRooms.ToHashSet<Entity>();
 
             OGdesigner.PreviewEnd();
             undoRedo.CreateUndo(null);
@@ -109,7 +109,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     {
                         // Each room gets its own configuration; the ref counter carries over
                         // between runs so numbering keeps going.
-                        SOO2Configuration cfg = RoomSOOGeneration.GenerateRoomSOOConfig(designer.DesignerID, room.ID, SOOMgr, true, ref counter);
+                        SOO2Configuration cfg = RoomSOOGeneration.GenerateRoomSOOConfig(designer.DesignerID, room.ID, SOOMgr, true, ref counter, true);
 
                         // A blank configuration is deleted rather than added, and the room stays
                         // unassigned.

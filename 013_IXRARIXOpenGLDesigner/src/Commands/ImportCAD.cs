@@ -215,7 +215,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
         private async Task DoCadImport(string Filename)
         {
             filename = Filename;
-            var cad = OGdesigner.Controllers.FindByType<CADController>();
+            var cad = OGdesigner.ExportController ?? Project.Project.Instance.CADController;
 
             List<Entity> ents = new List<Entity>();
             // An override id of 0 marks this kind of import. It changes the flag passed to the
@@ -229,7 +229,39 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 return cad.ImportCADFile(Filename, OGdesigner.EntManager, designer, true, !smartRoomUserImport, importLayerOverrideID);
             });
 
-            UpdateFilesLoadedIn();
+            UpdateFilesLoadedIn(ents);
+        }
+
+        /// <summary>
+        /// The entities read from the file become this command's selection and the file's layers
+        /// are shown. With pickBasepoint the user then places them (and turns them when
+        /// rotateAfterBasepoint is set); otherwise they go straight into the scene.
+        /// </summary>
+        private void UpdateFilesLoadedIn(List<Entity> ents)
+        {
+            selectedEntities.Clear();
+            if (ents != null)
+                selectedEntities.UnionWith(ents);
+
+            OGdesigner.LayersPanel?.UpdateLayers(designer.EntManager.Layers);
+
+            if (pickBasepoint && selectedEntities.Count > 0)
+            {
+                basepoint = new BasepointStep(this, StatusTypes.Prompt, string.Format("{0} - Left-click destination point for move", StatusBarName), "GetBasepoint");
+                steps = new List<IXRARIX.BaseDesigner.Commands.OperationStep>() { basepoint };
+                if (rotateAfterBasepoint)
+                {
+                    destinationpoint = new BasepointStep(this, StatusTypes.Prompt, string.Format("{0} - Left-click destination point for rotation", StatusBarName), "GetBasepoint");
+                    steps.Add(destinationpoint);
+                }
+                stepID = 0;
+                currentStep = basepoint;
+                currentStep.Begin();
+            }
+            else
+            {
+                Execute();
+            }
         }
 
         private void Cad_Progress(double percent)

@@ -44,7 +44,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
                 // Empties a folder that might have been left over before extracting. The false
                 // flag appears to keep the folder itself, which the extraction then fills.
-                if (!FileIO.DeleteEntireDirectory(destDirName, false, out error))
+                if (!FileIO.DeleteEntireDirectory(destDirName, false, ref error))
 
                     MessageBox.Show("Unable to delete scratch directory: " + error);
             }
@@ -113,7 +113,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             }
 
             error = string.Empty;
-            if (!FileIO.DeleteEntireDirectory(destDirName, true, out error))
+            if (!FileIO.DeleteEntireDirectory(destDirName, true, ref error))
                 MessageBox.Show("Unable to delete scratch directory: " + error);
 
             RaiseCommandStatusChanged(BaseCommand.StatusTypes.Done, $"{StatusBarName} - Command Finished");

@@ -42,7 +42,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
         #region (Preview Variables Not To Serialize)
         protected OpenGLDesigner.PickPointData currentPickPoint = null;
         protected List<OpenGLDesigner.PickPointData> pickPointDatas = new List<OpenGLDesigner.PickPointData>();
-        private Vector3 lastLocation = null;
+        private Vector3 lastLocation;
         private Entity[] ReferencedBlocks = null;
         #endregion
 

@@ -601,7 +601,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                             {
                                 if (e is Room ||
 #pragma warning disable CS8602 // Dereference of a possibly null reference. properties cannot be null if we got to this point.
-                                    Project.Project.Instance.RFProperties.GetAreaProperties(designer.DesignerID, e.ID) is RFAreaProperties)
+                                    Project.Project.Instance.RFProperties.GetAreaProperties(designer.DesignerID, e.ID) is IXRARIX.BaseDesigner.RadioFrequency.AreaProperties)
 #pragma warning restore CS8602 // Dereference of a possibly null reference.
                                 {
                                     designer.EntManager.RaiseClearRFCalcs();

@@ -476,7 +476,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             undoRedo.CreateUndo();
             Polyline pline = designer.EntManager.CreateLine(GeneratePoints(center.Location, radius.Location), LineColor, LineStyle);
 
-            OGdesigner.SceneAdd(pline);
+            OGdesigner.SceneAdd(new Entity[] { pline });
             selectedEntities.Clear();
             selectedEntities.Add(pline);
             OGdesigner.Draw();

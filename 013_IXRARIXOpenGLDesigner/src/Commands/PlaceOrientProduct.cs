@@ -13,7 +13,6 @@ using System.Windows.Forms;
 using static IXRARIX.BaseDesigner.Drawing.LineStyle;
 using Color = System.Drawing.Color;
 using Font = System.Drawing.Font;
-using Graphics = IXRARIX.BaseDesigner.Drawing.Graphics;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {
@@ -238,7 +237,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         location: p.Basepoint,
                         product: product,
                         orientation: Orientation,
-                        symbol: null,
+                        overrideBlock: null,
                         true);
                     // An insert whose height differs from the project ceiling height is flagged as
                     // user-set; one at ceiling height takes its height from the smallest room
@@ -345,7 +344,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 // that case draws its own wire in Execute. A successful join ends the preview, so
                 // the preview and its cached blocks are dropped and rebuilt on the next mouse
                 // move.
-                if (connectToOther == null && joinToWire.JoinToWire(selectedEntities, preview.Basepoint, basepoint.Location, basepoint.EventLocation))
+                if (connectToOther == null && joinToWire.JoinToWire(selectedEntities, preview.Basepoint, basepoint.Location, basepoint.EventLocation, false))
                 {
                     OGdesigner.PreviewEnd();
                     preview = null;
@@ -354,7 +353,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 }
                 if (Project.Project.Instance.settings.User.GoogleStyleUIds)
                 {
-                    OGdesigner.RefreshDesigner(products: designer.EntManager.Products);
+                    OGdesigner.RefreshDesigner(null, designer.EntManager.Products, null);
                 }
                 else
                 {
@@ -367,7 +366,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             }
             catch (Exception ex)
             {
-                designer.UI.HandleError(message: "Unable to commit place and orient step", ex: ex, title: "Commit Step");
+                designer.UI.HandleError(message: "Unable to commit place and orient step", ex: ex, source: "Commit Step");
                 // Any failure during commit ends the command rather than leaving it half-placed.
                 Cancel();
             }

@@ -217,7 +217,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             {
                 bool createdLabel = false;
                 ProductInsert dummyProd = new ProductInsert(-1, product.ID, new Vector3(0,0,MountingHeight), new BlockDefinition(-1));
-                blockDef = designer.EntManager.SensorPatternMgr.GetBlock(product, dummyProd, ref createdLabel, this.ShowSensorPattern);
+                blockDef = designer.EntManager.SensorPatternMgr.GetBlock(product, dummyProd, out createdLabel, this.ShowSensorPattern);
             }
 
             preview = new ProductInsert(OGdesigner.PreviewId(), product.ID, new Vector3(basepoint.Location.X, basepoint.Location.Y, this.MountingHeight), blockDef);
@@ -535,12 +535,12 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     bool createdLabel = false;
                     baseBlock = null;
                     ProductInsert dummyProd = new ProductInsert(-1, product.ID, new Vector3(0,0,MountingHeight), new BlockDefinition(-1));
-                    BlockDefinition previewP = OGdesigner.EntManager.SensorPatternMgr.GetBlock(product, dummyProd, ref createdLabel, this.ShowSensorPattern);
+                    BlockDefinition previewP = OGdesigner.EntManager.SensorPatternMgr.GetBlock(product, dummyProd, out createdLabel, this.ShowSensorPattern);
                     // Without a block there is nothing to preview, so the command is cancelled.
                     // The null check below stops the rest of the build.
                     if (previewP == null)
                     {
-                        designer.UI.ShowNotificationBar("Unable to draw product preview", AppUIController.NotificationType.Error, cancelCount: 0);
+                        designer.UI.ShowNotificationBar("Unable to draw product preview", AppUIController.NotificationType.Error);
                         this.Cancel();
                     }
                     

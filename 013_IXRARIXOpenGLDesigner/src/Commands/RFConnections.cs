@@ -369,7 +369,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
         private void DrawConnection(Room room, ProductInsert radio, RFManager.SignalStrength strength, bool isCurrentAssignment, bool isNextRadio, bool isPreview)
         {
             // Radios with no signal to the room, or a missing room or radio, draw nothing.
-            if (room == null || radio == null || strength == RFManager.SignalStrength.NotFound)
+            if (room == null || radio == null || strength == RFManager.SignalStrength.None)
             {
                 return;
             }
@@ -383,11 +383,11 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     line.Color = Color.Green;
                     break;
 
-                case RFManager.SignalStrength.Poor:
+                case RFManager.SignalStrength.Weak:
                     line.Color = Color.Orange;
                     break;
 
-                case RFManager.SignalStrength.Bad:
+                case RFManager.SignalStrength.None:
                     line.Color = Color.Red;
                     break;
             }

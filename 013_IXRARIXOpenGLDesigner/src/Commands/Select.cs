@@ -236,7 +236,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             if (selectionCount == 0)
             {
                 OGdesigner.UI.RaiseUILoadSidePanelSelected(true);
-                Project.Project.Instance.UI.RaiseShowComments();
+                Project.Project.Instance.UI.RaiseShowComments(new Guid[0]);
             }
             else if (selectionCount > 0 && ActivatePropertiesTab)
             {
@@ -615,9 +615,9 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
         public override bool HandleMouseMove(MouseEventArgs e)
         {
-            // Audit tooltips only work in top view with an audit manager present. Leaving that
+            // Audit tooltips only work in the audit view with an audit manager present. Leaving that
             // state closes the panel and drops both timers.
-            if (Project.Project.Instance.AuditManager != null && designer.ViewManager.ActiveView == ViewModifier.Scenes.TopView)
+            if (Project.Project.Instance.AuditManager != null && designer.ViewManager.ActiveView == ViewModifier.Scenes.Audit)
             {
                 if (auditOpenTimer == null)
                 {
@@ -1309,7 +1309,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             if (OGdesigner.PropertyPanel != null)
             {
                 OGdesigner.PropertyPanel.SetEntityProperties(null);
-                Project.Project.Instance.UI.RaiseShowComments();
+                Project.Project.Instance.UI.RaiseShowComments(new Guid[0]);
             }
 
             this.RaiseCommandStatusChanged(StatusTypes.Complete, $"{StatusBarName} - Command Finished");

@@ -598,7 +598,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                         Layer wireLayer = FindWireLayerForPreview(possibleWireTypes[0]);
                                         if (wireLayer != null)
                                         {
-                                            if (wireLayer.ColorMode == Layer.ColorModes.Layer)
+                                            if (wireLayer.ColorMode == Layer.ColorModes.ByLayer)
                                                 wireColor = wireLayer.Color;
                                             else
                                                 wireColor = wireLineStyle.Color;
@@ -632,7 +632,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                             Layer wireLayer = FindWireLayerForPreview(ptype);
                                             if (wireLayer != null)
                                             {
-                                                if (wireLayer.ColorMode == Layer.ColorModes.Layer)
+                                                if (wireLayer.ColorMode == Layer.ColorModes.ByLayer)
                                                     wireColor = wireLayer.Color;
                                                 else
                                                     wireColor = wireLineStyle.Color;

@@ -11,7 +11,6 @@ using IXRARIX.BaseDesigner.EntityManager;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Project;
 using System.ComponentModel;
-using static IXRARIX.BaseDesigner.Drawing.SymbolGroupInsert;
 
 
 
@@ -254,7 +253,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         // applies the same rule to the stub in the current drawing.
                         wireDirection = BridgeTagLeft == BridgeTagUp ? false : true;
 
-                        Spline PVspline = CreateWire(spline, wireProd, color, style);
+                        Spline PVspline = CreateWire(spline, wireProd, color, style, true);
                         
                         if (PVspline != null)
                         {
@@ -550,7 +549,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             // reported is the one from the first failure.
             try
             {
-                result = Project.Project.Instance.Connections.AddBridgeConnections2(drawingEnt1.DrawingID, drawingEnt1.EntityID, drawingEnt2.Ent as ProductInsert, drawingEnt2.DrawingID, wireType.ID, out  LayersToUpdate);
+                result = Project.Project.Instance.Connections.AddBridgeConnections2(drawingEnt1.DrawingID, drawingEnt1.EntityID, drawingEnt2.Ent as ProductInsert, drawingEnt2.DrawingID, wireType.ID, ref LayersToUpdate);
             }
             catch (Exception e)
             {
@@ -570,7 +569,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
                 try
                 {
-                    result = Project.Project.Instance.Connections.AddBridgeConnections2(designer.DesignerID, nextInsert.ID, drawingEnt1.Ent as ProductInsert, drawingEnt1.DrawingID, wireType.ID, out LayersToUpdate);
+                    result = Project.Project.Instance.Connections.AddBridgeConnections2(designer.DesignerID, nextInsert.ID, drawingEnt1.Ent as ProductInsert, drawingEnt1.DrawingID, wireType.ID, ref LayersToUpdate);
                 }
                 catch
                 {

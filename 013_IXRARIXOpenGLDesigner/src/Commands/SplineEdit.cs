@@ -71,7 +71,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     stillSelecting = false;
                             RaiseCommandStatusChanged(BaseCommand.StatusTypes.Prompt, string.Format("{0} - Drag handles or press SPACE to flip wire",
                         StatusBarName));
-                    OGdesigner.UI.RaiseUISelectSidePanel(SidePanelTypes.EntityPropertiesSidePanelWithGrid);
+                    OGdesigner.UI.RaiseUISelectSidePanel(SidePanelTypes.Properties);
                     break;
                 }
             }

@@ -32,7 +32,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             _id = 3;
             _name = "Ungroup";
             _shortcutKey = "g";
-            _shortCutKeyModifier = KeyboardModifiers.Alt;
+            _shortCutKeyModifier = KeyboardModifiers.ALT;
             StatusBarName = "UNGROUP";
             showEndButton = true;
 

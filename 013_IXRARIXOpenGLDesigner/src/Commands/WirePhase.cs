@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Project;
 using IXRARIX.BaseDesigner.EntityManager;
-using ColorExtensions = IXRARIX.BaseDesigner.Commands.ColorExtensions;
 
 namespace IXRARIX.OpenGLDesigner.Commands
 {
@@ -338,19 +337,19 @@ namespace IXRARIX.OpenGLDesigner.Commands
             {
                 bool visible = true;
 
-                // The product layer flips between VISIBLE and INVISIBLE. Any other mode counts as
-                // not visible, so it becomes VISIBLE.
-                if (layer.Mode == Layer.Modes.VISIBLE)
+                // The product layer flips between Editable and Hidden. Any other mode counts as
+                // not visible, so it becomes Editable.
+                if (layer.Mode == Layer.Modes.Editable)
                 {
                     visible = false;
                 }
-                designer.LayersPanel.ChangeLayerState(layer.ID, visible ? Layer.Modes.VISIBLE : Layer.Modes.INVISIBLE);
+                designer.LayersPanel.ChangeLayerState(layer.ID, visible ? Layer.Modes.Editable : Layer.Modes.Hidden);
 
                 Entity[] entities = designer.EntManager.GetEntitiesByLayer(layer.ID, true);
                 // The layer mode is read again after ChangeLayerState. If it is now visible, the
                 // entities are removed and then re-added so they redraw; otherwise they are only
                 // removed.
-                if (layer.Mode == Layer.Modes.VISIBLE)
+                if (layer.Mode == Layer.Modes.Editable)
                 {
 
                     OGdesigner.SceneRemove(entities);
@@ -520,7 +519,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
 
             // After all the layouts are refreshed, only the active designer's scene is redrawn.
-            OGdesigner.RefreshDesigner(null, designer.EntManager.Products);
+            OGdesigner.RefreshDesigner(null, designer.EntManager.Products, null);
             RaiseCommandStatusChanged(StatusTypes.SUCCESS, string.Format("Toggled Product Zone Label visibility"));
 
             return true;

@@ -93,12 +93,12 @@ namespace IXRARIX.OpenGLDesigner.Commands
             if (designer.currentCommand is ZoomWindow) designer.currentCommand.Cancel();
             // lastView is a stack of earlier cameras. With an empty stack the command changes
             // nothing and still reports success.
-            if (this.OGdesigner.lastView.Count() > 0)
+            if (this.OGdesigner.lastView.Count > 0)
             {
                 CameraPosition cp = this.OGdesigner.lastView.Pop();
                 // If the top entry matches the current camera origin it would not move the view,
                 // so the next one down is used when there is one.
-                if (cp.Camera.Origin == this.OGdesigner.RenderWindow.View.Camera.Origin && this.OGdesigner.lastView.Count() > 0)
+                if (cp.Camera.Origin == this.OGdesigner.RenderWindow.View.Camera.Origin && this.OGdesigner.lastView.Count > 0)
                     cp = this.OGdesigner.lastView.Pop();
                 this.OGdesigner.LoadCamera(cp);
 

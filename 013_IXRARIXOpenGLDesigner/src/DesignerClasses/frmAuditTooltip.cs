@@ -164,7 +164,7 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
                 result.ImagePosition = eImagePosition.Left;
                 result.Text = msg.Title + Environment.NewLine + msg.Description;
                 result.Tag = msg;
-                result.Image = msg.Type == AuditMessage.MessageType.ERROR ? errorImg : warningImg;
+                result.Image = msg.Type == AuditMessage.MessageType.Error ? errorImg : warningImg;
                 // AutoCheckOnClick leaves the clicked message checked. GetSelectedMessage uses
                 // that to find the message for Hide and Disable.
                 result.AutoCheckOnClick = true;
@@ -174,7 +174,7 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
                 this.itemPanel1.Items.Add(result);
                 // Text-only quick fixes appear as indented labels and never as buttons.
                 // CreateQuickFixItem returns null for them.
-                foreach (AuditQuickFix fix in msg.AuditQuickFixes.Where(x => x.Type == AuditQuickFix.FixType.TEXT_ONLY))
+                foreach (AuditQuickFix fix in msg.AuditQuickFixes.Where(x => x.Type == AuditQuickFix.FixType.MessageOnly))
                 {
                     StandardLabelItem messageLabel = new StandardLabelItem()
                     {
@@ -183,7 +183,7 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
                     };
                     this.itemPanel1.Items.Add(messageLabel);
                 }
-                if (msg.AuditQuickFixes.Where(x => x.Type != AuditQuickFix.FixType.TEXT_ONLY).Count() > 0)
+                if (msg.AuditQuickFixes.Where(x => x.Type != AuditQuickFix.FixType.MessageOnly).Count() > 0)
                 {
                     ItemContainer contHeader = CreateItemContainer(eOrientation.Horizontal);
                     ItemContainer contFixes = CreateItemContainer(eOrientation.Vertical);
@@ -219,15 +219,15 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
         {
             switch (fix.Type)
             {
-                case AuditQuickFix.FixType.BRIDGE_INSTANCE:
+                case AuditQuickFix.FixType.Network:
                     return CreateNetworkItem(fix);
-                case AuditQuickFix.FixType.CHANGE_MOUNTING_TYPE:
+                case AuditQuickFix.FixType.MountingHeight:
                     return this.CreateMountingHeightItem(fix);
-                case AuditQuickFix.FixType.CHANGE_ROOM_MATERIAL:
+                case AuditQuickFix.FixType.Materials:
                     return this.CreateMaterialItem(fix);
-                case AuditQuickFix.FixType.TEXT_ONLY:
+                case AuditQuickFix.FixType.MessageOnly:
                     return null;
-                case AuditQuickFix.FixType.ASSIGN_SOO:
+                case AuditQuickFix.FixType.SOO:
                     return CreateSOOItem(fix);
                 default:
                     return CreateDefaultItem(fix);
@@ -575,7 +575,7 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
                                         // Example: a bus-wire limit of 8 with 3 children already
                                         // connected leaves 5. Without a connection node freePorts
                                         // stays 0, and the insert is not listed.
-                                        freePorts = conn.GetMaxChildrenForWire(WireConnectionRule.ConnectionWire.BusWire) - node.Children.Count;
+                                        freePorts = conn.GetMaxChildrenForWire(WireConnectionRule.ConnectionWire.CAT5) - node.Children.Count;
                                     }
 
                                     if (freePorts > 0)
@@ -602,7 +602,7 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
                                         }
                                         else
                                         {
-                                            prodItem.Text = string.Format("{0} {1} - {2} Ports Free", prod.Label, inst.Name, conn.GetMaxChildrenForWire(WireConnectionRule.ConnectionWire.BusWire));
+                                            prodItem.Text = string.Format("{0} {1} - {2} Ports Free", prod.Label, inst.Name, conn.GetMaxChildrenForWire(WireConnectionRule.ConnectionWire.CAT5));
 
                                             if (!prod.IsGateway())
                                             {
@@ -851,16 +851,16 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
 
                         switch (fix.Type)
                         {
-                            case AuditQuickFix.FixType.COMMAND_AND_OR_RERUN_AUDIT:
+                            case AuditQuickFix.FixType.Command:
                                 result = await this.CommandFix(fix);
                                 break;
-                            case AuditQuickFix.FixType.BRIDGE_INSTANCE:
+                            case AuditQuickFix.FixType.Network:
                                 BaseCommand command = this.activeDesigner.CMDController.GetCMDByName("ConnectBridge");
                                 command.OptionalParameter = button.CommandParameter.ToString();
                                 this.activeDesigner.StartCommand(command, fix.Entities);
                                 result = true;
                                 break;
-                            case AuditQuickFix.FixType.CHANGE_PRODUCT:
+                            case AuditQuickFix.FixType.ChangeProduct:
                                 if (button.CommandParameter != null && button.CommandParameter is List<AuditQuickFix> fixes)
                                 {
                                     result = true;
@@ -877,13 +877,13 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
                                     result = this.ApplyChangeProductFix(fix);
                                 }
                                 break;
-                            case AuditQuickFix.FixType.CHANGE_MOUNTING_TYPE:
+                            case AuditQuickFix.FixType.MountingHeight:
                                 result = this.ApplyMountingHeightFix(fix);
                                 break;
-                            case AuditQuickFix.FixType.CHANGE_ROOM_MATERIAL:
+                            case AuditQuickFix.FixType.Materials:
                                 result = this.ApplyMaterialFix(fix);
                                 break;
-                            case AuditQuickFix.FixType.ASSIGN_SOO:
+                            case AuditQuickFix.FixType.SOO:
                                 result = this.ApplySOOFix(fix);
                                 break;
                         }
@@ -936,7 +936,7 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
                             }
 
                             // If the fix has run a command and that command was to erase entities
-                            if (fix.Type == AuditQuickFix.FixType.COMMAND_AND_OR_RERUN_AUDIT && fix.CommandName == "Erase")
+                            if (fix.Type == AuditQuickFix.FixType.Command && fix.CommandName == "Erase")
                             {
                                 // remove the erased entities from the list of entities
                                 foreach (Entity ent in fix.Entities)
@@ -946,7 +946,7 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
                             }
 
                             Entity[] fixedEnts = this.activeDesigner.EntManager.GetAllEntities().Intersect(recentlyFixedEnts).ToArray();
-                            activeDesigner.RefreshDesigner(null, fixedEnts);
+                            activeDesigner.RefreshDesigner(null, fixedEnts, null);
 
                             return;
                         }
@@ -978,7 +978,7 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
             {
                 Project.Project.Instance.AuditManager.HideAuditInstance(auditMsg);
                 activeDesigner.AuditCorrectPanel.RefreshAudit();
-                this.activeDesigner.RefreshDesigner(null, auditMsg.Entities.ToArray());
+                this.activeDesigner.RefreshDesigner(null, auditMsg.Entities.ToArray(), null);
             }
             // Closes even when no message is checked.
             this.Close();
@@ -1023,7 +1023,7 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
                             ents.AddRange(msg.Entities);
                         }
                         activeDesigner.AuditCorrectPanel.RefreshAudit();
-                        activeDesigner.RefreshDesigner(null, ents.ToArray());
+                        activeDesigner.RefreshDesigner(null, ents.ToArray(), null);
                     }
                 }
             }
@@ -1044,7 +1044,7 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
                 Product powerPack = Project.Project.Instance.ProductSchedule.GetProductByCatalog(catalog, false);
                 if (powerPack == null)
                 {
-                    powerPack = Project.Project.Instance.ProductSchedule.AddNewCustomControl();
+                    powerPack = Project.Project.Instance.ProductSchedule.AddNewCustomControl(null, false);
                     powerPack.Catalog = catalog;
                     Task<bool> loadPP = this.RefreshProduct(powerPack);
                     if (loadPP != null)
@@ -1398,7 +1398,7 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
             List<AuditQuickFix> similarFixes = new List<AuditQuickFix>();
 
             List<AuditMessage> auditMessages;
-            if (quickFix.Type == AuditQuickFix.FixType.CHANGE_MOUNTING_TYPE)
+            if (quickFix.Type == AuditQuickFix.FixType.MountingHeight)
             {
                 auditMessages = Project.Project.Instance.AuditManager.GetAllHeightAudits(this.activeDesigner.DesignerID);
             }

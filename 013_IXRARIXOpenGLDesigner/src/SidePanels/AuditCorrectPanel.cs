@@ -894,7 +894,7 @@ namespace IXRARIX.OpenGLDesigner.SidePanels
                             if (designer.ViewManager.ActiveView == Scenes.Audit)
                             {
                                 // The redraw is limited to the message's own entities.
-                                designer.RefreshDesigner(null, selectedMsg.Entities.ToArray());
+                                designer.RefreshDesigner(null, selectedMsg.Entities.ToArray(), null);
                             }
                         }
                     }
@@ -1004,7 +1004,7 @@ namespace IXRARIX.OpenGLDesigner.SidePanels
                             await FillAudits();
                             if (designer.ViewManager.ActiveView == Scenes.Audit)
                             {
-                                designer.RefreshDesigner(null, selectedMsg.Entities.ToArray());
+                                designer.RefreshDesigner(null, selectedMsg.Entities.ToArray(), null);
                             }
                         }
                     }
