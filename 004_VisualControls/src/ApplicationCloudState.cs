@@ -355,7 +355,7 @@ namespace VisualControls
             List<luminaireItem> luminaires = new List<luminaireItem>();
 
             int totalCount = 0;
-            foreach (var item in Project.Instance.ProductSchedule.GetDesignQuantities())
+            foreach (var item in Project.Instance.ProductSchedule.GetDesignQuantities(null, IXRARIX.Project.ProductManager.SortingType.ByProduct, true, true, false, false, false, false, false))
             {
                 if (item.product.Type == IXRARIX.BaseDesigner.Information.Product.ObjectType.Accessory)
                 {

@@ -27,6 +27,7 @@ using DevComponents.DotNetBar;
 using static IXRARIX.BaseDesigner.Project.AsyncManager;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.ControlsDesigner.DesignerClasses;
+using ViewModifier = IXRARIX.BaseDesigner.ViewModifier;
 
 namespace VisualControls
 {
@@ -229,9 +230,9 @@ namespace VisualControls
 
                 if (mainForm.ActiveDesigner != null && mainForm.ActiveDesigner.ViewManager != null)
                 {
-                    if (mainForm.ActiveDesigner.ViewManager.ActiveView == ViewModifier.Scenes.OpenGLScene)
+                    if (mainForm.ActiveDesigner.ViewManager.ActiveView != ViewModifier.Scenes.Default)
                     {
-                        mainForm.ActiveDesigner.ViewManager.SetScene(ViewModifier.Scenes.Layer, false);
+                        mainForm.ActiveDesigner.ViewManager.SetScene(ViewModifier.Scenes.Default, false);
                     }
                 }
 
@@ -289,7 +290,7 @@ namespace VisualControls
                     if (mainForm.ActiveDesigner != null && mainForm.ActiveDesigner.UndoRedo != null)
                     {
                         mainForm.ActiveDesigner.UndoRedo.ClearAllHistory();
-                        mainForm.UI_UISetUndo(false, null);
+                        mainForm.UI_UISetUndo(false, null, false, null);
                     }
 
                     // The active designer is nulled only while the backstage hides, so hiding it
@@ -746,7 +747,7 @@ namespace VisualControls
 
                 // OpenProject needs Properties, including Versioning, filled in first, because the
                 // managers it loads read those values.
-                Project.Instance.OpenProject(scratchDirectory, isTemplate);
+                Project.Instance.OpenProject(scratchDirectory, isTemplate, "");
 
                 var designerTabControl = _mainForm.leftTabSideBar.GetTabControl("Products") as IXRARIX.BaseDesigner.SidePanels.BaseToolBoxPanel;
                 if (designerTabControl != null)
@@ -912,7 +913,7 @@ namespace VisualControls
                 // or "<name> Old (2)", "(3)" and so on if that name is taken, so the saved file
                 // keeps the converted page beside the new ones.
                 bool oldRiserPagesFound = false;
-                foreach (var data in Project.Instance.GetPrintDesignerData())
+                foreach (PrintDesignerData data in Project.Instance.GetPrintDesignerData())
                 {
                     if (data != null)
                     {
@@ -1244,7 +1245,7 @@ namespace VisualControls
                 }
 
                 var designer = Project.Instance.ActiveDesigner as OpenGLDesigner;
-                designer?.RefreshDesigner(null, designer.EntManager.Products);
+                designer?.RefreshDesigner(null, designer.EntManager.Products, null);
             }
         }
 

@@ -307,7 +307,7 @@ namespace VisualControls
             // colours as they are but is still stored as the last priority.
             if (priority != lastPriority)
             {
-                if (priority == Priority.Highest)
+                if (priority == Priority.High)
                 {
                     lblStatus2.ForeColor = lblStatus3.ForeColor = lblStatus1.ForeColor = Color.White;
                     this.bar2.BackColor = settings.AccentColor;
@@ -606,7 +606,7 @@ namespace VisualControls
         /// <param name="ToActivate"></param>
         private void UI_UICondenseDesigner(BaseDesigner ToActivate)
         {
-            if (ToActivate is ScheduleDesigner.BaseScheduleDesigner)
+            if (ToActivate is IXRARIX.BaseDesigner.ScheduleDesigner.BaseScheduleDesigner)
             {
                 AddTabForDesigner(Project.Instance.ProductSchedule, ToActivate);
             }

@@ -88,7 +88,7 @@ namespace VisualControls
                     }
 
                     //Log Import
-                    UI.AddLogEntry("", UI.LogEntry.LogMessageType.ImportProject.ToString(), "");
+                    UI.AddLogEntry("", "ImportProject", "");
                     // The inner catch does not return, so logging and the explorer refresh below
                     // run even after a failed import.
                     UI.AppCenterAddLogEntry("Import Project", "Import");
@@ -250,7 +250,7 @@ namespace VisualControls
 
                     if (!string.IsNullOrEmpty(cmd.ShortCut))
                     {
-                        if (cmd.ShortCutModifier == Shortcut.KeyboardModifiers.None)
+                        if (cmd.ShortCutModifier == Shortcut.KeyboardModifiers.none)
                             newItem.Text += string.Format(" ({0})", cmd.ShortCut);
                         else
                             newItem.Text += string.Format(" ({0} + {1})", cmd.ShortCutModifier.ToString(), cmd.ShortCut);
@@ -512,7 +512,7 @@ namespace VisualControls
                 RecentFilesAndPlaces.FillProjectTemplates(this, listProjTemplates, path, CommonTemplatesPath, UserTemplatesPath);
 
                 //Log SaveTemplate
-                UI.AddLogEntry("", UI.LogEntry.LogMessageType.SaveTemplate.ToString(), "");
+                UI.AddLogEntry("", "SaveTemplate", "");
                 UI.AppCenterAddLogEntry("Save Template", "Project");
             }
         }

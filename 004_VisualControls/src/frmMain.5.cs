@@ -135,7 +135,7 @@ namespace VisualControls
 						// A file that cannot be read is replaced by an empty manager and reported,
 						// rather than leaving a partly loaded one.
 						IXRARIX.Project.Project.Instance.RFProperties = new IXRARIX.BaseDesigner.RadioFrequency.RFPropertiesManager();
-						IXRARIX.BaseDesigner.DesignerClasses.UI.HandleError("Unable to open project RF manager", e);
+						UI.HandleError("Unable to open project RF manager", e);
 					}
 				}
 

@@ -251,13 +251,13 @@ namespace VisualControls
 				rightTabSideBar.enableLabelUpdates = false;
 
 				// PropertiesTab
-				rightTabSideBar.AddTab("Properties");
+				rightTabSideBar.AddTab("Properties", null);
 
 				//StyleElementsTab
-				rightTabSideBar.AddTab("Display");
+				rightTabSideBar.AddTab("Display", null);
 
 				// audit/correct
-				rightTabSideBar.AddTab("AuditCorrect");
+				rightTabSideBar.AddTab("AuditCorrect", null);
 				rightTabSideBar.ChangeTselmeVexedText("AuditCorrect", "Audit");
 
 				rightTabSideBar.SelectTab("Display", true);

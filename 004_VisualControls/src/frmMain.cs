@@ -224,10 +224,10 @@ namespace VisualControls
         private bool settingsClosing = false;
         private bool settingsOpenAfterClose = false;
         /// <summary>
-        /// Refers to the shared ApplicationSettings instance, not a copy, so edits made through
-        /// this field are visible to everything else that reads Instance.
+        /// Made by ApplyUISettings on the first start and handed to the project, so edits made
+        /// through this field are visible to everything that reads Project.Instance.settings.
         /// </summary>
-        public IXRARIX.Project.ApplicationSettings settings = IXRARIX.Project.ApplicationSettings.Instance;
+        public IXRARIX.Project.ApplicationSettings settings;
         private Image ToggleOnImg;
         private Image ToggleOffImg;
         private DevComponents.DotNetBar.LabelX settingsMousedOverPropLbl;

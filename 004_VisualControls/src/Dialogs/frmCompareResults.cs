@@ -349,7 +349,7 @@ namespace VisualControls.Dialogs
                     saveDialog.RestoreDirectory = true;
 
                     if (saveDialog.ShowDialog() == DialogResult.OK)
-                        dt.DataTableToCSV(saveDialog.FileName);
+                        CSVHelper.DataTableToCSV(dt, saveDialog.FileName);
                 }
             }
             finally { EnableEvents = enabledEvents; }

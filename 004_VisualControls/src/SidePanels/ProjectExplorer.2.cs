@@ -19,6 +19,7 @@ using DevComponents.DotNetBar.SuperGrid;
 using IXRARIX.ProductSelection;
 using IXRARIX.Project;
 using IXRARIX.Common.Extensions;
+using Point = System.Drawing.Point;
 
 #endregion Using Directives
 namespace VisualControls.SidePanels

@@ -18,6 +18,7 @@ namespace VisualControls.SidePanels {
     using IXRARIX.Project;
     using IXRARIX.PrintPageDesigner;
     using VisualControls.Properties;
+    using Point = System.Drawing.Point;
 
     public partial class ProjectExplorer : UserControl {
 

@@ -276,34 +276,32 @@ namespace VisualControls.SidePanels
             bool output = true;
             switch ((Commands.ControlID)CommandID)
             {
-                case Commands.ControlID.btnCloseAllLayout:
+                case Commands.ControlID.ID_Project_CloseAll:
                     {
                         // Goes backwards because each Close removes a child from MdiChildren, and
-                        // counting down keeps the remaining indices valid. The project designer
-                        // window is left open.
+                        // counting down keeps the remaining indices valid.
                         for (k = mainForm.MdiChildren.Length - 1; k >= 0; k += -1)
                         {
-                            if (!(mainForm.MdiChildren[k] is IXRARIX.Project.ProjectDesigner))
-                                mainForm.MdiChildren[k].Close();
+                            mainForm.MdiChildren[k].Close();
                         }
                     }
                     break;
-                case Commands.ControlID.AddDesign:
+                case Commands.ControlID.ID_Project_AddSpace:
                     {
                         AddSpace(true);
                     }
                     break;
-                case Commands.ControlID.AddLayout:
+                case Commands.ControlID.ID_Project_AddLayout:
                     {
                         AddLayout();
                     }
                     break;
-                case Commands.ControlID.AddSchedulePrint:
+                case Commands.ControlID.ID_Project_AddPaperPacket:
                     {
                         AddPrintPacket();
                     }
                     break;
-                case Commands.ControlID.AddPrintPage:
+                case Commands.ControlID.ID_Project_AddPaperPage:
                     {
                         AddPrintPage();
                     }

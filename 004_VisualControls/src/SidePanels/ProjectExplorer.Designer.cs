@@ -85,11 +85,11 @@ namespace VisualControls.SidePanels
             this.btnNew.Text = "New";
             this.btnNew.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnNewMenuDesign, this.btnNewMenuPrint });
             this.btnNewMenuDesign.Command = this.projectCommand;
-            this.btnNewMenuDesign.CommandParameter = ((int)Commands.ControlID.AddDesign).ToString();
+            this.btnNewMenuDesign.CommandParameter = ((int)Commands.ControlID.ID_Project_AddSpace).ToString();
             this.btnNewMenuDesign.Name = "btnNewMenuDesign";
             this.btnNewMenuDesign.Text = "New Design";
             this.btnNewMenuPrint.Command = this.projectCommand;
-            this.btnNewMenuPrint.CommandParameter = ((int)Commands.ControlID.AddPrintPage).ToString();
+            this.btnNewMenuPrint.CommandParameter = ((int)Commands.ControlID.ID_Project_AddPaperPage).ToString();
             this.btnNewMenuPrint.Name = "btnNewMenuPrint";
             this.btnNewMenuPrint.Text = "New Print Page";
             this.btnCopy.Name = "btnCopy";
@@ -152,11 +152,11 @@ namespace VisualControls.SidePanels
             this.mImportPages, this.mSaveAsTemplate, this.btnManageTemplates, this.btnUseAtTemplateForDwgPages,
             this.mExpandAll, this.mCollapseAll });
             this.mNewDesign.Command = this.projectCommand;
-            this.mNewDesign.CommandParameter = ((int)Commands.ControlID.AddDesign).ToString();
+            this.mNewDesign.CommandParameter = ((int)Commands.ControlID.ID_Project_AddSpace).ToString();
             this.mNewDesign.Name = "mNewDesign";
             this.mNewDesign.Text = "New Design";
             this.mNewPrint.Command = this.projectCommand;
-            this.mNewPrint.CommandParameter = ((int)Commands.ControlID.AddPrintPage).ToString();
+            this.mNewPrint.CommandParameter = ((int)Commands.ControlID.ID_Project_AddPaperPage).ToString();
             this.mNewPrint.Name = "mNewPrint";
             this.mNewPrint.Text = "New Print Page";
             this.mCopy.Name = "mCopy";
