@@ -624,7 +624,7 @@ namespace IXRARIX.OpenGLDesigner
                 {SelectionFilter.CONNECTOR, btnFilterConnection },
                 {SelectionFilter.BACKGROUND, btnFilterBackground },
                 {SelectionFilter.ROOMS, btnFilterRooms },
-                {SelectionFilter.BORDER, btnFilterImage }
+                {SelectionFilter.Images, btnFilterImage }
             };
         }
         public void SetSelectionFilter(bool on)

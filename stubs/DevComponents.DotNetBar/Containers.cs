@@ -185,9 +185,11 @@ namespace DevComponents.DotNetBar
     }
 
     /// <summary>A tool bar, menu bar or status bar showing items.</summary>
-    public class Bar : ItemControl
+    public class Bar : ItemControl, ISupportInitialize
     {
         public Bar() { }
+        public void BeginInit() { }
+        public void EndInit() { }
         public Bar(string text) { Text = text; }
         public bool IsMaximized { get; set; }
         public bool Stretch { get; set; }
@@ -220,14 +222,12 @@ namespace DevComponents.DotNetBar
     }
 
     /// <summary>Holds context menus (button items whose sub-items are the menu) for controls.</summary>
-    public class ContextMenuBar : Bar, ISupportInitialize
+    public class ContextMenuBar : Bar
     {
         private readonly Dictionary<Control, BaseItem> _menus = new Dictionary<Control, BaseItem>();
 
         public ContextMenuBar() { Visible = false; }
         public ContextMenuBar(IContainer container) : this() { }
-        public void BeginInit() { }
-        public void EndInit() { }
 
         /// <summary>Shows the item's sub-items as the control's right-click menu.</summary>
         public void SetContextMenuEx(Control control, BaseItem menu)

@@ -43,6 +43,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             ScreenLocation = e.Location;
             EventLocation = e.Location;
             Complete = true;
+            command.NextOperationStep();
             return true;
         }
     }
