@@ -27,6 +27,7 @@ namespace DevComponents.DotNetBar
         public Color TextColor { get; set; } = Color.Empty;
         public Color BorderColor { get; set; } = Color.Empty;
         public Color BorderColorLight { get; set; } = Color.Empty;
+        public Color BorderColorLight2 { get; set; } = Color.Empty;
         public Color BorderColor2 { get; set; } = Color.Empty;
         public eStyleBorderType Border { get => BorderTop; set { BorderTop = BorderBottom = BorderLeft = BorderRight = value; } }
         public int BorderWidth { get => BorderTopWidth; set { BorderTopWidth = BorderBottomWidth = BorderLeftWidth = BorderRightWidth = value; } }

@@ -141,6 +141,18 @@ namespace IXRARIX.BaseDesigner.Drawing
         }
 
         /// <summary>
+        /// Sets a label's text; a label the insert lacks is added at basepoint (on the symbol's
+        /// bounds when null) with the given text height.
+        /// </summary>
+        public void UpdateAttribute(string label, string value, Vector3? basepoint, double textHeight)
+        {
+            if (Attributes.TryGetValue(label, out var attribute) && attribute != null)
+                attribute.Value = value;
+            else
+                AddAttribute(label, value, textHeight, basepoint: basepoint);
+        }
+
+        /// <summary>
         /// Moves a label to the given position on the bounds of symbol (the insert's own symbol
         /// when null).
         /// </summary>

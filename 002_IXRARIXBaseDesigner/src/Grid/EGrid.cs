@@ -73,7 +73,7 @@ namespace IXRARIX.BaseDesigner.Grid
             // Other names callers use for the members above.
             SizeModeFixed = Manual, manual = Manual,
             SizeModeFill = Fill,
-            SizeModeAutoSize = Auto, AUTOSIZE_ALL = Auto, AUTOSIZE_ADAPT = Auto,
+            SizeModeAutoSize = Auto, AUTOSIZE_ALL = Auto, AUTOSIZE_ADAPT = Fill,
             AUTOSIZE_HEADER = AutoHeader
         }
         private ConcurrentDictionary<uint, ColInfo> columns;

@@ -117,7 +117,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                 Polyline ray = new Polyline(OGdesigner.PreviewId(), new Vector3[] { reference1.Location, reference1.Location + rayEnd });
                 arc.Color = OGdesigner.HudColor;
                 polyline.Color = ray.Color = previewColor;
-                OGdesigner.PreviewAdd(ray, arc, polyline);
+                OGdesigner.PreviewAdd(new IXRARIX.BaseDesigner.Drawing.Entity[] { ray, arc, polyline });
                 OGdesigner.Draw();
                 RaiseCommandStatusChanged(StatusTypes.User1, string.Format("{1} - {0:N2} Degrees", GetAngle(measureEnd, reference1.Location, reference2.Location), StatusBarName));
             }//if

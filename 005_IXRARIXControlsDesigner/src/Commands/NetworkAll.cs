@@ -2700,7 +2700,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                 if (layerAdded)
                 {
                     OGdesigner.LayersPanel.UpdateLayers(designer.EntManager.Layers);
-                    OGdesigner.RefreshDesigner(entsToAdd.ToArray());
+                    OGdesigner.RefreshDesigner(entsToAdd.ToArray(), null, null);
                 }
                 else
                 {

@@ -274,7 +274,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             {
                 ProductInsert pathwayProduct = new ProductInsert(-1, product.ID, location, new BlockDefinition(-1));
                 // canCombine is passed by ref and carried across all products in the row.
-                BlockDefinition block = this.OGdesigner.EntManager.SensorPatternMgr.GetBlock(product, pathwayProduct, ref canCombine, false,false);
+                BlockDefinition block = this.OGdesigner.EntManager.SensorPatternMgr.GetBlock(product, pathwayProduct, out canCombine, false,false);
 
                 // A product that cannot be drawn cancels the command, but the loop still goes on
                 // with the remaining products of this row.

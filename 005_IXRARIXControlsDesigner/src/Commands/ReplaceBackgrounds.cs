@@ -300,7 +300,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                                 {
                                     origin = im;
                                     Layer parent1 = data.EntMgr.Layers.GetLayer(im.Layer);
-                                    if (parent1 != null && parent1.Mode != Layer.Modes.Hide)
+                                    if (parent1 != null && parent1.Mode != Layer.Modes.Hidden)
                                     {
                                         break;
                                     }
@@ -326,7 +326,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                         {
                             foreach(Layer child in background.GetChildren)
                             {
-                                if (child.Mode != Layer.Modes.Hide)
+                                if (child.Mode != Layer.Modes.Hidden)
                                 {
                                     // Every entity on a visible background child is recorded as
                                     // modified, so the after-state records the layer being hidden.
@@ -369,11 +369,11 @@ namespace IXRARIX.ControlsDesigner.Commands
                                         if (id == designer.DesignerID)
                                         {
                                             OGdesigner.SceneRemove(ents);
-                                            OGdesigner.LayersPanel.ChangeLayerState(origin.Layer, BaseDesigner.Drawing.Layer.Modes.Hide);
+                                            OGdesigner.LayersPanel.ChangeLayerState(origin.Layer, BaseDesigner.Drawing.Layer.Modes.Hidden);
                                         }
                                         else
                                         {
-                                            child.Mode = BaseDesigner.Drawing.Layer.Modes.Hide;
+                                            child.Mode = BaseDesigner.Drawing.Layer.Modes.Hidden;
                                         }
                                     }
                                 }

@@ -2434,7 +2434,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                     ProductInsert prodIns1 = new ProductInsert(-1, currentProduct.ID, new Vector3(0, 0, MountingHeight), new BlockDefinition(-1));
                     // The preview insert keeps MountingHeight in Z so the symbol centers and
                     // rotates correctly instead of pivoting at the origin in the XY plane.
-                    BlockDefinition ppblockDef1 = designer.EntManager.SensorPatternMgr.GetBlock(currentProduct, prodIns1, ref disregardBlockDefSave, ShowSensorPattern, false); //need Z value in preview position to properly orient and position symbol center, otherwise its rotated around 0,0 along xy plane
+                    BlockDefinition ppblockDef1 = designer.EntManager.SensorPatternMgr.GetBlock(currentProduct, prodIns1, out disregardBlockDefSave, ShowSensorPattern, false); //need Z value in preview position to properly orient and position symbol center, otherwise its rotated around 0,0 along xy plane
                     if (ppblockDef1 == null)
                     {
                         cancelNotification = "An error has occured while attempting to draw the preview, the smart connect command has been canceled.";

@@ -637,7 +637,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                                     Product newProduct = GetProduct(swapRule.NewCatalogs[i], isEmergLum);
                                     unusedNewCats.Remove(newProduct.Catalog);
                                     ProductInsert newInsert = drawData.EntMgr.AddProductLocation(
-                                        new Vector3(insert.Basepoint.X, insert.Basepoint.Y, newProduct.CalcMountingHeight()), newProduct, insert.Orientation, null);
+                                        new Vector3(insert.Basepoint.X, insert.Basepoint.Y, newProduct.CalcMountingHeight()), newProduct, insert.Orientation, (BlockDefinition)null);
                                     newInsert.Name = insert.Name;
                                     if (insert.Attributes != null && insert.Attributes.ContainsKey("SwitchZone"))
                                     {

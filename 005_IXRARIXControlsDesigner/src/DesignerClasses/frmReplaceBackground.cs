@@ -148,9 +148,9 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
         {
             get
             {
-                var enumType = ReferenceType.Single;
+                var enumType = ReferenceType.Lighting;
                     // If the text does not parse, TryParse leaves enumType at its default value,
-                    // not at Single.
+                    // not at Lighting.
                     Enum.TryParse(drpReferenceType.Text, out enumType);
                 return enumType;
             }
@@ -508,7 +508,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
             foreach (var refType in Enum.GetValues(typeof(ReferenceType)))
             {
                 this.drpReferenceType.Items.Add(refType);
-                if ((ReferenceType)refType == ReferenceType.Single)
+                if ((ReferenceType)refType == ReferenceType.Lighting)
                 {
                     // The selected index comes from the enum value, so this relies on
                     // ReferenceType values starting at 0 with no gaps.

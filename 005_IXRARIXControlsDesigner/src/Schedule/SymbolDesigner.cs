@@ -289,7 +289,7 @@ namespace IXRARIX.ControlsDesigner.Schedule
             {
                 if (product.Model2D == null)
                 {
-                    product.Model2D = new BlockDefinition();
+                    product.Model2D = new BlockDefinition(-1);
                     product.Model2D.Symbol = new Entity[] { };
                 }
                 if (product.Model2DLayers == null)
@@ -312,7 +312,7 @@ namespace IXRARIX.ControlsDesigner.Schedule
             {
                 if (product.RiserModel == null || product.RiserModel.Symbol == null)
                 {
-                    product.RiserModel = new BlockDefinition();
+                    product.RiserModel = new BlockDefinition(-1);
                     product.RiserModel.Symbol = new Entity[] { };
                 }
                 if (product.ModelRiserLayers == null)

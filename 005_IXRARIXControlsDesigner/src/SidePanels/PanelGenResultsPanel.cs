@@ -225,7 +225,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                         open.StartCommand(select);
                         select.QuickSelectZoom(selection);
                         //Open the file Properties tab
-                        Project.Project.Instance.UI.RaiseUISelectSidePanel(SidePanelTypes.FileProperties);
+                        Project.Project.Instance.UI.RaiseUISelectSidePanel(SidePanelTypes.Properties);
                         //Highlight the result just clicked
                         treeMain.SelectedNode = e.Node;
                     }

@@ -12,6 +12,7 @@ using IXRARIX.ControlsDesigner.DesignerClasses;
 using IXRARIX.ControlsDesigner.Schedule;
 using IXRARIX.OpenGLDesigner.Commands;
 using IXRARIX.ProductSelection;
+using IXRARIX.ProductSelection.PPServicePre;
 using IXRARIX.Project;
 using System;
 using System.Collections.Concurrent;

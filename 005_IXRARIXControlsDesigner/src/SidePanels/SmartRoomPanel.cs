@@ -1074,7 +1074,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                 configMngr = null;
             }
 
-            Project.Project.Instance.UI.RaiseUISelectSidePanel(SidePanelTypes.ProductSelectionPanel);
+            Project.Project.Instance.UI.RaiseUISelectSidePanel(SidePanelTypes.ProductSelection);
             Project.Project.Instance.UI.RaiseUISetSidePanelVisibility(SidePanelTypes.SmartRoom, false);
         }
         /// <summary>

@@ -500,13 +500,13 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                 btnSelectLayer.Tag = layer.ID;
 
                 btnByLayers.Visible = !(layer.Mode == Layer.Modes.ByLayer);
-                btnShowLayer.Visible = !(layer.Mode == Layer.Modes.On);
+                btnShowLayer.Visible = !(layer.Mode == Layer.Modes.Editable);
                 btnLockLayer.Visible = !(layer.Mode == Layer.Modes.Locked);
-                btnHideLayer.Visible = !(layer.Mode == Layer.Modes.Off);
+                btnHideLayer.Visible = !(layer.Mode == Layer.Modes.Hidden);
 
                 // Select Layer Entities is offered only for layers that are On or ByLayer.
                 btnSelectLayer.Visible = false;
-                if (layer.Mode == Layer.Modes.On || layer.Mode == Layer.Modes.ByLayer)
+                if (layer.Mode == Layer.Modes.Editable || layer.Mode == Layer.Modes.ByLayer)
                 {
                     btnSelectLayer.Visible = true;
                 }
@@ -672,7 +672,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                     {
                         // Entities on a hidden layer are only turned off. Anything else is turned
                         // on again.
-                        if (l.Mode == Layer.Modes.Off)
+                        if (l.Mode == Layer.Modes.Hidden)
                         {
                             turnOff.AddRange(entities);
                         }
@@ -1514,7 +1514,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                 if (layerManager.ActiveLayer == layer)
                 {
                     //active layer can only be on
-                    layer.Mode = Layer.Modes.On;
+                    layer.Mode = Layer.Modes.Editable;
                 }
                 else
                 {
@@ -2033,7 +2033,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
             }
             switch (mode)
             {
-                case Layer.Modes.Off:
+                case Layer.Modes.Hidden:
                     return LayerHidden;
                 case Layer.Modes.Locked:
                     return LayerLocked;
@@ -2045,7 +2045,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
         }
 
         /// <summary>
-        /// Shows a colour swatch for BasedOnLayer. Otherwise it shows the By Layer icon for parents
+        /// Shows a colour swatch for ByLayer. Otherwise it shows the By Layer icon for parents
         /// and the by-entity icon for leaves. A lock from a parent shows the lock icon instead.
         /// Each call draws a new 15×15 bitmap.
         /// </summary>
@@ -2055,7 +2055,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
             {
                 return Properties.Resources.lock_16;
             }
-            if (mode == Layer.ColorModes.BasedOnLayer)
+            if (mode == Layer.ColorModes.ByLayer)
             {
                 Bitmap bmp = new Bitmap(15, 15);
                 using (Graphics g = Graphics.FromImage(bmp))
@@ -2122,7 +2122,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
             DevComponents.AdvTree.Cell cell = new DevComponents.AdvTree.Cell();
             cell.Tag = propertyName;
             cell.Editable = false;
-            cell.Images.Image = GetColorModeImage(Layer.ColorModes.BasedOnLayer, color);
+            cell.Images.Image = GetColorModeImage(Layer.ColorModes.ByLayer, color);
 
             return cell;
         }
@@ -2558,7 +2558,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                                                         var node = wiringView.GetSelectedNode(cell.Parent.Text);
                                                         if (node != null)
                                                         {
-                                                            Project.Project.Instance.Connections.BridgeColors.TryGet(node.ID, ref c);
+                                                            Project.Project.Instance.Connections.BridgeColors.TryGet(node.ID, out c);
                                                         }
                                                     }
                                                     else if (modifier is WirelessModifier && Project.Project.Instance.Connections.AirConnectionTree.RadioColors != null)
@@ -2567,7 +2567,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                                                         var entity = wirelessView.GetSelectedRadio(cell.Parent.Text);
                                                         if (entity.DrawingID > 0)
                                                         {
-                                                            Project.Project.Instance.Connections.AirConnectionTree.RadioColors.TryGet(entity, ref c);
+                                                            Project.Project.Instance.Connections.AirConnectionTree.RadioColors.TryGet(entity, out c);
                                                         }
                                                     }
                                                     else if (modifier is ZonesByPanelModifier && Project.Project.Instance.ZoneManager != null)
@@ -2581,7 +2581,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                                                                 DrawingEntity panelID = (DrawingEntity)tag;
                                                                 if (Project.Project.Instance.ZoneManager.ZoneByPanelColors.ContainsKey(panelID))
                                                                 {
-                                                                    Project.Project.Instance.ZoneManager.ZoneByPanelColors.TryGet(panelID, ref c);
+                                                                    Project.Project.Instance.ZoneManager.ZoneByPanelColors.TryGet(panelID, out c);
 
                                                                     // Marks this click as a colour edit, so
                                                                     // ZonesByPanelNode_NodeClick ignores it once and
@@ -2597,7 +2597,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                                                         var hubImage = dcView.GetSelectedNode(cell.Parent.Text);
                                                         if (hubImage != -1)
                                                         {
-                                                            Project.Project.Instance.Connections.DCHubColors.TryGet(hubImage, ref c);
+                                                            Project.Project.Instance.Connections.DCHubColors.TryGet(hubImage, out c);
                                                         }
                                                     }
                                                     else
@@ -2856,7 +2856,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                     if (layerManager.ActiveLayer != null)
                     {
                         //active layer can only be on
-                        layerManager.ActiveLayer.Mode = Layer.Modes.On;
+                        layerManager.ActiveLayer.Mode = Layer.Modes.Editable;
                     }
 
                     InitializeLayers();
@@ -3124,7 +3124,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
 
         private void BtnShowLayer_Click(object sender, EventArgs e)
         {
-            LayerStateBtnHelper(Layer.Modes.On);
+            LayerStateBtnHelper(Layer.Modes.Editable);
         }
 
         private void BtnLockLayer_Click(object sender, EventArgs e)
@@ -3134,7 +3134,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
 
         private void BtnHideLayer_Click(object sender, EventArgs e)
         {
-            LayerStateBtnHelper(Layer.Modes.Off);
+            LayerStateBtnHelper(Layer.Modes.Hidden);
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             _name = "ZonePolyline";                   // Name of command that maps to function name
             _shortcutKey = "zl";
             StatusBarName = "ZONE POLYGONAL";
-            LineStyle = new LineStyle(2, LineStyle.openGLStyles.OGL_SOLID);
+            LineStyle = new LineStyle(2, LineStyle.openGLStyles.SOLID);
             LineColor = Color.FromArgb(76, 174, 76);
             basepoint.hint = string.Format("{0} - Left-click first vertex", StatusBarName);
             repeat.hint = string.Format("{0} - Left-click next vertex or right-click to complete", StatusBarName);

@@ -20,7 +20,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             _name = "ZoneRectangle2pt";                   // Name of command that maps to function name
             _shortcutKey = "zl";
             StatusBarName = "ZONE RECTANGULAR";
-            aLineStyle = new LineStyle(2, LineStyle.openGLStyles.OGL_SOLID);
+            aLineStyle = new LineStyle(2, LineStyle.openGLStyles.SOLID);
             aColor = Color.FromArgb(76, 174, 76);
             pt1.hint = string.Format("{0} - Left-click first corner", StatusBarName);
             pt2.hint = string.Format("{0} - Left-click second corner", StatusBarName);

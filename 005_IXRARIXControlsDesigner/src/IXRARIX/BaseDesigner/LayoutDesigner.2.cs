@@ -457,8 +457,7 @@ namespace IXRARIX.BaseDesigner
                 ExecuteCommand(0, new CommandArgs(0, "Select", room.ID.ToString()));
                 return;
             }
-            LabeledLine lline = obj as LabeledLine;
-            if (lline != null)
+            if (obj is LabeledLine lline)
             {
                 ExecuteCommand(0, new CommandArgs(0, "Select", lline.Line.EntityID.ToString()));
                 return;
@@ -559,11 +558,11 @@ namespace IXRARIX.BaseDesigner
             EntManager.RoomLabels.SyncLabels(null);
             IXRARIX.Project.Project.Instance.KeyNoteManager.UpdateDrawing(DesignerID);
             IXRARIX.Project.Project.Instance.Connections.SyncBridgeTags(DesignerID);
-            IXRARIX.Project.Project.Instance.PhaseManager.SyncLabels(DesignerID);
+            IXRARIX.Project.Project.Instance.PhaseManager.SyncLabels(DesignerID, null);
             if (IsRenderWindowValid())
             {
                 this.SceneClear();
-                Entity[] entities = EntManager.GetAllVisibileEnts(EntManager.Layers, ViewManager.ActiveView != ViewModifier.Views.Plan, false);
+                Entity[] entities = EntManager.GetAllVisibileEnts(EntManager.Layers, ViewManager.ActiveView != ViewModifier.Scenes.Default, false);
                 List<Entity> sceneEnts = new List<Entity>();
                 foreach (Entity ent in entities)
                 {

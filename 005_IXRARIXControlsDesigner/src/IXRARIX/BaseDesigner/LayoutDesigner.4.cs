@@ -686,7 +686,7 @@ namespace IXRARIX.BaseDesigner
                                 {
                                     // The -1 entry marks "no match". A pairing counts as matched
                                     // only when the found entry has a positive DrawingID.
-                                    DrawingEntity found = new DrawingEntity(-1);
+                                    DrawingEntity found = new DrawingEntity(-1, -1);
                                     foreach (DrawingEntity eTest in oldLinks[configID])
                                     {
                                         if (eTest.Equals(ent))
@@ -981,7 +981,7 @@ namespace IXRARIX.BaseDesigner
 
             // Riser regeneration is flagged on every undo or redo, not only on room renames.
             IXRARIX.Project.Project.Instance.RiserManager.regenerationRequired = true;
-            IXRARIX.Project.Project.Instance.ProdGroupManager.SetRefreshIfRequired(DesignerID, changes.AllChanges);
+            IXRARIX.Project.Project.Instance.ProdGroupManager.SetRefreshIfRequired(DesignerID, changes.AllChanges.ToList());
 
             SetSensorPatternUI();
             IXRARIX.Project.Project.Instance.UI.RaiseUpdateNPSVisibility();

@@ -252,8 +252,8 @@ namespace IXRARIX.BaseDesigner
             // current state.
             if (symbolLayer != null)
             {
-                // Products count as shown unless their layer is in monochrome mode.
-                this.SetBtnCheckState("ToggleProduct", symbolLayer.Mode != IXRARIX.BaseDesigner.Drawing.Layer.Modes.MonoChrome);
+                // Products count as shown unless their layer is hidden.
+                this.SetBtnCheckState("ToggleProduct", symbolLayer.Mode != IXRARIX.BaseDesigner.Drawing.Layer.Modes.Hidden);
             }
 
             // Each dropdown parent takes the image of its first checked sub-item, so it shows the
