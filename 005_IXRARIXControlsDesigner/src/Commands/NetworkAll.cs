@@ -127,7 +127,7 @@ namespace IXRARIX.ControlsDesigner.Commands
         {
             RaiseCommandStatusChanged(StatusTypes.Started, $"{StatusBarName} - Command Started");
 
-            List<ProductCount> netwkProducts = Project.Project.Instance.ProductSchedule.GetDesignQuantities(null);
+            List<ProductCount> netwkProducts = Project.Project.Instance.ProductSchedule.GetDesignQuantities(null, ProductManager.SortingType.ByProduct, true, true, false, false, false, false, false);
 
             bool projectHasMainNetProducts = false;
             bool projectHasnLightAirProducts = false;

@@ -1906,7 +1906,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             }
             if (tempRoom != null)
             {
-                var soochng = Project.RoomSOOGeneration.GenerateRoomSOOConfig(designer.DesignerID, tempRoom.ID, Project.Project.Instance.SOO2Manager, true, ref newRoomCnt);
+                var soochng = Project.RoomSOOGeneration.GenerateRoomSOOConfig(designer.DesignerID, tempRoom.ID, Project.Project.Instance.SOO2Manager, true, ref newRoomCnt, true);
                 // A blank generated configuration is discarded and the room keeps its current
                 // sequence.
                 if (Project.Project.Instance.SOO2Manager.IsBlankConfiguration(soochng))

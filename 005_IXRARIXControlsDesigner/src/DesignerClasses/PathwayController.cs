@@ -170,7 +170,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses {
                     // Remove product from schedule
                     Project.Project.Instance.ProductSchedule.RemoveItem(prod.ID, false, true, true);
                     // Get existing product and replace references.
-                    Product existingDup = Project.Project.Instance.ProductSchedule.GetProductByCatalog(prod.Catalog, checkCustoms: false);
+                    Product existingDup = Project.Project.Instance.ProductSchedule.GetProductByCatalog(prod.Catalog);
                     // All controller lists must point at the surviving product. Otherwise they
                     // would still hold the removed one.
                     ReplaceProductReference(prod, existingDup);
@@ -243,7 +243,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses {
             }
 
             // An existing schedule product is reused as is and is never refreshed here.
-            Product prod = Project.Project.Instance.ProductSchedule.GetProductByCatalog(catalog, checkCustoms: false);
+            Product prod = Project.Project.Instance.ProductSchedule.GetProductByCatalog(catalog);
             if (prod == null) {
                 // The placeholder is added to the schedule even when the lookup later fails or is
                 // skipped offline, so it is still returned and imported.

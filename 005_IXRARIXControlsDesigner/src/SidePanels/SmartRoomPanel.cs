@@ -675,7 +675,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                     }
                     else
                     {
-                        Project.Project.Instance.ProductSchedule.RemoveItem(newProd.ID, false, deleteUnusedAsset: true, removeFromCustomControls: true);
+                        Project.Project.Instance.ProductSchedule.RemoveItem(newProd.ID, false);
                     }
 
                 }

@@ -675,7 +675,7 @@ namespace IXRARIX.Project
 			}
 			return false;
 		}
-        public void SetSymbolText(bool removeText, bool detectLbl)
+        public void SetSymbolText(bool removeText, bool detectLbl = false)
         {
             RemoveTextFromSymbols = removeText;
             DetectLabelsInSymbols = detectLbl;
