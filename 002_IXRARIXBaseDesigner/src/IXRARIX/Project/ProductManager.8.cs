@@ -425,6 +425,9 @@ namespace IXRARIX.Project
             if (model == null)
                 model = RuntimeTypeModel.Default;
 
+            // Products carry their symbols as drawing entities, so the entity types are registered
+            // too (a no-op on a model that already has them).
+            IXRARIX.BaseDesigner.EntityManager.EntityManager.DefineEntityMetaInfo(model);
             model = MetaInfoVersion1(model);
 
             return model;
