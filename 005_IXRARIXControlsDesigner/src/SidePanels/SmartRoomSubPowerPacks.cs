@@ -523,6 +523,84 @@ namespace IXRARIX.ControlsDesigner.SidePanels
 			UpdateRequirementsGrid();
 		}
 
+		#region Zone placement
+		/// <summary>
+		/// The add row asks for a new zone and starts placing its power pack; a zone row's edit
+		/// cell changes the zone and its delete cell removes it.
+		/// </summary>
+		private void gridZones_CellClick(object sender, GridCellClickEventArgs e)
+		{
+			GridRow row = e.GridCell?.GridRow;
+			if (row == null || parent == null) return;
+			ControlZone zone = row.Tag as ControlZone;
+			if (zone == null)
+			{
+				frmControlZone dlg = new frmControlZone() { SwitchLeg = GetNextSwitchLeg() };
+				if (dlg.ShowDialog(this) != DialogResult.OK) return;
+				ReadJsonRules.smartRoom2PowerPack pack = Project.Instance.JsonRuleLookup.GetPowerPack(parent.selectedSolutionType, dlg.Dimming, dlg.Power == "Emergency", false, false, false, false);
+				Product product = pack == null ? null : parent.GetProduct(pack.Catalog, dlg.Power == "Critical");
+				if (product == null)
+				{
+					parent.designer.UI.ShowMessageBox("Power Pack", "No power pack fits this zone.", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+					return;
+				}
+				additionalProd = string.IsNullOrWhiteSpace(pack.AdditionalCatalog) ? null : parent.GetProduct(pack.AdditionalCatalog);
+				zoneBeingPlaced = new ControlZone(dlg.SwitchLeg, dlg.Daylight, dlg.Dimming);
+				PlaceProduct(product);
+			}
+			else if (e.GridCell.ColumnIndex == 1)
+			{
+				frmControlZone dlg = new frmControlZone() { SwitchLeg = zone.SwitchLeg };
+				if (dlg.ShowDialog(this) != DialogResult.OK) return;
+				zone.SwitchLeg = dlg.SwitchLeg;
+				zone.Daylight = dlg.Daylight;
+				zone.Dimming = dlg.Dimming;
+				row.Cells[0].Value = "  " + zone.ToString();
+				UpdateRequirementsGrid();
+			}
+			else if (e.GridCell.ColumnIndex == 2)
+			{
+				gridZones.PrimaryGrid.Rows.Remove(row);
+				insertIDsForZones?.Remove(zone);
+				UpdateRequirementsGrid();
+			}
+		}
+
+		private void PlaceProduct(Product product)
+		{
+			waitingToPlaceShunt = true;
+			expectedPlaceProductID = product.ID;
+			OpenGLDesigner.Commands.PlaceOrientProduct command = new OpenGLDesigner.Commands.PlaceOrientProduct((OpenGLDesigner.OpenGLDesigner)parent.designer);
+			command.product = product;
+			parent.designer.StartCommand(command);
+		}
+
+		/// <summary>
+		/// A placed power pack joins the zone being placed (its row is added with the first one);
+		/// the pack's additional product is placed next.
+		/// </summary>
+		public void UpdateAfterInsertPlaced(ProductInsert insert)
+		{
+			if (!waitingToPlaceShunt || insert == null || insert.ProductID != expectedPlaceProductID || zoneBeingPlaced == null) return;
+			waitingToPlaceShunt = false;
+			if (insertIDsForZones == null) insertIDsForZones = new Dictionary<ControlZone, HashSet<int>>();
+			if (!insertIDsForZones.ContainsKey(zoneBeingPlaced))
+			{
+				insertIDsForZones[zoneBeingPlaced] = new HashSet<int>();
+				CreateRow(zoneBeingPlaced);
+			}
+			insertIDsForZones[zoneBeingPlaced].Add(insert.ID);
+			insert.UpdateAttribute("SwitchZone", zoneBeingPlaced.SwitchLeg);
+			if (additionalProd != null)
+			{
+				Product next = additionalProd;
+				additionalProd = null;
+				PlaceProduct(next);
+			}
+			UpdateRequirementsGrid();
+		}
+		#endregion
+
 		#region Statics
 		public static List<Tuple<string, string>> GetRequirements(BaseSmartRoomPanel parent)
 		{
