@@ -334,7 +334,7 @@ namespace IXRARIX.SubmittalGenerator
         public void ApplyRulesToNotes(ProductManager schedule)
         {
             List<string> catalogs = new List<string>();
-            var schedules = schedule.GetDesignQuantities();
+            var schedules = schedule.GetDesignQuantities(null, ProductManager.SortingType.ByProduct, true, true, true, true, false, false, true);
             foreach (var item in schedules)
             {
                 catalogs.Add(item.Catalog);

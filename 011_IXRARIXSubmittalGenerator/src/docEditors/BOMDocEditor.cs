@@ -73,7 +73,7 @@ namespace IXRARIX.SubmittalGenerator.docEditors
 
             SetIncludedGroupsList();
 
-            if (scheduleSettings.Grouping == SortingType.Design)
+            if (scheduleSettings.Grouping == SortingType.ByDesign)
             {
                 // These indexes follow the order of the dropdown items: product, design, phase.
                 drpGrouping.SelectedItem = drpGrouping.Items[1];
@@ -117,7 +117,7 @@ namespace IXRARIX.SubmittalGenerator.docEditors
             // what gets saved.
             if ((drpGrouping.Text.ToLower()).Contains("design"))
             {
-                scheduleSettings.Grouping = SortingType.Design;
+                scheduleSettings.Grouping = SortingType.ByDesign;
             }
             else if (drpGrouping.Text.ToLower().Contains("phase"))
             {
@@ -125,7 +125,7 @@ namespace IXRARIX.SubmittalGenerator.docEditors
             }
             else
             {
-                scheduleSettings.Grouping = SortingType.Products;
+                scheduleSettings.Grouping = SortingType.ByProduct;
             }
 
             scheduleSettings.IncludedGroups = ReadIncludedGroups();
@@ -137,7 +137,7 @@ namespace IXRARIX.SubmittalGenerator.docEditors
         {
             listBoxAdv1.Items.Clear();
 
-            if (scheduleSettings.Grouping == SortingType.Design)
+            if (scheduleSettings.Grouping == SortingType.ByDesign)
             {
                 // A null IncludedGroups means every group is included. The flag keeps the "All"
                 // box's last state so ItemClick can tell whether the user toggled it or another
