@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using IXRARIX.BaseDesigner.Drawing;
+using IXRARIX.BaseDesigner.Information;
+using IXRARIX.Project;
+using Xunit;
+using EM = IXRARIX.BaseDesigner.EntityManager.EntityManager;
+
+namespace IXRARIX.Tests
+{
+    using Project = IXRARIX.Project.Project;
+
+    // The core model (002): a design built through the entity manager and kept by the project's
+    // save and open, an audit run through the audit manager, and the undo history of an entity change.
+    public class CoreModelTests : IDisposable
+    {
+        static Vector3[] Square(double x, double y, double s) =>
+            new[] { new Vector3(x, y, 0), new Vector3(x + s, y, 0), new Vector3(x + s, y + s, 0), new Vector3(x, y + s, 0) };
+
+        readonly string dir = Path.Combine(Path.GetTempPath(), "ixrarix-core-" + Guid.NewGuid().ToString("N"));
+
+        public CoreModelTests() => Directory.CreateDirectory(dir);
+
+        public void Dispose() => Directory.Delete(dir, true);
+
+        // A project as the program opens one (ProjectOpenSave): the paths it reads from, then the opens
+        // of its project folder; an empty folder makes every manager new.
+        Project OpenProject(string name)
+        {
+            Project.Instance.CreateProject();
+            Project p = Project.Instance;
+            p.Properties.CommonApplicationPath = dir;
+            p.Properties.CommonProductsPath = dir + Path.DirectorySeparatorChar;
+            string scratch = Path.Combine(dir, name) + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(scratch);
+            p.OpenProject(scratch, false, null);
+            p.OpenSOOManager(scratch);
+            p.OpenGlobalLayers(scratch);
+            p.OpenCorrectionsManager(scratch);
+            return p;
+        }
+
+        static IXRARIX.BaseDesigner.Project.BaseDesignerData AddLayout(Project project)
+        {
+            var layout = new IXRARIX.BaseDesigner.Project.BaseDesignerData(2, Guid.NewGuid(), "Level 1", false, IXRARIX.BaseDesigner.Project.BaseDesignerData.Kind.Layout);
+            project.RegisterNewDesignerData(project.AddDesign("Level 1", "", 1), layout, false);
+            return layout;
+        }
+
+        [Fact]
+        public void DesignBuiltThroughEntityManagerIsSavedAndReadBack()
+        {
+            var project = OpenProject("a");
+            EM em = AddLayout(project).EntMgr;
+            Room office = em.CreateRoom(Square(0, 0, 10), "Office");
+            em.CreateRoom(Square(10, 0, 10), "Hall");
+            Product lum = project.ProductSchedule.AddNewCustomLuminaire();
+            ProductInsert a = em.AddProductLocation(new Vector3(5, 5, 0), lum);
+            ProductInsert b = em.AddProductLocation(new Vector3(15, 5, 0), lum);
+            Product wireType = project.ProductSchedule.GetDefaultWireType(true);
+            // The luminaire takes two children on the default wire, as a connectivity rule would give it.
+            lum.SetConnectivityProperties(2, false, true).WireConnectionRules[project.Connections.GetWireType(wireType.ID)] = new IXRARIX.BaseDesigner.Products.WireConnectionRule(2);
+            Spline wire = em.CreateSplineWire(a.Basepoint, b.Basepoint, false, 0);
+            var reversed = new List<Entity>();
+            var nodes = project.Connections.AddConnections2(new[] { new DrawingEntity(2, a), new DrawingEntity(2, b) },
+                new List<Spline> { wire }, wireType.ID, ref reversed);
+            Assert.Equal(2, nodes.Count);
+
+            // The project's save writes the schedule and the connections into its folder; the plan is
+            // written by the entity manager. A new project then opens that folder.
+            string folder = Path.Combine(dir, "a") + Path.DirectorySeparatorChar;
+            project.SaveProject(folder, false, null);
+            em.SerializeToFile(folder + "plan.bin", EM.CurrentVersion);
+            Project reopened = OpenProject("a");
+            EM read = new EM().byteToObject(File.ReadAllBytes(folder + "plan.bin"), EM.CurrentVersion);
+            Connection readConnections = reopened.Connections;
+
+            Assert.NotSame(project, reopened);
+            Assert.Equal(lum.Catalog, reopened.ProductSchedule.GetProduct(lum.ID).Catalog);
+            Assert.Equal(new[] { "Hall", "Office" }, read.GetAllRooms().Select(r => r.Label).OrderBy(l => l));
+            // A closed room is read back as an explicitly closed ring.
+            Assert.Equal(office.Vertices.Concat(new[] { office.Vertices[0] }), read.GetAllRooms().Single(r => r.Label == "Office").Vertices);
+            var inserts = read.GetAllProducts().OrderBy(p => p.Basepoint.X).ToArray();
+            Assert.Equal(new[] { a.Basepoint, b.Basepoint }, inserts.Select(i => i.Basepoint));
+            Assert.All(inserts, i => Assert.Equal(lum.ID, i.ProductID));
+            Assert.Equal(project.Connections.ConnectionTree.Count, readConnections.ConnectionTree.Count);
+            ConnectionNode root = readConnections.ConnectionTree.Single();
+            Assert.Equal(a.ID, root.Product.ID);
+            Assert.Equal(b.ID, root.Children.Single().Product.ID);
+        }
+
+        [Fact]
+        public void AuditRunThroughAuditManagerFlagsASelfCrossingRoom()
+        {
+            var project = OpenProject("a");
+            {
+                var layout = AddLayout(project);
+                layout.EntMgr.CreateRoom(Square(0, 0, 10), "Office");
+                // A bow tie, drawn as a closed ring: its first and third edges cross.
+                Room bowTie = layout.EntMgr.CreateRoom(new[] { new Vector3(20, 0, 0), new Vector3(30, 10, 0), new Vector3(30, 0, 0), new Vector3(20, 10, 0), new Vector3(20, 0, 0) }, "Store");
+
+                // The designer's audits are made once at start-up, as the main window does.
+                IXRARIX.BaseDesigner.Audits.AuditManager.GenerateAuditInstances(project.settings);
+                var audits = new IXRARIX.BaseDesigner.Audits.AuditManager();
+                List<IXRARIX.BaseDesigner.Audits.AuditMessage> found = audits.PerformAudits();
+
+                Assert.NotNull(found);
+                var msg = Assert.Single(found, m => m.Title == "Self-Crossing Room");
+                Assert.Equal(IXRARIX.BaseDesigner.Audits.AuditMessage.MessageType.Error, msg.Type);
+                Assert.Contains(msg.Entities, e => e.ID == bowTie.ID);
+            }
+        }
+
+        [Fact]
+        public void EntityChangeIsUndoneAndRedone()
+        {
+            var project = OpenProject("a");
+            EM em = AddLayout(project).EntMgr;
+            Room room = em.CreateRoom(Square(0, 0, 10), "Office");
+            Vector3[] drawn = room.Vertices.ToArray();
+            var history = new IXRARIX.BaseDesigner.UndoController(null, 10);
+            var change = new IXRARIX.BaseDesigner.UndoRedo(null);
+
+            change.CreateUndo(new[] { room });
+            room.Move(new Vector3(5, 0, 0));
+            change.CreateRedo(new[] { room });
+            history.CommitUndoPoint("Move", change);
+            // The snapshots are copies: editing the live room again leaves the recorded states alone.
+            room.Move(new Vector3(100, 0, 0));
+
+            var item = history.BackupUndos(-1).Single();
+            Assert.Equal(drawn, item.Before.Ents.Cast<Room>().Single().Vertices);
+            Assert.Equal(drawn.Select(v => v + new Vector3(5, 0, 0)), item.After.Ents.Cast<Room>().Single().Vertices);
+            Assert.False(change.BeforeSet || change.AfterSet);
+
+            history.ApplyUndo();
+            Assert.False(history.CanUndo);
+            Assert.True(history.CanRedo);
+            history.ApplyRedo();
+            Assert.True(history.CanUndo);
+            Assert.False(history.CanRedo);
+
+            // A new change after an undo drops what could have been redone.
+            history.ApplyUndo();
+            change.CreateUndo(new[] { room });
+            change.CreateRedo(new[] { room });
+            history.CommitUndoPoint("Edit", change);
+            Assert.False(history.CanRedo);
+            Assert.Equal("Edit", history.BackupUndos(-1).Single().Message);
+        }
+    }
+}
