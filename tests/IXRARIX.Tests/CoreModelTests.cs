@@ -13,7 +13,8 @@ namespace IXRARIX.Tests
     using Project = IXRARIX.Project.Project;
 
     // The core model (002): a design built through the entity manager and kept by the project's
-    // save and open, an audit run through the audit manager, and the undo history of an entity change.
+    // save and open, an audit run through the audit manager, the undo history of an entity change, and
+    // the settings file with its protected user fields.
     public class CoreModelTests : IDisposable
     {
         static Vector3[] Square(double x, double y, double s) =>
@@ -149,6 +150,25 @@ namespace IXRARIX.Tests
             history.CommitUndoPoint("Edit", change);
             Assert.False(history.CanRedo);
             Assert.Equal("Edit", history.BackupUndos(-1).Single().Message);
+        }
+
+        [Fact]
+        public void SettingsKeepTheUserFieldsProtectedInTheirFile()
+        {
+            string file = Path.Combine(dir, "ApplicationSettings.xml");
+            var saved = new ApplicationSettings(null, null);
+            saved.User.UserName = "Dana Example";
+            saved.User.VisualUserID = 4711;
+            saved.User.AgencyName = "Lighting Agency";
+            saved.Save(file);
+
+            var read = new ApplicationSettings(null, null);
+            read.Open(file);
+
+            Assert.Equal("Dana Example", read.User.UserName);
+            Assert.Equal(4711, read.User.VisualUserID);
+            Assert.Equal("Lighting Agency", read.User.AgencyName);
+            Assert.DoesNotContain("Dana Example", File.ReadAllText(file));
         }
     }
 }
