@@ -7,7 +7,10 @@ using System.Xml;
 using IXRARIX.Common;
 using IXRARIX.Common.ImageMatching;
 using PdfSharpCore.Drawing;
+using ClipperLibrary;
 using Xunit;
+using Polyline = IXRARIX.BaseDesigner.Drawing.Polyline;
+using Vector3 = IXRARIX.BaseDesigner.Drawing.Vector3;
 using SharpDoc = PdfSharpCore.Pdf.PdfDocument;
 
 namespace IXRARIX.Tests
@@ -182,6 +185,50 @@ namespace IXRARIX.Tests
                     Assert.Contains(matches, m => m.Bounds.Location == new Point(50, 30));
                 }
             }
+        }
+
+        private static Polyline Rect(int id, double x, double y, double w, double h)
+        {
+            return new Polyline(id, new Vector3(x, y, 0), new Vector3(x + w, y, 0), new Vector3(x + w, y + h, 0), new Vector3(x, y + h, 0)) { Closed = true };
+        }
+
+        private static List<Polyline> Clip(ClipType clipType, Polyline subject, Polyline clip)
+        {
+            var clipper = new ClipperLibraryDrawing.Clipper();
+            clipper.AddPath(subject, PolyType.ptSubject);
+            clipper.AddPaths(new List<Polyline> { clip }, PolyType.ptClip);
+            var solution = new List<Polyline>();
+            Assert.True(clipper.Execute(clipType, ref solution, PolyFillType.pftEvenOdd, PolyFillType.pftEvenOdd));
+            return solution;
+        }
+
+        private static string Corners(Polyline line)
+        {
+            return string.Join(" ", line.Vertices.Select(v => $"{v.X},{v.Y}").Distinct().OrderBy(s => s));
+        }
+
+        [Fact]
+        public void ClipOfTwoOverlappingRectangles()
+        {
+            var overlap = Clip(ClipType.ctIntersection, Rect(1, 0, 0, 10, 10), Rect(2, 5, 5, 10, 10));
+            Assert.Single(overlap);
+            Assert.Equal("10,10 10,5 5,10 5,5", Corners(overlap[0]));
+            // Closed results end where they start.
+            Assert.Equal(overlap[0].Vertices.First(), overlap[0].Vertices.Last());
+
+            var rest = Clip(ClipType.ctDifference, Rect(1, 0, 0, 10, 10), Rect(2, 5, 5, 10, 10));
+            Assert.Single(rest);
+            Assert.Equal("0,0 0,10 10,0 10,5 5,10 5,5", Corners(rest[0]));
+        }
+
+        [Fact]
+        public void OpenLineIsCutAtTheClipOutline()
+        {
+            var line = new Polyline(1, new Vector3(-5, 5, 0), new Vector3(20, 5, 0));
+            var inside = Clip(ClipType.ctIntersection, line, Rect(2, 0, 0, 10, 10));
+            Assert.Equal("0,5 10,5", Corners(inside.Single()));
+            var outside = Clip(ClipType.ctDifference, line, Rect(2, 0, 0, 10, 10));
+            Assert.Equal(2, outside.Count);
         }
     }
 }
