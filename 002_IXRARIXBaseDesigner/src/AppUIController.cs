@@ -1082,6 +1082,7 @@ namespace IXRARIX.BaseDesigner
             ProductMining,
             DetailsPanel,
             Spec,
+            AppPanel,
             // Other names callers use for the members above.
             ProjectExplorer = Project,
             Display = Layers, ViewManager = Layers,
