@@ -15,6 +15,7 @@ namespace IXRARIX.Tests
     // The core model (002): a design built through the entity manager and kept by the project's
     // save and open, an audit run through the audit manager, the undo history of an entity change, and
     // the settings file with its protected user fields.
+    [Collection("Project singleton")]
     public class CoreModelTests : IDisposable
     {
         static Vector3[] Square(double x, double y, double s) =>
