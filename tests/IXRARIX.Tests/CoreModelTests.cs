@@ -14,7 +14,7 @@ namespace IXRARIX.Tests
 
     // The core model (002): a design built through the entity manager and kept by the project's
     // save and open, an audit run through the audit manager, the undo history of an entity change, and
-    // the settings file with its protected user fields.
+    // the settings file with its protected user fields, and the schedule's counts of a design by room.
     [Collection("Project singleton")]
     public class CoreModelTests : IDisposable
     {
@@ -170,6 +170,24 @@ namespace IXRARIX.Tests
             Assert.Equal(4711, read.User.VisualUserID);
             Assert.Equal("Lighting Agency", read.User.AgencyName);
             Assert.DoesNotContain("Dana Example", File.ReadAllText(file));
+        }
+
+        [Fact]
+        public void ScheduleCountsADesignsProductsByRoom()
+        {
+            var project = OpenProject("a");
+            EM em = AddLayout(project).EntMgr;
+            em.CreateRoom(Square(0, 0, 10), "Office");
+            Product lum = project.ProductSchedule.AddNewCustomLuminaire();
+            em.AddProductLocation(new Vector3(2, 2, 0), lum);
+            em.AddProductLocation(new Vector3(8, 8, 0), lum);
+            em.AddProductLocation(new Vector3(30, 30, 0), lum);
+
+            var byRoom = project.ProductSchedule.GetDesignQuantitiesGrouped(null, ProductManager.SortingType.ByRoom,
+                false, true, false, false, false, false, false);
+
+            Assert.Equal(2, byRoom.Single(g => g.Key.Contains("Office")).Value.Single(c => c.ProductID == lum.ID).Quantity);
+            Assert.Equal(3, byRoom.Values.SelectMany(v => v).Where(c => c.ProductID == lum.ID).Sum(c => c.Quantity));
         }
     }
 }
