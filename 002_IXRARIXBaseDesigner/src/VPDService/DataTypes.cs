@@ -3,52 +3,52 @@
 // its callers use (only the attribute pairs are read).
 namespace IXRARIX.BaseDesigner.VPDService {
 
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.productdata.example/")]
     public class attributetItem {
         public string Name { get; set; }
         public string Value { get; set; }
     }
 
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.productdata.example/")]
     public class brandItem { }
 
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.productdata.example/")]
     public class webPageItem { }
 
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.productdata.example/")]
     public class brandWithWebpages { }
 
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.productdata.example/")]
     public class productGroup { }
 
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.productdata.example/")]
     public class seriesDetails { }
 
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.productdata.example/")]
     public class documentItem { }
 
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.productdata.example/")]
     public class optionValue { }
 
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.productdata.example/")]
     public class optionValueGroup { }
 
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.productdata.example/")]
     public class photometryListItem { }
 
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.productdata.example/")]
     public class photometryFile { }
 
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.productdata.example/")]
     public class controlListItem { }
 
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.productdata.example/")]
     public class controlItem { }
 
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.productdata.example/")]
     public class searchItem { }
 
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.visual-3d.com/")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.productdata.example/")]
     public class imageItem { }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetProductZipFile", WrapperNamespace="http://www.visual-3d.com/", IsWrapped=true)]
