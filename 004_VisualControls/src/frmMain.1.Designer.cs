@@ -32,6 +32,7 @@ namespace VisualControls
         {
             this.components = new System.ComponentModel.Container();
             this.Ribbonbar = new RibbonControl();
+            this.treeExport = new AdvTree();
             this.btnSave_scb = new ButtonItem();
             this.btnPaste_scb = new ButtonItem();
             this.btnUndo_scb = new ButtonItem();

@@ -16,6 +16,8 @@ using static IXRARIX.Common.Logging;
 using IXRARIX.Project;
 using IXRARIX.SharedData;
 using SmartRoomData = IXRARIX.BaseDesigner.Information.ReadJsonRules.SmartRoomData;
+using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
+using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
 
 namespace VisualControls
 {

@@ -102,8 +102,10 @@ namespace DevComponents.DotNetBar
     }
 
     /// <summary>Tabs along the top, the selected tab's panel below.</summary>
-    public class SuperTabControl : ItemControl
+    public class SuperTabControl : ItemControl, System.ComponentModel.ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         private SuperTabItem _selected;
 
         public SuperTabControl()

@@ -63,8 +63,10 @@ namespace DevComponents.Editors.DateTimeAdv
     }
 
     /// <summary>A date input with a drop-down calendar.</summary>
-    public class DateTimeInput : DateTimePicker
+    public class DateTimeInput : DateTimePicker, System.ComponentModel.ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         public ElementStyle BackgroundStyle { get; } = new ElementStyle();
         public MonthCalendarAdv MonthCalendar { get; } = new MonthCalendarAdv();
         public InputButtonSettings ButtonDropDown { get; } = new InputButtonSettings { Visible = true };
