@@ -136,8 +136,13 @@ namespace DevComponents.DotNetBar
             set { if (_color == value) return; _color = value; Invalidate(); SelectedColorChanged?.Invoke(this, EventArgs.Empty); }
         }
 
-        /// <summary>Opens the colour dialog; the picked colour becomes SelectedColor.</summary>
-        public new void Popup(Point screenPoint) => Pick();
+        /// <summary>Opens the drop-down at a screen point. The stand-in has no drop-down: its items are
+        /// prepared (PopupOpen) and it closes again; a colour is picked by clicking the button.</summary>
+        public new void Popup(Point screenPoint)
+        {
+            PopupOpen?.Invoke(this, EventArgs.Empty);
+            PopupClose?.Invoke(this, EventArgs.Empty);
+        }
 
         private void Pick()
         {
@@ -172,9 +177,12 @@ namespace DevComponents.DotNetBar
 
     /// <summary>A property grid: a tree with one row per property of the selected object (name, value);
     /// editing the value cell sets the property through its type converter.</summary>
-    public class AdvPropertyGrid : Control
+    public class AdvPropertyGrid : Control, ISupportInitialize
     {
         private object _selected;
+
+        public void BeginInit() { }
+        public void EndInit() { }
 
         public AdvPropertyGrid()
         {
