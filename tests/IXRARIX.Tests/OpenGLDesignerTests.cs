@@ -1,0 +1,255 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using IXRARIX.BaseDesigner.Commands;
+using IXRARIX.BaseDesigner.Drawing;
+using IXRARIX.BaseDesigner.Project;
+using Xunit;
+
+namespace IXRARIX.Tests
+{
+    using Design = IXRARIX.Project.Design;
+    using GLDesigner = IXRARIX.OpenGLDesigner.OpenGLDesigner;
+    using Project = IXRARIX.Project.Project;
+    using ProjectProperties = IXRARIX.Project.ProjectProperties;
+
+    // The drawing designer (013) as the main window opens it: the layout designer on a layout
+    // drawing, activated on the renderer stand-in. Commands are started by name, as the ribbon
+    // and the shortcuts start them, and points reach them as the user's clicks in the view.
+    [Collection("Project singleton")]
+    public class OpenGLDesignerTests
+    {
+        static string RepoRoot([System.Runtime.CompilerServices.CallerFilePath] string source = "")
+        {
+            string d = Path.GetDirectoryName(source);
+            while (d != null && !File.Exists(Path.Combine(d, "IXRARIX.sln")))
+                d = Path.GetDirectoryName(d);
+            return d;
+        }
+
+        static GLDesigner OpenLayout()
+        {
+            string scratch = Path.Combine(Path.GetTempPath(), "ixrarix-ogl-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(scratch);
+            Project.Instance.CreateProject();
+            Project p = Project.Instance;
+            p.CADController = new IXRARIX.OpenGLDesigner.CADController();
+            p.Properties.CommonApplicationPath = Path.Combine(RepoRoot(), "data", "Common") + Path.DirectorySeparatorChar;
+            p.Properties.CommonProductsPath = p.Properties.CommonApplicationPath + @"Products\";
+            p.Properties.ProjectDataPath = scratch;
+            p.Properties.ProjectTempPath = scratch;
+            p.Properties.Versioning = new ProjectProperties.FileVersioning();
+            p.OpenProject(scratch, false, null);
+            p.OpenSOOManager(scratch);
+            p.OpenGlobalLayers(scratch);
+            p.OpenCorrectionsManager(scratch);
+            p.Designs = new List<Design>();
+            p.DesignerData = new Dictionary<int, BaseDesignerData>();
+            p.InitializeDesignerIDMgr();
+            var layout = new BaseDesignerData(-1, Guid.NewGuid(), "Level 1", false, BaseDesignerData.Kind.Layout);
+            p.RegisterNewDesignerData(p.AddDesign("Floor 1"), layout);
+            // Opening a project repairs each drawing's layer tree (ProjectOpenSave), which gives
+            // a new drawing its system layers.
+            p.FixCorruptedLayers();
+            var designer = new IXRARIX.BaseDesigner.LayoutDesigner("layout", "", -1, null);
+            designer.SetDesignerData(layout, false);
+            p.ActiveDesigner = designer;
+            designer.ActivateDesigner();
+            return designer;
+        }
+
+        /// <summary>The drawing's view control, where the user's mouse events arrive.</summary>
+        static Control View() =>
+            (Control)typeof(GLDesigner).GetField("OpenGLCtl", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+
+        static void Raise(string handler, MouseButtons button, int clicks, Display.Math.Vector2 px) =>
+            typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(View(), new object[] { new MouseEventArgs(button, clicks, (int)Math.Round(px.X), (int)Math.Round(px.Y), 0) });
+
+        /// <summary>A click at the model point (x, y): the pointer moves there, the button goes down and up.</summary>
+        static void Click(GLDesigner designer, double x, double y, MouseButtons button = MouseButtons.Left)
+        {
+            var px = designer.RenderWindow.ModelLocationTo2D(new Display.Math.Vector3(x, y, 0));
+            Raise("OnMouseMove", MouseButtons.None, 0, px);
+            Raise("OnMouseDown", button, 1, px);
+            Raise("OnMouseUp", button, 1, px);
+        }
+
+        static BaseCommand Run(GLDesigner designer, string name)
+        {
+            BaseCommand cmd = designer.CMDController.GetCMDByName(name);
+            Assert.NotNull(cmd);
+            designer.StartCommand(cmd);
+            return cmd;
+        }
+
+        /// <summary>Left-clicks each (x, y) pair, then right-clicks to finish.</summary>
+        static void Clicks(GLDesigner designer, params double[] xy)
+        {
+            for (int i = 0; i < xy.Length; i += 2)
+                Click(designer, xy[i], xy[i + 1]);
+            Click(designer, xy[0], xy[1], MouseButtons.Right);
+        }
+
+        static Polyline[] Lines(GLDesigner designer) =>
+            designer.EntManager.GetAllEntities().OfType<Polyline>().Where(l => !(l is Room)).ToArray();
+
+        /// <summary>The polyline's vertices are the (x, y) pairs, to within the half unit a view pixel covers.</summary>
+        static void AssertPoints(Polyline line, params double[] xy)
+        {
+            Assert.Equal(xy.Length / 2, line.Vertices.Length);
+            for (int i = 0; i < line.Vertices.Length; i++)
+            {
+                Assert.InRange(line.Vertices[i].X, xy[2 * i] - 0.5, xy[2 * i] + 0.5);
+                Assert.InRange(line.Vertices[i].Y, xy[2 * i + 1] - 0.5, xy[2 * i + 1] + 0.5);
+            }
+        }
+
+        [Fact]
+        public void EveryRegisteredCommandIsFoundByName()
+        {
+            GLDesigner designer = OpenLayout();
+            var commands = designer.CMDController.GetCommands();
+            Assert.True(commands.Count > 150);
+            foreach (BaseCommand cmd in commands)
+            {
+                BaseCommand found = designer.CMDController.GetCMDByName(cmd.Name);
+                Assert.NotNull(found);
+                Assert.IsType(cmd.GetType(), found);
+            }
+        }
+
+        [Fact]
+        public void LineAndRoom_ClicksPutThemInTheEntityManager()
+        {
+            GLDesigner designer = OpenLayout();
+            Run(designer, "Line");
+            Clicks(designer, 0, 0, 10, 0, 10, 5);
+            AssertPoints(Lines(designer).Single(), 0, 0, 10, 0, 10, 5);
+
+            Run(designer, "RoomPolygonal");
+            Clicks(designer, 20, 0, 30, 0, 30, 10, 20, 10);
+            // The room's outline is closed: its corners, then the first corner again.
+            Room room = designer.EntManager.GetRooms().Single();
+            AssertPoints(room, 20, 0, 30, 0, 30, 10, 20, 10, 20, 0);
+        }
+
+        [Fact]
+        public void RoomWithFewerThanThreePoints_IsNotCreated()
+        {
+            GLDesigner designer = OpenLayout();
+            Run(designer, "RoomPolygonal");
+            Clicks(designer, 0, 0, 10, 0);
+            Assert.Empty(designer.EntManager.GetRooms());
+        }
+
+        [Fact]
+        public void MoveCopyEraseAndUndo()
+        {
+            GLDesigner designer = OpenLayout();
+            Run(designer, "Line");
+            Clicks(designer, 0, 0, 10, 0);
+
+            // Move: pick the line, right-click to end the selection, then base point and destination.
+            Run(designer, "Move");
+            Click(designer, 5, 0);
+            Click(designer, 5, 0, MouseButtons.Right);
+            Click(designer, 0, 0);
+            Click(designer, 3, 4);
+            AssertPoints(Lines(designer).Single(), 3, 4, 13, 4);
+
+            Run(designer, "Undo");
+            AssertPoints(Lines(designer).Single(), 0, 0, 10, 0);
+
+            // Copy: the same clicks leave the line and add a copy at the destination.
+            Run(designer, "Copy");
+            Click(designer, 5, 0);
+            Click(designer, 5, 0, MouseButtons.Right);
+            Click(designer, 0, 0);
+            Click(designer, 0, -6);
+            Click(designer, 0, -6, MouseButtons.Right);
+            Polyline[] lines = Lines(designer).OrderByDescending(l => l.Vertices[0].Y).ToArray();
+            Assert.Equal(2, lines.Length);
+            AssertPoints(lines[0], 0, 0, 10, 0);
+            AssertPoints(lines[1], 0, -6, 10, -6);
+
+            // Erase: pick the first line, right-click to erase it.
+            Run(designer, "Erase");
+            Click(designer, 5, 0);
+            Click(designer, 5, 0, MouseButtons.Right);
+            AssertPoints(Lines(designer).Single(), 0, -6, 10, -6);
+        }
+
+        /// <summary>The model point under the view pixel a click at (x, y) lands on.</summary>
+        static Display.Math.Vector3 Picked(GLDesigner designer, double x, double y)
+        {
+            var px = designer.RenderWindow.ModelLocationTo2D(new Display.Math.Vector3(x, y, 0));
+            return designer.RenderWindow.PixelLocationTo3D((int)Math.Round(px.X), (int)Math.Round(px.Y));
+        }
+
+        [Fact]
+        public void Distance_MeasuresBetweenTwoPickedPoints()
+        {
+            GLDesigner designer = OpenLayout();
+
+            // The distance between the two picks shows as the title of the ribbon's Measure bar.
+            Run(designer, "Distance");
+            Click(designer, 0, 0);
+            Click(designer, 30, 40);
+            var a = Picked(designer, 0, 0);
+            var b = Picked(designer, 30, 40);
+            double expected = Math.Sqrt((b.X - a.X) * (b.X - a.X) + (b.Y - a.Y) * (b.Y - a.Y));
+            Assert.InRange(expected, 49.5, 50.5);
+            var measureBars = (List<DevComponents.DotNetBar.RibbonBar>)typeof(IXRARIX.BaseDesigner.LayoutDesigner)
+                .GetField("MeasureBars", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(designer);
+            Assert.NotEmpty(measureBars);
+            Assert.Equal(IXRARIX.Common.StringHelper.ToArchitectural(expected, false, Project.Instance.Units.IsImperial), measureBars[0].Text);
+        }
+
+        [Fact]
+        public void Place_PutsProductsWhereClicked()
+        {
+            GLDesigner designer = OpenLayout();
+            var product = Project.Instance.ProductSchedule.AddNewCustomControl(null, false);
+            product.Catalog = "NPP16";
+
+            // The toolbox hands the picked product to the Place command before starting it.
+            var place = (IXRARIX.OpenGLDesigner.Commands.PlaceProduct)designer.CMDController.GetCMDByName("Place");
+            place.product = product;
+            designer.StartCommand(place);
+            Click(designer, 0, 0);
+            Click(designer, 20, 0);
+            Click(designer, 20, 0, MouseButtons.Right);
+            var inserts = designer.EntManager.GetAllProducts().ToArray();
+            Assert.Equal(2, inserts.Length);
+            Assert.All(inserts, i => Assert.Equal(product.ID, i.ProductID));
+            var xs = inserts.Select(i => i.Basepoint.X).OrderBy(x => x).ToArray();
+            Assert.InRange(xs[0], -0.5, 0.5);
+            Assert.InRange(xs[1], 19.5, 20.5);
+        }
+
+        [Fact]
+        public void ZoomCommands_ChangeTheView()
+        {
+            GLDesigner designer = OpenLayout();
+            Run(designer, "Line");
+            Clicks(designer, 0, 0, 40, 20);
+            double extents = designer.RenderWindow.Extents;
+
+            Run(designer, "ZoomIn");
+            Assert.True(designer.RenderWindow.Extents < extents);
+
+            // Zoom all fits the drawing: both ends of the line are in view.
+            Run(designer, "ZoomAll");
+            foreach (var end in new[] { new Display.Math.Vector3(0, 0, 0), new Display.Math.Vector3(40, 20, 0) })
+            {
+                var px = designer.RenderWindow.ModelLocationTo2D(end);
+                Assert.InRange(px.X, -1, View().Width + 1);
+                Assert.InRange(px.Y, -1, View().Height + 1);
+            }
+        }
+    }
+}
