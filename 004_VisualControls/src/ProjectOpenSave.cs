@@ -1818,8 +1818,53 @@ namespace VisualControls
             return false;
         }
 
+        /// <summary>
+        /// Keeps a recoverable copy of unsaved work. The designers changed since the last autosave
+        /// and the project files are written into the scratch folder, which is then copied to
+        /// OpenProjects\AutoSave\&lt;project name&gt;\, where HasCrashedFiles looks after a crash. A
+        /// project with no unsaved changes needs no copy, so an older one is dropped.
+        /// </summary>
         public void AutoSaveFile()
         {
+            if (_mainForm == null || !hasOpenFile || isOpening)
+            {
+                return;
+            }
+
+            try
+            {
+                if (!_mainForm.isDirty)
+                {
+                    if (!string.IsNullOrEmpty(AutoSavePath) && Directory.Exists(AutoSavePath))
+                    {
+                        Directory.Delete(AutoSavePath, true);
+                    }
+                    AutoSavePath = "";
+                    return;
+                }
+
+                // An autosave is no "save as": a project still unsaved from a template stays one.
+                bool wasTemplate = isTemplate;
+                string scratch = Project.Instance.Properties.ProjectDataPath;
+                SaveProjectFile(LastOpenFile, _mainForm, true, scratch, false);
+                isTemplate = wasTemplate;
+                isAutoSave = false;
+
+                string target = _mainForm.CommonApplicationPath + "OpenProjects\\AutoSave\\" + Path.GetFileNameWithoutExtension(LastOpenFile) + "\\";
+                foreach (string old in new[] { AutoSavePath, target })
+                {
+                    if (!string.IsNullOrEmpty(old) && Directory.Exists(old))
+                    {
+                        Directory.Delete(old, true);
+                    }
+                }
+                FileIO.CopyDirectory(scratch, target);
+                AutoSavePath = target;
+            }
+            catch (Exception ex)
+            {
+                _mainForm.UI_HandleSilentErrorLog("Cannot auto save Project.", ex);
+            }
         }
 
         /// <summary>

@@ -69,6 +69,7 @@ namespace VisualControls.SidePanels
             this.advTree1.Name = "advTree1";
             this.advTree1.NodesConnector = this.nodeConnector1;
             this.advTree1.NodeStyle = this.elementStyle1;
+            this.advTree1.Styles.Add(this.elementStyle1);
             this.columnHeader1.Name = "columnHeader1";
             this.columnHeader1.Text = "Name";
             this.columnHeader1.Width.Relative = 100;
