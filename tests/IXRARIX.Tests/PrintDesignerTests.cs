@@ -1,0 +1,296 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using IXRARIX.BaseDesigner.Commands;
+using IXRARIX.BaseDesigner.Drawing;
+using IXRARIX.BaseDesigner.Project;
+using IXRARIX.OpenGLDesigner.Commands;
+using IXRARIX.PrintPageDesigner;
+using IXRARIX.PrintPageDesigner.DesignerClasses;
+using IXRARIX.PrintPageDesigner.PageItems;
+using Xunit;
+
+namespace IXRARIX.Tests
+{
+    using Design = IXRARIX.Project.Design;
+    using Project = IXRARIX.Project.Project;
+    using Rectangle = IXRARIX.BaseDesigner.Drawing.Rectangle;
+
+    /// <summary>
+    /// The print page designer as the project explorer opens it: a project with one layout drawing
+    /// (a 40 x 30 ft room outline) and one print page linked to it.
+    /// </summary>
+    // Tests that use the project singleton run one at a time.
+    [Collection("Project")]
+    public class PrintDesignerTests : IDisposable
+    {
+        private static PrintDesigner opened;
+
+        // The page's window is closed, and with it the drawing window it holds, so the next
+        // designer opens a fresh one.
+        public void Dispose()
+        {
+            opened?.DeActivateDesigner();
+            opened?.Dispose();
+            opened = null;
+        }
+
+        private static string RepoRoot([System.Runtime.CompilerServices.CallerFilePath] string source = "")
+        {
+            string dir = Path.GetDirectoryName(source);
+            while (dir != null && !File.Exists(Path.Combine(dir, "IXRARIX.sln")))
+                dir = Path.GetDirectoryName(dir);
+            return dir;
+        }
+
+        private static PrintDesigner OpenSheet(out BaseDesignerData layout)
+        {
+            string scratch = Path.Combine(Path.GetTempPath(), "print_" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(scratch);
+
+            Project.Instance.CreateProject();
+            Project p = Project.Instance;
+            p.Properties.CommonApplicationPath = Path.Combine(RepoRoot(), "data", "Common") + Path.DirectorySeparatorChar;
+            p.Properties.CommonProductsPath = p.Properties.CommonApplicationPath + "Products" + Path.DirectorySeparatorChar;
+            p.Properties.ProjectDataPath = scratch;
+            p.Properties.ProjectTempPath = scratch;
+            p.Properties.Title = "Clinic Renovation";
+            p.OpenProject(scratch, false, null);
+            p.OpenSOOManager(scratch);
+            p.OpenGlobalLayers(scratch);
+            p.OpenCorrectionsManager(scratch);
+            p.Designs = new List<Design>();
+            p.DesignerData = new Dictionary<int, BaseDesignerData>();
+            p.InitializeDesignerIDMgr();
+
+            Design floor = p.AddDesign("Floor 1");
+            layout = new BaseDesignerData(-1, Guid.NewGuid(), "Level 1", false, BaseDesignerData.Kind.Layout);
+            p.RegisterNewDesignerData(floor, layout);
+            layout.EntMgr.CreateRectangle(new Vector3(20, 15, 0), 40, 30);
+
+            Design packet = p.AddPrintPacket();
+            var page = new PrintDesignerData(-1, Guid.NewGuid(), "LC1");
+            p.RegisterNewDesignerData(packet, page);
+            page.LinkedLayoutIDs = new List<int> { layout.ID };
+
+            var designer = new PrintDesigner("Page", "", -1, null);
+            designer.SetDesignerData(page, false);
+            p.ActiveDesigner = designer;
+            // The project has no risers, so none wait to be generated when the page opens.
+            p.RiserManager.regenerationRequired = false;
+            designer.ActivateDesigner();
+            opened = designer;
+            return designer;
+        }
+
+        private static MouseEventArgs Mouse(MouseButtons button, int x, int y) => new MouseEventArgs(button, button == MouseButtons.None ? 0 : 1, x, y, 0);
+
+        /// <summary>
+        /// Moves to a pixel and left-clicks it, as the drawing window hands its mouse events to the
+        /// running command.
+        /// </summary>
+        private static void Click(PrintDesigner designer, int x, int y)
+        {
+            BaseCommand cmd = designer.currentCommand;
+            cmd.HandleMouseMove(Mouse(MouseButtons.None, x, y));
+            cmd.HandleMouseDown(Mouse(MouseButtons.Left, x, y));
+            cmd.HandleMouseUp(Mouse(MouseButtons.Left, x, y));
+        }
+
+        private static LayoutDrawingPageItem PlaceLayout(PrintDesigner designer, BaseDesignerData layout)
+        {
+            designer.StartCommand("PlaceDrawing", layout.ID.ToString());
+            Assert.IsType<PlaceDrawing>(designer.currentCommand);
+            Click(designer, 100, 300);
+            Click(designer, 400, 300);
+            return Assert.Single(designer.PageItems.ItemList.OfType<LayoutDrawingPageItem>());
+        }
+
+        [Fact]
+        public void PlaceDrawingPutsTheLayoutOnThePageAtAnArchitecturalScale()
+        {
+            PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
+
+            LayoutDrawingPageItem view = PlaceLayout(designer, layout);
+
+            Assert.Equal(layout.ID, view.DrawingID);
+            Assert.Equal("Level 1", view.Label);
+            Assert.True(view.ArchNum > 0);
+            Assert.Equal(BaseDrawingItem.DecimalFromArch(view.ArchNum, view.ArchDenom) / view.ScaleFromValue, view.Scale, 9);
+            // The page holds the view as one insert of a block made from the drawing's visible entities.
+            Assert.Same(view.BlockInstance, designer.EntManager.GetEntity(view.BlockInstance.ID));
+            Assert.Equal(view.Scale, view.BlockInstance.ShapeScale, 9);
+            Rectangle room = Assert.Single(view.BlockInstance.BlockReference.Symbol.OfType<Rectangle>());
+            Assert.Equal(40, room.Width, 6);
+            // The detail label (number, drawing name and rule) is drawn beside the block.
+            Assert.Contains(view.DrawData.OfType<Text>(), t => t.Content == "Level 1");
+            Assert.Same(view, designer.PageItems.GetPageItemFromEntities(view.BlockInstance));
+        }
+
+        [Fact]
+        public void PlaceLegendListsTheLinkedLayoutsOnThePage()
+        {
+            PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
+
+            designer.StartCommand("PlaceLegend", layout.ID.ToString());
+            Click(designer, 200, 200);
+
+            LegendPageItem legend = Assert.Single(designer.PageItems.ItemList.OfType<LegendPageItem>());
+            Assert.Equal(new[] { layout.ID }, legend.DrawingIDs);
+            Assert.NotNull(legend.BlockInstance);
+            Assert.Same(legend.BlockInstance, designer.EntManager.GetEntity(legend.BlockInstance.ID));
+        }
+
+        [Fact]
+        public void MoveThenEraseAPageItem()
+        {
+            PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
+            LayoutDrawingPageItem view = PlaceLayout(designer, layout);
+            Vector3 before = view.Basepoint;
+
+            designer.StartCommand(designer.CMDController.GetCMDByName("MovePrint"), new List<Entity> { view.BlockInstance });
+            Vector3 from = designer.ConvertPixelLocTo3D(250, 300);
+            Vector3 to = designer.ConvertPixelLocTo3D(300, 260);
+            Click(designer, 250, 300);
+            Click(designer, 300, 260);
+
+            Vector3 moved = to - from;
+            Assert.Equal(before.X + moved.X, view.X, 6);
+            Assert.Equal(before.Y + moved.Y, view.Y, 6);
+            Assert.Equal(view.X, view.BlockInstance.Basepoint.X, 6);
+
+            // The print erase takes the whole item, with its entities.
+            designer.StartCommand(designer.CMDController.GetCMDByName("PrintErase"), new List<Entity> { view.BlockInstance });
+            designer.currentCommand.Execute();
+
+            Assert.Empty(designer.PageItems.ItemList.OfType<LayoutDrawingPageItem>());
+            Assert.Null(designer.EntManager.GetEntity(view.BlockInstance.ID));
+        }
+
+        [Fact]
+        public void CropDrawingClipsTheViewToThePickedWindowInsideTheDrawing()
+        {
+            PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
+            LayoutDrawingPageItem view = PlaceLayout(designer, layout);
+            Rectangle placed = view.BlockInstance.GetBounds();
+
+            designer.StartCommand(designer.CMDController.GetCMDByName("CropDrawing"), new List<Entity> { view.BlockInstance });
+            // The second corner lies far outside the drawing, so the window is cut back to its edge.
+            Vector3 corner = designer.ConvertPixelLocTo3D(200, 280);
+            Click(designer, 200, 280);
+            Click(designer, 2000, -2000);
+
+            Assert.NotNull(view.ClippingPath);
+            Assert.Same(view.ClippingPath, view.BlockInstance.ClippingPath);
+            Rectangle window = view.ClippingPath.GetBounds();
+            Assert.Equal(corner.X, window.Basepoint.X - window.Width / 2, 6);
+            Assert.InRange(window.Basepoint.X + window.Width / 2, corner.X, placed.Basepoint.X + placed.Width / 2 + 1e-6);
+        }
+
+        [Fact]
+        public void NoteTemplateIsSavedAndPlacedFromItsFile()
+        {
+            PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
+            var note = new NotePageItem(designer.PageItems) { Title = "General Notes", Body = "All devices by others." };
+            string file = Path.Combine(Path.GetTempPath(), "note_" + Guid.NewGuid().ToString("N") + ".xml");
+            designer.noteController.Save(note, file);
+
+            var read = NoteController.ReadNoteFromFile(file);
+            Assert.Equal("General Notes", read.title);
+            Assert.Equal("All devices by others.", read.body);
+
+            designer.StartCommand("PlaceNote", file);
+            Click(designer, 150, 150);
+
+            NotePageItem placed = Assert.Single(designer.PageItems.ItemList.OfType<NotePageItem>());
+            Assert.Equal("General Notes", placed.Title);
+            Assert.NotNull(placed.BlockInstance);
+            Assert.Contains(placed.BlockInstance.BlockReference.Symbol.OfType<Text>(), t => t.Content == "All devices by others.");
+        }
+
+        [Fact]
+        public void TitleBlockIsFilledFromProjectProperties()
+        {
+            PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
+            var props = Project.Instance.Properties;
+            props.Title = "North Clinic";
+            props.CreatedBy = "Jane Q Public";
+            props.PreparedFor = "City Health";
+            props.ProjectNumber = "24-117";
+            props.City = "Springfield";
+            props.State = "IL";
+            var title = new TitleBlockPageItem(designer.PageItems);
+            designer.PageItems.AddPageItemToController(title);
+
+            designer.PrintData.ApplyProjectSettings(false, true);
+
+            Assert.Equal("North Clinic", title.title);
+            Assert.Equal("JQP", title.createdBy);
+            Assert.Equal("City Health", title.preparedFor);
+            Assert.Equal("Springfield, IL", title.location);
+            Assert.Equal("24-117", title.projectNumber);
+            // One linked layout: the sheet is named after it.
+            Assert.Equal("Level 1", title.sheetNumber);
+        }
+
+        [Theory]
+        [InlineData("1/4\"", 1, 4, 0.25)]
+        [InlineData("3/32", 3, 32, 0.09375)]
+        [InlineData("1", 1, 1, 1.0)]
+        [InlineData("1 1/2", 3, 2, 1.5)]
+        [InlineData("N/A", 0, 0, 0.0)]
+        [InlineData("1/0", 0, 0, 0.0)]
+        public void ArchitecturalScalesAreReadAsInchFractions(string text, int num, int denom, double value)
+        {
+            Assert.Equal(value, BaseDrawingItem.ParseArchScale(text, out int n, out int d), 9);
+            Assert.Equal(num, n);
+            Assert.Equal(denom, d);
+        }
+
+        [Fact]
+        public void SheetSizeFollowsThePageSettingsAndOrientation()
+        {
+            PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
+            var settings = designer.PrintData.PrintController.Settings;
+            settings.PageWidth = 1100;
+            settings.PageHeight = 1700;
+
+            settings.LandScape = false;
+            Rectangle portrait = designer.PageItems.GetPaperBounds();
+            settings.LandScape = true;
+            Rectangle landscape = designer.PageItems.GetPaperBounds();
+
+            Assert.Equal(11, portrait.Width, 9);
+            Assert.Equal(17, portrait.Length, 9);
+            Assert.Equal(17, landscape.Width, 9);
+            Assert.Equal(11, landscape.Length, 9);
+        }
+
+        [Fact]
+        public void PageItemsSurviveSaveAndOpenWithTheirIdsAndScale()
+        {
+            PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
+            LayoutDrawingPageItem view = PlaceLayout(designer, layout);
+            string dir = Path.Combine(Path.GetTempPath(), "items_" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(dir);
+
+            designer.PageItems.Save(dir);
+            PageItemController opened = designer.PageItems.Open(dir, designer.PrintData);
+
+            LayoutDrawingPageItem copy = Assert.Single(opened.ItemList.OfType<LayoutDrawingPageItem>());
+            Assert.Equal(view.ID, copy.ID);
+            Assert.Equal(view.Guid, copy.Guid);
+            Assert.Equal(view.DrawingID, copy.DrawingID);
+            Assert.Equal(view.ArchNum, copy.ArchNum);
+            Assert.Equal(view.ArchDenom, copy.ArchDenom);
+            Assert.Equal(view.Scale, copy.Scale, 9);
+            Assert.Same(opened, copy.Controller);
+            // A copy gets a new id above every item on the sheet and draws nothing of the original's.
+            BasePageItem dup = designer.PageItems.CopyPageItem(view);
+            Assert.True(dup.ID > view.ID);
+            Assert.Null(dup.DrawData);
+        }
+    }
+}
