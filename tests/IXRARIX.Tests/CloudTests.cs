@@ -1,0 +1,199 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using IXRARIX.BaseDesigner.Cloud;
+using IXRARIX.BaseDesigner.Drawing;
+using IXRARIX.BaseDesigner.Information;
+using LANVATIA.Cloud;
+using LANVATIA.Cloud.CloudJson;
+using LANVATIA.Cloud.CloudJson.v1_DesignAPI;
+using LANVATIA.Org;
+using LANVATIA.Projects;
+using Xunit;
+using Vector3 = IXRARIX.BaseDesigner.Drawing.Vector3;
+
+namespace IXRARIX.Tests
+{
+    /// <summary>
+    /// The design cloud jobs against the cloud server replacement (stubs/CloudServer), run in
+    /// this process on a free port of 127.0.0.1.
+    /// </summary>
+    public class CloudTests : IDisposable
+    {
+        private readonly CloudServer.DesignCloudServer server;
+        private readonly string cacheDir = Path.Combine(Path.GetTempPath(), "cloudtests-" + Guid.NewGuid().ToString("N"));
+
+        public CloudTests()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            server = new CloudServer.DesignCloudServer(port);
+            server.Start();
+            Environment.SetEnvironmentVariable("LANVATIA_CLOUD_URL_LOCAL", server.Address);
+            Directory.CreateDirectory(cacheDir);
+        }
+
+        public void Dispose()
+        {
+            server.Dispose();
+            Directory.Delete(cacheDir, true);
+        }
+
+        private async Task<LanvatiaApiWrapper> SignedInClient()
+        {
+            var client = new LanvatiaApiWrapper(await MSALPublicClientApplication.CreateClientForEnvironment(LANVATIAEnvironment.Local, cacheDir));
+            Assert.True(await client.CheckHealth());
+            Assert.True(await client.Login(IntPtr.Zero));
+            return client;
+        }
+
+        private static ProjectInfo SmallProject()
+        {
+            var designId = Guid.NewGuid();
+            var info = new ProjectInfo();
+            info.Properties = new ProjectPropertyInfo()
+            {
+                Id = Guid.NewGuid(), Title = "Cloud test", ProjectNumber = "42", Location = "Springfield", PreparedFor = "Tests",
+                Agency = "Agency", CreatedBy = "me", CeilingHeight = 9, ImperialUnits = true, Summary = "summary",
+            };
+            info.Designs.Add(new DesignInfo() { Id = designId, Name = "Level 1", SymbolScale = 1 });
+            info.DesignRooms.Add(new RoomInfo()
+            {
+                Id = Guid.NewGuid(), DesignId = designId, Name = "Office", Height = 9,
+                Vertices = new[] { new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(10, 8, 0), new Vector3(0, 8, 0) },
+            });
+            var sensor = new ProductDefinitionInfo()
+            {
+                Id = Guid.NewGuid(), Label = "S1", Catalog = "CAT-S1", Brand = "Brand", Category = "Sensor", Description = "ceiling sensor",
+                Type = Product.ObjectType.Control, Symbol = new Entity[0],
+            };
+            info.ProductDefinitions.Add(sensor);
+            info.DesignProductInserts.Add(new ProductLocationInfo()
+            {
+                Id = Guid.NewGuid(), DesignId = designId, Definition = sensor.Id, Position = new Vector3(2, 3, 0),
+                Tag = "T1", SwitchZone = "A", VCUniqueID = 7,
+            });
+            return info;
+        }
+
+        private static async Task<Guid> NewSite(LanvatiaApiWrapper client)
+        {
+            var org = (await client.GetUserOrgs()).First();
+            return await client.CreateSiteForUserInOrg(org.Key, new SiteCreateOrPatchDto() { Name = "Test site", City = "Springfield" });
+        }
+
+        [Fact]
+        public async Task UploadedProjectDownloadsEqual()
+        {
+            var client = await SignedInClient();
+            var site = await NewSite(client);
+            var uploaded = SmallProject();
+            await client.UploadNewProject(site, uploaded, cacheDir, null, new Version(1, 0));
+            Assert.Empty(client.SyncErrors);
+            Assert.True(await client.SiteHasProject(site));
+
+            var downloaded = (await new Sync().GetCurrent(site, await SignedInClient(), null)).CreateInfo();
+
+            Assert.Equal(uploaded.Properties.Id, downloaded.Properties.Id);
+            Assert.Equal("Cloud test", downloaded.Properties.Title);
+            Assert.Equal("42", downloaded.Properties.ProjectNumber);
+            Assert.True(downloaded.Properties.ImperialUnits);
+            Assert.Equal("Level 1", Assert.Single(downloaded.Designs).Name);
+            var room = Assert.Single(downloaded.DesignRooms);
+            Assert.Equal("Office", room.Name);
+            Assert.Equal(uploaded.DesignRooms[0].Vertices.Select(v => (v.X, v.Y)), room.Vertices.Select(v => (v.X, v.Y)));
+            var definition = Assert.Single(downloaded.ProductDefinitions);
+            Assert.Equal(("S1", "CAT-S1", "Brand"), (definition.Label, definition.Catalog, definition.Brand));
+            var location = Assert.Single(downloaded.DesignProductInserts);
+            Assert.Equal((definition.Id, "T1", "A", 7), (location.Definition, location.Tag, location.SwitchZone, location.VCUniqueID));
+            Assert.Equal((2d, 3d), (location.Position.X, location.Position.Y));
+        }
+
+        [Fact]
+        public async Task ChangesOnBothSidesMergeAndClashesAreListed()
+        {
+            var client = await SignedInClient();
+            var site = await NewSite(client);
+            var project = SmallProject();
+            await client.UploadNewProject(site, project, cacheDir, null, new Version(1, 0));
+            var last = (await new Sync().GetCurrent(site, client, null)).CreateInfo();
+
+            // The cloud renames the design and retags the device; the file retags it too and renames the room.
+            var cloudSide = await new Sync().GetCurrent(site, client, null);
+            var design = (DesignCanonicalResponseDto)cloudSide.Designs[0].Entity;
+            design.Info.Name = "Level 1 (site)";
+            await client.PutRecord(project.Properties.Id, "designs", design.Id, design);
+            var device = cloudSide.GetProductLocations()[0];
+            device.Tag = "T-site";
+            await client.PutRecord(project.Properties.Id, "productLocations", device.Id, device);
+            var cloud = (await new Sync().GetCurrent(site, client, null)).CreateInfo();
+
+            var file = SmallProject();
+            file.Properties = project.Properties;
+            file.Designs[0].Id = project.Designs[0].Id;
+            file.DesignRooms[0].Id = project.DesignRooms[0].Id;
+            file.DesignRooms[0].DesignId = file.Designs[0].Id;
+            file.DesignRooms[0].Name = "Office 2";
+            file.ProductDefinitions[0].Id = project.ProductDefinitions[0].Id;
+            file.DesignProductInserts[0].Id = project.DesignProductInserts[0].Id;
+            file.DesignProductInserts[0].Definition = project.ProductDefinitions[0].Id;
+            file.DesignProductInserts[0].DesignId = file.Designs[0].Id;
+            file.DesignProductInserts[0].Tag = "T-file";
+
+            var results = cloud.MergeInfos(last, file);
+
+            Assert.False(results.Single(x => x.Id == design.Id).HasConflict());
+            Assert.Equal("Level 1 (site)", file.Designs.Single().Name);
+            Assert.Equal("Office 2", file.DesignRooms.Single().Name);
+            var clash = results.Single(x => x.Id == device.Id);
+            Assert.True(clash.HasConflict());
+            Assert.NotEmpty(clash.Conflicts);
+        }
+
+        [Fact]
+        public async Task CommentAddedIsListed()
+        {
+            var client = await SignedInClient();
+            var site = await NewSite(client);
+            var project = SmallProject();
+            await client.UploadNewProject(site, project, cacheDir, null, new Version(1, 0));
+            var device = project.DesignProductInserts[0].Id;
+
+            var posted = await client.PostComment(device, project.Properties.Id, site, "Check the sensor height", true);
+
+            var other = await SignedInClient();
+            await new Sync().GetCurrent(site, other, null);
+            Assert.True(other.HasComments());
+            var listed = Assert.Single(other.GetCachedEntityRelatedComments(site, new[] { device }));
+            Assert.Equal((posted.Id, "Check the sensor height", CommentAssociatedEntityType.ProductLocation),
+                (listed.Id, listed.Text, listed.AssociatedEntityType));
+            Assert.Equal(client.UserId, listed.Metadata.CreatedBy);
+        }
+
+        [Fact]
+        public async Task ServerErrorsArriveAsProblemDetails()
+        {
+            var client = await SignedInClient();
+            var missing = Guid.NewGuid();
+
+            var error = await Assert.ThrowsAsync<LANVATIA.Org.ApiException<LANVATIA.Org.ProblemDetails>>(() => client.GetSite(missing));
+            Assert.Equal(404, error.StatusCode);
+            Assert.Equal("Site not found", error.Result.Title);
+            Assert.True(LanvatiaApiWrapper.IsStatusCodeError(404, new Exception("wrapped", error)));
+            Assert.False(LanvatiaApiWrapper.IsStatusCodeError(403, error));
+            Assert.False(await client.SiteHasProject(await NewSite(client)));
+
+            var signedOut = new LanvatiaApiWrapper(await MSALPublicClientApplication.CreateClientForEnvironment(LANVATIAEnvironment.Local, cacheDir));
+            var denied = await Assert.ThrowsAsync<LANVATIA.Org.ApiException<LANVATIA.Org.ProblemDetails>>(() => signedOut.GetUserOrgs());
+            Assert.True(LanvatiaApiWrapper.IsStatusCodeError(401, denied));
+
+            Assert.True(ErrorLogging.LogException(error, cacheDir));
+            Assert.False(ErrorLogging.LogException(new InvalidOperationException("not from the cloud"), cacheDir));
+        }
+    }
+}
