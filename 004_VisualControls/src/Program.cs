@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace VisualControls
@@ -14,7 +15,16 @@ namespace VisualControls
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(new frmMain());
+            var mainForm = new frmMain();
+            // The window loads its classes and first project when it is first activated. A desktop
+            // activates a window once it is shown; on a bare X server (Xvfb with no window
+            // manager) nothing does, so the shown window is activated here when no window is.
+            mainForm.Shown += (s, e) => mainForm.BeginInvoke(new Action(() =>
+            {
+                if (Form.ActiveForm == null)
+                    typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mainForm, new object[] { EventArgs.Empty });
+            }));
+            Application.Run(mainForm);
         }
     }
 }

@@ -516,15 +516,22 @@ namespace VisualControls
 
         public void LockWindow(bool locked)
         {
-            if (locked)
+            try
             {
-                // LockWindowUpdate suppresses drawing for this window until it is called with
-                // IntPtr.Zero.
-                LockWindowUpdate(Handle);
+                if (locked)
+                {
+                    // LockWindowUpdate suppresses drawing for this window until it is called with
+                    // IntPtr.Zero.
+                    LockWindowUpdate(Handle);
+                }
+                else
+                {
+                    LockWindowUpdate(IntPtr.Zero);
+                }
             }
-            else
+            catch (EntryPointNotFoundException)
             {
-                LockWindowUpdate(IntPtr.Zero);
+                // Where the system has no user32 (Mono on Linux) the window draws without the lock.
             }
         }
 
