@@ -17,10 +17,13 @@ using Vector3 = IXRARIX.BaseDesigner.Drawing.Vector3;
 
 namespace IXRARIX.Tests
 {
+    using Project = IXRARIX.Project.Project;
+
     /// <summary>
     /// The design cloud jobs against the cloud server replacement (stubs/CloudServer), run in
     /// this process on a free port of 127.0.0.1.
     /// </summary>
+    [Collection("Project singleton")]
     public class CloudTests : IDisposable
     {
         private readonly CloudServer.DesignCloudServer server;
@@ -87,31 +90,57 @@ namespace IXRARIX.Tests
             return await client.CreateSiteForUserInOrg(org.Key, new SiteCreateOrPatchDto() { Name = "Test site", City = "Springfield" });
         }
 
+        // A project as the program opens one (as CoreModelTests does), with one drawing holding a room
+        // and a product; riser page limits as the settings give them.
+        private Project OpenedProject()
+        {
+            Project.Instance.CreateProject();
+            Project p = Project.Instance;
+            p.Properties.CommonApplicationPath = cacheDir;
+            p.Properties.CommonProductsPath = cacheDir + Path.DirectorySeparatorChar;
+            string folder = Path.Combine(cacheDir, "project") + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(folder);
+            p.OpenProject(folder, false, null);
+            p.OpenSOOManager(folder);
+            p.OpenGlobalLayers(folder);
+            p.OpenCorrectionsManager(folder);
+            p.Properties.Title = "Cloud test";
+            p.Properties.RiserMaxCols = 10; p.Properties.RiserMaxRows = 10; p.Properties.RiserMaxNetRows = 10;
+            var layout = new IXRARIX.BaseDesigner.Project.BaseDesignerData(2, Guid.NewGuid(), "Level 1", false, IXRARIX.BaseDesigner.Project.BaseDesignerData.Kind.Layout);
+            p.RegisterNewDesignerData(p.AddDesign("Level 1", "", 1), layout, false);
+            layout.EntMgr.CreateRoom(new[] { new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(10, 8, 0), new Vector3(0, 8, 0) }, "Office");
+            layout.EntMgr.AddProductLocation(new Vector3(2, 3, 0), p.ProductSchedule.AddNewCustomLuminaire());
+            return p;
+        }
+
         [Fact]
         public async Task UploadedProjectDownloadsEqual()
         {
             var client = await SignedInClient();
             var site = await NewSite(client);
-            var uploaded = SmallProject();
-            await client.UploadNewProject(site, uploaded, cacheDir, null, new Version(1, 0));
+            var project = OpenedProject();
+            await client.UploadNewProject(site, project, new Progress<ProgressData>(), new Version(1, 0));
             Assert.Empty(client.SyncErrors);
+            Assert.Equal(site, project.LastSync.SiteId);
             Assert.True(await client.SiteHasProject(site));
+            // Nothing changed on either side: the sync finds nothing to merge or send.
+            Assert.True(await client.UpdateProject(project, true, true, new Progress<ProgressData>(), new Version(1, 0), false, false));
+            Assert.Equal(0, client.ConflictCount);
 
+            var uploaded = ProjectInfoFactory.CreateInfo(project, project.LastSync.ProjectId);
             var downloaded = (await new Sync().GetCurrent(site, await SignedInClient(), null)).CreateInfo();
 
-            Assert.Equal(uploaded.Properties.Id, downloaded.Properties.Id);
+            Assert.Equal(project.LastSync.ProjectId, downloaded.Properties.Id);
             Assert.Equal("Cloud test", downloaded.Properties.Title);
-            Assert.Equal("42", downloaded.Properties.ProjectNumber);
-            Assert.True(downloaded.Properties.ImperialUnits);
             Assert.Equal("Level 1", Assert.Single(downloaded.Designs).Name);
             var room = Assert.Single(downloaded.DesignRooms);
             Assert.Equal("Office", room.Name);
             Assert.Equal(uploaded.DesignRooms[0].Vertices.Select(v => (v.X, v.Y)), room.Vertices.Select(v => (v.X, v.Y)));
-            var definition = Assert.Single(downloaded.ProductDefinitions);
-            Assert.Equal(("S1", "CAT-S1", "Brand"), (definition.Label, definition.Catalog, definition.Brand));
+            var sent = Assert.Single(uploaded.DesignProductInserts);
             var location = Assert.Single(downloaded.DesignProductInserts);
-            Assert.Equal((definition.Id, "T1", "A", 7), (location.Definition, location.Tag, location.SwitchZone, location.VCUniqueID));
-            Assert.Equal((2d, 3d), (location.Position.X, location.Position.Y));
+            Assert.Equal((sent.Id, sent.Definition, sent.Position.X, sent.Position.Y), (location.Id, location.Definition, location.Position.X, location.Position.Y));
+            var definition = downloaded.ProductDefinitions.Single(x => x.Id == location.Definition);
+            Assert.Equal(uploaded.ProductDefinitions.Single(x => x.Id == sent.Definition).Label, definition.Label);
         }
 
         [Fact]
