@@ -20,10 +20,15 @@ namespace IXRARIX.ProductSelection
         }
 
         /// <summary>
-        /// Lets the client take the large answers (image and file blobs) the catalog sends.
+        /// Lets the client take the large answers (image and file blobs) the catalog sends, and
+        /// opens it, so calls made at once from several threads share one opened channel.
         /// </summary>
         public static void SetupProdSelectionEndPoint(PublicPhotometrySoapClient ws)
         {
+            if (ws.State != CommunicationState.Created)
+            {
+                return;
+            }
             var binding = ws.Endpoint.Binding as BasicHttpBinding;
             if (binding != null)
             {
@@ -31,6 +36,9 @@ namespace IXRARIX.ProductSelection
                 binding.ReaderQuotas.MaxArrayLength = int.MaxValue;
                 binding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
             }
+            // Opened off the caller's thread: under Mono an open begun on a window's thread waits
+            // for that thread's message loop.
+            Task.Run(() => ws.Open()).Wait();
         }
 
         public static PublicPhotometrySoapClient CreateClient()
