@@ -2862,7 +2862,9 @@ namespace VisualControls
                 {
                     if (File.Exists(file))
                     {
-                        var entryName = file.Substring(parentDirName.Length);
+                        // A separator left at the front (Mono lists "dir\" + "/name") would make the
+                        // entry an absolute path that opening refuses to extract.
+                        var entryName = file.Substring(parentDirName.Length).TrimStart('\\', '/');
                         zip.CreateEntryFromFile(file, entryName);
                     }
                 }
