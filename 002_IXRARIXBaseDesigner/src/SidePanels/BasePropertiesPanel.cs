@@ -271,7 +271,8 @@ namespace IXRARIX.BaseDesigner.SidePanels
                 {
                     case "2d":
                     case "3d":
-                        return new CoordProperty(designer, pd, obj, ro);
+                        if (pd.PropertyType == typeof(Vector3)) return new CoordProperty(designer, pd, obj, ro);
+                        break;   // e.g. a bool marked "2d" gets its type's row
                     case "file":
                         return new FileProperty(designer, pd, obj, source == "CAD" ? FileProperty.fileTypes.CAD : source == "text" ? FileProperty.fileTypes.text : FileProperty.fileTypes.image, ro);
                     case "views":

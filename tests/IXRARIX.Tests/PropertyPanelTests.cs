@@ -1,0 +1,104 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using IXRARIX.BaseDesigner.Drawing;
+using IXRARIX.BaseDesigner.PropertyPanel;
+using Xunit;
+
+namespace IXRARIX.Tests
+{
+    using GLDesigner = IXRARIX.OpenGLDesigner.OpenGLDesigner;
+    using Project = IXRARIX.Project.Project;
+
+    // The layout designer's properties panel (002's base, 005's layout panel) as the program
+    // joins them: the Select command hands the picked entities' property sheets to the panel,
+    // whose rows write the user's edits back to them.
+    [Collection("Project singleton")]
+    public class PropertyPanelTests
+    {
+        // The layout designer opened and clicked on as OpenGLDesignerTests does it.
+        static T Call<T>(string name, params object[] args) =>
+            (T)typeof(OpenGLDesignerTests).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+
+        /// <summary>
+        /// The layout designer on a fresh view: earlier tests' designers are never deactivated
+        /// (the main window would), so their handlers on the shared view are dropped with it.
+        /// </summary>
+        static GLDesigner Open()
+        {
+            ((Control)typeof(GLDesigner).GetField("OpenGLCtl", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))?.Dispose();
+            GLDesigner designer = Call<GLDesigner>("OpenLayout");
+            // Set where opening a project sets it (ProjectOpenSave).
+            Project.Instance.Properties.ProjectProductsPath = Project.Instance.Properties.ProjectDataPath + @"Products\";
+            return designer;
+        }
+
+        static void Click(GLDesigner d, double x, double y, MouseButtons b = MouseButtons.Left) =>
+            Call<object>("Click", d, x, y, b);
+
+        /// <summary>Places the product at each (x, y) pair with the Place command.</summary>
+        static ProductInsert[] Place(GLDesigner designer, string catalog, params double[] xy)
+        {
+            var product = Project.Instance.ProductSchedule.AddNewCustomControl(null, false);
+            product.Catalog = catalog;
+            var place = (IXRARIX.OpenGLDesigner.Commands.PlaceProduct)designer.CMDController.GetCMDByName("Place");
+            place.product = product;
+            designer.StartCommand(place);
+            for (int i = 0; i < xy.Length; i += 2)
+                Click(designer, xy[i], xy[i + 1]);
+            Click(designer, xy[0], xy[1], MouseButtons.Right);
+            return designer.EntManager.GetAllProducts().Where(p => p.ProductID == product.ID).ToArray();
+        }
+
+        static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+
+        static BaseProperty Row(GLDesigner designer, string name) =>
+            designer.PropertyPanel.PropGroups.SelectMany(g => g.PropList).SingleOrDefault(p => p.MyProperty.Name == name);
+
+        [Fact]
+        public void SelectedProduct_ShowsItsPropertiesAndTakesAnEditedTag()
+        {
+            GLDesigner designer = Open();
+            ProductInsert insert = Place(designer, "NPP16", 0, 0).Single();
+
+            designer.StartCommand(designer.CMDController.GetCMDByName("Select"));
+            Click(designer, 0, 0);
+
+            // The product's row shows its catalog; the tag row holds the insert's name.
+            Assert.Contains(All(Row(designer, "Type")), c => c is Label && c.Text == "NPP16");
+            TextBox tag = All(Row(designer, "Tag")).OfType<TextBox>().Single();
+            Assert.Equal(insert.Name ?? "", tag.Text);
+
+            // Typing a new tag and pressing Enter renames the insert; undo puts the old name back.
+            string before = insert.Name;
+            tag.Text = "K-101";
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(tag, new object[] { new KeyEventArgs(Keys.Enter) });
+            Assert.Equal("K-101", insert.Name);
+            designer.StartCommand(designer.CMDController.GetCMDByName("Undo"));
+            Assert.Equal(before, designer.EntManager.GetAllProducts().Single().Name);
+        }
+
+        [Fact]
+        public void ProductAndRoomSelected_ShowOnlyTheirSharedProperties()
+        {
+            GLDesigner designer = Open();
+            Place(designer, "NPP16", 0, 0);
+            designer.StartCommand(designer.CMDController.GetCMDByName("RoomPolygonal"));
+            Call<object>("Clicks", designer, new double[] { 20, 0, 30, 0, 30, 10, 20, 10 });
+
+            // Picking the room's edge after the product adds it to the selection.
+            designer.StartCommand(designer.CMDController.GetCMDByName("Select"));
+            Click(designer, 0, 0);
+            Assert.NotNull(Row(designer, "Tag"));
+            Click(designer, 25, 0);
+            Assert.Equal(2, designer.PropertyPanel.SelectedEntities.Length);
+
+            // The product's own rows are gone; each row left edits both objects.
+            Assert.Null(Row(designer, "Tag"));
+            Assert.NotNull(Row(designer, "Layer"));
+            Assert.All(designer.PropertyPanel.PropGroups.SelectMany(g => g.PropList), r => Assert.Equal(2, r.MyProperty.PropertyObjects.Count));
+        }
+    }
+}
