@@ -171,7 +171,7 @@ namespace DevComponents.DotNetBar.Controls
     /// <summary>A busy indicator (a marquee progress bar while running).</summary>
     public class CircularProgress : ProgressBar
     {
-        public CircularProgress() { base.Style = ProgressBarStyle.Marquee; MarqueeAnimationSpeed = 0; }
+        public CircularProgress() { base.Style = ProgressBarStyle.Marquee; MarqueeAnimationSpeed = 0; SetStyle(ControlStyles.SupportsTransparentBackColor, true); }
         public ElementStyle BackgroundStyle { get; } = new ElementStyle();
         public new eDotNetBarStyle Style { get; set; }
         public Color ProgressColor { get; set; }

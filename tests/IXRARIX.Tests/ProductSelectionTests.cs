@@ -1,0 +1,211 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.ServiceModel;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using DevComponents.AdvTree;
+using DevComponents.DotNetBar;
+using DevComponents.DotNetBar.Controls;
+using IXRARIX.BaseDesigner.Information;
+using IXRARIX.ProductSelection;
+using IXRARIX.ProductSelection.PPServicePre;
+using PhotometryServiceStub;
+using Xunit;
+
+namespace IXRARIX.Tests
+{
+    /// <summary>
+    /// Starts the catalog service stand-in where the test configuration (App.config) points the
+    /// catalog client.
+    /// </summary>
+    public sealed class CatalogServiceFixture : IDisposable
+    {
+        private readonly CatalogService service = new CatalogService(CatalogService.BuiltInCatalog());
+
+        public CatalogServiceFixture()
+        {
+            using (var client = new PublicPhotometrySoapClient())
+            {
+                service.Start(client.Endpoint.Address.Uri.GetLeftPart(UriPartial.Authority) + "/");
+            }
+        }
+
+        public void Dispose()
+        {
+            service.Stop();
+        }
+    }
+
+    [Collection("WinForms")]
+    public class ProductSelectionTests : IClassFixture<CatalogServiceFixture>
+    {
+        private const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+        private static object Get(object target, string name) =>
+            (target as Type ?? target.GetType()).GetField(name, Any).GetValue(target is Type ? null : target);
+
+        private static object Call(object target, string name, params object[] args) =>
+            target.GetType().GetMethod(name, Any, null, args.Select(a => a.GetType()).ToArray(), null).Invoke(target, args);
+
+        private static void WaitFor(Func<bool> done)
+        {
+            var until = DateTime.Now.AddSeconds(20);
+            while (!done() && DateTime.Now < until)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
+        /// <summary>
+        /// Mono's WinForms serves one window thread per process, so every dialog test runs on the
+        /// same thread (with no synchronization context of its own, so the dialog installs the
+        /// WinForms one and its awaits come back to it).
+        /// </summary>
+        private static readonly BlockingCollection<Action> uiWork = StartUiThread();
+
+        private static BlockingCollection<Action> StartUiThread()
+        {
+            var work = new BlockingCollection<Action>();
+            var thread = new Thread(() => { foreach (var action in work.GetConsumingEnumerable()) action(); }) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            return work;
+        }
+
+        private static void OnUiThread(Action body)
+        {
+            Exception error = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                uiWork.Add(() =>
+                {
+                    try { body(); }
+                    catch (Exception ex) { error = ex; }
+                    finally { done.Set(); }
+                });
+                done.Wait();
+            }
+            if (error != null)
+            {
+                ExceptionDispatchInfo.Capture(error).Throw();
+            }
+        }
+
+        /// <summary>
+        /// Opens the dialog on the brand page, as the designer's toolbox does. The form's awaits
+        /// continue on this thread, so waiting pumps its messages.
+        /// </summary>
+        private static frmProdSelection OpenDialog(SelectionController controller)
+        {
+            typeof(frmProdSelection).GetField("lastBrand", Any).SetValue(null, null);
+            var frm = new frmProdSelection(IXRARIX.Project.Project.Instance.settings, System.IO.Path.GetTempPath(), null, controller);
+            frm.Show();
+            Application.DoEvents();
+            return frm;
+        }
+
+        /// <summary>Picks a brand on the brand page and waits for its series gallery.</summary>
+        private static List<int> PickBrand(frmProdSelection frm, string brand)
+        {
+            Call(frm, "ProductBrands1_BrandSelected", new ProductBrands.BrandInfo() { Brand = brand, BrandFilter = brand });
+            var gallery = (ItemPanel)Get(frm, "itPnlThumbnails");
+            WaitFor(() => gallery.Items.Count > 0);
+            return GallerySeries(gallery);
+        }
+
+        private static List<int> GallerySeries(ItemPanel gallery) =>
+            gallery.Items.Cast<BaseItem>().Select(x => x.Tag).OfType<int>().OrderBy(x => x).ToList();
+
+        [Fact]
+        public void BrandsAndSeriesComeFromTheCatalogService()
+        {
+            OnUiThread(() =>
+            {
+                using (var frm = OpenDialog(new SelectionController()))
+                {
+                    var brandPage = (ProductBrands)Get(frm, "productBrands1");
+                    WaitFor(() => brandPage.Controls[0].Controls.Count > 0);
+                    Assert.Equal(2, brandPage.Controls[0].Controls.OfType<BrandBanner>().Count());
+
+                    Assert.Equal(new List<int>() { 101, 102, 103 }, PickBrand(frm, "Northwind Controls"));
+                }
+            });
+        }
+
+        [Fact]
+        public void DeviceTypeFilterNarrowsTheSeries()
+        {
+            OnUiThread(() =>
+            {
+                using (var frm = OpenDialog(new SelectionController()))
+                {
+                    PickBrand(frm, "Northwind Controls");
+                    var filters = (Node)Get(frm, "FiltersNode");
+                    Node wallSwitch = filters.Nodes.Cast<Node>().SelectMany(g => g.Nodes.Cast<Node>()).Single(n => n.Text == "Wall Switch");
+
+                    Call(frm, "advTree1_NodeClick", frm, new TreeNodeMouseEventArgs(wallSwitch, MouseButtons.Left, 1, 0, 0, 0));
+
+                    Assert.True(wallSwitch.Checked);
+                    Assert.Equal(new List<int>() { 101 }, GallerySeries((ItemPanel)Get(frm, "itPnlThumbnails")));
+                }
+            });
+        }
+
+        [Fact]
+        public void ChosenOptionsComeBackAsProductDefinition()
+        {
+            OnUiThread(() =>
+            {
+                var controller = new SelectionController();
+                // A project as the designer has one open, with an empty schedule.
+                IXRARIX.Project.Project.Instance.CreateTestingProperties();
+                IXRARIX.Project.Project.Instance.ProductSchedule = new IXRARIX.Project.ProductManager();
+                using (var frm = OpenDialog(controller))
+                {
+                    PickBrand(frm, "Northwind Controls");
+                    var opened = (Task)Call(frm, "SetSeriesView", 101, "");
+                    WaitFor(() => opened.IsCompleted);
+                    var picker = (SeriesOptionSelect)Get(frm, "seriesOptionSelect1");
+                    var combos = picker.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<ComboBox>().ToList();
+                    combos[0].SelectedIndex = 2; // Buttons: 4P
+                    combos[1].SelectedIndex = 2; // Color: GY
+
+                    Assert.Equal("NWS 4P GY", picker.GetSelectedControl().Catalog);
+                    Call(frm, "btnOK_Click", frm, EventArgs.Empty);
+
+                    Product product = frm.SelectedProducts.Single();
+                    Assert.Equal("NWS 4P GY", product.Catalog);
+                    Assert.Equal("Wall switch, four buttons, grey", product.ShortDescription);
+                    Assert.Same(product, IXRARIX.Project.Project.Instance.ProductSchedule.GetProductByCatalog("NWS 4P GY", false));
+                }
+            });
+        }
+
+        [Fact]
+        public void UnreachableServiceReportsTheConnectionFailure()
+        {
+            OnUiThread(() =>
+            {
+                using (var frm = OpenDialog(new SelectionController()))
+                {
+                    typeof(frmProdSelection).GetField("ws", Any).SetValue(frm,
+                        new PublicPhotometrySoapClient(new BasicHttpBinding(), new EndpointAddress("http://127.0.0.1:1/PublicPhotometry.asmx")));
+
+                    var loading = (Task<bool>)Call(frm, "GetFilterData");
+                    WaitFor(() => loading.IsCompleted);
+
+                    Assert.False(loading.Result);
+                    Assert.StartsWith("Error retrieving product data.", ((WarningBox)Get(frm, "warningBox1")).Text);
+                    Assert.False(((AdvTree)Get(frm, "advTree1")).Enabled);
+                    Assert.False(((ButtonX)Get(frm, "btnOK")).Enabled);
+                }
+            });
+        }
+    }
+}
