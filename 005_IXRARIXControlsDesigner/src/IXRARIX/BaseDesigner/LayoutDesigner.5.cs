@@ -262,13 +262,13 @@ namespace IXRARIX.BaseDesigner
             {
                 foreach (var button in cmdBtnLookup["ToggleCadStyle"])
                 {
-                    if (button.Parent != null)
+                    if (button.Parent is ButtonItem dropDown)
                     {
-                        foreach (ButtonItem further in button.Parent.SubItems)
+                        foreach (ButtonItem further in dropDown.SubItems)
                         {
                             if (further.Checked)
                             {
-                                (button.Parent as ButtonItem).Image = further.Image;
+                                dropDown.Image = further.Image;
                                 break;
                             }
                         }
