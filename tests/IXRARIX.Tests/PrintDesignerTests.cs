@@ -23,7 +23,7 @@ namespace IXRARIX.Tests
     /// (a 40 x 30 ft room outline) and one print page linked to it.
     /// </summary>
     // Tests that use the project singleton run one at a time.
-    [Collection("Project")]
+    [Collection("Project singleton")]
     public class PrintDesignerTests : IDisposable
     {
         private static PrintDesigner opened;

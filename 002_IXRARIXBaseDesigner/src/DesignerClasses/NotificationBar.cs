@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
-using System.Runtime.InteropServices;
 using System.ComponentModel;
 using System.Windows.Forms;
 
@@ -1196,14 +1195,21 @@ namespace IXRARIX.BaseDesigner.DesignerClasses
         const int AW_HIDE = 0x00010000;
 
         /// <summary>
-        /// Animates the window using the Windows Animate windows callback
+        /// Shows the window, or hides it with AW_HIDE, at once: the Windows slide call is not
+        /// there under Mono.
         /// </summary>
         /// <param name="handle">handle to window that is being animated</param>
         /// <param name="msec">length of time to run the animation in milliseconds</param>
         /// <param name="flags">the animation direction flags, optionally combined with AW_HIDE</param>
-        /// <returns>true if the animation worked</returns>
-        [DllImport("user32.dll", EntryPoint = "AnimateWindow")]
-        static extern bool AnimateWindow(System.IntPtr handle, int msec, int flags);
+        /// <returns>true if the window was found</returns>
+        static bool AnimateWindow(System.IntPtr handle, int msec, int flags)
+        {
+            Control c = Control.FromHandle(handle);
+            if (c == null)
+                return false;
+            c.Visible = (flags & AW_HIDE) == 0;
+            return true;
+        }
 
         /// <summary>
         /// direction flags for each slide direction - based upon mapping of 0..7:

@@ -1284,8 +1284,8 @@ namespace IXRARIX.BaseDesigner.EntityManager
             {
                 throw new Exception("Failed to determine connection layer, missing wire product.");
             }
-            // The wire must be a Wire product. Ends, when given, must be wires or luminaires.
-            if(wireType.Type != Information.Product.ObjectType.Wire || (productA != null && productA.Type != Information.Product.ObjectType.Wire && productA.Type != Information.Product.ObjectType.Luminaire) || (productB != null && productB.Type != Information.Product.ObjectType.Wire && productB.Type != Information.Product.ObjectType.Luminaire))
+            // The wire must be a Wire product. Ends, when given, must be controls or luminaires.
+            if(wireType.Type != Information.Product.ObjectType.Wire || (productA != null && productA.Type != Information.Product.ObjectType.Control && productA.Type != Information.Product.ObjectType.Luminaire) || (productB != null && productB.Type != Information.Product.ObjectType.Control && productB.Type != Information.Product.ObjectType.Luminaire))
             {
                 throw new Exception("Failed to determine connection layer, bad product types.");
             }

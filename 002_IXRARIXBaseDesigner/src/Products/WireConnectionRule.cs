@@ -52,14 +52,14 @@ namespace IXRARIX.BaseDesigner.Products
 			Line_Voltage = LineVoltage,
 			ZeroToTenDimming = zero10, Zero_10_V = zero10,
 			Internal_Modulus = InternalModulus, ModulusLVInternal = InternalModulus,
-			DistModulus = Modulus,
+			DistModulus = InternalModulus,
 			Dali = DALI,
 			RS485 = WS485, aqr4 = WS485,
 			None = Generic, User = Generic, UserCreated = Generic, ConnectionConnector = Generic, In = Generic,
 			Coax = Generic, AIR = Generic,
-			DC2DCHUB = DC2DC, GatewayHub = DC2DC,
-			Touchscreen = USB,
-			SoloGateway = DMX, EmergGateway = DMX
+			DC2DCHUB = DC2DC, GatewayHub = LowVoltage,
+			Touchscreen = Modulus,
+			SoloGateway = CAT5, EmergGateway = A4
 
         }
 

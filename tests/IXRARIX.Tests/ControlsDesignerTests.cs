@@ -1,0 +1,406 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using IXRARIX.BaseDesigner.Drawing;
+using IXRARIX.BaseDesigner.Project;
+using IXRARIX.ControlsDesigner.DesignerClasses;
+using Xunit;
+using Node = DevComponents.AdvTree.Node;
+
+namespace IXRARIX.Tests
+{
+    using Design = IXRARIX.Project.Design;
+    using ConnectionNode = IXRARIX.BaseDesigner.Information.ConnectionNode;
+    using Product = IXRARIX.BaseDesigner.Information.Product;
+    using Project = IXRARIX.Project.Project;
+    using ProjectProperties = IXRARIX.Project.ProjectProperties;
+
+    // The controls designer (005): Smart Room and Smart Connect in the layout designer, panel
+    // schedules, the SOO table and the BOM schedule, as the main window opens them. The rule files
+    // are the ones shipped in data/Common/Products.
+    [Collection("Project singleton")]
+    public class ControlsDesignerTests : IDisposable
+    {
+        readonly string scratch = Path.Combine(Path.GetTempPath(), "ixrarix-ctl-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+
+        readonly List<EventHandler> answers = new List<EventHandler>();
+        IXRARIX.BaseDesigner.LayoutDesigner layout;
+
+        // The layout designer is left as switching to another designer leaves it (the drawing view
+        // is shared by all layout designers); unanswered dialog answers are dropped.
+        public void Dispose()
+        {
+            answers.ForEach(a => Application.Idle -= a);
+            layout?.DeActivateDesigner();
+            Directory.Delete(scratch, true);
+        }
+
+        // Answers a dialog once, when its message loop goes idle and the finder finds it open.
+        void WhenIdle(Func<Action> findAnswer)
+        {
+            EventHandler idle = null;
+            var thread = System.Threading.Thread.CurrentThread;
+            idle = (s, e) =>
+            {
+                // Only this test's message loop: other tests' windows run on their own threads.
+                Action answer = System.Threading.Thread.CurrentThread == thread ? findAnswer() : null;
+                if (answer == null)
+                    return;
+                Application.Idle -= idle;
+                answer();
+            };
+            answers.Add(idle);
+            Application.Idle += idle;
+        }
+
+        static string RepoRoot([System.Runtime.CompilerServices.CallerFilePath] string source = "")
+        {
+            string d = Path.GetDirectoryName(source);
+            while (d != null && !File.Exists(Path.Combine(d, "IXRARIX.sln")))
+                d = Path.GetDirectoryName(d);
+            return d;
+        }
+
+        // A project as the main window opens one: the common folder (with its Products rules) the
+        // way frmMain sets it, then the project folder; and a layout drawing in the layout designer.
+        IXRARIX.BaseDesigner.LayoutDesigner OpenLayout()
+        {
+            Directory.CreateDirectory(scratch);
+            Project.Instance.CreateProject();
+            Project p = Project.Instance;
+            p.CADController = new IXRARIX.OpenGLDesigner.CADController();
+            p.Properties.CommonApplicationPath = Path.Combine(RepoRoot(), "data", "Common") + Path.DirectorySeparatorChar;
+            p.Properties.CommonProductsPath = p.Properties.CommonApplicationPath + @"Products\";
+            p.Properties.ProjectDataPath = scratch;
+            p.Properties.ProjectTempPath = scratch;
+            p.Properties.ProjectProductsPath = scratch + @"Products\";
+            p.Properties.Versioning = new ProjectProperties.FileVersioning();
+            p.OpenProject(scratch, false, null);
+            p.OpenSOOManager(scratch);
+            p.OpenGlobalLayers(scratch);
+            p.OpenCorrectionsManager(scratch);
+            p.Designs = new List<Design>();
+            p.DesignerData = new Dictionary<int, BaseDesignerData>();
+            p.InitializeDesignerIDMgr();
+            var layout = new BaseDesignerData(-1, Guid.NewGuid(), "Level 1", false, BaseDesignerData.Kind.Layout);
+            p.RegisterNewDesignerData(p.AddDesign("Floor 1"), layout);
+            p.FixCorruptedLayers();
+            var designer = new IXRARIX.BaseDesigner.LayoutDesigner("layout", "", -1, null);
+            designer.SetDesignerData(layout, false);
+            p.ActiveDesigner = designer;
+            designer.ActivateDesigner();
+            return this.layout = designer;
+        }
+
+        static Vector3[] Square(double x, double y, double s) =>
+            new[] { new Vector3(x, y, 0), new Vector3(x + s, y, 0), new Vector3(x + s, y + s, 0), new Vector3(x, y + s, 0) };
+
+        // A control in the project's schedule with two ports on the default CAT5 wire, as the
+        // product data gives an nLight control.
+        static Product Control(string catalog)
+        {
+            Product p = Project.Instance.ProductSchedule.AddNewCustomControl(null, false);
+            p.Catalog = catalog;
+            Product cat5 = Project.Instance.ProductSchedule.GetDefaultWireType(true);
+            p.SetConnectivityProperties(2).WireConnectionRules[Project.Instance.Connections.GetWireType(cat5.ID)] = new IXRARIX.BaseDesigner.Products.WireConnectionRule(2);
+            return p;
+        }
+
+        // Answers the Smart Room dialog the way a user would: picks the room type in its tree and
+        // presses OK.
+        void AnswerSmartRoomDialog(string roomType) => WhenIdle(() =>
+        {
+            var dlg = Application.OpenForms.OfType<frmSmartRoomDialog>().FirstOrDefault(f => f.Visible);
+            if (dlg == null)
+                return null;
+            return () =>
+            {
+                var tree = (DevComponents.AdvTree.AdvTree)dlg.Controls.Find("treeRoomTypes", true).Single();
+                tree.SelectedNode = All(tree.Nodes).First(n => n.Text.StartsWith(roomType));
+                ((Button)dlg.Controls.Find("btnOK", true).Single()).PerformClick();
+            };
+        });
+
+        static IEnumerable<Node> All(DevComponents.AdvTree.NodeCollection nodes) =>
+            nodes.Cast<Node>().SelectMany(n => new[] { n }.Concat(All(n.Nodes)));
+
+        static void Raise(string handler, MouseButtons button, int clicks, Display.Math.Vector2 px) =>
+            typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(
+                typeof(IXRARIX.OpenGLDesigner.OpenGLDesigner).GetField("OpenGLCtl", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null),
+                new object[] { new MouseEventArgs(button, clicks, (int)Math.Round(px.X), (int)Math.Round(px.Y), 0) });
+
+        // A click at the model point (x, y) in the drawing's view, where the user's mouse events arrive.
+        static void Click(IXRARIX.OpenGLDesigner.OpenGLDesigner designer, double x, double y, MouseButtons button = MouseButtons.Left)
+        {
+            var px = designer.RenderWindow.ModelLocationTo2D(new Display.Math.Vector3(x, y, 0));
+            Raise("OnMouseMove", MouseButtons.None, 0, px);
+            Raise("OnMouseDown", button, 1, px);
+            Raise("OnMouseUp", button, 1, px);
+        }
+
+        [Fact]
+        public void SmartRoomPlacesTheRoomTypesProductsInASmallRoom()
+        {
+            var designer = OpenLayout();
+            Project.Instance.Properties.ProjectCodeType = "Basic";
+            Room office = designer.EntManager.CreateRoom(Square(0, 0, 10), "Office");
+            foreach (string cat in new[] { "PP-RELAY-010", "SENSOR-CEILING", "SWITCH-DIM" })
+                Control(cat);
+
+            AnswerSmartRoomDialog("Private Office");
+            designer.StartCommand(new IXRARIX.ControlsDesigner.Commands.SmartRoom(designer), new List<Entity> { office });
+            Assert.IsType<IXRARIX.ControlsDesigner.Commands.SmartRoom>(designer.currentCommand);
+            Click(designer, 2, 2);
+            Click(designer, 5, 5);
+            Click(designer, 8, 8);
+
+            // The small room takes the Private Office nodes in order, each wired to the one before.
+            var placed = designer.EntManager.GetAllProducts().OrderBy(i => i.Basepoint.X).ToArray();
+            Assert.Equal(new[] { "PP-RELAY-010", "SENSOR-CEILING", "SWITCH-DIM" }, placed.Select(i => Catalog(i)));
+            Assert.All(placed, i => Assert.Contains(i, designer.EntManager.GetRoomProducts(office)));
+            Assert.Equal(new[] { "PP-RELAY-010", "SENSOR-CEILING", "SWITCH-DIM" }, Chain(Project.Instance.Connections.ConnectionTree.Single()));
+        }
+
+        [Fact]
+        public void SmartRoomTakesTheSizeVariantOfTheRoomTypeAndSkipsBadOrRepeatedUserTypes()
+        {
+            var designer = OpenLayout();
+            Project p = Project.Instance;
+            p.Properties.ProjectCodeType = "Basic";
+            // A rules folder as shipped, with an Office type in two sizes and a user file.
+            string rules = p.Properties.ProjectTempPath + "Rules" + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(rules);
+            foreach (string f in Directory.GetFiles(Path.Combine(RepoRoot(), "data", "Common", "Products"), "*.json"))
+                File.Copy(f, rules + Path.GetFileName(f));
+            string Type(string code, string room, int min, int max, params string[] cats) =>
+                "{CodeType:'" + code + "',FamilyType:'Wired',DimmingType:'0-10V',RoomType:'" + room + "',MinRoomSize:" + min + ",MaxRoomSize:" + max +
+                ",Nodes:[" + string.Join(",", cats.Select(c => c == null ? "{Catalog:null}" : "{Catalog:'" + c + "',WireType:'CAT5e nLight'}")) + "]}";
+            File.WriteAllText(rules + "smartRoomDefaults.json", "[" + Type("Basic", "Office", -1, 250, "PP-RELAY-010", "SWITCH-DIM") + "," +
+                Type("Basic", "Office", 250, -1, "PP-RELAY-010", "SENSOR-CEILING", "SENSOR-CEILING", "SWITCH-DIM") + "]");
+            // A user type never replaces a default one; one with a node without catalog, or with no
+            // code, is dropped whole.
+            File.WriteAllText(rules + "smartRoomUser.json", "[" + Type("Basic", "Office", -1, 250, "SWITCH-ONOFF") + "," +
+                Type("Basic", "Lobby", -1, -1, "PP-RELAY-010", null) + "," + Type("Not Specified", "Hall", -1, -1, "PP-RELAY-010") + "," +
+                Type("Basic", "Classroom", -1, -1, "PP-RELAY-010") + "]");
+            p.Properties.CommonProductsPath = rules;
+            p.JsonRuleLookup.ReadJsonSmartRooms();
+            Assert.Equal(new[] { "Classroom", "Office", "Office" }, p.JsonRuleLookup.smartRoomTypes.Select(t => t.RoomType).OrderBy(t => t));
+            Assert.Equal(new[] { 2, 4 }, p.JsonRuleLookup.smartRoomTypes.Where(t => t.RoomType == "Office").Select(t => t.Nodes.Count).OrderBy(n => n));
+
+            // A 400 sq ft room takes the large Office's nodes.
+            Room office = designer.EntManager.CreateRoom(Square(0, 0, 20), "Office");
+            foreach (string cat in new[] { "PP-RELAY-010", "SENSOR-CEILING", "SWITCH-DIM" })
+                Control(cat);
+            AnswerSmartRoomDialog("Office");
+            designer.StartCommand(new IXRARIX.ControlsDesigner.Commands.SmartRoom(designer), new List<Entity> { office });
+            foreach (double x in new[] { 2.0, 6, 10, 14 })
+                Click(designer, x, 10);
+
+            Assert.Equal(new[] { "PP-RELAY-010", "SENSOR-CEILING", "SENSOR-CEILING", "SWITCH-DIM" },
+                designer.EntManager.GetAllProducts().OrderBy(i => i.Basepoint.X).Select(i => Catalog(i)));
+        }
+
+        static string Catalog(ProductInsert i) => Project.Instance.ProductSchedule.GetProduct(i.ProductID).Catalog;
+
+        // The catalogs down a daisy chain from its root.
+        static IEnumerable<string> Chain(ConnectionNode n)
+        {
+            for (; n != null; n = n.Children.SingleOrDefault())
+                yield return Catalog(n.Product);
+        }
+
+        [Fact]
+        public void SmartConnectWiresTheProductsOfASelectedRoom()
+        {
+            var designer = OpenLayout();
+            Room office = designer.EntManager.CreateRoom(Square(0, 0, 10), "Office");
+            designer.EntManager.CreateRoom(Square(20, 0, 10), "Hall");
+            var inRoom = new[] { "PP-RELAY-010", "SENSOR-CEILING", "SWITCH-DIM" }
+                .Select((cat, k) => designer.EntManager.AddProductLocation(new Vector3(2 + 3 * k, 5, 0), Control(cat))).ToArray();
+            designer.EntManager.AddProductLocation(new Vector3(25, 5, 0), Control("SENSOR-HALL"));
+
+            designer.StartCommand(designer.CMDController.GetCMDByName("SmartConnect"), new List<Entity> { office });
+
+            // One CAT5 run joins the room's three products; the product in the other room stays apart.
+            ConnectionNode root = Project.Instance.Connections.ConnectionTree.Single();
+            Assert.Equal(3, Chain(root).Count());
+            Assert.Equal(inRoom.Select(i => i.ID).OrderBy(x => x), All(root).Select(n => n.Product.ID).OrderBy(x => x));
+            Assert.Equal(Project.Instance.ProductSchedule.GetDefaultWireType(true).ID, root.Children.Single().WireTypeID);
+        }
+
+        static IEnumerable<ConnectionNode> All(ConnectionNode n) => new[] { n }.Concat(n.Children.SelectMany(All));
+
+        // The designer's ribbon or menu item of that name, as the user finds it.
+        static DevComponents.DotNetBar.BaseItem Item(Control root, string name)
+        {
+            IEnumerable<DevComponents.DotNetBar.BaseItem> Sub(DevComponents.DotNetBar.BaseItem i) =>
+                new[] { i }.Concat(i.SubItems.Cast<DevComponents.DotNetBar.BaseItem>().SelectMany(Sub));
+            IEnumerable<Control> Controls(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Controls));
+            return Controls(root).OfType<DevComponents.DotNetBar.RibbonBar>()
+                .SelectMany(b => b.Items.Cast<DevComponents.DotNetBar.BaseItem>().SelectMany(Sub))
+                .First(i => i.Name == name);
+        }
+
+        // Answers the next dialog of that type by pressing its OK button.
+        void AnswerOK<T>() where T : Form => WhenIdle(() =>
+        {
+            var dlg = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+            return dlg == null ? (Action)null : () => ((Button)dlg.Controls.Find("btnOK", true).Single()).PerformClick();
+        });
+
+        // Answers the next open- or save-file dialog titled so with the file name and its button.
+        void AnswerFileDialog(string title, string file, string button) => WhenIdle(() =>
+        {
+            Form dlg = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == title && f.Visible);
+            if (dlg == null)
+                return null;
+            IEnumerable<Control> All(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(All));
+            return () =>
+            {
+                All(dlg).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+                All(dlg).OfType<Button>().First(b => b.Text.Replace("&", "") == button).PerformClick();
+            };
+        });
+
+        // A relay panel placed in the drawing, opened in its panel designer as the main window opens it.
+        static IXRARIX.ControlsDesigner.PanelDesigner OpenPanel(IXRARIX.BaseDesigner.LayoutDesigner layout, string catalog, double x)
+        {
+            ProductInsert panel = layout.EntManager.AddProductLocation(new Vector3(x, 5, 0), Control(catalog));
+            var pd = new IXRARIX.ControlsDesigner.PanelDesigner("Panel", "", 90000000, null, layout.DesignerID, panel);
+            pd.Show();
+            pd.ActivateDesigner();
+            return pd;
+        }
+
+        static string[][] Cells(IXRARIX.BaseDesigner.Grid.EGrid g) =>
+            Enumerable.Range(0, g.RowsCount()).Select(r => Enumerable.Range(0, (int)g.ColumnsCount())
+                .Select(c => g.GetCell((uint)c, (uint)r)?.value?.ToString() ?? "").ToArray()).ToArray();
+
+        [Fact]
+        public void PanelScheduleIsCreatedExportedToCSVAndReadBack()
+        {
+            var layout = OpenLayout();
+            var pd = OpenPanel(layout, "ARP INTENC 8NLT 4FCR", 5);
+            // The panel's catalog gives the dialog its defaults: eight relays, numbered in the Row column.
+            AnswerOK<frmCreatePanel>();
+            ((DevComponents.DotNetBar.ButtonItem)Item(pd, "btnCreatePanel")).RaiseClick();
+            var panels = Project.Instance.ProductSchedule.PanelMgr;
+            var made = panels.GetPanelSchedule(layout.DesignerID, layout.EntManager.GetAllProducts().Single().ID);
+            Assert.NotNull(made);
+            Assert.Equal(8, made.LGrid.RowsCount());
+            Assert.Equal(Enumerable.Range(1, 8).Select(r => r.ToString()), Cells(made.LGrid).Select(r => r[0]));
+            made.LGrid.GetCell("Zone", 2).value = "Office 1";
+
+            string file = Path.Combine(Project.Instance.Properties.ProjectTempPath, "panel.csv");
+            AnswerFileDialog("Export Panel Schedule", file, "Save");
+            ((DevComponents.DotNetBar.ButtonItem)Item(pd, "btnExportPanel")).RaiseClick();
+            Assert.StartsWith("Row,", File.ReadAllLines(file)[0]);
+
+            // A second panel reads the file back into the same rows and cells.
+            var pd2 = OpenPanel(layout, "ARP INTENC 8NLT 4FCR", 15);
+            AnswerFileDialog("Import Panel Schedule", file, "Open");
+            ((DevComponents.DotNetBar.ButtonItem)Item(pd2, "btnImportPanel")).RaiseClick();
+            var read = panels.GetPanelSchedule(layout.DesignerID, layout.EntManager.GetAllProducts().OrderBy(i => i.Basepoint.X).Last().ID);
+            Assert.Equal(Cells(made.LGrid), Cells(read.LGrid));
+            pd.Close();
+            pd2.Close();
+        }
+
+        // The SOO table as the project explorer opens it, generated by the menu item of that name,
+        // then left as switching to another designer leaves it.
+        static void GenerateSOO(string item)
+        {
+            var soo = new IXRARIX.ControlsDesigner.SOO2Designer("SOO Table", "", -1, null);
+            soo.ActivateDesigner();
+            try
+            {
+                ((DevComponents.DotNetBar.ButtonItem)Item(soo, item)).RaiseClick();
+            }
+            finally
+            {
+                soo.DeActivateDesigner();
+            }
+        }
+
+        static Product Switch(string catalog, string deviceType)
+        {
+            Product p = Control(catalog);
+            p.SOOAttributes = new IXRARIX.BaseDesigner.Products.SOOProperties { DeviceType = new List<string> { deviceType } };
+            return p;
+        }
+
+        [Fact]
+        public void SOOTableIsGeneratedPerRoomFromItsProducts()
+        {
+            var layout = OpenLayout();
+            Room office = layout.EntManager.CreateRoom(Square(0, 0, 10), "Office 1");
+            Room store = layout.EntManager.CreateRoom(Square(20, 0, 10), "Storage");
+            layout.EntManager.AddProductLocation(new Vector3(5, 5, 0), Switch("SWITCH-DIM", "Dimming Switch"));
+            layout.EntManager.AddProductLocation(new Vector3(25, 5, 0), Switch("SWITCH-ONOFF", "On/Off Switch"));
+
+            GenerateSOO("btnGenerateSOOByRoom");
+
+            var mgr = Project.Instance.SOO2Manager;
+            var configs = mgr.GetAllConfigurations();
+            Assert.Equal(2, configs.Count);
+            var officeRow = configs.Single(c => (bool)c.GetCellValue("manual_dimming"));
+            var storeRow = configs.Single(c => (bool)c.GetCellValue("manual_onoff"));
+            Assert.False((bool)officeRow.GetCellValue("manual_onoff"));
+            Assert.Equal(new[] { office }, mgr.GetAssignedRooms(officeRow));
+            Assert.Equal(new[] { store }, mgr.GetAssignedRooms(storeRow));
+        }
+
+        [Fact]
+        public void SOOByNameJoinsRoomsThatDifferOnlyByNumber()
+        {
+            var layout = OpenLayout();
+            Product dimmer = Switch("SWITCH-DIM", "Dimming Switch");
+            Room office1 = layout.EntManager.CreateRoom(Square(0, 0, 10), "Office 101");
+            Room office2 = layout.EntManager.CreateRoom(Square(20, 0, 10), "Office 102");
+            layout.EntManager.CreateRoom(Square(40, 0, 10), "Corridor");
+            layout.EntManager.AddProductLocation(new Vector3(5, 5, 0), dimmer);
+            layout.EntManager.AddProductLocation(new Vector3(25, 5, 0), dimmer);
+
+            GenerateSOO("btnGenerateSOOByName");
+
+            var mgr = Project.Instance.SOO2Manager;
+            Assert.Equal(2, mgr.GetAllConfigurations().Count);
+            var row = mgr.GetAllConfigurations().Single(c => mgr.GetAssignedRooms(c).Contains(office1));
+            Assert.Equal(new[] { office1, office2 }.OrderBy(r => r.ID), mgr.GetAssignedRooms(row).OrderBy(r => r.ID));
+            Assert.Equal(new[] { "Corridor" }, mgr.GetAllConfigurations().Where(c => c != row).SelectMany(c => mgr.GetAssignedRooms(c)).Select(r => r.Label));
+        }
+
+        [Fact]
+        public void BOMScheduleIsExportedToExcel()
+        {
+            var layout = OpenLayout();
+            Product sw = Control("SWITCH-DIM");
+            sw.ShortDescription = "Wall switch with dimming";
+            Product pp = Control("PP-RELAY-010");
+            foreach (double x in new[] { 1.0, 3.0 })
+                layout.EntManager.AddProductLocation(new Vector3(x, 5, 0), sw);
+            layout.EntManager.AddProductLocation(new Vector3(5, 5, 0), pp);
+
+            var schedule = new IXRARIX.ControlsDesigner.Schedule.ScheduleDesigner("Schedule", "", -1, null);
+            schedule.ActivateDesigner();
+            string file = Path.Combine(Project.Instance.Properties.ProjectTempPath, "bom.xlsx");
+            AnswerFileDialog("Export Schedule", file, "Save");
+            ((DevComponents.DotNetBar.ButtonItem)Item(schedule, "btnExcel")).RaiseClick();
+
+            using (var excel = new OfficeOpenXml.ExcelPackage(new FileInfo(file)))
+            {
+                var sheet = excel.Workbook.Worksheets["BOM"];
+                var header = Enumerable.Range(1, sheet.Dimension.End.Column).Select(c => sheet.Cells[1, c].Text).ToList();
+                int catalog = header.IndexOf("Catalog") + 1, qty = header.IndexOf("Qty") + 1;
+                var lines = Enumerable.Range(2, sheet.Dimension.End.Row - 1)
+                    .Where(r => sheet.Cells[r, catalog].Text != "")
+                    .ToDictionary(r => sheet.Cells[r, catalog].Text, r => sheet.Cells[r, qty].Text);
+                Assert.Equal("2", lines["SWITCH-DIM"]);
+                Assert.Equal("1", lines["PP-RELAY-010"]);
+            }
+        }
+    }
+}
