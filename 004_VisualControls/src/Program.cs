@@ -15,6 +15,12 @@ namespace VisualControls
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(CreateMainWindow());
+        }
+
+        /// <summary>The main window as the program starts it.</summary>
+        internal static frmMain CreateMainWindow()
+        {
             var mainForm = new frmMain();
             // The window loads its classes and first project when it is first activated. A desktop
             // activates a window once it is shown; on a bare X server (Xvfb with no window
@@ -24,7 +30,7 @@ namespace VisualControls
                 if (Form.ActiveForm == null)
                     typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mainForm, new object[] { EventArgs.Empty });
             }));
-            Application.Run(mainForm);
+            return mainForm;
         }
     }
 }
