@@ -1,6 +1,7 @@
 // Stand-in for the session/log web service the program reports to (ServiceSoap): a SOAP 1.1 server
 // on 127.0.0.1 that keeps sessions, projects, errors and logs in memory and appends each call to a
-// log file. It offers no updates. Usage: VisualServicesStub.exe [prefix] [logfile]
+// log file. It offers no updates. It serves https with the certificate that make-certificate.sh
+// binds to its port. Usage: VisualServicesStub.exe [prefix] [logfile]
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -82,7 +83,7 @@ namespace VisualServicesStub
 
         static void Main(string[] args)
         {
-            string prefix = args.Length > 0 ? args[0] : "http://127.0.0.1:8771/";
+            string prefix = args.Length > 0 ? args[0] : "https://127.0.0.1:8771/";
             string logFile = args.Length > 1 ? args[1] : null;
             var service = new SessionService();
             var listener = new HttpListener();

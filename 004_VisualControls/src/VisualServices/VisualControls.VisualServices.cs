@@ -56,7 +56,9 @@ namespace VisualControls.VisualServices
         
         public System.Threading.Tasks.Task<errorResponse> SendApplicationErrorAsync(errorBody error, string appKey)
         {
-            return base.Channel.SendApplicationErrorAsync(error, appKey);
+            // Mono's WCF client runs no task-based operation (it reads the reply as a Task), so the
+            // task runs the operation's synchronous form.
+            return System.Threading.Tasks.Task.Run(() => base.Channel.SendApplicationError(error, appKey));
         }
         
         public int SendApplicationLog(logBody log, string appKey)
@@ -66,7 +68,9 @@ namespace VisualControls.VisualServices
         
         public System.Threading.Tasks.Task<int> SendApplicationLogAsync(logBody log, string appKey)
         {
-            return base.Channel.SendApplicationLogAsync(log, appKey);
+            // Mono's WCF client runs no task-based operation (it reads the reply as a Task), so the
+            // task runs the operation's synchronous form.
+            return System.Threading.Tasks.Task.Run(() => base.Channel.SendApplicationLog(log, appKey));
         }
         
         public int NewProject(projectBody project, string appKey)
@@ -96,7 +100,9 @@ namespace VisualControls.VisualServices
         
         public System.Threading.Tasks.Task<projectSessionResponse> UpdateProjectSessionAsync(projectSessionBody projectSession, string appKey)
         {
-            return base.Channel.UpdateProjectSessionAsync(projectSession, appKey);
+            // Mono's WCF client runs no task-based operation (it reads the reply as a Task), so the
+            // task runs the operation's synchronous form.
+            return System.Threading.Tasks.Task.Run(() => base.Channel.UpdateProjectSession(projectSession, appKey));
         }
         
         public string GetEncContent(string cmd, string param)
