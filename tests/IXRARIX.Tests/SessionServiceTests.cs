@@ -19,11 +19,13 @@ namespace IXRARIX.Tests
         {
             string log = Path.Combine(Path.GetTempPath(), "visualservices-" + Guid.NewGuid().ToString("N") + ".log");
             string stub = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VisualServicesStub.exe");
-            using (Process service = Process.Start(new ProcessStartInfo(stub, "https://127.0.0.1:8771/ \"" + log + "\"") { UseShellExecute = false }))
+            var window = StartTests.MainWindow();
+            using (Process service = Process.Start(new ProcessStartInfo(stub, "https://127.0.0.1:8771/ \"" + log + "\"") { UseShellExecute = false, RedirectStandardOutput = true }))
             {
-                var window = StartTests.MainWindow();
                 try
                 {
+                    // It says so once it listens.
+                    Assert.StartsWith("session service listening", service.StandardOutput.ReadLine());
                     // An activated user has an id; without one the program tracks no session.
                     WindowThread.Run(() => window.settings.User.VisualUserID = 7);
                     // The error dialog opens once the service has answered the report.
