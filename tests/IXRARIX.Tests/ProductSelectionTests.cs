@@ -66,6 +66,22 @@ namespace IXRARIX.Tests
         /// </summary>
         private static void OnUiThread(Action body) => WindowThread.Run(body);
 
+        private static bool projectSetUp;
+
+        /// <summary>
+        /// The project the picks go into is set up once, before the class's first dialog: setting
+        /// it up anew later races with what an earlier dialog left running (its series images load
+        /// on the thread pool and read the project singleton, which CreateProject empties).
+        /// </summary>
+        public ProductSelectionTests()
+        {
+            if (!projectSetUp)
+            {
+                OnUiThread(() => IXRARIX.Project.Project.Instance.CreateTestingProperties());
+                projectSetUp = true;
+            }
+        }
+
         /// <summary>
         /// Opens the dialog on the brand page, as the designer's toolbox does. The form's awaits
         /// continue on this thread, so waiting pumps its messages.
@@ -131,10 +147,8 @@ namespace IXRARIX.Tests
         {
             OnUiThread(() =>
             {
-                // An empty schedule the picks go into (the project singleton belongs to the
-                // designer tests running beside this collection).
+                // An empty schedule the picks go into.
                 var controller = new SelectionController { OverrideSchedule = new IXRARIX.Project.ProductManager() };
-                IXRARIX.Project.Project.Instance.CreateTestingProperties();
                 using (var frm = OpenDialog(controller))
                 {
                     PickBrand(frm, "Northwind Controls");
