@@ -22,7 +22,7 @@ namespace IXRARIX.Tests
     [Collection("Project singleton")]
     public class OpenGLDesignerTests
     {
-        static string RepoRoot([System.Runtime.CompilerServices.CallerFilePath] string source = "")
+        internal static string RepoRoot([System.Runtime.CompilerServices.CallerFilePath] string source = "")
         {
             string d = Path.GetDirectoryName(source);
             while (d != null && !File.Exists(Path.Combine(d, "IXRARIX.sln")))

@@ -50,10 +50,7 @@ namespace IXRARIX.Tests
         }
 
         static void Press(Form form, string text) =>
-            Controls(form).OfType<Button>().First(b => b.Visible && b.Text.Replace("&", "") == text).PerformClick();
-
-        static System.Collections.Generic.IEnumerable<Control> Controls(Control c) =>
-            c.Controls.Cast<Control>().SelectMany(k => new[] { k }.Concat(Controls(k)));
+            BackstagePrintTests.All(form).OfType<Button>().First(b => b.Visible && b.Text.Replace("&", "") == text).PerformClick();
 
         // New from the Start list; a project an earlier test left changed is not saved.
         static void NewFromStartList(VisualControls.frmMain form)
@@ -100,7 +97,7 @@ namespace IXRARIX.Tests
             WindowThread.Post(() => save.RaiseClick());
             Answer("Save Project As...", d =>
             {
-                Controls(d).OfType<ComboBox>().First(c => c.Visible && c.DropDownStyle == ComboBoxStyle.DropDown).Text = saved;
+                BackstagePrintTests.All(d).OfType<ComboBox>().First(c => c.Visible && c.DropDownStyle == ComboBoxStyle.DropDown).Text = saved;
                 Press(d, "Save");
             });
             Assert.True(WindowThread.WaitFor(() => form.OpenSave.LastOpenFile == saved && !form.isDirty, 30), "not saved");
