@@ -151,7 +151,9 @@ namespace IXRARIX.ProductSelection
         private static Dictionary<int, PPServicePre.seriesDetails> SeriesDetails = null;
         private static Dictionary<int, Image> SeriesImageCache = null;
         private List<brandImageItem> brandImageCache = new List<brandImageItem>();
-        private IXRARIX.ProductSelection.PPServicePre.brandItem[] brands;
+        // Static like filterManager: a later dialog whose brand is already in filterManager skips
+        // GetFilterData, and still names the brand of what it picks.
+        private static IXRARIX.ProductSelection.PPServicePre.brandItem[] brands;
         #endregion
         #endregion
 
@@ -1884,9 +1886,9 @@ namespace IXRARIX.ProductSelection
                 settings.ProdSelection.LastSeries = dets.SeriesID;
                 settings.ProdSelection.LastBrand = dets.BrandAcronym;
 
-                if (this.brands != null)
+                if (brands != null)
                 {
-                    foreach (PPServicePre.brandItem brand in this.brands)
+                    foreach (PPServicePre.brandItem brand in brands)
                     {
                         if (brand.Acronym == dets.BrandAcronym)
                         {
