@@ -594,7 +594,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             {
                 //Create Backbone page
                 Design newDesign = Project.Project.Instance.AddDesign("Backbone");
-                BaseDesignerData newData = new BaseDesignerData(-1, Guid.NewGuid(), "Backbone", true);
+                BaseDesignerData newData = new BaseDesignerData(-1, Guid.NewGuid(), "Backbone", true, BaseDesignerData.Kind.SpaceDesign);
                 Project.Project.Instance.RegisterNewDesignerData(newDesign, newData, true);
 
                 backboneEntMgr = newData.EntMgr;
