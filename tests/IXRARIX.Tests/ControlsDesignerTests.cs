@@ -505,5 +505,80 @@ namespace IXRARIX.Tests
                     return img.GetPixel(img.Width / 20, img.Height / 30).GetBrightness() < 0.2;
             });
         }
+
+        // One Add Control dialog as the toolbox opens it: the brand page's Northwind Controls (a
+        // later dialog opens on the remembered brand), the NWS series' buttons and colour, OK.
+        static Product PickInProductDialog(int buttons, int color)
+        {
+            const BindingFlags any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+            var lastBrand = typeof(IXRARIX.ProductSelection.frmProdSelection).GetField("lastBrand", any);
+            using (var frm = new IXRARIX.ProductSelection.frmProdSelection(Project.Instance.settings, Path.GetTempPath(), null, new IXRARIX.ProductSelection.SelectionController()))
+            {
+                frm.Show();
+                if (lastBrand.GetValue(null) == null)
+                    frm.GetType().GetMethod("ProductBrands1_BrandSelected", any).Invoke(frm, new object[] { new IXRARIX.ProductSelection.ProductBrands.BrandInfo { Brand = "Northwind Controls", BrandFilter = "Northwind Controls" } });
+                WindowThread.WaitFor(() => lastBrand.GetValue(null) != null && !Project.Instance.AsyncManager.tasksRunning);
+                var opened = frm.SetSeriesView(101, "");
+                WindowThread.WaitFor(() => opened.IsCompleted);
+                var combos = ((Control)frm.GetType().GetField("seriesOptionSelect1", any).GetValue(frm)).Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<ComboBox>().ToList();
+                combos[0].SelectedIndex = buttons;
+                combos[1].SelectedIndex = color;
+                frm.GetType().GetMethod("btnOK_Click", any).Invoke(frm, new object[] { frm, EventArgs.Empty });
+                WindowThread.WaitFor(() => !Project.Instance.AsyncManager.tasksRunning);
+                return frm.SelectedProducts.Single();
+            }
+        }
+
+        // Two controls picked in two successive Add Control dialogs (the second opens on the brand
+        // the first remembered) both have their brand, so Connect Products wires them on CAT5.
+        [Fact]
+        public void ControlsPickedInTwoProductDialogsAreWiredByConnectProducts() => WindowThread.Run(() =>
+        {
+            var designer = OpenLayout();
+            Project.Instance.JsonRuleLookup.ReadAllRules();
+            typeof(IXRARIX.ProductSelection.frmProdSelection).GetField("lastBrand", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Product first = PickInProductDialog(1, 1), second = PickInProductDialog(2, 2);
+            ProductInsert a = designer.EntManager.AddProductLocation(new Vector3(0, 0, 0), first);
+            ProductInsert b = designer.EntManager.AddProductLocation(new Vector3(5, 0, 0), second);
+
+            designer.StartCommand(designer.CMDController.GetCMDByName("wire2"), new List<Entity> { a, b });
+
+            Assert.Equal(new[] { "NWS 2P WH", "NWS 4P GY" }, Chain(Project.Instance.Connections.ConnectionTree.Single()));
+        });
+
+        // Network All puts the gateway and bridge on a Backbone drawing of their own, with the
+        // layers of a layout; the wired-to-Air swap after it places the gateway's radio there and
+        // swaps the wired controls.
+        [Fact]
+        public void WiredToAirAfterNetworkAllCompletesItsSwap() => WindowThread.Run(() =>
+        {
+            var designer = OpenLayout();
+            Project.Instance.JsonRuleLookup.ReadAllRules();
+            Project.Instance.settings.User.PingForOnlineStatus = false;
+            Project.Instance.settings.OfflineMode = false;
+            var tools = (IXRARIX.ControlsDesigner.SidePanels.ProductsToolBoxPanel)designer.ToolBoxPanel;
+            ProductInsert a = designer.EntManager.AddProductLocation(new Vector3(0, 0, 0), tools.AddProductByCatalog("NWS 2P WH"));
+            ProductInsert b = designer.EntManager.AddProductLocation(new Vector3(5, 0, 0), tools.AddProductByCatalog("NWO 9"));
+            designer.StartCommand(designer.CMDController.GetCMDByName("wire2"), new List<Entity> { a, b });
+            AnswerOK<frmNetworkAll>();
+            designer.StartCommand(designer.CMDController.GetCMDByName("NetworkAll"), new List<Entity>());
+            var backbone = Project.Instance.GetLayoutDesignerData().Single(d => d.Name == "Backbone");
+            Assert.Equal(new[] { "NBRG 8 KIT", "NECY MVOLT" }, backbone.EntMgr.GetAllProducts().Select(Catalog).OrderBy(c => c));
+
+            Project.Instance.IsDirty = false;
+            WhenIdle(() =>
+            {
+                var dlg = Application.OpenForms.OfType<frmNWiredToAir>().FirstOrDefault(f => f.Visible);
+                return dlg == null ? (Action)null : () => ((Button)dlg.AcceptButton).PerformClick();
+            });
+            designer.StartCommand(designer.CMDController.GetCMDByName("nWiredToAir"), new List<Entity>());
+            WindowThread.WaitFor(() => designer.EntManager.GetAllProducts().Select(Catalog).OrderBy(c => c).SequenceEqual(new[] { "RWO 9", "RWS 2P" }), 60);
+
+            Assert.Equal(new[] { "RWO 9", "RWS 2P" }, designer.EntManager.GetAllProducts().Select(Catalog).OrderBy(c => c));
+            Assert.Contains("NECYD NLTAIR G2", backbone.EntMgr.GetAllProducts().Select(Catalog));
+            Assert.False(designer.UseWaitCursor);
+            // The radio, its USB wire and the gateway stand on layers of the Backbone drawing.
+            Assert.All(backbone.EntMgr.GetAllEntities(), e => Assert.NotNull(backbone.EntMgr.Layers.FindLayer(e.Layer)));
+        });
     }
 }
