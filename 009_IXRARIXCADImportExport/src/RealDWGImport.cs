@@ -539,6 +539,20 @@ namespace IXRARIX.CADImportExport
             (BinaryReader binReader, string GeomFile,
              Units.Length units)
         {
+            // One importer reads every drawing of the run (the CAD controller keeps it), so the
+            // lists of the last drawing are emptied first.
+            LayerGroupNames.Clear();
+            LayerNames.Clear();
+            LayerColors.Clear();
+            LayerList.Clear();
+            LayerGroupList.Clear();
+            ArcList.Clear();
+            CircleList.Clear();
+            FaceList.Clear();
+            Polyline3DList.Clear();
+            DBTextList.Clear();
+            DBMTextList.Clear();
+
             // Get the filename
             var fn = BinaryFileReader.ReadRLEChars(binReader);
             fn = Path.GetFileName(fn);
