@@ -1569,8 +1569,9 @@ namespace IXRARIX.CADImportExport
             foreach (var lay in importedLayers)
             {
                 // if the parent exists, the layer will return the pointer anyway.
+                // A design's drawing goes in with its other backgrounds, under the PDF/Image group.
 
-                var geomLayer = entMgr.Layers.AddLayer(lay.Name, lay.Color, lay.ColorMode, lay.Mode);
+                var geomLayer = entMgr.Layers.AddLayer(lay.Name, lay.Color, lay.ColorMode, lay.Mode, entMgr.Layers.GetSystemLayerByType(LayerManager.SystemLayers.PDFGroup));
 
                 // now make that group's children mine ...
                 if (lay.HasChildren)

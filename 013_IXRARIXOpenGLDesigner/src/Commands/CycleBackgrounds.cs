@@ -33,8 +33,9 @@ namespace IXRARIX.OpenGLDesigner.Commands
             //Get layers
             if (this.designer.EntManager != null && this.designer.EntManager.Layers != null)
             {
-                //Get Background Group Layer
-                var group = this.designer.EntManager.Layers.GetSystemLayerByType(BaseDesigner.EntityManager.LayerManager.SystemLayers.Background);
+                //Get Background Group Layer: the PDF/Image group, where BringOldLayersIntoBackgroundGroup,
+                // the image and PDF placements and the CAD import put the backgrounds' layers
+                var group = this.designer.EntManager.Layers.GetSystemLayerByType(BaseDesigner.EntityManager.LayerManager.SystemLayers.PDFGroup);
                 // A missing group, or one with fewer than two children, triggers moving older
                 // layers into the background group. The group is then fetched again.
                 bool needsUpgraded = false;
@@ -51,7 +52,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 {
                     designer.EntManager.BringOldLayersIntoBackgroundGroup();
                     designer.LayersPanel.UpdateLayers(designer.EntManager.Layers);
-                    group = this.designer.EntManager.Layers.GetSystemLayerByType(BaseDesigner.EntityManager.LayerManager.SystemLayers.Background);
+                    group = this.designer.EntManager.Layers.GetSystemLayerByType(BaseDesigner.EntityManager.LayerManager.SystemLayers.PDFGroup);
                 }
 
                 if (group != null)
@@ -89,7 +90,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         //Skip backgrounds that do not have entities
                         foreach(var _ in children)
                         {
-                            var entsNext = this.OGdesigner.EntManager.GetEntitiesByLayer(children[next % children.Count].ID);
+                            var entsNext = this.OGdesigner.EntManager.GetEntitiesByLayer(children[next % children.Count].ID, true);
                             if(entsNext != null && entsNext.Count() == 0)
                             {
                                 next++;
@@ -110,7 +111,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                             // scene.
                             foreach (var layer in children)
                             {
-                                var ents = this.OGdesigner.EntManager.GetEntitiesByLayer(layer.ID);
+                                var ents = this.OGdesigner.EntManager.GetEntitiesByLayer(layer.ID, true);
                                 if (ents != null)
                                 {
                                     foreach (var ent in ents)
@@ -135,7 +136,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                     if (children[c].Mode != BaseDesigner.Drawing.Layer.Modes.Editable)
                                     {
                                         children[c].Mode = BaseDesigner.Drawing.Layer.Modes.Editable;
-                                        addToScene.AddRange(this.OGdesigner.EntManager.GetEntitiesByLayer(children[c].ID));
+                                        addToScene.AddRange(this.OGdesigner.EntManager.GetEntitiesByLayer(children[c].ID, true));
                                     }
                                 }
                                 else
@@ -143,7 +144,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                     if (children[c].Mode != BaseDesigner.Drawing.Layer.Modes.Hidden)
                                     {
                                         children[c].Mode = BaseDesigner.Drawing.Layer.Modes.Hidden;
-                                        removeFromScene.AddRange(this.OGdesigner.EntManager.GetEntitiesByLayer(children[c].ID));
+                                        removeFromScene.AddRange(this.OGdesigner.EntManager.GetEntitiesByLayer(children[c].ID, true));
                                     }
                                 }
                             }
