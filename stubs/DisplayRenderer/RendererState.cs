@@ -209,11 +209,20 @@ namespace SelmeVex.RenderService
                     g.Clear(ToColor(Background));
                     foreach (EntityData e in entities ?? Scene)
                     {
-                        Color c = HighLighted.Contains(e.AppId) || Selected.Contains(e.AppId) ? Color.Orange : ToColor(e.Color);
+                        bool marked = HighLighted.Contains(e.AppId) || Selected.Contains(e.AppId);
+                        Color c = marked ? Color.Orange : ToColor(e.Color);
+                        Image picture = e.Kind == "Image" ? Picture(e.File) : null;
                         foreach (Vector3[] part in e.Parts(this))
                         {
-                            PointF[] pts = part.Select(ModelTo2D).Select(q => new PointF((float)q.x, (float)q.y)).ToArray();
-                            if (e.Area && pts.Length > 2) using (Brush b = new SolidBrush(c)) g.FillPolygon(b, pts);
+                            PointF[] pts = part.Select(ModelTo2D).Select(q => new PointF(InView(q.x, Width), InView(q.y, Height))).ToArray();
+                            if (picture != null)
+                            {
+                                // An image's picture fills its box (top-left, top-right and
+                                // bottom-left corners), outlined when selected.
+                                g.DrawImage(picture, new[] { pts[3], pts[2], pts[0] });
+                                if (marked) using (Pen pen = new Pen(c)) g.DrawLines(pen, pts);
+                            }
+                            else if (e.Area && pts.Length > 2) using (Brush b = new SolidBrush(c)) g.FillPolygon(b, pts);
                             else if (pts.Length > 1) using (Pen pen = new Pen(c)) g.DrawLines(pen, pts);
                             else if (pts.Length == 1) using (Brush b = new SolidBrush(c)) g.FillRectangle(b, pts[0].X - 1, pts[0].Y - 1, 3, 3);
                         }
@@ -226,6 +235,24 @@ namespace SelmeVex.RenderService
                 Width = w0;
                 Height = h0;
             }
+        }
+
+        /// <summary>A point on the view's far edge (a zoom to fit puts the extents' lines there) goes in its last pixel.</summary>
+        private static float InView(double v, int size) => (float)(v >= size && v < size + 1 ? size - 1 : v);
+
+        private readonly Dictionary<string, Image> Pictures = new Dictionary<string, Image>();
+
+        /// <summary>An image file's picture, read once (as a managed file, so a '\' path opens under Mono); null when it can't be read.</summary>
+        private Image Picture(string file)
+        {
+            Image picture = null;
+            if (file != null && !Pictures.TryGetValue(file, out picture))
+            {
+                try { picture = Image.FromStream(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(file))); }
+                catch (Exception ex) when (ex is System.IO.IOException || ex is UnauthorizedAccessException || ex is ArgumentException) { }
+                Pictures[file] = picture;
+            }
+            return picture;
         }
 
         private static Color ToColor(AB_Attributes.Color c)

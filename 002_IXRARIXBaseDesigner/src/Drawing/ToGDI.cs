@@ -816,7 +816,9 @@ namespace IXRARIX.BaseDesigner.Drawing
                 System.Drawing.Rectangle hole = new System.Drawing.Rectangle((int)(-size.Width / 2f), (int)(-size.Height / 2f), (int)size.Width, (int)size.Height);
                 // The file checked is Filename, but the image loaded is GetActiveImagePath; if
                 // that path cannot be read, the exception is caught in EntToGraphics and logged.
-                System.Drawing.Image orgimage = System.Drawing.Image.FromFile(ent.GetActiveImagePath);
+                // It is read as a managed file, which takes the path's separators as they are
+                // (under Mono the image library would take a '\' path literally).
+                System.Drawing.Image orgimage = System.Drawing.Image.FromStream(new MemoryStream(File.ReadAllBytes(ent.GetActiveImagePath)));
 
                 if (ent.Fade > 0)
                 {

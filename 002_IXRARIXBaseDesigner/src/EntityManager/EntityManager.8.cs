@@ -253,6 +253,11 @@ namespace IXRARIX.BaseDesigner.EntityManager
 			// the entities.
 			BlockDefinition entsContainer = new BlockDefinition(-1, ents);
 			IXRARIX.BaseDesigner.Drawing.Rectangle bounds = entsContainer.GetBounds();
+			// Two pixels more on each side keep the lines on the drawing's extent in the picture
+			// (the right and bottom ones fell just past its last pixel); the frame takes the same
+			// bounds, so the picture stays over the drawing.
+			double margin = 2 * bounds.Width / width;
+			bounds.Buffer(margin, margin);
 
 			Bitmap entImage = ToGDIimageHelper.CreateEntityImage(ents, width, Color.White, bounds);
 			// The file is written before the frame is created, so the frame always points to an
