@@ -122,23 +122,6 @@ namespace IXRARIX.Tests
             Assert.Empty(Directory.GetFiles(dir, "*.GEOM"));
         }
 
-        [Fact]
-        public void SecondImportAddsItsEntities()
-        {
-            // A designer's CAD controller keeps one importer for all of the run's imports.
-            var cad = new IXRARIX.OpenGLDesigner.CADController();
-            var em = new EntityManager();
-            string Drawing(string name, string[] line) =>
-                Dxf(name, new[] { "0", "SECTION", "2", "ENTITIES" }.Concat(line).Concat(new[] { "0", "ENDSEC", "0", "EOF" }).ToArray());
-
-            cad.ImportCADFile(Drawing("plan.dxf", Line("Walls", 0, 0, 10, 0)), em, null);
-            var second = cad.ImportCADFile(Drawing("other.dxf", Line("Doors", 0, 0, 0, 5)), em, null).OfType<Polyline>().Single();
-
-            Assert.Equal(new[] { 0.0, 0, 0, 5 }, XY(second));
-            Assert.Equal("Doors", em.Layers.FindLayer(second.Layer).Name);
-            Assert.Equal(2, em.GetAllEntities().Length);
-        }
-
         // Ends the converter this test started: a child of this process running the converter.
         static void EndConverter()
         {
@@ -154,6 +137,23 @@ namespace IXRARIX.Tests
                 }
                 catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is ArgumentException) { }
             }
+        }
+
+        [Fact]
+        public void SecondImportAddsItsEntities()
+        {
+            // A designer's CAD controller keeps one importer for all of the run's imports.
+            var cad = new IXRARIX.OpenGLDesigner.CADController();
+            var em = new EntityManager();
+            string Drawing(string name, string[] line) =>
+                Dxf(name, new[] { "0", "SECTION", "2", "ENTITIES" }.Concat(line).Concat(new[] { "0", "ENDSEC", "0", "EOF" }).ToArray());
+
+            cad.ImportCADFile(Drawing("plan.dxf", Line("Walls", 0, 0, 10, 0)), em, null);
+            var second = cad.ImportCADFile(Drawing("other.dxf", Line("Doors", 0, 0, 0, 5)), em, null).OfType<Polyline>().Single();
+
+            Assert.Equal(new[] { 0.0, 0, 0, 5 }, XY(second));
+            Assert.Equal("Doors", em.Layers.FindLayer(second.Layer).Name);
+            Assert.Equal(2, em.GetAllEntities().Length);
         }
     }
 }
