@@ -713,7 +713,7 @@ namespace VisualControls
             foreach(var prod in Project.Project.Instance.ProductSchedule.Items)
             {
                 // no package inserts or control IDs on inserts
-                if (prod.Type != Product.ObjectType.Control && prod.Type != Product.ObjectType.Control)
+                if (prod.Type != Product.ObjectType.ControlPart && prod.Type != Product.ObjectType.Package)
                 {
                     validProdIDs.Add(prod.ID);
                 }

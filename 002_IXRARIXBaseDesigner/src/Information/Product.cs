@@ -26,7 +26,19 @@ namespace IXRARIX.BaseDesigner.Information
             Control,
             Luminaire,
             Wire,
-            Service
+            Service,
+            // Kinds that callers pick out apart from the four above (appended, so the values
+            // saved for the four stay as they were).
+            ControlPart,
+            Package,
+            SymbolGroup,
+            Accessories,
+            PrimaryDevice_Line_Interface,
+            Wallstation,
+            group,
+            SystemHardware,
+            SYMBOL,
+            NPanel
         }
 
         [System.ComponentModel.Browsable(false)]

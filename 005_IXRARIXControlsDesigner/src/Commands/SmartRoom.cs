@@ -2487,7 +2487,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                     ProductInsert prodIns = new ProductInsert(OGdesigner.PreviewId(), currentProduct.ID, new Vector3(), PPblockDef);
                     // Labels are added when labels are shown globally, for wallstations, or for
                     // symbol groups that are not DC hubs.
-                    if (designer.EntManager.ShowProductLabels || currentProduct.Type == Information.Product.ObjectType.Control || (currentProduct.IsSymbolGroup && currentProduct.IsDCHub() == false))
+                    if (designer.EntManager.ShowProductLabels || currentProduct.Type == Information.Product.ObjectType.Wallstation || (currentProduct.IsSymbolGroup && currentProduct.IsDCHub() == false))
                     {
                         designer.EntManager.AddLabelAttribute(prodIns, currentProduct);
                         prodIns.Attributes["Label"].Value = ProductLabel;

@@ -356,7 +356,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                         }
                         //a bridge risernode will NOT have relay or ballast attributes to process...
                     }
-                    else if (prod.Type != Product.ObjectType.Control)
+                    else if (prod.Type != Product.ObjectType.NPanel)
                     {
                         // A block carrying both LOAD 1 and LOAD 4 is treated as a panel. It first
                         // gets the pnRelay4 defaults, which PanelLoad1–4 from the node's product

@@ -371,7 +371,7 @@ namespace IXRARIX.ControlsDesigner.Schedule
                         SourceProduct.Model2dTextContent = EntityManager.GetStringFromTextEntities(txt.Cast<Text>().ToList());
                         if (Project.Project.Instance.ProductSchedule.RemoveTextFromSymbols)
                         {
-                            if (SourceProduct.Type != ips.Product.ObjectType.Control)
+                            if (SourceProduct.Type != ips.Product.ObjectType.SystemHardware)
                             {
                                 // The text is already stored in Model2DText and
                                 // Model2dTextContent, so removing it from the linework keeps it.

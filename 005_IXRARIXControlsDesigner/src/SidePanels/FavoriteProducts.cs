@@ -118,7 +118,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
             for (int i = 0; i < pm.Items.Length; i++)
             {
                 // Group-type products get no node and no hotkey entry.
-                if (pm.Items[i].Type != Product.ObjectType.Control)
+                if (pm.Items[i].Type != Product.ObjectType.group)
                 {
                     string cat = pm.Items[i].Catalog.RemoveLineBreaks();
 

@@ -2892,7 +2892,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                         {
                             // SYMBOL products are left out of the search. A group with no other
                             // match is disposed rather than shown empty.
-                            if (prod.Type != Product.ObjectType.Control)
+                            if (prod.Type != Product.ObjectType.SYMBOL)
                             {
                                 Node node = new Node();
                                 // The text is ID, label, then catalog, so the placeholders are out

@@ -598,8 +598,8 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     ProductInsert previewProd = new ProductInsert(OGdesigner.PreviewId(), product.ID, new Vector3(), blockDef);
 
                     //Generate a fake label if appropriate
-                    if (designer.EntManager.ShowProductLabels && product.Type != Product.ObjectType.Control && product.Type != Product.ObjectType.Control ||
-                        product.Type == Product.ObjectType.Control || product.IsSymbolGroup 
+                    if (designer.EntManager.ShowProductLabels && product.Type != Product.ObjectType.SymbolGroup && product.Type != Product.ObjectType.Accessories ||
+                        product.Type == Product.ObjectType.PrimaryDevice_Line_Interface || product.IsSymbolGroup 
                        )
                     {
                         designer.EntManager.AddLabelAttribute(previewProd, product);
