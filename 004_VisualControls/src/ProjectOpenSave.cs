@@ -396,7 +396,7 @@ namespace VisualControls
                 }
                 
                 Project.Instance.Properties.ProjectDataPath = scratchDirectory;
-                Project.Instance.Properties.ProjectProductsPath = Project.Instance.Properties.ProjectDataPath + "Products\\";
+                Project.Instance.Properties.ProjectProductsPath = Project.Instance.Properties.ProjectDataPath + "products\\";
                 Project.Instance.Properties.ProjectTempPath = mainForm.CommonApplicationPath + "Scratch\\";
                 Project.Instance.Properties.ProjectSubmittalPath = Project.Instance.Properties.ProjectDataPath + "Submittals\\";
 

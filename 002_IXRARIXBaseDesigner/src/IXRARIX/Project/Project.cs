@@ -2121,7 +2121,7 @@ namespace IXRARIX.Project
             Instance.Properties.CommonProductsPath = intensityPath + @"Products\";
             Instance.Properties.CommonSubmittalPath = intensityPath + @"Submittals\";
             Instance.Properties.ProjectDataPath = intensityPath + @"Scratch\";
-            Instance.Properties.ProjectProductsPath = Instance.Properties.ProjectDataPath + @"Products\";
+            Instance.Properties.ProjectProductsPath = Instance.Properties.ProjectDataPath + @"products\";
             Instance.Properties.ProjectTempPath = intensityPath + @"Scratch\";
             Instance.Properties.ProjectSubmittalPath = Instance.Properties.ProjectDataPath + @"Submittals\";
 
