@@ -65,6 +65,20 @@ namespace IXRARIX.Tests
             Assert.True(WindowThread.WaitFor(() => Project.Instance != before && form.Enabled && !form.OpenSave.isOpening && Project.Instance.ActiveDesigner != null, 60), "no new project");
         }
 
+        // Save from the backstage: a project from a template is saved as a new file, named in the save dialog.
+        static void SaveAs(VisualControls.frmMain form, string saved)
+        {
+            var save = (ButtonItem)typeof(VisualControls.frmMain).GetField("btnSave_scb", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            WindowThread.Post(() => save.RaiseClick());
+            Answer("Save Project As...", d =>
+            {
+                BackstagePrintTests.All(d).OfType<ComboBox>().First(c => c.Visible && c.DropDownStyle == ComboBoxStyle.DropDown).Text = saved;
+                Press(d, "Save");
+            });
+            Assert.True(WindowThread.WaitFor(() => form.OpenSave.LastOpenFile == saved && !form.isDirty, 30), "not saved");
+            Assert.True(File.Exists(saved));
+        }
+
         static int Lines() => Project.Instance.GetLayoutDesignerData().First().EntMgr.GetAllEntities().Count(e => e is IXRARIX.BaseDesigner.Drawing.Polyline);
 
         [Fact]
@@ -93,15 +107,7 @@ namespace IXRARIX.Tests
             Assert.True(WindowThread.Run(() => Project.Instance.IsDirty && form.isDirty), "drawing left the project unchanged");
 
             // Save: a project from a template is saved as a new file.
-            var save = (ButtonItem)typeof(VisualControls.frmMain).GetField("btnSave_scb", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-            WindowThread.Post(() => save.RaiseClick());
-            Answer("Save Project As...", d =>
-            {
-                BackstagePrintTests.All(d).OfType<ComboBox>().First(c => c.Visible && c.DropDownStyle == ComboBoxStyle.DropDown).Text = saved;
-                Press(d, "Save");
-            });
-            Assert.True(WindowThread.WaitFor(() => form.OpenSave.LastOpenFile == saved && !form.isDirty, 30), "not saved");
-            Assert.True(File.Exists(saved));
+            SaveAs(form, saved);
 
             // Another new project, then the saved one again from the recent files, with its line.
             NewFromStartList(form);
@@ -110,6 +116,41 @@ namespace IXRARIX.Tests
             Assert.Equal(saved, WindowThread.Run(() => Project.Instance.Properties.FileName));
             Assert.Equal(1, WindowThread.Run(() => Lines()));
             Assert.False(WindowThread.Run(() => Project.Instance.IsDirty || form.isDirty));
+        }
+
+        // Controls and a luminaire placed, saved and opened again: the open's cleanup finds every insert's
+        // product valid, so no insert is re-pointed and no "ERROR" product is added.
+        [Fact]
+        public void ControlsAndLuminairesSavedAndOpenedAgainKeepTheirProducts()
+        {
+            var form = StartTests.MainWindow();
+            string saved = Temp("products.vsp");
+            NewFromStartList(form);
+            Func<string[]> inserts = () => Project.Instance.GetLayoutDesignerData().First().EntMgr.GetAllProducts()
+                .Select(i => Project.Instance.ProductSchedule.GetProduct(i.ProductID)).Select(p => p.Type + " " + p.Label).OrderBy(t => t).ToArray();
+            var placed = WindowThread.Run(() =>
+            {
+                var layout = Project.Instance.GetLayoutDesignerData().First().EntMgr;
+                var control = Project.Instance.ProductSchedule.AddNewCustomControl(null, false);
+                var luminaire = Project.Instance.ProductSchedule.AddNewCustomLuminaire();
+                layout.AddProductLocation(new IXRARIX.BaseDesigner.Drawing.Vector3(0, 0, 0), control);
+                layout.AddProductLocation(new IXRARIX.BaseDesigner.Drawing.Vector3(10, 0, 0), control);
+                layout.AddProductLocation(new IXRARIX.BaseDesigner.Drawing.Vector3(0, 10, 0), luminaire);
+                return inserts();
+            });
+            Assert.Equal(3, placed.Length);
+            SaveAs(form, saved);
+
+            NewFromStartList(form);
+            WindowThread.Post(() => Item(form.listOpenRecentProject, t => t == saved).RaiseClick());
+            Form cleanup = null;
+            Assert.True(WindowThread.WaitFor(() => (cleanup = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Text == "Automatic Cleanup")) != null
+                || (Project.Instance.Properties.FileName == saved && !form.OpenSave.isOpening && form.Enabled), 60), "not opened");
+            if (cleanup != null)
+                Answer("Automatic Cleanup", d => Press(d, "OK"));
+            Assert.Null(cleanup);
+            Assert.Equal(placed, WindowThread.Run(inserts));
+            Assert.DoesNotContain(WindowThread.Run(() => Project.Instance.ProductSchedule.Items), p => p.Label == "ERROR");
         }
 
         [Fact]
