@@ -33,10 +33,7 @@ namespace IXRARIX.BaseDesigner.Information
             Package,
             SymbolGroup,
             Accessories,
-            PrimaryDevice_Line_Interface,
-            Wallstation,
             group,
-            SystemHardware,
             SYMBOL,
             NPanel
         }

@@ -2485,9 +2485,9 @@ namespace IXRARIX.ControlsDesigner.Commands
                 if (PPblockDef != null)
                 {
                     ProductInsert prodIns = new ProductInsert(OGdesigner.PreviewId(), currentProduct.ID, new Vector3(), PPblockDef);
-                    // Labels are added when labels are shown globally, for wallstations, or for
+                    // Labels are added when labels are shown globally, for luminaires, or for
                     // symbol groups that are not DC hubs.
-                    if (designer.EntManager.ShowProductLabels || currentProduct.Type == Information.Product.ObjectType.Wallstation || (currentProduct.IsSymbolGroup && currentProduct.IsDCHub() == false))
+                    if (designer.EntManager.ShowProductLabels || currentProduct.Type == Information.Product.ObjectType.Luminaire || (currentProduct.IsSymbolGroup && currentProduct.IsDCHub() == false))
                     {
                         designer.EntManager.AddLabelAttribute(prodIns, currentProduct);
                         prodIns.Attributes["Label"].Value = ProductLabel;

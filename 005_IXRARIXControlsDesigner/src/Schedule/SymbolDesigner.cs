@@ -371,11 +371,12 @@ namespace IXRARIX.ControlsDesigner.Schedule
                         SourceProduct.Model2dTextContent = EntityManager.GetStringFromTextEntities(txt.Cast<Text>().ToList());
                         if (Project.Project.Instance.ProductSchedule.RemoveTextFromSymbols)
                         {
-                            if (SourceProduct.Type != ips.Product.ObjectType.SystemHardware)
+                            if (SourceProduct.Type != ips.Product.ObjectType.Luminaire)
                             {
                                 // The text is already stored in Model2DText and
                                 // Model2dTextContent, so removing it from the linework keeps it.
-                                // System hardware keeps its text in the linework.
+                                // Luminaires keep their text in the linework (ChangeSymbolStyle
+                                // moves the text of controls only).
                                 SourceProduct.Model2D.Symbol = Symbol.Except(txt).ToArray();
                             }
                         }

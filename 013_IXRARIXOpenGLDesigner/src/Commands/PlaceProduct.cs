@@ -599,7 +599,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
                     //Generate a fake label if appropriate
                     if (designer.EntManager.ShowProductLabels && product.Type != Product.ObjectType.SymbolGroup && product.Type != Product.ObjectType.Accessories ||
-                        product.Type == Product.ObjectType.PrimaryDevice_Line_Interface || product.IsSymbolGroup 
+                        product.Type == Product.ObjectType.Luminaire || product.IsSymbolGroup 
                        )
                     {
                         designer.EntManager.AddLabelAttribute(previewProd, product);
