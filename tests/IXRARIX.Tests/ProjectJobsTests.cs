@@ -31,7 +31,7 @@ namespace IXRARIX.Tests
             Items(panel.Items).OfType<ButtonItem>().First(i => i.Tag != null && tag(i.Tag.ToString()));
 
         // A click as the user's mouse gives it, at the model point (x, y) of the drawing's view.
-        static void Click(IXRARIX.OpenGLDesigner.OpenGLDesigner designer, double x, double y, MouseButtons button = MouseButtons.Left)
+        internal static void Click(IXRARIX.OpenGLDesigner.OpenGLDesigner designer, double x, double y, MouseButtons button = MouseButtons.Left)
         {
             var view = typeof(IXRARIX.OpenGLDesigner.OpenGLDesigner).GetField("OpenGLCtl", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             var px = designer.RenderWindow.ModelLocationTo2D(new Display.Math.Vector3(x, y, 0));
@@ -41,7 +41,7 @@ namespace IXRARIX.Tests
         }
 
         // A modal window the action opened, found by its title, answered through its own controls.
-        static void Answer(string title, Action<Form> answer)
+        internal static void Answer(string title, Action<Form> answer)
         {
             Form dialog = null;
             Assert.True(WindowThread.WaitFor(() => (dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Text == title)) != null), "no window '" + title + "'");
