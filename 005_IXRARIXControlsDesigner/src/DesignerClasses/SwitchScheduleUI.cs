@@ -25,8 +25,8 @@ namespace IXRARIX.BaseDesigner.ClosetDesigner
 
         public SwitchScheduleUI()
         {
-            // The plate list keeps its 200 pixels as the window sizes the control (the distance is set on a
-            // container wide enough to take it).
+            // The plate list keeps its 200 pixels as the window sizes the control (the distance
+            // is set on a container wide enough to take it).
             SplitContainer split = new SplitContainer { Dock = DockStyle.Fill, Width = 1000, SplitterDistance = 200, FixedPanel = FixedPanel.Panel1 };
             split.Panel1.Controls.Add(lstPlates);
             split.Panel1.Controls.Add(txtNewPlate);
