@@ -8,6 +8,7 @@ using Xunit;
 using Xunit.Abstractions;
 
 [assembly: TestCollectionOrderer("IXRARIX.Tests.MainWindowLast", "IXRARIX.Tests")]
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace IXRARIX.Tests
 {
