@@ -517,7 +517,10 @@ namespace IXRARIX.Tests
                 frm.Show();
                 if (lastBrand.GetValue(null) == null)
                     frm.GetType().GetMethod("ProductBrands1_BrandSelected", any).Invoke(frm, new object[] { new IXRARIX.ProductSelection.ProductBrands.BrandInfo { Brand = "Northwind Controls", BrandFilter = "Northwind Controls" } });
-                WindowThread.WaitFor(() => lastBrand.GetValue(null) != null && !Project.Instance.AsyncManager.tasksRunning);
+                // The brand's gallery is shown (its series images load on the thread pool, and are
+                // waited for with the dialog's other tasks before the next test resets the project).
+                var gallery = (DevComponents.DotNetBar.ItemPanel)frm.GetType().GetField("itPnlThumbnails", any).GetValue(frm);
+                WindowThread.WaitFor(() => gallery.Items.Count > 0 && !Project.Instance.AsyncManager.tasksRunning);
                 var opened = frm.SetSeriesView(101, "");
                 WindowThread.WaitFor(() => opened.IsCompleted);
                 var combos = ((Control)frm.GetType().GetField("seriesOptionSelect1", any).GetValue(frm)).Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<ComboBox>().ToList();
