@@ -569,6 +569,8 @@ namespace VisualControls.SidePanels {
 
             //**** Some Designers do not start Visible...this takes care of that.
             designer.Show();
+            // Show() does not bring an MDI child that is already open to the front.
+            designer.Activate();
 
             //**** UI update already occurred at an upper level
             this.mainForm.ShowMdiChild(designer);
