@@ -40,6 +40,7 @@ namespace VisualControls
             // one more subscription, so calling this twice without a DeWire in between makes every
             // handler run twice per notification.
             IXRARIX.Project.Project.Instance.UI.UIActivateDesigner += new IXRARIX.BaseDesigner.AppUIController.ActivateDesignerHandler(UI_ActivateDesigner);
+            IXRARIX.Project.Project.Instance.UI.UIHandleActiveDesignerClose += new IXRARIX.BaseDesigner.AppUIController.UICloseActiveDesignerHandler(UI_UIHandleActiveDesignerClose);
             IXRARIX.Project.Project.Instance.UI.UICondenseDesigner += new IXRARIX.BaseDesigner.AppUIController.CondenseDesignerHandler(UI_UICondenseDesigner);
             IXRARIX.Project.Project.Instance.UI.UIActivateDesignerFromData += new IXRARIX.BaseDesigner.AppUIController.ActivateDesignerFromDataHandler(UI_ActivateDesignerFromData);
             IXRARIX.Project.Project.Instance.UI.DesignerPropsChanged += new IXRARIX.BaseDesigner.AppUIController.DesignerPropsChangedHandler(Project_OnDesignerPropsChanged);
@@ -133,6 +134,7 @@ namespace VisualControls
             // The order of removal does not matter, so this list need not follow the order of the
             // wire-up list.
             IXRARIX.Project.Project.Instance.UI.UIActivateDesigner -= new IXRARIX.BaseDesigner.AppUIController.ActivateDesignerHandler(UI_ActivateDesigner);
+            IXRARIX.Project.Project.Instance.UI.UIHandleActiveDesignerClose -= new IXRARIX.BaseDesigner.AppUIController.UICloseActiveDesignerHandler(UI_UIHandleActiveDesignerClose);
             IXRARIX.Project.Project.Instance.UI.UICondenseDesigner -= new IXRARIX.BaseDesigner.AppUIController.CondenseDesignerHandler(UI_UICondenseDesigner);
             IXRARIX.Project.Project.Instance.UI.UIActivateDesignerFromData -= new IXRARIX.BaseDesigner.AppUIController.ActivateDesignerFromDataHandler(UI_ActivateDesignerFromData);
             IXRARIX.Project.Project.Instance.UI.DesignerPropsChanged -= new IXRARIX.BaseDesigner.AppUIController.DesignerPropsChangedHandler(Project_OnDesignerPropsChanged);
