@@ -1939,13 +1939,13 @@ namespace VisualControls
                             dialog.Filter = "VSP files (*.vsp)|*.vsp";
                             dialog.Title = "Save Project As...";
                             ShowNagMessage = false;
-                            dialog.FileName = System.IO.Path.GetFileName(Project.Instance.Properties.FileName);
+                            dialog.FileName = selected.Name;
 
                             try
                             {
                                 if (dialog.ShowDialog(_mainForm) == System.Windows.Forms.DialogResult.OK && dialog.FileName != "")
                                 {
-                                    FileIO.ForceExtension(dialog.FileName, ".vsp");
+                                    dialog.FileName = FileIO.ForceExtension(dialog.FileName, ".vsp");
 
                                     // The autosave is zipped straight into the chosen file,
                                     // leaving out any ".zip" files inside. The return of false
