@@ -97,7 +97,7 @@ namespace VisualControls.BackStage
             List<FileInfo> fileInfo = new List<FileInfo>();
             // Quantity 0 marks a product that no design uses. All files in that product's folder
             // count as unused.
-            List<ProductCount> BRProductCounts = Project.Instance.ProductSchedule.GetDesignQuantities(null, ProductManager.SortingType.ByProduct, true, true, false, false, true, false, true, true, true, false, true, false, false, false);//just have to track all designs
+            List<ProductCount> BRProductCounts = Project.Instance.ProductSchedule.GetDesignQuantities(null, ProductManager.SortingType.ByDesign, true, true, false, false, true, false, true, true, true, false, true, false, false, false);//just have to track all designs
             zeroQty = new List<Product>();
             List<FileInfo> UnusedProducts = new List<FileInfo>();
             List<FileInfo> deletePDFs = new List<FileInfo>();                // originals
