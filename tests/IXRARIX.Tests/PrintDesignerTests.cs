@@ -325,7 +325,7 @@ namespace IXRARIX.Tests
             return Project.Instance.GetPrintDesignerData().Cast<PrintDesignerData>().ToList();
         });
 
-        private static object Field(VisualControls.frmMain form, string name) => typeof(VisualControls.frmMain).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+        private static object Field(VisualControls.frmMain form, string name) => typeof(VisualControls.frmMain).GetField(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
 
         /// <summary>Opens the backstage (File) on a tab (by its field name), or closes it (null), as clicks do.</summary>
         internal static void ShowTab(VisualControls.frmMain form, string tab) => WindowThread.Run(() =>

@@ -134,5 +134,84 @@ namespace IXRARIX.Tests
             Assert.DoesNotContain(gone, form.settings.RecentFiles);
             Assert.False(WindowThread.Run(() => Items(form.listOpenRecentProject.Items).Any(i => gone.Equals(i.Tag))));
         }
+
+        // Two products placed in the layout, each opened with the schedule's Edit in turn: the
+        // second Edit reuses the open symbol designer, which must come to the front again.
+        [Fact]
+        public void SecondSymbolEditInTheScheduleShowsTheSymbolDesigner()
+        {
+            var form = StartTests.MainWindow();
+            var edit = typeof(IXRARIX.BaseDesigner.ScheduleDesigner.BaseScheduleDesigner).GetField("btnSymbolEdit", BindingFlags.NonPublic | BindingFlags.Instance);
+            var products = WindowThread.Run(() => new[] { "SW A", "SW B" }.Select((label, i) =>
+            {
+                var p = Project.Instance.ProductSchedule.AddNewCustomControl(null, false);
+                p.Label = label;
+                Project.Instance.GetLayoutDesignerData().First().EntMgr.AddProductLocation(new IXRARIX.BaseDesigner.Drawing.Vector3(10 * i, 0, 0), p);
+                return p;
+            }).ToList());
+            foreach (var p in products)
+            {
+                WindowThread.Run(() =>
+                {
+                    form.projectExplorer1.ActivateDesignerForData(Project.Instance.ProductSchedule);
+                    var schedule = (IXRARIX.BaseDesigner.ScheduleDesigner.BaseScheduleDesigner)Project.Instance.ActiveDesigner;
+                    schedule.SelectProductRow(p.ID);
+                    ((Button)edit.GetValue(schedule)).PerformClick();
+                });
+                Assert.True(WindowThread.WaitFor(() => Project.Instance.ActiveDesigner is IXRARIX.ControlsDesigner.Schedule.SymbolDesigner s
+                    && s.SourceProduct == p && form.ActiveMdiChild == s), "the symbol designer of " + p.Label + " is not shown");
+            }
+            WindowThread.Run(() => form.projectExplorer1.ActivateDesignerForData(Project.Instance.GetLayoutDesignerData().First()));
+        }
+
+        [Fact]
+        public void DeletingTheOpenLayoutInTheExplorerClosesIt()
+        {
+            var form = StartTests.MainWindow();
+            var first = WindowThread.Run(() => Project.Instance.GetLayoutDesignerData().First());
+            var added = WindowThread.Run(() =>
+            {
+                var data = form.projectExplorer1.AddLayout(Project.Instance.GetSpaceFromDesignerID(first.ID));
+                form.projectExplorer1.UpdateProjectExplorer();
+                form.projectExplorer1.ActivateDesignerForData(data);
+                form.projectExplorer1.SelectActiveDesignerNode();
+                return data;
+            });
+            Assert.Equal(added.ID, WindowThread.Run(() => Project.Instance.ActiveDesigner.DesignerID));
+
+            WindowThread.Post(() => form.projectExplorer1.btnDelete.RaiseClick());
+            Answer("Delete", d => Press(d, "Yes"));
+            Assert.True(WindowThread.WaitFor(() => Project.Instance.ActiveDesigner.DesignerID == first.ID), "the deleted layout is still open");
+            Assert.DoesNotContain(WindowThread.Run(() => form.tabStrip1.Tabs.Cast<TabItem>().Select(t => t.Tag).ToList()), tag => tag == added);
+        }
+
+        [Fact]
+        public void PurgeRemovesAProductNoDesignUses()
+        {
+            var form = StartTests.MainWindow();
+            string purged = Temp("purged.vsp");
+            var (used, unused) = WindowThread.Run(() =>
+            {
+                var u = Project.Instance.ProductSchedule.AddNewCustomControl(null, false);
+                Project.Instance.GetLayoutDesignerData().First().EntMgr.AddProductLocation(new IXRARIX.BaseDesigner.Drawing.Vector3(0, 0, 0), u);
+                return (u, Project.Instance.ProductSchedule.AddNewCustomControl(null, false));
+            });
+            BackstagePrintTests.ShowTab(form, "tabPurge");
+            try
+            {
+                WindowThread.Run(() => form.chkUnusedProducts.Checked = true);
+                WindowThread.Post(() => form.btnDoPurge.PerformClick());
+                Answer("Ready to Purge?", d => Press(d, "Yes"));
+                BackstagePrintTests.SaveAs("Save Project As...", purged);
+                Assert.True(WindowThread.WaitFor(() => form.OpenSave.LastOpenFile == purged, 60), "the purged project was not saved");
+                Assert.DoesNotContain(unused, WindowThread.Run(() => Project.Instance.ProductSchedule.Items.ToList()));
+                Assert.Contains(used, WindowThread.Run(() => Project.Instance.ProductSchedule.Items.ToList()));
+            }
+            finally
+            {
+                WindowThread.Run(() => form.chkUnusedProducts.Checked = false);
+                BackstagePrintTests.ShowTab(form, null);
+            }
+        }
     }
 }
