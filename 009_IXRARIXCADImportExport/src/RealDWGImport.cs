@@ -539,6 +539,20 @@ namespace IXRARIX.CADImportExport
             (BinaryReader binReader, string GeomFile,
              Units.Length units)
         {
+            // One importer reads every drawing of the run (the CAD controller keeps it), so the
+            // lists of the last drawing are emptied first.
+            LayerGroupNames.Clear();
+            LayerNames.Clear();
+            LayerColors.Clear();
+            LayerList.Clear();
+            LayerGroupList.Clear();
+            ArcList.Clear();
+            CircleList.Clear();
+            FaceList.Clear();
+            Polyline3DList.Clear();
+            DBTextList.Clear();
+            DBMTextList.Clear();
+
             // Get the filename
             var fn = BinaryFileReader.ReadRLEChars(binReader);
             fn = Path.GetFileName(fn);
@@ -1555,8 +1569,9 @@ namespace IXRARIX.CADImportExport
             foreach (var lay in importedLayers)
             {
                 // if the parent exists, the layer will return the pointer anyway.
+                // A design's drawing goes in with its other backgrounds, under the PDF/Image group.
 
-                var geomLayer = entMgr.Layers.AddLayer(lay.Name, lay.Color, lay.ColorMode, lay.Mode);
+                var geomLayer = entMgr.Layers.AddLayer(lay.Name, lay.Color, lay.ColorMode, lay.Mode, entMgr.Layers.GetSystemLayerByType(LayerManager.SystemLayers.PDFGroup));
 
                 // now make that group's children mine ...
                 if (lay.HasChildren)
