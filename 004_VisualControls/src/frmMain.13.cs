@@ -657,9 +657,6 @@ namespace VisualControls
             Project.Instance.UI.RaiseActivateDesigner(switchForm, ActivatedFrom);
 
             switchForm.Show();
-            // Show leaves an MDI child that is already open behind the drawing it was left for, so
-            // a second Open Switch Schedule brings it forward here.
-            switchForm.Activate();
             switchForm.UpdateCaption();
             switchForm.ApplyDesignerSettings(Project.Instance.settings);
             switchForm.ActivateDesigner();
