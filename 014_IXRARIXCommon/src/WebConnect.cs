@@ -26,7 +26,8 @@ namespace IXRARIX.Common
 
         /// <summary>
         /// Opens a link with the desktop's URL handler. Mono's shell execute finds xdg-open but
-        /// never runs it, so where the shell start fails there the link goes to xdg-open itself.
+        /// never runs it, so where the shell start fails there the link goes to xdg-open itself,
+        /// a file by its full path (native code takes a path's '\' literally).
         /// </summary>
         public static void OpenLink(string url)
         {
@@ -36,7 +37,7 @@ namespace IXRARIX.Common
             }
             catch (System.ComponentModel.Win32Exception) when (Environment.OSVersion.Platform == PlatformID.Unix)
             {
-                System.Diagnostics.Process.Start("xdg-open", "\"" + url + "\"");
+                System.Diagnostics.Process.Start("xdg-open", "\"" + (File.Exists(url) ? Path.GetFullPath(url) : url) + "\"");
             }
         }
 

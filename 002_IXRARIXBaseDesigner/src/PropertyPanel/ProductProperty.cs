@@ -592,7 +592,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
                     designer.UI.ShowNotificationBar("Cannot open specsheet: " + btnSpecsheet.Tag.ToString(), AppUIController.NotificationType.Information, 0, true);
                     return;
                 }
-                System.Diagnostics.Process.Start(System.IO.Path.Combine(dataPath, btnSpecsheet.Tag.ToString()));
+                IXRARIX.Common.WebConnect.OpenLink(System.IO.Path.Combine(dataPath, btnSpecsheet.Tag.ToString()));
             }
             catch (Exception)
             {
@@ -630,7 +630,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
 
             try
             {
-                System.Diagnostics.Process.Start(btnWebpage.Tag.ToString());
+                IXRARIX.Common.WebConnect.OpenLink(btnWebpage.Tag.ToString());
             }
             catch(Exception)
             {

@@ -333,7 +333,7 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
 			try
 			{
 				// The Tag holds the URL. A failure only shows a notification.
-				Process.Start(this.btnWebsite.Tag.ToString());
+				IXRARIX.Common.WebConnect.OpenLink(this.btnWebsite.Tag.ToString());
 			}
 			catch (Exception)
 			{
@@ -348,7 +348,7 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
 				string filename = this.btnSpecSheet.Tag.ToString();
 				if (File.Exists(filename))
 				{
-					Process.Start(filename);
+					IXRARIX.Common.WebConnect.OpenLink(filename);
 				}
 			}
 		}

@@ -565,7 +565,7 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
                 file = Path.Combine(Project.Project.Instance.Properties.ProjectProductsPath, product.DataPath, product.SpecSheetFile);
             if (File.Exists(file))
             {
-                try { Process.Start(file); }
+                try { IXRARIX.Common.WebConnect.OpenLink(file); }
                 catch (Exception ex) { UI.HandleError("Cannot open the spec sheet.", ex); }
             }
         }

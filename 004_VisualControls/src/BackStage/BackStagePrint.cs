@@ -569,7 +569,7 @@ namespace VisualControls.BackStage
                     // The file is opened only if it exists after the export and the user opted in.
                     if (mainForm.settings != null && File.Exists(filename) && mainForm.settings.User != null && mainForm.settings.User.OpenPDFsAfterPrint)
                     {
-                        System.Diagnostics.Process.Start(filename);
+                        IXRARIX.Common.WebConnect.OpenLink(filename);
                     }
                 }
             }

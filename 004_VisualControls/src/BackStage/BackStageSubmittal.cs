@@ -202,7 +202,7 @@ namespace VisualControls.BackStage
                     if (Project.Project.Instance.settings != null && System.IO.File.Exists(filename)
                         && Project.Project.Instance.settings.User != null && Project.Project.Instance.settings.User.OpenPDFsAfterPrint)
                     {
-                        Process.Start(filename);
+                        IXRARIX.Common.WebConnect.OpenLink(filename);
                     }
                 }
             }
