@@ -181,7 +181,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
         {
             if (TargetBitmap == null)
             {
-                TargetBitmap = new System.Drawing.Bitmap(TargetImage.GetActiveImagePath);
+                TargetBitmap = IXRARIX.Common.ImageHelper.LoadImageSafe(TargetImage.GetActiveImagePath);
             }
         }
 

@@ -80,7 +80,7 @@ namespace IXRARIX.Common.ImageMatching
 
     private static Bitmap FixFormat(string path)
     {
-      using (var orig = new Bitmap(path))
+      using (var orig = ImageHelper.LoadImageSafe(path))
       {
         // Redraws into 24-bit RGB so the pixel loops can read exactly three bytes per pixel in B,
         // G, R order.
