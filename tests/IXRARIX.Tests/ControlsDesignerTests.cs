@@ -505,5 +505,82 @@ namespace IXRARIX.Tests
                     return img.GetPixel(img.Width / 20, img.Height / 30).GetBrightness() < 0.2;
             });
         }
+
+        // Replace Backgrounds as its ribbon button runs it, with Cloud Differences on, over the two
+        // designs a PDF packet gave: the first row's page typed in, the next row picked after it,
+        // each design gets its new background beside the old one (the differences are read from
+        // the designs' resource images, whose paths are written with '\').
+        [Fact]
+        public void ReplaceBackgroundsWithCloudDifferencesReplacesEachDesignsBackground()
+        {
+            var layout = WindowThread.Run(OpenLayout);
+            string pdf = CommonTests.MakePdf();
+            WindowThread.Post(() => layout.StartCommand("PlacePDFPacket", ""));
+            BackstagePrintTests.SaveAs("Select PDF File To Import All Its Pages", pdf, "Open");
+            Assert.True(WindowThread.WaitFor(() => Project.Instance.GetLayoutDesignerData().Count(d => d.EntMgr.GetAllType<ImageFrame>().Any()) == 2, 120), "no two designs from the packet");
+
+            WindowThread.Post(() => layout.StartCommand("ReplaceBackgrounds", ""));
+            BackstagePrintTests.SaveAs("Select PDF...", pdf, "Open");
+            frmReplaceBackground dlg = null;
+            Assert.True(WindowThread.WaitFor(() => (dlg = Application.OpenForms.OfType<frmReplaceBackground>().FirstOrDefault(f => f.Visible && f.selectedFilePath == pdf)) != null), "no Replace Backgrounds dialog with the PDF");
+            WindowThread.Run(() =>
+            {
+                BackstagePrintTests.All(dlg).OfType<CheckBox>().Single(c => c.Text == "Cloud Differences").Checked = true;
+                var grid = BackstagePrintTests.All(dlg).OfType<DevComponents.DotNetBar.SuperGrid.SuperGridControl>().Single();
+                var editor = (ComboBox)((DevComponents.DotNetBar.SuperGrid.GridRow)grid.PrimaryGrid.Rows[0]).Cells[1].BeginEdit(true);
+                editor.Text = "Page 1";
+                typeof(ComboBox).GetMethod("OnTextUpdate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, new object[] { EventArgs.Empty });
+                BackstagePrintTests.All(dlg).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+            });
+            WindowThread.WaitFor(() => Project.Instance.GetLayoutDesignerData().All(d => d.EntMgr.GetAllType<ImageFrame>().Count == 2), 120);
+            File.Delete(pdf);
+
+            Assert.All(Project.Instance.GetLayoutDesignerData(), d =>
+            {
+                var frames = d.EntMgr.GetAllType<ImageFrame>();
+                Assert.Equal(2, frames.Count);
+                Assert.Contains(frames, f => d.EntMgr.Layers.GetLayer(f.Layer).Name == Path.GetFileNameWithoutExtension(pdf).Split('_')[0]);
+            });
+        }
+
+        // The schedule's Spec Sheet button on the row of a product whose spec sheet lies in the
+        // project's products folder (a path written with '\'): the file reaches the desktop's
+        // opener (here an xdg-open put first on PATH, which writes down what it is handed) as a
+        // path that names it, without an error.
+        [Fact]
+        public void ScheduleSpecSheetReachesTheDesktopOpener()
+        {
+            var layout = WindowThread.Run(OpenLayout);
+            Product lum = Project.Instance.ProductSchedule.AddNewCustomLuminaire();
+            lum.DataPath = "Spec";
+            lum.SpecSheetFile = "sheet.pdf";
+            Directory.CreateDirectory(Path.Combine(Project.Instance.Properties.ProjectProductsPath, lum.DataPath));
+            File.WriteAllText(Path.Combine(Project.Instance.Properties.ProjectProductsPath, lum.DataPath, lum.SpecSheetFile), "%PDF-1.4");
+            layout.EntManager.AddProductLocation(new Vector3(1, 5, 0), lum);
+
+            string bin = Path.Combine(scratch, "bin"), opened = Path.Combine(scratch, "opened.txt"), path = Environment.GetEnvironmentVariable("PATH");
+            Directory.CreateDirectory(bin);
+            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$1\" >> '" + opened + "'\n");
+            System.Diagnostics.Process.Start("chmod", "+x \"" + Path.Combine(bin, "xdg-open") + "\"").WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + path);
+            try
+            {
+                WindowThread.Run(() =>
+                {
+                    var schedule = new IXRARIX.ControlsDesigner.Schedule.ScheduleDesigner("Schedule", "", -1, null);
+                    schedule.ActivateDesigner();
+                    var rows = (IEnumerable<DevComponents.DotNetBar.SuperGrid.GridRow>)typeof(IXRARIX.BaseDesigner.ScheduleDesigner.BaseScheduleDesigner).GetMethod("AllRows", BindingFlags.NonPublic | BindingFlags.Static)
+                        .Invoke(null, new object[] { schedule.superGridControl1.PrimaryGrid.Rows });
+                    rows.Single(r => (r.Tag as IXRARIX.BaseDesigner.Information.ProductCount)?.product == lum).IsSelected = true;
+                    schedule.btnSpecSheet.RaiseClick();
+                });
+                Assert.True(WindowThread.WaitFor(() => File.Exists(opened), 20), "nothing reached the opener");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+            Assert.Equal(Path.Combine(scratch, "Products", "Spec", "sheet.pdf"), File.ReadAllText(opened).Trim());
+        }
     }
 }
