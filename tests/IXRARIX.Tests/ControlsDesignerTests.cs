@@ -545,8 +545,9 @@ namespace IXRARIX.Tests
 
         // The schedule's Spec Sheet button on the row of a product whose spec sheet lies in the
         // project's products folder (a path written with '\'): the file reaches the desktop's
-        // opener (here an xdg-open put first on PATH, which writes down what it is handed) as a
-        // path that names it, without an error.
+        // opener as a path that names it, without an error. The opener is an xdg-open that writes
+        // down what it is handed, in the current folder, where Mono looks for a program before
+        // PATH (setting PATH while other tests' threads read the environment crashed the run).
         [Fact]
         public void ScheduleSpecSheetReachesTheDesktopOpener()
         {
@@ -558,11 +559,11 @@ namespace IXRARIX.Tests
             File.WriteAllText(Path.Combine(Project.Instance.Properties.ProjectProductsPath, lum.DataPath, lum.SpecSheetFile), "%PDF-1.4");
             layout.EntManager.AddProductLocation(new Vector3(1, 5, 0), lum);
 
-            string bin = Path.Combine(scratch, "bin"), opened = Path.Combine(scratch, "opened.txt"), path = Environment.GetEnvironmentVariable("PATH");
+            string bin = Path.Combine(scratch, "bin"), opened = Path.Combine(scratch, "opened.txt"), cwd = Environment.CurrentDirectory;
             Directory.CreateDirectory(bin);
             File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$1\" >> '" + opened + "'\n");
             System.Diagnostics.Process.Start("chmod", "+x \"" + Path.Combine(bin, "xdg-open") + "\"").WaitForExit();
-            Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + path);
+            Environment.CurrentDirectory = bin;
             try
             {
                 WindowThread.Run(() =>
@@ -578,7 +579,7 @@ namespace IXRARIX.Tests
             }
             finally
             {
-                Environment.SetEnvironmentVariable("PATH", path);
+                Environment.CurrentDirectory = cwd;
             }
             Assert.Equal(Path.Combine(scratch, "Products", "Spec", "sheet.pdf"), File.ReadAllText(opened).Trim());
         }
