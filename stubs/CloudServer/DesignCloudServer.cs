@@ -84,7 +84,8 @@ namespace CloudServer
                 HttpListenerContext context;
                 try { context = listener.GetContext(); }
                 catch (Exception) { break; }
-                ThreadPool.QueueUserWorkItem(_ => Answer(context));
+                // A request that fails (its client gone) ends that request only.
+                ThreadPool.QueueUserWorkItem(_ => { try { Answer(context); } catch (Exception) { context.Response.Abort(); } });
             }
         }
 

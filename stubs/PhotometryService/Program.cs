@@ -48,7 +48,8 @@ namespace PhotometryServiceStub
                     HttpListenerContext ctx;
                     try { ctx = listener.GetContext(); }
                     catch (Exception) { return; }
-                    ThreadPool.QueueUserWorkItem(_ => Answer(ctx));
+                    // A request that fails (its client gone) ends that request only.
+                    ThreadPool.QueueUserWorkItem(_ => { try { Answer(ctx); } catch (Exception) { ctx.Response.Abort(); } });
                 }
             }) { IsBackground = true }.Start();
         }

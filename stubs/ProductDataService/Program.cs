@@ -64,17 +64,22 @@ namespace ProductDataServiceStub
             while (true)
             {
                 HttpListenerContext ctx = listener.GetContext();
-                string body;
-                using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
-                    body = reader.ReadToEnd();
-                string answer;
-                try { answer = service.Handle(body); }
-                catch (Exception ex) { answer = Fault(ex.Message); }
-                ctx.Response.StatusCode = answer.Contains("<soap:Fault") ? 500 : 200;
-                ctx.Response.ContentType = "text/xml; charset=utf-8";
-                byte[] bytes = Encoding.UTF8.GetBytes(answer);
-                ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                ctx.Response.Close();
+                // A request that fails (its client gone) ends that request only.
+                try
+                {
+                    string body;
+                    using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
+                        body = reader.ReadToEnd();
+                    string answer;
+                    try { answer = service.Handle(body); }
+                    catch (Exception ex) { answer = Fault(ex.Message); }
+                    ctx.Response.StatusCode = answer.Contains("<soap:Fault") ? 500 : 200;
+                    ctx.Response.ContentType = "text/xml; charset=utf-8";
+                    byte[] bytes = Encoding.UTF8.GetBytes(answer);
+                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    ctx.Response.Close();
+                }
+                catch (Exception) { ctx.Response.Abort(); }
             }
         }
     }

@@ -93,29 +93,34 @@ namespace VisualServicesStub
             while (true)
             {
                 HttpListenerContext ctx = listener.GetContext();
-                string body;
-                using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
-                {
-                    body = reader.ReadToEnd();
-                }
-                string answer;
+                // A request that fails (its client gone) ends that request only.
                 try
                 {
-                    answer = service.Handle(body);
+                    string body;
+                    using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
+                    {
+                        body = reader.ReadToEnd();
+                    }
+                    string answer;
+                    try
+                    {
+                        answer = service.Handle(body);
+                    }
+                    catch (Exception ex)
+                    {
+                        answer = Fault(ex.Message);
+                    }
+                    if (logFile != null)
+                    {
+                        File.AppendAllText(logFile, DateTime.Now.ToString("s") + " " + ctx.Request.Headers["SOAPAction"] + Environment.NewLine);
+                    }
+                    ctx.Response.StatusCode = answer.Contains("<soap:Fault") ? 500 : 200;
+                    ctx.Response.ContentType = "text/xml; charset=utf-8";
+                    byte[] bytes = Encoding.UTF8.GetBytes(answer);
+                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    ctx.Response.Close();
                 }
-                catch (Exception ex)
-                {
-                    answer = Fault(ex.Message);
-                }
-                if (logFile != null)
-                {
-                    File.AppendAllText(logFile, DateTime.Now.ToString("s") + " " + ctx.Request.Headers["SOAPAction"] + Environment.NewLine);
-                }
-                ctx.Response.StatusCode = answer.Contains("<soap:Fault") ? 500 : 200;
-                ctx.Response.ContentType = "text/xml; charset=utf-8";
-                byte[] bytes = Encoding.UTF8.GetBytes(answer);
-                ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                ctx.Response.Close();
+                catch (Exception) { ctx.Response.Abort(); }
             }
         }
     }
