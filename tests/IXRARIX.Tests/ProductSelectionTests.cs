@@ -118,7 +118,7 @@ namespace IXRARIX.Tests
                     WaitFor(() => brandPage.Controls[0].Controls.Count > 0);
                     Assert.Equal(3, brandPage.Controls[0].Controls.OfType<BrandBanner>().Count());
 
-                    Assert.Equal(new List<int>() { 101, 102, 103, 104, 105, 106, 107 }, PickBrand(frm, "Northwind Controls"));
+                    Assert.Equal(new List<int>() { 101, 102, 103, 104, 105, 106, 107, 108 }, PickBrand(frm, "Northwind Controls"));
                 }
             });
         }
