@@ -34,8 +34,11 @@ namespace IXRARIX.Tests
         // is shared by all layout designers); unanswered dialog answers are dropped.
         public void Dispose()
         {
-            answers.ForEach(a => Application.Idle -= a);
-            layout?.DeActivateDesigner();
+            WindowThread.Run(() =>
+            {
+                answers.ForEach(a => Application.Idle -= a);
+                layout?.DeActivateDesigner();
+            });
             Directory.Delete(scratch, true);
         }
 
@@ -46,7 +49,7 @@ namespace IXRARIX.Tests
             var thread = System.Threading.Thread.CurrentThread;
             idle = (s, e) =>
             {
-                // Only this test's message loop: other tests' windows run on their own threads.
+                // Only the loop of the thread the answer was asked on (the window thread).
                 Action answer = System.Threading.Thread.CurrentThread == thread ? findAnswer() : null;
                 if (answer == null)
                     return;
@@ -146,63 +149,69 @@ namespace IXRARIX.Tests
         [Fact]
         public void SmartRoomPlacesTheRoomTypesProductsInASmallRoom()
         {
-            var designer = OpenLayout();
-            Project.Instance.Properties.ProjectCodeType = "Basic";
-            Room office = designer.EntManager.CreateRoom(Square(0, 0, 10), "Office");
-            foreach (string cat in new[] { "PP-RELAY-010", "SENSOR-CEILING", "SWITCH-DIM" })
-                Control(cat);
+            WindowThread.Run(() =>
+            {
+                var designer = OpenLayout();
+                Project.Instance.Properties.ProjectCodeType = "Basic";
+                Room office = designer.EntManager.CreateRoom(Square(0, 0, 10), "Office");
+                foreach (string cat in new[] { "PP-RELAY-010", "SENSOR-CEILING", "SWITCH-DIM" })
+                    Control(cat);
 
-            AnswerSmartRoomDialog("Private Office");
-            designer.StartCommand(new IXRARIX.ControlsDesigner.Commands.SmartRoom(designer), new List<Entity> { office });
-            Assert.IsType<IXRARIX.ControlsDesigner.Commands.SmartRoom>(designer.currentCommand);
-            Click(designer, 2, 2);
-            Click(designer, 5, 5);
-            Click(designer, 8, 8);
+                AnswerSmartRoomDialog("Private Office");
+                designer.StartCommand(new IXRARIX.ControlsDesigner.Commands.SmartRoom(designer), new List<Entity> { office });
+                Assert.IsType<IXRARIX.ControlsDesigner.Commands.SmartRoom>(designer.currentCommand);
+                Click(designer, 2, 2);
+                Click(designer, 5, 5);
+                Click(designer, 8, 8);
 
-            // The small room takes the Private Office nodes in order, each wired to the one before.
-            var placed = designer.EntManager.GetAllProducts().OrderBy(i => i.Basepoint.X).ToArray();
-            Assert.Equal(new[] { "PP-RELAY-010", "SENSOR-CEILING", "SWITCH-DIM" }, placed.Select(i => Catalog(i)));
-            Assert.All(placed, i => Assert.Contains(i, designer.EntManager.GetRoomProducts(office)));
-            Assert.Equal(new[] { "PP-RELAY-010", "SENSOR-CEILING", "SWITCH-DIM" }, Chain(Project.Instance.Connections.ConnectionTree.Single()));
+                // The small room takes the Private Office nodes in order, each wired to the one before.
+                var placed = designer.EntManager.GetAllProducts().OrderBy(i => i.Basepoint.X).ToArray();
+                Assert.Equal(new[] { "PP-RELAY-010", "SENSOR-CEILING", "SWITCH-DIM" }, placed.Select(i => Catalog(i)));
+                Assert.All(placed, i => Assert.Contains(i, designer.EntManager.GetRoomProducts(office)));
+                Assert.Equal(new[] { "PP-RELAY-010", "SENSOR-CEILING", "SWITCH-DIM" }, Chain(Project.Instance.Connections.ConnectionTree.Single()));
+            });
         }
 
         [Fact]
         public void SmartRoomTakesTheSizeVariantOfTheRoomTypeAndSkipsBadOrRepeatedUserTypes()
         {
-            var designer = OpenLayout();
-            Project p = Project.Instance;
-            p.Properties.ProjectCodeType = "Basic";
-            // A rules folder as shipped, with an Office type in two sizes and a user file.
-            string rules = p.Properties.ProjectTempPath + "Rules" + Path.DirectorySeparatorChar;
-            Directory.CreateDirectory(rules);
-            foreach (string f in Directory.GetFiles(Path.Combine(RepoRoot(), "data", "Common", "Products"), "*.json"))
-                File.Copy(f, rules + Path.GetFileName(f));
-            string Type(string code, string room, int min, int max, params string[] cats) =>
-                "{CodeType:'" + code + "',FamilyType:'Wired',DimmingType:'0-10V',RoomType:'" + room + "',MinRoomSize:" + min + ",MaxRoomSize:" + max +
-                ",Nodes:[" + string.Join(",", cats.Select(c => c == null ? "{Catalog:null}" : "{Catalog:'" + c + "',WireType:'CAT5e nLight'}")) + "]}";
-            File.WriteAllText(rules + "smartRoomDefaults.json", "[" + Type("Basic", "Office", -1, 250, "PP-RELAY-010", "SWITCH-DIM") + "," +
-                Type("Basic", "Office", 250, -1, "PP-RELAY-010", "SENSOR-CEILING", "SENSOR-CEILING", "SWITCH-DIM") + "]");
-            // A user type never replaces a default one; one with a node without catalog, or with no
-            // code, is dropped whole.
-            File.WriteAllText(rules + "smartRoomUser.json", "[" + Type("Basic", "Office", -1, 250, "SWITCH-ONOFF") + "," +
-                Type("Basic", "Lobby", -1, -1, "PP-RELAY-010", null) + "," + Type("Not Specified", "Hall", -1, -1, "PP-RELAY-010") + "," +
-                Type("Basic", "Classroom", -1, -1, "PP-RELAY-010") + "]");
-            p.Properties.CommonProductsPath = rules;
-            p.JsonRuleLookup.ReadJsonSmartRooms();
-            Assert.Equal(new[] { "Classroom", "Office", "Office" }, p.JsonRuleLookup.smartRoomTypes.Select(t => t.RoomType).OrderBy(t => t));
-            Assert.Equal(new[] { 2, 4 }, p.JsonRuleLookup.smartRoomTypes.Where(t => t.RoomType == "Office").Select(t => t.Nodes.Count).OrderBy(n => n));
+            WindowThread.Run(() =>
+            {
+                var designer = OpenLayout();
+                Project p = Project.Instance;
+                p.Properties.ProjectCodeType = "Basic";
+                // A rules folder as shipped, with an Office type in two sizes and a user file.
+                string rules = p.Properties.ProjectTempPath + "Rules" + Path.DirectorySeparatorChar;
+                Directory.CreateDirectory(rules);
+                foreach (string f in Directory.GetFiles(Path.Combine(RepoRoot(), "data", "Common", "Products"), "*.json"))
+                    File.Copy(f, rules + Path.GetFileName(f));
+                string Type(string code, string room, int min, int max, params string[] cats) =>
+                    "{CodeType:'" + code + "',FamilyType:'Wired',DimmingType:'0-10V',RoomType:'" + room + "',MinRoomSize:" + min + ",MaxRoomSize:" + max +
+                    ",Nodes:[" + string.Join(",", cats.Select(c => c == null ? "{Catalog:null}" : "{Catalog:'" + c + "',WireType:'CAT5e nLight'}")) + "]}";
+                File.WriteAllText(rules + "smartRoomDefaults.json", "[" + Type("Basic", "Office", -1, 250, "PP-RELAY-010", "SWITCH-DIM") + "," +
+                    Type("Basic", "Office", 250, -1, "PP-RELAY-010", "SENSOR-CEILING", "SENSOR-CEILING", "SWITCH-DIM") + "]");
+                // A user type never replaces a default one; one with a node without catalog, or with no
+                // code, is dropped whole.
+                File.WriteAllText(rules + "smartRoomUser.json", "[" + Type("Basic", "Office", -1, 250, "SWITCH-ONOFF") + "," +
+                    Type("Basic", "Lobby", -1, -1, "PP-RELAY-010", null) + "," + Type("Not Specified", "Hall", -1, -1, "PP-RELAY-010") + "," +
+                    Type("Basic", "Classroom", -1, -1, "PP-RELAY-010") + "]");
+                p.Properties.CommonProductsPath = rules;
+                p.JsonRuleLookup.ReadJsonSmartRooms();
+                Assert.Equal(new[] { "Classroom", "Office", "Office" }, p.JsonRuleLookup.smartRoomTypes.Select(t => t.RoomType).OrderBy(t => t));
+                Assert.Equal(new[] { 2, 4 }, p.JsonRuleLookup.smartRoomTypes.Where(t => t.RoomType == "Office").Select(t => t.Nodes.Count).OrderBy(n => n));
 
-            // A 400 sq ft room takes the large Office's nodes.
-            Room office = designer.EntManager.CreateRoom(Square(0, 0, 20), "Office");
-            foreach (string cat in new[] { "PP-RELAY-010", "SENSOR-CEILING", "SWITCH-DIM" })
-                Control(cat);
-            AnswerSmartRoomDialog("Office");
-            designer.StartCommand(new IXRARIX.ControlsDesigner.Commands.SmartRoom(designer), new List<Entity> { office });
-            foreach (double x in new[] { 2.0, 6, 10, 14 })
-                Click(designer, x, 10);
+                // A 400 sq ft room takes the large Office's nodes.
+                Room office = designer.EntManager.CreateRoom(Square(0, 0, 20), "Office");
+                foreach (string cat in new[] { "PP-RELAY-010", "SENSOR-CEILING", "SWITCH-DIM" })
+                    Control(cat);
+                AnswerSmartRoomDialog("Office");
+                designer.StartCommand(new IXRARIX.ControlsDesigner.Commands.SmartRoom(designer), new List<Entity> { office });
+                foreach (double x in new[] { 2.0, 6, 10, 14 })
+                    Click(designer, x, 10);
 
-            Assert.Equal(new[] { "PP-RELAY-010", "SENSOR-CEILING", "SENSOR-CEILING", "SWITCH-DIM" },
-                designer.EntManager.GetAllProducts().OrderBy(i => i.Basepoint.X).Select(i => Catalog(i)));
+                Assert.Equal(new[] { "PP-RELAY-010", "SENSOR-CEILING", "SENSOR-CEILING", "SWITCH-DIM" },
+                    designer.EntManager.GetAllProducts().OrderBy(i => i.Basepoint.X).Select(i => Catalog(i)));
+            });
         }
 
         static string Catalog(ProductInsert i) => Project.Instance.ProductSchedule.GetProduct(i.ProductID).Catalog;
@@ -217,20 +226,23 @@ namespace IXRARIX.Tests
         [Fact]
         public void SmartConnectWiresTheProductsOfASelectedRoom()
         {
-            var designer = OpenLayout();
-            Room office = designer.EntManager.CreateRoom(Square(0, 0, 10), "Office");
-            designer.EntManager.CreateRoom(Square(20, 0, 10), "Hall");
-            var inRoom = new[] { "PP-RELAY-010", "SENSOR-CEILING", "SWITCH-DIM" }
-                .Select((cat, k) => designer.EntManager.AddProductLocation(new Vector3(2 + 3 * k, 5, 0), Control(cat))).ToArray();
-            designer.EntManager.AddProductLocation(new Vector3(25, 5, 0), Control("SENSOR-HALL"));
+            WindowThread.Run(() =>
+            {
+                var designer = OpenLayout();
+                Room office = designer.EntManager.CreateRoom(Square(0, 0, 10), "Office");
+                designer.EntManager.CreateRoom(Square(20, 0, 10), "Hall");
+                var inRoom = new[] { "PP-RELAY-010", "SENSOR-CEILING", "SWITCH-DIM" }
+                    .Select((cat, k) => designer.EntManager.AddProductLocation(new Vector3(2 + 3 * k, 5, 0), Control(cat))).ToArray();
+                designer.EntManager.AddProductLocation(new Vector3(25, 5, 0), Control("SENSOR-HALL"));
 
-            designer.StartCommand(designer.CMDController.GetCMDByName("SmartConnect"), new List<Entity> { office });
+                designer.StartCommand(designer.CMDController.GetCMDByName("SmartConnect"), new List<Entity> { office });
 
-            // One CAT5 run joins the room's three products; the product in the other room stays apart.
-            ConnectionNode root = Project.Instance.Connections.ConnectionTree.Single();
-            Assert.Equal(3, Chain(root).Count());
-            Assert.Equal(inRoom.Select(i => i.ID).OrderBy(x => x), All(root).Select(n => n.Product.ID).OrderBy(x => x));
-            Assert.Equal(Project.Instance.ProductSchedule.GetDefaultWireType(true).ID, root.Children.Single().WireTypeID);
+                // One CAT5 run joins the room's three products; the product in the other room stays apart.
+                ConnectionNode root = Project.Instance.Connections.ConnectionTree.Single();
+                Assert.Equal(3, Chain(root).Count());
+                Assert.Equal(inRoom.Select(i => i.ID).OrderBy(x => x), All(root).Select(n => n.Product.ID).OrderBy(x => x));
+                Assert.Equal(Project.Instance.ProductSchedule.GetDefaultWireType(true).ID, root.Children.Single().WireTypeID);
+            });
         }
 
         static IEnumerable<ConnectionNode> All(ConnectionNode n) => new[] { n }.Concat(n.Children.SelectMany(All));
@@ -240,31 +252,34 @@ namespace IXRARIX.Tests
         [Fact]
         public void TypicalCreatedFromPlacedProductsIsInsertedInPlaceOfAnother()
         {
-            var designer = OpenLayout();
-            var kit = new[] { "SENSOR-CEILING", "SWITCH-DIM" }
-                .Select((cat, k) => (Entity)designer.EntManager.AddProductLocation(new Vector3(2 + 3 * k, 5, 0), Control(cat))).ToList();
-            WhenIdle(() =>
+            WindowThread.Run(() =>
             {
-                var prompt = Application.OpenForms.OfType<IXRARIX.BaseDesigner.DesignerClasses.UserStringInput>().FirstOrDefault(f => f.Visible);
-                if (prompt == null)
-                    return null;
-                return () =>
+                var designer = OpenLayout();
+                var kit = new[] { "SENSOR-CEILING", "SWITCH-DIM" }
+                    .Select((cat, k) => (Entity)designer.EntManager.AddProductLocation(new Vector3(2 + 3 * k, 5, 0), Control(cat))).ToList();
+                WhenIdle(() =>
                 {
-                    prompt.Controls.Find("textBoxX1", true).Single().Text = "Office kit";
-                    ((Button)prompt.Controls.Find("btnOK", true).Single()).PerformClick();
-                };
+                    var prompt = Application.OpenForms.OfType<IXRARIX.BaseDesigner.DesignerClasses.UserStringInput>().FirstOrDefault(f => f.Visible);
+                    if (prompt == null)
+                        return null;
+                    return () =>
+                    {
+                        prompt.Controls.Find("textBoxX1", true).Single().Text = "Office kit";
+                        ((Button)prompt.Controls.Find("btnOK", true).Single()).PerformClick();
+                    };
+                });
+                designer.StartCommand(designer.CMDController.GetCMDByName("CreateTypical"), kit);
+                Assert.Equal(new[] { "Office kit" }, Project.Instance.TypicalsManager.GetTypicalNames());
+
+                ProductInsert target = designer.EntManager.AddProductLocation(new Vector3(30, 5, 0), Control("PP-RELAY-010"));
+                var insert = designer.CMDController.GetCMDByName("InsertTypical");
+                insert.OptionalParameter = "Office kit";
+                designer.StartCommand(insert, new List<Entity> { target });
+
+                Assert.Equal(new[] { "SENSOR-CEILING", "SENSOR-CEILING", "SWITCH-DIM", "SWITCH-DIM" },
+                    designer.EntManager.GetAllProducts().Select(i => Catalog(i)).OrderBy(c => c));
+                Assert.Equal(2, designer.EntManager.GetAllProducts().Count(i => i.Basepoint.X >= 25));
             });
-            designer.StartCommand(designer.CMDController.GetCMDByName("CreateTypical"), kit);
-            Assert.Equal(new[] { "Office kit" }, Project.Instance.TypicalsManager.GetTypicalNames());
-
-            ProductInsert target = designer.EntManager.AddProductLocation(new Vector3(30, 5, 0), Control("PP-RELAY-010"));
-            var insert = designer.CMDController.GetCMDByName("InsertTypical");
-            insert.OptionalParameter = "Office kit";
-            designer.StartCommand(insert, new List<Entity> { target });
-
-            Assert.Equal(new[] { "SENSOR-CEILING", "SENSOR-CEILING", "SWITCH-DIM", "SWITCH-DIM" },
-                designer.EntManager.GetAllProducts().Select(i => Catalog(i)).OrderBy(c => c));
-            Assert.Equal(2, designer.EntManager.GetAllProducts().Count(i => i.Basepoint.X >= 25));
         }
 
         // Two nLight controls of the catalog service, added as the Products tab adds a search hit,
@@ -272,22 +287,25 @@ namespace IXRARIX.Tests
         [Fact]
         public void CatalogControlsFromTheProductsTabConnectOnCat5()
         {
-            var designer = OpenLayout();
-            Project.Instance.JsonRuleLookup.ReadAllRules();
-            var tools = (IXRARIX.ControlsDesigner.SidePanels.ProductsToolBoxPanel)designer.ToolBoxPanel;
-            Product sensor = tools.AddProductByCatalog("NWO 9"), pack = tools.AddProductByCatalog("NWP 16");
-            Assert.True(sensor.IsnLightEnabled() && pack.IsnLightEnabled());
-            ProductInsert a = designer.EntManager.AddProductLocation(new Vector3(0, 0, 0), sensor);
-            ProductInsert b = designer.EntManager.AddProductLocation(new Vector3(5, 0, 0), pack);
-            int cat5 = Project.Instance.ProductSchedule.GetDefaultWireType(true).ID;
-            Assert.Equal(2, Project.Instance.Connections.NumberOfAvailablePorts(a, designer.DesignerID, cat5));
+            WindowThread.Run(() =>
+            {
+                var designer = OpenLayout();
+                Project.Instance.JsonRuleLookup.ReadAllRules();
+                var tools = (IXRARIX.ControlsDesigner.SidePanels.ProductsToolBoxPanel)designer.ToolBoxPanel;
+                Product sensor = tools.AddProductByCatalog("NWO 9"), pack = tools.AddProductByCatalog("NWP 16");
+                Assert.True(sensor.IsnLightEnabled() && pack.IsnLightEnabled());
+                ProductInsert a = designer.EntManager.AddProductLocation(new Vector3(0, 0, 0), sensor);
+                ProductInsert b = designer.EntManager.AddProductLocation(new Vector3(5, 0, 0), pack);
+                int cat5 = Project.Instance.ProductSchedule.GetDefaultWireType(true).ID;
+                Assert.Equal(2, Project.Instance.Connections.NumberOfAvailablePorts(a, designer.DesignerID, cat5));
 
-            designer.StartCommand(designer.CMDController.GetCMDByName("wire2"), new List<Entity> { a, b });
+                designer.StartCommand(designer.CMDController.GetCMDByName("wire2"), new List<Entity> { a, b });
 
-            ConnectionNode root = Project.Instance.Connections.ConnectionTree.Single();
-            Assert.Equal(new[] { "NWO 9", "NWP 16" }, Chain(root));
-            Assert.Equal(cat5, root.Children.Single().WireTypeID);
-            Assert.Equal(1, Project.Instance.Connections.NumberOfAvailablePorts(a, designer.DesignerID, cat5));
+                ConnectionNode root = Project.Instance.Connections.ConnectionTree.Single();
+                Assert.Equal(new[] { "NWO 9", "NWP 16" }, Chain(root));
+                Assert.Equal(cat5, root.Children.Single().WireTypeID);
+                Assert.Equal(1, Project.Instance.Connections.NumberOfAvailablePorts(a, designer.DesignerID, cat5));
+            });
         }
 
         // The designer's ribbon or menu item of that name, as the user finds it.
@@ -339,46 +357,52 @@ namespace IXRARIX.Tests
         [Fact]
         public void PanelScheduleIsCreatedExportedToCSVAndReadBack()
         {
-            var layout = OpenLayout();
-            var pd = OpenPanel(layout, "ARP INTENC 8NLT 4FCR", 5);
-            // The panel's catalog gives the dialog its defaults: eight relays, numbered in the Row column.
-            AnswerOK<frmCreatePanel>();
-            ((DevComponents.DotNetBar.ButtonItem)Item(pd, "btnCreatePanel")).RaiseClick();
-            var panels = Project.Instance.ProductSchedule.PanelMgr;
-            var made = panels.GetPanelSchedule(layout.DesignerID, layout.EntManager.GetAllProducts().Single().ID);
-            Assert.NotNull(made);
-            Assert.Equal(8, made.LGrid.RowsCount());
-            Assert.Equal(Enumerable.Range(1, 8).Select(r => r.ToString()), Cells(made.LGrid).Select(r => r[0]));
-            made.LGrid.GetCell("Zone", 2).value = "Office 1";
+            WindowThread.Run(() =>
+            {
+                var layout = OpenLayout();
+                var pd = OpenPanel(layout, "ARP INTENC 8NLT 4FCR", 5);
+                // The panel's catalog gives the dialog its defaults: eight relays, numbered in the Row column.
+                AnswerOK<frmCreatePanel>();
+                ((DevComponents.DotNetBar.ButtonItem)Item(pd, "btnCreatePanel")).RaiseClick();
+                var panels = Project.Instance.ProductSchedule.PanelMgr;
+                var made = panels.GetPanelSchedule(layout.DesignerID, layout.EntManager.GetAllProducts().Single().ID);
+                Assert.NotNull(made);
+                Assert.Equal(8, made.LGrid.RowsCount());
+                Assert.Equal(Enumerable.Range(1, 8).Select(r => r.ToString()), Cells(made.LGrid).Select(r => r[0]));
+                made.LGrid.GetCell("Zone", 2).value = "Office 1";
 
-            string file = Path.Combine(Project.Instance.Properties.ProjectTempPath, "panel.csv");
-            AnswerFileDialog("Export Panel Schedule", file, "Save");
-            ((DevComponents.DotNetBar.ButtonItem)Item(pd, "btnExportPanel")).RaiseClick();
-            Assert.StartsWith("Row,", File.ReadAllLines(file)[0]);
+                string file = Path.Combine(Project.Instance.Properties.ProjectTempPath, "panel.csv");
+                AnswerFileDialog("Export Panel Schedule", file, "Save");
+                ((DevComponents.DotNetBar.ButtonItem)Item(pd, "btnExportPanel")).RaiseClick();
+                Assert.StartsWith("Row,", File.ReadAllLines(file)[0]);
 
-            // A second panel reads the file back into the same rows and cells.
-            var pd2 = OpenPanel(layout, "ARP INTENC 8NLT 4FCR", 15);
-            AnswerFileDialog("Import Panel Schedule", file, "Open");
-            ((DevComponents.DotNetBar.ButtonItem)Item(pd2, "btnImportPanel")).RaiseClick();
-            var read = panels.GetPanelSchedule(layout.DesignerID, layout.EntManager.GetAllProducts().OrderBy(i => i.Basepoint.X).Last().ID);
-            Assert.Equal(Cells(made.LGrid), Cells(read.LGrid));
-            pd.Close();
-            pd2.Close();
+                // A second panel reads the file back into the same rows and cells.
+                var pd2 = OpenPanel(layout, "ARP INTENC 8NLT 4FCR", 15);
+                AnswerFileDialog("Import Panel Schedule", file, "Open");
+                ((DevComponents.DotNetBar.ButtonItem)Item(pd2, "btnImportPanel")).RaiseClick();
+                var read = panels.GetPanelSchedule(layout.DesignerID, layout.EntManager.GetAllProducts().OrderBy(i => i.Basepoint.X).Last().ID);
+                Assert.Equal(Cells(made.LGrid), Cells(read.LGrid));
+                pd.Close();
+                pd2.Close();
+            });
         }
 
         [Fact]
         public void PanelImportRefusesACSVWithoutItsRowColumn()
         {
-            var layout = OpenLayout();
-            var pd = OpenPanel(layout, "ARP INTENC 8NLT 4FCR", 5);
-            string file = Path.Combine(Project.Instance.Properties.ProjectTempPath, "other.csv");
-            File.WriteAllText(file, "Circuit,Zone\r\n1,Office\r\n");
-            AnswerFileDialog("Import Panel Schedule", file, "Open");
-            ((DevComponents.DotNetBar.ButtonItem)Item(pd, "btnImportPanel")).RaiseClick();
-            pd.Close();
+            WindowThread.Run(() =>
+            {
+                var layout = OpenLayout();
+                var pd = OpenPanel(layout, "ARP INTENC 8NLT 4FCR", 5);
+                string file = Path.Combine(Project.Instance.Properties.ProjectTempPath, "other.csv");
+                File.WriteAllText(file, "Circuit,Zone\r\n1,Office\r\n");
+                AnswerFileDialog("Import Panel Schedule", file, "Open");
+                ((DevComponents.DotNetBar.ButtonItem)Item(pd, "btnImportPanel")).RaiseClick();
+                pd.Close();
 
-            Assert.Equal(1, answered);
-            Assert.Null(Project.Instance.ProductSchedule.PanelMgr.GetPanelSchedule(layout.DesignerID, layout.EntManager.GetAllProducts().Single().ID));
+                Assert.Equal(1, answered);
+                Assert.Null(Project.Instance.ProductSchedule.PanelMgr.GetPanelSchedule(layout.DesignerID, layout.EntManager.GetAllProducts().Single().ID));
+            });
         }
 
         // The SOO table as the project explorer opens it, generated by the menu item of that name,
@@ -407,72 +431,81 @@ namespace IXRARIX.Tests
         [Fact]
         public void SOOTableIsGeneratedPerRoomFromItsProducts()
         {
-            var layout = OpenLayout();
-            Room office = layout.EntManager.CreateRoom(Square(0, 0, 10), "Office 1");
-            Room store = layout.EntManager.CreateRoom(Square(20, 0, 10), "Storage");
-            layout.EntManager.AddProductLocation(new Vector3(5, 5, 0), Switch("SWITCH-DIM", "Dimming Switch"));
-            layout.EntManager.AddProductLocation(new Vector3(25, 5, 0), Switch("SWITCH-ONOFF", "On/Off Switch"));
+            WindowThread.Run(() =>
+            {
+                var layout = OpenLayout();
+                Room office = layout.EntManager.CreateRoom(Square(0, 0, 10), "Office 1");
+                Room store = layout.EntManager.CreateRoom(Square(20, 0, 10), "Storage");
+                layout.EntManager.AddProductLocation(new Vector3(5, 5, 0), Switch("SWITCH-DIM", "Dimming Switch"));
+                layout.EntManager.AddProductLocation(new Vector3(25, 5, 0), Switch("SWITCH-ONOFF", "On/Off Switch"));
 
-            GenerateSOO("btnGenerateSOOByRoom");
+                GenerateSOO("btnGenerateSOOByRoom");
 
-            var mgr = Project.Instance.SOO2Manager;
-            var configs = mgr.GetAllConfigurations();
-            Assert.Equal(2, configs.Count);
-            var officeRow = configs.Single(c => (bool)c.GetCellValue("manual_dimming"));
-            var storeRow = configs.Single(c => (bool)c.GetCellValue("manual_onoff"));
-            Assert.False((bool)officeRow.GetCellValue("manual_onoff"));
-            Assert.Equal(new[] { office }, mgr.GetAssignedRooms(officeRow));
-            Assert.Equal(new[] { store }, mgr.GetAssignedRooms(storeRow));
+                var mgr = Project.Instance.SOO2Manager;
+                var configs = mgr.GetAllConfigurations();
+                Assert.Equal(2, configs.Count);
+                var officeRow = configs.Single(c => (bool)c.GetCellValue("manual_dimming"));
+                var storeRow = configs.Single(c => (bool)c.GetCellValue("manual_onoff"));
+                Assert.False((bool)officeRow.GetCellValue("manual_onoff"));
+                Assert.Equal(new[] { office }, mgr.GetAssignedRooms(officeRow));
+                Assert.Equal(new[] { store }, mgr.GetAssignedRooms(storeRow));
+            });
         }
 
         [Fact]
         public void SOOByNameJoinsRoomsThatDifferOnlyByNumber()
         {
-            var layout = OpenLayout();
-            Product dimmer = Switch("SWITCH-DIM", "Dimming Switch");
-            Room office1 = layout.EntManager.CreateRoom(Square(0, 0, 10), "Office 101");
-            Room office2 = layout.EntManager.CreateRoom(Square(20, 0, 10), "Office 102");
-            layout.EntManager.CreateRoom(Square(40, 0, 10), "Corridor");
-            layout.EntManager.AddProductLocation(new Vector3(5, 5, 0), dimmer);
-            layout.EntManager.AddProductLocation(new Vector3(25, 5, 0), dimmer);
+            WindowThread.Run(() =>
+            {
+                var layout = OpenLayout();
+                Product dimmer = Switch("SWITCH-DIM", "Dimming Switch");
+                Room office1 = layout.EntManager.CreateRoom(Square(0, 0, 10), "Office 101");
+                Room office2 = layout.EntManager.CreateRoom(Square(20, 0, 10), "Office 102");
+                layout.EntManager.CreateRoom(Square(40, 0, 10), "Corridor");
+                layout.EntManager.AddProductLocation(new Vector3(5, 5, 0), dimmer);
+                layout.EntManager.AddProductLocation(new Vector3(25, 5, 0), dimmer);
 
-            GenerateSOO("btnGenerateSOOByName");
+                GenerateSOO("btnGenerateSOOByName");
 
-            var mgr = Project.Instance.SOO2Manager;
-            Assert.Equal(2, mgr.GetAllConfigurations().Count);
-            var row = mgr.GetAllConfigurations().Single(c => mgr.GetAssignedRooms(c).Contains(office1));
-            Assert.Equal(new[] { office1, office2 }.OrderBy(r => r.ID), mgr.GetAssignedRooms(row).OrderBy(r => r.ID));
-            Assert.Equal(new[] { "Corridor" }, mgr.GetAllConfigurations().Where(c => c != row).SelectMany(c => mgr.GetAssignedRooms(c)).Select(r => r.Label));
+                var mgr = Project.Instance.SOO2Manager;
+                Assert.Equal(2, mgr.GetAllConfigurations().Count);
+                var row = mgr.GetAllConfigurations().Single(c => mgr.GetAssignedRooms(c).Contains(office1));
+                Assert.Equal(new[] { office1, office2 }.OrderBy(r => r.ID), mgr.GetAssignedRooms(row).OrderBy(r => r.ID));
+                Assert.Equal(new[] { "Corridor" }, mgr.GetAllConfigurations().Where(c => c != row).SelectMany(c => mgr.GetAssignedRooms(c)).Select(r => r.Label));
+            });
         }
 
         [Fact]
         public void BOMScheduleIsExportedToExcel()
         {
-            var layout = OpenLayout();
-            Product sw = Control("SWITCH-DIM");
-            sw.ShortDescription = "Wall switch with dimming";
-            Product pp = Control("PP-RELAY-010");
-            foreach (double x in new[] { 1.0, 3.0 })
-                layout.EntManager.AddProductLocation(new Vector3(x, 5, 0), sw);
-            layout.EntManager.AddProductLocation(new Vector3(5, 5, 0), pp);
-
-            var schedule = new IXRARIX.ControlsDesigner.Schedule.ScheduleDesigner("Schedule", "", -1, null);
-            schedule.ActivateDesigner();
-            string file = Path.Combine(Project.Instance.Properties.ProjectTempPath, "bom.xlsx");
-            AnswerFileDialog("Export Schedule", file, "Save");
-            ((DevComponents.DotNetBar.ButtonItem)Item(schedule, "btnExcel")).RaiseClick();
-
-            using (var excel = new OfficeOpenXml.ExcelPackage(new FileInfo(file)))
+            WindowThread.Run(() =>
             {
-                var sheet = excel.Workbook.Worksheets["BOM"];
-                var header = Enumerable.Range(1, sheet.Dimension.End.Column).Select(c => sheet.Cells[1, c].Text).ToList();
-                int catalog = header.IndexOf("Catalog") + 1, qty = header.IndexOf("Qty") + 1;
-                var lines = Enumerable.Range(2, sheet.Dimension.End.Row - 1)
-                    .Where(r => sheet.Cells[r, catalog].Text != "")
-                    .ToDictionary(r => sheet.Cells[r, catalog].Text, r => sheet.Cells[r, qty].Text);
-                Assert.Equal("2", lines["SWITCH-DIM"]);
-                Assert.Equal("1", lines["PP-RELAY-010"]);
-            }
+                var layout = OpenLayout();
+                Product sw = Control("SWITCH-DIM");
+                sw.ShortDescription = "Wall switch with dimming";
+                Product pp = Control("PP-RELAY-010");
+                foreach (double x in new[] { 1.0, 3.0 })
+                    layout.EntManager.AddProductLocation(new Vector3(x, 5, 0), sw);
+                layout.EntManager.AddProductLocation(new Vector3(5, 5, 0), pp);
+
+                var schedule = new IXRARIX.ControlsDesigner.Schedule.ScheduleDesigner("Schedule", "", -1, null);
+                schedule.ActivateDesigner();
+                string file = Path.Combine(Project.Instance.Properties.ProjectTempPath, "bom.xlsx");
+                AnswerFileDialog("Export Schedule", file, "Save");
+                ((DevComponents.DotNetBar.ButtonItem)Item(schedule, "btnExcel")).RaiseClick();
+
+                using (var excel = new OfficeOpenXml.ExcelPackage(new FileInfo(file)))
+                {
+                    var sheet = excel.Workbook.Worksheets["BOM"];
+                    var header = Enumerable.Range(1, sheet.Dimension.End.Column).Select(c => sheet.Cells[1, c].Text).ToList();
+                    int catalog = header.IndexOf("Catalog") + 1, qty = header.IndexOf("Qty") + 1;
+                    var lines = Enumerable.Range(2, sheet.Dimension.End.Row - 1)
+                        .Where(r => sheet.Cells[r, catalog].Text != "")
+                        .ToDictionary(r => sheet.Cells[r, catalog].Text, r => sheet.Cells[r, qty].Text);
+                    Assert.Equal("2", lines["SWITCH-DIM"]);
+                    Assert.Equal("1", lines["PP-RELAY-010"]);
+                }
+            });
         }
 
         // Place PDF Packet as its ribbon button runs it (all pages of the chosen file): each page of a

@@ -22,31 +22,34 @@ namespace IXRARIX.Tests
         [Fact]
         public void RibbonReaderBuildsTabsBarsAndCommandButtons()
         {
-            File.WriteAllText(dir + "Ribbons/Test.xml",
-                "<ribbons><ribbon name=\"rHome\" text=\"Home\"><bar text=\"Draw\" titleVisible=\"true\">" +
-                "<Button name=\"btnLine\" label=\"Line\" command=\"Line\" tooltip=\"Draw a line\"/>" +
-                "<buttonGroup><Button name=\"btnArc\" label=\"Arc\" command=\"Arc\"/><Button name=\"btnCircle\" label=\"Circle\" command=\"Circle\"/></buttonGroup>" +
-                "</bar></ribbon></ribbons>");
-            Project.Instance.CreateProject();
-            Project.Instance.Properties.CommonApplicationPath = dir;
-
-            using (var designer = new IXRARIX.BaseDesigner.BaseDesigner())
+            WindowThread.Run(() =>
             {
-                IXRARIX.BaseDesigner.DesignerClasses.RibbonXMLReader.Read(designer, "Test.xml");
+                File.WriteAllText(dir + "Ribbons/Test.xml",
+                    "<ribbons><ribbon name=\"rHome\" text=\"Home\"><bar text=\"Draw\" titleVisible=\"true\">" +
+                    "<Button name=\"btnLine\" label=\"Line\" command=\"Line\" tooltip=\"Draw a line\"/>" +
+                    "<buttonGroup><Button name=\"btnArc\" label=\"Arc\" command=\"Arc\"/><Button name=\"btnCircle\" label=\"Circle\" command=\"Circle\"/></buttonGroup>" +
+                    "</bar></ribbon></ribbons>");
+                Project.Instance.CreateProject();
+                Project.Instance.Properties.CommonApplicationPath = dir;
 
-                RibbonBarMergeContainer tab = designer.Controls.OfType<RibbonBarMergeContainer>().Single();
-                Assert.Equal("Home", tab.RibbonTabText);
-                Assert.Equal("rHome", tab.Name);
-                RibbonBar bar = tab.Controls.OfType<RibbonBar>().Single();
-                Assert.Equal("Draw", bar.Text);
-                ButtonItem line = bar.Items.OfType<ButtonItem>().Single();
-                Assert.Equal(("Line", "Draw a line"), ((string)line.CommandParameter, line.Tooltip));
-                Assert.Same(designer.designerCommand1, line.Command);
-                // A button group stacks its buttons in one column.
-                ItemContainer group = bar.Items.OfType<ItemContainer>().Single();
-                Assert.Equal(eOrientation.Vertical, group.LayoutOrientation);
-                Assert.Equal(new[] { "Arc", "Circle" }, group.SubItems.OfType<ButtonItem>().Select(b => (string)b.CommandParameter));
-            }
+                using (var designer = new IXRARIX.BaseDesigner.BaseDesigner())
+                {
+                    IXRARIX.BaseDesigner.DesignerClasses.RibbonXMLReader.Read(designer, "Test.xml");
+
+                    RibbonBarMergeContainer tab = designer.Controls.OfType<RibbonBarMergeContainer>().Single();
+                    Assert.Equal("Home", tab.RibbonTabText);
+                    Assert.Equal("rHome", tab.Name);
+                    RibbonBar bar = tab.Controls.OfType<RibbonBar>().Single();
+                    Assert.Equal("Draw", bar.Text);
+                    ButtonItem line = bar.Items.OfType<ButtonItem>().Single();
+                    Assert.Equal(("Line", "Draw a line"), ((string)line.CommandParameter, line.Tooltip));
+                    Assert.Same(designer.designerCommand1, line.Command);
+                    // A button group stacks its buttons in one column.
+                    ItemContainer group = bar.Items.OfType<ItemContainer>().Single();
+                    Assert.Equal(eOrientation.Vertical, group.LayoutOrientation);
+                    Assert.Equal(new[] { "Arc", "Circle" }, group.SubItems.OfType<ButtonItem>().Select(b => (string)b.CommandParameter));
+                }
+            });
         }
     }
 }

@@ -111,76 +111,88 @@ namespace IXRARIX.Tests
         [Fact]
         public void EveryRegisteredCommandIsFoundByName()
         {
-            GLDesigner designer = OpenLayout();
-            var commands = designer.CMDController.GetCommands();
-            Assert.True(commands.Count > 150);
-            foreach (BaseCommand cmd in commands)
+            WindowThread.Run(() =>
             {
-                BaseCommand found = designer.CMDController.GetCMDByName(cmd.Name);
-                Assert.NotNull(found);
-                Assert.IsType(cmd.GetType(), found);
-            }
+                GLDesigner designer = OpenLayout();
+                var commands = designer.CMDController.GetCommands();
+                Assert.True(commands.Count > 150);
+                foreach (BaseCommand cmd in commands)
+                {
+                    BaseCommand found = designer.CMDController.GetCMDByName(cmd.Name);
+                    Assert.NotNull(found);
+                    Assert.IsType(cmd.GetType(), found);
+                }
+            });
         }
 
         [Fact]
         public void LineAndRoom_ClicksPutThemInTheEntityManager()
         {
-            GLDesigner designer = OpenLayout();
-            Run(designer, "Line");
-            Clicks(designer, 0, 0, 10, 0, 10, 5);
-            AssertPoints(Lines(designer).Single(), 0, 0, 10, 0, 10, 5);
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                Run(designer, "Line");
+                Clicks(designer, 0, 0, 10, 0, 10, 5);
+                AssertPoints(Lines(designer).Single(), 0, 0, 10, 0, 10, 5);
 
-            Run(designer, "RoomPolygonal");
-            Clicks(designer, 20, 0, 30, 0, 30, 10, 20, 10);
-            // The room's outline is closed: its corners, then the first corner again.
-            Room room = designer.EntManager.GetRooms().Single();
-            AssertPoints(room, 20, 0, 30, 0, 30, 10, 20, 10, 20, 0);
+                Run(designer, "RoomPolygonal");
+                Clicks(designer, 20, 0, 30, 0, 30, 10, 20, 10);
+                // The room's outline is closed: its corners, then the first corner again.
+                Room room = designer.EntManager.GetRooms().Single();
+                AssertPoints(room, 20, 0, 30, 0, 30, 10, 20, 10, 20, 0);
+            });
         }
 
         [Fact]
         public void RoomWithFewerThanThreePoints_IsNotCreated()
         {
-            GLDesigner designer = OpenLayout();
-            Run(designer, "RoomPolygonal");
-            Clicks(designer, 0, 0, 10, 0);
-            Assert.Empty(designer.EntManager.GetRooms());
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                Run(designer, "RoomPolygonal");
+                Clicks(designer, 0, 0, 10, 0);
+                Assert.Empty(designer.EntManager.GetRooms());
+            });
         }
 
         [Fact]
         public void MoveCopyEraseAndUndo()
         {
-            GLDesigner designer = OpenLayout();
-            Run(designer, "Line");
-            Clicks(designer, 0, 0, 10, 0);
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                Run(designer, "Line");
+                Clicks(designer, 0, 0, 10, 0);
 
-            // Move: pick the line, right-click to end the selection, then base point and destination.
-            Run(designer, "Move");
-            Click(designer, 5, 0);
-            Click(designer, 5, 0, MouseButtons.Right);
-            Click(designer, 0, 0);
-            Click(designer, 3, 4);
-            AssertPoints(Lines(designer).Single(), 3, 4, 13, 4);
+                // Move: pick the line, right-click to end the selection, then base point and destination.
+                Run(designer, "Move");
+                Click(designer, 5, 0);
+                Click(designer, 5, 0, MouseButtons.Right);
+                Click(designer, 0, 0);
+                Click(designer, 3, 4);
+                AssertPoints(Lines(designer).Single(), 3, 4, 13, 4);
 
-            Run(designer, "Undo");
-            AssertPoints(Lines(designer).Single(), 0, 0, 10, 0);
+                Run(designer, "Undo");
+                AssertPoints(Lines(designer).Single(), 0, 0, 10, 0);
 
-            // Copy: the same clicks leave the line and add a copy at the destination.
-            Run(designer, "Copy");
-            Click(designer, 5, 0);
-            Click(designer, 5, 0, MouseButtons.Right);
-            Click(designer, 0, 0);
-            Click(designer, 0, -6);
-            Click(designer, 0, -6, MouseButtons.Right);
-            Polyline[] lines = Lines(designer).OrderByDescending(l => l.Vertices[0].Y).ToArray();
-            Assert.Equal(2, lines.Length);
-            AssertPoints(lines[0], 0, 0, 10, 0);
-            AssertPoints(lines[1], 0, -6, 10, -6);
+                // Copy: the same clicks leave the line and add a copy at the destination.
+                Run(designer, "Copy");
+                Click(designer, 5, 0);
+                Click(designer, 5, 0, MouseButtons.Right);
+                Click(designer, 0, 0);
+                Click(designer, 0, -6);
+                Click(designer, 0, -6, MouseButtons.Right);
+                Polyline[] lines = Lines(designer).OrderByDescending(l => l.Vertices[0].Y).ToArray();
+                Assert.Equal(2, lines.Length);
+                AssertPoints(lines[0], 0, 0, 10, 0);
+                AssertPoints(lines[1], 0, -6, 10, -6);
 
-            // Erase: pick the first line, right-click to erase it.
-            Run(designer, "Erase");
-            Click(designer, 5, 0);
-            Click(designer, 5, 0, MouseButtons.Right);
-            AssertPoints(Lines(designer).Single(), 0, -6, 10, -6);
+                // Erase: pick the first line, right-click to erase it.
+                Run(designer, "Erase");
+                Click(designer, 5, 0);
+                Click(designer, 5, 0, MouseButtons.Right);
+                AssertPoints(Lines(designer).Single(), 0, -6, 10, -6);
+            });
         }
 
         /// <summary>The model point under the view pixel a click at (x, y) lands on.</summary>
@@ -193,81 +205,94 @@ namespace IXRARIX.Tests
         [Fact]
         public void Distance_MeasuresBetweenTwoPickedPoints()
         {
-            GLDesigner designer = OpenLayout();
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
 
-            // The distance between the two picks shows as the title of the ribbon's Measure bar.
-            Run(designer, "Distance");
-            Click(designer, 0, 0);
-            Click(designer, 30, 40);
-            var a = Picked(designer, 0, 0);
-            var b = Picked(designer, 30, 40);
-            double expected = Math.Sqrt((b.X - a.X) * (b.X - a.X) + (b.Y - a.Y) * (b.Y - a.Y));
-            Assert.InRange(expected, 49.5, 50.5);
-            var measureBars = (List<DevComponents.DotNetBar.RibbonBar>)typeof(IXRARIX.BaseDesigner.LayoutDesigner)
-                .GetField("MeasureBars", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(designer);
-            Assert.NotEmpty(measureBars);
-            Assert.Equal(IXRARIX.Common.StringHelper.ToArchitectural(expected, false, Project.Instance.Units.IsImperial), measureBars[0].Text);
+                // The distance between the two picks shows as the title of the ribbon's Measure bar.
+                Run(designer, "Distance");
+                Click(designer, 0, 0);
+                Click(designer, 30, 40);
+                var a = Picked(designer, 0, 0);
+                var b = Picked(designer, 30, 40);
+                double expected = Math.Sqrt((b.X - a.X) * (b.X - a.X) + (b.Y - a.Y) * (b.Y - a.Y));
+                Assert.InRange(expected, 49.5, 50.5);
+                var measureBars = (List<DevComponents.DotNetBar.RibbonBar>)typeof(IXRARIX.BaseDesigner.LayoutDesigner)
+                    .GetField("MeasureBars", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(designer);
+                Assert.NotEmpty(measureBars);
+                Assert.Equal(IXRARIX.Common.StringHelper.ToArchitectural(expected, false, Project.Instance.Units.IsImperial), measureBars[0].Text);
+            });
         }
 
         [Fact]
         public void Place_PutsProductsWhereClicked()
         {
-            GLDesigner designer = OpenLayout();
-            var product = Project.Instance.ProductSchedule.AddNewCustomControl(null, false);
-            product.Catalog = "NPP16";
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                var product = Project.Instance.ProductSchedule.AddNewCustomControl(null, false);
+                product.Catalog = "NPP16";
 
-            // The toolbox hands the picked product to the Place command before starting it.
-            var place = (IXRARIX.OpenGLDesigner.Commands.PlaceProduct)designer.CMDController.GetCMDByName("Place");
-            place.product = product;
-            designer.StartCommand(place);
-            Click(designer, 0, 0);
-            Click(designer, 20, 0);
-            Click(designer, 20, 0, MouseButtons.Right);
-            var inserts = designer.EntManager.GetAllProducts().ToArray();
-            Assert.Equal(2, inserts.Length);
-            Assert.All(inserts, i => Assert.Equal(product.ID, i.ProductID));
-            var xs = inserts.Select(i => i.Basepoint.X).OrderBy(x => x).ToArray();
-            Assert.InRange(xs[0], -0.5, 0.5);
-            Assert.InRange(xs[1], 19.5, 20.5);
+                // The toolbox hands the picked product to the Place command before starting it.
+                var place = (IXRARIX.OpenGLDesigner.Commands.PlaceProduct)designer.CMDController.GetCMDByName("Place");
+                place.product = product;
+                designer.StartCommand(place);
+                Click(designer, 0, 0);
+                Click(designer, 20, 0);
+                Click(designer, 20, 0, MouseButtons.Right);
+                var inserts = designer.EntManager.GetAllProducts().ToArray();
+                Assert.Equal(2, inserts.Length);
+                Assert.All(inserts, i => Assert.Equal(product.ID, i.ProductID));
+                var xs = inserts.Select(i => i.Basepoint.X).OrderBy(x => x).ToArray();
+                Assert.InRange(xs[0], -0.5, 0.5);
+                Assert.InRange(xs[1], 19.5, 20.5);
+            });
         }
 
         [Fact]
         public void ZoomCommands_ChangeTheView()
         {
-            GLDesigner designer = OpenLayout();
-            Run(designer, "Line");
-            Clicks(designer, 0, 0, 40, 20);
-            double extents = designer.RenderWindow.Extents;
-
-            Run(designer, "ZoomIn");
-            Assert.True(designer.RenderWindow.Extents < extents);
-
-            // Zoom window: the two clicked corners span the view, and the zoom ends the command.
-            Run(designer, "ZoomWindow");
-            Click(designer, 10, 0);
-            Click(designer, 20, 10);
-            var low = designer.RenderWindow.ModelLocationTo2D(new Display.Math.Vector3(10, 0, 0));
-            var high = designer.RenderWindow.ModelLocationTo2D(new Display.Math.Vector3(20, 10, 0));
-            Assert.True(Math.Abs(high.X - low.X) > View().Width * 0.9 || Math.Abs(high.Y - low.Y) > View().Height * 0.9, "the window's corners do not span the view");
-            Assert.InRange((low.X + high.X) / 2, View().Width / 2.0 - 2, View().Width / 2.0 + 2);
-            Assert.NotEqual("ZoomWindow", designer.currentCommand?.Name);
-
-            // Zoom all fits the drawing: both ends of the line are in view.
-            Run(designer, "ZoomAll");
-            foreach (var end in new[] { new Display.Math.Vector3(0, 0, 0), new Display.Math.Vector3(40, 20, 0) })
+            WindowThread.Run(() =>
             {
-                var px = designer.RenderWindow.ModelLocationTo2D(end);
-                Assert.InRange(px.X, -1, View().Width + 1);
-                Assert.InRange(px.Y, -1, View().Height + 1);
-            }
+                GLDesigner designer = OpenLayout();
+                Run(designer, "Line");
+                Clicks(designer, 0, 0, 40, 20);
+                double extents = designer.RenderWindow.Extents;
+
+                Run(designer, "ZoomIn");
+                Assert.True(designer.RenderWindow.Extents < extents);
+
+                // Zoom window: the two clicked corners span the view, and the zoom ends the command.
+                Run(designer, "ZoomWindow");
+                Click(designer, 10, 0);
+                Click(designer, 20, 10);
+                var low = designer.RenderWindow.ModelLocationTo2D(new Display.Math.Vector3(10, 0, 0));
+                var high = designer.RenderWindow.ModelLocationTo2D(new Display.Math.Vector3(20, 10, 0));
+                Assert.True(Math.Abs(high.X - low.X) > View().Width * 0.9 || Math.Abs(high.Y - low.Y) > View().Height * 0.9, "the window's corners do not span the view");
+                Assert.InRange((low.X + high.X) / 2, View().Width / 2.0 - 2, View().Width / 2.0 + 2);
+                Assert.NotEqual("ZoomWindow", designer.currentCommand?.Name);
+
+                // Zoom all fits the drawing: both ends of the line are in view.
+                Run(designer, "ZoomAll");
+                foreach (var end in new[] { new Display.Math.Vector3(0, 0, 0), new Display.Math.Vector3(40, 20, 0) })
+                {
+                    var px = designer.RenderWindow.ModelLocationTo2D(end);
+                    Assert.InRange(px.X, -1, View().Width + 1);
+                    Assert.InRange(px.Y, -1, View().Height + 1);
+                }
+            });
         }
 
         [Fact]
         public void Text_IsPlacedThroughItsEditor()
         {
-            GLDesigner designer = OpenLayout();
-            Run(designer, "Text");
-            Click(designer, 0, 0);
+            GLDesigner designer = WindowThread.Run(() =>
+            {
+                GLDesigner opened = OpenLayout();
+                Run(opened, "Text");
+                Click(opened, 0, 0);
+                return opened;
+            });
             // The second corner opens the text editor, a modal dialog: on the window thread.
             WindowThread.Post(() => Click(designer, 30, -10));
             Assert.True(WindowThread.WaitFor(() => Application.OpenForms.OfType<IXRARIX.BaseDesigner.PropertyPanel.TextEditor>().Any(f => f.Visible)), "no text editor");
@@ -285,7 +310,7 @@ namespace IXRARIX.Tests
             {
                 // Left as switching to another designer leaves it: a click in the shared view no
                 // longer reaches its text.
-                designer.DeActivateDesigner();
+                WindowThread.Run(() => designer.DeActivateDesigner());
             }
         }
     }

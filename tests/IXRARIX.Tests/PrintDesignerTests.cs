@@ -32,8 +32,11 @@ namespace IXRARIX.Tests
         // designer opens a fresh one.
         public void Dispose()
         {
-            opened?.DeActivateDesigner();
-            opened?.Dispose();
+            WindowThread.Run(() =>
+            {
+                opened?.DeActivateDesigner();
+                opened?.Dispose();
+            });
             opened = null;
         }
 
@@ -111,135 +114,153 @@ namespace IXRARIX.Tests
         [Fact]
         public void PlaceDrawingPutsTheLayoutOnThePageAtAnArchitecturalScale()
         {
-            PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
+            WindowThread.Run(() =>
+            {
+                PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
 
-            LayoutDrawingPageItem view = PlaceLayout(designer, layout);
+                LayoutDrawingPageItem view = PlaceLayout(designer, layout);
 
-            Assert.Equal(layout.ID, view.DrawingID);
-            Assert.Equal("Level 1", view.Label);
-            Assert.True(view.ArchNum > 0);
-            Assert.Equal(BaseDrawingItem.DecimalFromArch(view.ArchNum, view.ArchDenom) / view.ScaleFromValue, view.Scale, 9);
-            // The page holds the view as one insert of a block made from the drawing's visible entities.
-            Assert.Same(view.BlockInstance, designer.EntManager.GetEntity(view.BlockInstance.ID));
-            Assert.Equal(view.Scale, view.BlockInstance.ShapeScale, 9);
-            Rectangle room = Assert.Single(view.BlockInstance.BlockReference.Symbol.OfType<Rectangle>());
-            Assert.Equal(40, room.Width, 6);
-            // The detail label (number, drawing name and rule) is drawn beside the block.
-            Assert.Contains(view.DrawData.OfType<Text>(), t => t.Content == "Level 1");
-            Assert.Same(view, designer.PageItems.GetPageItemFromEntities(view.BlockInstance));
+                Assert.Equal(layout.ID, view.DrawingID);
+                Assert.Equal("Level 1", view.Label);
+                Assert.True(view.ArchNum > 0);
+                Assert.Equal(BaseDrawingItem.DecimalFromArch(view.ArchNum, view.ArchDenom) / view.ScaleFromValue, view.Scale, 9);
+                // The page holds the view as one insert of a block made from the drawing's visible entities.
+                Assert.Same(view.BlockInstance, designer.EntManager.GetEntity(view.BlockInstance.ID));
+                Assert.Equal(view.Scale, view.BlockInstance.ShapeScale, 9);
+                Rectangle room = Assert.Single(view.BlockInstance.BlockReference.Symbol.OfType<Rectangle>());
+                Assert.Equal(40, room.Width, 6);
+                // The detail label (number, drawing name and rule) is drawn beside the block.
+                Assert.Contains(view.DrawData.OfType<Text>(), t => t.Content == "Level 1");
+                Assert.Same(view, designer.PageItems.GetPageItemFromEntities(view.BlockInstance));
+            });
         }
 
         [Fact]
         public void SelectedLayoutBarPlacesTheLinkedLayoutsDrawingAndLegendFromItsButtons()
         {
-            PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
+            WindowThread.Run(() =>
+            {
+                PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
 
-            // The ribbon's selected layout bar shows the linked layout, and its buttons carry its id.
-            Assert.Equal("Level 1", designer.UIUpdater.ribbonDesign.Text);
-            designer.UIUpdater.btnDrawing.RaiseClick();
-            Assert.IsType<PlaceDrawing>(designer.currentCommand);
-            Click(designer, 100, 300);
-            Click(designer, 400, 300);
-            designer.UIUpdater.btnLegend2.RaiseClick();
-            Click(designer, 200, 200);
+                // The ribbon's selected layout bar shows the linked layout, and its buttons carry its id.
+                Assert.Equal("Level 1", designer.UIUpdater.ribbonDesign.Text);
+                designer.UIUpdater.btnDrawing.RaiseClick();
+                Assert.IsType<PlaceDrawing>(designer.currentCommand);
+                Click(designer, 100, 300);
+                Click(designer, 400, 300);
+                designer.UIUpdater.btnLegend2.RaiseClick();
+                Click(designer, 200, 200);
 
-            Assert.Equal(layout.ID, Assert.Single(designer.PageItems.ItemList.OfType<LayoutDrawingPageItem>()).DrawingID);
-            LegendPageItem legend = Assert.Single(designer.PageItems.ItemList.OfType<LegendPageItem>());
-            Assert.Equal(new[] { layout.ID }, legend.DrawingIDs);
-            Assert.NotNull(legend.BlockInstance);
-            Assert.Same(legend.BlockInstance, designer.EntManager.GetEntity(legend.BlockInstance.ID));
+                Assert.Equal(layout.ID, Assert.Single(designer.PageItems.ItemList.OfType<LayoutDrawingPageItem>()).DrawingID);
+                LegendPageItem legend = Assert.Single(designer.PageItems.ItemList.OfType<LegendPageItem>());
+                Assert.Equal(new[] { layout.ID }, legend.DrawingIDs);
+                Assert.NotNull(legend.BlockInstance);
+                Assert.Same(legend.BlockInstance, designer.EntManager.GetEntity(legend.BlockInstance.ID));
+            });
         }
 
         [Fact]
         public void MoveThenEraseAPageItem()
         {
-            PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
-            LayoutDrawingPageItem view = PlaceLayout(designer, layout);
-            Vector3 before = view.Basepoint;
+            WindowThread.Run(() =>
+            {
+                PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
+                LayoutDrawingPageItem view = PlaceLayout(designer, layout);
+                Vector3 before = view.Basepoint;
 
-            designer.StartCommand(designer.CMDController.GetCMDByName("MovePrint"), new List<Entity> { view.BlockInstance });
-            Vector3 from = designer.ConvertPixelLocTo3D(250, 300);
-            Vector3 to = designer.ConvertPixelLocTo3D(300, 260);
-            Click(designer, 250, 300);
-            Click(designer, 300, 260);
+                designer.StartCommand(designer.CMDController.GetCMDByName("MovePrint"), new List<Entity> { view.BlockInstance });
+                Vector3 from = designer.ConvertPixelLocTo3D(250, 300);
+                Vector3 to = designer.ConvertPixelLocTo3D(300, 260);
+                Click(designer, 250, 300);
+                Click(designer, 300, 260);
 
-            Vector3 moved = to - from;
-            Assert.Equal(before.X + moved.X, view.X, 6);
-            Assert.Equal(before.Y + moved.Y, view.Y, 6);
-            Assert.Equal(view.X, view.BlockInstance.Basepoint.X, 6);
+                Vector3 moved = to - from;
+                Assert.Equal(before.X + moved.X, view.X, 6);
+                Assert.Equal(before.Y + moved.Y, view.Y, 6);
+                Assert.Equal(view.X, view.BlockInstance.Basepoint.X, 6);
 
-            // The print erase takes the whole item, with its entities.
-            designer.StartCommand(designer.CMDController.GetCMDByName("PrintErase"), new List<Entity> { view.BlockInstance });
-            designer.currentCommand.Execute();
+                // The print erase takes the whole item, with its entities.
+                designer.StartCommand(designer.CMDController.GetCMDByName("PrintErase"), new List<Entity> { view.BlockInstance });
+                designer.currentCommand.Execute();
 
-            Assert.Empty(designer.PageItems.ItemList.OfType<LayoutDrawingPageItem>());
-            Assert.Null(designer.EntManager.GetEntity(view.BlockInstance.ID));
+                Assert.Empty(designer.PageItems.ItemList.OfType<LayoutDrawingPageItem>());
+                Assert.Null(designer.EntManager.GetEntity(view.BlockInstance.ID));
+            });
         }
 
         [Fact]
         public void CropDrawingClipsTheViewToThePickedWindowInsideTheDrawing()
         {
-            PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
-            LayoutDrawingPageItem view = PlaceLayout(designer, layout);
-            Rectangle placed = view.BlockInstance.GetBounds();
+            WindowThread.Run(() =>
+            {
+                PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
+                LayoutDrawingPageItem view = PlaceLayout(designer, layout);
+                Rectangle placed = view.BlockInstance.GetBounds();
 
-            designer.StartCommand(designer.CMDController.GetCMDByName("CropDrawing"), new List<Entity> { view.BlockInstance });
-            // The second corner lies far outside the drawing, so the window is cut back to its edge.
-            Vector3 corner = designer.ConvertPixelLocTo3D(200, 280);
-            Click(designer, 200, 280);
-            Click(designer, 2000, -2000);
+                designer.StartCommand(designer.CMDController.GetCMDByName("CropDrawing"), new List<Entity> { view.BlockInstance });
+                // The second corner lies far outside the drawing, so the window is cut back to its edge.
+                Vector3 corner = designer.ConvertPixelLocTo3D(200, 280);
+                Click(designer, 200, 280);
+                Click(designer, 2000, -2000);
 
-            Assert.NotNull(view.ClippingPath);
-            Assert.Same(view.ClippingPath, view.BlockInstance.ClippingPath);
-            Rectangle window = view.ClippingPath.GetBounds();
-            Assert.Equal(corner.X, window.Basepoint.X - window.Width / 2, 6);
-            Assert.InRange(window.Basepoint.X + window.Width / 2, corner.X, placed.Basepoint.X + placed.Width / 2 + 1e-6);
+                Assert.NotNull(view.ClippingPath);
+                Assert.Same(view.ClippingPath, view.BlockInstance.ClippingPath);
+                Rectangle window = view.ClippingPath.GetBounds();
+                Assert.Equal(corner.X, window.Basepoint.X - window.Width / 2, 6);
+                Assert.InRange(window.Basepoint.X + window.Width / 2, corner.X, placed.Basepoint.X + placed.Width / 2 + 1e-6);
+            });
         }
 
         [Fact]
         public void NoteTemplateIsSavedAndPlacedFromItsFile()
         {
-            PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
-            var note = new NotePageItem(designer.PageItems) { Title = "General Notes", Body = "All devices by others." };
-            string file = Path.Combine(Path.GetTempPath(), "note_" + Guid.NewGuid().ToString("N") + ".xml");
-            designer.noteController.Save(note, file);
+            WindowThread.Run(() =>
+            {
+                PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
+                var note = new NotePageItem(designer.PageItems) { Title = "General Notes", Body = "All devices by others." };
+                string file = Path.Combine(Path.GetTempPath(), "note_" + Guid.NewGuid().ToString("N") + ".xml");
+                designer.noteController.Save(note, file);
 
-            var read = NoteController.ReadNoteFromFile(file);
-            Assert.Equal("General Notes", read.title);
-            Assert.Equal("All devices by others.", read.body);
+                var read = NoteController.ReadNoteFromFile(file);
+                Assert.Equal("General Notes", read.title);
+                Assert.Equal("All devices by others.", read.body);
 
-            designer.StartCommand("PlaceNote", file);
-            Click(designer, 150, 150);
+                designer.StartCommand("PlaceNote", file);
+                Click(designer, 150, 150);
 
-            NotePageItem placed = Assert.Single(designer.PageItems.ItemList.OfType<NotePageItem>());
-            Assert.Equal("General Notes", placed.Title);
-            Assert.NotNull(placed.BlockInstance);
-            Assert.Contains(placed.BlockInstance.BlockReference.Symbol.OfType<Text>(), t => t.Content == "All devices by others.");
+                NotePageItem placed = Assert.Single(designer.PageItems.ItemList.OfType<NotePageItem>());
+                Assert.Equal("General Notes", placed.Title);
+                Assert.NotNull(placed.BlockInstance);
+                Assert.Contains(placed.BlockInstance.BlockReference.Symbol.OfType<Text>(), t => t.Content == "All devices by others.");
+            });
         }
 
         [Fact]
         public void TitleBlockIsFilledFromProjectProperties()
         {
-            PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
-            var props = Project.Instance.Properties;
-            props.Title = "North Clinic";
-            props.CreatedBy = "Jane Q Public";
-            props.PreparedFor = "City Health";
-            props.ProjectNumber = "24-117";
-            props.City = "Springfield";
-            props.State = "IL";
-            var title = new TitleBlockPageItem(designer.PageItems);
-            designer.PageItems.AddPageItemToController(title);
+            WindowThread.Run(() =>
+            {
+                PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
+                var props = Project.Instance.Properties;
+                props.Title = "North Clinic";
+                props.CreatedBy = "Jane Q Public";
+                props.PreparedFor = "City Health";
+                props.ProjectNumber = "24-117";
+                props.City = "Springfield";
+                props.State = "IL";
+                var title = new TitleBlockPageItem(designer.PageItems);
+                designer.PageItems.AddPageItemToController(title);
 
-            designer.PrintData.ApplyProjectSettings(false, true);
+                designer.PrintData.ApplyProjectSettings(false, true);
 
-            Assert.Equal("North Clinic", title.title);
-            Assert.Equal("JQP", title.createdBy);
-            Assert.Equal("City Health", title.preparedFor);
-            Assert.Equal("Springfield, IL", title.location);
-            Assert.Equal("24-117", title.projectNumber);
-            // One linked layout: the sheet is named after it.
-            Assert.Equal("Level 1", title.sheetNumber);
+                Assert.Equal("North Clinic", title.title);
+                Assert.Equal("JQP", title.createdBy);
+                Assert.Equal("City Health", title.preparedFor);
+                Assert.Equal("Springfield, IL", title.location);
+                Assert.Equal("24-117", title.projectNumber);
+                // One linked layout: the sheet is named after it.
+                Assert.Equal("Level 1", title.sheetNumber);
+            });
         }
 
         [Theory]
@@ -259,45 +280,51 @@ namespace IXRARIX.Tests
         [Fact]
         public void SheetSizeFollowsThePageSettingsAndOrientation()
         {
-            PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
-            var settings = designer.PrintData.PrintController.Settings;
-            settings.PageWidth = 1100;
-            settings.PageHeight = 1700;
+            WindowThread.Run(() =>
+            {
+                PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
+                var settings = designer.PrintData.PrintController.Settings;
+                settings.PageWidth = 1100;
+                settings.PageHeight = 1700;
 
-            settings.LandScape = false;
-            Rectangle portrait = designer.PageItems.GetPaperBounds();
-            settings.LandScape = true;
-            Rectangle landscape = designer.PageItems.GetPaperBounds();
+                settings.LandScape = false;
+                Rectangle portrait = designer.PageItems.GetPaperBounds();
+                settings.LandScape = true;
+                Rectangle landscape = designer.PageItems.GetPaperBounds();
 
-            Assert.Equal(11, portrait.Width, 9);
-            Assert.Equal(17, portrait.Length, 9);
-            Assert.Equal(17, landscape.Width, 9);
-            Assert.Equal(11, landscape.Length, 9);
+                Assert.Equal(11, portrait.Width, 9);
+                Assert.Equal(17, portrait.Length, 9);
+                Assert.Equal(17, landscape.Width, 9);
+                Assert.Equal(11, landscape.Length, 9);
+            });
         }
 
         [Fact]
         public void PageItemsSurviveSaveAndOpenWithTheirIdsAndScale()
         {
-            PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
-            LayoutDrawingPageItem view = PlaceLayout(designer, layout);
-            string dir = Path.Combine(Path.GetTempPath(), "items_" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-            Directory.CreateDirectory(dir);
+            WindowThread.Run(() =>
+            {
+                PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
+                LayoutDrawingPageItem view = PlaceLayout(designer, layout);
+                string dir = Path.Combine(Path.GetTempPath(), "items_" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+                Directory.CreateDirectory(dir);
 
-            designer.PageItems.Save(dir);
-            PageItemController opened = designer.PageItems.Open(dir, designer.PrintData);
+                designer.PageItems.Save(dir);
+                PageItemController opened = designer.PageItems.Open(dir, designer.PrintData);
 
-            LayoutDrawingPageItem copy = Assert.Single(opened.ItemList.OfType<LayoutDrawingPageItem>());
-            Assert.Equal(view.ID, copy.ID);
-            Assert.Equal(view.Guid, copy.Guid);
-            Assert.Equal(view.DrawingID, copy.DrawingID);
-            Assert.Equal(view.ArchNum, copy.ArchNum);
-            Assert.Equal(view.ArchDenom, copy.ArchDenom);
-            Assert.Equal(view.Scale, copy.Scale, 9);
-            Assert.Same(opened, copy.Controller);
-            // A copy gets a new id above every item on the sheet and draws nothing of the original's.
-            BasePageItem dup = designer.PageItems.CopyPageItem(view);
-            Assert.True(dup.ID > view.ID);
-            Assert.Null(dup.DrawData);
+                LayoutDrawingPageItem copy = Assert.Single(opened.ItemList.OfType<LayoutDrawingPageItem>());
+                Assert.Equal(view.ID, copy.ID);
+                Assert.Equal(view.Guid, copy.Guid);
+                Assert.Equal(view.DrawingID, copy.DrawingID);
+                Assert.Equal(view.ArchNum, copy.ArchNum);
+                Assert.Equal(view.ArchDenom, copy.ArchDenom);
+                Assert.Equal(view.Scale, copy.Scale, 9);
+                Assert.Same(opened, copy.Controller);
+                // A copy gets a new id above every item on the sheet and draws nothing of the original's.
+                BasePageItem dup = designer.PageItems.CopyPageItem(view);
+                Assert.True(dup.ID > view.ID);
+                Assert.Null(dup.DrawData);
+            });
         }
     }
 

@@ -59,46 +59,52 @@ namespace IXRARIX.Tests
         [Fact]
         public void SelectedProduct_ShowsItsPropertiesAndTakesAnEditedTag()
         {
-            GLDesigner designer = Open();
-            ProductInsert insert = Place(designer, "NPP16", 0, 0).Single();
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = Open();
+                ProductInsert insert = Place(designer, "NPP16", 0, 0).Single();
 
-            designer.StartCommand(designer.CMDController.GetCMDByName("Select"));
-            Click(designer, 0, 0);
+                designer.StartCommand(designer.CMDController.GetCMDByName("Select"));
+                Click(designer, 0, 0);
 
-            // The product's row shows its catalog; the tag row holds the insert's name.
-            Assert.Contains(All(Row(designer, "Type")), c => c is Label && c.Text == "NPP16");
-            TextBox tag = All(Row(designer, "Tag")).OfType<TextBox>().Single();
-            Assert.Equal(insert.Name ?? "", tag.Text);
+                // The product's row shows its catalog; the tag row holds the insert's name.
+                Assert.Contains(All(Row(designer, "Type")), c => c is Label && c.Text == "NPP16");
+                TextBox tag = All(Row(designer, "Tag")).OfType<TextBox>().Single();
+                Assert.Equal(insert.Name ?? "", tag.Text);
 
-            // Typing a new tag and pressing Enter renames the insert; undo puts the old name back.
-            string before = insert.Name;
-            tag.Text = "K-101";
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(tag, new object[] { new KeyEventArgs(Keys.Enter) });
-            Assert.Equal("K-101", insert.Name);
-            designer.StartCommand(designer.CMDController.GetCMDByName("Undo"));
-            Assert.Equal(before, designer.EntManager.GetAllProducts().Single().Name);
+                // Typing a new tag and pressing Enter renames the insert; undo puts the old name back.
+                string before = insert.Name;
+                tag.Text = "K-101";
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(tag, new object[] { new KeyEventArgs(Keys.Enter) });
+                Assert.Equal("K-101", insert.Name);
+                designer.StartCommand(designer.CMDController.GetCMDByName("Undo"));
+                Assert.Equal(before, designer.EntManager.GetAllProducts().Single().Name);
+            });
         }
 
         [Fact]
         public void ProductAndRoomSelected_ShowOnlyTheirSharedProperties()
         {
-            GLDesigner designer = Open();
-            Place(designer, "NPP16", 0, 0);
-            designer.StartCommand(designer.CMDController.GetCMDByName("RoomPolygonal"));
-            Call<object>("Clicks", designer, new double[] { 20, 0, 30, 0, 30, 10, 20, 10 });
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = Open();
+                Place(designer, "NPP16", 0, 0);
+                designer.StartCommand(designer.CMDController.GetCMDByName("RoomPolygonal"));
+                Call<object>("Clicks", designer, new double[] { 20, 0, 30, 0, 30, 10, 20, 10 });
 
-            // Picking the room's edge after the product adds it to the selection.
-            designer.StartCommand(designer.CMDController.GetCMDByName("Select"));
-            Click(designer, 0, 0);
-            Assert.NotNull(Row(designer, "Tag"));
-            Click(designer, 25, 0);
-            Assert.Equal(2, designer.PropertyPanel.SelectedEntities.Length);
+                // Picking the room's edge after the product adds it to the selection.
+                designer.StartCommand(designer.CMDController.GetCMDByName("Select"));
+                Click(designer, 0, 0);
+                Assert.NotNull(Row(designer, "Tag"));
+                Click(designer, 25, 0);
+                Assert.Equal(2, designer.PropertyPanel.SelectedEntities.Length);
 
-            // The product's own rows are gone; each row left edits both objects.
-            Assert.Null(Row(designer, "Tag"));
-            Assert.NotNull(Row(designer, "Layer"));
-            Assert.All(designer.PropertyPanel.PropGroups.SelectMany(g => g.PropList), r => Assert.Equal(2, r.MyProperty.PropertyObjects.Count));
+                // The product's own rows are gone; each row left edits both objects.
+                Assert.Null(Row(designer, "Tag"));
+                Assert.NotNull(Row(designer, "Layer"));
+                Assert.All(designer.PropertyPanel.PropGroups.SelectMany(g => g.PropList), r => Assert.Equal(2, r.MyProperty.PropertyObjects.Count));
+            });
         }
     }
 }
