@@ -11,9 +11,9 @@ namespace IXRARIX.Tests
     using Project = IXRARIX.Project.Project;
 
     // Projects in one run of the program (004 with 002): the main window's Start list, drawing,
-    // the save prompt's flag, Save, and the recent files list, as a user reaches them.
+    // the save prompt's flag, Save, the recent files list, and the explorer's DC hub pages, as a user reaches them.
     [Collection("Main window")]
-    public class ProjectJobsTests
+    public class ProjectJobsTests : IClassFixture<CatalogServiceFixture>
     {
         static string Temp(string name)
         {
@@ -134,5 +134,24 @@ namespace IXRARIX.Tests
             Assert.DoesNotContain(gone, form.settings.RecentFiles);
             Assert.False(WindowThread.Run(() => Items(form.listOpenRecentProject.Items).Any(i => gone.Equals(i.Tag))));
         }
-    }
+    
+        // DC Hub Schedules (the explorer's Generate menu): a page per placed DC hub of the catalog
+        // service, in the supplemental package, named after the hub.
+        [Fact]
+        public void DCHubSchedulesGivesAPagePerPlacedHub()
+        {
+            var form = StartTests.MainWindow();
+            BackstagePrintTests.ShowTab(form, null);
+            var hubs = WindowThread.Run(() =>
+            {
+                var layout = (IXRARIX.BaseDesigner.LayoutDesigner)Project.Instance.ActiveDesigner;
+                var hub = ((IXRARIX.ControlsDesigner.SidePanels.ProductsToolBoxPanel)layout.ToolBoxPanel).AddProductByCatalog("DCHUB");
+                var placed = new[] { 0.0, 30 }.Select(x => layout.EntManager.AddProductLocation(new IXRARIX.BaseDesigner.Drawing.Vector3(x, 60, 0), hub).ID).ToList();
+                ((ButtonItem)typeof(VisualControls.SidePanels.ProjectExplorer).GetField("btnGenerateDCHubSchedules", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form.projectExplorer1)).RaiseClick();
+                return placed;
+            });
+            var pages = WindowThread.Run(() => Project.Instance.GetPrintDesignerData().Where(d => Project.Instance.GetSupplementalPrintPackage().DesignerDataIDs.Contains(d.ID)).Select(d => d.Name).ToList());
+            Assert.All(hubs, id => Assert.Contains("DC Hub Schedule " + id, pages));
+        }
+}
 }
