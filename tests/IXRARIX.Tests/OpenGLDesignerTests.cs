@@ -20,8 +20,14 @@ namespace IXRARIX.Tests
     // drawing, activated on the renderer stand-in. Commands are started by name, as the ribbon
     // and the shortcuts start them, and points reach them as the user's clicks in the view.
     [Collection("Project singleton")]
-    public class OpenGLDesignerTests
+    public class OpenGLDesignerTests : IDisposable
     {
+        static GLDesigner opened;
+
+        // The designer is left as switching to another designer leaves it: the shared view's events
+        // no longer reach it when later tests set the project up anew.
+        public void Dispose() => WindowThread.Run(() => opened?.DeActivateDesigner());
+
         internal static string RepoRoot([System.Runtime.CompilerServices.CallerFilePath] string source = "")
         {
             string d = Path.GetDirectoryName(source);
@@ -58,7 +64,7 @@ namespace IXRARIX.Tests
             designer.SetDesignerData(layout, false);
             p.ActiveDesigner = designer;
             designer.ActivateDesigner();
-            return designer;
+            return opened = designer;
         }
 
         /// <summary>The drawing's view control, where the user's mouse events arrive.</summary>

@@ -15,8 +15,11 @@ namespace IXRARIX.Tests
     // joins them: the Select command hands the picked entities' property sheets to the panel,
     // whose rows write the user's edits back to them.
     [Collection("Project singleton")]
-    public class PropertyPanelTests
+    public class PropertyPanelTests : System.IDisposable
     {
+        // Left as OpenGLDesignerTests leaves its designer.
+        public void Dispose() => new OpenGLDesignerTests().Dispose();
+
         // The layout designer opened and clicked on as OpenGLDesignerTests does it.
         static T Call<T>(string name, params object[] args) =>
             (T)typeof(OpenGLDesignerTests).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
