@@ -328,6 +328,11 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
             {
                 components.Dispose();
             }
+            if (disposing && rfMgr != null)
+            {
+                rfMgr.SetProgress -= SetProgressEvent;
+                rfMgr.CalculationsFinished -= CalcsFinished;
+            }
             base.Dispose(disposing);
         }
 
