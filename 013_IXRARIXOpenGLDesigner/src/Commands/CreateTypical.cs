@@ -128,6 +128,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 					if (si.ShowDialog(designer) == DialogResult.OK && !string.IsNullOrWhiteSpace(si.Value))
 					{
 						Project.Project.Instance.TypicalsManager.AddTypical(si.Value, SelectedProducts, designer.DesignerID, true);
+						Project.Project.Instance.TypicalsManager.Save();
 					}
 				}
 			}
