@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Threading;
 using System.Xml;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Project;
@@ -27,6 +28,8 @@ namespace VisualControls
     {
         public delegate void StatusHandler(string msg);
         public event StatusHandler Status;
+        // The import runs on a pool thread; its status reaches the window's thread it was made on.
+        private readonly SynchronizationContext statusContext = SynchronizationContext.Current;
 
         public ReadJsonRules.CopyPasteExternalData copyPasteData;
         public CopyPasteResult copyPasteResult = new CopyPasteResult();
@@ -47,7 +50,7 @@ namespace VisualControls
             string source = path;
             if (File.Exists(path))
             {
-                Status?.Invoke("Reading " + Path.GetFileName(path) + "...");
+                RaiseStatus("Reading " + Path.GetFileName(path) + "...");
                 extractedFolder = Path.Combine(Path.GetTempPath(), "vc_import_" + Guid.NewGuid().ToString("N"));
                 ZipFile.ExtractToDirectory(path, extractedFolder);
                 source = extractedFolder;
@@ -73,7 +76,7 @@ namespace VisualControls
                 bool isPacket = XMLHelper.GetBoolFromChildNode(props, "isprintpacket");
                 string title = XMLHelper.GetStringFromChildNode(props, "title");
                 XmlNode designers = XMLHelper.GetChildNode(designNode, "designers");
-                if (designers == null || (PrintPagesOnly && !isPacket) || (copyPasteData != null && isPacket))
+                if (designers == null || (PrintPagesOnly && !isPacket))
                     continue;
 
                 Design target = null;
@@ -84,7 +87,7 @@ namespace VisualControls
                         continue;
                     string name = XMLHelper.GetStringFromChildNode(node, "title");
                     Guid guid = XMLHelper.GetGuidOrNewGuidFromChildNode(node, "guid");
-                    Status?.Invoke("Importing " + name + "...");
+                    RaiseStatus("Importing " + name + "...");
 
                     BaseDesignerData data;
                     if (node.Name == "printpage")
@@ -102,7 +105,7 @@ namespace VisualControls
                     string oldFolder = data.DataPath;
                     data.DataPathOverride = null;
                     if (target == null)
-                        target = isPacket ? (TargetPacket ?? Project.Instance.GetFirstPrintPacket()) : Project.Instance.AddDesign(UniqueTitle(title));
+                        target = isPacket && copyPasteData == null ? (TargetPacket ?? Project.Instance.GetFirstPrintPacket()) : Project.Instance.AddDesign(UniqueTitle(title));
                     if (!isPacket && data.KindOfDesigner == BaseDesignerData.Kind.Layout)
                         data.Name = UniqueLayoutName(data.Name);
                     Project.Instance.RegisterNewDesignerData(target, data, true);
@@ -119,7 +122,15 @@ namespace VisualControls
                 }
             }
             Project.Instance.ProdGroupManager.lookupNeedsRefresh = true;
-            Status?.Invoke("Import complete");
+            RaiseStatus("Import complete");
+        }
+
+        private void RaiseStatus(string msg)
+        {
+            if (statusContext != null)
+                statusContext.Post(_ => Status?.Invoke(msg), null);
+            else
+                Status?.Invoke(msg);
         }
 
         /// <summary>Removes the folder the project file was unpacked into.</summary>
