@@ -244,7 +244,7 @@ namespace IXRARIX.BaseDesigner.Typicals
             try
             {
                 FileIO.CreateAndValidateDirectory(file);
-                ProtobufHelper<TypicalManager>.SerializeToFile(file + "typicals.bin", this, TypicalProto.DefineEntityMetaInfo(RuntimeTypeModel.Default, -1));
+                ProtobufHelper<TypicalManager>.SerializeToFile(file + "typicals.bin", this, TypicalProto.DefineEntityMetaInfo(ProductManager.DefineProductMetaInfo(RuntimeTypeModel.Default, ProductManager.CurrentVersion), -1));
             }
             catch
             {
