@@ -4,11 +4,16 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
+using IXRARIX.BaseDesigner.Cloud;
+using LANVATIA.Cloud;
+using LANVATIA.Cloud.CloudJson;
 using Xunit;
 
 namespace IXRARIX.Tests
 {
+    using Product = IXRARIX.BaseDesigner.Information.Product;
     using Project = IXRARIX.Project.Project;
+    using Vector3 = IXRARIX.BaseDesigner.Drawing.Vector3;
 
     // Projects in one run of the program (004 with 002): the main window's Start list, drawing,
     // the save prompt's flag, Save, and the recent files list, as a user reaches them.
@@ -133,6 +138,118 @@ namespace IXRARIX.Tests
             Assert.Same(project, WindowThread.Run(() => Project.Instance));
             Assert.DoesNotContain(gone, form.settings.RecentFiles);
             Assert.False(WindowThread.Run(() => Items(form.listOpenRecentProject.Items).Any(i => gone.Equals(i.Tag))));
+        }
+
+        static ButtonItem RibbonButton(VisualControls.frmMain form, string command) =>
+            StartTests.Buttons(StartTests.Bars(form).Concat(StartTests.Bars((Control)Project.Instance.ActiveDesigner)).SelectMany(b => b.Items.Cast<BaseItem>()))
+                .First(b => (b.CommandParameter as string) == command);
+
+        static Product Control(string catalog)
+        {
+            Product p = Project.Instance.ProductSchedule.AddNewCustomControl(null, false);
+            p.Catalog = catalog;
+            return p;
+        }
+
+        [Fact]
+        public void CalculateRFRunsAgainAfterItsFirstRun()
+        {
+            var form = StartTests.MainWindow();
+            NewFromStartList(form);
+            WindowThread.Run(() =>
+            {
+                // An nLight AIR access point and a device it reaches, under the ceiling.
+                var layout = ((IXRARIX.BaseDesigner.LayoutDesigner)Project.Instance.ActiveDesigner).EntManager;
+                Product radio = Control("NECYD");
+                radio.SetConnectivityProperties(2, true).IsnLightAir = true;
+                Product device = Control("RWS");
+                device.SetConnectivityProperties(1).IsnLightAir = true;
+                layout.AddProductLocation(new Vector3(5, 5, 8), radio);
+                layout.AddProductLocation(new Vector3(15, 5, 8), device);
+                Project.Instance.settings.User.CloseRFCalcsOnComplete = false;
+            });
+            for (int run = 1; run <= 2; run++)
+            {
+                WindowThread.Post(() => RibbonButton(form, "CalculateRF").RaiseClick());
+                Form done = null;
+                Assert.True(WindowThread.WaitFor(() => (done = Application.OpenForms.OfType<IXRARIX.ControlsDesigner.DesignerClasses.frmRFCalculations>()
+                    .FirstOrDefault(f => f.Visible && BackstagePrintTests.All(f).OfType<Button>().Any(b => b.Text == "Close" && b.Enabled))) != null, 60), "RF calculation " + run + " did not finish");
+                WindowThread.Run(() => Press(done, "Close"));
+                Assert.True(WindowThread.WaitFor(() => !done.Visible), "the RF window stayed open");
+            }
+        }
+
+        [Fact]
+        public void CloudLinkedProjectSavedOpensAgainStillLinked()
+        {
+            var form = StartTests.MainWindow();
+            string saved = Temp("linked.vsp");
+            string cache = Path.Combine(Path.GetTempPath(), "ixrarix-projectjobs", "cloud");
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            using (var server = new CloudServer.DesignCloudServer(port))
+            {
+                server.Start();
+                Environment.SetEnvironmentVariable("LANVATIA_CLOUD_URL_LOCAL", server.Address);
+                NewFromStartList(form);
+
+                // Uploaded as the project of a new site: the project is linked to it.
+                var client = new LanvatiaApiWrapper(MSALPublicClientApplication.CreateClientForEnvironment(LANVATIAEnvironment.Local, cache).Result);
+                Assert.True(client.Login(IntPtr.Zero).Result);
+                var org = client.GetUserOrgs().Result.First();
+                Guid site = client.CreateSiteForUserInOrg(org.Key, new LANVATIA.Org.SiteCreateOrPatchDto() { Name = "Linked site", City = "Springfield" }).Result;
+                client.UploadNewProject(site, WindowThread.Run(() => Project.Instance), new Progress<ProgressData>(), new Version(1, 12)).Wait();
+                Assert.Equal(site, WindowThread.Run(() => Project.Instance.LastSync.SiteId));
+
+                var save = (ButtonItem)typeof(VisualControls.frmMain).GetField("btnSave_scb", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                WindowThread.Post(() => save.RaiseClick());
+                Answer("Save Project As...", d =>
+                {
+                    BackstagePrintTests.All(d).OfType<ComboBox>().First(c => c.Visible && c.DropDownStyle == ComboBoxStyle.DropDown).Text = saved;
+                    Press(d, "Save");
+                });
+                Assert.True(WindowThread.WaitFor(() => form.OpenSave.LastOpenFile == saved && !form.isDirty, 30), "not saved");
+
+                // Another project, then the saved one again from the recent files.
+                NewFromStartList(form);
+                WindowThread.Post(() => Item(form.listOpenRecentProject, t => t == saved).RaiseClick());
+                Form broken = null;
+                Assert.True(WindowThread.WaitFor(() => (broken = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Text == "Cloud Link Broken")) != null
+                    || (Project.Instance.Properties.FileName == saved && !form.OpenSave.isOpening && form.Enabled), 60), "not opened");
+                if (broken != null)
+                    Answer("Cloud Link Broken", d => Press(d, "OK"));
+                Assert.Null(broken);
+                Assert.Equal(site, WindowThread.Run(() => Project.Instance.LastSync?.SiteId));
+            }
+        }
+
+        [Fact]
+        public void TypicalMadeInOneProjectIsOfferedInTheNext()
+        {
+            var form = StartTests.MainWindow();
+            string name = "Typical " + Guid.NewGuid().ToString("N");
+            NewFromStartList(form);
+            var designer = WindowThread.Run(() => (IXRARIX.BaseDesigner.LayoutDesigner)Project.Instance.ActiveDesigner);
+            WindowThread.Run(() =>
+            {
+                // A placed sensor, selected (the renderer stand-in draws custom symbols with
+                // nothing to click on).
+                var sensor = designer.EntManager.AddProductLocation(new Vector3(5, 5, 0), Control("SENSOR-CM9"));
+                designer.currentCommand.selectedEntities.Add(sensor);
+            });
+            WindowThread.Post(() => RibbonButton(form, "CreateTypical").RaiseClick());
+            Answer("Enter Typical Name", d =>
+            {
+                BackstagePrintTests.All(d).OfType<TextBox>().First().Text = name;
+                Press(d, "OK");
+            });
+
+            NewFromStartList(form);
+            var offered = WindowThread.Run(() => ((IXRARIX.BaseDesigner.LayoutDesigner)Project.Instance.ActiveDesigner).cmdBtnLookup["InsertTypical"]
+                .SelectMany(b => b.SubItems.Cast<BaseItem>()).Select(i => i.Text).ToList());
+            Assert.Contains(name, offered);
         }
     }
 }
