@@ -244,14 +244,7 @@ namespace IXRARIX.Tests
                 client.UploadNewProject(site, WindowThread.Run(() => Project.Instance), new Progress<ProgressData>(), new Version(1, 12)).Wait();
                 Assert.Equal(site, WindowThread.Run(() => Project.Instance.LastSync.SiteId));
 
-                var save = (ButtonItem)typeof(VisualControls.frmMain).GetField("btnSave_scb", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-                WindowThread.Post(() => save.RaiseClick());
-                Answer("Save Project As...", d =>
-                {
-                    BackstagePrintTests.All(d).OfType<ComboBox>().First(c => c.Visible && c.DropDownStyle == ComboBoxStyle.DropDown).Text = saved;
-                    Press(d, "Save");
-                });
-                Assert.True(WindowThread.WaitFor(() => form.OpenSave.LastOpenFile == saved && !form.isDirty, 30), "not saved");
+                SaveAs(form, saved);
 
                 // Another project, then the saved one again from the recent files.
                 NewFromStartList(form);
