@@ -241,6 +241,8 @@ namespace IXRARIX.Tests
         public void TypicalCreatedFromPlacedProductsIsInsertedInPlaceOfAnother()
         {
             var designer = OpenLayout();
+            // Create Typical saves the user's typicals in the common folder: this test's own.
+            Project.Instance.Properties.CommonApplicationPath = scratch;
             var kit = new[] { "SENSOR-CEILING", "SWITCH-DIM" }
                 .Select((cat, k) => (Entity)designer.EntManager.AddProductLocation(new Vector3(2 + 3 * k, 5, 0), Control(cat))).ToList();
             WhenIdle(() =>
