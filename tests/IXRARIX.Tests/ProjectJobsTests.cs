@@ -221,7 +221,7 @@ namespace IXRARIX.Tests
         }
 
         [Fact]
-        public void CloudLinkedProjectSavedOpensAgainStillLinked()
+        public async System.Threading.Tasks.Task CloudLinkedProjectSavedOpensAgainStillLinked()
         {
             var form = StartTests.MainWindow();
             string saved = Temp("linked.vsp");
@@ -237,11 +237,11 @@ namespace IXRARIX.Tests
                 NewFromStartList(form);
 
                 // Uploaded as the project of a new site: the project is linked to it.
-                var client = new LanvatiaApiWrapper(MSALPublicClientApplication.CreateClientForEnvironment(LANVATIAEnvironment.Local, cache).Result);
-                Assert.True(client.Login(IntPtr.Zero).Result);
-                var org = client.GetUserOrgs().Result.First();
-                Guid site = client.CreateSiteForUserInOrg(org.Key, new LANVATIA.Org.SiteCreateOrPatchDto() { Name = "Linked site", City = "Springfield" }).Result;
-                client.UploadNewProject(site, WindowThread.Run(() => Project.Instance), new Progress<ProgressData>(), new Version(1, 12)).Wait();
+                var client = new LanvatiaApiWrapper(await MSALPublicClientApplication.CreateClientForEnvironment(LANVATIAEnvironment.Local, cache));
+                Assert.True(await client.Login(IntPtr.Zero));
+                var org = (await client.GetUserOrgs()).First();
+                Guid site = await client.CreateSiteForUserInOrg(org.Key, new LANVATIA.Org.SiteCreateOrPatchDto() { Name = "Linked site", City = "Springfield" });
+                await client.UploadNewProject(site, WindowThread.Run(() => Project.Instance), new Progress<ProgressData>(), new Version(1, 12));
                 Assert.Equal(site, WindowThread.Run(() => Project.Instance.LastSync.SiteId));
 
                 SaveAs(form, saved);
