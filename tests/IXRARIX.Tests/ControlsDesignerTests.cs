@@ -696,5 +696,22 @@ namespace IXRARIX.Tests
             // The radio, its USB wire and the gateway stand on layers of the Backbone drawing.
             Assert.All(backbone.EntMgr.GetAllEntities(), e => Assert.NotNull(backbone.EntMgr.Layers.FindLayer(e.Layer)));
         });
+
+        // A panel's first row is no sub-pole of itself: after Auto Generate Panel Schedules (or
+        // any edit) its zone shows in the panel designer's grid.
+        [Fact]
+        public void PanelFirstRowShowsItsZone() => WindowThread.Run(() =>
+        {
+            var layout = OpenLayout();
+            var pd = OpenPanel(layout, "ARP INTENC 8NLT 4FCR", 5);
+            AnswerOK<frmCreatePanel>();
+            ((DevComponents.DotNetBar.ButtonItem)Item(pd, "btnCreatePanel")).RaiseClick();
+            var made = Project.Instance.ProductSchedule.PanelMgr.GetPanelSchedule(layout.DesignerID, layout.EntManager.GetAllProducts().Single().ID);
+            made.LGrid.GetCell("Zone", 0).value = "a";
+            pd.RefreshDesigner();
+            var grid = (DevComponents.DotNetBar.SuperGrid.SuperGridControl)typeof(IXRARIX.ControlsDesigner.PanelDesigner).GetField("gridL", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pd);
+            Assert.Equal("a", ((DevComponents.DotNetBar.SuperGrid.GridRow)grid.PrimaryGrid.Rows[0]).Cells[(int)made.LGrid.FindColumn("Zone").colIndex].Value);
+            pd.Close();
+        });
     }
 }
