@@ -70,6 +70,20 @@ namespace IXRARIX.Tests
             Assert.True(WindowThread.WaitFor(() => Project.Instance != before && form.Enabled && !form.OpenSave.isOpening && Project.Instance.ActiveDesigner != null, 60), "no new project");
         }
 
+        // Another project, then the saved one again from the recent files: the box named must not
+        // show on the way (answered OK if it does, so that the window is left free).
+        static void ReopenWithout(VisualControls.frmMain form, string saved, string box)
+        {
+            NewFromStartList(form);
+            WindowThread.Post(() => Item(form.listOpenRecentProject, t => t == saved).RaiseClick());
+            Form shown = null;
+            Assert.True(WindowThread.WaitFor(() => (shown = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Text == box)) != null
+                || (Project.Instance.Properties.FileName == saved && !form.OpenSave.isOpening && form.Enabled), 60), "not opened");
+            if (shown != null)
+                Answer(box, d => Press(d, "OK"));
+            Assert.Null(shown);
+        }
+
         // Save from the backstage: a project from a template is saved as a new file, named in the save dialog.
         static void SaveAs(VisualControls.frmMain form, string saved)
         {
@@ -146,14 +160,7 @@ namespace IXRARIX.Tests
             Assert.Equal(3, placed.Length);
             SaveAs(form, saved);
 
-            NewFromStartList(form);
-            WindowThread.Post(() => Item(form.listOpenRecentProject, t => t == saved).RaiseClick());
-            Form cleanup = null;
-            Assert.True(WindowThread.WaitFor(() => (cleanup = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Text == "Automatic Cleanup")) != null
-                || (Project.Instance.Properties.FileName == saved && !form.OpenSave.isOpening && form.Enabled), 60), "not opened");
-            if (cleanup != null)
-                Answer("Automatic Cleanup", d => Press(d, "OK"));
-            Assert.Null(cleanup);
+            ReopenWithout(form, saved, "Automatic Cleanup");
             Assert.Equal(placed, WindowThread.Run(inserts));
             Assert.DoesNotContain(WindowThread.Run(() => Project.Instance.ProductSchedule.Items), p => p.Label == "ERROR");
         }
@@ -344,15 +351,7 @@ namespace IXRARIX.Tests
 
                 SaveAs(form, saved);
 
-                // Another project, then the saved one again from the recent files.
-                NewFromStartList(form);
-                WindowThread.Post(() => Item(form.listOpenRecentProject, t => t == saved).RaiseClick());
-                Form broken = null;
-                Assert.True(WindowThread.WaitFor(() => (broken = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Text == "Cloud Link Broken")) != null
-                    || (Project.Instance.Properties.FileName == saved && !form.OpenSave.isOpening && form.Enabled), 60), "not opened");
-                if (broken != null)
-                    Answer("Cloud Link Broken", d => Press(d, "OK"));
-                Assert.Null(broken);
+                ReopenWithout(form, saved, "Cloud Link Broken");
                 Assert.Equal(site, WindowThread.Run(() => Project.Instance.LastSync?.SiteId));
             }
         }
