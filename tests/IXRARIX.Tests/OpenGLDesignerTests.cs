@@ -289,6 +289,130 @@ namespace IXRARIX.Tests
             });
         }
 
+        /// <summary>A key pressed in the drawing's view.</summary>
+        static void Key(Keys keys) =>
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(View(), new object[] { new KeyEventArgs(keys) });
+
+        /// <summary>Select, Ctrl+A, Ctrl+C.</summary>
+        static void CopyAll(GLDesigner designer)
+        {
+            // The copy's data file goes to the common data folder: the test's own folder.
+            Project.Instance.Properties.CommonApplicationPath = Project.Instance.Properties.ProjectDataPath;
+            Run(designer, "Select");
+            Key(Keys.Control | Keys.A);
+            Key(Keys.Control | Keys.C);
+        }
+
+        /// <summary>Select, Ctrl+V and a click at (x, y) to place the copy; gives the entities the paste added.</summary>
+        static Entity[] Paste(GLDesigner designer, double x, double y)
+        {
+            var before = new HashSet<int>(designer.EntManager.GetAllEntities().Select(e => e.ID));
+            Run(designer, "Select");
+            Key(Keys.Control | Keys.V);
+            Click(designer, x, y);
+            return designer.EntManager.GetAllEntities().Where(e => !before.Contains(e.ID)).ToArray();
+        }
+
+        [Fact]
+        public void PasteGivesLineRoomAndTextEachACopy()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                Run(designer, "Line");
+                Clicks(designer, 0, 0, 10, 0);
+                Run(designer, "RoomPolygonal");
+                Clicks(designer, 20, 0, 30, 0, 30, 10, 20, 10);
+                designer.SceneAdd(new Entity[] { designer.EntManager.CreateText(new Vector3(0, 20, 0), "Note") }, true);
+
+                CopyAll(designer);
+                Entity[] pasted = Paste(designer, 0, -50);
+
+                Assert.Single(pasted.OfType<Polyline>(), e => !(e is Room));
+                Assert.Single(pasted.OfType<Room>());
+                Assert.Single(pasted.OfType<Text>(), t => t.Content == "Note");
+            });
+        }
+
+        [Fact]
+        public void PasteLeavesOutAZoneDeletedSinceTheCopy()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                Run(designer, "Line");
+                Clicks(designer, 0, 0, 10, 0);
+                Run(designer, "ZoneRectangle2pt");
+                Click(designer, 20, 0);
+                Click(designer, 30, 10);
+                int zonesLayer = designer.EntManager.Layers.GetSystemLayerByType(IXRARIX.BaseDesigner.EntityManager.LayerManager.SystemLayers.Zones).ID;
+                Assert.Single(Project.Instance.ZoneManager.GetZonesByDrawing(designer.DesignerID));
+
+                CopyAll(designer);
+                // Erasing the zone's outline deletes the zone.
+                Run(designer, "Erase");
+                Click(designer, 25, 0);
+                Click(designer, 25, 0, MouseButtons.Right);
+                Assert.Empty(Project.Instance.ZoneManager.GetZonesByDrawing(designer.DesignerID));
+                Entity[] pasted = Paste(designer, 0, -50);
+
+                // The line is pasted; the deleted zone's outline and label are not.
+                Assert.Equal(2, Assert.Single(pasted.OfType<Polyline>()).Vertices.Length);
+                Assert.DoesNotContain(pasted, e => e.Layer == zonesLayer);
+            });
+        }
+
+        [Fact]
+        public void CycleBackgroundsShowsOneImportedDrawingAtATime()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                // The main window sets the program's version, which names the converter's folder.
+                Project.currentVersion = new Version(1, 0);
+                foreach (string name in new[] { "plan.dxf", "other.dxf" })
+                {
+                    string dxf = Path.Combine(Project.Instance.Properties.ProjectDataPath, name);
+                    File.WriteAllText(dxf, string.Join("\n", "0", "SECTION", "2", "ENTITIES", "0", "LINE", "8", "Walls",
+                        "10", "0", "20", "0", "30", "0", "11", "10", "21", "0", "31", "0", "0", "ENDSEC", "0", "EOF") + "\n");
+                    designer.SceneAdd(Project.Instance.CADController.ImportCADFile(dxf, designer.EntManager, designer), true);
+                }
+                var backgrounds = designer.EntManager.Layers.GetSystemLayerByType(IXRARIX.BaseDesigner.EntityManager.LayerManager.SystemLayers.PDFimg).GetChildren;
+                Assert.Equal(new[] { "plan.dxf", "other.dxf" }, backgrounds.Select(l => l.Name));
+
+                Run(designer, "CycleBackgrounds");
+                Assert.Equal("Hidden Editable", string.Join(" ", backgrounds.Select(l => l.Mode)));
+                Run(designer, "CycleBackgrounds");
+                Assert.Equal("Editable Hidden", string.Join(" ", backgrounds.Select(l => l.Mode)));
+            });
+        }
+
+        [Fact]
+        public void ConvertCadToImageReplacesTheDrawingWithItsPicture()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                // The scratch folder ends in '\' as the main window builds it.
+                Project.Instance.Properties.ProjectTempPath = Project.Instance.Properties.ProjectDataPath.TrimEnd('/') + "\\";
+                Run(designer, "Line");
+                Clicks(designer, 0, 0, 40, 0, 40, 20, 0, 20, 0, 0);
+                var convert = (IXRARIX.OpenGLDesigner.Commands.ConvertCadToImage)designer.CMDController.GetCMDByName("ConvertCadToImage");
+                convert.ImageWidth = 400;
+                designer.StartCommand(convert);
+
+                Assert.Empty(Lines(designer));
+                var frame = designer.EntManager.GetAllEntities().OfType<ImageFrame>().Single();
+                using (var picture = new System.Drawing.Bitmap(new MemoryStream(File.ReadAllBytes(frame.Filename))))
+                {
+                    // The outline's right and bottom edges are in the picture.
+                    bool Dark(int x, int y) => picture.GetPixel(x, y).GetBrightness() < 0.5;
+                    Assert.Contains(Enumerable.Range(picture.Width - 4, 4), x => Dark(x, picture.Height / 2));
+                    Assert.Contains(Enumerable.Range(picture.Height - 4, 4), y => Dark(picture.Width / 2, y));
+                }
+            });
+        }
+
         [Fact]
         public void Text_IsPlacedThroughItsEditor()
         {

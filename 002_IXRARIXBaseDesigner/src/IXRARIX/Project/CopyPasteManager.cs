@@ -139,10 +139,13 @@ namespace IXRARIX.Project
 
             var toRemove = new HashSet<Entity>();
             var zones = Project.Instance.ZoneManager.GetZonesByDrawing(this.DesignerCopiedFrom);
-            var toRemoveIds = new HashSet<int>();
+            // Zone outlines and zone labels are drawn on the source drawing's Zones system layer;
+            // every other polyline (line, room, wall, hatch, revision cloud) and text is pasted.
+            var zonesLayer = Project.Instance.GetDrawingEntities(this.DesignerCopiedFrom)?.Layers?.GetSystemLayerByType(LayerManager.SystemLayers.Zones);
+            if (zonesLayer == null) return;
             foreach (var ent in Entities)
             {
-                if (ent is Polyline line)
+                if (ent is Polyline line && line.Layer == zonesLayer.ID)
                 {
                     // An outline is kept if a zone of the source drawing lists it. Otherwise the
                     // search widens to every zone in the project, and the outline is dropped only
@@ -167,67 +170,20 @@ namespace IXRARIX.Project
                         if (!existsInAnyZone)
                         {
                             toRemove.Add(ent);
-                            // The IDs are kept as well as the entities so the label pass below can
-                            // match zone outline IDs against what is being dropped.
-                            toRemoveIds.Add(line.ID);
                         }
                     }
                 }
             }
 
-            // Second pass over Text entities; it reads toRemoveIds, so it must run after the
-            // outline pass that fills it.
+            // A text on the Zones layer is a zone's label; it is dropped when no zone of the
+            // source drawing still has it as its label.
             foreach (var ent in Entities)
             {
-                if (ent is Text text)
+                if (ent is Text text && text.Layer == zonesLayer.ID)
                 {
-                    if (Project.Instance.ZoneManager.Zones != null)
+                    if (!zones.Any(z => z.LabelText != null && z.LabelText.ID == text.ID))
                     {
-                        bool textIDisValid = false;
-                        bool textIDisValidDoubleCheck = false;
-                        // With zero zones the flag is set up front and the zone loop does nothing.
-                        if (Project.Instance.ZoneManager.Zones.Count == 0) textIDisValid = true;
-                        foreach (Zone zone in Project.Instance.ZoneManager.Zones.Values)
-                        {
-                            if (zone.DrawingID != this.DesignerCopiedFrom)
-                            {
-                                continue;
-                            }
-                            if (zone.LabelText != null && zone.LabelText.ID == text.ID)
-                            {
-                                if (zone.OutlineIDs != null)
-                                {
-                                    foreach (var outlineID in zone.OutlineIDs)
-                                    {
-                                        if (toRemoveIds.Contains(outlineID))
-                                        {
-                                            textIDisValid = true;
-                                        }
-                                        // Counts as a double check only if the outline is still on
-                                        // the clipboard and is not queued for removal.
-                                        if (Entities.Any(e => e.ID == outlineID) && !toRemoveIds.Contains(outlineID))
-                                        {
-                                            textIDisValidDoubleCheck = true;
-                                        }
-                                        
-                                    }
-                                }
-                            }
-                        }
-                        if (!textIDisValid)
-                        {
-                            if (textIDisValidDoubleCheck)
-                            {
-                                break;
-                            }
-                        }
-                        // This runs whenever Zones is non-null, whichever path the checks above
-                        // take, so the first Text seen is queued for removal unless the break
-                        // above was taken.
                         toRemove.Add(text);
-                        // Both breaks stop the loop, so at most one Text is looked at per call;
-                        // later Text entities are kept as they are.
-                        break;
                     }
                 }
             }
