@@ -403,7 +403,7 @@ namespace IXRARIX.Tests
 
                 Assert.Empty(Lines(designer));
                 var frame = designer.EntManager.GetAllEntities().OfType<ImageFrame>().Single();
-                using (var picture = new System.Drawing.Bitmap(new MemoryStream(File.ReadAllBytes(frame.Filename))))
+                using (var picture = IXRARIX.Common.ImageHelper.LoadImageSafe(frame.Filename))
                 {
                     // The outline's right and bottom edges are in the picture.
                     bool Dark(int x, int y) => picture.GetPixel(x, y).GetBrightness() < 0.5;
