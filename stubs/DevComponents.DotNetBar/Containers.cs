@@ -259,7 +259,7 @@ namespace DevComponents.DotNetBar
                 ? new Label { AutoSize = false, Width = 2, Height = 24, BorderStyle = BorderStyle.Fixed3D, Margin = new Padding(3) }
                 : new Label { AutoSize = false, Height = 2, Width = 60, BorderStyle = BorderStyle.Fixed3D, Margin = new Padding(3) };
 
-        internal override void UpdateView() { if (View != null) View.Visible = Visible; }
+        internal override void ApplyView() { if (View != null) View.Visible = Visible; }
         internal override ToolStripItem CreateMenuItem() => Visible ? new ToolStripSeparator() : null;
     }
 }

@@ -79,7 +79,7 @@ namespace DevComponents.DotNetBar
         public DockContainerItem(string name, string text) : base(name, text) { }
         public Control Control { get; set; }
         internal override Control CreateView() => Control;
-        internal override void UpdateView() { if (Control != null) Control.Visible = Visible; }
+        internal override void ApplyView() { if (Control != null) Control.Visible = Visible; }
     }
 
     /// <summary>The panel of a dock tab.</summary>

@@ -235,7 +235,7 @@ namespace DevComponents.DotNetBar
         }
 
         public virtual void RecalcSize() { if (View != null) View.PerformLayout(); }
-        public void Refresh() { UpdateView(); View?.Refresh(); }
+        public void Refresh() { if (!PostToViewThread(Refresh)) { ApplyView(); View?.Refresh(); } }
         public virtual BaseItem Copy() { var c = (BaseItem)MemberwiseClone(); c.View = null; return c; }
         public object Clone() => Copy();
 
@@ -283,8 +283,20 @@ namespace DevComponents.DotNetBar
             return View;
         }
 
+        /// <summary>Hands the action to the thread that made the view when called from another (Mono's WinForms is not safe across threads); false when the caller runs it.</summary>
+        private bool PostToViewThread(Action action)
+        {
+            var v = View;
+            if (v == null || v.IsDisposed || !v.IsHandleCreated || !v.InvokeRequired) return false;
+            v.BeginInvoke(action);
+            return true;
+        }
+
+        /// <summary>Copies the item's state onto its view, on the view's thread.</summary>
+        internal void UpdateView() { if (!PostToViewThread(ApplyView)) ApplyView(); }
+
         /// <summary>Copies the item's state onto its view.</summary>
-        internal virtual void UpdateView()
+        internal virtual void ApplyView()
         {
             if (View == null || View.IsDisposed) return;
             View.Visible = _visible;
@@ -416,9 +428,9 @@ namespace DevComponents.DotNetBar
             return v;
         }
 
-        internal override void UpdateView()
+        internal override void ApplyView()
         {
-            base.UpdateView();
+            base.ApplyView();
             if (View is Button b)
             {
                 b.BackColor = _checked ? SystemColors.Highlight : Color.Transparent;
@@ -465,9 +477,9 @@ namespace DevComponents.DotNetBar
             return l;
         }
 
-        internal override void UpdateView()
+        internal override void ApplyView()
         {
-            base.UpdateView();
+            base.ApplyView();
             if (View is Label l)
             {
                 if (!ForeColor.IsEmpty) l.ForeColor = ForeColor;
@@ -585,7 +597,7 @@ namespace DevComponents.DotNetBar
         public bool AllowItemResize { get; set; }
         public eMenuVisibility MenuVisibility { get; set; }
         internal override Control CreateView() => _control;
-        internal override void UpdateView() { if (_control != null) _control.Visible = Visible; }
+        internal override void ApplyView() { if (_control != null) _control.Visible = Visible; }
         internal override ToolStripItem CreateMenuItem() => Visible && _control != null ? new ToolStripControlHost(GetView(null)) : null;
     }
 
@@ -615,7 +627,7 @@ namespace DevComponents.DotNetBar
         }
 
         internal override void OnSubItemsChanged() { (View as ItemLayoutPanel)?.Rebuild(); }
-        internal override void UpdateView() { if (View != null) { View.Visible = Visible; View.Enabled = Enabled; } }
+        internal override void ApplyView() { if (View != null) { View.Visible = Visible; View.Enabled = Enabled; } }
         internal override ToolStripItem CreateMenuItem() => null;
     }
 
@@ -681,9 +693,9 @@ namespace DevComponents.DotNetBar
         public eMenuVisibility MenuVisibility { get; set; }
         public bool RecentlyUsed { get; set; }
         internal override Control CreateView() => new ProgressBar { Width = Math.Max(Width, 100), Height = 16 };
-        internal override void UpdateView()
+        internal override void ApplyView()
         {
-            base.UpdateView();
+            base.ApplyView();
             if (View is ProgressBar p)
             {
                 p.Minimum = _min; p.Maximum = Math.Max(_min, _max); p.Value = Math.Max(_min, Math.Min(_max, _value));

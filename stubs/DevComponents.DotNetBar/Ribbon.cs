@@ -30,10 +30,10 @@ namespace DevComponents.DotNetBar
             base.OnClick(e);
         }
 
-        internal override void UpdateView()
+        internal override void ApplyView()
         {
             var owner = (Parent as RibbonControl.RootItem)?.Owner;
-            base.UpdateView();
+            base.ApplyView();
             if (View is Button b && owner != null) b.Font = new Font(b.Font, owner.SelectedRibbonTabItem == this ? FontStyle.Bold : FontStyle.Regular);
         }
     }

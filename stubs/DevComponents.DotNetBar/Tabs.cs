@@ -188,9 +188,9 @@ namespace DevComponents.DotNetBar
             return b;
         }
 
-        internal override void UpdateView()
+        internal override void ApplyView()
         {
-            base.UpdateView();
+            base.ApplyView();
             if (View is Button b && Strip != null)
                 b.BackColor = Strip.SelectedTab == this ? SystemColors.Highlight : SystemColors.Control;
         }
