@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Threading;
 using System.Xml;
 using IXRARIX.BaseDesigner.Information;
 using IXRARIX.BaseDesigner.Project;
@@ -28,8 +27,6 @@ namespace VisualControls
     {
         public delegate void StatusHandler(string msg);
         public event StatusHandler Status;
-        // The import runs on a pool thread; its status reaches the window's thread it was made on.
-        private readonly SynchronizationContext statusContext = SynchronizationContext.Current;
 
         public ReadJsonRules.CopyPasteExternalData copyPasteData;
         public CopyPasteResult copyPasteResult = new CopyPasteResult();
@@ -50,7 +47,7 @@ namespace VisualControls
             string source = path;
             if (File.Exists(path))
             {
-                RaiseStatus("Reading " + Path.GetFileName(path) + "...");
+                Status?.Invoke("Reading " + Path.GetFileName(path) + "...");
                 extractedFolder = Path.Combine(Path.GetTempPath(), "vc_import_" + Guid.NewGuid().ToString("N"));
                 ZipFile.ExtractToDirectory(path, extractedFolder);
                 source = extractedFolder;
@@ -87,7 +84,7 @@ namespace VisualControls
                         continue;
                     string name = XMLHelper.GetStringFromChildNode(node, "title");
                     Guid guid = XMLHelper.GetGuidOrNewGuidFromChildNode(node, "guid");
-                    RaiseStatus("Importing " + name + "...");
+                    Status?.Invoke("Importing " + name + "...");
 
                     BaseDesignerData data;
                     if (node.Name == "printpage")
@@ -122,15 +119,7 @@ namespace VisualControls
                 }
             }
             Project.Instance.ProdGroupManager.lookupNeedsRefresh = true;
-            RaiseStatus("Import complete");
-        }
-
-        private void RaiseStatus(string msg)
-        {
-            if (statusContext != null)
-                statusContext.Post(_ => Status?.Invoke(msg), null);
-            else
-                Status?.Invoke(msg);
+            Status?.Invoke("Import complete");
         }
 
         /// <summary>Removes the folder the project file was unpacked into.</summary>
