@@ -4,7 +4,9 @@ namespace IXRARIX.ProductSelection.PPServicePre
     
     
     // Mono's client never completes a task-returning service operation, so each ...Async call
-    // runs the synchronous operation on the thread pool.
+    // runs the synchronous operation on the thread pool. The favourites' calls, which the product
+    // dialog makes on its window thread, run there too: under Mono a call made on a window's thread
+    // now and then misses its answer and waits out the send timeout.
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     public class PublicPhotometrySoapClient : System.ServiceModel.ClientBase<PublicPhotometrySoap>, PublicPhotometrySoap {
@@ -291,7 +293,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public controlListItem[] GetControlsListFromProductList(string listKey, string listPath, string appKey) {
-            return base.Channel.GetControlsListFromProductList(listKey, listPath, appKey);
+            return GetControlsListFromProductListAsync(listKey, listPath, appKey).GetAwaiter().GetResult();
         }
         
         public System.Threading.Tasks.Task<controlListItem[]> GetControlsListFromProductListAsync(string listKey, string listPath, string appKey) {
@@ -299,7 +301,7 @@ namespace IXRARIX.ProductSelection.PPServicePre
         }
         
         public ProductListItem[] GetProductListStructure(string listKey, string appKey) {
-            return base.Channel.GetProductListStructure(listKey, appKey);
+            return GetProductListStructureAsync(listKey, appKey).GetAwaiter().GetResult();
         }
         
         public System.Threading.Tasks.Task<ProductListItem[]> GetProductListStructureAsync(string listKey, string appKey) {
