@@ -262,8 +262,8 @@ namespace IXRARIX.BaseDesigner.Audits
 			}
 
 			// Audits run at the same time on several threads. Anything they share on this manager,
-			// such as IDs or the lookups, is used concurrently. A failure resets all results and
-			// stops the remaining iterations with Break.
+			// such as IDs or the lookups, is used concurrently. A failure stops the remaining
+			// iterations with Break and resets all results once the pass has finished.
 			Parallel.ForEach(Audits.Values, (audit, state) =>
 			{
 				audit.ClearMessages();
@@ -284,13 +284,18 @@ namespace IXRARIX.BaseDesigner.Audits
 							IXRARIX.Project.Project.Instance.UI.SilentlyLogError("Audit Exception", ex, "PerformAudits");
 						}
 						errorDuringPeform = true;
-						Reset();
 						state.Break();
 					}
 					if (IXRARIX.Project.Project.Instance.AsyncManager.abortAllTasks)
 						state.Break();
 				}
 			});
+
+			if (errorDuringPeform)
+			{
+				Reset();
+				return null;
+			}
 
 			if (IXRARIX.Project.Project.Instance.AsyncManager.abortAllTasks)
 				return null;
@@ -811,7 +816,7 @@ namespace IXRARIX.BaseDesigner.Audits
 				return;
 			if (!string.IsNullOrEmpty(msg.Description) && !HiddenEntities.ContainsKey(msg.Description))
 				HiddenEntities[msg.Description] = new HashSet<DrawingEntity>();
-			if (msg.Entities != null)
+			if (msg.Entities != null && !string.IsNullOrEmpty(msg.Description))
 			{
 				foreach (var ent in msg.Entities)
 				{
@@ -891,7 +896,8 @@ namespace IXRARIX.BaseDesigner.Audits
 			if (node == null)
 				return false;
 
-			if (IXRARIX.Project.Project.Instance.ProductSchedule.GetProduct(node.Product.ProductID).IsTimeClockControl())
+			Product product = node.Product == null ? null : IXRARIX.Project.Project.Instance.ProductSchedule.GetProduct(node.Product.ProductID);
+			if (product != null && product.IsTimeClockControl())
 				return true;
 
 			foreach (ConnectionNode child in node.Children)
@@ -959,7 +965,7 @@ namespace IXRARIX.BaseDesigner.Audits
 		{
 			foreach (Product fcs in IXRARIX.Project.Project.Instance.ProductSchedule.GetSchedule(Product.ObjectType.Control))
 			{
-				if (fcs.Catalog.ToLowerInvariant().Contains(catalogRoot.ToLower()))
+				if (fcs.Catalog != null && fcs.Catalog.ToLowerInvariant().Contains(catalogRoot.ToLower()))
 				{
 					frescoDefIDs.Add(fcs.ID);
 				}
@@ -1116,7 +1122,8 @@ namespace IXRARIX.BaseDesigner.Audits
 
 		private void AddForbiddenDeviceQuickFix(AuditMessage msg, ConnectionNode node)
 		{
-			AuditQuickFix.AddEraseConnectionFixForNode(msg, node, node.Parent.Product, node.DrawingID);
+			if (node.Parent != null)
+				AuditQuickFix.AddEraseConnectionFixForNode(msg, node, node.Parent.Product, node.DrawingID);
 		}
 		public void LogWarningAsAudit(Audit sender, string message, int drawingId = -1)
 		{
