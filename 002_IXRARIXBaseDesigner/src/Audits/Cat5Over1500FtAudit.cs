@@ -120,8 +120,8 @@ namespace IXRARIX.BaseDesigner.Audits
 
                     // The limit is always 1500 in the units GetWireLength returns, whatever the
                     // Distance label shows. After the warning the walk stops down this branch.
-                    // Sibling branches share the dictionary, so they can report the same devices
-                    // again.
+                    // Each sibling branch walks its own copy of the run, so it reports only the
+                    // devices above it and on its own path.
                     if (cur_length > 1500)
                     {
                         foreach (int key in cat5_run.Keys)
@@ -141,7 +141,10 @@ namespace IXRARIX.BaseDesigner.Audits
                         foreach (ConnectionNode child_node in cur_node.Children)
                         {
                             if (child_node.WireTypeID == Cat5wireID)
-                                CheckCat5LengthWalk(AuditMgr, cur_length, Cat5wireID, child_node, ref cat5_run);
+                            {
+                                Dictionary<int, List<Entity>> branch_run = cat5_run.ToDictionary(kv => kv.Key, kv => new List<Entity>(kv.Value));
+                                CheckCat5LengthWalk(AuditMgr, cur_length, Cat5wireID, child_node, ref branch_run);
+                            }
                         }
                     }
                 }
