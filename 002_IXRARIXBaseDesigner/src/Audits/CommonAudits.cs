@@ -121,6 +121,10 @@ namespace IXRARIX.BaseDesigner.Audits
                     }
                 }
             }
+            foreach (AuditMessage msg in nonIsolatedAudits.Values.Concat(networkedCriticalAudits.Values).Concat(switchOrSensorInNonCriticalSection.Values))
+            {
+                Messages.Add(msg);
+            }
             // The segments are local to this call, so clearing them only drops references after
             // the messages have been built.
             segments.Clear();
