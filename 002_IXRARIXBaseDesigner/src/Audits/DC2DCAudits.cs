@@ -94,13 +94,21 @@ namespace IXRARIX.BaseDesigner.Audits
             // controller of each run.
             Dictionary<DrawingEntity, DrawingEntity> niosPerDDPort = IXRARIX.Project.Project.Instance.SymGroupManager.DetermineNiosPerDDPort();
             HashSet<DCRunSearchResults> allDCRunResults = new HashSet<DCRunSearchResults>();
-            // GetEntireRun is called for every DC2DC node, so a run with several nodes is explored
-            // several times. Results only collapse in the HashSet if DCRunSearchResults defines
-            // equality; as shown it uses reference equality, so the same run can be reported more
-            // than once.
+            HashSet<ConnectionNode> exploredNodes = new HashSet<ConnectionNode>();
+            // GetEntireRun is called only for DC2DC nodes not already part of an explored run, so
+            // each run is explored and reported once.
             foreach (ConnectionNode node in AuditMgr.ConnectionMgr.ConnectionTree.Where(n => n.WireTypeID == dc2dcWireType.ID))
             {
+                if (exploredNodes.Contains(node))
+                {
+                    continue;
+                }
+                exploredNodes.Add(node);
                 HashSet<ConnectionNode> nodes = Connection.GetEntireRun(node);
+                if (nodes != null)
+                {
+                    exploredNodes.UnionWith(nodes);
+                }
                 allDCRunResults.Add(ExploreDCRun(nodes, AuditMgr.ConnectionMgr, ref dcHubProdIDs, ref npsDALIProdIDs, ref normalFixtProdIDs, ref emFixtProdIDs, ref loadByProdID, ref daliByProdID));
             }
 
@@ -110,7 +118,11 @@ namespace IXRARIX.BaseDesigner.Audits
                 foreach (int drawID in grp.GetInsertDrawDataIDs())
                 {
                     DrawingEntity? insert = grp.GetInsertForDrawingID(drawID);
-                    // insert.Value throws if the group has no insert for this drawing ID.
+                    // A group with no insert for this drawing ID is skipped here.
+                    if (!insert.HasValue)
+                    {
+                        continue;
+                    }
                     HubInfo ddInfo = ExploreHub(grp.ProductID, drawID, insert.Value, ref dcHubLoads, ref dcHubProdIDs);
                     foreach (int portNum in ddInfo.ports.Keys)
                     {
