@@ -116,6 +116,26 @@ namespace IXRARIX.BaseDesigner.Audits
             return GetTopParent(node.Parent);
         }
 
+        /// <summary>
+        /// Climbs to the parent of the given node, then goes down the parent's other branches.
+        /// </summary>
+        private void ClimbRun(ConnectionNode node, RunInfo run)
+        {
+            ConnectionNode parent = node.Parent;
+            if (parent == null)
+            {
+                return;
+            }
+            ExploreRun(parent, run, false);
+            foreach (ConnectionNode sibling in parent.Children)
+            {
+                if (sibling != node)
+                {
+                    ExploreRun(sibling, run);
+                }
+            }
+        }
+
         private void ExploreRun(ConnectionNode node, RunInfo run, bool goingDown = true)
         {
             if (node == null)
@@ -147,11 +167,11 @@ namespace IXRARIX.BaseDesigner.Audits
                         return;
                     }
                 }
-                // When climbing, the search goes on to the parent; it does not go into the
-                // children again.
+                // When climbing, the search goes on to the parent and the other branches below it;
+                // it does not go into the children again.
                 if (!goingDown)
                 {
-                    ExploreRun(node.Parent, run, false);
+                    ClimbRun(node, run);
                 }
             }
             if (goingDown)
@@ -176,7 +196,7 @@ namespace IXRARIX.BaseDesigner.Audits
                     {
                         ExploreRun(child, run);
                     }
-                    ExploreRun(nodeWithOtherWireType.Parent, run, false);
+                    ClimbRun(nodeWithOtherWireType, run);
                 }
             }
         }
