@@ -90,18 +90,24 @@ namespace IXRARIX.BaseDesigner.Audits
 
                 // Takes the consumers back in walk order while the sum is still positive. Each
                 // consumer's negative power is added to the sum; a group is dropped once it is
-                // empty. Example: supply 10 and consumers -4, -4, -4 leave 10, 6, 2, -2, so the
-                // first three are removed. The device that takes the sum negative is cleared too.
+                // empty. Example: supply 10 and consumers -4, -4, -4 leave 10, 6, 2; the third
+                // would take the sum to -2, so only the first two are removed. The device that
+                // would take the sum negative stays reported.
                 while (buspower_sum > 0 && underpowered_devices.Count > 0)
                 {
                     //remove the first entity (it's closest to the power source)
                     //check if the top one should be removed from the main list
                     ProductInsert p = (ProductInsert)underpowered_devices[0].First();
+                    double needed;
                     if (FrescoOrNLAir) {
-                        buspower_sum += GetFrescoBusPower(p.ProductID);
+                        needed = GetFrescoBusPower(p.ProductID);
                     } else {
-                        buspower_sum += GetNLightAirBusPower(p.ProductID);
+                        needed = GetNLightAirBusPower(p.ProductID);
                     }
+                    if (buspower_sum + needed < 0) {
+                        break;
+                    }
+                    buspower_sum += needed;
 
                     underpowered_devices[0].Remove(underpowered_devices[0].First());
                     if (underpowered_devices[0].Count == 0)
