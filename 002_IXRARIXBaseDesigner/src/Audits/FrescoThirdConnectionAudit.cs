@@ -37,6 +37,10 @@ namespace IXRARIX.BaseDesigner.Audits
                         int numNetworks = 0;
                         foreach (ConnectionNode childNode in fcsNode.Children)
                         {
+                            if (childNode.Product == null)
+                            {
+                                continue;
+                            }
                             Product product = IXRARIX.Project.Project.Instance.ProductSchedule.GetProduct(childNode.Product.ProductID);
                             if (product != null && product.IsNetworkLevel())
                             {
@@ -64,8 +68,8 @@ namespace IXRARIX.BaseDesigner.Audits
         }
 
         /// <summary>
-        /// Offers one erase fix per link, parent first and then each child, so the user picks which
-        /// connection to drop.
+        /// Offers one erase fix per link, parent first and then each child with a product, so the
+        /// user picks which connection to drop.
         /// </summary>
         private void AddQuickFix(AuditMessage msg, ConnectionNode node)
         {
@@ -75,7 +79,10 @@ namespace IXRARIX.BaseDesigner.Audits
             }
             foreach (ConnectionNode child in node.Children)
             {
-                AuditQuickFix.AddEraseConnectionFixForNode(msg, child, child.Product, node.DrawingID);
+                if (child.Product != null)
+                {
+                    AuditQuickFix.AddEraseConnectionFixForNode(msg, child, child.Product, node.DrawingID);
+                }
             }
         }
     }
