@@ -126,16 +126,23 @@ namespace IXRARIX.BaseDesigner.Audits
                         sensorsPerFixture.Add(prod.ID, numSensors);
 
                         // Find fixture length
-                        Rectangle rectBounds = prod.Model2D.GetBoundsWithAttributes();
-                        // The longer side of the bounds is taken as the fixture length whatever
-                        // the orientation, so a 4 x 0.5 fixture counts as 4 either way.
-                        if (rectBounds.Length >= rectBounds.Width)
+                        if (prod.Model2D == null)
                         {
-                            fixtureLengths[prod.ID] = rectBounds.Length;
+                            fixtureLengths[prod.ID] = 0;
                         }
                         else
                         {
-                            fixtureLengths[prod.ID] = rectBounds.Width;
+                            Rectangle rectBounds = prod.Model2D.GetBoundsWithAttributes();
+                            // The longer side of the bounds is taken as the fixture length whatever
+                            // the orientation, so a 4 x 0.5 fixture counts as 4 either way.
+                            if (rectBounds.Length >= rectBounds.Width)
+                            {
+                                fixtureLengths[prod.ID] = rectBounds.Length;
+                            }
+                            else
+                            {
+                                fixtureLengths[prod.ID] = rectBounds.Width;
+                            }
                         }
                     }
                 }
@@ -254,9 +261,9 @@ namespace IXRARIX.BaseDesigner.Audits
                 // Internal Modulus
                 else if (tree.WireTypeID == modInternalWireID)
                 {
-                    // This replaces the set with a new empty one each time, so the loop below
-                    // never gets any start nodes from here.
-                    internalModStarts = new HashSet<ConnectionNode>();
+                    // Collected here; the loop below explores those not reached from an
+                    // external run.
+                    internalModStarts.Add(tree);
                 }
             }
 
@@ -535,6 +542,7 @@ namespace IXRARIX.BaseDesigner.Audits
                         if (internalModNode.Parent != null)
                         {
                             ExploreNodes(internalModNode.Parent, info, false);
+                            ExploreSiblingBranches(internalModNode, info);
                         }
                     }
                 }
@@ -561,9 +569,28 @@ namespace IXRARIX.BaseDesigner.Audits
                         if (externalModNode.Parent != null)
                         {
                             ExploreNodes(externalModNode.Parent, info, false);
+                            ExploreSiblingBranches(externalModNode, info);
                         }
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// Explores the other child branches of every ancestor of the given node.
+        /// </summary>
+        private void ExploreSiblingBranches(ConnectionNode node, ModulusRunInfo info)
+        {
+            while (node != null && node.Parent != null)
+            {
+                foreach (ConnectionNode sibling in node.Parent.Children)
+                {
+                    if (sibling != node)
+                    {
+                        ExploreNodes(sibling, info);
+                    }
+                }
+                node = node.Parent;
             }
         }
 
