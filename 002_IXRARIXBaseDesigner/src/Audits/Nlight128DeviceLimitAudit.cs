@@ -208,8 +208,8 @@ namespace IXRARIX.BaseDesigner.Audits
             }
             searchedNodeIDs.Add(node.ID);
 
-            // This assumes node.Product is non-null; a node without a product would throw here.
-            if (sensorsPerModulusFixture.ContainsKey(node.Product.ProductID))
+            // A node without a product adds no sensors, but its parent and children are still walked.
+            if (node.Product != null && sensorsPerModulusFixture.ContainsKey(node.Product.ProductID))
             {
                 numSensors += sensorsPerModulusFixture[node.Product.ProductID];
             }
@@ -228,7 +228,7 @@ namespace IXRARIX.BaseDesigner.Audits
 
             // Crosses to the same instance on the other modulus wire type. That node is marked as
             // searched so it is not counted, but its parent and children are still walked.
-            ConnectionNode internalModNode = IXRARIX.Project.Project.Instance.Connections.FindProductNode(
+            ConnectionNode internalModNode = node.Product == null ? null : IXRARIX.Project.Project.Instance.Connections.FindProductNode(
                 node.Product.ID,
                 node.DrawingID,
                 (node.WireTypeID == modWireID) ? internalModWireID : modWireID
