@@ -63,7 +63,7 @@ namespace IXRARIX.BaseDesigner.Audits
 
 
             //go through each segment
-            foreach (List<ConnectionNode> segment in segments)
+            foreach (List<ConnectionNode> segment in segments.Distinct())
             {
                 Dictionary<int, List<Entity>> productsWithNegativePower = new Dictionary<int, List<Entity>>();
                 double totalBuspower = 0.0;
@@ -217,8 +217,8 @@ namespace IXRARIX.BaseDesigner.Audits
                 msg.AuditQuickFixes.Add(fix);
             }
             // The NPS 80 option is added unless a scheduled provider's catalog already contains
-            // that name. Catalog is lowercased without a null check.
-            if (!powerProviders.Any(x => x.Catalog.ToLowerInvariant().Contains("nps 80")))
+            // that name. Providers without a catalog are skipped in this check.
+            if (!powerProviders.Any(x => x.Catalog != null && x.Catalog.ToLowerInvariant().Contains("nps 80")))
             {
                 AuditQuickFix fix2 = new AuditQuickFix("Place nPS 80 (Power Supply)", msg, "PlaceOrient");
                 fix2.OptionalArgs = "NPS 80";
