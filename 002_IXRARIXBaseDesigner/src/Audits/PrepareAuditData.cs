@@ -70,7 +70,7 @@ namespace IXRARIX.BaseDesigner.Audits
                                     internalModCount = product.Model2D.Symbol.Where(x => x is SensorPoint).Count();
                                 }
 
-                                nLightProps.NetworkSize += internalModCount;
+                                data.DeviceProperties[definition.ID].NetworkSize += internalModCount;
                             }
                         }
                     }
@@ -181,6 +181,10 @@ namespace IXRARIX.BaseDesigner.Audits
                         }
 
                         var layout = aProject.GetDrawingData(insertLayout.Value);
+                        if (layout == null)
+                        {
+                            continue;
+                        }
                         IEnumerable<Guid> newInsertGuids = from i in layout.EntMgr.Products
                                                            select i.Guid;
 
@@ -337,8 +341,8 @@ namespace IXRARIX.BaseDesigner.Audits
                 VCUniqueID = uid
             };
 
-            // Attributes are read with no null check here, unlike the NPS check in the caller.
-            if (insert.Attributes.ContainsKey("SwitchZone"))
+            // Attributes may be null, as the NPS check in the caller also allows.
+            if (insert.Attributes != null && insert.Attributes.ContainsKey("SwitchZone"))
             {
                 used.SwitchZone = insert.Attributes["SwitchZone"].Value;
             }
