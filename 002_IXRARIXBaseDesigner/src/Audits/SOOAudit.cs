@@ -182,7 +182,7 @@ namespace IXRARIX.BaseDesigner.Audits
                                                 if (netConnNodes.Count <= 0)
                                                 {
                                                     var prod = IXRARIX.Project.Project.Instance.ProductSchedule.GetProduct(productInsert.ProductID);
-                                                    if (!prod.IsTimeClockControl())
+                                                    if (prod == null || !prod.IsTimeClockControl())
                                                         continue;
 
                                                     TimeclockFound = true;
