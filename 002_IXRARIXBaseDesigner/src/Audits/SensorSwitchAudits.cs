@@ -183,7 +183,7 @@ namespace IXRARIX.BaseDesigner.Audits
                     // Limit connections to 5 non-secondary power packs
                     if (group.ProdsConnected && (group.powerPacks.Count + group.powerPack2Ps.Count + group.powerPack480Vs.Count) > 5)
                     {
-                        AddAudit("Cannot have more than 5 non-secondary power packs connected together.", "Power Pack Limit", AuditMessage.MessageType.Warning, group.powerPacks, AuditMgr);
+                        AddAudit("Cannot have more than 5 non-secondary power packs connected together.", "Power Pack Limit", AuditMessage.MessageType.Warning, group.powerPacks.Concat(group.powerPack2Ps).Concat(group.powerPack480Vs).ToList(), AuditMgr);
                     }
 
 
@@ -349,7 +349,7 @@ namespace IXRARIX.BaseDesigner.Audits
 
             public void AddInfo(int prodID, DrawingEntity drawEnt, SensorSwitchAudits owner)
             {
-                if (!owner.mwoSwitchIDs.Contains(prodID))
+                if (!owner.mwoSwitchIDs.Contains(prodID) && (owner.lineSwitchIDs.Contains(prodID) || owner.lowSwitchIDs.Contains(prodID)))
                 {
                     HasNonMWOSwitch = true;
                 }
