@@ -963,9 +963,9 @@ namespace IXRARIX.BaseDesigner
 
             // Started updates the property panel for every command except the Select and
             // PrintSelect families. Matching is by name prefix, so any command whose Name starts
-            // with "Select" is skipped too. PropertyPanel is not null-checked here, so a designer
-            // that raises Started for such a command needs a property panel.
+            // with "Select" is skipped too. A designer without a property panel skips the update.
             if (status == Commands.BaseCommand.StatusTypes.Started
+                && this.PropertyPanel != null
                 && !currentCommand.Name.StartsWith("Select")
                 && !currentCommand.Name.StartsWith("PrintSelect"))
             {
