@@ -45,10 +45,10 @@ namespace IXRARIX.BaseDesigner.Cloud.DataIntegration
                                 var cprop = p.GetProperty<ConnectivityProperties>();
                                 if(cprop != null)
                                 {
-                                    // First() throws if either WireConnectionRules collection is
-                                    // empty. A null rules collection on a local product would
-                                    // throw too.
-                                    if(cprop.WireConnectionRules.First().Key == productDef.WireConnectionRules.First().Key)
+                                    // Empty WireConnectionRules collections are skipped. A null
+                                    // rules collection on a local product would throw.
+                                    if(cprop.WireConnectionRules.Any() && productDef.WireConnectionRules.Any() &&
+                                        cprop.WireConnectionRules.First().Key == productDef.WireConnectionRules.First().Key)
                                     {
                                         // Stops at the first match, so when several local wire
                                         // types share a first key, only the first one gets the
@@ -190,9 +190,9 @@ namespace IXRARIX.BaseDesigner.Cloud.DataIntegration
                 }
                 //rooms
                 
-                foreach(var r in info.DesignRooms.Where(x => x.DesignId == design.Guid))
+                foreach(var r in info.DesignRooms.Where(x => x.DesignId == design.Guid && design.EntMgr.GetEntity(x.Id) == null))
                 {
-                    // A room entity is created every time, even for an Id that was already seen.
+                    // A room entity is created for each Id not yet present in the design.
                     // The set only controls which room receives the Guid through direct
                     // assignment; ReGuidEntity then applies it to every one.
                     var room = design.EntMgr.CreateRoom(r.Vertices.ToArray(), r.Name);
@@ -219,9 +219,8 @@ namespace IXRARIX.BaseDesigner.Cloud.DataIntegration
                         {
                             if(p_info.Image != null)
                             {
-                                // Checks for an entity whose Guid equals the design Guid, not the
-                                // background's Id.
-                                if(design.EntMgr.GetEntity(design.Guid) == null)
+                                // Checks for an entity whose Guid equals the background's Id.
+                                if(design.EntMgr.GetEntity(p_info.Id) == null)
                                 {
                                     // The file name uses the first 12 characters of the Guid's
                                     // string form, for example "1a2b3c4d-5e6" + ".png". Two Ids
@@ -415,9 +414,11 @@ namespace IXRARIX.BaseDesigner.Cloud.DataIntegration
                         to_prod_conn = aProject.Connections.ConvertConnectionToJump(prod_conn, to_prod_conn);
                         var jump = (ConnectionNodeJump)to_prod_conn;
                         jump.StartTextID = new DrawingEntity(from.DrawingID, startText);
-                        jump.StartWireID = new DrawingEntity(from.DrawingID, fromSpline);
+                        if (fromSpline != null)
+                            jump.StartWireID = new DrawingEntity(from.DrawingID, fromSpline);
                         jump.EndTextID = new DrawingEntity(to.DrawingID, endText);
-                        jump.EndWireID = new DrawingEntity(to.DrawingID, toSpline);
+                        if (toSpline != null)
+                            jump.EndWireID = new DrawingEntity(to.DrawingID, toSpline);
 
                     }
                     else
@@ -425,14 +426,14 @@ namespace IXRARIX.BaseDesigner.Cloud.DataIntegration
                         to_prod_conn.ReParentNode(prod_conn);
                         to_prod_conn.Guid = node.Id;
                         prod_conn.Children.Add(to_prod_conn);
-                        if (node.StartCapText == null && node.EndCapText == null)
+                        if (node.StartCapText == null && node.EndCapText == null && fromSpline != null)
                             to_prod_conn.WireID = fromSpline.ID;
                         to_prod_conn.ChildNumber = node.PortNumber;
                     }
 
-                    // Assumes a start spline was created. Without a start spline this dereferences
-                    // null.
-                    fromSpline.ConnectionID = to_prod_conn.ID;
+                    // Only set when a start spline was created.
+                    if (fromSpline != null)
+                        fromSpline.ConnectionID = to_prod_conn.ID;
                     if (startText != null)
                     {
                         startText.ConnectionID = to_prod_conn.ID;
@@ -472,13 +473,17 @@ namespace IXRARIX.BaseDesigner.Cloud.DataIntegration
                             next = aProject.Connections.ConvertConnectionToJump(prod_conn, next);
                             var jump = (ConnectionNodeJump)next;
                             jump.StartTextID = new DrawingEntity(from.DrawingID, startText);
-                            jump.StartWireID = new DrawingEntity(from.DrawingID, fromSpline);
+                            if (fromSpline != null)
+                                jump.StartWireID = new DrawingEntity(from.DrawingID, fromSpline);
                             jump.EndTextID = new DrawingEntity(to.DrawingID, endText);
-                            jump.EndWireID = new DrawingEntity(to.DrawingID, toSpline);
+                            if (toSpline != null)
+                                jump.EndWireID = new DrawingEntity(to.DrawingID, toSpline);
                         }
-                        fromSpline.ConnectionID = next.ID;
+                        if (fromSpline != null)
+                            fromSpline.ConnectionID = next.ID;
                         startText.ConnectionID = next.ID;
-                        toSpline.ConnectionID = next.ID;
+                        if (toSpline != null)
+                            toSpline.ConnectionID = next.ID;
                         endText.ConnectionID = next.ID;
                         next.Guid = node.Id;
                     }
