@@ -86,6 +86,8 @@ namespace IXRARIX.BaseDesigner.Cloud.Merge
             var mergeCopy = new MergeResult(Id);
             mergeCopy.FileEntity = FileEntity;
             mergeCopy.CloudEntity = CloudEntity;
+            mergeCopy.ApplyFile = ApplyFile;
+            mergeCopy.ApplyCloud = ApplyCloud;
 
             if (applyFile)
             {
