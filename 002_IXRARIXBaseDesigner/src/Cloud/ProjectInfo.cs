@@ -167,7 +167,8 @@ namespace IXRARIX.BaseDesigner.Cloud
                     response.Drawables[designId] = toAddDrawables;
             }
 
-            response.Drawables = Drawables.Where(x => ids.Contains(x.Key)).ToDictionary(x => x.Key, x => (x.Value));
+            foreach (var drawables in Drawables.Where(x => ids.Contains(x.Key)))
+                response.Drawables[drawables.Key] = drawables.Value;
 
             response.Connections = Connections.Where(x => ids.Contains(x.Id)).ToList();
             response.DesignProductInserts = DesignProductInserts.Where(x => ids.Contains(x.Id)).ToList();
@@ -180,7 +181,7 @@ namespace IXRARIX.BaseDesigner.Cloud
         {
             var results = new List<BaseMergeResult>();
 
-            if(last.Properties != null && fileData.Properties != null)
+            if((last.Properties != null || Properties != null) && fileData.Properties != null)
             {
                 var before = last.Properties ?? fileData.Properties;
                 var after = fileData.Properties;
@@ -471,7 +472,7 @@ namespace IXRARIX.BaseDesigner.Cloud
                     // product moved from (1, 2) to (1.5, 2) gives dif (0.5, 0).
                     var dif = prod.Position - bProd.Position;
                     //Allow for floating point
-                    if(dif.X > 0.01 || dif.Y > 0.01)
+                    if(Math.Abs(dif.X) > 0.01 || Math.Abs(dif.Y) > 0.01)
                     {
                         movedProds[prod.Id] = dif;
                     }
