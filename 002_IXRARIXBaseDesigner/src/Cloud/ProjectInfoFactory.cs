@@ -75,7 +75,7 @@ namespace IXRARIX.BaseDesigner.Cloud
             //now add non-wire products that we didn't get
             foreach (var ps in aProject.ProductSchedule.GetDesignQuantities(designs, ProductManager.SortingType.ByProduct, false, false, true, false, false, false, false, false, false, false, true, false, false, false))
             {
-                if (ps.product != null && ps.product.ID != defaultWireType.ID)
+                if (ps.product != null && (defaultWireType == null || ps.product.ID != defaultWireType.ID))
                 {
                     map.productIds[ps.product.ID] = ps.product.Guid;
                     info.ProductDefinitions.Add(new ProductDefinitionInfo(ps.product, aProject.ProductSchedule.RemoveTextFromSymbols, productLabelHeight));
@@ -301,7 +301,7 @@ namespace IXRARIX.BaseDesigner.Cloud
             foreach (var wt in wireTypes)
             {
                 var cp = wt.GetProperty<ConnectivityProperties>();
-                if (cp != null && cp.WireConnectionRules != null)
+                if (cp != null && cp.WireConnectionRules != null && cp.WireConnectionRules.Count > 0)
                 {
                     // The first connection rule's key stands for the wire type when matching node
                     // wire types.
