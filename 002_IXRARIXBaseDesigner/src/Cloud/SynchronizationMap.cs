@@ -156,10 +156,12 @@ namespace IXRARIX.BaseDesigner.Cloud
         }
 
         /// <summary>
-        /// Requires InCloud to be set; callers only run after their null checks.
+        /// Returns nothing when InCloud is not set.
         /// </summary>
         private Guid[] GetMarkedForRemovalInCloud()
         {
+            if (InCloud == null)
+                return new Guid[0];
             var jsonSettings = new JsonSerializerSettings() { MissingMemberHandling = MissingMemberHandling.Ignore };
             HashSet<Guid> markedForRemoval = new HashSet<Guid>();
             foreach (var cloud in InCloud.Where(r => r.EndPoint == UploadRecord.Endpoints.productLocation && r.ResponseDTO != null))
