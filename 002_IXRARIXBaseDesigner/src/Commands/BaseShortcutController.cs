@@ -283,7 +283,7 @@ namespace IXRARIX.BaseDesigner.Commands
 
                     // Because the key string comes from GetKeyString, an empty key with a modifier
                     // (for example "CTL+") is not empty and can still match another entry.
-                    if (!string.IsNullOrEmpty(scString) && dString.Equals(scString) && !s.CommandName.Equals(currentShortcut.CommandName) && s.OptionalParam == currentShortcut.OptionalParam)
+                    if (!string.IsNullOrEmpty(scString) && dString.Equals(scString) && (!s.CommandName.Equals(currentShortcut.CommandName) || s.OptionalParam != currentShortcut.OptionalParam))
                     {
                         sc.Key = "";
                         sc.KeyModifier = Shortcut.KeyboardModifiers.none;
