@@ -247,9 +247,13 @@ namespace IXRARIX.BaseDesigner.Commands
                     {
                         if (TryToCreateCommand(sc, cmdOverride.Key) != null)
                         {
-                            // Returns the shared replacement instance from the override map, not a
-                            // new one.
-                            return cmdOverride.Value;
+                            // Returns a new instance of the replacement command from the override map.
+                            BaseCommand overrideCmd = GetCMDByName(cmdOverride.Value.Name);
+                            if (overrideCmd != null)
+                            {
+                                overrideCmd.OptionalParameter = sc.OptionalParam;
+                            }
+                            return overrideCmd;
                         }
                     }
                     // When no registered command matches, the shortcut is sent as a command name
