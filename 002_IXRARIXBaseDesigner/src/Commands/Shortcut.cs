@@ -109,12 +109,12 @@ namespace IXRARIX.BaseDesigner.Commands
 
         /// <summary>
         /// Unlike the parameterless constructor, this one leaves steps null. Cancelbutton is
-        /// created with the Apply action, which CommandButtonClicked routes to Execute.
+        /// created with the Cancel action, which CommandButtonClicked routes to Cancel.
         /// </summary>
         public BaseCommand(BaseDesigner designer)
         {
             this.designer = designer;
-            Cancelbutton = new CommandButton("Cancel", "Cancel", "", CommandButton.commandButtonActions.Apply, this);
+            Cancelbutton = new CommandButton("Cancel", "Cancel", "", CommandButton.commandButtonActions.Cancel, this);
         }
 
         #endregion Constructors
