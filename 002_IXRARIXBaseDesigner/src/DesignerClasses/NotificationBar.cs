@@ -854,7 +854,7 @@ namespace IXRARIX.BaseDesigner.DesignerClasses
             bool success = AnimateWindow(this.Handle, AnimationDelay, Flags);
 
             //If the animation was aborted we don't want to run through any of this.
-            if (isAnimating == false || success == false)
+            if (isAnimating == false)
             {
                 this.Visible = false;
                 return;
@@ -868,6 +868,10 @@ namespace IXRARIX.BaseDesigner.DesignerClasses
             //Check if there any new notifications in the storage
             if (AddNotificationBuffer.Count > 0)
             {
+                if (CurrentNotification.isBlank == false && (DontStoreNotesWithTimeouts == false || CurrentNotification.AutoTimeout <= 0))
+                {
+                    _PreviousNotifications.Add(CurrentNotification);
+                }
                 // The buffer is drained in arrival order. Every note becomes current in turn so
                 // duplicates of its text are stripped from the stack. All but the last are pushed
                 // onto the stack, subject to the timeout rule, and only the last one is rendered.
@@ -1021,7 +1025,7 @@ namespace IXRARIX.BaseDesigner.DesignerClasses
             bool success = AnimateWindow(this.Handle, AnimationDelay, Flags);
 
             //If the animation was aborted we don't want to run through any of this.
-            if (isAnimating == false || success == false)
+            if (isAnimating == false)
             {
                 return;
             }
