@@ -790,9 +790,10 @@ namespace IXRARIX.BaseDesigner.DesignerClasses
                         SetImageText("Could not read file. Contact support if file opens in other viewers.");
                     }
                 }
-                // If rendering threw, nothing was cached for this page, so this lookup depends on
-                // the entry existing.
-                pictureBox1.Image = scratchImages[pageNumber];
+                // If rendering threw, nothing was cached for this page, so the lookup is skipped
+                // and the error text stays shown.
+                if (scratchImages.ContainsKey(pageNumber))
+                    pictureBox1.Image = scratchImages[pageNumber];
             }
             else
             {
@@ -881,6 +882,8 @@ namespace IXRARIX.BaseDesigner.DesignerClasses
         {
             if (!isPDF)
             {
+                pageCount = 0;
+                pageNames = null;
                 this.ShowPageList(false);
             }
             else
@@ -1683,12 +1686,12 @@ namespace IXRARIX.BaseDesigner.DesignerClasses
         }
 
         /// <summary>
-        /// The timer is only started when the flag is already false. The flag set by a right-click
-        /// stays in place through this close.
+        /// The timer is only started when the flag is set. The flag set by a right-click stays in
+        /// place through this close and is cleared by the next tick.
         /// </summary>
         private void PageNode_ContextMenu_PopupClose(object sender, EventArgs e)
         {
-            if (!this.nodeRightClicked)
+            if (this.nodeRightClicked)
             {
                 this.clearRightClickNodeTimer.Enabled = true;
             }
