@@ -41,7 +41,7 @@ namespace IXRARIX.BaseDesigner.DesignerClasses
             textBoxX1.Text = this.Value;
             textBoxX1.SelectAll();
 
-            textBoxX1.Focus();
+            this.ActiveControl = textBoxX1;
         }
 
 
