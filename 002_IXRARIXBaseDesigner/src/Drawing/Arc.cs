@@ -56,7 +56,9 @@ namespace IXRARIX.BaseDesigner.Drawing
             // StartAngle 10 and EndAngle 100.5 give 91 slots: 90 at one-degree steps from 10, then
             // the end at 100.5. The sweep is truncated toward zero, so the last step can be
             // shorter than a degree.
-            Vector3[] retVal = new Vector3[(int)Math.Abs(EndAngle - StartAngle) + 1];
+            // An end before the start wraps through 360, as in GetVertices(int numSegments).
+            double sweep = EndAngle - StartAngle < 0 ? EndAngle - StartAngle + 360.0 : EndAngle - StartAngle;
+            Vector3[] retVal = new Vector3[(int)sweep + 1];
             double angle = (EndAngle + Orientation) * degreeToRadian;
             // The end vertex is set first and separately so the polyline ends exactly on EndAngle
             // even when the sweep is not a whole number of degrees.
@@ -97,9 +99,11 @@ namespace IXRARIX.BaseDesigner.Drawing
                 retVal[i] = v;
             }
 
-            // The last point repeats the first, so the output is a closed loop back to the start
-            // rather than ending at EndAngle.
-            retVal[numSegments] = retVal[0];
+            // The last point is placed at the end of the sweep, so the output ends at EndAngle.
+            Vector3 last = Basepoint;
+            last.X += this.Radius * Math.Cos((StartAngle + (numSegments * angleSize) + Orientation) * Entity.degreeToRadian);
+            last.Y += this.Radius * Math.Sin((StartAngle + (numSegments * angleSize) + Orientation) * Entity.degreeToRadian);
+            retVal[numSegments] = last;
 
             return retVal;
         }
@@ -241,9 +245,9 @@ namespace IXRARIX.BaseDesigner.Drawing
             }
 
             // Atan2 returns degrees in -180 to 180, so the new angles may be negative. Orientation
-            // is not subtracted here, although the end points were built with it added.
-            double finalStartAngle = Math.Atan2(angleEndVector.Y, angleEndVector.X) * 57.29577951308232;
-            double finalEndAngle = Math.Atan2(angleStartVector.Y, angleStartVector.X) * 57.29577951308232;
+            // is subtracted here, since the end points were built with it added.
+            double finalStartAngle = Math.Atan2(angleEndVector.Y, angleEndVector.X) * 57.29577951308232 - Orientation;
+            double finalEndAngle = Math.Atan2(angleStartVector.Y, angleStartVector.X) * 57.29577951308232 - Orientation;
 
             StartAngle = finalStartAngle;
             EndAngle = finalEndAngle;
