@@ -71,7 +71,19 @@ namespace IXRARIX.BaseDesigner.Drawing
 
         public int NoteID { get; set; }
 
-        internal Vector3 TextBasepoint { get; set; }
+        private Vector3 _textBasepoint;
+        internal Vector3 TextBasepoint
+        {
+            get
+            {
+                return this._textBasepoint;
+            }
+            set
+            {
+                this._textBasepoint = value;
+                ClearEnts();
+            }
+        }
 
         internal double TextHeight
         {
@@ -326,7 +338,7 @@ namespace IXRARIX.BaseDesigner.Drawing
             {
                 retVal._vertices = (Vector3[])this._vertices.Clone();
             }
-            // Clears the cached text on the copy through the Content setter.
+            // Clears the cached parts on the copy through the TextBasepoint and Content setters.
             retVal.TextBasepoint = new Vector3(TextBasepoint.X, TextBasepoint.Y, TextBasepoint.Z);
             if (this.Content != null)
             {
