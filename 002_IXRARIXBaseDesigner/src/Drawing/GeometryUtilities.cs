@@ -273,18 +273,26 @@ namespace IXRARIX.BaseDesigner.Drawing
                 return false;
 
             double minAProj = 0, minBProj = 0, maxAProj = 0, maxBProj = 0;
-            // This is a separating-axis test, but the axes are built as perpendiculars to the
-            // vertex positions, not to the edges. The result can differ from a true edge-normal
-            // test.
-            foreach (Vector3 point in allPoints)
+            // This is a separating-axis test, with the axes built as perpendiculars to the
+            // edges of both polygons.
+            foreach (ICollection<Vector3> poly in new[] { polyA, polyB })
             {
-                // normal
-                Vector3 axis = new Vector3(-point.Y, point.X, 0);
-                axis.Normalize();
-                ProjectPolygon(axis, polyA, ref minAProj, ref maxAProj);
-                ProjectPolygon(axis, polyB, ref minBProj, ref maxBProj);
-                if (IntervalDistance(minAProj, maxAProj, minBProj, maxBProj) > 0)
-                    return false;
+                Vector3[] verts = poly.ToArray();
+                for (int i = 0; i < verts.Length; i++)
+                {
+                    Vector3 next = verts[(i + 1) % verts.Length];
+                    double edgeX = next.X - verts[i].X;
+                    double edgeY = next.Y - verts[i].Y;
+                    if (edgeX == 0 && edgeY == 0)
+                        continue;
+                    // normal
+                    Vector3 axis = new Vector3(-edgeY, edgeX, 0);
+                    axis.Normalize();
+                    ProjectPolygon(axis, polyA, ref minAProj, ref maxAProj);
+                    ProjectPolygon(axis, polyB, ref minBProj, ref maxBProj);
+                    if (IntervalDistance(minAProj, maxAProj, minBProj, maxBProj) > 0)
+                        return false;
+                }
             }
 
             return true;
