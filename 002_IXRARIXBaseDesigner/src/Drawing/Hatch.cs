@@ -140,8 +140,8 @@ public class Hatch : Polyline, ILineStylable
         var ents = new List<Entity>();
         // The grid runs one extra stamp beyond the bounds in each direction so the far edges are
         // covered. The j loop uses <=, so it can add one more row.
-        for (int i = 0; i * b.Width < bounds.Width + b.Width; i++)
-            for(int j = 0; j * b.Length <= bounds.Length + b.Length; j++)
+        for (int i = 0; (i == 0 || b.Width > 0) && i * b.Width < bounds.Width + b.Width; i++)
+            for(int j = 0; (j == 0 || b.Length > 0) && j * b.Length <= bounds.Length + b.Length; j++)
             {
                 foreach (var entity in stamp)
                 {
@@ -227,7 +227,7 @@ public class Hatch : Polyline, ILineStylable
                     // A dash of 0 means one solid line per row, drawn along the full diagonal.
                     if (pl.Dash == 0)
                     {
-                        ptA = startPt + new Vector3(pl.X, pl.Y, 0) + i * pl.DeltaX * lineDirection * PatternScale;
+                        ptA = startPt + new Vector3(pl.X, pl.Y, 0) + i * pl.DeltaX * lineTraversal * PatternScale;
                         ptB = lineDirection * diag + ptA;
                         var polyline = new Polyline(id++, new Vector3[] { ptA, ptB });
                         ents.Add(polyline);
@@ -235,10 +235,10 @@ public class Hatch : Polyline, ILineStylable
                     else
                     {
                         // This divides by Space, so a Space of 0 gives an infinite bound. The
-                        // factor of 2.0 spaces the dashes every 2*|Space| along the line.
+                        // dashes repeat every Dash + |Space| along the line.
                         for (int j = 0; j < (diag / Math.Abs(pl.Space * PatternScale)); j++)
                         {
-                            ptA = startPt + new Vector3(pl.X, pl.Y, 0) + i * pl.DeltaX * lineDirection * PatternScale + i * pl.DeltaY * -lineTraversal * PatternScale + j * Math.Abs(pl.Space * PatternScale) * lineDirection * 2.0;
+                            ptA = startPt + new Vector3(pl.X, pl.Y, 0) + i * pl.DeltaX * lineDirection * PatternScale + i * pl.DeltaY * -lineTraversal * PatternScale + j * (pl.Dash + Math.Abs(pl.Space)) * PatternScale * lineDirection;
                             ptB = lineDirection * pl.Dash * PatternScale + ptA;
                             var polyline = new Polyline(id++, new Vector3[] { ptA, ptB });
                             ents.Add(polyline);
@@ -246,7 +246,7 @@ public class Hatch : Polyline, ILineStylable
                             // so the pattern grows both ways from the start.
                             if (i != 0)
                             {
-                                ptA = startPt + new Vector3(pl.X, pl.Y, 0) - i * pl.DeltaX * lineDirection * PatternScale + i * pl.DeltaY * -lineTraversal * PatternScale + j * Math.Abs(pl.Space * PatternScale) * lineDirection * 2.0;
+                                ptA = startPt + new Vector3(pl.X, pl.Y, 0) - i * pl.DeltaX * lineDirection * PatternScale + i * pl.DeltaY * -lineTraversal * PatternScale + j * (pl.Dash + Math.Abs(pl.Space)) * PatternScale * lineDirection;
                                 ptB = lineDirection * pl.Dash * PatternScale + ptA;
                                 polyline = new Polyline(id++, new Vector3[] { ptA, ptB });
                                 ents.Add(polyline);
@@ -280,7 +280,7 @@ public class Hatch : Polyline, ILineStylable
                     {
                         for (int j = 0; j < (diag / Math.Abs(pl.Space * PatternScale)); j++)
                         {
-                            ptA = startPt + new Vector3(pl.X, pl.Y, 0) + new Vector3(i * pl.DeltaX * PatternScale, i * pl.DeltaY * PatternScale, 0) + j * Math.Abs(pl.Space * PatternScale) * lineDirection;
+                            ptA = startPt + new Vector3(pl.X, pl.Y, 0) + i * pl.DeltaX * lineDirection * PatternScale + i * pl.DeltaY * lineTraversal * PatternScale + j * (pl.Dash + Math.Abs(pl.Space)) * PatternScale * lineDirection;
                             ptB = lineDirection * pl.Dash * PatternScale + ptA;
                             var polyline = new Polyline(id++, new Vector3[] { ptA, ptB });
                             ents.Add(polyline);
