@@ -87,12 +87,12 @@ public class ImageFrame : Rectangle
         set
         {
             // The height follows the width to keep the aspect ratio. While _width is still 0, the
-            // ratio works out to NaN or infinity, which then ends up in _length.
+            // ratio works out to NaN or infinity, and _length is left as it is.
             if (value > 0)
             {
                 var ratio = _length / _width;
                 _width = value;
-                _length = _width * ratio;
+                if (!double.IsNaN(ratio) && !double.IsInfinity(ratio)) _length = _width * ratio;
             }
         }
     }
