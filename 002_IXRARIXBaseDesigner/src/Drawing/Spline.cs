@@ -156,10 +156,10 @@ namespace IXRARIX.BaseDesigner.Drawing
             {
                 for (int i = 0; i < CombinedKnotsCps.Length; i++)
                 {
-                    Vector3 temp = Basepoint - CombinedKnotsCps[i];
+                    Vector3 temp = CombinedKnotsCps[i] - Basepoint;
 
-                    // Computes Basepoint + (Basepoint - p) * scale, which puts the point on the
-                    // opposite side of Basepoint from the original.
+                    // Computes Basepoint + (p - Basepoint) * scale, which keeps the point on the
+                    // same side of Basepoint as the original.
                     CombinedKnotsCps[i] = temp * ShapeScale + Basepoint;
                 }
             }
@@ -190,11 +190,11 @@ namespace IXRARIX.BaseDesigner.Drawing
             if(cpIndex > 0)
             {
                 if (Knots.Contains(CombinedKnotsCps[cpIndex-1])){
-                    // The first control point of the spline has no preceding segment; cp + 1 is
-                    // returned and refers to the same segment's second point.
+                    // The first control point of the spline has no preceding segment, so it has
+                    // no partner and -1 is returned.
                     if (cp == 0)
                     {
-                        return cp + 1;
+                        return -1;
                     }
                     else
                     {
