@@ -84,7 +84,7 @@ namespace IXRARIX.BaseDesigner.Drawing
 		{
 			base.Scale(basepoint, xScale, yScale);
 			if(Font != null)
-				Font = new Font(Font.FontFamily, Font.Size * (Single)yScale);
+				Font = new Font(Font.FontFamily, Font.Size * (Single)yScale, Font.Style);
 		}
 		public override void Mirror(Vector3 mirrorStart, Vector3 mirrorEnd)
 		{
