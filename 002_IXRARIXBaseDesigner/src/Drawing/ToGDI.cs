@@ -54,7 +54,7 @@ namespace IXRARIX.BaseDesigner.Drawing
         /// Draws one top-level entity. Block definitions are skipped; for a block insert each
         /// symbol child is drawn offset by the insert base point, nested inserts one level deep,
         /// and product inserts last so their clipping and wipeouts cover the rest. Any exception
-        /// here is swallowed, and nothing is added to the failure log.
+        /// here is added to the failure log and the clip and line-weight state are reset.
         /// </summary>
         public void EntityToGraphics(Graphics graphicsContext, Entity ent, float scale, int pageHeight)
         {
@@ -88,10 +88,8 @@ namespace IXRARIX.BaseDesigner.Drawing
                                 rect.AddLine(ToPoint(bInsert.ClippingPath.Vertices[i],1,0), ToPoint(bInsert.ClippingPath.Vertices[i + 1],1,0));
                             rect.CloseFigure();
                             region.Union(rect);
-                            // The clip outline is built with scale 1 and no DPI factor, and only
-                            // then moved to the base point in unscaled units, unlike the drawing
-                            // transforms which add the DPI factor.
-                            region.Translate((float)bInsert.Basepoint.X, -(float)bInsert.Basepoint.Y);
+                            // The clip outline is built with scale 1 and is not moved: its
+                            // vertices are already in the same coordinates as the base point.
                             blockClip = region;
                             g.SetClip(blockClip, CombineMode.Replace);
                         }
@@ -176,7 +174,18 @@ namespace IXRARIX.BaseDesigner.Drawing
                     else EntToGraphics(ent, 1);
                 }
             }
-            catch (Exception e) { string s = e.Message; }
+            catch (Exception e)
+            {
+                string s = e.Message;
+                AddEntToErrorLog(ent);
+                ScaleLineWeight = false;
+                blockClip = null;
+                if (g != null)
+                {
+                    g.ResetTransform();
+                    g.ResetClip();
+                }
+            }
         }
 
 
@@ -296,11 +305,12 @@ namespace IXRARIX.BaseDesigner.Drawing
 
             // Layout symbols scale line weights with the insert scale and the user print
             // multiplier; the flag is cleared after the attributes.
-            if (prod.BlockReference.IsLayoutSymbol)
+            if (prod.BlockReference != null && prod.BlockReference.IsLayoutSymbol)
             {
                 ScaleLineWeight = true;
             }
 
+            if (prod.BlockReference != null && prod.BlockReference.Symbol != null)
             foreach (Entity ent in OrderSymbolEntities(prod.BlockReference.Symbol))
             {
                 g.TranslateTransform((float)insert.Basepoint.X * drawingScale, -(float)insert.Basepoint.Y * drawingScale);
@@ -607,15 +617,16 @@ namespace IXRARIX.BaseDesigner.Drawing
                 {
                     // The Bezier is sampled at t = 0, 0.01, ... 0.99, so each segment gives at
                     // most 100 points and t = 1 is never reached; the next segment's t = 0
-                    // supplies that end point. Floating steps of .01 can drift, so a break is
-                    // matched only when its integer index equals (int)((seg + t) * 100) exactly.
-                    for (double t = 0; t < 1; t += .01)
+                    // supplies that end point. A break is matched when its integer index equals
+                    // seg * 100 plus the sample number exactly.
+                    for (int step = 0; step < 100; step++)
                     {
+                        double t = step / 100.0;
 
                         // Breaks are consumed strictly in list order, so they must be sorted by
                         // position and must not overlap; an index that is never hit blocks every
                         // later break.
-                        if (b_i < b.Count && b[b_i] == (int)((seg + t) * 100))
+                        if (b_i < b.Count && b[b_i] == seg * 100 + step)
                         {
                             drawing = !drawing;
                             if (!drawing)
