@@ -16,15 +16,15 @@ namespace IXRARIX.BaseDesigner.Drawing
         }
 
         /// <summary>
-        /// Expects "x,y,z". The text is parsed with the current thread culture, not the culture
-        /// argument, so a comma decimal separator breaks the split.
+        /// Expects "x,y,z". The text is parsed with the invariant culture, not the culture
+        /// argument, so the comma only separates components.
         /// </summary>
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
             try
             {
                 string[] parts = ((string)value).Split(',');
-                return new Vector3(double.Parse(parts[0]), double.Parse(parts[1]), double.Parse(parts[2]));
+                return new Vector3(double.Parse(parts[0], CultureInfo.InvariantCulture), double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture));
             }
             catch
             {
@@ -37,10 +37,10 @@ namespace IXRARIX.BaseDesigner.Drawing
         {
             Vector3 v3 = (Vector3)value;
 
-            // The ignored culture and destinationType mean output always uses the thread culture.
-            return v3.X.ToString() + "," +
-                    v3.Y.ToString() + "," +
-                    v3.Z.ToString();
+            // The culture and destinationType are ignored; output always uses the invariant culture.
+            return v3.X.ToString(CultureInfo.InvariantCulture) + "," +
+                    v3.Y.ToString(CultureInfo.InvariantCulture) + "," +
+                    v3.Z.ToString(CultureInfo.InvariantCulture);
         }
     }
 }
