@@ -383,6 +383,8 @@ namespace IXRARIX.BaseDesigner.Drawing
                 //in order to avoid having to pick a number of segments for the curve, we
                 //approximate a curve with a bunch of lines. We can set the number of lines
                 //to whatever.
+                // The last piece of each spline, up to t=1, is not tested, so a wire that starts
+                // where the other one ends is not counted as crossing it.
                 for (int i = 0; i < segments - 1; i++)
                 {
                     var ptA = one.SplineLineAtTime(((double)i / (double)(segments)));
@@ -405,9 +407,8 @@ namespace IXRARIX.BaseDesigner.Drawing
         public static bool SplinesRectangleIntersect(Spline spline, Rectangle rec, int segments)
         {
             var recVertices = rec.GetVertices();
-            // The spline is sampled at i/segments like SplinesIntersect, so the final piece up to
-            // t=1 is not tested.
-            for (int pair = 0; pair < segments - 1; pair++)
+            // The spline is sampled at i/segments, up to and including t=1.
+            for (int pair = 0; pair < segments; pair++)
             {
                 //in order to avoid having to pick a number of segments for the curve, we
                 //approximate a curve with a bunch of lines. We can set the number of lines
