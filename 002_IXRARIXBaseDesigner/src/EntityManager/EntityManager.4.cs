@@ -646,10 +646,11 @@ namespace IXRARIX.BaseDesigner.EntityManager
             List<Entity> toRemove = new List<Entity>();
             foreach (Room r in rooms.Values)
             {
-                // Remove degenerate rooms
-                if (r.Vertices.Length < 3)
+                // Remove degenerate rooms; a room saved without vertices is read back with null.
+                if (r.Vertices == null || r.Vertices.Length < 3)
                 {
                     toRemove.Add(r);
+                    continue;
                 }
 
                 // Assign a default room height if the height is zero as if it's been entered in the ceiling field
