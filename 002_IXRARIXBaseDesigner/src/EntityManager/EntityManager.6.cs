@@ -442,6 +442,8 @@ namespace IXRARIX.BaseDesigner.EntityManager
                 // Unlike the revision group, this has no GlobalID > 0 check before the global
                 // lookup.
                 var gLayer = Project.Project.Instance.GlobalLayers.FindLayer(sl.GlobalID);
+                if (gLayer == null)
+                    return null;
 
                 var addLayer = gLayer.GetChildren.FirstOrDefault(x => x.Name == "Corrections" && x.IsSystemLayer);
                 if (addLayer == null)
