@@ -204,10 +204,13 @@ namespace IXRARIX.BaseDesigner.EntityManager
                         int oldID = -1;
                         if (prodInsert.BlockReference != null) oldID = prodInsert.BlockReference.ID;
                         prodInsert.BlockReference = RefreshExistingProductBlock(prd, oldID);
-                        // Later inserts of the same product in this pass do not get their
-                        // BlockReference set here.
+                        // Later inserts of the same product in this pass reuse this block.
                         productBlockIDs[prodInsert.ProductID] = prodInsert.BlockReference;
                         entChanges.ModifiedEnt(prodInsert.BlockReference);
+                    }
+                    else
+                    {
+                        prodInsert.BlockReference = (Drawing.BlockDefinition)productBlockIDs[prd.ID];
                     }
 
                     // Labels show when product labels are switched on and this is not a DC hub,
@@ -333,7 +336,9 @@ namespace IXRARIX.BaseDesigner.EntityManager
         public Drawing.BlockDefinition GetProductBlockDefinition(Product prd, int id = -1, bool includeWifiArcs = true)
         {
             var attributes = GetProductAttributes(prd);
+            skipWifiArcs = !includeWifiArcs;
             var symbol = GetProductSymbol(prd);
+            skipWifiArcs = false;
             // A negative id asks for a new ID; a non-negative one keeps the block's existing ID
             // when the block is rebuilt.
             var bd = new Drawing.BlockDefinition((id < 0) ? IdentityManager.GetNewID() : id, symbol, attributes);
@@ -361,6 +366,8 @@ namespace IXRARIX.BaseDesigner.EntityManager
 
             return bd;
         }
+
+        private bool skipWifiArcs;
 
         private Dictionary<string, BlockAttribute> GetProductAttributes(Product prd)
         {
@@ -415,7 +422,7 @@ namespace IXRARIX.BaseDesigner.EntityManager
                 }
                 symbol = scaledSymbols.ToArray();
             }
-            if (symbol != null && SymbolType == ProductManager.SymbolVariation.Layout && Project.Project.Instance.settings.User.ShowWifiArcs)
+            if (symbol != null && !skipWifiArcs && SymbolType == ProductManager.SymbolVariation.Layout && Project.Project.Instance.settings.User.ShowWifiArcs)
             {
                 var arcs = Project.Project.Instance.ProductSchedule.GetWirelessArcs(prd.ID, 1, SensorPatternMgr.BaseBlkDefScale);
                 if (arcs != null)
