@@ -429,8 +429,8 @@ namespace IXRARIX.BaseDesigner.EntityManager {
             File.WriteAllBytes(path, this.ToByteArray(version));
         }
         /// <summary>
-        /// Always returns an array. If serialization throws, the exception is swallowed and the
-        /// array holds whatever was written before the failure, possibly nothing.
+        /// Returns the serialized array. If serialization throws, the exception is passed on to
+        /// the caller and no array is returned.
         /// </summary>
         public byte[] ToByteArray(int version) {
             RuntimeTypeModel myModel = DefineEntityMetaInfo(null, version);
@@ -439,6 +439,7 @@ namespace IXRARIX.BaseDesigner.EntityManager {
                 try {
                     myModel.Serialize(myStream, this);
                 } catch (Exception) {
+                    throw;
                 }
                 return myStream.ToArray();
             }
