@@ -289,9 +289,10 @@ namespace IXRARIX.BaseDesigner.EntityManager
 
                         foreach (var ent in zonesToCopy[oldZone])
                         {
-                            // This indexer throws if a zone entity was not duplicated, for example
-                            // when it was filtered out as a room label or skipped because it was
-                            // connected. The callers must pass only entities that are in source.
+                            // A zone entity that was not duplicated, for example when it was
+                            // filtered out as a room label or skipped because it was connected,
+                            // is passed over. The callers must pass only entities that are in source.
+                            if (!duplicates.ContainsKey(ent)) { continue; }
                             if (duplicates[ent] is Text t) //is a zone label, link it
                             {
                                 newZone.LabelText = t;
