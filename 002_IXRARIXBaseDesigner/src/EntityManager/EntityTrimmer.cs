@@ -125,9 +125,9 @@ namespace IXRARIX.BaseDesigner.EntityManager
                 }
             }
 
-            // Returns null rather than an empty array when nothing was kept, so fill copies alone
-            // are not returned.
-            if (trimmedEnts.Count == 0)
+            // Returns null rather than an empty array when nothing was kept, neither trimmed
+            // pieces nor fill copies.
+            if (trimmedEnts.Count == 0 && fillEnts.Count == 0)
             {
                 return null;
             }
