@@ -592,6 +592,7 @@ namespace IXRARIX.BaseDesigner.EntityManager {
             for (int i = 0; i < clipPattern.Vertices.Count( ); i++) {
                 // Edges wrap from the last vertex back to the first.
                 int index = (i + 1) % clipPattern.Vertices.Count( );
+                bool skipNext = false;
                 foreach (var vert in trimmedLineVertices) {
                     Vector3 TLv = new Vector3(vert.X, vert.Y, 0);
                     Vector3 CPi = new Vector3(clipPattern.Vertices[i].X, clipPattern.Vertices[i].Y, 0);
@@ -607,7 +608,7 @@ namespace IXRARIX.BaseDesigner.EntityManager {
                                 finalVertex = possibleTrimmed.First( );
                                 // Skips the next boundary edge, since this pair of trimmed ends
                                 // already covers it.
-                                i++;
+                                skipNext = true;
                             } else {
                                 // With no second trimmed end on the edge, the dash runs to
                                 // whichever edge end is nearer the block origin.
@@ -625,6 +626,9 @@ namespace IXRARIX.BaseDesigner.EntityManager {
                             additional.Add(new Polyline(-1, tempCoords.ToArray( )));
                         }
                     }
+                }
+                if (skipNext) {
+                    i++;
                 }
             }
             var laste = trimmedEnts.LastOrDefault( );
