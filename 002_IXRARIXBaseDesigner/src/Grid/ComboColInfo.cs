@@ -69,6 +69,7 @@ namespace IXRARIX.BaseDesigner.Grid
                 {
                     comboCell.value = value;
                     comboCell.displayText = value.ToString();
+                    return true;
                 }
                 else
                 {
@@ -104,9 +105,9 @@ namespace IXRARIX.BaseDesigner.Grid
                 {
                     var thisItem = this.comboValues[i];
                     var otherItem = comboCol.comboValues[i];
-                    // Item2 is object, so != compares references; boxed equal numbers in separate
-                    // boxes count as different.
-                    if (thisItem.Item1 != otherItem.Item1 || thisItem.Item2 != otherItem.Item2)
+                    // Item2 is object, so values are compared with Equals; boxed equal numbers in
+                    // separate boxes count as the same.
+                    if (thisItem.Item1 != otherItem.Item1 || !Equals(thisItem.Item2, otherItem.Item2))
                     {
                         return false;
                     }
