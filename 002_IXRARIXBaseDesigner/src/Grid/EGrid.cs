@@ -199,6 +199,7 @@ namespace IXRARIX.BaseDesigner.Grid
             // Columns with a duplicate colIndex after the first are ignored.
             ClearRows();
             if (cols == null) { return; }
+            columns = new ConcurrentDictionary<uint, ColInfo>();
             foreach (ColInfo col in cols)
             {
                 if (col != null) { columns.TryAdd(col.colIndex, col); }
@@ -433,10 +434,9 @@ namespace IXRARIX.BaseDesigner.Grid
                                     output.Add(cellInfo);
                                     x = x + cellInfo.width;
                                 }
-                                // Rows without any Cell elements do not advance y, so the next row
-                                // reuses the same index.
-                                y++;
                             }
+                            // Every Row element advances y, including rows without any Cell elements.
+                            y++;
                         }
                     }
                 }
@@ -1283,8 +1283,8 @@ namespace IXRARIX.BaseDesigner.Grid
                     return false;
                 }
             }
-            // The loops count down with unsigned indexes. The break statements at the top-left
-            // cell end both loops before c or r would wrap below colIndex or rowIndex. For
+            // The loops count down with unsigned indexes. The break statements at colIndex and
+            // rowIndex end the loops before c or r would wrap below colIndex or rowIndex. For
             // example, a 2x2 cell at (0,0) recreates (1,1), (1,0) and (0,1), then stops.
             for (uint c = cell.colIndex + cell.width - 1; c >= cell.colIndex; c--)
             {
@@ -1301,6 +1301,7 @@ namespace IXRARIX.BaseDesigner.Grid
                     {
                         newCell.groupID = cell.groupID;
                     }
+                    if (r == cell.rowIndex) { break; }
                 }
                 if (c == cell.colIndex) { break; }
             }
@@ -1449,7 +1450,7 @@ namespace IXRARIX.BaseDesigner.Grid
             // rows.
             foreach (GroupInfo g in GetAllGroups())
             {
-                if (g != grpInfo && g.startingRow > row.rowIndex)
+                if (g.startingRow > row.rowIndex)
                 {
                     g.startingRow--;
                 }
@@ -1597,13 +1598,13 @@ namespace IXRARIX.BaseDesigner.Grid
         public GroupInfo GroupRows(uint startingRowIndex, uint height, out string msg, Type groupType = null)
         {
             if (height == 0 || startingRowIndex >= RowsCount()) { msg = "Bad height preventing formation of new group"; return null; }
-            // Merges starting in earlier rows that reach past the group's last row would straddle
+            // Merges starting in earlier rows that reach into the group's rows would straddle
             // the group, so they block grouping.
             for (uint r = 0; r < startingRowIndex; r++)
             {
                 foreach (CellInfo cellInfo in GetRowCells(r))
                 {
-                    if (cellInfo.rowIndex + cellInfo.height > startingRowIndex + height)
+                    if (cellInfo.rowIndex + cellInfo.height > startingRowIndex)
                     {
                         msg = "Merged cells preventing formation of new group";
                         return null;
