@@ -430,11 +430,10 @@ namespace IXRARIX.Project
             }
             else
             {
-                // drawID is not used, so the first correction with this cloud ID on any drawing is
-                // returned, and -1 matches any unlinked correction.
+                // Only a linked correction on this drawing with this cloud ID is returned.
                 foreach (Correction cor in _Corrections.Values)
                 {
-                    if (cor.CloudID == cloudID)
+                    if (cloudID >= 0 && cor.DrawingID == drawID && cor.CloudID == cloudID)
                     {
                         return cor;
                     }
