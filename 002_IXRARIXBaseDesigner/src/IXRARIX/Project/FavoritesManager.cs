@@ -516,12 +516,12 @@ namespace IXRARIX.Project
 											var foundP = existingFavs.GetProductByCatalog(prod.Catalog, false);
 											if(foundP == null)
 											{
-												AddFavorite(key, prod);
+												AddFavorite(existing.Key, prod);
 											}
 											else
 											{
 												existingFavs.RemoveProductFromSchedule(foundP);
-												AddFavorite(key, prod);
+												AddFavorite(existing.Key, prod);
 											}
 										}
 									}
