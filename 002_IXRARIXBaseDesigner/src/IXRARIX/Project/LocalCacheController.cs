@@ -332,14 +332,14 @@ namespace IXRARIX.Project
                 search = search.ToUpper().Trim();
 
                 // The first word of the search decides which results go to the starts group, while
-                // the whole search must appear in the path.
+                // the whole search must appear in the catalog folder name.
                 string searchViable = search.Split(' ')[0];
 
                 //Loop through. 
                 foreach (string item in directories)
                 {
                     //If item contains. 
-                    if(item.ToUpper().Contains(search))
+                    if(System.IO.Path.GetFileName(item).ToUpper().Contains(search))
                     {
                         //Get the catalog of the product. 
                         string catalog = System.IO.Path.GetFileName(item);
