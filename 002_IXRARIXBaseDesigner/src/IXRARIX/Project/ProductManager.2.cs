@@ -96,7 +96,10 @@ namespace IXRARIX.Project
             // ConnectivityProperties is made to hold the rules.
             var cnxn = item.GetProperty<ConnectivityProperties>();
             if (cnxn == null)
+            {
                 cnxn = new ConnectivityProperties();
+                item.Properties.Add(cnxn);
+            }
 
             // Every wire type except "DCC2" and "CAT5" gets 99 endpoints.
             if (cnxn.WireConnectionRules == null)
@@ -420,7 +423,7 @@ namespace IXRARIX.Project
                 var maxid = model.Symbol.Select(x => x.ID).ToArray().Max();
                 if (Project.Instance.settings.User.ShowWifiArcs)
                 {
-                    var ents = GetWirelessArcs(id, maxid);
+                    var ents = GetWirelessArcs(id, maxid + 1);
                     if (ents != null)
                     {
                         var outlist = new List<Drawing.Entity>();
