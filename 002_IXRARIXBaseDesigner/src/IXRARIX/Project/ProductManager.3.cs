@@ -281,15 +281,15 @@ namespace IXRARIX.Project
                                 ret.Attributes = prod.RiserModel.Attributes;
                             }
                         }
-                        else if (prod.RiserModel != null && File.Exists(Project.Instance.Properties.ProjectProductsPath + prod.RiserModelFile))
+                        else if (prod.RiserModelFile != null && File.Exists(Project.Instance.Properties.ProjectProductsPath + prod.RiserModelFile))
                         {
                             ModelRiserFromCAD(Project.Instance.Properties.ProjectProductsPath + prod.RiserModelFile, prod);
-                            if (prod.Model2D != null && prod.Model2D.Symbol != null)
+                            if (prod.RiserModel != null && prod.RiserModel.Symbol != null)
                             {
-                                ret.Symbol = prod.Model2D.Symbol;
-                                if (prod.Model2D.Attributes != null)
+                                ret.Symbol = prod.RiserModel.Symbol;
+                                if (prod.RiserModel.Attributes != null)
                                 {
-                                    ret.Attributes = prod.Model2D.Attributes;
+                                    ret.Attributes = prod.RiserModel.Attributes;
                                 }
                             }
                         }
@@ -499,7 +499,7 @@ namespace IXRARIX.Project
 
             if (appendnumber)
             {
-                lbl = string.Format("{0}{1}", lbl, NextLabelNumber(currentLabel, schedule));
+                lbl = string.Format("{0}{1}", lbl, NextLabelNumber(lbl, schedule));
             }
 
             return lbl;
