@@ -679,11 +679,12 @@ namespace IXRARIX.Project
 
                     //See if we already added a default wireType (CAT5)
                     ProductCount pc = retItems["Wires"].FirstOrDefault(x => x.ProductID == wireType.ID);
-                    // If the default cable row is not found in "Wires", a new row is filled in but
-                    // never added to the result.
+                    // If the default cable row is not found in "Wires", a new row is created and
+                    // added to the result.
                     if (pc == null)
                     {
                         pc = new ProductCount(wireType, 0);
+                        retItems["Wires"].Add(pc);
                     }
                     if (pc.QuantityDetail == null)
                     {
