@@ -99,6 +99,10 @@ namespace IXRARIX.Project
         {
             Dictionary<DrawingEntity, string> results = new Dictionary<DrawingEntity, string>();
             var defWire = GetDefaultWireType(true);
+            if (defWire == null)
+            {
+                return results;
+            }
             foreach (ConnectionNode node in Project.Instance.Connections.ConnectionTree)
             {
                 if (node.WireTypeID == defWire.ID)
@@ -770,7 +774,7 @@ namespace IXRARIX.Project
                                     if (d.Name == s.Name && d.Length != s.Length)
                                     {
                                         //names match, sizes of the files dont match...overwrite
-                                        IXRARIX.Common.FileIO.CopyFile(s.FullName, dpath + s.Name);
+                                        IXRARIX.Common.FileIO.CopyFile(s.FullName, d.FullName);
                                         break;
                                     }
                                 }
