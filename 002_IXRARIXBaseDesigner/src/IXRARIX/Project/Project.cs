@@ -319,7 +319,7 @@ namespace IXRARIX.Project
 
             // Paths are joined by plain concatenation, so scratchDirectory must end with a
             // directory separator. Only lastSync.json uses Path.Combine.
-            string productPath = scratchDirectory + "products.bin";
+            string productPath = scratchDirectory + "\\products\\products.bin";
             // A blank save deletes each manager's file instead of writing it. Favorites and the
             // sync record are still handled as usual.
             if (saveAsBlank)
@@ -1303,7 +1303,7 @@ namespace IXRARIX.Project
                         }
                         Layer bridge = p.EntMgr.Layers.GetSystemLayerByType(LayerManager.SystemLayers.BridgeRuns);
                         // Entities are handled per old layer ID. Those whose old layer was
-                        // replaced get the replacement ID first. Then, if the old ID no longer
+                        // replaced get the replacement ID first. Then, if the resulting ID no longer
                         // exists in this drawing, every entity in the group is sorted again by
                         // what it is. The first matching branch wins: product insert, room or room
                         // label, zone label, phase label, product group label, connectable,
@@ -1323,7 +1323,7 @@ namespace IXRARIX.Project
                                 }
                             }
 
-                            Layer l2 = p.EntMgr.Layers.GetLayer(group.Key);
+                            Layer l2 = p.EntMgr.Layers.GetLayer(matchMap.ContainsKey(group.Key) ? matchMap[group.Key] : group.Key);
                             if (l2 == null)
                             {
                                 foreach (Entity e in group)
