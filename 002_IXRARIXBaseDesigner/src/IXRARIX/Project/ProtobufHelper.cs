@@ -8,8 +8,7 @@ namespace IXRARIX.Project
     public static class ProtobufHelper<T> where T : new()
     {
         /// <summary>
-        /// Any serialization error is swallowed and the bytes written so far are returned, possibly
-        /// an empty array.
+        /// Any serialization error is passed on to the caller instead of returning partial bytes.
         /// </summary>
         public static byte[] ToByteArray(T thing, RuntimeTypeModel model)
         {
@@ -20,6 +19,7 @@ namespace IXRARIX.Project
                 }
                 catch (System.Exception)
                 {
+                    throw;
                     
                 }
                 
