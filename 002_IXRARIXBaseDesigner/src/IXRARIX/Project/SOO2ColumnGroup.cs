@@ -661,7 +661,7 @@ namespace IXRARIX.Project
 			if (new_index == old_index) return;
 			Columns.RemoveAt(old_index);
 			if(new_index > old_index) {
-				Columns.Insert(new_index-1, col);
+				Columns.Insert(new_index, col);
 			}
 			else {
 				Columns.Insert(new_index, col);
