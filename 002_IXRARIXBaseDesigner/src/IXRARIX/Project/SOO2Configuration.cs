@@ -689,17 +689,17 @@ namespace IXRARIX.Project
                 }
 
                 object value1 = prop.GetValue(this);
-                object value2 = prop.GetValue(this);
+                object value2 = prop.GetValue(config);
 
-                if (!(value1.Equals(value2)) && !(prop.Name.ToLowerInvariant() == "color" && !compareColors))
+                if (!object.Equals(value1, value2) && !(prop.Name.ToLowerInvariant() == "color" && !compareColors))
                 {
                     return false;
                 }
             }
 
-            foreach (string key in Values.Keys)
+            foreach (string key in Values?.Keys ?? Enumerable.Empty<string>())
             {
-                if (!config.Values.Keys.Contains(key))
+                if (config.Values == null || !config.Values.Keys.Contains(key))
                 {
                     return false;
                 }
