@@ -86,6 +86,7 @@ namespace IXRARIX.Project
         public SOO2DataManager DeepCopy()
         {
             SOO2DataManager copy = new SOO2DataManager();
+            copy.IdManager = new IDManager(GetMaxID());
 
             copy.columnNotesVisible = columnNotesVisible;
             copy.columnNarrativesVisible = columnNarrativesVisible;
@@ -598,7 +599,12 @@ namespace IXRARIX.Project
 
                 //remove bad IDs
                 foreach (int ID in badIDs)
-                    RemoveConfiguration(ID);
+                {
+                    if (configurations != null && configurations.ContainsKey(ID) && configurations[ID] == null)
+                        configurations.Remove(ID);
+                    else
+                        RemoveConfiguration(ID);
+                }
 
                 //limit number of configurations to maxNumberOfConfigurations
                 if (configurations == null || configurations.Count == 0)
@@ -628,7 +634,12 @@ namespace IXRARIX.Project
 
                 //remove bad group IDs
                 foreach (int ID in badIDs)
-                    RemoveGroup(ID);
+                {
+                    if (columnGroups != null && columnGroups.ContainsKey(ID) && columnGroups[ID] == null)
+                        columnGroups.Remove(ID);
+                    else
+                        RemoveGroup(ID);
+                }
 
                 //set columnGroups to null if all groups were deller
                 if (columnGroups != null && columnGroups.Count == 0)
@@ -1451,7 +1462,7 @@ namespace IXRARIX.Project
             columnGroupDisplayOrder.RemoveAt(current_index);
 
             if (new_index > current_index)
-                columnGroupDisplayOrder.Insert(new_index - 1, groupID);
+                columnGroupDisplayOrder.Insert(new_index, groupID);
             else
                 columnGroupDisplayOrder.Insert(new_index, groupID);
 
@@ -1759,16 +1770,28 @@ namespace IXRARIX.Project
             if (config == null || configurations == null)
                 return false;
 
-            if (configurations.Keys.Contains(config.ID))
+            int key = 0;
+            bool found = false;
+            foreach (KeyValuePair<int, SOO2Configuration> pair in configurations)
             {
-                configurations.Remove(config.ID);
+                if (pair.Value == config)
+                {
+                    key = pair.Key;
+                    found = true;
+                    break;
+                }
+            }
+
+            if (found)
+            {
+                configurations.Remove(key);
                 if (configurations.Count <= 0)
                     configurations = null;
             }
 
-            if (roomAssignments != null && roomAssignments.Keys.Contains(config.ID))
+            if (found && roomAssignments != null && roomAssignments.Keys.Contains(key))
             {
-                roomAssignments.Remove(config.ID);
+                roomAssignments.Remove(key);
             }
 
             // A configuration that is already detached is not deleted a second time.
@@ -1885,6 +1908,8 @@ namespace IXRARIX.Project
         /// <returns>Returns true if name is used, otherwise returns false.</returns>        
         public bool ConfigurationNameUsed(string aName)
         {
+            if (configurations == null)
+                return false;
             return configurations.Values.Select(x => x.displayText.ToUpper()).ToList().Contains(aName.ToUpper());
         }
 
