@@ -938,10 +938,8 @@ namespace IXRARIX.Project
         public void RemoveSpaceConfigurationColumnByName(string name)
         {
             // The Id and Name columns always stay in the column list.
-            if (name != "Id" && name != "Name")
-            {
-                columns.RemoveAll(c => c.Name == name);
-            }
+            if (name == "Id" || name == "Name") return;
+            columns.RemoveAll(c => c.Name == name);
 			foreach (var config in configurations)
 			{
 				config.RemoveColumnByName(name);
@@ -1144,12 +1142,12 @@ namespace IXRARIX.Project
 		/// <param name="assigned">True if an assignment is valid.</param>
 		public void UpdateRoomAssignment(string designerName, string roomName, int configurationId, bool assigned)
 		{
-			// Find returns null for an unknown title, so GetLayoutDesigner would throw before the
-			// null check below.
+			// Find returns null for an unknown title, which leaves baseDesigner null for the
+			// check below.
 			var baseDesigner = designers.Find(delegate (Design d)
 		    {
 			    return d.Title == designerName;
-		    }).GetLayoutDesigner();
+		    })?.GetLayoutDesigner();
 
 		    if (baseDesigner == null)
 			{
@@ -1165,9 +1163,14 @@ namespace IXRARIX.Project
 			var roomID = designerRooms[baseDesigner.ID].Find(delegate(Room r)
 		    {
 		        return r.Label == roomName;
-		    }).ID;
+		    })?.ID;
 
-		    UpdateRoomAssignment(baseDesigner.ID, roomID, configurationId, assigned);
+		    if (roomID == null)
+		    {
+		        return;
+		    }
+
+		    UpdateRoomAssignment(baseDesigner.ID, roomID.Value, configurationId, assigned);
         }
 
 		/// <summary>
@@ -1205,10 +1208,10 @@ namespace IXRARIX.Project
 				}
 				else
 				{
-				    // Unassigning matches on EntityID alone, not on the drawing ID. If nothing
+				    // Unassigning matches on both EntityID and the drawing ID. If nothing
 				    // matches, Remove receives null and the list is left as it was.
 				    configurationIdRoomIds[configurationId].Remove(
-				        configurationIdRoomIds[configurationId].Where(x => x.EntityID == roomID).FirstOrDefault());
+				        configurationIdRoomIds[configurationId].Where(x => x.EntityID == roomID && x.DrawingID == designerID).FirstOrDefault());
 				}
 			}
 		}
