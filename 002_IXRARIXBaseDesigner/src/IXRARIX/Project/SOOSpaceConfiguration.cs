@@ -116,9 +116,7 @@ namespace IXRARIX.Project
         {
             var hashCode = 214272829;
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Notes);
-            // The dictionary's hash is by reference, so two equal configurations can hash
-            // differently.
-            hashCode = hashCode * -1521134295 + EqualityComparer<Dictionary<string, string>>.Default.GetHashCode(columnValues);
+            hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(GetColumnValueByName("Id"));
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Name);
             hashCode = hashCode * -1521134295 + ID.GetHashCode();
             return hashCode;
