@@ -178,7 +178,7 @@ namespace IXRARIX.Project
                         // GetZone returns null for an ID that has no zone. A stale pairing left
                         // behind by removing the zone from Zones directly would make z null here.
                         Zone z = this.GetZone(zone_id);
-                        if (z.LabelText == T)
+                        if (z != null && z.LabelText == T)
                             z.SyncLabelAttributes(T);//update the zone (and any copies) with new text attribute information
                     }
                 }
@@ -483,8 +483,8 @@ namespace IXRARIX.Project
         }
 
         /// <summary>
-        /// The visibility loop reads emgr before emgr is checked for null. It runs whenever the
-        /// drawing has zones that carry labels.
+        /// The visibility loop runs only when the drawing has an entity manager and zones that
+        /// carry labels.
         /// </summary>
         public EntityChanges SyncZonesProductLabels(int DrawingID)
         {
@@ -492,7 +492,7 @@ namespace IXRARIX.Project
             EntityChanges Zone_changes = new EntityChanges();
             EntityManager.EntityManager emgr = Project.Instance.GetDrawingEntities(DrawingID);
             List<Zone> zones = Project.Instance.ZoneManager.GetZonesByDrawing(DrawingID);
-            if (zones != null)
+            if (zones != null && emgr != null)
             {
                 foreach (Zone z in zones)
                 {
@@ -565,9 +565,8 @@ namespace IXRARIX.Project
                         zonesToDelete.Add(z);
                         foreach (ProductInsert zone_prod in z.ProductsInZone)
                         {
-                            // This marks the selected entity once per product in the zone, not the
-                            // product itself.
-                            changes.ModifiedEnt(ent);//zone attribute needs changes restored for any products that were within it.
+                            // This marks each product in the zone.
+                            changes.ModifiedEnt(zone_prod);//zone attribute needs changes restored for any products that were within it.
                         }
                         if (z.LabelText != null)
                             changes.RemovedEnt(z.LabelText, false); //text attached to the removed shape would have been deleted as well.
@@ -718,6 +717,8 @@ namespace IXRARIX.Project
         {
             foreach (KeyValuePair<int, Zone> Zone in this.Zones)
             {
+                if (Zone.Value.DrawingID != drawingID)
+                    continue;
                 foreach (ProductInsert prod in products)
                     if (Zone.Value.ContainedProducts.ContainsKey(prod.ID))
                         Zone.Value.ContainedProducts.Remove(prod.ID);
@@ -1280,22 +1281,21 @@ namespace IXRARIX.Project
             ProtoBuf.Meta.RuntimeTypeModel model = ZoneController.DefineZoneManagerMetaInfo(null, ZoneController.CurrentVersion); ;
             using (MemoryStream ms = new MemoryStream())
             {
-                // A serialization error is swallowed, and whatever bytes were written up to that
-                // point are returned, which may be none.
+                // A serialization error is passed on to the caller.
                 try
                 {
                     model.Serialize(ms, this);
                 }
                 catch (Exception)
                 {
-
+                    throw;
                 }
                 return ms.ToArray();
             }
         }
         /// <summary>
-        /// Because ToByteArray hides errors, a failed serialize can overwrite the file with partial
-        /// or empty data. Only I/O errors reach callers.
+        /// A failed serialize throws before the file is written, so the existing file is kept.
+        /// Serialization and I/O errors reach callers.
         /// </summary>
         public void SerializeToFile(string path)
         {
