@@ -129,12 +129,12 @@ namespace IXRARIX.BaseDesigner.Information
 
         InstanceInfo info = null;
 
-        // A symbol group match wins over every product property check. Here p is used without a
-        // null check, unlike the branches below.
+        // A symbol group match wins over every product property check. Here p is null checked,
+        // like the branches below.
         SymbolGroup group = IXRARIX.Project.Project.Instance.SymGroupManager.GetGroup(product.ProductID);
         if (group != null)
         {
-          if (p.IsDCHub())
+          if (p != null && p.IsDCHub())
             info = new DCHUBInstanceInfo(drawingID, product, id, group);
           else
             info = new SymbolGroupInstanceInfo(drawingID, product, id, group);
@@ -634,7 +634,7 @@ namespace IXRARIX.BaseDesigner.Information
     }
 
     /// <summary>
-    /// The parent is copied without its children. The original node (this), not the copy, is then
+    /// The parent is copied without its children. The copy, not the original node (this), is then
     /// added to that parent copy's Children.
     /// </summary>
     public virtual ConnectionNode DeepCopy(bool copyChildren = true)
@@ -645,7 +645,7 @@ namespace IXRARIX.BaseDesigner.Information
       if (Parent != null)
       {
         c.Parent = Parent.DeepCopy(false);
-        c.Parent.Children.Add(this);
+        c.Parent.Children.Add(c);
         if (Parent != null)
         {
           c.ParentID = Parent.ID;
