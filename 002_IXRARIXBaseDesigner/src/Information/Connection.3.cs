@@ -337,8 +337,10 @@ namespace IXRARIX.BaseDesigner.Information
 				foreach (ProductInsert insert in zone.ProductsInZone)
 				{
 					Product p = Project.Project.Instance.ProductSchedule.GetProduct(insert.ProductID);
-					// Unlike the room version, there is no null check on p here, so an insert
-					// whose product is missing from the schedule throws.
+					// Inserts whose product is missing from the schedule are skipped, as in the
+					// room version.
+					if (p == null)
+						continue;
 					if (p.IsNetworkLevel() == false)
 					{
 						nonNetworkInserts.Add(insert);
@@ -1154,7 +1156,7 @@ namespace IXRARIX.BaseDesigner.Information
             var lastProperties = lastProd.GetProperty<ConnectivityProperties>();
             var nextProperties = nextProd.GetProperty<ConnectivityProperties>();
 
-            if (lastProperties is null && nextProperties is null)
+            if (lastProperties is null || nextProperties is null)
                 return;
 
             var wireType = GetWireType(wireID);
@@ -1167,8 +1169,8 @@ namespace IXRARIX.BaseDesigner.Information
                     break;
                 default:
 
-                    // If only one product has connectivity properties, the other one is null and
-                    // the calls below throw NullReferenceException.
+                    // Both products have connectivity properties here, because a missing one
+                    // returns above.
                     bool lastNextVal = lastProperties.CheckPrefersToBeParentForWire(wireType);
 
                     if (nextProperties.CheckPrefersToBeParentForWire(wireType))
