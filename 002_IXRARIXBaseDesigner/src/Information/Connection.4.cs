@@ -594,6 +594,7 @@ namespace IXRARIX.BaseDesigner.Information
                                             nodesDeleted.Add(child.ID);
                                         }
                                     }
+                                    ResetLookup();
                                 }
                             }
 
