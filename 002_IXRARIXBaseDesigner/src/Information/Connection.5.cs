@@ -479,7 +479,7 @@ namespace IXRARIX.BaseDesigner.Information
                                     // below skip.
                                     var startSpline = (Spline)entManager.GetEntity(jump.StartWireID.EntityID);
                                     var startBridgeTag = (Text)entManager.GetEntity(jump.StartTextID.EntityID);
-                                    if (startBridgeTag != null && startSpline != null)
+                                    if (startBridgeTag != null && startSpline != null && wire.Parent != null)
                                     {
                                         if (wireEnt.ID == startBridgeTag.ID || wireEnt.ID == startSpline.ID)
                                         {
@@ -491,9 +491,9 @@ namespace IXRARIX.BaseDesigner.Information
 
                                     var endSpline = (Spline)entManager.GetEntity(jump.EndWireID.EntityID);
                                     var endBridgeTag = (Text)entManager.GetEntity(jump.EndTextID.EntityID);
-                                    // Only the end half checks Parent for null. The start half
-                                    // above passes wire.Parent.Product without that check.
-                                    if (endBridgeTag != null && endSpline != null && wire.Parent != null)
+                                    // Only the start half checks Parent for null, since it passes
+                                    // wire.Parent.Product. The end half does not use the parent.
+                                    if (endBridgeTag != null && endSpline != null)
                                     {
                                         if (wireEnt.ID == endBridgeTag.ID || wireEnt.ID == endSpline.ID)
                                         {
@@ -579,11 +579,11 @@ namespace IXRARIX.BaseDesigner.Information
             Vector3 prev = new Vector3();
             int splineOrder = 4;
             // Only arrays whose length is a multiple of four are measured; any other length
-            // returns 0. The segment value is used directly as the index of the first of four
-            // points, so segment + 3 must lie inside the array or an index exception is thrown.
+            // returns 0. Each segment owns its own group of four points, starting at
+            // segment * 4, so that group must lie inside the array or an index exception is thrown.
             if (knotsAndCps.Length % splineOrder == 0)
             {
-                int startKnot = segment;
+                int startKnot = segment * splineOrder;
                 for (double t = 0; t < 1; t += 0.01)
                 {
                     double x = (1 - t) * (1 - t) * (1 - t) * knotsAndCps[startKnot].X + 3 * (1 - t) * (1 - t) * t * knotsAndCps[startKnot + 1].X + 3 * (1 - t) * t * t * knotsAndCps[startKnot + 2].X + t * t * t * knotsAndCps[startKnot + 3].X;
