@@ -481,7 +481,7 @@ namespace IXRARIX.BaseDesigner.Information
                                                 {
                                                     Spline spline =
                                                         entMgr.GetAllEntities().FirstOrDefault(ent =>
-                                                            ent is Spline s && s.ConnectionID == node.ID) as
+                                                            ent is Spline s && s.ConnectionID == node.Children[0].ID) as
                                                             Spline;
                                                     bridgeText = spline == null
                                                         ? childT.Content
@@ -854,7 +854,7 @@ namespace IXRARIX.BaseDesigner.Information
                 }
                 
                 // A WireID is set only when exactly one wire carries the node's connection ID.
-                Entity[] wires = destEntMgr.GetEntitiesByConnectionID(node.ID);
+                Entity[] wires = destEntMgr?.GetEntitiesByConnectionID(node.ID);
                 if (wires != null && wires.Count() == 1)
                 {
                     node.WireID = wires[0].ID;
@@ -864,9 +864,12 @@ namespace IXRARIX.BaseDesigner.Information
             // The lookup is rebuilt and product insert references are updated before the unmapped
             // wires are removed.
             BuildLookUp(ConnectionTree, null);
-            UpdateProductInsertReferences(destEntMgr);
+            if (destEntMgr != null)
+            {
+                UpdateProductInsertReferences(destEntMgr);
 
-            destEntMgr.RemoveEntities(removeEnts.ToArray());
+                destEntMgr.RemoveEntities(removeEnts.ToArray());
+            }
         }
     }
 }
