@@ -15,7 +15,7 @@ namespace IXRARIX.BaseDesigner.Information
         /// <summary>
         /// Copies only nodes on sourceDesign into destinationDesign with new IDs, keyed by the old
         /// ID. Children whose parent was not mapped get a new parent that has no wire type (-1),
-        /// and that parent is added to the map under its new ID rather than its old one.
+        /// and that parent is added to the map under its old ID so its other children reuse it.
         /// </summary>
         private void BuildCopyMap(ConnectionNode node, int sourceDesign, int destinationDesign, Dictionary<int, ConnectionNode> copymap)
         {
@@ -41,7 +41,7 @@ namespace IXRARIX.BaseDesigner.Information
                         // fix the parent's child reference
                         newParent.Children.Add(copymap[node.ID]);
                         // finally, add the new parent to the copymap
-                        copymap[newParent.ID] = newParent;
+                        copymap[node.Parent.ID] = newParent;
                     }
                 }
             }
@@ -597,7 +597,7 @@ namespace IXRARIX.BaseDesigner.Information
                 {
                     desc = string.Format("{2} Spool used for all runs. {0} wires {1:N0}' total", pieces, sum, catalog);
                 }
-                return new Dictionary<double, LengthDetail>() { { spoolSize, new LengthDetail(1000, spoolsneeded, desc, catalog) } };
+                return new Dictionary<double, LengthDetail>() { { spoolSize, new LengthDetail(spoolSize, spoolsneeded, desc, catalog) } };
             }
             return null;
         }
