@@ -80,7 +80,7 @@ namespace IXRARIX.BaseDesigner.Information
                             if (parent != null)
                             {
                                 //parent is in the tree
-                                if (nodeInTree.ParentID < 1)
+                                if (nodeInTree.ParentID < 1 && (!parent.HasChildren || node.Product == null))
                                 {
                                     //It is a top level
                                     ConnectionTree.Remove(nodeInTree);
@@ -245,13 +245,14 @@ namespace IXRARIX.BaseDesigner.Information
 
         /// <summary>
         /// Recursively relinks children whose nodes already exist in the tree, through the whole
-        /// subtree. It needs node.Product and the drawing for node.DrawingID to be non-null.
+        /// subtree. A node with no Product or no drawing for node.DrawingID is skipped.
         /// </summary>
         private void ConnectDistantOffspring(ConnectionNode node)
         {
             if (node != null && node.Children != null)
             {
-                var ent = IXRARIX.Project.Project.Instance.GetDrawingEntities(node.DrawingID).GetProductInstance(node.Product.ID);
+                var nodeDrawing = IXRARIX.Project.Project.Instance.GetDrawingEntities(node.DrawingID);
+                var ent = nodeDrawing != null && node.Product != null ? nodeDrawing.GetProductInstance(node.Product.ID) : null;
                 if (ent is ProductInsert)
                 {
                     //check all children
