@@ -274,10 +274,10 @@ namespace IXRARIX.BaseDesigner.Information
                             {
                                 GetConnectionTree(WireProductID).Remove(existingNode);
 
-                                // The call recurses with the reversed run's new start. It uses
-                                // last.DrawingID because newStart.Product lies on that drawing
-                                // after the reversal, so the next lookup finds its node.
-                                return ConnectNextUsingPriority(last, newStart.Product, wire, WireProductID, last.DrawingID, ref reversed);
+                                // The call recurses with the reversed run's new start as the
+                                // parent and last as the child. It uses last.DrawingID because
+                                // last.Product lies on that drawing, so the next lookup finds its node.
+                                return ConnectNextUsingPriority(newStart, last.Product, wire, WireProductID, last.DrawingID, ref reversed);
                             }
                             else
                             {
