@@ -84,10 +84,10 @@ namespace IXRARIX.BaseDesigner.Information
             // deep copy the parent
             if (this.Parent != null)
             {
-                // Parent is copied without children, then this original node (not NewNode) is
-                // added to the copy's child list.
+                // Parent is copied without children, then NewNode is added to the copy's child
+                // list.
                 NewNode.Parent = this.Parent.DeepCopy(false);
-                NewNode.Parent.Children.Add(this);
+                NewNode.Parent.Children.Add(NewNode);
                 if (this.Parent != null)
                     NewNode.ParentID = this.Parent.ID;
             }
