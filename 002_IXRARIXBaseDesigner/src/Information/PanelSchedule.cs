@@ -1307,7 +1307,7 @@ namespace IXRARIX.BaseDesigner.Information
 
         public bool HasVAValues()
         {
-            // True only when a grid's first counted row with a numeric VA Est value is positive.
+            // True when any counted row in a grid has a positive numeric VA Est value.
             if (LGrid != null && GridHasVAValues(LGrid))
             {
                 return true;
@@ -1334,11 +1334,10 @@ namespace IXRARIX.BaseDesigner.Information
             {
                 if (DetermineRowPoleNumber(eg, cell.rowIndex) > 0)
                 {
-                    // Returns on the first counted row that has a numeric VA Est. A leading 0
-                    // makes the whole grid report no VA values, even when later rows are positive.
-                    if (cell.value != null && int.TryParse(cell.value.ToString(), out int value))
+                    // Returns on the first counted row that has a positive numeric VA Est.
+                    if (cell.value != null && int.TryParse(cell.value.ToString(), out int value) && value > 0)
                     {
-                        return value > 0;
+                        return true;
                     }
                 }
             }
