@@ -682,12 +682,13 @@ namespace IXRARIX.BaseDesigner.Information
                         if (Numbering == NumberType.Odd)
                         {
                             // Converts the last pole's row number back to a position, for example
-                            // odd row 9 gives (9+1)/2 = 5. The new row then lands at position 5,
-                            // and the old position-5 row moves down past it.
+                            // odd row 9 gives (9+1)/2 = 5. The new row then lands at position 6,
+                            // just after the last pole.
                             index++;
                         }
                         index = index / 2;
                     }
+                    index++;
                 }
                 if(VoltageBarriers != null && VoltageBarriers.Count > 0)
                 {
@@ -1419,7 +1420,7 @@ namespace IXRARIX.BaseDesigner.Information
                                 insertedRow.CopyAttributesFrom(pole);
                                 if (Column2 != null)
                                 {
-                                    Column2.InsertRow(rowPos);
+                                    Column2.InsertRow(rowPos - 1);
                                     MaxSize++;
                                 }
                             }
@@ -1495,7 +1496,7 @@ namespace IXRARIX.BaseDesigner.Information
                                 insertedRow.CopyAttributesFrom(pole);
                                 if (Column1 != null)
                                 {
-                                    Column1.InsertRow(rowPos);
+                                    Column1.InsertRow(rowPos - 1);
                                     MaxSize++;
                                 }
                             }
