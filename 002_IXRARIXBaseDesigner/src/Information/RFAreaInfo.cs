@@ -75,6 +75,10 @@ namespace IXRARIX.BaseDesigner.Information
             {
                 // The loss factor comes from the "rfMaterials" combo and is stored without a range
                 // check.
+                if (rfProperties == null)
+                {
+                    return;
+                }
                 rfProperties.LossFactor = value;
 
                 if (AreaRFInfoChanged != null)
@@ -101,7 +105,7 @@ namespace IXRARIX.BaseDesigner.Information
             {
                 // Negative top or bottom heights are ignored and raise no event. Nothing here
                 // checks that the bottom height stays below the top height.
-                if (value >= 0)
+                if (value >= 0 && rfProperties != null)
                 {
                     rfProperties.Height = value;
 
@@ -128,7 +132,7 @@ namespace IXRARIX.BaseDesigner.Information
             }
             set
             {
-                if (value >= 0)
+                if (value >= 0 && rfProperties != null)
                 {
                     rfProperties.BottomHeight = value;
                     if (AreaRFInfoChanged != null)
