@@ -855,7 +855,7 @@ namespace IXRARIX.BaseDesigner.Information
                     }
                 }
                 //try reverse order
-                else if (SmartConnectProductMeetsP2Rule(P1_Cat, P1_Man, rule) && SmartConnectProductMeetsP1Rule(P2_Cat, P2_Man, rule))
+                if (SmartConnectProductMeetsP2Rule(P1_Cat, P1_Man, rule) && SmartConnectProductMeetsP1Rule(P2_Cat, P2_Man, rule))
                 {
                     lastMatch = rule.Priority;
                     finalWireType = rule.DefaultWireType;
@@ -891,7 +891,7 @@ namespace IXRARIX.BaseDesigner.Information
                         return true;
                 }
                 //try reverse order
-                else if (SmartConnectProductMeetsP1Rule(P2_Cat, P2_Man, rule) == true
+                if (SmartConnectProductMeetsP1Rule(P2_Cat, P2_Man, rule) == true
                     && SmartConnectProductMeetsP2Rule(P1_Cat, P1_Man, rule) == true)
                 {
                     return true;
