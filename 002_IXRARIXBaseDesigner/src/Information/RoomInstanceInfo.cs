@@ -291,8 +291,11 @@ namespace IXRARIX.BaseDesigner.Information
         {
             get
             {
-                // Unlike the other members, this getter relies on the UI and aRoom both being
-                // present.
+                // Gives no riser until the room is set or while the project has no UI.
+                if (aRoom == null || Project.Project.Instance.UI == null)
+                {
+                    return null;
+                }
                 return Project.Project.Instance.UI.FindRiserIDForEnt(this.designerID, aRoom.ID);
             }
         }
