@@ -50,7 +50,7 @@ namespace IXRARIX.BaseDesigner.Information
         {
             get
             {
-                return Node.WireTypeID;
+                return Node != null ? Node.WireTypeID : -1;
             }
             set
             {
@@ -92,7 +92,7 @@ namespace IXRARIX.BaseDesigner.Information
                 if (Ent != null)
                 {
                     Spline sp = Ent as Spline;
-                    if (sp != null)
+                    if (sp != null && Node != null && Node.Product != null && Node.Parent != null && Node.Parent.Product != null)
                     {
                         return sp.GetSplineLength() + Math.Abs(Node.Product.Basepoint.Z - Node.Parent.Product.Basepoint.Z);
                     }
@@ -121,7 +121,7 @@ namespace IXRARIX.BaseDesigner.Information
             }
             set
             {
-                if (value >= 0)
+                if (value >= 0 && Node != null)
                 {
                     Node.UserDistanceToParent = value;
                 }
