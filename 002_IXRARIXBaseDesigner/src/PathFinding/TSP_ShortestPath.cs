@@ -23,7 +23,7 @@ namespace IXRARIX.BaseDesigner.PathFinding
 					t.Add(new Stop(new City(c)));
 				}
 
-				t.NearestNeighbors().ToList();
+				t = t.NearestNeighbors().ToList();
 
 				t.Connect(true);
 
