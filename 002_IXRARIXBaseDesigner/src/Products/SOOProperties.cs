@@ -611,7 +611,7 @@ namespace IXRARIX.BaseDesigner.Products
                 {
                     dims.Add(PhotocellTechnology.DualZone);
                 }
-                else if (i.ToLower().Contains("on") || i.ToLower().Contains("off"))
+                else if ((i.ToLower().Contains("on") && !i.ToLower().Contains("none")) || i.ToLower().Contains("off"))
                 {
                     dims.Add(PhotocellTechnology.OnOff);
                 }
