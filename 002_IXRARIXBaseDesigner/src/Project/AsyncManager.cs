@@ -40,11 +40,10 @@ namespace IXRARIX.BaseDesigner.Project
             {
                 placeholders.Add(placeholder);
                 // Checks again after adding, because the last task may have finished between the
-                // first check and the add.
-                if (!tasksRunning && !placeholder.alreadyActivated)
+                // first check and the add. Only the thread whose Remove succeeds fires it.
+                if (!tasksRunning && placeholders.Remove(placeholder))
                 {
                     placeholder.AllAsyncTasksComplete();
-                    placeholders.Remove(placeholder);
                 }
             }
             else
@@ -68,8 +67,10 @@ namespace IXRARIX.BaseDesigner.Project
                 // Works on a copy because entries are removed from the set during the loop.
                 foreach(var p in placeholders.ToArray())
                 {
-                    p.AllAsyncTasksComplete();
-                    placeholders.Remove(p);
+                    if (placeholders.Remove(p))
+                    {
+                        p.AllAsyncTasksComplete();
+                    }
                 }
             }
         }
