@@ -86,7 +86,11 @@ namespace IXRARIX.BaseDesigner.Project
             {
                 // The replaced colour goes back into the pool and may be given to another key
                 // later.
-                removedColors.Add(colorDictionary[index]);
+                if (colorDictionary[index] != color)
+                {
+                    removedColors.Add(colorDictionary[index]);
+                }
+                removedColors.RemoveAll(c => c == color);
                 colorDictionary[index] = color;
                 return true;
             }
