@@ -26,7 +26,7 @@ namespace IXRARIX.BaseDesigner.Project
         public override void Execute()
         {
             // For example, a base point of (2,3,0) and a destination of (5,7,0) give (3,4,0). Undo
-            // subtracts this same vector from Point entities.
+            // subtracts this same vector from every moved entity.
             this.distance = StepsToComplete[1].location - StepsToComplete[0].location;
             foreach (Entity ent in this.Ents)
             {
@@ -41,6 +41,10 @@ namespace IXRARIX.BaseDesigner.Project
                 if (ent is Point)
                 {
                     (ent as Point).Location = (ent as Point).Location - this.distance;
+                }
+                else
+                {
+                    ent.Move(-this.distance);
                 }
             }
         }
