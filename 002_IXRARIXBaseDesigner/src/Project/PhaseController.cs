@@ -961,7 +961,7 @@ namespace IXRARIX.BaseDesigner.Project
                 return false;
             }
 
-            if (node.Product == null || node.Parent == null)
+            if (node.Product == null || node.Parent == null || node.Parent.Product == null)
             {
                 return false;
             }
