@@ -198,11 +198,15 @@ namespace IXRARIX.BaseDesigner.Project
             {
                 oldProductGroupIDs.Add(oldProductGroupID);
             }
-            // Every group product on the schedule starts out as a candidate for removal, and the
-            // loop below takes back each one that a boundary still uses.
+            // Every group product on the schedule that no existing group owns starts out as a
+            // candidate for removal or reuse. Products of existing groups go with their group.
             foreach (IXRARIX.BaseDesigner.Information.Product groupProd in IXRARIX.Project.Project.Instance.ProductSchedule.Items.Where(x => x.IsProductGroup))
             {
                 oldGroupProdIDs.Add(groupProd.ID);
+            }
+            foreach (ProductGroup existingGroup in ProductGroups.Values)
+            {
+                oldGroupProdIDs.Remove(existingGroup.GroupProdID);
             }
 
             //go through each boundary
@@ -582,14 +586,14 @@ namespace IXRARIX.BaseDesigner.Project
             var model = DefineMetaInfo(null, ProductGroupManager.CurrentVersion);
             using (MemoryStream stream = new MemoryStream())
             {
-                // If serialization throws, the exception is swallowed and the bytes already
-                // written, possibly none, are returned.
+                // If serialization throws, the exception is passed on to the caller.
                 try
                 {
                     model.Serialize(stream, this);
                 }
                 catch(Exception)
                 {
+                    throw;
                 }
                 Byte[] bytes = stream.ToArray();
                 return bytes;
