@@ -122,6 +122,7 @@ namespace IXRARIX.BaseDesigner.Project
                     newdgvColumn.ReadOnly = this.dataGridViewColumn.ReadOnly;
                     newdgvColumn.Resizable = this.dataGridViewColumn.Resizable;
                     newdgvColumn.SortMode = this.dataGridViewColumn.SortMode;
+                    newdgvColumn.ValueType = typeof(string);
                    
 
                     // Anyone holding the old column from GetDataGridViewColumn must fetch it
