@@ -250,11 +250,13 @@ namespace IXRARIX.BaseDesigner.Project
             }
 
             /// <summary>
-            /// protobuf creates the object through this constructor, so Buttons stays null unless
-            /// the stored data has rows.
+            /// protobuf creates the object through this constructor, so Buttons starts empty and
+            /// is filled from any stored rows.
             /// </summary>
             private SwitchPlate() //Only used by protobuf
-            {   }
+            {
+                Buttons = new List<ButtonRow>();
+            }
 
             public int ID { get; private set; }
             public string Name { get; set; }
