@@ -389,12 +389,13 @@ namespace IXRARIX.BaseDesigner.Project
             {
                 try
                 {
-                    // A failed serialize is swallowed, and whatever bytes were written so far are
-                    // returned, possibly none.
+                    // A failed serialize is passed on to the caller, so no partial bytes are
+                    // returned.
                     model.Serialize(dataStream, this);
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
                 return dataStream.ToArray();
             }
