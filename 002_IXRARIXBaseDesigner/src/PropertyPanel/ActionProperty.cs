@@ -61,6 +61,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
                 // Name must be non-null.
                 this.btn1.Text = "";
                 this.btn1.Symbol = "";
+                this.btn1.Image = null;
                 this.btn1.Tooltip = cBtn.Tooltip;
                 // The shared click handlers read the CommandButton back from Tag.
                 this.btn1.Tag = cBtn;
@@ -83,6 +84,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
 
                 this.btn2.Text = "";
                 this.btn2.Symbol = "";
+                this.btn2.Image = null;
                 this.btn2.Tooltip = cBtn.Tooltip;
                 this.btn2.Tag = cBtn;
                 if (cBtn.Image != null)
@@ -104,6 +106,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
 
                 this.btn3.Text = "";
                 this.btn3.Symbol = "";
+                this.btn3.Image = null;
                 this.btn3.Tooltip = cBtn.Tooltip;
                 this.btn3.Tag = cBtn;
                 if (cBtn.Image != null)
