@@ -322,7 +322,10 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
                                 bool lastBoolVal = false;
                                 if (bool.TryParse(lastValue.ToString(), out lastBoolVal))
                                 {
-                                    allValuesTheSame = lastBoolVal == boolVal;
+                                    if (lastBoolVal != boolVal)
+                                    {
+                                        allValuesTheSame = false;
+                                    }
                                 }
                                 else
                                 {
@@ -330,7 +333,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
                                 }
                             }
 
-                            else if (po.defaultValue != lastValue)
+                            else if (!object.Equals(po.defaultValue, lastValue))
                             {
                                 allValuesTheSame = false;
                             }
