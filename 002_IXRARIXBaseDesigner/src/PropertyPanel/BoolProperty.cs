@@ -71,8 +71,8 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
             else
             {
                 // Mixed selection: the box becomes three-state, and any later toggle is compared
-                // against false.
-                this.initialValue = false;
+                // against the shown value.
+                this.initialValue = this.chkBox.Checked;
                 this.chkBox.ThreeState = true;
             }
         }
