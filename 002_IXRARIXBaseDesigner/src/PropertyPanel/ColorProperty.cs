@@ -105,8 +105,8 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
 			Color selectedColor = this.colorPickerButton1.SelectedColor;
 
 			// Both checks are needed: rendering resets ValueChanged, and picking the colour
-			// already shown writes nothing.
-			if ( selectedColor != this.initialValue && this.ValueChanged )
+			// already shown writes nothing unless the selection is mixed.
+			if ( ( selectedColor != this.initialValue || false == this.AllValuesTheSame ) && this.ValueChanged )
 			{
 				// Rebuilding from the components stores a plain ARGB colour, so a named colour
 				// such as Color.Red is saved unnamed with 255, 255, 0, 0.
