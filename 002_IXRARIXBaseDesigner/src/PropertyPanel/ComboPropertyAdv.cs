@@ -179,16 +179,16 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
             if (allSelectionsTheSame)
             {
                 buttonX1.Text = "";
-                // value must not be null on this path.
-                textBoxX1.Text = value.ToString();
-                buttonX1.Tag = value;
+                // A null value shows as empty text.
+                textBoxX1.Text = Convert.ToString(value);
+                buttonX1.Tag = value ?? "";
                 double currentValue = -1;
                 // Unparsable text leaves 0, which no band contains. Each band is a single value
                 // (Min == Max), so typed values such as 120 set no override.
-                double.TryParse(value.ToString(), out currentValue);
+                double.TryParse(Convert.ToString(value), out currentValue);
                 foreach (RangeDescription range in GetComboText())
                 {
-                    if (range.Tag.ToString() == value.ToString())
+                    if (range.Tag.ToString() == Convert.ToString(value))
                     {
                         textBoxX1.Text = range.RangeText;
                         buttonX1.Tag = range.Tag.ToString();
