@@ -97,8 +97,8 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
             {
                 // While the list is open, focus events are unhooked so the focused look set by
                 // ShowDropdownPanel stays. MouseDown is also unhooked so a click cannot reopen the
-                // list. Closing is left to the form's Deactivate event. The close branch below
-                // reverses every one of these steps.
+                // list. Closing is left to the form's Deactivate event, or happens at once when no
+                // form is shown. The close branch below reverses every one of these steps.
                 if (value && !_DropdownDisplayed)
                 {
                     if (this.pnlDropdown != null)
@@ -122,6 +122,8 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
                             if (this.DropdownForm != null)
                                 this.DropdownForm.Deactivate += DropdownForm_Deactivate;
                         }
+                        if (this.DropdownForm == null || !this.DropdownForm.Visible)
+                            this.DropdownDisplayed = false;
                     }
                 }
                 else if (!value && _DropdownDisplayed)
