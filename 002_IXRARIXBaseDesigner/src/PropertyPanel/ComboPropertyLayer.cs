@@ -1078,6 +1078,13 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                this.DropdownClosedTimer?.Dispose();
+                this.DropdownForm?.Dispose();
+                this.DropdownForm = null;
+                this.DropdownTree = null;
+            }
             base.Dispose(disposing);
         }
 
