@@ -239,21 +239,21 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
             UndoRedoHelper.CreateUndo(PullEntsFromInstanceInfo(designer.PropertyPanel.SelectedEntities));
             foreach (PropertyObject obj in MyProperty.PropertyObjects)
             {
-                // Each object starts from its own value, and only fields that parse overwrite it.
+                // Each object starts from its own value, and only fields that parse and were edited overwrite it.
                 // A component showing "[...]" therefore keeps a different value on each object.
                 Vector3 v3 = (Vector3)obj.defaultValue;
                 double val1;
-                if (double.TryParse(txtX.textBox.Text, out val1))
+                if (double.TryParse(txtX.textBox.Text, out val1) && txtX.textBox.Text != (string)txtX.textBox.Tag)
                 {
                     v3.X = val1;
                 }
                 double val2;
-                if (double.TryParse(txtY.textBox.Text, out val2))
+                if (double.TryParse(txtY.textBox.Text, out val2) && txtY.textBox.Text != (string)txtY.textBox.Tag)
                 {
                     v3.Y = val2;
                 }
                 double val3;
-                if (double.TryParse(txtZ.textBox.Text, out val3))
+                if (double.TryParse(txtZ.textBox.Text, out val3) && txtZ.textBox.Text != (string)txtZ.textBox.Tag)
                 {
                     v3.Z = val3;
                 }
