@@ -295,7 +295,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
 
         private void btnDelete_Click(object sender, EventArgs e)
         {
-            if (lstWords.SelectedItem == null)
+            if (lstWords.SelectedItem == null || !lstWords.Enabled)
             {
                 ShowDarkMessage("Please select a word to delete.", "No Selection",
                         MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -369,7 +369,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
 
         private void btnInsertWord_Click(object sender, EventArgs e)
         {
-            if (lstWords.SelectedItem != null)
+            if (lstWords.SelectedItem != null && lstWords.Enabled)
             {
                 // The caller reads SelectedWord after DialogResult.OK. It stays null when the
                 // window is closed any other way.
@@ -613,6 +613,8 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
                         // words.
                         File.WriteAllLines(dictionaryPath, allWords);
                         RefreshWordList();
+                        SpellCheck.NotifyDictionaryUpdated();
+                        NotifyDictionaryChange();
 
                         ShowDarkMessage($"{newCount} new words imported successfully.", "Import Complete",
                                    MessageBoxButtons.OK, MessageBoxIcon.Information);
