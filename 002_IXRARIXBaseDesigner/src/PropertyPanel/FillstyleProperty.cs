@@ -172,7 +172,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
                     }
                     else
                     
-                        cmbWeight.Text = String.Format("{0}%", ((int)(100*opacity)).ToString());
+                        cmbWeight.Text = String.Format("{0}%", ((int)Math.Round(100*opacity)).ToString());
                 }
 
                 this.SetColorText();
