@@ -100,7 +100,8 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
             }
 
             float nFontSize = 1;
-            float.TryParse(txtSize.Text, out nFontSize);
+            if (!float.TryParse(txtSize.Text, out nFontSize))
+                return;
             System.Drawing.Font newFont = new System.Drawing.Font(cmbFamily.Text, nFontSize, fs);
             if (FontPanelChanged != null)
                 FontPanelChanged(newFont);
@@ -111,6 +112,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
             txtSize.Text = font.Size.ToString();
             cmbFamily.Text = font.FontFamily.Name;
             btnBold.Checked = font.Bold;
+            btnItalic.Checked = font.Italic;
         }
 
         /// <summary>
