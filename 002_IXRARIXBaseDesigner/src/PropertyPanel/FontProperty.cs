@@ -115,6 +115,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
 				else
 				{
 					isUpdating = true;
+					txtSize.Text = "";
 					isUpdating = false;
 				}
 
