@@ -71,7 +71,8 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
 		private void TxtValue_MouseDown(object sender, MouseEventArgs e)
 		{
 			// This copies the identifier last rendered, not the text in txtValue.
-			Clipboard.SetText(initialValue);
+			if (!string.IsNullOrEmpty(initialValue))
+				Clipboard.SetText(initialValue);
 		}
 
 		#endregion
