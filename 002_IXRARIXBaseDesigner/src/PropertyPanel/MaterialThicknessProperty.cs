@@ -176,6 +176,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
 
         private void SetDataSource()
         {
+            comboBoxEx1.Items.Clear();
             if(Project.Project.Instance.RFProperties!=null)
             {
 
@@ -275,7 +276,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
                 }
 
                 double dist;
-                if (double.TryParse(this.textBoxX1.Text, out dist))
+                if (double.TryParse(this.textBoxX1.Text, out dist) && dist != this.initialThickness)
                 {
                     materialThickness.Thickness = dist;
                 }
