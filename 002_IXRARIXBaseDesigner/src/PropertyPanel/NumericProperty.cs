@@ -197,7 +197,8 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
 				}
 			}
 			// Angle is committed on every valid keystroke instead of waiting for the timer.
-			if (IsValid && MyProperty.Name == "Angle")
+			double angleValue;
+			if (IsValid && MyProperty.Name == "Angle" && double.TryParse(txtValue.Text, out angleValue))
 				HasPropertyChanges();
 		}
 
