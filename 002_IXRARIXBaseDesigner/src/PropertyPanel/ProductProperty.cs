@@ -118,6 +118,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
 
             // -1 marks no product; SetDataSource matches this against product IDs.
             initialValue = -1;
+            initialProduct = null;
 
             //Set the initial product if available
             var x = MyProperty.Value;
@@ -589,14 +590,14 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
                 string dataPath = GetDataPath();
                 if(dataPath == null || btnSpecsheet.Tag == null)
                 {
-                    designer.UI.ShowNotificationBar("Cannot open specsheet: " + btnSpecsheet.Tag.ToString(), AppUIController.NotificationType.Information, 0, true);
+                    designer.UI.ShowNotificationBar("Cannot open specsheet: " + btnSpecsheet.Tag, AppUIController.NotificationType.Information, 0, true);
                     return;
                 }
                 IXRARIX.Common.WebConnect.OpenLink(System.IO.Path.Combine(dataPath, btnSpecsheet.Tag.ToString()));
             }
             catch (Exception)
             {
-                designer.UI.ShowNotificationBar("Cannot open specsheet: " + btnSpecsheet.Tag.ToString(), AppUIController.NotificationType.Information, 0, true);
+                designer.UI.ShowNotificationBar("Cannot open specsheet: " + btnSpecsheet.Tag, AppUIController.NotificationType.Information, 0, true);
             }
         }
 
@@ -634,7 +635,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
             }
             catch(Exception)
             {
-                designer.UI.ShowNotificationBar("Cannot open website: " + btnWebpage.Tag.ToString(), AppUIController.NotificationType.Information, 0, true);
+                designer.UI.ShowNotificationBar("Cannot open website: " + btnWebpage.Tag, AppUIController.NotificationType.Information, 0, true);
             }
         }
 
