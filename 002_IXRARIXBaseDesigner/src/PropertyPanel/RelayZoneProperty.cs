@@ -232,6 +232,21 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
 				return;
 			}
 
+			// Restore the dimming and poles lists and re-enable the controls if a mixed selection
+			// replaced and disabled them. Events are off while the lists are refilled, so the stale
+			// value is not saved; they are turned on again at the end.
+			if (cmboDimming.Items.Contains("[...]") || cmboPoles.Items.Contains("[...]"))
+			{
+				EnableEvents = false;
+				cmboDimming.Items.Clear();
+				cmboDimming.Items.AddRange(RelayZoneInfo.DimmingTypes);
+				cmboPoles.Items.Clear();
+				for (int i = 1; i <= 3; i++)
+					cmboPoles.Items.Add(i.ToString());
+				foreach (Control ctrl in pnlMain.Controls)
+					ctrl.Enabled = true;
+			}
+
 			// Any value that is not a RelayZoneInfo, including null, is shown as "not a relay
 			// zone".
 			RelayZoneInfo info = value as RelayZoneInfo;
