@@ -93,6 +93,12 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
             {
                 nonNumberEntered = false;
             }
+            // Editing, caret movement and clipboard shortcuts are always allowed.
+            if (e.KeyCode == Keys.Delete || e.KeyCode == Keys.Left || e.KeyCode == Keys.Right || e.KeyCode == Keys.Up || e.KeyCode == Keys.Down
+                || e.KeyCode == Keys.Home || e.KeyCode == Keys.End || e.KeyCode == Keys.Insert || e.Control)
+            {
+                nonNumberEntered = false;
+            }
             if (nonNumberEntered)
             {
                 e.Handled = true;
