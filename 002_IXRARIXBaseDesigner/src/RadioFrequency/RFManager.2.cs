@@ -63,10 +63,13 @@ namespace IXRARIX.BaseDesigner.RadioFrequency
 
                     // Keeps only the lowest-loss route to each neighbour; the stored previous
                     // point lets the next pass measure the diffraction angle.
-                    if (!newResults.ContainsKey(surroundingPoint) || newDbLoss < newResults[surroundingPoint].Item1)
+                    lock (newResults)
                     {
-                        newResults[surroundingPoint] = (newDbLoss, distance + Vector3.Distance(centerpoint.Location, surroundingPoint.Location), centerpoint);
-                        changed = true;
+                        if (!newResults.ContainsKey(surroundingPoint) || newDbLoss < newResults[surroundingPoint].Item1)
+                        {
+                            newResults[surroundingPoint] = (newDbLoss, distance + Vector3.Distance(centerpoint.Location, surroundingPoint.Location), centerpoint);
+                            changed = true;
+                        }
                     }
                 });
             });
