@@ -371,14 +371,15 @@ namespace IXRARIX.BaseDesigner.RadioFrequency
                         {
                             //get the highest loss number
                             walls.Add(hits[j + 1].Wall);
+                            i = j + 1;
                         }
                         else
                         {
                             //we've checked these walls already, skip to the next unhittable wall
-                            i = j - 1;
-                            // With i = j - 1 and the outer i++, the outer loop resumes at hit j,
+                            i = j;
+                            // With i = j and the outer i++, the outer loop resumes after hit j,
                             // which is the last wall of the group. If the inner loop finishes
-                            // without breaking, i stays at the group start.
+                            // without breaking, i already points at the last grouped hit.
                             break;
                         }
                     }
@@ -602,11 +603,10 @@ namespace IXRARIX.BaseDesigner.RadioFrequency
                 calc += CalculateDiffractionLoss(prevLocation, point.Location, device.Basepoint);
                 //FS
                 calc += CalculateAdditionalDistanceLoss(point.Location, device.Basepoint, dist);
-                // The compare and set is not atomic across the parallel points, so the minimum can
-                // be lost between threads.
+                // The minimum is updated atomically across the parallel points.
                 if (calc < Radio2DeviceResults[device][radio])
                 {
-                    Radio2DeviceResults[device][radio] = calc;
+                    Radio2DeviceResults[device].AddOrUpdate(radio, calc, (k, old) => Math.Min(old, calc));
                 }
             });
         }
@@ -740,7 +740,7 @@ namespace IXRARIX.BaseDesigner.RadioFrequency
                     calc += CalculateAdditionalDistanceLoss(point.Location, receiver.Basepoint, dist);
                     if (calc < Device2DeviceResults[sender][receiver])
                     {
-                        Device2DeviceResults[sender][receiver] = calc;
+                        Device2DeviceResults[sender].AddOrUpdate(receiver, calc, (k, old) => Math.Min(old, calc));
                     }
                 });
             }
