@@ -285,6 +285,10 @@ namespace IXRARIX.BaseDesigner.RadioFrequency
 				}
 				RepeaterList[radio].AddRange(tempRepeaters[radio]);//add the extra repeaters at this point once the lower priority repeaters have been enacted upon
 			}
+			foreach (var radio in Radios.Where(x => !potentialSecRadio2Room.ContainsKey(x)))
+			{
+				RepeaterList[radio].AddRange(tempRepeaters[radio]);
+			}
 
 			// Weak rooms still holding devices are moved to their top-ranked radio, if the tree
 			// accepts it.
