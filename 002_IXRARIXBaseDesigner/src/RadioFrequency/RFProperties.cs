@@ -45,7 +45,7 @@ namespace IXRARIX.BaseDesigner.RadioFrequency
 
         public override int GetHashCode(MaterialThickness obj)
         {
-            return obj.MaterialID.GetHashCode() ^ obj.Thickness.GetHashCode();
+            return obj.MaterialID.GetHashCode();
         }
     }
 
