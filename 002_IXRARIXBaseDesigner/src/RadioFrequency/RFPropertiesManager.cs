@@ -181,6 +181,7 @@ namespace IXRARIX.BaseDesigner.RadioFrequency
                             existingMat.IndexOfRefraction = material.IndexOfRefraction;
                             existingMat.LossPerFoot = material.LossPerFoot;
                             existingMat.Permittivity = material.Permittivity;
+                            existingMat.Conductivity = material.Conductivity;
                         }
                         else
                         {
@@ -243,7 +244,7 @@ namespace IXRARIX.BaseDesigner.RadioFrequency
         {
             // Drawing IDs and entity IDs are copied to lists first, because entries are removed
             // from the dictionaries inside these loops.
-            foreach (var drawingID in Rooms.Select(x => x.Key.DrawingID).Distinct().ToList())
+            foreach (var drawingID in Rooms.Select(x => x.Key.DrawingID).Union(Areas.Select(x => x.Key.DrawingID)).ToList())
             {
                 var entityManager = Project.Project.Instance.GetDrawingEntities(drawingID);
 
