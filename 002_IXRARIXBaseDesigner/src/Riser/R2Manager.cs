@@ -2668,8 +2668,8 @@ namespace IXRARIX.BaseDesigner.Riser
                         {
                             if (prodNode.parasite != null)
                             {
-                                prodNode.y++;
-                                prodNode.x = 2;
+                                prodNode.parasite.y = prodNode.y;
+                                prodNode.parasite.x = 2;
                             }
                         }
                         if (curNode.children.Count > 0)
