@@ -390,9 +390,14 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
                     ProductCount pc = superGridControl1.GetSelectedRows()[0].Tag as ProductCount;
                     if (pc != null)
                     {
-                        // Unlike the branch above, this path is built without checking for empty
-                        // parts.
-                        string productSpecSheetFile = Path.Combine(Project.Project.Instance.Properties.ProjectProductsPath, pc.product.DataPath, pc.product.SpecSheetFile);
+                        // As in the branch above, this path is only built when both parts are
+                        // present.
+                        string productSpecSheetFile = "";
+                        if (!string.IsNullOrWhiteSpace(pc.product.DataPath) &&
+                    !string.IsNullOrWhiteSpace(pc.product.SpecSheetFile))
+                        {
+                            productSpecSheetFile = Path.Combine(Project.Project.Instance.Properties.ProjectProductsPath, pc.product.DataPath, pc.product.SpecSheetFile);
+                        }
 
                         btnSpecSheet.Tag = productSpecSheetFile;
                         btnSpecSheet.Enabled = File.Exists(productSpecSheetFile);
