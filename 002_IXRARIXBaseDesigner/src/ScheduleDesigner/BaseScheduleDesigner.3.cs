@@ -229,7 +229,9 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
                         if (p != null) p.SpecSheetFile = "";
 
                         product.SpecSheetFile = "";
+                        superGridControl1.CellValueChanged -= new EventHandler<GridCellValueChangedEventArgs>(this.superGridControl1_CellValueChanged);
                         e.GridCell.Value = "Not Selected!";
+                        superGridControl1.CellValueChanged += new EventHandler<GridCellValueChangedEventArgs>(this.superGridControl1_CellValueChanged);
                         e.GridCell.CellStyles.Default.TextColor = Color.Red;
                     }
                     else
@@ -290,7 +292,7 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
             if (product != null)
             {
                 // For a product group, one entry is added per member of the matching
-                // identical-groups set, and each entry is the group product itself.
+                // identical-groups set, and each entry is that member's group product.
                 var affectedProducts = new List<Product>(); ;
                 if (product.IsProductGroup)
                 {
@@ -300,7 +302,7 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
 
                     if (prodGroup != null)
                         foreach (var e2 in prodGroup)
-                            affectedProducts.Add(schedule.GetProduct(prodID));
+                            affectedProducts.Add(schedule.GetProduct(e2.GroupProdID));
                     
                 }
                 else
@@ -386,20 +388,20 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
                         grid.CellValueChanged -= new EventHandler<GridCellValueChangedEventArgs>(this.superGridControl1_CellValueChanged);
                         foreach (Product p in affectedProducts)
                         {
-                            product.IsEmergency = (bool)e.NewValue;
-                            if (product.IsEmergency) product.IsCritical = false;
-                            if (product.IsEmergency)
+                            p.IsEmergency = (bool)e.NewValue;
+                            if (p.IsEmergency) p.IsCritical = false;
+                            if (p.IsEmergency)
                             {
-                                ProductManager.MakeEmergency(product);
+                                ProductManager.MakeEmergency(p);
                             }
                             else
                             {
-                                if (product.IsCritical) ProductManager.MakeCritical(product);
-                                else ProductManager.MakeNormal(product);
+                                if (p.IsCritical) ProductManager.MakeCritical(p);
+                                else ProductManager.MakeNormal(p);
                             }
 
 
-                            SetRefreshFlag(product);
+                            SetRefreshFlag(p);
                         }
                         e.GridCell.GridRow.Cells[this.colDescription.ColumnIndex].Value = product.ShortDescription;
                         layoutImgs.Remove(product.ID);
@@ -414,19 +416,19 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
                         grid.CellValueChanged -= new EventHandler<GridCellValueChangedEventArgs>(this.superGridControl1_CellValueChanged);
                         foreach (Product p in affectedProducts)
                         {
-                            product.IsCritical = (bool)e.NewValue;
-                            if (product.IsCritical) product.IsEmergency = false;
-                            if (product.IsEmergency)
+                            p.IsCritical = (bool)e.NewValue;
+                            if (p.IsCritical) p.IsEmergency = false;
+                            if (p.IsEmergency)
                             {
-                                ProductManager.MakeEmergency(product);
+                                ProductManager.MakeEmergency(p);
                             }
                             else
                             {
-                                if (product.IsCritical) ProductManager.MakeCritical(product);
-                                else ProductManager.MakeNormal(product);
+                                if (p.IsCritical) ProductManager.MakeCritical(p);
+                                else ProductManager.MakeNormal(p);
                             }
 
-                            SetRefreshFlag(product);
+                            SetRefreshFlag(p);
                         }
                         e.GridCell.GridRow.Cells[this.colDescription.ColumnIndex].Value = product.ShortDescription;
                         layoutImgs.Remove(product.ID);
@@ -493,7 +495,7 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
                             }
 
                         }
-                        else if (e.NewValue.ToString().ToLowerInvariant().Contains("select file") && !string.IsNullOrEmpty(product.DataPath))
+                        else if (fileName != null && fileName.ToLowerInvariant().Contains("select file") && !string.IsNullOrEmpty(product.DataPath))
                         {
                             using (System.Windows.Forms.OpenFileDialog dialog = new System.Windows.Forms.OpenFileDialog())
                             {
