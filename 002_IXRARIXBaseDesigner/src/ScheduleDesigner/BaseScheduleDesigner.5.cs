@@ -248,9 +248,9 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
 						prod.Model2dTextContent = product5.Model2dTextContent;
 						IXRARIX.Project.Project.Instance.ProductSchedule.ClearThumbnail(prod.ID);
 						Information.Product product6;
-						// Unlike the single-set branch, the label swap here only looks among the
-						// candidate products, not the whole schedule.
-						if ((product6 = list.FirstOrDefault((Information.Product x) => x.Label == product5.Label)) != null)
+						// As in the single-set branch, the label swap looks across the whole
+						// schedule.
+						if ((product6 = IXRARIX.Project.Project.Instance.ProductSchedule.Items.FirstOrDefault((Information.Product x) => x.Label == product5.Label)) != null)
 						{
 							product6.Label = prod.Label;
 						}
