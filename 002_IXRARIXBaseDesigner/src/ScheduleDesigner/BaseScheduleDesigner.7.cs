@@ -199,6 +199,8 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
                                     else
                                     {
                                         Product prod = Project.Project.Instance.ProductSchedule.GetProduct(prodIns.ProductID);
+                                        if (prod == null)
+                                            continue;
                                         // A symbol group inside a product group is expanded into
                                         // its member products, one level down. DC hubs count as a
                                         // single product even though they are symbol groups.
