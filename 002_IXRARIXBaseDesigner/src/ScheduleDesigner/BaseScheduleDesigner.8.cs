@@ -117,23 +117,14 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
                     string useName = fileName;
                     // If the target file is locked, a numbered name is tried instead, so
                     // "out.xlsx" becomes "out_1.xlsx", then "out_2.xlsx", until the name does not
-                    // exist. The split is on every '.', so a path with more than one dot
-                    // (including dots in folder names) stops the loop and keeps the current name.
+                    // exist. Only the file name's last extension is kept after the number, so dots
+                    // in folder names or earlier in the file name do not affect the search.
                     if (FileIO.IsFileLocked(new FileInfo(fileName)))
                     {
                         int i = 1;
                         while (File.Exists(useName))
                         {
-                            string[] extensionSplit = useName.Split('.');
-                            if (extensionSplit.Length > 2)
-                            {
-                                break;
-                            }
-                            useName = extensionSplit[0] + "_" + i;
-                            if (extensionSplit.Length > 1)
-                            {
-                                useName += "." + extensionSplit[1];
-                            }
+                            useName = Path.Combine(Path.GetDirectoryName(fileName) ?? "", Path.GetFileNameWithoutExtension(fileName) + "_" + i + Path.GetExtension(fileName));
                             i++;
                         }
                     }
