@@ -434,6 +434,8 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
                     }
                     numToAdd -= 2000;
                 }
+                if (numToAdd < 400)
+                    numToAdd = 400;
                 // The service name is built from the remainder, which is always a multiple of 200
                 // between 400 and 2000. If no service type matches that name, nothing is added for
                 // the remainder.
