@@ -422,10 +422,12 @@ namespace IXRARIX.BaseDesigner.SidePanels {
         /// </summary>
         public void SetPanelExpanded(DataType type, bool expanded, bool byUser = false) {
             bool changed = false;
+            bool enableEvents = EnableEvents;
             ExpandablePanel panel = GetPanelFromDataType(type);
             if (panel != null) {
                 if (panel.Expanded != expanded) {
                     changed = true;
+                    EnableEvents = false;
                     panel.Expanded = expanded;
                 }
             }
@@ -433,7 +435,6 @@ namespace IXRARIX.BaseDesigner.SidePanels {
             // Events are switched off while resizing and moving the scroll bar, then set back to
             // their earlier state, whatever it was.
             if (changed == true) {
-                bool enableEvents = EnableEvents;
                 EnableEvents = false;
 
                 if (expanded == true) {
@@ -480,7 +481,7 @@ namespace IXRARIX.BaseDesigner.SidePanels {
             // reaches the tree again. From Favorites (index 2) it checks 0, then 1. It never
             // returns the passed tree, and returns null when no other column is open. The tree's
             // type must be in PanelsFromLeftToRight.
-            for (int i = startPos + 1; i != startPos; i++) {
+            for (int i = (startPos + 1) % PanelsFromLeftToRight.Count; i != startPos; i = (i + 1) % PanelsFromLeftToRight.Count) {
                 if (i >= PanelsFromLeftToRight.Count) {
                     i = 0;
                 }
@@ -499,9 +500,9 @@ namespace IXRARIX.BaseDesigner.SidePanels {
             DataType type = GetDataTypeFromTree(tree);
             int startPos = PanelsFromLeftToRight.IndexOf(type);
 
-            // Mirror of GetTreeToRight. From Project (index 0), i goes to -1, wraps to 2, then 1,
+            // Mirror of GetTreeToRight. From Project (index 0), i wraps to 2, then 1,
             // and stops at 0. It returns null when no other column is open.
-            for (int i = startPos - 1; i != startPos; i--) {
+            for (int i = (startPos - 1 + PanelsFromLeftToRight.Count) % PanelsFromLeftToRight.Count; i != startPos; i = (i - 1 + PanelsFromLeftToRight.Count) % PanelsFromLeftToRight.Count) {
                 if (i < 0) {
                     i = PanelsFromLeftToRight.Count - 1;
                 }
