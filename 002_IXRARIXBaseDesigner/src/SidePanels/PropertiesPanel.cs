@@ -377,7 +377,7 @@ namespace IXRARIX.BaseDesigner.SidePanels
         protected static IXRARIX.BaseDesigner.Drawing.Vector3 PropToVector(System.Collections.Generic.Dictionary<string, double> d)
         {
             // A dictionary lacking any key read here throws KeyNotFoundException.
-            return new IXRARIX.BaseDesigner.Drawing.Vector3(d["X"], d["Z"], d["Z"]);
+            return new IXRARIX.BaseDesigner.Drawing.Vector3(d["X"], d["Y"], d["Z"]);
         }
         #endregion
 
@@ -792,6 +792,16 @@ namespace IXRARIX.BaseDesigner.SidePanels
             // same pair again changes nothing.
             SyncedTrees.Add(other);
             other.SyncedTrees.Add(this);
+
+            // Every member of the joined group is linked to every other member, and no tree
+            // keeps itself in its own set.
+            HashSet<SyncedAdvTree> group = new HashSet<SyncedAdvTree>(this.SyncedTrees);
+            group.Add(this);
+            foreach (SyncedAdvTree tree in group)
+            {
+                tree.SyncedTrees.UnionWith(group);
+                tree.SyncedTrees.Remove(tree);
+            }
         }
 
         /// <summary>
