@@ -1400,28 +1400,30 @@ namespace IXRARIX.BaseDesigner.SidePanels
                 return false;
             // The shown control is swapped only when this tab is selected; otherwise the new
             // control is just stored for the next selection.
+            if (tabControls[lowerTabName] != null)
+            {
+                if (selectedTab == lowerTabName && this.mainTable != null && mainTable.Controls.Contains(tabControls[lowerTabName]))
+                    mainTable.Controls.Remove(tabControls[lowerTabName]);
+                tabControls[lowerTabName].Disposed -= tabControl_Disposed;
+                if ((disposeControl))
+                        tabControls[lowerTabName].Dispose();
+            }
             if (selectedTab == lowerTabName && this.mainTable != null)
             {
-                if (tabControls[lowerTabName] != null)
-                {
-                    if(mainTable.Controls.Contains(tabControls[lowerTabName]))
-                        mainTable.Controls.Remove(tabControls[lowerTabName]);
-                    tabControls[lowerTabName].Disposed -= tabControl_Disposed;
-                    if ((disposeControl))
-                            tabControls[lowerTabName].Dispose();
-                }
                 if (newControl != null && !newControl.IsDisposed && !newControl.Disposing)
                 {
                     mainTable.Controls.Add(newControl,0,1);
                     newControl.Dock = System.Windows.Forms.DockStyle.Fill;
                     newControl.Margin = new System.Windows.Forms.Padding(0);
-                    newControl.Disposed += tabControl_Disposed;
                 }
             }
             // A null, disposed or disposing control is stored as null, leaving the tab with no
             // content.
             if (newControl != null && !newControl.IsDisposed && !newControl.Disposing)
+            {
                 tabControls[lowerTabName] = newControl;
+                newControl.Disposed += tabControl_Disposed;
+            }
             else
                 tabControls[lowerTabName] = null;
             return true;
