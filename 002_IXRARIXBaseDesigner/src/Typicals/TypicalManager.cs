@@ -190,7 +190,7 @@ namespace IXRARIX.BaseDesigner.Typicals
                     }
                 }
 
-                foreach (ProductInsert pi in typical.Wired)
+                foreach (ProductInsert pi in typical.Wired ?? new List<ProductInsert>())
                 {
                     if (productRef.ContainsKey(pi.ProductID))
                     {
@@ -200,7 +200,7 @@ namespace IXRARIX.BaseDesigner.Typicals
                     }
                 }
 
-                foreach (ProductInsert pi in typical.NotWired)
+                foreach (ProductInsert pi in typical.NotWired ?? new List<ProductInsert>())
                 {
                     if (productRef.ContainsKey(pi.ProductID))
                     {
