@@ -325,7 +325,12 @@ namespace IXRARIX.BaseDesigner.ViewModifier
                         var product = designer.EntMgr.GetProductInstance(drawingEntity.Value.EntityID) as ProductInsert;
                         if (product != null)
                         {
-                            string name = IXRARIX.Project.Project.Instance.ProductSchedule.GetProduct(product.ProductID).Catalog;
+                            var scheduleProduct = IXRARIX.Project.Project.Instance.ProductSchedule.GetProduct(product.ProductID);
+                            if (scheduleProduct == null)
+                            {
+                                continue;
+                            }
+                            string name = scheduleProduct.Catalog;
                             if (!String.IsNullOrEmpty(product.Name))
                             { 
                                 name = name + " [" + product.Name + "]";
