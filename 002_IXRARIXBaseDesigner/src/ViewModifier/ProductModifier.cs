@@ -79,9 +79,9 @@ namespace IXRARIX.BaseDesigner.ViewModifier
                 Project.Project.Instance.JsonRuleLookup.ReadJsonProductCategoryColors();
             }
             Product prod = Project.Project.Instance.ProductSchedule.GetProduct(insert.ProductID);
-            // Assumes the product is in the schedule; a blank category returns Color.Empty and
+            // A product missing from the schedule or with a blank category returns Color.Empty and
             // nothing is saved.
-            if(!string.IsNullOrWhiteSpace(prod.Category))
+            if(prod != null && !string.IsNullOrWhiteSpace(prod.Category))
             {
                 foreach(ProductCategoryColorRow row in Project.Project.Instance.JsonRuleLookup.productCategoryColors)
                 {
