@@ -268,9 +268,12 @@ namespace IXRARIX.BaseDesigner.ViewModifier
                         else
                         {
                             Product prod = Project.Project.Instance.ProductSchedule.GetProduct(insert.ProductID);
-                            // With no insert name the catalog number is used; this assumes the
+                            // With no insert name the catalog number is used, when the
                             // product is in the schedule.
-                            key += " " + prod.Catalog;
+                            if (prod != null)
+                            {
+                                key += " " + prod.Catalog;
+                            }
                         }
                         key += " - " + Project.Project.Instance.DesignerData[pair.Key.DrawingID].Name;
                         {
