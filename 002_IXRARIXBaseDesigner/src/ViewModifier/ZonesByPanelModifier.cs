@@ -18,6 +18,7 @@ namespace IXRARIX.BaseDesigner.ViewModifier
         protected Dictionary<DrawingEntity, HashSet<RelayZoneInfo>> relaysPerPanel;
         protected Dictionary<DrawingEntity, String> panelNames;
         public Dictionary<String, DrawingEntity> panelsByLegendName;
+        private ColorManager<DrawingEntity> localColors;
 
         public ZonesByPanelModifier(BaseDesignerData designer) : base(designer)
         {
@@ -30,7 +31,7 @@ namespace IXRARIX.BaseDesigner.ViewModifier
 
         /// <summary>
         /// The colour table lives on the project's zone manager, so it is shared across designers
-        /// and survives rebuilding this view; it is null whenever there is no zone manager.
+        /// and survives rebuilding this view; without a zone manager it is kept on this modifier.
         /// </summary>
         protected ColorManager<DrawingEntity> ColorMgr
         {
@@ -40,9 +41,9 @@ namespace IXRARIX.BaseDesigner.ViewModifier
                 {
                     return Project.Project.Instance.ZoneManager.ZoneByPanelColors;
                 }
-                return null;
+                return localColors;
             }
-            set { if (Project.Project.Instance.ZoneManager != null) { Project.Project.Instance.ZoneManager.ZoneByPanelColors = value; } }
+            set { if (Project.Project.Instance.ZoneManager != null) { Project.Project.Instance.ZoneManager.ZoneByPanelColors = value; } else { localColors = value; } }
         }
 
         public override void InitializeView()
@@ -84,6 +85,10 @@ namespace IXRARIX.BaseDesigner.ViewModifier
                         // keeps its colour between rebuilds.
                         ColorMgr.GetOrAddColor(ent);
                         String name = String.Format("Design: {0}, Panel: {1}", data.Name, (String.IsNullOrWhiteSpace(product.Name))? "Unnamed": product.Name);
+                        if (panelNames.ContainsValue(name))
+                        {
+                            name = String.Format("{0} ({1})", name, product.ID);
+                        }
                         // Add throws on a duplicate key, so each (designer ID, insert ID) pair
                         // must be unique across the layout designers.
                         panelNames.Add(ent, name);
