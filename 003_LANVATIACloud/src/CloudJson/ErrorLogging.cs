@@ -121,12 +121,12 @@ namespace LANVATIA.Cloud.CloudJson
                         textPlustime += $"Detail: {ex.Result.Detail + Environment.NewLine}";
                     }
                 }
-                // A null additional-property value makes ToString throw here.
+                // A null additional-property value is written as an empty value.
                 if (ex.Result.AdditionalProperties != null)
                 {
                     foreach (var additionalProp in ex.Result.AdditionalProperties)
                     {
-                        textPlustime += $"{additionalProp.Key} {additionalProp.Value.ToString() + Environment.NewLine}";
+                        textPlustime += $"{additionalProp.Key} {additionalProp.Value?.ToString() + Environment.NewLine}";
                     }
                 }
             }
