@@ -6,8 +6,8 @@ using System.Linq;
 namespace LANVATIA.Cloud.CloudJson
 {
     /// <summary>
-    /// Tracks call durations and completions to estimate remaining upload time. Counters and the
-    /// times list are not guarded by the concurrent collections.
+    /// Tracks call durations and completions to estimate remaining upload time. Counters are not
+    /// guarded by the concurrent collections; the times list is locked.
     /// </summary>
     public class UploadTime
     {
@@ -40,7 +40,10 @@ namespace LANVATIA.Cloud.CloudJson
 
         private void AddCallTime(int milliSeconds)
         {
-            times.Add(milliSeconds);
+            lock (times)
+            {
+                times.Add(milliSeconds);
+            }
         }
 
         public void AddMoreRequest(int requests)
@@ -99,13 +102,16 @@ namespace LANVATIA.Cloud.CloudJson
             int itemCount = 0;
             // Takes up to averageCutoff + 1 most recent times, because the break comes after
             // adding; with cutoff 5, six values are averaged.
-            for (int i = times.Count - 1; i >= 0; i--)
+            lock (times)
             {
-                itemCount++;
-                sum += times[i];
-                if (itemCount > averageCutoff)
+                for (int i = times.Count - 1; i >= 0; i--)
                 {
-                    break;
+                    itemCount++;
+                    sum += times[i];
+                    if (itemCount > averageCutoff)
+                    {
+                        break;
+                    }
                 }
             }
             if (itemCount > 0)
