@@ -489,7 +489,7 @@ namespace LANVATIA.Cloud.CloudJson.v1_DesignAPI
             {
                 try
                 {
-                    item.Image = new Bitmap(file.Stream);
+                    using (var loaded = new Bitmap(file.Stream)) item.Image = new Bitmap(loaded);
                     file.Dispose();
                 }
                 catch
