@@ -72,11 +72,12 @@ namespace LANVATIA.Cloud.CloudJson.v1_DesignAPI {
 			var wireRules = info.ProductDefinitions.Where(x => x.Type == ObjectType.Wire);
 			Dictionary<Guid, IXRARIX.BaseDesigner.Products.WireConnectionRule.ConnectionWire> wireTypes = new Dictionary<Guid, IXRARIX.BaseDesigner.Products.WireConnectionRule.ConnectionWire>();
 			foreach (var wr in wireRules) {
-				if (wr.WireConnectionRules != null) {
-					// Only the first rule's key is taken as the wire's type. Wires with rules but
-					// an empty dictionary would throw here. Wires with null rules are left out,
-					// and connections using them will throw later when wireTypes is indexed.
+				if (wr.WireConnectionRules != null && wr.WireConnectionRules.Count > 0) {
+					// Only the first rule's key is taken as the wire's type. Wires with null or
+					// empty rules fall back to the user-created type, as their definitions do.
 					wireTypes[wr.Id] = wr.WireConnectionRules.First().Key;
+				} else {
+					wireTypes[wr.Id] = IXRARIX.BaseDesigner.Products.WireConnectionRule.ConnectionWire.Generic;
 				}
 			}
 		
@@ -512,10 +513,13 @@ namespace LANVATIA.Cloud.CloudJson.v1_DesignAPI {
 				// is sent as an open line string.
 				if (fill.Solid.A > 0 && line.Closed) {
 					// If it needs or wants a fill, draw it as a wipeout. Avoid a lot of mapping issues
-					line.Vertices[line.Vertices.Length -1] = line.Vertices[0];
+					var boundary = new List<Vector3>(line.Vertices);
+					if (!boundary[boundary.Count - 1].Equals(boundary[0])) {
+						boundary.Add(boundary[0]);
+					}
 					return new GraphicDto() {
 						Case = GraphicSerialization.Wipeout,
-						Boundary = ConvertVertices2D(line.Vertices),
+						Boundary = ConvertVertices2D(boundary),
 						Stroke = Convert(line.Style,line.Color),
 						FillColor = ConvertFill(line.Fill),
 					};
@@ -996,8 +1000,7 @@ namespace LANVATIA.Cloud.CloudJson.v1_DesignAPI {
 					// The from port is the sum of (rule count + 1) for every wire rule listed
 					// before this connection's wire type, plus the node's port number. For
 					// example, rules {LowVoltage: 2, DALI: 1} with a DALI wire give an offset of
-					// 3. Indexing wireTypes throws KeyNotFoundException if the wire product had no
-					// rules.
+					// 3. A wire product without rules is indexed as the user-created type.
 					if (rule.Key == wireTypes[node.WireProductId]) {
 						break;
 					}
