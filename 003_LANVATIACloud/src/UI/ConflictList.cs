@@ -571,18 +571,18 @@ namespace LANVATIA.Cloud.UI
                         // The cloud image is a path reference only, so no calculated local filename is needed
                         fromFile.Filename = backgroundImage.Filename;
                     }
-                    GetBackgroundPreviewImage(backgroundImage, true, drawingData.EntMgr, allEntities);
+                    GetBackgroundPreviewImage(backgroundImage, true, drawingData.EntMgr, other);
                     GetBackgroundPreviewImage(fromFile, false, drawingData.EntMgr, other);
                 }
 
 
 
                 //Properties
-                var discs = GetDifferenceProperties(conflict.OldToFile, conflict.OldToCloud);
+                var discs = GetDifferenceProperties(conflict.OldToFile, conflict.OldToCloud) ?? new List<string>();
                 // Runs the comparison both ways, because each pass only walks the left side's
                 // properties. A property present on just one side would be missed by a single
                 // pass.
-                discs.AddRange(GetDifferenceProperties(conflict.OldToCloud, conflict.OldToFile));
+                discs.AddRange(GetDifferenceProperties(conflict.OldToCloud, conflict.OldToFile) ?? new List<string>());
 
                 if (cloud != null && cloud is IDictionary)
                 {
@@ -1306,9 +1306,9 @@ namespace LANVATIA.Cloud.UI
             foreach (var x in leftO.Properties())
             {
                 var newValue = rightO.SelectToken(x.Name);
-                // Compares the whole JProperty against the token found by name on the right. A
+                // Compares the property's value against the token found by name on the right. A
                 // property missing on the right (null token) therefore always counts as different.
-                if (!JToken.DeepEquals(x, newValue))
+                if (!JToken.DeepEquals(x.Value, newValue))
                 {
                     // Only leaf values and arrays are reported by their own name. Differing
                     // objects are not reported themselves; their nested names are reported by the
