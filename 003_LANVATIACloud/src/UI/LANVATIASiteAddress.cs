@@ -60,8 +60,8 @@ namespace LANVATIA.Cloud.UI
 
         #region UI Events
         /// <summary>
-        /// Only direct children of the form that are TextBoxX are hooked. Changing the state combo
-        /// does not re-run validation; only a text edit, a country change or Shown does.
+        /// Only direct children of the form that are TextBoxX are hooked, plus the state combo, so
+        /// a text edit, a state change, a country change or Shown re-runs validation.
         /// </summary>
         void SetEvents()
         {
@@ -74,6 +74,7 @@ namespace LANVATIA.Cloud.UI
                     txt.TextChanged += Txt_TextChanged;
                 }
             }
+            drpState.TextChanged += Txt_TextChanged;
         }
 
         void LoadCountries()
@@ -145,11 +146,19 @@ namespace LANVATIA.Cloud.UI
             txtAddress2.Text = site.AddressLine2;
             txtCity.Text = site.City;
 
+            if (!string.IsNullOrEmpty(site.Country))
+            {
+                drpCountry.Text = site.Country;
+                drpCountry_SelectedIndexChanged(null, null);
+            }
+
+            drpState.Text = site.StateProvince;
+
             if(this.stateLookup != null)
             {
                 // A full state name is tried first, then the abbreviation. For example, "tx" would
                 // match a row whose abbr is "TX" and show that row's full name. With no match,
-                // drpState keeps its current text. The country is never taken from site.
+                // drpState keeps the site's own state text. The country is taken from site first.
                 var itemBySateProvince = this.stateLookup.FirstOrDefault(x => string.Equals(x.state, site.StateProvince, StringComparison.OrdinalIgnoreCase));
                 if(itemBySateProvince != null)
                 {
