@@ -56,8 +56,9 @@ namespace LANVATIA.Cloud.UI
                     {
                         try
                         {
+                            Node siteNode = advTree1.SelectedNode;
                             LANVATIA.Org.SiteDetailedHierarchyDto hd = await client.GetUserSubSites(site.Key);
-                            AddSiteTree(hd, advTree1.SelectedNode);
+                            AddSiteTree(hd, siteNode);
                         }
                         catch { }
                     }
@@ -210,6 +211,7 @@ namespace LANVATIA.Cloud.UI
             Dictionary<OrganizationDisplayDto, OrganizationDetailedHierarchyDto> subOrgs = new Dictionary<OrganizationDisplayDto, OrganizationDetailedHierarchyDto>();
             try
             {
+                orgRefreshFailed = false;
                 var orgs = await client.GetUserOrgs();
                 foreach (var org in orgs)
                 {
@@ -221,10 +223,18 @@ namespace LANVATIA.Cloud.UI
                     }
                     catch { }
                 }
-                SaveCache(subOrgs);
+                try
+                {
+                    SaveCache(subOrgs);
+                }
+                catch (Exception saveEx)
+                {
+                    CloudJson.ErrorLogging.LogException(saveEx, Project.Instance.Properties.LanvatiaErrorLogs);
+                }
             }
             catch (Exception ex)
             {
+                orgRefreshFailed = true;
                 CloudJson.ErrorLogging.LogException(ex, Project.Instance.Properties.LanvatiaErrorLogs);
                 // On a failure listing organizations the result is an empty dictionary, not null,
                 // so callers treat it as "no organizations" rather than an error.
@@ -523,7 +533,13 @@ namespace LANVATIA.Cloud.UI
                         }
                         else
                         {
-                            CreateSubSite = await client.SiteHasProject(site.Key);
+                            Node selectedNode = advTree1.SelectedNode;
+                            bool hasProject = await client.SiteHasProject(site.Key);
+                            if (advTree1.SelectedNode != selectedNode)
+                            {
+                                return btnSelectSite.Enabled;
+                            }
+                            CreateSubSite = hasProject;
                         }
                         SiteGuid = site.Key;
                         btnSelectSite.Text = ContinueBtnText(CreateSubSite, site.Name);
@@ -551,7 +567,13 @@ namespace LANVATIA.Cloud.UI
                         }
                         else
                         {
-                            CreateSubSite = await client.SiteHasProject(siteDTO.Key);
+                            Node selectedNode = advTree1.SelectedNode;
+                            bool hasProject = await client.SiteHasProject(siteDTO.Key);
+                            if (advTree1.SelectedNode != selectedNode)
+                            {
+                                return btnSelectSite.Enabled;
+                            }
+                            CreateSubSite = hasProject;
                         }
                         SiteGuid = siteDTO.Key;
                         btnSelectSite.Text = ContinueBtnText(CreateSubSite, siteDTO.Name);
@@ -947,7 +969,7 @@ namespace LANVATIA.Cloud.UI
             if (usingCache)
             {
                 Dictionary<OrganizationDisplayDto, OrganizationDetailedHierarchyDto> subOrgsUpdate = await GetLatestOrgData();
-                if (subOrgsUpdate != null)
+                if (subOrgsUpdate != null && !orgRefreshFailed)
                 {
                     // The refreshed data replaces the cached tree only when it differs;
                     // OrgDataTheSame compares per-organization counts of child organizations and
@@ -1229,6 +1251,7 @@ namespace LANVATIA.Cloud.UI
         private ButtonX btnFilter2;
         private bool InUploadMode = false;
         private bool NoWhereToUpload = false;
+        private bool orgRefreshFailed = false;
         private Node UserSiteParent = null;
         private List<String> wereCollapsed;
         private LinkLabel linkLabel1;
