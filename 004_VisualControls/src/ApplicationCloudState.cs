@@ -585,15 +585,26 @@ namespace VisualControls
                     }
 
 
-                    await Task.WhenAll(taskList.ToArray());
+                    try
+                    {
+                        await Task.WhenAll(taskList.ToArray());
+                    }
+                    catch (Exception ex)
+                    {
+                        ServiceCallFailed(ex);
+                        // failed posts keep their cached file - the next app session will cause it to be resent
+                    }
 
 
 
                     try
                     {
-                        foreach (var rem in toRemove)
+                        for (int i = 0; i < toRemove.Count; i++)
                         {
-                            FileIO.DeleteFile(rem);
+                            if (taskList[i].Status == TaskStatus.RanToCompletion)
+                            {
+                                FileIO.DeleteFile(toRemove[i]);
+                            }
                         }
                         return true;
                     }
