@@ -119,6 +119,7 @@ namespace VisualControls.BackStage
                         this.mainForm.btnExportNow.Text = "Exporting...";
 
                         this.mainForm.btnExportNow.Enabled = false;
+                        this.mainForm.treeExport.Enabled = false;
 
                         // Ensure that all data is activated before export (Designers can lose their data while in another designer)
                         foreach (var item in this.GetData())
@@ -195,8 +196,8 @@ namespace VisualControls.BackStage
         {
             try
             {
-                // The list is fetched again from the current tree state, so checks changed since
-                // the click can differ from the keys in designerCache.
+                // The list is fetched again from the current tree state; the tree stays disabled
+                // during the export, so it matches the keys in designerCache.
                 List<BaseDesignerData> allData = this.GetData();
 
                 foreach (var d in allData)
