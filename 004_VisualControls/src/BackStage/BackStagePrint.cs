@@ -90,8 +90,8 @@ namespace VisualControls.BackStage
             SetupDropBox();
             mainForm.ProgressBarX1.Visible = false;
             Resize();
-            CreatePageList();
             isUpdating = false;
+            CreatePageList();
             SetProgress("", false);
         }
 
@@ -307,9 +307,8 @@ namespace VisualControls.BackStage
                         if (designer == currentPage)
                         {
                             // j counts only the page rows, but Items also holds the select-all row
-                            // at index 0. So sel is off by one against Items for every page after
-                            // the first.
-                            sel = j;
+                            // at index 0. So sel is j + 1 to index Items.
+                            sel = j + 1;
                         }
                         j += 1;
                     }
@@ -318,8 +317,8 @@ namespace VisualControls.BackStage
                 mainForm.pnlPreviewContainer.BackgroundImage = null;
                 if (mainForm.listPrintPages.Items.Count > 0)
                 {
-                    // If no page matched, or the match was the first page (sel 0), the preview
-                    // defaults to Items[1], the first real page, and never to the select-all row.
+                    // If no page matched (sel 0), the preview defaults to Items[1], the first
+                    // real page, and never to the select-all row.
                     if (sel == 0 && j >= 1)
                     {
                         sel = 1;
@@ -364,10 +363,10 @@ namespace VisualControls.BackStage
             {
                 design.ActivateForPrint();
                 var pdf = new DrawPDF();
-                // ratio is width over height, and the bitmap height is panel width × ratio. For
-                // example, an 850 × 1100 page in a 500 px panel gives a height of about 386 px.
+                // ratio is width over height, and the bitmap height is panel width ÷ ratio. For
+                // example, an 850 × 1100 page in a 500 px panel gives a height of about 647 px.
                 double ratio = (double)design.PrintController.Settings.PageWidth / (double)design.PrintController.Settings.PageHeight;
-                var bmp = new Bitmap(mainForm.pnlPreviewContainer.Width, (int)(mainForm.pnlPreviewContainer.Width * ratio));
+                var bmp = new Bitmap(mainForm.pnlPreviewContainer.Width, (int)(mainForm.pnlPreviewContainer.Width / ratio));
                 using (var g = Graphics.FromImage(bmp))
                 {
                     pdf.DrawOnImage(g, new Size(bmp.Width, bmp.Height), design, false);
