@@ -136,10 +136,12 @@ namespace VisualControls.BackStage
         // News page fail to render.
         private void FillProductFeed(ItemPanel itmPnl, Color foreColor)
         {
-            // Nothing is cleared here, unlike FillPanel, so each call adds tiles to whatever the
-            // panel already holds.
+            // The panel is cleared before tiles are added, as in FillPanel, so repeated calls
+            // replace the tiles.
             if (productFeed != null)
             {
+                itmPnl.Items.Clear();
+
                 // Since we're only setting a width/height for each button, we get horizontal alignment automatically
                 itmPnl.LayoutOrientation = eOrientation.Horizontal;
                 itmPnl.ItemSpacing = 10;
@@ -251,7 +253,10 @@ namespace VisualControls.BackStage
                     using (WebResponse imageWebResponse = imageRequest.GetResponse())
                     using (Stream imageStream = imageWebResponse.GetResponseStream())
                     {
-                        image = Image.FromStream(imageStream);
+                        using (Image loaded = Image.FromStream(imageStream))
+                        {
+                            image = new Bitmap(loaded);
+                        }
                         // An image is resized only when either side exceeds imgSize. The resize is
                         // by height only, so a wide image can stay wider than imgSize.
                         if (image.Width > imgSize || image.Height > imgSize)
