@@ -51,7 +51,7 @@ namespace VisualControls.Class
                     templateFile = mainForm.settings.User.DefaultUserTemplate;
 
                 // In debug mode the last project file takes precedence over both templates.
-                if (mainForm.settings.User.DebugEnabled && !String.IsNullOrEmpty(mainForm.settings.LastProjectFile))
+                if (mainForm.settings != null && mainForm.settings.User != null && mainForm.settings.User.DebugEnabled && !String.IsNullOrEmpty(mainForm.settings.LastProjectFile))
                 {
                     templateFile = mainForm.settings.LastProjectFile;
                 }
