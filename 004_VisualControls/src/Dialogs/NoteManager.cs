@@ -280,14 +280,14 @@ namespace VisualControls.Dialogs
             {
                 DialogResult d = DialogResult.Yes;
                 string f = FileIO.GetValidFileName(textBoxX1.Text.Trim());
-                string rpath = "";
+                string rpath = f;
                 // The existence check is skipped when no template was picked in this dialog, and
                 // the dialog then closes with OK straight away.
                 if (!string.IsNullOrEmpty(tempFullPath))
                 {
                     var NamePath = System.IO.Path.GetDirectoryName(tempFullPath);
-                    rpath = tempFullPath.Replace(NamePath + "\\", "") + f;
-                    if (System.IO.Directory.Exists(System.IO.Path.Combine(rpath, f)))
+                    rpath = f;
+                    if (System.IO.Directory.Exists(System.IO.Path.Combine(NamePath, rpath)))
                         d = MessageBox.Show(this, "File alreadys exists. Save anyway?", "Exists", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
 
                 }
