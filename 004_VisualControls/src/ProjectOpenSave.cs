@@ -2736,6 +2736,12 @@ namespace VisualControls
                     }
                     catch
                     {
+                        string backupFile = Path.Combine(Path.GetDirectoryName(fileName), Path.GetFileNameWithoutExtension(fileName) + ".vcbk");
+                        if (!System.IO.File.Exists(fileName) && System.IO.File.Exists(backupFile))
+                        {
+                            FileIO.MoveFile(backupFile, fileName, true);
+                        }
+                        throw;
                     }
 
                     //Clear UI
