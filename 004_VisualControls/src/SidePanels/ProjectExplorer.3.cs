@@ -818,9 +818,12 @@ namespace VisualControls.SidePanels {
                     // Activation is skipped for windows opened with dontActivate set.
                     doc.Activate();
                     doc.ActivateDesigner();
-                    // This return skips unlocking the window and turning ribbon tracking back on.
-                    if (!doc.HasActivated)
+                    // Ribbon tracking and the window are restored before this early return.
+                    if (!doc.HasActivated) {
+                        mainForm.TrackRibbonChanges = true;
+                        mainForm.LockWindow(false);
                         return;
+                    }
                     mainForm.frmMain_MdiChildActivate(null, null);
                 }
 
