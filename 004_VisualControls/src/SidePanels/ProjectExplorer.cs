@@ -254,7 +254,12 @@ namespace VisualControls.SidePanels
                 mainForm.ShowUIBusy(false, false);
                 mainForm.UpdateStatus1("Riser Pages Unlocked");
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                mainForm.ShowUIBusy(false, false);
+                mainForm.UpdateStatus1("Unlocking Riser Pages failed");
+                MessageBox.Show(this, ex.Message, "Unlock Riser Pages", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
             // These restores sit after the try/catch, so they also run when an exception is thrown
             // above it.
             EnableEvents = EE1;
