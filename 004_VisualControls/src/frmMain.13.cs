@@ -486,11 +486,12 @@ namespace VisualControls
 
                             dialog.SetError(message, ex, source, ret);
                             dialog.StartPosition = FormStartPosition.CenterParent;
+                            dialog.FormClosed += Dialog_FormClosed;
                             dialog.ShowDialog(this);
 
-                            // The open flag is cleared only when the dialog closes with Cancel.
-                            // After any other result, errorDialogOpen stays true until
-                            // Dialog_FormClosed clears it.
+                            // The open flag is cleared here when the dialog closes with Cancel.
+                            // After any other result, Dialog_FormClosed clears
+                            // errorDialogOpen.
                             if (dialog.DialogResult == System.Windows.Forms.DialogResult.Cancel)
                             {
                                 this.errorDialogOpen = false;
