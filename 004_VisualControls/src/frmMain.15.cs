@@ -346,13 +346,14 @@ namespace VisualControls
                     }
                     else if (t.Tag is PanelDesigner && thing is PanelDesigner)
                     {
-                        // In this branch insertReference is dereferenced without a null check,
-                        // unlike the check further down that compares the same two IDs.
+                        // In this branch insertReference is checked for null, like the check
+                        // further down that compares the same two IDs.
                         if (((PanelDesigner)t.Tag).insertDrawID != ((PanelDesigner)thing).insertDrawID)
                         {
                             continue;
                         }
-                        if (((PanelDesigner)t.Tag).insertReference.ID != ((PanelDesigner)thing).insertReference.ID)
+                        if (((PanelDesigner)t.Tag).insertReference == null || ((PanelDesigner)thing).insertReference == null ||
+                            ((PanelDesigner)t.Tag).insertReference.ID != ((PanelDesigner)thing).insertReference.ID)
                         {
                             continue;
                         }
@@ -360,12 +361,11 @@ namespace VisualControls
                         break;
                     }
 
-                    if (t.Tag != thing)
+                    if (t.Tag == thing)
                     {
-                        continue;
+                        tabItem = t;
+                        break;
                     }
-                    tabItem = t;
-                    break;
                 }
                 if (thing is CustomizeRibbonDesigner)
                 {
