@@ -466,7 +466,8 @@ namespace VisualControls
 			string path = oldVersionPath + folderPath;
 			if (!Directory.Exists(path))
 			{
-				return false;
+				// UserFavorites is optional in an older version, so its absence is not a failure.
+				return folderPath == "UserFavorites\\";
 			}
 
 			string currentPath = CommonApplicationPath + folderPath;
