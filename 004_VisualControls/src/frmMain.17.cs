@@ -94,13 +94,14 @@ namespace VisualControls
                 Project.Project.Instance.RiserManager.printSettings.MarginLeft = 25;
                 Project.Project.Instance.RiserManager.printSettings.MarginRight = 25;
 
-                // Only the null check on settings.User in the size test guards this; if settings
-                // or User is null this throws.
-                var standardRiserNames = Project.Project.Instance.settings.User.RiserStandardPageNames;
+                // When settings or User is null, standard page names are used, the setting's default.
+                var standardRiserNames = Project.Project.Instance.settings != null && Project.Project.Instance.settings.User != null
+                    ? Project.Project.Instance.settings.User.RiserStandardPageNames
+                    : true;
                 var riserPages = Riser2AutoLayout.PlaceRisersOnPages(Project.Project.Instance.RiserManager.allRisers,
                                                                      Project.Project.Instance.RiserManager.printSettings,
                                                                      finalPages,
-                                                                     Project.Project.Instance.settings.User.RiserStandardPageNames);
+                                                                     standardRiserNames);
                 // Keyed by page name, with null names stored as an empty string to match the
                 // removed-page map. Two generated pages with the same name would make ToDictionary
                 // throw.
