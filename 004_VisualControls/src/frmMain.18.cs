@@ -557,7 +557,7 @@ namespace VisualControls
         private void UI_UpdateRevisionLayers(string oldName, string newNameAndDate)
         {
             var systemLayersLayer = Project.Instance.GlobalLayers.GetAllTopLayers().FirstOrDefault(x => x.IsSystemLayer && x.Name == "System Layers");
-            if (systemLayersLayer.HasChildren)
+            if (systemLayersLayer != null && systemLayersLayer.HasChildren)
             {
                 var correctionsLayer = systemLayersLayer.GetChildren.FirstOrDefault(x => x.Name == "Corrections" && x.IsSystemLayer);
                 var revisionsLayer = systemLayersLayer.GetChildren.FirstOrDefault(x => x.Name == "Revisions" && x.IsSystemLayer);
@@ -569,6 +569,11 @@ namespace VisualControls
             var data = Project.Instance.GetLayoutOrSymbolGroupDesignerData();
             foreach (var layoutData in data)
             {
+                if (layoutData.EntMgr == null)
+                {
+                    continue;
+                }
+
                 var correctionsGrpLayer = layoutData.EntMgr.GetCorrectionGroupLayer(false);
                 var revisionsGrpLayer = layoutData.EntMgr.GetRevisionGroupLayer(false);
                 UpdateRevisionLayers(correctionsGrpLayer, revisionsGrpLayer, oldName, newNameAndDate);
