@@ -204,7 +204,7 @@ namespace VisualControls
             this.btnPop.CommandParameter = "pop";
             this.btnPop.ItemAlignment = DevComponents.DotNetBar.eItemAlignment.Far;
             this.btnPop.Name = "btnPop";
-            this.btnPop.Shortcuts.Add(DevComponents.DotNetBar.eShortcut.CtrlR);
+            this.btnPop.Shortcuts.Add(DevComponents.DotNetBar.eShortcut.CtrlShiftP);
             this.btnPop.Text = "Pop";
             this.btnPop.Tooltip = "Pop out form";
             // 

@@ -68,6 +68,7 @@ namespace DevComponents.DotNetBar
         CtrlO = System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.O,
         CtrlP = System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.P,
         CtrlR = System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.R,
+        CtrlShiftP = System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.Shift | System.Windows.Forms.Keys.P,
         CtrlS = System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.S,
         CtrlV = System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.V,
         CtrlX = System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.X,
