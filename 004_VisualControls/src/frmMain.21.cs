@@ -155,14 +155,19 @@ namespace VisualControls
                 // run while awaiting, and the active designer may have changed during that time.
                 // The paste has to go to the drawing that was active when the paste started, so
                 // that drawing is found by its saved DesignerID among the open forms.
+                if (designer == null)
+                {
+                    ShowUIBusy(false, false);
+                    return;
+                }
                 designer.CancelCurrentCommand();
 
                 // The import loaded the source project into a temporary design. Only the entities
                 // whose IDs were listed in the copy data are taken, matching the set kept by the
                 // removal loop above.
-                Entity[] entities = Project.Instance.GetDrawingData(importer.copyPasteResult.tempDesignerID).EntMgr.GetAllEntities()
+                Entity[] entities = Project.Instance.GetDrawingData(importer.copyPasteResult.tempDesignerID)?.EntMgr.GetAllEntities()
                     .Where(x => data.entIDs.Contains(x.ID))
-                    .ToArray();
+                    .ToArray() ?? new Entity[0];
                 Project.Instance.CopyPasteMgr.AddToClipboard(importer.copyPasteResult.tempDesignerID, entities, false);
                 designer.UI.ShowUIBusy(false, false);
                 designer.UseWaitCursor = false;
@@ -251,7 +256,7 @@ namespace VisualControls
 
                 await AppState.StartApplicationSession();
 
-                if (Project.Instance.settings.User.AlwaysRunCleanup)
+                if (Project.Instance.Connections != null && Project.Instance.settings.User.AlwaysRunCleanup)
                 {
                     // Each handler is removed before it is added, so running this path again never
                     // attaches the same handler twice.
