@@ -257,7 +257,7 @@ namespace VisualControls
                     EnableSmartConnectEvents = false;
                     // Copies the current rules first, so they can be merged after the read or put
                     // back if the file yields nothing.
-                    List<SmartConnectRow> list = new List<SmartConnectRow>(currentSmartConnectRules);
+                    List<SmartConnectRow> list = new List<SmartConnectRow>(currentSmartConnectRules ?? new List<SmartConnectRow>());
                     currentSmartConnectRules = Project.Instance.JsonRuleLookup.ReadSmartConnectJSON(openFileDialog.FileName);
                     // Restores the previous rules when the file gives none. The grid is not
                     // refilled in that case.
