@@ -128,21 +128,26 @@ namespace IXRARIX.ProductLogic.Audits
             }
 
             UnderPowered.Distinct();
-            // A device is covered whenever the remaining supply is still above zero before its
-            // draw is taken off. For example, a supply of 15 and three draws of -6 leave 9, then
-            // 3, then -3, and all three are covered. A fourth draw of -6 would stay in the
-            // returned list.
+            // A device is covered only while the remaining supply still holds its whole draw. For
+            // example, a supply of 15 and three draws of -6 leave 9, then 3; the third would take
+            // it to -3, so it stays in the returned list with every draw after it.
             while(buspower > 0 && UnderPowered.Count > 0)
             {
                 var device = (ProductLocation)UnderPowered.First();
+                double needed;
                 if (FrescoOrNLAir)
                 {
-                    buspower += GetFrescoBusPower(device.ProductID, productDefimnitions);
+                    needed = GetFrescoBusPower(device.ProductID, productDefimnitions);
                 }
                 else
                 {
-                    buspower += GetNLightAirBusPower(device.ProductID, productDefimnitions);
+                    needed = GetNLightAirBusPower(device.ProductID, productDefimnitions);
                 }
+                if (buspower + needed < 0)
+                {
+                    break;
+                }
+                buspower += needed;
                 UnderPowered.Remove(UnderPowered.First());
             }
             return UnderPowered;
