@@ -264,8 +264,8 @@ namespace IXRARIX.ProductLogic.Audits
             }
 
             // The nPS 80 fix is offered unless a provider's catalog already contains it. This also
-            // covers the case with no providers.
-            if (!powerProviders.Any(x => x.Catalog.ToLowerInvariant().Contains("nps 80")))
+            // covers the case with no providers. Providers without a catalog are skipped here.
+            if (!powerProviders.Any(x => x.Catalog != null && x.Catalog.ToLowerInvariant().Contains("nps 80")))
             {
                 AuditQuickFix fix = new AuditQuickFix("Place nPS 80 (Power Supply)", msg, "PlaceOrient");
                 fix.OptionalArgs = "NPS 80";
