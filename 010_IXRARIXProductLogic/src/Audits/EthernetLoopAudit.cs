@@ -131,33 +131,22 @@ namespace IXRARIX.ProductLogic.Audits
         /// <param name="result">Check that we haven't been to this input previously to avoid infinite loops</param>
         private static bool WalkPathForLoop(Edge last, IEnumerable<Edge> nodes, Guid[] wireIds, bool down, ref HashSet<Guid> result)
         {
-            IEnumerable<Edge> next = null;
-            if (down)
-            {
-                // Down follows edges leaving the current edge's To end; up follows edges arriving
-                // at its From end.
-                next = nodes.Where(x => wireIds.Contains(x.WireDefinition) && (x.From.ID == last.To.ID));
-            }
-            else
-            {
-                next = nodes.Where(x => (wireIds.Contains(x.WireDefinition)) && (x.To.ID == last.From.ID));
-            }
+            // Down leaves the current edge at its To end and up at its From end. From there every
+            // other edge is followed either way, so the branches off a node reached on the way up
+            // are walked too.
+            var at = down ? last.To.ID : last.From.ID;
+            result.Add(down ? last.From.ID : last.To.ID);
+            result.Add(at);
+            var next = nodes.Where(x => x != last && wireIds.Contains(x.WireDefinition) && (x.From.ID == at || x.To.ID == at));
 
             foreach (Edge item in next)
             {
                 // A node seen before on this walk means the path came back to itself, which is
                 // reported as a loop.
-                var id = down ? item.To.ID : item.From.ID;
-                if (result.Contains(id))
+                var id = item.From.ID == at ? item.To.ID : item.From.ID;
+                if (result.Contains(id) || WalkPathForLoop(item, nodes, wireIds, item.From.ID == at, ref result))
                 {
                     return true;
-                }
-                else
-                {
-                    result.Add(id);
-                    // Only the first matching next edge is followed, because the method returns
-                    // from inside the loop; other branches from the same node are not explored.
-                    return WalkPathForLoop(item, nodes, wireIds, down, ref result);
                 }
             }
             return false;
