@@ -52,7 +52,7 @@ namespace IXRARIX.ProductLogic.Audits
             
             // This match ignores case. The query is lazy, so it runs again for each edge it is
             // tested against.
-            var guids = productDefimnitions.Where(x => x.Catalog.ToLower().Contains("ext150")).Select(x => x.ID);
+            var guids = productDefimnitions.Where(x => x.Catalog != null && x.Catalog.ToLower().Contains("ext150")).Select(x => x.ID);
 
             // Only edges with an EXT150 at both ends are flagged. Each such edge gets its own
             // message, so a chain of three EXT150s gives two messages.
