@@ -66,7 +66,7 @@ namespace IXRARIX.ProductLogic.Audits
       var messages = new List<AuditMessage>();
 
       // Get ID of product
-      var guids = productDefinitions.Where(x => x.Catalog.ToLower().Contains(catalog)).Select(x => x.ID);
+      var guids = productDefinitions.Where(x => x.Catalog != null && x.Catalog.ToLower().Contains(catalog)).Select(x => x.ID);
 
       // Find edges that contain nuri device
       var edgesContainingProduct = connections.Where(x => guids.Contains(x.From.ProductID) || guids.Contains(x.To.ProductID));
