@@ -113,7 +113,7 @@ namespace IXRARIX.ProductLogic.Audits
 
 			// Place
 			// Find the first PS 150 Product for the Quick fix
-			ProductInformation ps = productDefinitions.Where(x => x.Catalog.ToLower().StartsWith("ps 150")).FirstOrDefault();
+			ProductInformation ps = productDefinitions.Where(x => x.Catalog != null && x.Catalog.ToLower().StartsWith("ps 150")).FirstOrDefault();
 			if (ps == null)
 			{
 				// When no PS 150 is defined, OptionalArgs is a plain catalog string. Otherwise it
