@@ -117,6 +117,73 @@ namespace IXRARIX.Tests
         }
 
         [Fact]
+        public void Buspower_ProviderWithoutCatalogIsOfferedWithTheNps80()
+        {
+            var fixture = Def(ProductDefinition.ProductType.Luminaire, "LUM 2X4");
+            var sensor = Def(ProductDefinition.ProductType.Control, null);
+            var isolator = Def(ProductDefinition.ProductType.Control, "NIB CAT5");
+
+            // The sensor has no catalog; its power comes with the designer's data, as for a
+            // product with its own buspower rule.
+            var data = Run(sensor, isolator, fixture);
+            data.nLightBusPower[sensor.ID] = new BuspowerRule(BuspowerRule.Kind.nLight, 10, false, true);
+            var msg = Assert.Single(From(Factory.CreateAuditProvider(rulesDir).PerformAudit(data), BuspowerAudit));
+            Assert.Equal(new Entity[] { data.ProductLocations[2] }, msg.Entities);
+            Assert.Contains(msg.AuditQuickFixes, f => f.OptionalArgs is ProductInformation p && p.ID == sensor.ID);
+            Assert.Contains(msg.AuditQuickFixes, f => (f.OptionalArgs as string) == "NPS 80");
+        }
+
+        [Fact]
+        public void FrescoBuspower_FlagsTheDeviceThatIsOnlyPartlyPowered()
+        {
+            File.WriteAllText(Path.Combine(rulesDir, "frescoBusPower.json"), "[{StartsWith:'fsup',PowerAdded:'10'},{StartsWith:'flum',PowerUsed:'-4'}]");
+            var supply = Def(ProductDefinition.ProductType.Luminaire, "FSUP 1");
+            var fixture = Def(ProductDefinition.ProductType.Luminaire, "FLUM 1");
+
+            // 10 covers two draws of 4; the third gets only 2 of its 4.
+            var data = Run(supply, fixture, fixture, fixture);
+            data.DeviceProperties[data.ProductDefinitions[0].ID] = new ConnectivityProperties
+            {
+                WireConnectionRules = new Dictionary<WireConnectionRule.ConnectionWire, WireConnectionRule>
+                    { { WireConnectionRule.ConnectionWire.A4, new WireConnectionRule(1) } }
+            };
+            var msg = Assert.Single(From(Factory.CreateAuditProvider(rulesDir).PerformAudit(data), "Fresco And nLight AIR Buspower Audits"));
+            Assert.Equal("Low Power", msg.Title);
+            Assert.Equal(new Entity[] { data.ProductLocations[3] }, msg.Entities);
+        }
+
+        [Fact]
+        public void EthernetLoop_FoundThroughTwoBranchesOfThePoeTree()
+        {
+            var data = new AuditData();
+            Guid Wire(string catalog, WireConnectionRule.ConnectionWire kind)
+            {
+                var wire = Def(ProductDefinition.ProductType.Wire, catalog);
+                data.ProductDefinitions.Add(wire);
+                data.DeviceProperties[wire.ID] = new ConnectivityProperties
+                {
+                    WireConnectionRules = new Dictionary<WireConnectionRule.ConnectionWire, WireConnectionRule> { { kind, new WireConnectionRule(1) } }
+                };
+                return wire.ID;
+            }
+            Guid ethernet = Wire("CAT6", WireConnectionRule.ConnectionWire.CAT5Ethernet), poe = Wire("POE", WireConnectionRule.ConnectionWire.POE);
+            var device = Def(ProductDefinition.ProductType.Control, "CAM 1");
+            data.ProductDefinitions.Add(device);
+            var at = Enumerable.Range(0, 3).Select(i => new ProductLocation { ID = Guid.NewGuid(), ProductID = device.ID, Position = new Vector3(5 * i, 0, 8) }).ToArray();
+            data.ProductLocations.AddRange(at);
+            void Connect(ProductLocation from, ProductLocation to, Guid wire) =>
+                data.Connections.Add(new Edge { ID = Guid.NewGuid(), From = from, To = to, WireDefinition = wire, Wire = new Entity { ID = Guid.NewGuid() } });
+
+            // The first device feeds the other two over PoE on separate branches, and an Ethernet
+            // cable joins those two.
+            Connect(at[0], at[1], poe);
+            Connect(at[0], at[2], poe);
+            Connect(at[1], at[2], ethernet);
+            var msg = Assert.Single(From(Factory.CreateAuditProvider(rulesDir).PerformAudit(data), "Ethernet/PoE Loop Audit"));
+            Assert.Equal(AuditMessage.MessageType.Warning, msg.Type);
+        }
+
+        [Fact]
         public void RoomAudits_FlagNestedRoomsAndBlankNames()
         {
             Room Square(double x, double size, string name) => new Room
