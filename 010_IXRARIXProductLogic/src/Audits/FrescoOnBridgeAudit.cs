@@ -58,7 +58,7 @@ namespace IXRARIX.ProductLogic.Audits
             if (productDefimnitions.Count() > 0)
             {
                 // A catalog containing "7TSN", in any case, marks a Fresco product.
-                IEnumerable<ProductInformation> Fcs = productDefimnitions.Where(x => x.Catalog.ToUpper().Contains("7TSN"));
+                IEnumerable<ProductInformation> Fcs = productDefimnitions.Where(x => x.Catalog != null && x.Catalog.ToUpper().Contains("7TSN"));
                 if (Fcs.Count() > 0)
                 {
                     IEnumerable<Guid> ids = Fcs.Select(x => x.ID).Distinct();
