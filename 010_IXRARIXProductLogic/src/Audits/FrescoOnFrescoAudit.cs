@@ -63,7 +63,7 @@ namespace IXRARIX.ProductLogic.Audits
                 }
 
                 // A catalog containing "7TSN", in any case, marks a Fresco product.
-                var ids = productDefimnitions.Where(x => x.Catalog.ToUpper().Contains("7TSN")).Select(x => x.ID);
+                var ids = productDefimnitions.Where(x => x.Catalog != null && x.Catalog.ToUpper().Contains("7TSN")).Select(x => x.ID);
 
                 var existingDevices = new List<ProductLocation>();
                 if (ids.Count() > 0)
