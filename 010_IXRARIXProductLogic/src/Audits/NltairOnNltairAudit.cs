@@ -66,8 +66,8 @@ namespace IXRARIX.ProductLogic.Audits
             }
 
             List<AuditMessage> messages = new List<AuditMessage>();
-            var aProducts = productDefinitions.Where(x => x.Catalog.ToUpper().Contains(aCatalog)).Select(x => x.ID);
-            var bProducts = productDefinitions.Where(x => x.Catalog.ToUpper().Contains(bCatalog)).Select(x => x.ID);
+            var aProducts = productDefinitions.Where(x => x.Catalog != null && x.Catalog.ToUpper().Contains(aCatalog)).Select(x => x.ID);
+            var bProducts = productDefinitions.Where(x => x.Catalog != null && x.Catalog.ToUpper().Contains(bCatalog)).Select(x => x.ID);
 
             List<ProductLocation> baddies = new List<ProductLocation>();
 
