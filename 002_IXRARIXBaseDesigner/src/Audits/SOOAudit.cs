@@ -97,7 +97,7 @@ namespace IXRARIX.BaseDesigner.Audits
                                             // that matches " sa" sets relayOrLightControlDetected
                                             // but not hasLightControl, which is what raises the
                                             // power pack or relay requirement below.
-                                            if (occupancyMode && !p.Catalog.ToLower().Contains(" sa")) //ignore -SA products, these have switch support
+                                            if (occupancyMode && (p.Catalog == null || !p.Catalog.ToLower().Contains(" sa"))) //ignore -SA products, these have switch support
                                             {
                                                 hasLightControl = true;
                                             }
