@@ -169,6 +169,20 @@ namespace IXRARIX.Tests
             Assert.Empty(changes.FlaggedAsAdded);
         }
 
+        // Cloud data added to a project that already holds its room adds only what is missing.
+        [Fact]
+        public void CloudDataAddedTwiceToAProjectAddsItsRoomOnce()
+        {
+            var project = OpenedProject();
+            project.InitializeDesignerIDMgr();   // as opening a project file does
+            var info = SmallProject();
+            IXRARIX.BaseDesigner.Cloud.DataIntegration.AddToProject.BuildProjectFromCloud(info, project);
+            IXRARIX.BaseDesigner.Cloud.DataIntegration.AddToProject.BuildProjectFromCloud(info, project);
+
+            var design = project.GetLayoutDesignerData().Single(d => d.Guid == info.Designs[0].Id);
+            Assert.Single(design.EntMgr.GetAllType<Room>());
+        }
+
         [Fact]
         public async Task AccessCodeChangedInTheSyncTabIsKeptByTheServer()
         {

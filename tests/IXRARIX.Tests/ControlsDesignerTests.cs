@@ -713,5 +713,23 @@ namespace IXRARIX.Tests
             Assert.Equal("a", ((DevComponents.DotNetBar.SuperGrid.GridRow)grid.PrimaryGrid.Rows[0]).Cells[(int)made.LGrid.FindColumn("Zone").colIndex].Value);
             pd.Close();
         });
+
+        // Deleting the first row of a group of panel rows leaves the group on its remaining rows.
+        [Fact]
+        public void PanelGroupKeepsItsRowsWhenItsFirstRowIsDeleted() => WindowThread.Run(() =>
+        {
+            var layout = OpenLayout();
+            var pd = OpenPanel(layout, "ARP INTENC 8NLT 4FCR", 5);
+            AnswerOK<frmCreatePanel>();
+            ((DevComponents.DotNetBar.ButtonItem)Item(pd, "btnCreatePanel")).RaiseClick();
+            var grid = Project.Instance.ProductSchedule.PanelMgr.GetPanelSchedule(layout.DesignerID, layout.EntManager.GetAllProducts().Single().ID).LGrid;
+            var group = grid.GroupRows(2, 3, out _);
+            Assert.NotNull(group);
+
+            Assert.True(grid.DeleteRow(2u, true));
+            Assert.Equal((2u, 2u), (group.startingRow, group.height));
+            Assert.Equal(group.id, grid.GetRow(2).groupID);
+            pd.Close();
+        });
     }
 }
