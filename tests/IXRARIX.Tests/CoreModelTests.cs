@@ -94,6 +94,39 @@ namespace IXRARIX.Tests
         }
 
         [Fact]
+        public void PlanWithARoomLeftWithoutVerticesIsReadBackWithoutIt()
+        {
+            var project = OpenProject("a");
+            EM em = AddLayout(project).EntMgr;
+            em.CreateRoom(Square(0, 0, 10), "Office");
+            em.CreateRoom(new Vector3[0], "Hall");
+
+            string folder = Path.Combine(dir, "a") + Path.DirectorySeparatorChar;
+            em.SerializeToFile(folder + "plan.bin", EM.CurrentVersion);
+            EM read = new EM().byteToObject(File.ReadAllBytes(folder + "plan.bin"), EM.CurrentVersion);
+
+            Assert.NotNull(read);
+            Assert.Equal(new[] { "Office" }, read.GetAllRooms().Select(r => r.Label));
+        }
+
+        [Fact]
+        public void RefreshedProductSymbolReachesEveryInsertOfTheProduct()
+        {
+            var project = OpenProject("a");
+            EM em = AddLayout(project).EntMgr;
+            Product lum = project.ProductSchedule.AddNewCustomLuminaire();
+            ProductInsert a = em.AddProductLocation(new Vector3(5, 5, 0), lum);
+            ProductInsert b = em.AddProductLocation(new Vector3(15, 5, 0), lum);
+            BlockDefinition old = a.BlockReference;
+
+            em.SetRefreshFlag(lum);
+            em.CheckProductsForRefreshFlag();
+
+            Assert.NotSame(old, a.BlockReference);
+            Assert.Same(a.BlockReference, b.BlockReference);
+        }
+
+        [Fact]
         public void AuditRunThroughAuditManagerFlagsASelfCrossingRoom()
         {
             var project = OpenProject("a");

@@ -201,6 +201,28 @@ namespace IXRARIX.Tests
             });
         }
 
+        [Fact]
+        public void MirrorOfARotatedArcLiesOnTheMirroredCurve()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                // A quarter arc about (10, 0), turned a quarter: it runs from (10, 5) to (5, 0).
+                Arc arc = designer.EntManager.CreateArc(new Vector3(10, 0, 0), 5, 0, 90);
+                arc.Orientation = 90;
+                designer.SceneAdd(new Entity[] { arc }, true);
+
+                // Mirrored about the Y axis, the copy runs between (-10, 5) and (-5, 0).
+                designer.StartCommand(designer.CMDController.GetCMDByName("Mirror"), new List<Entity> { arc });
+                Click(designer, 0, 0);
+                Click(designer, 0, 10);
+
+                Arc copy = designer.EntManager.GetAllEntities().OfType<Arc>().Single(a => a.ID != arc.ID);
+                Vector3[] ends = copy.GetVertices();
+                AssertPoints(new Polyline(-1, new[] { ends.First(), ends.Last() }.OrderBy(v => v.X).ToArray()), -10, 5, -5, 0);
+            });
+        }
+
         /// <summary>The model point under the view pixel a click at (x, y) lands on.</summary>
         static Display.Math.Vector3 Picked(GLDesigner designer, double x, double y)
         {
