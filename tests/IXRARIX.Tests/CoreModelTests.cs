@@ -127,6 +127,46 @@ namespace IXRARIX.Tests
         }
 
         [Fact]
+        public void BlankSaveLeavesNoScheduleOfTheEarlierSave()
+        {
+            var project = OpenProject("a");
+            AddLayout(project);
+            project.ProductSchedule.AddNewCustomLuminaire();
+            string folder = Path.Combine(dir, "a") + Path.DirectorySeparatorChar;
+            string schedule = Path.Combine(folder, "products", "products.bin");
+            project.SaveProject(folder, false, null);
+            Assert.True(File.Exists(schedule));
+
+            project.SaveProject(folder, false, null, saveAsBlank: true);
+            Assert.False(File.Exists(schedule));
+        }
+
+        [Fact]
+        public void FavoritesAppendedToAGroupNamedInOtherCaseKeepTheirProduct()
+        {
+            var project = OpenProject("a");
+            AddLayout(project);
+            project.Properties.CommonApplicationPath = dir + Path.DirectorySeparatorChar;
+            project.Properties.ProjectTempPath = dir;
+            Product lum = project.ProductSchedule.AddNewCustomLuminaire();
+            lum.Catalog = "LUM-OFFICE";
+            string archive = Path.Combine(dir, "favorites.zip");
+            var exported = new FavoritesManager();
+            exported.AddSchedule("Office", new ProductManager());
+            Assert.True(exported.AddFavorite("Office", lum));
+            exported.SaveFavorites();
+            exported.ExportFavorites(archive);
+
+            var current = new FavoritesManager();
+            current.AddSchedule("OFFICE", new ProductManager());
+            current.ImportAppendFavorites(archive);
+
+            Assert.Equal(new[] { "OFFICE" }, current.GetGroups());
+            // The save that ends the append also gives the group its default wire types.
+            Assert.Equal(new[] { lum.Catalog }, current.UserFavorties["OFFICE"].Items.Where(i => i.Type != Product.ObjectType.Wire).Select(i => i.Catalog));
+        }
+
+        [Fact]
         public void AuditRunThroughAuditManagerFlagsASelfCrossingRoom()
         {
             var project = OpenProject("a");

@@ -223,6 +223,25 @@ namespace IXRARIX.Tests
             });
         }
 
+        [Fact]
+        public void EraseRemovesACloudWhoseIDIsLinkedOnlyOnAnotherDrawing()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                var cloud = designer.EntManager.CreateRevisionCloud(1, new[] { new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(10, 10, 0), new Vector3(0, 10, 0) },
+                    System.Drawing.Color.Red, new LineStyle(1, LineStyle.openGLStyles.SOLID));
+                // Entity IDs are per drawing: this correction's cloud is another drawing's entity.
+                var correction = Project.Instance.CorrectionManager.CreateCorrection();
+                correction.DrawingID = designer.DesignerID + 1;
+                correction.CloudID = cloud.ID;
+
+                // Erased as the Delete key erases a selection.
+                new IXRARIX.OpenGLDesigner.Commands.Erase(designer).QuickErase(new Entity[] { cloud });
+                Assert.Empty(designer.EntManager.GetAllEntities().OfType<RevisionCloud>());
+            });
+        }
+
         /// <summary>The model point under the view pixel a click at (x, y) lands on.</summary>
         static Display.Math.Vector3 Picked(GLDesigner designer, double x, double y)
         {
