@@ -242,6 +242,31 @@ namespace IXRARIX.Tests
             });
         }
 
+        [Fact]
+        public void LineBreak_OnTheSecondSegmentIsSizedByThatSegment()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                // Two straight segments: 10 along x, then 30 up y.
+                Spline spline = designer.EntManager.CreateSplinePtsAndCps(new[]
+                {
+                    new Vector3(0, 0, 0), new Vector3(10.0 / 3, 0, 0), new Vector3(20.0 / 3, 0, 0), new Vector3(10, 0, 0),
+                    new Vector3(10, 0, 0), new Vector3(10, 10, 0), new Vector3(10, 20, 0), new Vector3(10, 30, 0),
+                });
+
+                // Started on the selected spline: a right-click ends the selection, then the break point.
+                designer.StartCommand(designer.CMDController.GetCMDByName("SplineBreak"), new List<Entity> { spline });
+                Click(designer, 5, 0, MouseButtons.Right);
+                Click(designer, 10, 15);
+
+                // The width is one over the picked segment's length (30, sampled short of its end).
+                LineBreak made = Assert.Single(spline.Breaks);
+                Assert.Equal(1, made.Segment);
+                Assert.InRange(made.Width, 1 / 30.5, 1 / 29.0);
+            });
+        }
+
         /// <summary>The model point under the view pixel a click at (x, y) lands on.</summary>
         static Display.Math.Vector3 Picked(GLDesigner designer, double x, double y)
         {
