@@ -1165,6 +1165,13 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
             {
                 this.components.Dispose();
             }
+            if (disposing)
+            {
+                this.DropdownClosedTimer?.Dispose();
+                this.DropdownForm?.Dispose();
+                this.DropdownForm = null;
+                this.DropdownFlowPanel = null;
+            }
             base.Dispose(disposing);
         }
 
