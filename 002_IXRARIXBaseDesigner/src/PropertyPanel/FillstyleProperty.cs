@@ -208,7 +208,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
             int result = 0;
             if (!int.TryParse(cmbWeight.Text.Replace("%", ""), out result))
             {
-                result = (int)(GetOpacity() * 100);
+                result = (int)Math.Round(GetOpacity() * 100);
             }
 
             if (result > 100)
