@@ -93,6 +93,22 @@ namespace IXRARIX.Tests
             Assert.Equal(b.ID, root.Children.Single().Product.ID);
         }
 
+        // A switch plate whose button rows were all deleted is kept by the project's save and open,
+        // and reads back with no rows.
+        [Fact]
+        public void SwitchPlateWithAllRowsDeletedIsSavedAndReadBack()
+        {
+            var project = OpenProject("a");
+            AddLayout(project);
+            project.SwitchSchedule.AddNewSwitchPlate("Lobby plate").Buttons.Clear();
+
+            project.SaveProject(Path.Combine(dir, "a") + Path.DirectorySeparatorChar, false, null);
+            Project reopened = OpenProject("a");
+
+            var plate = reopened.SwitchSchedule.GetSwitchPlates().Single(p => p.Name == "Lobby plate");
+            Assert.Empty(plate.GetButtonRows());
+        }
+
         [Fact]
         public void PlanWithARoomLeftWithoutVerticesIsReadBackWithoutIt()
         {

@@ -87,6 +87,62 @@ namespace IXRARIX.Tests
         }
 
         [Fact]
+        public void SelectedProduct_EditedLocationYKeepsTheFractionOfX()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = Open();
+                ProductInsert insert = Place(designer, "NPP16", 0, 0).Single();
+                insert.Basepoint = new Vector3(0.4, insert.Basepoint.Y, insert.Basepoint.Z);
+                double z = insert.Basepoint.Z;
+
+                designer.StartCommand(designer.CMDController.GetCMDByName("Select"));
+                Click(designer, 0, 0);
+
+                // The row shows whole numbers (X "0"); a new Y typed and left moves the insert in Y only.
+                var row = (CoordProperty)Row(designer, "Location");
+                TextBox y = ((SubValueTextBox)typeof(CoordProperty).GetField("txtY", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(row)).textBox;
+                y.Text = "5";
+                typeof(Control).GetMethod("OnLostFocus", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(y, new object[] { System.EventArgs.Empty });
+
+                Assert.Equal(new Vector3(0.4, 5, z), insert.Basepoint);
+            });
+        }
+
+        [Fact]
+        public void ClosedAndOpenLineSelected_BoxClickedRoundToUncheckedOpensBoth()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = Open();
+                designer.StartCommand(designer.CMDController.GetCMDByName("Line"));
+                Call<object>("Clicks", designer, new double[] { 0, 0, 10, 0, 10, 10 });
+                designer.StartCommand(designer.CMDController.GetCMDByName("Line"));
+                Call<object>("Clicks", designer, new double[] { 20, 0, 30, 0 });
+                Polyline[] lines = designer.EntManager.GetAllEntities().OfType<Polyline>().OrderBy(l => l.Vertices[0].X).ToArray();
+                Polyline closed = lines[0], open = lines[1];
+                closed.Closed = true;
+
+                designer.StartCommand(designer.CMDController.GetCMDByName("Select"));
+                Click(designer, 5, 0);
+                Click(designer, 25, 0);
+                Assert.Equal(2, designer.PropertyPanel.SelectedEntities.Length);
+
+                // The box shows the closed line's tick, mixed; it is clicked round to unchecked.
+                CheckBox box = All(Row(designer, "Closed")).OfType<CheckBox>().Single();
+                Assert.Equal(CheckState.Checked, box.CheckState);
+                var click = typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance);
+                for (int i = 0; i < 3 && box.CheckState != CheckState.Unchecked; i++)
+                    click.Invoke(box, new object[] { System.EventArgs.Empty });
+                Assert.Equal(CheckState.Unchecked, box.CheckState);
+
+                Assert.False(closed.Closed);
+                Assert.False(open.Closed);
+            });
+        }
+
+        [Fact]
         public void ProductAndRoomSelected_ShowOnlyTheirSharedProperties()
         {
             WindowThread.Run(() =>
