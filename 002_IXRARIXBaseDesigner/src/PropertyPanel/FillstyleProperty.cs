@@ -182,6 +182,8 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
                 designer.UI.HandleError("Cannot set property", e, "");
             }
 
+            // Rendering must not count as a user edit.
+            this.ValueChanged = false;
             this.isUpdating = false;
         }
 
@@ -244,8 +246,9 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
 
             var newValue = new IXRARIX.BaseDesigner.Drawing.FillStyle() { hasFill = hasFill, Solid = tempColor };
             // The full ARGB and the fill flag are compared, so re-rendering an unchanged value
-            // writes nothing. initialValue then tracks what was saved.
-            if (newValue.hasFill != initialValue.hasFill || newValue.Solid != initialValue.Solid)
+            // writes nothing; a colour picked on a mixed selection is written even when it equals
+            // the shown value. initialValue then tracks what was saved.
+            if (newValue.hasFill != initialValue.hasFill || newValue.Solid != initialValue.Solid || (isMultipleValues && this.ValueChanged))
             {
                 this.SaveToSelectedObjects(newValue);
 
