@@ -551,6 +551,28 @@ namespace IXRARIX.Tests
             });
         }
 
+        // Exporting over a workbook another program holds open, in a folder whose name has a dot,
+        // writes the BOM beside it under the next numbered name.
+        [Fact]
+        public void BOMExportedOverAnOpenWorkbookGoesToTheNextNumberedName()
+        {
+            WindowThread.Run(() =>
+            {
+                var layout = OpenLayout();
+                layout.EntManager.AddProductLocation(new Vector3(1, 5, 0), Control("SWITCH-DIM"));
+                var schedule = new IXRARIX.ControlsDesigner.Schedule.ScheduleDesigner("Schedule", "", -1, null);
+                schedule.ActivateDesigner();
+                string dir = Path.Combine(scratch, "Rev.2");
+                Directory.CreateDirectory(dir);
+                string file = Path.Combine(dir, "bom.xlsx");
+                using (File.Open(file, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
+                    schedule.ExportToExcel(file, false);
+
+                using (var excel = new OfficeOpenXml.ExcelPackage(new FileInfo(Path.Combine(dir, "bom_1.xlsx"))))
+                    Assert.Contains(excel.Workbook.Worksheets["BOM"].Cells.Select(c => c.Text), t => t == "SWITCH-DIM");
+            });
+        }
+
         // Place PDF Packet as its ribbon button runs it (all pages of the chosen file): each page of a
         // 2-page PDF becomes the background of its own design, the first in the open empty one; the
         // pages are split into one-page PDFs or, with KeepSourcePDFs off, rasterized from the packet.

@@ -325,6 +325,38 @@ namespace IXRARIX.Tests
             }
         }
 
+        // Calculate RF's first steps over two drywall rooms side by side: the straight path from
+        // the radio to a device in the next room crosses the wall the rooms share once, so it
+        // loses as much as the same path out through the radio room's outer wall.
+        [Fact]
+        public void RFPathThroughTheWallOfTwoRoomsLosesOneWall()
+        {
+            var form = StartTests.MainWindow();
+            NewFromStartList(form);
+            var losses = WindowThread.Run(() =>
+            {
+                var designer = (IXRARIX.BaseDesigner.LayoutDesigner)Project.Instance.ActiveDesigner;
+                var rfProps = Project.Instance.RFProperties;
+                var drywall = new IXRARIX.BaseDesigner.RadioFrequency.MaterialThickness(rfProps.GetAllMaterials().First(m => m.Name == "Drywall").ID, 5);
+                foreach (double x in new[] { 0.0, 10.0 })
+                    rfProps.AssignRoomProperties(designer.DesignerID, designer.EntManager.CreateRoom(new[] { new Vector3(x, 0, 0), new Vector3(x + 10, 0, 0),
+                        new Vector3(x + 10, 10, 0), new Vector3(x, 10, 0), new Vector3(x, 0, 0) }, "Office"), drywall, 0);
+                Product radio = Control("NECYD");
+                radio.SetConnectivityProperties(2, true).IsnLightAir = true;
+                Product device = Control("RWS");
+                device.SetConnectivityProperties(1).IsnLightAir = true;
+                var placed = designer.EntManager.AddProductLocation(new Vector3(5, 5, 8), radio);
+                designer.EntManager.AddProductLocation(new Vector3(15, 5, 8), device);
+
+                var rf = new IXRARIX.BaseDesigner.RadioFrequency.RFManager(designer.DesignerID);
+                rf.LoadGeometry();
+                rf.LoadDevices();
+                rf.GenerateGridPoints();
+                return new[] { rf.CalculateDirectLossBetweenTwoPoints(placed.Basepoint, new Vector3(15, 5, 8)), rf.CalculateDirectLossBetweenTwoPoints(placed.Basepoint, new Vector3(-5, 5, 8)) };
+            });
+            Assert.Equal(losses[1], losses[0], 6);
+        }
+
         [Fact]
         public async System.Threading.Tasks.Task CloudLinkedProjectSavedOpensAgainStillLinked()
         {
@@ -381,6 +413,39 @@ namespace IXRARIX.Tests
             var offered = WindowThread.Run(() => ((IXRARIX.BaseDesigner.LayoutDesigner)Project.Instance.ActiveDesigner).cmdBtnLookup["InsertTypical"]
                 .SelectMany(b => b.SubItems.Cast<BaseItem>()).Select(i => i.Text).ToList());
             Assert.Contains(name, offered);
+        }
+
+        // A typical of one sensor (so it has no wired products) made in one project and read back
+        // from its file in the next replaces a product there.
+        [Fact]
+        public void TypicalMadeInOneProjectIsInsertedInTheNext()
+        {
+            var form = StartTests.MainWindow();
+            string name = "Typical " + Guid.NewGuid().ToString("N");
+            NewFromStartList(form);
+            WindowThread.Run(() =>
+            {
+                var designer = (IXRARIX.BaseDesigner.LayoutDesigner)Project.Instance.ActiveDesigner;
+                designer.currentCommand.selectedEntities.Add(designer.EntManager.AddProductLocation(new Vector3(5, 5, 0), Control("SENSOR-CM9")));
+            });
+            WindowThread.Post(() => RibbonButton(form, "CreateTypical").RaiseClick());
+            Answer("Enter Typical Name", d =>
+            {
+                BackstagePrintTests.All(d).OfType<TextBox>().First().Text = name;
+                Press(d, "OK");
+            });
+
+            NewFromStartList(form);
+            var placed = WindowThread.Run(() =>
+            {
+                var designer = (IXRARIX.BaseDesigner.LayoutDesigner)Project.Instance.ActiveDesigner;
+                var target = designer.EntManager.AddProductLocation(new Vector3(20, 5, 0), Control("PP-RELAY-010"));
+                var insert = designer.CMDController.GetCMDByName("InsertTypical");
+                insert.OptionalParameter = name;
+                designer.StartCommand(insert, new System.Collections.Generic.List<IXRARIX.BaseDesigner.Drawing.Entity> { target });
+                return designer.EntManager.GetAllProducts().Select(i => Project.Instance.ProductSchedule.GetProduct(i.ProductID).Catalog).ToList();
+            });
+            Assert.Equal(new[] { "SENSOR-CM9" }, placed);
         }
     }
 }
