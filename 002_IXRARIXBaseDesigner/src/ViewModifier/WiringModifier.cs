@@ -290,7 +290,12 @@ namespace IXRARIX.BaseDesigner.ViewModifier
             {
                 if (portColors.ContainsKey(bridge.ID))
                 {
-                    string key = Project.Project.Instance.ProductSchedule.GetProduct(bridge.Product.ProductID).Catalog;
+                    var scheduleProduct = Project.Project.Instance.ProductSchedule.GetProduct(bridge.Product.ProductID);
+                    if (scheduleProduct == null)
+                    {
+                        continue;
+                    }
+                    string key = scheduleProduct.Catalog;
                     if (!string.IsNullOrEmpty(bridge.Product.Name))
                         key = $"{key} [{bridge.Product.Name}]";
                     // Two bridges with the same catalog and name would share a key; the bridge ID
