@@ -2918,6 +2918,11 @@ namespace IXRARIX.BaseDesigner.Riser
             {
                 node.y++;
                 node.x = 1;
+                if (node is R2ProductNode && ((R2ProductNode)node).parasite != null)
+                {
+                    ((R2ProductNode)node).parasite.x = node.x + 1;
+                    ((R2ProductNode)node).parasite.y = node.y;
+                }
             }
             else
             {
@@ -2955,6 +2960,11 @@ namespace IXRARIX.BaseDesigner.Riser
             {
                 node.y++;
                 node.x = 1;
+                if (node is R2ProductNode && ((R2ProductNode)node).parasite != null)
+                {
+                    ((R2ProductNode)node).parasite.x = node.x + 1;
+                    ((R2ProductNode)node).parasite.y = node.y;
+                }
             }
             else
             {
