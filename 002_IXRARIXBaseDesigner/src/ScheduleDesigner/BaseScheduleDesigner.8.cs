@@ -318,22 +318,14 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
                 {
                     string useName = filename;
                     // Same naming rule as the Excel export: a locked file leads to "name_1.ext",
-                    // "name_2.ext" and so on, and a path with more than one dot stops the search.
+                    // "name_2.ext" and so on; dots in folder names or earlier in the file name do
+                    // not affect the search.
                     if (FileIO.IsFileLocked(new FileInfo(filename)))
                     {
                         int i = 1;
                         while (File.Exists(useName))
                         {
-                            string[] extensionSplit = useName.Split('.');
-                            if (extensionSplit.Length > 2)
-                            {
-                                break;
-                            }
-                            useName = extensionSplit[0] + "_" + i;
-                            if (extensionSplit.Length > 1)
-                            {
-                                useName += "." + extensionSplit[1];
-                            }
+                            useName = Path.Combine(Path.GetDirectoryName(filename) ?? "", Path.GetFileNameWithoutExtension(filename) + "_" + i + Path.GetExtension(filename));
                             i++;
                         }
                     }
