@@ -860,19 +860,15 @@ namespace IXRARIX.SubmittalGenerator
 
                 var path = fileName;
                 // If the target file is locked, a free name is found by adding "_1", "_2" and so
-                // on before the extension, for example "sched.xlsx" becoming "sched_1.xlsx". The
-                // search stops and keeps the current path when the path holds more than one dot.
+                // on before the extension, for example "sched.xlsx" becoming "sched_1.xlsx". Dots
+                // in folder names or earlier in the file name do not affect the search.
                 // If the file is not locked, the old file is removed and the same name is reused.
                 if (FileIO.IsFileLocked(new FileInfo(fileName)))
                 {
                     var count = 1;
                     while (File.Exists(path))
                     {
-                        var fileNameArray = path.Split('.');
-                        if (fileNameArray.Length > 2) break;
-                        path = fileNameArray[0] + "_" + count.ToString();
-                        if (fileNameArray.Length > 1)
-                            path += "." + fileNameArray[1];
+                        path = Path.Combine(Path.GetDirectoryName(fileName) ?? "", Path.GetFileNameWithoutExtension(fileName) + "_" + count.ToString() + Path.GetExtension(fileName));
                         count += 1;
                     }
                 }
