@@ -154,7 +154,7 @@ namespace LANVATIA.Cloud.CloudJson
                 {
                     foreach (var additionalProp in ex.Result.AdditionalProperties)
                     {
-                        textPlustime += $"{additionalProp.Key} {additionalProp.Value.ToString() + Environment.NewLine}";
+                        textPlustime += $"{additionalProp.Key} {additionalProp.Value?.ToString() + Environment.NewLine}";
                     }
                 }
             }
@@ -182,7 +182,7 @@ namespace LANVATIA.Cloud.CloudJson
                 {
                     foreach (var additionalProp in ex.Result.AdditionalProperties)
                     {
-                        textPlustime += $"{additionalProp.Key} {additionalProp.Value.ToString() + Environment.NewLine}";
+                        textPlustime += $"{additionalProp.Key} {additionalProp.Value?.ToString() + Environment.NewLine}";
                     }
                 }
             }
