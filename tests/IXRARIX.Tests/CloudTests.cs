@@ -274,6 +274,45 @@ namespace IXRARIX.Tests
         }
 
         [Fact]
+        public async Task ProjectWithAUserCreatedWireUploadsItsConnection()
+        {
+            var client = await SignedInClient();
+            var site = await NewSite(client);
+            var project = SmallProject();
+            // A user-created wire has no connection rules; a second sensor is wired to the first with it.
+            var wire = new ProductDefinitionInfo() { Id = Guid.NewGuid(), Label = "W1", Catalog = "WIRE", Type = Product.ObjectType.Wire, Symbol = new Entity[0] };
+            project.ProductDefinitions.Add(wire);
+            var first = project.DesignProductInserts[0];
+            var second = new ProductLocationInfo() { Id = Guid.NewGuid(), DesignId = first.DesignId, Definition = first.Definition, Position = new Vector3(6, 3, 0), Tag = "T2", SwitchZone = "A", VCUniqueID = 8 };
+            project.DesignProductInserts.Add(second);
+            var wired = new ToConnectionInfo() { Id = Guid.NewGuid(), WireProductId = wire.Id, FromProductLocationId = first.Id, ToProductLocationId = second.Id, PortNumber = 1,
+                StartSpline = new SplineInfo(null, false) { ControlPoints = new[] { new Vector3(2, 3, 0), new Vector3(4, 4, 0), new Vector3(6, 3, 0) }, Knots = new Vector3[0] } };
+            project.Connections.Add(wired);
+
+            await client.UploadNewProject(site, project, cacheDir, null, new Version(1, 0));
+
+            Assert.Empty(client.SyncErrors);
+            var downloaded = (await new Sync().GetCurrent(site, client, null)).CreateInfo();
+            var connection = Assert.Single(downloaded.Connections);
+            Assert.Equal((wired.Id, first.Id, second.Id), (connection.Id, connection.FromProductLocationId, connection.ToProductLocationId));
+        }
+
+        [Fact]
+        public void ConflictListNamesOnlyThePropertiesThatDiffer()
+        {
+            var designId = Guid.NewGuid();
+            var roomId = Guid.NewGuid();
+            Func<string, RoomInfo> room = name => new RoomInfo()
+            {
+                Id = roomId, DesignId = designId, Name = name, Height = 9,
+                Vertices = new[] { new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(10, 8, 0), new Vector3(0, 8, 0) },
+            };
+
+            Assert.Equal(new[] { "NAME" }, LANVATIA.Cloud.UI.ConflictList.GetDifferenceProperties(room("Office"), room("Office 2")));
+            Assert.Empty(LANVATIA.Cloud.UI.ConflictList.GetDifferenceProperties(room("Office"), room("Office")));
+        }
+
+        [Fact]
         public async Task CommentAddedIsListed()
         {
             var client = await SignedInClient();

@@ -377,6 +377,17 @@ namespace IXRARIX.Tests
         }
 
         [Fact]
+        public void PrintTabPreviewsTheFirstPageInItsShape()
+        {
+            List<PrintDesignerData> pages = TwoPrintPages(form);
+            ShowTab(form, "tabPrint");
+            var preview = WindowThread.Run(() => form.pnlPreviewContainer.BackgroundImage?.Size);
+            Assert.True(preview.HasValue, "no preview shown");
+            var settings = pages[0].PrintController.Settings;
+            Assert.InRange(preview.Value.Height, preview.Value.Width * settings.PageHeight / settings.PageWidth - 1, preview.Value.Width * settings.PageHeight / settings.PageWidth + 1);
+        }
+
+        [Fact]
         public void ToPdfWritesTheListedPagesAtTheSizeChosenInTheList()
         {
             List<PrintDesignerData> pages = TwoPrintPages(form);
