@@ -1137,7 +1137,7 @@ namespace IXRARIX.BaseDesigner.Audits
 
 		#region IgnoredAuditsProcessing
 		/// <summary>
-		/// A serialization failure is swallowed, so the bytes may be empty or partial.
+		/// A serialization failure is passed on to the caller instead of returning partial bytes.
 		/// </summary>
 		public byte[] ToByteArray()
 		{
@@ -1151,6 +1151,7 @@ namespace IXRARIX.BaseDesigner.Audits
 				}
 				catch (Exception)
 				{
+					throw;
 				}
 				return stream.ToArray();
 			}
