@@ -863,14 +863,10 @@ namespace IXRARIX.SubmittalGenerator
                 // on before the extension, for example "sched.xlsx" becoming "sched_1.xlsx". Dots
                 // in folder names or earlier in the file name do not affect the search.
                 // If the file is not locked, the old file is removed and the same name is reused.
-                if (FileIO.IsFileLocked(new FileInfo(fileName)))
+                var file = new FileInfo(fileName);
+                if (FileIO.IsFileLocked(file))
                 {
-                    var count = 1;
-                    while (File.Exists(path))
-                    {
-                        path = Path.Combine(Path.GetDirectoryName(fileName) ?? "", Path.GetFileNameWithoutExtension(fileName) + "_" + count.ToString() + Path.GetExtension(fileName));
-                        count += 1;
-                    }
+                    path = Path.Combine(file.DirectoryName, FileIO.FindAvailableDuplicateFileName(file, "{0}_{1}{2}"));
                 }
                 else
                 {

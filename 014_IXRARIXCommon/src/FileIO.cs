@@ -163,14 +163,15 @@ namespace IXRARIX.Common
 
         /// <summary>
         /// The first name "name (n).ext", n = 1, 2 ..., that does not exist in the file's folder.
-        /// Returns the name only, without the folder.
+        /// Returns the name only, without the folder. The format places the name, n and the
+        /// extension, so "{0}_{1}{2}" gives "name_n.ext".
         /// </summary>
-        public static string FindAvailableDuplicateFileName(FileInfo file)
+        public static string FindAvailableDuplicateFileName(FileInfo file, string format = "{0} ({1}){2}")
         {
             string baseName = Path.GetFileNameWithoutExtension(file.Name);
             string name = file.Name;
             for (int n = 1; File.Exists(Path.Combine(file.DirectoryName, name)); n++)
-                name = string.Format("{0} ({1}){2}", baseName, n, file.Extension);
+                name = string.Format(format, baseName, n, file.Extension);
             return name;
         }
 

@@ -119,14 +119,10 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
                     // "out.xlsx" becomes "out_1.xlsx", then "out_2.xlsx", until the name does not
                     // exist. Only the file name's last extension is kept after the number, so dots
                     // in folder names or earlier in the file name do not affect the search.
-                    if (FileIO.IsFileLocked(new FileInfo(fileName)))
+                    FileInfo file = new FileInfo(fileName);
+                    if (FileIO.IsFileLocked(file))
                     {
-                        int i = 1;
-                        while (File.Exists(useName))
-                        {
-                            useName = Path.Combine(Path.GetDirectoryName(fileName) ?? "", Path.GetFileNameWithoutExtension(fileName) + "_" + i + Path.GetExtension(fileName));
-                            i++;
-                        }
+                        useName = Path.Combine(file.DirectoryName, FileIO.FindAvailableDuplicateFileName(file, "{0}_{1}{2}"));
                     }
                     else
                     {
@@ -320,14 +316,10 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
                     // Same naming rule as the Excel export: a locked file leads to "name_1.ext",
                     // "name_2.ext" and so on; dots in folder names or earlier in the file name do
                     // not affect the search.
-                    if (FileIO.IsFileLocked(new FileInfo(filename)))
+                    FileInfo file = new FileInfo(filename);
+                    if (FileIO.IsFileLocked(file))
                     {
-                        int i = 1;
-                        while (File.Exists(useName))
-                        {
-                            useName = Path.Combine(Path.GetDirectoryName(filename) ?? "", Path.GetFileNameWithoutExtension(filename) + "_" + i + Path.GetExtension(filename));
-                            i++;
-                        }
+                        useName = Path.Combine(file.DirectoryName, FileIO.FindAvailableDuplicateFileName(file, "{0}_{1}{2}"));
                     }
                     else
                     {
