@@ -72,20 +72,11 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
 			// Initialize all the child controls
 			InitializeComponent();
 
-			// Add the values for the dimming combo box
-			cmboDimming.Items.AddRange(RelayZoneInfo.DimmingTypes);
+			// Add the values for the dimming and poles combo boxes
+			FillDimmingAndPoles();
 			// Event handlers are not attached yet, because EnableEvents starts false, so choosing
-			// the default entry here does not count as a user edit.
+			// the default entries here does not count as a user edit.
 			cmboDimming.SelectedIndex = 0;
-
-			// Add the values for the poles combo box
-			for (int i = 1; i <= 3; i++)
-			{
-				// The poles entries must stay the strings "1" to "3". RenderPropertyValue finds
-				// the entry by info.Poles.ToString(), and the poles handler parses the text back
-				// to a number.
-				cmboPoles.Items.Add(i.ToString());
-			}
 			cmboPoles.SelectedIndex = 0;
 
 			// Set up the look and feel
@@ -97,6 +88,23 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
 			// pauses for the interval.
 			inputTimer.Interval = TimerInterval;
 			inputTimer.Tick += new System.EventHandler(this.InputTimer_Tick);
+		}
+
+		/// <summary>
+		/// Fills the dimming combo box with the dimming types and the poles combo box with 1 to 3.
+		/// </summary>
+		private void FillDimmingAndPoles()
+		{
+			cmboDimming.Items.Clear();
+			cmboDimming.Items.AddRange(RelayZoneInfo.DimmingTypes);
+			cmboPoles.Items.Clear();
+			for (int i = 1; i <= 3; i++)
+			{
+				// The poles entries must stay the strings "1" to "3". RenderPropertyValue finds
+				// the entry by info.Poles.ToString(), and the poles handler parses the text back
+				// to a number.
+				cmboPoles.Items.Add(i.ToString());
+			}
 		}
 
 		#endregion
@@ -238,11 +246,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
 			if (cmboDimming.Items.Contains("[...]") || cmboPoles.Items.Contains("[...]"))
 			{
 				EnableEvents = false;
-				cmboDimming.Items.Clear();
-				cmboDimming.Items.AddRange(RelayZoneInfo.DimmingTypes);
-				cmboPoles.Items.Clear();
-				for (int i = 1; i <= 3; i++)
-					cmboPoles.Items.Add(i.ToString());
+				FillDimmingAndPoles();
 				foreach (Control ctrl in pnlMain.Controls)
 					ctrl.Enabled = true;
 			}
