@@ -352,6 +352,13 @@ namespace IXRARIX.Tests
             return pd;
         }
 
+        // The panel designer's Import, with the file named in its open dialog.
+        void ImportPanel(IXRARIX.ControlsDesigner.PanelDesigner pd, string file)
+        {
+            AnswerFileDialog("Import Panel Schedule", file, "Open");
+            ((DevComponents.DotNetBar.ButtonItem)Item(pd, "btnImportPanel")).RaiseClick();
+        }
+
         static string[][] Cells(IXRARIX.BaseDesigner.Grid.EGrid g) =>
             Enumerable.Range(0, g.RowsCount()).Select(r => Enumerable.Range(0, (int)g.ColumnsCount())
                 .Select(c => g.GetCell((uint)c, (uint)r)?.value?.ToString() ?? "").ToArray()).ToArray();
@@ -380,8 +387,7 @@ namespace IXRARIX.Tests
 
                 // A second panel reads the file back into the same rows and cells.
                 var pd2 = OpenPanel(layout, "ARP INTENC 8NLT 4FCR", 15);
-                AnswerFileDialog("Import Panel Schedule", file, "Open");
-                ((DevComponents.DotNetBar.ButtonItem)Item(pd2, "btnImportPanel")).RaiseClick();
+                ImportPanel(pd2, file);
                 var read = panels.GetPanelSchedule(layout.DesignerID, layout.EntManager.GetAllProducts().OrderBy(i => i.Basepoint.X).Last().ID);
                 Assert.Equal(Cells(made.LGrid), Cells(read.LGrid));
                 pd.Close();
@@ -398,8 +404,7 @@ namespace IXRARIX.Tests
                 var pd = OpenPanel(layout, "ARP INTENC 8NLT 4FCR", 5);
                 string file = Path.Combine(Project.Instance.Properties.ProjectTempPath, "other.csv");
                 File.WriteAllText(file, "Circuit,Zone\r\n1,Office\r\n");
-                AnswerFileDialog("Import Panel Schedule", file, "Open");
-                ((DevComponents.DotNetBar.ButtonItem)Item(pd, "btnImportPanel")).RaiseClick();
+                ImportPanel(pd, file);
                 pd.Close();
 
                 Assert.Equal(1, answered);
@@ -418,8 +423,7 @@ namespace IXRARIX.Tests
                 var pd = OpenPanel(layout, "ARP INTENC 8NLT 4FCR", 5);
                 string file = Path.Combine(Project.Instance.Properties.ProjectTempPath, "va.csv");
                 File.WriteAllText(file, "Row,Zone,VA Est\r\n1,Office,0\r\n2,Hall,120\r\n");
-                AnswerFileDialog("Import Panel Schedule", file, "Open");
-                ((DevComponents.DotNetBar.ButtonItem)Item(pd, "btnImportPanel")).RaiseClick();
+                ImportPanel(pd, file);
                 var read = Project.Instance.ProductSchedule.PanelMgr.GetPanelSchedule(layout.DesignerID, layout.EntManager.GetAllProducts().Single().ID);
                 pd.Close();
 
