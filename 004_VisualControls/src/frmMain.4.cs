@@ -275,7 +275,7 @@ namespace VisualControls
                                             (maxSize <= 0 && itemMaxSize <= 0) ||
                                             (minSize <= 0 && maxSize <= 0) ||
                                             (itemMinSize <= 0 && itemMaxSize <= 0) ||
-                                            (minSize > 0 && (itemMaxSize > minSize || itemMaxSize <= 0) &&
+                                            ((itemMaxSize > minSize || itemMaxSize <= 0) &&
                                                 (itemMinSize < maxSize || maxSize <= 0));
 
                                         if (roomType == itemRoomType &&
