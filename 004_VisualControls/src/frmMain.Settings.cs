@@ -36,13 +36,13 @@ namespace VisualControls
             // Runs before the old labels are disposed, so the selected and moused-over label
             // fields no longer point at controls that are about to be destroyed.
             ClearSelectedProperty();
-            foreach (object o in flowSettingsApplication.Controls)
+            foreach (object o in flowSettingsApplication.Controls.Cast<Control>().ToList())
             {
                 Control c = o as Control;
                 if (c != null)
                 {
                     // Disposing a control removes it from its parent's collection, so this
-                    // enumeration changes the collection it walks. The Clear below empties the
+                    // enumeration walks a copy taken beforehand. The Clear below empties the
                     // panel of any child that remains.
                     c.Dispose();
                 }
