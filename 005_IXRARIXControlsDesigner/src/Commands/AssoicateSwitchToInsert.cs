@@ -132,12 +132,14 @@ namespace IXRARIX.ControlsDesigner.Commands
                                     // If the plate could not be created, finishes at once;
                                     // SwitchID stays non-positive, so nothing gets associated.
                                     Execute();
+                                    return;
                                 }
                             }
                         }
                         else
                         {
                             Execute();
+                            return;
                         }
                     }
                 }
