@@ -559,7 +559,6 @@ namespace IXRARIX.ControlsDesigner.Commands
                                             string volt = String.Equals(preferredVoltage, "347V", StringComparison.InvariantCultureIgnoreCase) ? "347V" : "MVOLT";
                                             cat = $"PWSNAP ENC{encRating:D2} {fmOrSm} {scOrHlk} {volt} {vbStr}";
                                             panSched.Voltage = volt.Replace("V", "");
-                                            FinishGeneratingPWSNAPPanel(panSched);
                                         }
                                         else
                                         {
@@ -578,7 +577,6 @@ namespace IXRARIX.ControlsDesigner.Commands
                                     else
                                     {
                                         cat = BuildARPCatalogFallback(numRelays, numVBs, hasMultiPole, has347V, preferSCoverHLK, preferFMoverSM, allCNDV, includeDTC);
-                                        FinishGeneratingARPPanel(panSched);
                                     }
                                 }
 
@@ -853,7 +851,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                     }
                     else
                     {
-                        if (currMod.UsedChannels >= sched.MaxRowsPerGroup)
+                        if (currMod.UsedChannels >= currMod.NumChannels)
                         {
                             needsNewModule = true;
                             if (numLGLGSpaces >= 9)
@@ -1358,7 +1356,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             HashSet<EntityManager> mgrs = new HashSet<EntityManager> { };
             designer.UI.ShowNotificationBar("Placing Products...", AppUIController.NotificationType.Loading, 0, false);
             bool startFresh = ShouldStartFreshNumbering();
-            if (startFresh) { usedPanelTags.Clear(); }
+            if (startFresh) { usedPanelTags.Clear(); CollectExistingPanelTags(); }
 
             foreach (DrawingEntity de in schedsByPanelLoc.Keys)
             {
