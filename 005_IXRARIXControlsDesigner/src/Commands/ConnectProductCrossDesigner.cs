@@ -583,8 +583,8 @@ namespace IXRARIX.ControlsDesigner.Commands
                         BUndo1.CreateUndo(designer, designer.EntManager.GetAllWires());
                         (var asUserSortResults1, var asUserRemovedPLs1) = Project.Instance.Connections.GetRunInformation(destInserts, WireType.ID, DestSubInsertBDE.DrawingID);
                         AUndo1.CreateUndo(designer, InitialDesigner.GetAllWires());
-                        AUndo1.GetBefore.AddNodes(asUserSortResults1);
-                        BUndo1.GetBefore.AddNodes(sortRes1);
+                        AUndo1.GetBefore.AddNodes(sortRes1);
+                        BUndo1.GetBefore.AddNodes(asUserSortResults1);
                         // Cleared because the failed call may have added entries through the ref
                         // parameter.
                         idsToHide = new List<Entity>();
