@@ -1630,10 +1630,9 @@ namespace IXRARIX.ControlsDesigner.Commands
                     OGdesigner.SceneAdd(new[] { insertHubBridge });
                 }
 
-                // The hub port is keyed by the drawing the insert lives in, while the comparison
-                // at the top uses the host drawing of a symbol group. For plain drawings the two
-                // are the same.
-                currentHubBridgePortDrawingID = insertDwgID;
+                // The hub port is keyed by the host drawing of a symbol group, matching the
+                // comparison at the top. For plain drawings this is the insert's own drawing.
+                currentHubBridgePortDrawingID = physicalID;
                 bridgesOnCurrentHubPort = 1;
                 // The new hub starts with all usable ports except the one this first bridge takes.
                 // With sparePorts = 2, that is 7 - 2 - 1 = 4 ports left.
@@ -1705,7 +1704,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                     OGdesigner.SceneAdd(new[] { insertHubBridge });
                 }
 
-                currentHubBridgePortDrawingID = insertDwgID;
+                currentHubBridgePortDrawingID = physicalID;
                 bridgesOnCurrentHubPort = 1;
                 remainingHubPorts = 7 - sparePorts - 1;
                 remainingBridgePorts = 7 - sparePorts;
@@ -1769,8 +1768,8 @@ namespace IXRARIX.ControlsDesigner.Commands
                 // The port counts as reused when the new bridge serves the same drawing as the
                 // previous hub port, which happens when that port reached maxBridgesPerHubPort.
                 // The drawing label is then left off, so it does not appear twice.
-                reusingPort = currentHubBridgePortDrawingID == insertDwgID;
-                currentHubBridgePortDrawingID = insertDwgID;
+                reusingPort = currentHubBridgePortDrawingID == physicalID;
+                currentHubBridgePortDrawingID = physicalID;
                 bridgesOnCurrentHubPort = 1;
                 // A new bridge directly on the hub takes one hub port. When the count reaches 0,
                 // the next new hub port forces a new hub.
