@@ -81,7 +81,10 @@ namespace IXRARIX.ControlsDesigner.Commands
             if (!string.IsNullOrEmpty(OptionalParameter))
                 ListKey = OptionalParameter;
             else
+            {
                 Cancel();
+                return;
+            }
 
             if (selectedEntities.Count() > 0)
             {
@@ -90,7 +93,11 @@ namespace IXRARIX.ControlsDesigner.Commands
                     if (entity is ProductInsert)
                     {
                         ProductInsert pi = (ProductInsert)entity;
-                        selectedProducts.Add(pi);
+                        foreach (ProductInsert p in designer.EntManager.GetAllProducts())
+                        {
+                            if (p.Layer == pi.Layer)
+                                selectedProducts.Add(p);
+                        }
                     }
                 }
 
