@@ -253,6 +253,8 @@ namespace IXRARIX.ControlsDesigner.Commands
                             {
                                 designer.UI.HandleError("Cannot import image file.", e, "Start()");
                             }
+                            Cancel();
+                            return;
                         }
                     }
                 }
@@ -302,9 +304,10 @@ namespace IXRARIX.ControlsDesigner.Commands
                         {
                             //import would be redundant so flush
                             imgFrame.SourcePDFFile = null;
-                            // The catch above also swallows a failed render; Filename then stays
-                            // unset and the sizing below reads destFilename.
+                            // A failed render is passed on to the outer handler, which reports it
+                            // and cancels placement.
                             imgFrame.DPI = -1;
+                            throw;
                         }
                         try
                         {
