@@ -91,6 +91,8 @@ namespace IXRARIX.ControlsDesigner.Commands
                 RaiseCommandStatusChanged(StatusTypes.Busy, string.Format("{0} - Splitting pdf...", StatusBarName));
                 #region Check Design has entities
 
+                emptyDesign = null;
+
                 // Only a design with no entities is reused for the first page, so existing
                 // drawings are never overwritten by a rename and background.
                 if (designer.EntManager.GetAllEntities().Count() == 0)
