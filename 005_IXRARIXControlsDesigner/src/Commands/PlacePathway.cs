@@ -56,6 +56,7 @@ namespace IXRARIX.ControlsDesigner.Commands
 
         protected BlockDefinition blockDef;
         protected int placedCount;
+        private bool placementFailed;
 
         private void DefineSteps()
         {
@@ -80,7 +81,15 @@ namespace IXRARIX.ControlsDesigner.Commands
                 undoRedo.CreateUndo(null);
 
                 // The assembly is raised 10 units on Z above the picked point.
+                placementFailed = false;
                 List<Entity> ents = CreateBlock(basepoint.Location + new Vector3(0, 0, 10), false);
+                if (placementFailed)
+                {
+                    // The rows made before the failure are taken out again, so no part of the
+                    // assembly stays in the drawing.
+                    designer.EntManager.RemoveEntities(ents);
+                    return;
+                }
 
 
                 // The selection is replaced with only this click's entities so the redo record
@@ -216,6 +225,9 @@ namespace IXRARIX.ControlsDesigner.Commands
                 }
 
 
+                if (placementFailed)
+                    return ents;
+
                 // Create Rectangle around everything
                 BlockDefinition blockDef2 = new BlockDefinition(OGdesigner.PreviewId() + 1, ents.ToArray());
                 Rectangle boxBounds = blockDef2.GetBounds(false);
@@ -281,6 +293,8 @@ namespace IXRARIX.ControlsDesigner.Commands
                 if (block == null)
                 {
                     this.designer.UI.ShowNotificationBar("Unable to draw product preview", IXRARIX.BaseDesigner.AppUIController.NotificationType.Warning);
+                    if (!isPreview)
+                        placementFailed = true;
                     this.Cancel();
                 }
                 else
