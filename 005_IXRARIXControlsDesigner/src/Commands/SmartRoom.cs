@@ -1740,8 +1740,8 @@ namespace IXRARIX.ControlsDesigner.Commands
                 designer.UI.ShowNotificationBar(cancelNotification, AppUIController.NotificationType.WARNING, 7000, true);
             }
 
-            // Rooms drawn during the command are kept even when it is canceled; they go to history
-            // as one undo item with the final snapshots.
+            // When the command drew a room, what it drew or placed is rolled back: the changes are
+            // recorded as one undo item, and the drawing is then put back to the before snapshots.
             if (createdRoomEnts != null)
             {
                 if (beforeCommandEntities.Count <= 0)
@@ -1806,8 +1806,8 @@ namespace IXRARIX.ControlsDesigner.Commands
                 base.undoRedo.ForgetBefore();
                 base.undoRedo.ForgetAfter();
             }
-            // Restoring the backups drops the per-placement items and leaves the single item
-            // pushed above.
+            // Restoring the backups drops the per-placement items and the item pushed above, so the
+            // history is left as it was before the command.
             OGdesigner.UndoRedo.RestoreUndoBackup(designer.DesignerID, originalUndoList);
             OGdesigner.UndoRedo.RestoreRedoBackup(designer.DesignerID, originalRedoList);
             // While products are still loading, WaitForProductLoad removes the added products once
@@ -2662,7 +2662,7 @@ namespace IXRARIX.ControlsDesigner.Commands
 
                 // Symbols are regenerated after the attribute updates, then again after the PDF
                 // refresh.
-                await Task.WhenAll(allTasks.ToArray()).ContinueWith(t => RegenerateProductSymbols(Project.Project.Instance.ProductSchedule, toRefreshFromServer));
+                await Task.WhenAll(allTasks.ToArray()).ContinueWith(t => RegenerateProductSymbols(Project.Project.Instance.ProductSchedule, toRefreshFromServer)).Unwrap();
 
                 //refresh product pdfs synchronously
                 sc.RefreshPDFsTask(toRefreshFromServer);
