@@ -729,11 +729,12 @@ namespace IXRARIX.ControlsDesigner.Commands
             // skip means the group can be swapped; it is cleared when an unmappable product is
             // found.
             bool skip = true;
+            ConcurrentDictionary<int, ReadJsonRules.ProdSwapRule> reqRules = grp.ReqsADCX ? (grp.ReqsLT ? prodSwapDayLTRules : prodSwapDayRules) : (grp.ReqsLT ? prodSwapLTRules : prodSwapRules);
             foreach (List<ProductInsert> inserts in grp.Inserts.Values)
             {
                 foreach(ProductInsert insert in inserts)
                 {
-                    if (!prodSwapRules.ContainsKey(insert.ProductID) && !prodSwapDayRules.ContainsKey(insert.ProductID) && !prodSwapLTRules.ContainsKey(insert.ProductID) && !prodSwapDayLTRules.ContainsKey(insert.ProductID) && !luminaireIDSwap.ContainsKey(insert.ProductID))
+                    if (!reqRules.ContainsKey(insert.ProductID) && !luminaireIDSwap.ContainsKey(insert.ProductID))
                     {
                         skip = false;
                         grp.UnswappableProdIDs.Add(insert.ProductID);
@@ -816,9 +817,8 @@ namespace IXRARIX.ControlsDesigner.Commands
                     toDelete[drawData.ID].Add(insert);
                     //go ahead and add the new nlight products using the nlight product swap rule jsons
                     ReadJsonRules.ProdSwapRule rule;
-                    // The dictionary indexer throws KeyNotFoundException if the rule set chosen
-                    // for this group has no entry for the product, even though the group passed
-                    // the any-rule check above.
+                    // The group check above ensures the rule set chosen for this group has an
+                    // entry for the product.
                     if (grp.ReqsADCX)
                     {
                         if (grp.ReqsLT)
@@ -890,7 +890,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                                 // Products placed after the first are always normal, not critical,
                                 // and are placed next to the old insert.
                                 Product prod2 = GetProduct(rule.NewCatalogs[i], false);
-                                ProductInsert insert2 = PlaceAdjacent(prod2, insert, drawData, grp.Rooms[drawData.ID]);
+                                ProductInsert insert2 = PlaceAdjacent(prod2, insert, drawData, GetGroupRooms(grp, drawData.ID));
                                 if (grp.InRoom)
                                 {
                                     if (isEmergency)
@@ -936,9 +936,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                         
                     if (prod != null)
                     {
-                        // This throws if the group has no rooms entry for this drawing, which is
-                        // the case for groups that are not in a room.
-                        ProductInsert insert = PlaceAdjacent(prod, grp.Inserts[drawingID].FirstOrDefault(), drawData, grp.Rooms[drawData.ID]);
+                        ProductInsert insert = PlaceAdjacent(prod, grp.Inserts[drawingID].FirstOrDefault(), drawData, GetGroupRooms(grp, drawData.ID));
                         //add product power
                         double power = GetBusPower(prod.ID);
                         busPowerUsage += power;
@@ -979,7 +977,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                             //keep trying to place power supplies until power is 0
                             while (busPowerUsage < 0)
                             {
-                                forConnect.Add(PlaceAdjacent(prod, grp.Inserts[drawingID].FirstOrDefault(), drawData, grp.Rooms[drawData.ID]));
+                                forConnect.Add(PlaceAdjacent(prod, grp.Inserts[drawingID].FirstOrDefault(), drawData, GetGroupRooms(grp, drawData.ID)));
                                 busPowerUsage += buspower;
                             }
                             
@@ -1009,7 +1007,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                     if (forConnectEmergency.Count > 0)
                     {
                         Product prod = GetProduct(cat5IsoCat, false);
-                        ProductInsert insert = PlaceAdjacent(prod, forConnectEmergency.FirstOrDefault(), drawData, grp.Rooms[drawData.ID]);
+                        ProductInsert insert = PlaceAdjacent(prod, forConnectEmergency.FirstOrDefault(), drawData, GetGroupRooms(grp, drawData.ID));
                         forConnect.Add(insert);
                         foreach (ProductInsert ins in forConnectEmergency)
                         {
@@ -1053,6 +1051,13 @@ namespace IXRARIX.ControlsDesigner.Commands
                     }
                 }
             }
+        }
+
+        private HashSet<Room> GetGroupRooms(ProdInsertGroup grp, int drawID)
+        {
+            HashSet<Room> rooms;
+            grp.Rooms.TryGetValue(drawID, out rooms);
+            return rooms;
         }
 
         /// <summary>
@@ -1400,8 +1405,8 @@ namespace IXRARIX.ControlsDesigner.Commands
                 BaseDesignerData drawData = Project.Project.Instance.GetDrawingData(grp.InternalDrawID);
                 ProdInsertGroup symGrp = null;
 
-                // Symbol groups are always treated as InRoom, but they have no Rooms entry, so a
-                // placement that passes the room list throws a lookup error.
+                // Symbol groups are always treated as InRoom, but they have no Rooms entry, so
+                // their placements use no room limit.
                 foreach (var insert in drawData.EntMgr.GetAllProducts())
                 {
                     if (prodAirIDs.Contains(insert.ProductID))
