@@ -394,7 +394,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             CalculateProductBounds();
             CalculateProductInsertVerts();
             
-            // Bus power has to be primed before SwapGroup calls GetBusPower from parallel threads.
+            // Bus power has to be primed before SwapGroup calls GetBusPower.
             InitializeBusPower();
 
             // Cat5Wire must be set before GetNonNetworkNlightGroups, which filters connection
@@ -405,7 +405,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             designer.UI.RaiseUpdateUIStatus1("Finding groups to swap...");
             GetNonNetworkNlightGroups();
 
-            // One delete set is made per drawing, up front. SwapGroup runs in parallel and indexes
+            // One delete set is made per drawing, up front. SwapGroup indexes
             // toDelete[drawData.ID] without adding the key itself.
             toDelete = new ConcurrentDictionary<int, ConcurrentHashSet<Entity>>();
             foreach (var drawData in Project.Project.Instance.GetLayoutOrSymbolGroupDesignerData())
@@ -415,12 +415,12 @@ namespace IXRARIX.ControlsDesigner.Commands
 
             designer.UI.RaiseUpdateUIStatus1("Swapping groups...");
             insertsToConnect = new ConcurrentBag<Tuple<BaseDesignerData, HashSet<ProductInsert>>>();
-            // Groups are swapped in parallel. Shared state is limited to the concurrent
-            // collections, and each group builds its own connection sets.
-            Parallel.ForEach(groups, grp =>
+            // Groups are swapped one at a time, because they share entity managers and the
+            // schedule. Each group builds its own connection sets.
+            foreach (ProdInsertGroup grp in groups)
             {
                 SwapGroup(grp);
-            });
+            }
 
             DrawingEntity? powerSupplyProdRadioNode;
             // Bridges and radioless gateways are handled after all groups have been swapped.
