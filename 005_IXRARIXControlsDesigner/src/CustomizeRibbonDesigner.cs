@@ -1893,7 +1893,7 @@ namespace IXRARIX.ControlsDesigner
                                         insertItm_.Image = RibbonXMLReader.IconHelper(insertInfo.icon, CycleButtonArrowSize);
                                         insertInfo.currentDisplayedIconSize = CycleButtonArrowSize;
                                     }
-                                    else if (insertPanel != null && insertInfo.currentDisplayedIconSize != insertInfo.size)
+                                    else if (insertPanel != null && !insertInfo.isCycleButton && insertInfo.currentDisplayedIconSize != insertInfo.size)
                                     {
                                         insertItm_.Image.Dispose();
                                         insertItm_.Image = RibbonXMLReader.IconHelper(insertInfo.icon, insertInfo.size);
@@ -2913,6 +2913,7 @@ namespace IXRARIX.ControlsDesigner
                                                 }
                                             }
                                         }
+                                        continue;
                                     }
                                     else if (itmInfo.isGrid)
                                     {
