@@ -89,10 +89,11 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses {
                         if (currentList == null) {
                             currentList = new List<Product>();
                             // Results keep file order because tasks were queued in line order.
-                            // Blank lines give a null entry, since GetProduct returns null for
+                            // Blank lines are skipped, since GetProduct returns null for
                             // them.
                             foreach (Task<Product> probTask in tasks)
-                                currentList.Add(probTask.Result);
+                                if (probTask.Result != null)
+                                    currentList.Add(probTask.Result);
                         }
                         // Based on the catalog, split it up into the faceplate and station inserts
                         if (currentList != null && currentList.Count > 0 && currentList.First().Catalog.StartsWith("PWFP")) {
