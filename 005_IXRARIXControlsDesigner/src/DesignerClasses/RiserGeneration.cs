@@ -730,7 +730,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
             if (nodes != null)
             {
                 // Each root not already used is walked. In an ethernet riser the chain is
-                // continuous, and each node links to the one placed for the previous index.
+                // continuous, and each node links to the last one placed before it.
                 for (int i = 0; i < nodes.Count(); i++)
                 {
                     if (nodes[i] != null && !UsedNodeIDs.Contains(nodes[i].ID))
@@ -741,7 +741,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                             if(i == 0)
                                 currentColumn = WalkTree(0, nodes[i], null, rNodes, i + 1, new Vector3(0, -ethStart * rdCell.Y, 0));
                             else
-                                currentColumn = WalkTree(currentColumn, nodes[i], rNodes[i - 1], rNodes, i + 1, new Vector3(0, -ethStart * rdCell.Y, 0));
+                                currentColumn = WalkTree(currentColumn, nodes[i], rNodes.LastOrDefault(), rNodes, i + 1, new Vector3(0, -ethStart * rdCell.Y, 0));
                         }
                         else if(brgRow > 0 && IsBridge(prod) && i == 0)
                         {
