@@ -360,7 +360,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                     {
                         // A block carrying both LOAD 1 and LOAD 4 is treated as a panel. It first
                         // gets the pnRelay4 defaults, which PanelLoad1–4 from the node's product
-                        // then override where set. A node is required here.
+                        // then override where set; without a node the defaults stay.
                         if (RiserBlockIsNpanel(blk))
                         {
                             RiserBlockAttributes.pnRelay4 pnPanle = new RiserBlockAttributes.pnRelay4();
@@ -369,7 +369,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                             blk.UpdateAttribute("LOAD 3", pnPanle.Relay3);
                             blk.UpdateAttribute("LOAD 4", pnPanle.Relay4);
 
-                            for (int i = 1; i < 5; i++)
+                            for (int i = 1; i < 5 && node != null; i++)
                             {
                                 this.UpdateAttribute(blk, node.Product, "LOAD " + i.ToString(), "PanelLoad" + i.ToString());
                             }
@@ -382,12 +382,12 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                             string prodFixt = "";
                             // RelayLoad and RelayFixture are read from the node's product and
                             // upper-cased before use.
-                            if (node.Product.Attributes.ContainsKey("RelayLoad"))
+                            if (node != null && node.Product.Attributes.ContainsKey("RelayLoad"))
                             {
                                 prodLoad = node.Product.Attributes["RelayLoad"].Value.ToUpper();
                             }
 
-                            if (node.Product.Attributes.ContainsKey("RelayFixture"))
+                            if (node != null && node.Product.Attributes.ContainsKey("RelayFixture"))
                             {
                                 prodFixt = node.Product.Attributes["RelayFixture"].Value.ToUpper();
                             }
