@@ -323,7 +323,6 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                     // The earlier setting is restored rather than forced on, in case events were
                     // already off when this method was called.
                     EnableEvents = previousEnableEvents;
-                    AfterChange(oldState);
                 }
             }
         }
