@@ -620,9 +620,9 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                         SOO2Configuration sourceRow = Project.Project.Instance.SOO2Manager.GetConfiguration(ind);
                         if(sourceRow == null)
                         {
-                            // Returning here skips restoring EnableEvents, AfterChange and
-                            // FillPanel for copies already made.
-                            return;
+                            // A missing configuration is skipped; EnableEvents, AfterChange and
+                            // FillPanel still run after the loop.
+                            continue;
                         }
                         
                         //find new name for row copy
