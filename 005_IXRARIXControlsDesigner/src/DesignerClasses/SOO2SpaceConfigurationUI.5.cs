@@ -408,6 +408,8 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                         needsSelectionClearRefresh = true;
                     }
                 }
+                if (shouldAbortPaste)
+                    break;
             }
 
             // Restores every recorded cell to the value it had before this paste, including source
@@ -441,7 +443,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                             if (column.columnType == typeof(IXRARIX.Project.SOO2DataManager.TimeOfDayEntry))
                             {
                                 //Needed to override formatting
-                                gridCell.Value = IXRARIX.Project.Project.Instance.SOO2Manager.GetCellValue(config, column).ToString();
+                                gridCell.Value = IXRARIX.Project.Project.Instance.SOO2Manager.GetCellValue(config, column)?.ToString();
                             }
                             else
                             {
@@ -503,8 +505,10 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                         }
                     }
                     if (needsAdd)
+                    {
                         originalCellValues.Add(cellInfo);
-                    ClearCell(cell);
+                        ClearCell(cell);
+                    }
                 }
             }
             IXRARIX.Project.SOO2Configuration configuration = IXRARIX.Project.Project.Instance.SOO2Manager.GetConfiguration(cellInfo.rowID);
@@ -512,9 +516,9 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                 return false;
             IXRARIX.Project.SOO2Column column = null;
             object value = null;
-            // A value copied from the notes column is taken as raw text. Other values are parsed
-            // by their source column, which may differ from the target's column.
-            if (cellInfo.x == notesColDisplayIndex)
+            // A value copied from the notes or label column is taken as raw text. Other values are
+            // parsed by their source column, which may differ from the target's column.
+            if (cellInfo.x == notesColDisplayIndex || cellInfo.colName == "label")
             {
                 value = cellInfo.value;
             }
@@ -639,11 +643,9 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                     if (needsAdd)
                     {
                         object curCellValue = IXRARIX.Project.Project.Instance.SOO2Manager.GetCellValue(rowConfig, pasteCellColumn);
-                        // A target whose current value is null returns false, which stops the
-                        // whole paste and triggers the rollback.
-                        if (curCellValue == null)
-                            return false;
-                        originalCellValues.Add(new CellCopyInfo(pasteCellX, pasteCellY, curCellValue.ToString(), false, rowConfig.ID, pasteCellColumn.Name));
+                        // A target whose current value is null is recorded with a null value for
+                        // rollback.
+                        originalCellValues.Add(new CellCopyInfo(pasteCellX, pasteCellY, curCellValue == null ? null : curCellValue.ToString(), false, rowConfig.ID, pasteCellColumn.Name));
                     }
 
                     // String columns accept any value through ToString, and a null value becomes
