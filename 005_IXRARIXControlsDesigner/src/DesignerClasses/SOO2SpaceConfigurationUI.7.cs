@@ -346,7 +346,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
         {
             if (NoteDropdownFlowPanel != null)
             {
-                foreach (object obj in NoteDropdownFlowPanel.Controls)
+                foreach (object obj in NoteDropdownFlowPanel.Controls.Cast<object>().ToList())
                 {
                     Control ctrl = obj as Control;
                     if (ctrl != null)
