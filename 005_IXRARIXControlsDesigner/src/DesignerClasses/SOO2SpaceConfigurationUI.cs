@@ -407,9 +407,8 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
 
                     string oldValue = notesGrid.ActiveCell.Value as string;
                     notesGrid.ActiveCell.Value = "";
-                    // The cell is emptied before this call, so the old value passed here is
-                    // already empty, not the text that was removed.
-                    if (ChangeNoteCellValue(notesGrid.ActiveCell, notesGrid.ActiveCell.Value, "", ref errStr))
+                    // The text kept before the cell was emptied is passed as the old value.
+                    if (ChangeNoteCellValue(notesGrid.ActiveCell, oldValue, "", ref errStr))
                     {
                         AfterChange(beforeLastChange);
                     }
@@ -680,8 +679,10 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                         // visible, so an empty group makes no undo step.
                         if(visibleColumns.Count > 0)
                         {
-                            // Unlike the single-column hide, this path leaves events on while the
-                            // columns are hidden and the grid is rebuilt.
+                            // As with the single-column hide, events are off while the columns
+                            // are hidden and the grid is rebuilt.
+                            bool eventState = this.EnableEvents;
+                            this.EnableEvents = false;
                             UndoRedo beforeLastHange = BeforeChange();
 
                             foreach(SOO2Column col in visibleColumns)
@@ -700,6 +701,8 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                             BuildGrid();
                             FillPanel();
                             AfterChange(beforeLastHange);
+
+                            EnableEvents = eventState;
                         }
                     }
                 }
