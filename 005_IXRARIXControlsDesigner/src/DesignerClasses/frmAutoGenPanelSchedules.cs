@@ -419,7 +419,14 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
 
             // This is called once by hand so the visible rows match the restored panel selection.
             // The handler is attached afterwards so the restore itself does not raise it.
+            // The handler rebuilds the voltage list, so the restored voltage is selected again
+            // when the rebuilt list still offers it.
+            object restoredVoltage = cmboVoltage.SelectedItem;
             cmboPanels_SelectedIndexChanged(cmboPanels, null);
+            if (restoredVoltage != null && cmboVoltage.Items.Contains(restoredVoltage))
+            {
+                cmboVoltage.SelectedItem = restoredVoltage;
+            }
             cmboPanels.SelectedIndexChanged += cmboPanels_SelectedIndexChanged;
         }
 
