@@ -569,10 +569,13 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                     int min = -1;
                     int max = -1;
                     bool found = false;
+                    bool minOpen = false;
+                    bool maxOpen = false;
 
                     // Only existing types that match the new name, code, family and dimming
                     // (lowercased and trimmed) take part. Their sizes are merged into one span
-                    // from the smallest positive min to the largest positive max. For example,
+                    // from the smallest positive min to the largest positive max, and an open end
+                    // on any of them leaves that end of the span open. For example,
                     // ranges 10-20 and 40-60 give min 10 and max 60, so a new range of 25-30 is
                     // still treated as overlapping.
                     foreach (IXRARIX.BaseDesigner.Information.ReadJsonRules.SmartRoomData existingRoom in IXRARIX.Project.Project.Instance.JsonRuleLookup.smartRoomTypes)
@@ -594,6 +597,10 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                                     min = existingRoom.MinRoomSize;
                                 }
                             }
+                            else
+                            {
+                                minOpen = true;
+                            }
 
                             if (existingRoom.MaxRoomSize > 0)
                             {
@@ -602,8 +609,15 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                                     max = existingRoom.MaxRoomSize;
                                 }
                             }
+                            else
+                            {
+                                maxOpen = true;
+                            }
                         }
                     }
+
+                    if (minOpen) { min = -1; }
+                    if (maxOpen) { max = -1; }
 
                     // A size of zero or less on either side means that end is open. Any existing
                     // type with the same four values blocks a new type that has no min and no max,
@@ -653,7 +667,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                         }
 
                         // Everything is valid
-                        else if (minSize >= min && minSize <= max || min >= minSize && min <= maxSize)
+                        else if (minSize >= min && minSize <= max || min >= minSize && (maxSize <= 0 || min <= maxSize))
                         {
                             overlap = true;
                         }
