@@ -49,7 +49,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
 
             AddFormDragEventsWalk(this);
 
-            // If the last type is no longer in the list, nothing is selected and PreviousType
+            // If the last type is no longer in the list, "Custom" is selected and PreviousType
             // falls back to "Custom".
             bool found = false;
             foreach(object itm in cmboType.Items)
@@ -64,6 +64,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
             if(!found)
             {
                 PreviousType = "Custom";
+                cmboType.SelectedItem = "Custom";
             }
             // The remembered rows are clamped to 1..MaxRowsPerGroup of this schedule; the order
             // means a MaxRowsPerGroup below 1 still gives 1.
