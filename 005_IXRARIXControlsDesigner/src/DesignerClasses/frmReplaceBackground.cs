@@ -776,8 +776,15 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                 // The label is set before the render call, which runs on the UI thread and can
                 // take a while.
                 lblPreviewStatus.Text = "Rendering..."; // in case the system is slow, so the user knows it is working
-                scratchImages[previewPageNum - 1] = IronPdfHelper.PDFPageToFixedWidthImage(selectedFilePath,
-                    previewPageNum - 1, picPreview.Width, this.Rotation);
+                try
+                {
+                    scratchImages[previewPageNum - 1] = IronPdfHelper.PDFPageToFixedWidthImage(selectedFilePath,
+                        previewPageNum - 1, picPreview.Width, this.Rotation);
+                }
+                catch
+                {
+                    scratchImages[previewPageNum - 1] = SetImageText("Unable to load PDF");
+                }
             }
             
             if (scratchImages.ContainsKey(previewPageNum - 1))
