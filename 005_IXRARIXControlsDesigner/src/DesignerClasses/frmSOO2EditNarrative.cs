@@ -253,14 +253,14 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
 				var Data = textBoxX1.Text.ToCharArray();
 				if (Data.Length > 0 && charIndex > -1 && start > -1)
 				{
-					// Walks back to the first character after whitespace, so leading punctuation
-					// becomes part of the word; it is trimmed at most.
-					while (!Char.IsWhiteSpace(Data[start]))
+					// Walks back over letters only, so the word starts after any leading
+					// punctuation or whitespace.
+					while (Char.IsLetter(Data[start]))
 					{
 						if (start > 0)
 						{
 							start--;
-							if (Char.IsWhiteSpace(Data[start]))
+							if (!Char.IsLetter(Data[start]))
 							{
 								start++;
 								break;
