@@ -69,9 +69,13 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
             chkDawnDusk.Checked = false;
             if (timeEntry.IsBlank)
             {
-                txtHours.Text = "12";
-                txtMinutes.Text = "00";
-                comboAM_PM.Text = "AM";
+                chkBoxNotSet.Checked = true;
+                txtHours.Text = "";
+                txtHours.Enabled = false;
+                txtMinutes.Text = "";
+                txtMinutes.Enabled = false;
+                comboAM_PM.Text = "";
+                comboAM_PM.Enabled = false;
             }
             else if (timeEntry.IsText && timeEntry.TextVal != null &&
                      (timeEntry.TextVal.ToLower() == "dawn" || timeEntry.TextVal.ToLower() == "dusk"))
@@ -96,15 +100,22 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                     txtMinutes.Text = timeEntry.Minutes.ToString();
                 }
                 int hours = timeEntry.Hours;
-                // Hours 13 to 23 become 1 to 11 PM, for example 14:05 shows "02", "05", "PM". Any
-                // hour of 12 or less takes the AM branch unchanged.
-                if (timeEntry.Hours > 12)
+                // Hours 13 to 23 become 1 to 11 PM, for example 14:05 shows "02", "05", "PM".
+                // Hour 12 is noon, shown as 12 PM, and hour 24 is midnight, shown as 12 AM.
+                if (timeEntry.Hours >= 12 && timeEntry.Hours < 24)
                 {
-                    hours -= 12;
+                    if (hours > 12)
+                    {
+                        hours -= 12;
+                    }
                     comboAM_PM.Text = "PM";
                 }
                 else
                 {
+                    if (hours == 24)
+                    {
+                        hours = 12;
+                    }
                     comboAM_PM.Text = "AM";
                 }
                 if (hours < 10)
@@ -151,6 +162,12 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
             if (chkBoxNotSet.Checked)
             {
                 timeEntry = new SOO2DataManager.TimeOfDayEntry(true);
+                this.DialogResult = DialogResult.OK;
+                this.Close();
+                return;
+            }
+            if (chkDawnDusk.Checked)
+            {
                 this.DialogResult = DialogResult.OK;
                 this.Close();
                 return;
