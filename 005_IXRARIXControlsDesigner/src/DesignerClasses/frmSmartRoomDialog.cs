@@ -557,9 +557,10 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                     if (str != null && str == previousCodeSelected)
                     {
                         // Setting SelectedIndex here does not rebuild the family and dimming
-                        // lists, because events are off; those lists still come from the
-                        // constructor setup.
+                        // lists, because events are off, so they are rebuilt here.
                         comboCode.SelectedIndex = i;
+                        SetupFamilyCombo();
+                        SetupDimmingCombo();
                         found = true;
                         break;
                     }
@@ -573,6 +574,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                         if (str != null && str == previousFamilySelected)
                         {
                             comboFamily.SelectedIndex = i;
+                            SetupDimmingCombo();
                             found = true;
                             break;
                         }
@@ -919,6 +921,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                 foreach (string key in keys)
                     catalogs.Add(key);
                 LoadDescriptionsAndImages(catalogs);
+                p.Rows.Clear();
             }
 
             foreach (string key in keys)
