@@ -62,7 +62,7 @@ namespace IXRARIX.BaseDesigner
 
             if (cmdBtnLookup.ContainsKey("PlaceNoteCallout"))
                 foreach (ButtonItem bi in cmdBtnLookup["PlaceNoteCallout"])
-                    bi.ExpandChange += NoteExpand;
+                    bi.ExpandChange -= NoteExpand;
             if (cmdBtnLookup.ContainsKey("PlaceNoteCallout"))
                 foreach (ButtonItem bi in cmdBtnLookup["PlaceNoteCallout"])
                     bi.ExpandChange += NoteExpand;
