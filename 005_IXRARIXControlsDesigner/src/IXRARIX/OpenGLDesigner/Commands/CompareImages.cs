@@ -350,7 +350,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     //start the leftmost position on the area
                     Vector3 a = img1.Basepoint + new Vector3(-img1.Width / 2.0, -img1.Length / 2.0, 0) +
                         //move halfway down the corner of the first grid
-                        new Vector3(xStep / 2.0, yStep, 0);
+                        new Vector3(xStep / 2.0, yStep / 2.0, 0);
 
                     a.Z = 0;
 
