@@ -85,7 +85,8 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     product = prodDesigner.AddProductByCatalog(HeadUnitPart);
                     // The label is derived from manufacturer and catalog after adding, so a newly
                     // added head unit is labelled like other controls.
-                    product.Label = IXRARIX.Project.Project.Instance.ProductSchedule.ControlLabelFromCatalog(product.Manufacturer, product.Catalog);
+                    if (product != null)
+                        product.Label = IXRARIX.Project.Project.Instance.ProductSchedule.ControlLabelFromCatalog(product.Manufacturer, product.Catalog);
                 }
 
                 if (product != null)
