@@ -141,12 +141,13 @@ namespace IXRARIX.OpenGLDesigner.Commands
         public override void Start()
         {
             // Without products of this type in the schedule there is nothing to place, so the
-            // command cancels. Execution still continues past this block.
+            // command cancels and returns.
             if (IXRARIX.Project.Project.Instance.ProductSchedule.GetSchedule(aType).Length == 0)
             {
                 designer.UI.ShowNotificationBar("Add " + (aType).ToString() + " to project first!", BaseDesigner.AppUIController.NotificationType.Information, 7000);
                 designer.PropertyPanel.SetCommandProperties(null);
                 Cancel();
+                return;
             }
             RaiseCommandStatusChanged(StatusTypes.Normal, string.Format("{0} - Left-click to select Image to crop", StatusBarName));
             // An ImageFrame that is already selected skips the picking steps and goes straight to
