@@ -594,6 +594,11 @@ namespace IXRARIX.ControlsDesigner
                                     }
                                 }
                             }
+                            else if (type.Contains("Text"))
+                            {
+                                egrid.SetCellValue(colInfo.colIndex, rows[i].rowIndex, valStr);
+                                restored = true;
+                            }
 
                             // Any value no branch could convert is replaced with the column
                             // default rather than kept in an incompatible form.
