@@ -892,6 +892,7 @@ namespace IXRARIX.ControlsDesigner
                     columnR = ci;
                     ci.additionalInfo["Min"] = epc.Min;
                     ci.additionalInfo["Max"] = epc.Max;
+                    ci.CustomType = epc.ColType;
                     ci.headerVAlign = IXRARIX.BaseDesigner.Grid.EGrid.VerticalAlignments.Center;
                     ci.headerHAlign = IXRARIX.BaseDesigner.Grid.EGrid.HorizontalAlignments.Center;
                     ci.comboValues = combo;
@@ -917,9 +918,10 @@ namespace IXRARIX.ControlsDesigner
             else if (epc.ColType.Contains("Number"))
             {
                 bool bDecType = epc.ColType.Contains("Decimal");
-                // Parse is used rather than TryParse, so a non-numeric default throws here after
-                // the left column could already exist.
-                var numericVal = bDecType ? (object)double.Parse(epc.Default ?? "0") : (object)int.Parse(epc.Default ?? "0");
+                // A default that fails to parse becomes 0, as in the Min/Max branch.
+                double.TryParse(epc.Default ?? "0", out double dblDef);
+                int.TryParse(epc.Default ?? "0", out int intDef);
+                var numericVal = bDecType ? (object)dblDef : (object)intDef;
 
                 columnL = CreateGridColumn(schedule.LGrid, typeof(ColInfo), bDecType ? typeof(double) : typeof(int), numericVal, epc, null);
                 columnR = CreateGridColumn(schedule.RGrid, typeof(ColInfo), bDecType ? typeof(double) : typeof(int), numericVal, epc, null);
