@@ -88,9 +88,8 @@ public class RiserBlockAttributes
         // the block argument is not read.
         if (gartelixProduct != null)
         {
-            // Only null is guarded: a non-null dictionary without a "LOAD" key throws
-            // KeyNotFoundException instead of keeping the "LOAD" default.
-            plugAttr.Load = gartelixProduct["LOAD"].Value;
+            // A non-null dictionary without a "LOAD" key keeps the "LOAD" default.
+            if (gartelixProduct.ContainsKey("LOAD")) { plugAttr.Load = gartelixProduct["LOAD"].Value; }
         }
 
         return plugAttr;
