@@ -221,10 +221,10 @@ namespace IXRARIX.ControlsDesigner.Schedule
         }
         private void frmRefreshConflict_KeyDown(object sender, KeyEventArgs e)
         {
-            // Enter replaces when the list has items, otherwise it skips.
+            // Enter replaces when Replace is enabled and the list has items, otherwise it skips.
             if(e.KeyCode == Keys.Return)
             {
-                if(listResults.Items?.Count>0)
+                if(btnReplace.Enabled && listResults.Items?.Count>0)
                 {
                     btnReplace_Click(null, null);
                 }
