@@ -268,8 +268,8 @@ namespace IXRARIX.ControlsDesigner.SidePanels
 				{
                     // When saved labels are used, a label that is already taken in the schedule
                     // still forces a new label, so two products never share one.
-                    bool generateLabel = btnGenerateLbl.Checked;
-                    if(!btnGenerateLbl.Checked && Project.Project.Instance.ProductSchedule.GetProductByLabel(foundProd.Label) != null)
+                    bool generateLabel = Project.Project.Instance.settings.User.FavoriteLabels;
+                    if(!generateLabel && Project.Project.Instance.ProductSchedule.GetProductByLabel(foundProd.Label) != null)
                     {
                         generateLabel = true;
                     }
@@ -543,7 +543,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
 
         public override void HotKeyEntered(int hotkey)
         {
-            if (HotKeyTable.ContainsKey(hotkey))
+            if (HotKeyTable != null && HotKeyTable.ContainsKey(hotkey))
             {
                 StartPlaceCommand(HotKeyTable[hotkey]);
 
