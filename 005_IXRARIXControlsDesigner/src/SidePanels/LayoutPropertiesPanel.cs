@@ -48,6 +48,8 @@ namespace IXRARIX.ControlsDesigner.SidePanels
 			// Nothing to do when the same entities are selected again
 			if (lastEnts != null && selectedEnts == lastEnts)
 			{
+				ControlHelper.EndUpdates(propPanel);
+				isSettingProperties = false;
 				return;
 			}
 
