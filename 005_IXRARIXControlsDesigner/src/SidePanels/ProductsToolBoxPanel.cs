@@ -979,7 +979,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
         protected override void RemoveToolItem(ToolItem tool)
         {
             // Find the toolitem in the toolgroup
-            foreach (ToolGroup tg in Tools.ToolGroups)
+            foreach (ToolGroup tg in Tools.ToolGroups.ToList())
             {
                 if (tg.Name == tool.Category)
                 {
@@ -1316,6 +1316,10 @@ namespace IXRARIX.ControlsDesigner.SidePanels
             {
                 // Only the first search hit is used. No hits returns null.
                 var toolItem = sc.AddProductBySearch(Project.Project.Instance.settings, Project.Project.Instance.Properties.ProjectProductsPath, Project.Project.Instance.Properties.CommonProductsPath, Tools, catalogs[0]);
+                if (toolItem == null)
+                {
+                    return null;
+                }
                 CopyProductInfo(toolItem.Product);
                 return toolItem.Product;
             }
@@ -1421,7 +1425,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                 }
                 // Symbols are regenerated only after every refresh and attribute step has
                 // completed.
-                await Task.WhenAll(tasks.ToArray()).ContinueWith(t => RegenerateProductSymbols(aSchedule, toRefreshFromServer));
+                await Task.WhenAll(tasks.ToArray()).ContinueWith(t => RegenerateProductSymbols(aSchedule, toRefreshFromServer)).Unwrap();
 
                 Designer.UI.RaiseUpdateUIStatus1("Summerizing update...");
 
@@ -2750,9 +2754,13 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                     }
                     catch (Exception ex)
                     {
-                        // The catch only clears the flag and reports the message. The database
-                        // column keeps whatever nodes it had before.
+                        // The catch ends the tree updates, clears the flag and reports the
+                        // message. The database column keeps whatever nodes it had before.
                         _IsUpdatingSearch = false;
+                        if (pnlSearchResults != null)
+                        {
+                            FinishSearchResultsUpdate(false);
+                        }
                         Designer.UI.ShowNotificationBar(ex.Message, AppUIController.NotificationType.WARNING);
                     }
                 }
