@@ -222,7 +222,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                         // Every cached thumbnail is disposed here, after the cells and the files
                         // have been updated from it.
                         foreach (Image img in loadedImages.Values)
-                            img.Dispose();
+                            img?.Dispose();
                         Deref();
                         #endregion
                     }
