@@ -236,7 +236,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                 }
             }
 
-            parent.NextStatus(!(cmboRoomType.SelectedIndex == 0 || canSolutionAccomplishReqs));
+            parent.NextStatus(cmboRoomType.SelectedIndex == 0 || !canSolutionAccomplishReqs);
 
             if (!canSolutionAccomplishReqs)
             {
