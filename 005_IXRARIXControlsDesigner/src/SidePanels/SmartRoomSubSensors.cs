@@ -155,8 +155,8 @@ namespace IXRARIX.ControlsDesigner.SidePanels
 
                 SOO2Configuration roomConfig = RoomSOOGeneration.GenerateRoomSOOConfig(parent.designer.DesignerID, parent.room.ID, copy, false, ref numComplies, true);
 
-                // With no requirement rows, or with the room, designer or entity manager missing,
-                // this is never reached and allComplete keeps its previous value.
+                // With the room, designer or entity manager missing, this is never reached and
+                // allComplete keeps its previous value.
                 allComplete = true;
 
                 foreach (GridElement r in gridRequirements.PrimaryGrid.Rows)
@@ -193,6 +193,12 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                 parent.NextStatus(!allComplete);
 
                 copy.DeleteManager();
+            }
+            else
+            {
+                allComplete = true;
+                if (parent != null)
+                    parent.NextStatus(false);
             }
         }
 
