@@ -1051,7 +1051,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                                 //select the panel entity
                                 OpenGLDesigner.Commands.Select cmd = new OpenGLDesigner.Commands.Select(curDesigner);
 
-                                designer.StartCommand(cmd);
+                                curDesigner.StartCommand(cmd);
 
                                 var s = new List<Entity> { ent };
 
@@ -1636,7 +1636,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
             foreach (DevComponents.AdvTree.Node layerNode in advTree1.SelectedNodes)
             {
                 int layerID = -1;
-                Int32.TryParse(layerNode.Tag.ToString(), out layerID);
+                if (layerNode.Tag != null) Int32.TryParse(layerNode.Tag.ToString(), out layerID);
                 if (layerID > 0)
                 {
                     Layer layer = layerManager.GetLayer(layerID);
@@ -1658,7 +1658,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
             foreach (DevComponents.AdvTree.Node layerNode in advTree1.SelectedNodes)
             {
                 int layerID = -1;
-                Int32.TryParse(layerNode.Tag.ToString(), out layerID);
+                if (layerNode.Tag != null) Int32.TryParse(layerNode.Tag.ToString(), out layerID);
                 if (layerID > 0)
                 {
                     Layer layer = layerManager.GetLayer(layerID);
@@ -2334,7 +2334,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                     int layerID = 0;
                     // Header and legend rows fail the integer parse, so only layer rows are
                     // recoloured.
-                    if (Int32.TryParse(layerNode.Tag.ToString(), out layerID))
+                    if (layerNode.Tag != null && Int32.TryParse(layerNode.Tag.ToString(), out layerID))
                     {
                         layerManager.SetLayerColor(layerID, colorPickerButton2.SelectedColor);
                         LayerIDsUpdated.Add(layerID);
