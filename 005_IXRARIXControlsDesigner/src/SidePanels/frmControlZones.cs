@@ -361,12 +361,12 @@ namespace IXRARIX.ControlsDesigner.SidePanels
             this.btnMLV.Visible = false;
             this.btnMLV.Tooltip = "Not available for current product family.";
             // If the remembered dimming was one of the four types just hidden, the dialog falls
-            // back to "None" so that no hidden option stays selected. The Dimming field is not
-            // changed here, so it can still hold the hidden value until the user clicks a dimming
-            // button.
+            // back to "None" so that no hidden option stays selected. The Dimming field is set to
+            // "No" as well, so it matches the button shown as selected.
             if (!this.btnNoDim.Pressed && !this.btn010V.Pressed)
             {
                 this.btnNoDim.Pressed = true;
+                Dimming = "No";
             }
         }
         #endregion
