@@ -310,10 +310,13 @@ namespace IXRARIX.ProductSelection
             }
 
 
-            // Groups are output in the order they first appear in the sheet. "Other" is included
-            // only if the sheet itself lists a group named "Other", so otherwise the unmatched
-            // types are dropped from the result.
+            // Groups are output in the order they first appear in the sheet. If the sheet does
+            // not list a group named "Other", it is output last.
             var grpOrder = DeviceGroups.Select(x => x.Group).Distinct().ToList();
+            if (!grpOrder.Contains("Other"))
+            {
+                grpOrder.Add("Other");
+            }
 
             List<Filter> filters = new List<Filter>();
             foreach (var grp in grpOrder)
