@@ -249,7 +249,7 @@ namespace IXRARIX.ProductSelection
                 {
                     // A false result marks the catalog failed. Its item leaves the schedule and is
                     // excluded from labeling and caching.
-                    if (entry.Value.Result == false)
+                    if (entry.Value.IsFaulted || entry.Value.IsCanceled || entry.Value.Result == false)
                     {
                         failedCats.Add(entry.Key.Catalog);
                        
