@@ -124,7 +124,7 @@ namespace IXRARIX.ProductSelection
                             try
                             {
                                 Image returnImage = Image.FromStream(ms);
-                                itm.Image = returnImage;
+                                itm.Image = new Bitmap(returnImage);
                                 string imgPath = this.imageCacheFolder + itm.SeriesID.ToString() + ".jpg";
 
                                 returnImage.Save(imgPath);
@@ -180,6 +180,7 @@ namespace IXRARIX.ProductSelection
                 try
                 {
                     nextItem.Image = ImageHelper.LoadImageSafe(seriesImgPath);
+                    returnImg = nextItem.Image;
                 }
                 catch (Exception ex)
                 {
@@ -208,9 +209,9 @@ namespace IXRARIX.ProductSelection
                         using (MemoryStream ms = new MemoryStream(img_blob))
                         {
                             Image returnImage = Image.FromStream(ms);
-                            nextItem.Image = returnImage;
+                            nextItem.Image = new Bitmap(returnImage);
                             returnImage.Save(seriesImgPath);
-                            returnImg = returnImage;
+                            returnImg = nextItem.Image;
                         }
                     }
                     else
@@ -282,7 +283,7 @@ namespace IXRARIX.ProductSelection
                         {
                             Image returnImage = Image.FromStream(ms);
                             returnImage.Save(seriesImgPath);
-                            returnImg = returnImage;
+                            returnImg = new Bitmap(returnImage);
                         }
                     }
                     else
