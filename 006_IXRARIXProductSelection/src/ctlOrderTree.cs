@@ -132,6 +132,8 @@ namespace IXRARIX.ProductSelection
             HideAll();
 
             this.listView = listView;
+            hasFiltered = false;
+            tempList = null;
         }
 
         public void SetWaiting()
