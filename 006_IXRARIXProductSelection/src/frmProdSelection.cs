@@ -645,7 +645,8 @@ namespace IXRARIX.ProductSelection
             if (token == null) return true;
             try
             {
-                ids = ids.Except(SeriesImageCache.Keys).ToArray();
+                lock (SeriesImageCache)
+                    ids = ids.Except(SeriesImageCache.Keys).ToArray();
                 var images = await ws.GetSeriesImagesAsync(ids);
                 using (WebClient client = new WebClient())
                     foreach (var item in images)
@@ -665,7 +666,8 @@ namespace IXRARIX.ProductSelection
                                     {
                                         img = ImageHelper.CreateThumbNail(img, galleryThumbNailSize, true);
                                     }
-                                    SeriesImageCache[item.SeriesID] = img;
+                                    lock (SeriesImageCache)
+                                        SeriesImageCache[item.SeriesID] = img;
                                 }
                             }
                             catch (Exception)
@@ -702,14 +704,17 @@ namespace IXRARIX.ProductSelection
             {
                 using (System.IO.Stream stream = wc.OpenRead(url))
                 {
-                    SeriesImageCache[seriesID] = ImageHelper.CreateThumbNail(Image.FromStream(stream),
+                    var thumb = ImageHelper.CreateThumbNail(Image.FromStream(stream),
                         galleryThumbNailSize, true);
+                    lock (SeriesImageCache)
+                        SeriesImageCache[seriesID] = thumb;
                 }
 
             }
             catch 
             {
-                SeriesImageCache.Remove(seriesID);
+                lock (SeriesImageCache)
+                    SeriesImageCache.Remove(seriesID);
             }
 
         }
@@ -1452,9 +1457,12 @@ namespace IXRARIX.ProductSelection
         /// <returns></returns>
         private Image GetSeriesImageFromCache(int seriesID)
         {
-            if (SeriesImageCache.ContainsKey(seriesID))
+            lock (SeriesImageCache)
             {
-                return SeriesImageCache[seriesID];
+                if (SeriesImageCache.ContainsKey(seriesID))
+                {
+                    return SeriesImageCache[seriesID];
+                }
             }
             return null;
         }
