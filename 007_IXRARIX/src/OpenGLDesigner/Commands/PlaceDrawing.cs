@@ -536,7 +536,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
                 if (this.NotToScale)
                 {
-                    pageItem.useScale = this.NotToScale;
+                    pageItem.useScale = !this.NotToScale;
                     if (Project.Project.Instance.Units.IsImperial)
                     {
                         pageItem.Scale = scale;
