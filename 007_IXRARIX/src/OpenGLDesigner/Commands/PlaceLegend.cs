@@ -153,6 +153,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             // With no parameter the command cancels immediately, since there are no layout ids to
             // list.
             string[] ids = string.IsNullOrEmpty(OptionalParameter) ? null : OptionalParameter.Split(',');
+            LayoutIds = new List<int>();
             if (ids != null && ids.Count() > 0)
             {
                 foreach ( var id in ids)
