@@ -134,7 +134,10 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 {
                     pageItem.UserWidth = pageItem.MinimumOverallWidth;
                 }
-                PrintDesigner.PageItems.ItemList.Add(pageItem);
+                if (pageItem.DrawData != null)
+                {
+                    PrintDesigner.PageItems.ItemList.Add(pageItem);
+                }
             }
             else
             {
@@ -205,6 +208,11 @@ namespace IXRARIX.OpenGLDesigner.Commands
             // after the scene update, so one undo item covers the placement.
             if (pt1.Complete)
             {
+                if (previewEntities == null)
+                {
+                    RaiseCommandStatusChanged(BaseDesigner.Commands.BaseCommand.StatusTypes.Failed, string.Format("{0} - Not enough information to generate riser", StatusBarName));
+                    return false;
+                }
                 undoRedo.CreateUndo(null);
                 var ents = CreatePanelPageItem(false);
                 if(ents == null)
