@@ -171,6 +171,10 @@ namespace IXRARIX.OpenGLDesigner.Commands
         public override void Cancel()
         {
             OGdesigner.PreviewEnd();
+            if (this.previewEntities != null)
+            {
+                OGdesigner.EntManager.RemoveEntities(this.previewEntities);
+            }
 
             OGdesigner.Draw();
             base.Cancel();
