@@ -443,7 +443,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
                 selectedCorner = -1;
 
-                for (int i = 0; i <= 3; i++)
+                for (int i = 0; Corners != null && i <= 3; i++)
                 {
                     double d = Vector3.Distance(mPos, new Vector3(Corners[i].X, Corners[i].Y, 0));
                     if (d < minDistance)
@@ -570,9 +570,10 @@ namespace IXRARIX.OpenGLDesigner.Commands
             // Unhooked so a pending layer refresh cannot fire after the edit ends.
             layerRefreshTimer.Tick -= LayerRefreshTimer_Tick;
 
-            // selectedItem is dereferenced here and in FinishPreview, so Execute assumes an item
-            // is still selected.
-            FinishPreview();
+            // selectedItem is dereferenced here and in FinishPreview, so both are skipped when no
+            // item is selected.
+            if (selectedItem != null)
+                FinishPreview();
             CompleteUndoRedo();
 
             if (nukedScene)
@@ -582,7 +583,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             }
             else
             {
-                if (selectedItem.DrawData != null)
+                if (selectedItem != null && selectedItem.DrawData != null)
                 {
                     OGdesigner.SceneAdd(selectedItem.DrawData);
                 }
