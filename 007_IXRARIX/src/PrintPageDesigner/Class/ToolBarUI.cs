@@ -137,9 +137,9 @@ namespace IXRARIX.PrintPageDesigner.Class
                     }
                 }
 
-                // The fallback re-raises Click, which calls this handler again while the button
-                // still carries ForceDesignSelect_Click, so the design prompt can be shown again.
-                if (!executed)
+                // The fallback re-raises Click only once a design is linked, when the button no
+                // longer carries ForceDesignSelect_Click and runs its own command instead.
+                if (!executed && designer.LinkedLayoutIDs != null && designer.LinkedLayoutIDs.Count > 0)
                 {
                     btn.RaiseClick();
                 }
