@@ -504,7 +504,7 @@ namespace IXRARIX.PrintPageDesigner.DesignerClasses
                 Node n = o as Node;
                 if (n == null)
                     continue;
-                if (n.Text.ToLowerInvariant() == compareNewName)
+                if (n.Text.ToLowerInvariant() == compareNewName && n != e.Node)
                 {
                     e.Cancel = true;
                     CancelNodeDrop(e.Node, e.OldParentNode);
@@ -1632,8 +1632,8 @@ namespace IXRARIX.PrintPageDesigner.DesignerClasses
             }
         }
         /// <summary>
-        /// Awaiting the background preview keeps callers from enabling buttons before it has
-        /// started.
+        /// Starting the background preview before returning keeps callers from enabling buttons
+        /// before it has started.
         /// </summary>
         private async Task UpdateNoteselected(Note note)
         {
@@ -1680,9 +1680,9 @@ namespace IXRARIX.PrintPageDesigner.DesignerClasses
                         else
                         {
                             //load preview image in the background
-                            await LoadPreviewImage(dwgNote);
                             // Stays disabled until the handler sets the image and enables it.
                             picPreview.Enabled = false;
+                            Task loadTask = LoadPreviewImage(dwgNote);
                         }
                     }
                     else
