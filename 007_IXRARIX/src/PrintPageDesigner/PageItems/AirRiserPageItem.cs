@@ -188,7 +188,11 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                 ProductInsert pi = Project.Project.Instance.GetEntity(AirBridge) as ProductInsert;
                 if (pi != null)
                 {
-                    name = Project.Project.Instance.ProductSchedule.GetProduct(pi.ProductID).Label;
+                    Product product = Project.Project.Instance.ProductSchedule.GetProduct(pi.ProductID);
+                    if (product != null)
+                    {
+                        name = product.Label;
+                    }
                 }
             }
 
