@@ -885,7 +885,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
 			}
 
 			//create the output lines
-			var name = ddHubProd.Catalog.ToLowerInvariant();
+			var name = (ddHubProd.Catalog ?? "").ToLowerInvariant();
 			var location = ddRoom == null ? "" : ddRoom.Label;
 			string normSupply = "";
 			if (ddHub.Attributes.ContainsKey("NormalSupplyCircuit"))
