@@ -561,7 +561,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                                 double ratio = (double)Project.Project.Instance.Properties.LogoImageSize.Height / Project.Project.Instance.Properties.LogoImageSize.Width;
                                 float img_width = 42 * textHeight;
                                 double img_height = img_width * ratio;
-                                var frame = controller.data.EntMgr.CreateImageFrame(new Vector3(back.Basepoint.X, (titleBar.Basepoint.Y + (titleBar.Length / 2) + 0.5 * img_height), ZBoost + 1),
+                                var frame = controller.data.EntMgr.CreateImageFrame(new Vector3(titleBar.Width / 2, 0.5 * img_height, ZBoost + 1),
                                 img_width, img_height,
                                 Project.Project.Instance.Properties.ProjectLogoPath);
 
