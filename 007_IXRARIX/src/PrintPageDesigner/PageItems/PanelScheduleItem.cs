@@ -409,6 +409,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
 
             foreach(BaseDesigner.Grid.ColInfo col in eg.GetAllColumns())
             {
+                if (!col.visible) continue;
                 string cellText = "";
                 
                 BaseDesigner.Grid.CellInfo info = eg.GetCell(col.colIndex, row.rowIndex);
@@ -446,6 +447,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
             List<Entity> row = new List<Entity>();
             foreach (BaseDesigner.Grid.ColInfo col in eg.GetAllColumns())
             {
+                if (!col.visible) continue;
                 row.Add(CreateText(col.headerText, start, ColumnWidths[col.colIndex]));
                 start.X += ColumnWidths[col.colIndex];
             }
