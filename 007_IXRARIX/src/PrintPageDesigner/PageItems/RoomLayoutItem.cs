@@ -59,6 +59,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
 
                 // Be sure to use the DeepCopy here or changes to layer colors will affect 
                 // the underlying project static object.
+                var priorLayers = dwg.EntMgr.Layers;
                 var layers = dwg.EntMgr.Layers.DeepCopy();
 
                 //Make copy of proper LayerManager to use for rendering visibility/color overrides.
@@ -133,7 +134,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                 dwg.EntMgr.ResetDisplayFlags(flags);
 
                 //reset the drawing's layer manager to its prior values.
-                dwg.EntMgr.Layers = layers;
+                dwg.EntMgr.Layers = priorLayers;
                 // The drawing's live EntityManager is returned, not a copy, so PartialUpdate reads
                 // the real products and connections.
                 return dwg.EntMgr;
@@ -195,7 +196,13 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                 ents = new List<Entity>() { rect }.ToArray();
                 }
 
-            var room_bounds = ((Room) entMgr.GetEntity(RoomID)).GetBounds();
+            var room = entMgr.GetEntity(RoomID) as Room;
+            if (room == null)
+                {
+                DrawData = null;
+                return;
+                }
+            var room_bounds = room.GetBounds();
             // Room bounds are enlarged by 10% so products on the wall are not clipped at the edge.
             room_bounds.ShapeScale = 1.1;
             new Polyline(-1, room_bounds.GetVertices());
