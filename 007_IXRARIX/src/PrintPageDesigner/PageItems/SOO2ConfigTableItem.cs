@@ -186,6 +186,19 @@ namespace IXRARIX.PrintPageDesigner.PageItems
             else
             {
                 minNoteWidth = 0;
+                foreach (SOO2Configuration config in configs)
+                {
+                    if (config != null)
+                    {
+                        Text tempText = (Text)CreateText(TextHeight, config.displayText, 0, new Vector3(0, 0, 0));
+                        double labelWidth = Project.Project.Instance.TextBoundsHelper.GetTextBounds(tempText).Width + (margin * 2);
+                        if (labelWidth > minLabelWidth)
+                        {
+                            minLabelWidth = labelWidth;
+                        }
+                        controller.data.EntMgr.RemoveEntity(tempText, true);
+                    }
+                }
             }
 
             double combinedMinWidth = 0;
@@ -297,10 +310,10 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                     else
                     {
                         int columnExtraMinSpace = columnGroup.minWidth - columnGroup.visibleColumnMinWidthSum;
-                        // The spare units are split evenly and each column also gets the whole
-                        // remainder. With 10 spare units over 3 columns, each gets 3 + 1 = 4, so
-                        // the columns can sum to more than the group width.
-                        int extraColumnSpace = ((columnExtraMinSpace - (columnExtraMinSpace % columns.Count)) / columns.Count) + (columnExtraMinSpace % columns.Count);
+                        // The spare units are split evenly and the remainder goes one unit each to
+                        // the first columns. With 10 spare units over 3 columns, they get 4, 3 and
+                        // 3, so the columns sum to the group width.
+                        int extraColumnSpace = (columnExtraMinSpace / columns.Count) + (i < columnExtraMinSpace % columns.Count ? 1 : 0);
                         curColumnWidth = (columns[i].minWidth + extraColumnSpace) * ScaleFactor * TextHeight;
                     }
 
