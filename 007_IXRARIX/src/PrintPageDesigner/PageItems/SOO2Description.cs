@@ -161,6 +161,15 @@ namespace IXRARIX.PrintPageDesigner.PageItems
 
                     // Adjust the cury
                     cur_y -= (keyHeight >= valueheight? keyHeight: valueheight);
+                    // Bottom-anchored text grows upward, so the row is placed again with its bottom at cur_y.
+                    controller.data.EntMgr.RemoveEntities(new Entity[] { keyText, valueText });
+                    localentities.RemoveRange(localentities.Count - 2, 2);
+                    localentities.Add(CreateText(textHeight, key,
+                        0.1 * ColumnWidth,
+                        new Vector3(0, cur_y, 0)));
+                    localentities.Add(CreateText(textHeight, notes[key],
+                        0.85 * ColumnWidth,
+                        new Vector3(0.15 * ColumnWidth, cur_y, 0)));
                     // The row advances by its taller cell plus a gap of two text heights, so rows
                     // never overlap.
                     cur_y -= textHeight * 2;
