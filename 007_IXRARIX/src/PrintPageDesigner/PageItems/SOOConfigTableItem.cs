@@ -68,6 +68,10 @@ namespace IXRARIX.PrintPageDesigner.PageItems
         {
             base.Update();
 
+            // If there are no space configurations then there is nothing to draw
+            if(Project.Project.Instance.SOOManager == null)
+                return;
+
             // Selection is taken off before the old entities are removed and put back at the end,
             // so a selected item stays selected across a redraw.
             var selected = this.RemoveSelectedCommandEnts();
