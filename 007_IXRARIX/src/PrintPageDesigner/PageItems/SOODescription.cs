@@ -154,7 +154,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
 			// Running pen position; Y goes negative as notes are stacked downward from the origin.
 			Vector3 creep = new Vector3();
 
-			var configs = Project.Project.Instance.SOOManager.GetConfigurationWithDescriptions();
+			var configs = Project.Project.Instance.SOOManager?.GetConfigurationWithDescriptions();
 
 			if (configs != null)
 			{
