@@ -265,6 +265,19 @@ namespace IXRARIX.PrintPageDesigner
                             }
                         }
 
+                        foreach (var si in selectedPageItem)
+                        {
+                            if (si != null)
+                            {
+                                savedItems.Add(si.ID);
+
+                                if (!oldItems.Contains(si) && si.DrawData != null)
+                                {
+                                    tempList.AddRange(si.DrawData);
+                                }
+                            }
+                        }
+
                         foreach (var pi in oldItems)
                         {
                             // The old draw data is taken out of the scene before Update. Removing
