@@ -38,6 +38,7 @@ namespace IXRARIX.PrintPageDesigner.SidePanels
         public void SetPageItemProperties(BasePageItem[] selectedPageItems)
         {
             isSettingProperties = true;
+            bool timerWasEnabled = clearLastSelectedCtrlTimer.Enabled;
             clearLastSelectedCtrlTimer.Enabled = false;
             ReadOnly = printDesigner.Locked;
 
@@ -51,8 +52,10 @@ namespace IXRARIX.PrintPageDesigner.SidePanels
             //done so rto prevent the full refresh of proppanel when only a connection etc has changed in the propPanel
             if (lastItems != null && selectedPageItems != null)
             {
-                if (selectedPageItems.Select(x => x.ID).All(lastItems.Contains))
+                if (lastItems.SetEquals(selectedPageItems.Select(x => x.ID)))
                 {
+                    clearLastSelectedCtrlTimer.Enabled = timerWasEnabled;
+                    isSettingProperties = false;
                     return;
                 }
             }
@@ -67,6 +70,7 @@ namespace IXRARIX.PrintPageDesigner.SidePanels
             //Add each unique property to the properties panel
             if (selectedPageItems != null)
             {
+                lastItems = new HashSet<int>();
                 foreach (BasePageItem item in selectedPageItems)
                 {
                     if (lastItems == null)
