@@ -32,6 +32,7 @@ namespace IXRARIX.CADImportExport
         List<System.Drawing.Rectangle> imageBounds = new List<System.Drawing.Rectangle>();
         string exportDirectory = null;
         int imageExportCounter = 1;
+        List<KeyValuePair<BlockInsert, BlockDefinition>> repointedInserts = new List<KeyValuePair<BlockInsert, BlockDefinition>>();
 
         public bool RealDWGExportFile(string cadFilename, EntityManager entityManager, BaseDesigner.BaseDesigner hostDesigner)
         {
@@ -57,6 +58,11 @@ namespace IXRARIX.CADImportExport
                 WriteFileHeader(bw, cadFilename);
                 WriteFile(bw);
             }
+            foreach (var pair in repointedInserts)
+            {
+                pair.Key.BlockReference = pair.Value;
+            }
+            repointedInserts.Clear();
 
             UpdateStatus("Writing " + exportDir.Name); 
 
@@ -292,6 +298,7 @@ namespace IXRARIX.CADImportExport
                             entMgr.ChangeEntityID(blkDefCopy);
                             foreach (BlockInsert blkInsCopy in nested[key])
                             {
+                                repointedInserts.Add(new KeyValuePair<BlockInsert, BlockDefinition>(blkInsCopy, blkInsCopy.BlockReference));
                                 blkInsCopy.BlockReference = blkDefCopy;
                             }
                             nestedBlocks.Add(blkDefCopy, nested[key]);
@@ -478,6 +485,7 @@ namespace IXRARIX.CADImportExport
                 Polyline poly = new Polyline(-1, rectangle.GetVertices()); 
                 poly.Color = rectangle.Color;
                 poly.Style = rectangle.Style;
+                poly.Layer = rectangle.Layer;
 
                 lines.Add(poly);
             }
