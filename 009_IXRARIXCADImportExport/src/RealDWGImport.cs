@@ -298,9 +298,8 @@ namespace IXRARIX.CADImportExport
                 iUnits = IXRARIX.Project.Project.Instance.Units.PageUnits;
             }
 
-            // -1 is passed here, so the override given to this method is replaced and not
-            // forwarded.
-            return RealDWGImportBinFile(sTempDir, entityManager, deleteGEOMAfterImport, -1, iUnits);
+            // The override given to this method is forwarded.
+            return RealDWGImportBinFile(sTempDir, entityManager, deleteGEOMAfterImport, importLayerOverrideID, iUnits);
         }
 
 
@@ -446,7 +445,7 @@ namespace IXRARIX.CADImportExport
             return
                 RealDWGImportBinFile
                     (sTempDir, xScaleFactor,
-                     desiredUnits, fInfo, deleteGEOMAfterImport, -1);
+                     desiredUnits, fInfo, deleteGEOMAfterImport, importLayerOverrideID);
         }
 
 
