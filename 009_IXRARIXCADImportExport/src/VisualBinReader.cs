@@ -146,6 +146,8 @@ namespace IXRARIX.CADImportExport
                                 newRootlayer);
 
                             imageLayerList[child.ID] = newChildLayer.ID;
+
+                            if (child.HasChildren) addChildLayers(child, newChildLayer, imageLayerList);
                         }
                     }
                 }
@@ -165,6 +167,16 @@ namespace IXRARIX.CADImportExport
             }
 
             return importEnts;
+        }
+
+        private void addChildLayers(Layer layer, Layer newParent, Dictionary<int, int> layerMap)
+        {
+            foreach (var child in layer.GetChildren)
+            {
+                var newChildLayer = entMgr.Layers.AddLayer(child.Name, child.Color, child.ColorMode, child.Mode, newParent);
+                layerMap[child.ID] = newChildLayer.ID;
+                if (child.HasChildren) addChildLayers(child, newChildLayer, layerMap);
+            }
         }
 
         //
@@ -220,6 +232,7 @@ namespace IXRARIX.CADImportExport
                 var rotationAngle = 0.0;
                 if (xDir.X > 0) rotationAngle = Math.Atan(xDir.Y / xDir.X) * (180 / Math.PI) + 0;
                 if (xDir.X < 0) rotationAngle = Math.Atan(xDir.Y / xDir.X) * (180 / Math.PI) + 180;
+                if (xDir.X == 0) rotationAngle = Math.Atan2(xDir.Y, xDir.X) * (180 / Math.PI);
 
                 ImageFrame newImageFrame = entMgr.CreateImageFrame(center, (double)wd, (double)ht, sourcePath);
                 newImageFrame.UseTransparency = Project.Project.Instance.settings.User.DesignerBackColor == Color.White;
