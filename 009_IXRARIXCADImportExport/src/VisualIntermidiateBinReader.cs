@@ -37,7 +37,7 @@ namespace IXRARIX.CADImportExport
             // A missing file returns the empty list instead of throwing.
             if (File.Exists(filePath)) //File Exists
             {
-                using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open)))
+                using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
                 {
                     // Both header values are read only to advance the stream.
                     br.ReadInt32();//visualVersion
