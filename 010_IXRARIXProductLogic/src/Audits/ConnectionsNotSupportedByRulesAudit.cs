@@ -66,8 +66,8 @@ namespace IXRARIX.ProductLogic.Audits
 				{
 					// Wires without rules are not checked at all.
 					if (!wireRulesByProduct.ContainsKey(group.Key)) continue;
-					// Throws when the insert's product is missing from the definitions.
-					ConnectivityProperties insertProperties = productDefinitions.Where(x => x.ID == insert.ProductID).FirstOrDefault().Connectivity;
+					// An insert whose product is missing from the definitions is treated as having no rules.
+					ConnectivityProperties insertProperties = productDefinitions.Where(x => x.ID == insert.ProductID).FirstOrDefault()?.Connectivity;
 					int connectionLimit = -1;
 					if (insertProperties != null && insertProperties.WireConnectionRules != null && insertProperties.WireConnectionRules.ContainsKey(wireRulesByProduct[group.Key]))
 					{
