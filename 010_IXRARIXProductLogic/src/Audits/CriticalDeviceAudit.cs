@@ -140,7 +140,7 @@ namespace IXRARIX.ProductLogic.Audits
 				}
 
 				// Critical device away from non-critical device, but not swapped.
-				else if (seg.nextSegment != null) 
+				if (seg.nextSegment != null && (seg.critNodes.Count == 0 || seg.nonCritNodes.Count == 0))
 				{
 					// Non-crit Node before Crit node
 					if (seg.nonCritNodes.Count > 0 && seg.otherInsertsByDrawing.Count > 0 && seg.nextSegment.critNodes.Count > 0)
@@ -159,7 +159,7 @@ namespace IXRARIX.ProductLogic.Audits
 					// Crit Node after the non-crit node
 					else if (seg.nextSegment.nonCritNodes.Count > 0 && seg.nextSegment.otherInsertsByDrawing.Count > 0 && seg.critNodes.Count > 0)
 					{
-						foreach (var drawing in seg.otherInsertsByDrawing.GroupBy(x => x.DrawingID))
+						foreach (var drawing in seg.nextSegment.otherInsertsByDrawing.GroupBy(x => x.DrawingID))
 						{
 							if (!cat5Messages.ContainsKey(drawing.Key))
 							{
