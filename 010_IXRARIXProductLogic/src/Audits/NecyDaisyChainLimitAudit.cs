@@ -76,6 +76,10 @@ namespace IXRARIX.ProductLogic.Audits
                     {
                         if (product.IsLANCloud())
                         {
+                            if (nodeChainCount > 20)
+                            {
+                                break;
+                            }
                             nodeChainCount = 0;
                         } else if (product.IsGateway())
                         {
@@ -87,8 +91,8 @@ namespace IXRARIX.ProductLogic.Audits
                         }
                     }
                 }
-                // Strict limit: 20 gateways pass, 21 alert. Only the count at the end of the walk
-                // is tested, so a longer stretch before a LAN cloud is not flagged.
+                // Strict limit: 20 gateways pass, 21 alert. A longer stretch before a LAN cloud
+                // ends the walk there, so it is flagged too.
                 if (nodeChainCount > 20) {
                     // The message lists every product on the run, not just the chained gateways.
                     var msg = new AuditMessage($"Cannot have over 20 nECYs connected together with ethernet", Edge.GetRunProducts(nodeRun).Select(x => (Entity)x).ToList());
