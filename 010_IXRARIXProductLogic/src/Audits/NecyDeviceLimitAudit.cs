@@ -171,9 +171,13 @@ namespace IXRARIX.ProductLogic.Audits
 						{
 							foreach (ProductLocation linkedProduct in linkedProducts)
 							{
-								// The indexer throws if a linked product's definition is absent
-								// from productDefinitions.
-								count += networkSizes[linkedProduct.ProductID];
+								// A linked product whose definition is absent from
+								// productDefinitions is skipped.
+								int networkSize;
+								if (networkSizes.TryGetValue(linkedProduct.ProductID, out networkSize))
+								{
+									count += networkSize;
+								}
 							}
 						}
 					}
@@ -192,7 +196,11 @@ namespace IXRARIX.ProductLogic.Audits
 									{
 										foreach (ProductLocation linkedProduct in linkedProducts)
 										{
-											count += networkSizes[linkedProduct.ProductID];
+											int networkSize;
+											if (networkSizes.TryGetValue(linkedProduct.ProductID, out networkSize))
+											{
+												count += networkSize;
+											}
 										}
 									}
 								}
