@@ -76,9 +76,9 @@ namespace IXRARIX.ProductLogic.Audits
             // Go through dictionary of rooms
             foreach (var roomItem in roomProducts)
             {
-                // Rooms with 128 or fewer placed products of any kind are skipped, so a room
-                // holding only a few heavily weighted devices never raises an error.
-                if (roomItem.Value != null && roomItem.Value.Count() > limit)
+                // Every room with products is checked, since a few heavily weighted devices
+                // can exceed the limit on their own.
+                if (roomItem.Value != null)
                 {
                     int netSum = 0;
                     foreach (ProductLocation productLocation in roomItem.Value.Where(x => airCompatibleProducts.Contains(x.ProductID)))
