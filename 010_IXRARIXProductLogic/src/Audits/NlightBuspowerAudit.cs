@@ -132,7 +132,7 @@ namespace IXRARIX.ProductLogic.Audits
             if (prod != null && prod.NLightBusPower != null)
             {
                 double power = prod.NLightBusPower.Buspower;
-                if (cumulativeAdds + power > maxPower)
+                if (power > 0 && cumulativeAdds + power > maxPower)
                 {
                     if (cumulativeAdds < maxPower)
                     {
