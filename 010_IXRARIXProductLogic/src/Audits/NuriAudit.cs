@@ -94,6 +94,7 @@ namespace IXRARIX.ProductLogic.Audits
             if (edgeProducts.Count() > NURI_RUN_CAP && !productsCounted.Contains(edge.From) && !productsCounted.Contains(edge.To))
             {
               productsCounted.AddRange(edge.GetProducts);
+              productsCounted.AddRange(edgeProducts);
               // The entities are the products past the first 50, minus the last one. For example,
               // with 55 products this skips 50 and takes 4.
               var m = new AuditMessage(catalog + " Run Limit Exceeded",
