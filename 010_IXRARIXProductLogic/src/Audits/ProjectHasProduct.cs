@@ -167,7 +167,7 @@ namespace IXRARIX.ProductLogic.Audits
 				search = search.ToUpper();
 				foreach (var product in products)
 				{
-					if (product.Catalog.ToUpper().Contains(search))
+					if (product.Catalog != null && product.Catalog.ToUpper().Contains(search))
 					{
 						return product;
 					}
