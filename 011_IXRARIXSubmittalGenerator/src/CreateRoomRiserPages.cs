@@ -28,6 +28,8 @@ namespace IXRARIX.SubmittalGenerator
         /// </summary>
         const int dpi = 150;
 
+        private static readonly object saveLock = new object();
+
 
 
         /// <summary>
@@ -63,7 +65,10 @@ namespace IXRARIX.SubmittalGenerator
             {
                 if (riserImage != null)
                 {
-                    riserImage.Save(file);
+                    lock (saveLock)
+                    {
+                        riserImage.Save(file);
+                    }
                 }
             }
             // The path is returned whether or not a bitmap was saved.
@@ -108,9 +113,8 @@ namespace IXRARIX.SubmittalGenerator
 
             IXRARIX.BaseDesigner.Drawing.Rectangle bounds = r.BlockInstance.GetBounds(false);
 
-            // The cast binds before the multiply, so the size is truncated to whole units first: a
-            // width of 3.7 gives 3 * 150 = 450 px.
-            int width = (int)bounds.Width * dpi;  // Int arithmetic would most likely be faster   
+            // The width is scaled before rounding up to whole pixels: a width of 3.7 gives 555 px.
+            int width = (int)Math.Ceiling(bounds.Width * dpi);  // Int arithmetic would most likely be faster   
             // One extra dpi of height is added: a length of 2.4 gives 2 * 150 + 150 = 450 px.
             int height = (int)bounds.Length * dpi + dpi;
 
@@ -149,7 +153,7 @@ namespace IXRARIX.SubmittalGenerator
             r.BlockInstance.BlockReference.Symbol = riserHandles.ToArray();
 
             // Extra space for text and ---------)
-            int width = (int)bounds.Width * dpi;  // Int arithmetic would most likely be faster   
+            int width = (int)Math.Ceiling(bounds.Width * dpi);  // Int arithmetic would most likely be faster   
             int height = (int)bounds.Length * dpi + dpi;
 
             r.BlockInstance.Basepoint = new Vector3(-4, 1.75, 0);
@@ -177,11 +181,11 @@ namespace IXRARIX.SubmittalGenerator
             // Layout the pages
             List<PrintDesignerData> pages = Riser2AutoLayout.PlaceRisersOnPages(risers, settings, matchNames, standardNames);
 
-            ConcurrentBag<string> fileNames = new ConcurrentBag<string>();
+            string[] fileNames = new string[pages.Count];
 
-            // Each page is written to its own temporary PDF in parallel. A ConcurrentBag keeps no
-            // order, so the combined file may list pages in any order.
-            Parallel.ForEach(pages, page =>
+            // Each page is written to its own temporary PDF in parallel. Each file is stored at its
+            // page's index, so the combined file keeps the layout order.
+            Parallel.ForEach(pages, (page, state, index) =>
             {
                 page.ActivateForPrint();
 
@@ -189,7 +193,7 @@ namespace IXRARIX.SubmittalGenerator
                 tmpFile = Path.ChangeExtension(tmpFile, ".pdf");
 
                 pdfCreator.CreatePDF(tmpFile, page);
-                fileNames.Add(tmpFile);
+                fileNames[index] = tmpFile;
             });
 
             // Combine all the files into one print file
