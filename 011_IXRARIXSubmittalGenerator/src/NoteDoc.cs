@@ -367,7 +367,7 @@ namespace IXRARIX.SubmittalGenerator
                             if (!String.IsNullOrEmpty(note.CatalogDoesNotContainAny))
                             {
                                 string[] notContainTerms = SearchTermPrepare(note.CatalogDoesNotContainAny);
-                                found = CatalogMatch(catalogs, catalogContainsTerms);
+                                found = found.Except(CatalogMatch(found, notContainTerms)).ToArray();
                             }
                             // A note shows when at least one catalog contains at least one of its
                             // terms. For example, with catalogs ["abc-led","xyz"] and
