@@ -483,6 +483,8 @@ namespace IXRARIX.SubmittalGenerator
         public void FillTree()
         {
             btnEditNotes.Visible = false;
+            this.treeMain.Visible = true;
+            tblHeader.Visible = true;
 
             //turn off event handling
             bool evts = this.EnableEvents;
@@ -498,6 +500,11 @@ namespace IXRARIX.SubmittalGenerator
                 tblHeader.Visible = false;
 
                 btnEditNotes.Visible = true;
+
+                IXRARIX.Common.WindowsControls.ControlHelper.EndUpdates(treeMain);
+
+                //restore evts
+                this.EnableEvents = evts;
 
                 return;
             }
