@@ -26,8 +26,8 @@ namespace IXRARIX.SubmittalGenerator
 		{
 			this.Filepath = filepath;
 			this.StandardPDF = standard;
-			// AllowDelete is always false here, whatever the allowDelete argument holds.
-			this.AllowDelete = false;
+			// AllowDelete takes the value of the allowDelete argument.
+			this.AllowDelete = allowDelete;
 		}
 
 		private PDFDoc() { }
