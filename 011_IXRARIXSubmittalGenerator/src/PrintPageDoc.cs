@@ -132,6 +132,7 @@ namespace IXRARIX.SubmittalGenerator
             }
 
             InCreate = true;
+            BaseDesignerData previousSelected = selectedPage;
             try
             {
                 // Pruning happens before the loop, so deleted or filtered-out pages are never
@@ -190,6 +191,8 @@ namespace IXRARIX.SubmittalGenerator
                     pdfLookUp.GetOrAdd(printPage.ID, path + ".pdf");
                 });
 
+                selectedPage = previousSelected;
+
                 // Collects the paths in selection order, skipping any ID that produced no PDF, for
                 // example one whose data was not a PrintDesignerData.
                 foreach (int id in PrintPageDesignerIDs)
@@ -207,6 +210,7 @@ namespace IXRARIX.SubmittalGenerator
             }
             catch (Exception e)
             {
+                selectedPage = previousSelected;
                 InCreate = false;
                 // Rethrown after clearing InCreate so that a later call is not blocked.
                 throw e;
