@@ -80,7 +80,7 @@ namespace IXRARIX.SubmittalGenerator {
                // an IndexOf of -1, which sorts it first.
                foreach (var codeType in dataMgrLookup.Keys.OrderBy(x => x, new CompoundStringCompare()).ToList()) {
                   var sortedConfigNames = dataMgrLookup[codeType].GetAllConfigurationDisplayNames();
-                  foreach (var config in Project.Project.Instance.SOO2Manager.GetAllConfigurations().OrderBy(d => sortedConfigNames.IndexOf(d.Name)).ToList()) {
+                  foreach (var config in dataMgrLookup[codeType].GetAllConfigurations().OrderBy(d => sortedConfigNames.IndexOf(d.Name)).ToList()) {
 
                      var section = doc.AddSection();
                      // Each section gets a cloned page setup so that changing it leaves the
