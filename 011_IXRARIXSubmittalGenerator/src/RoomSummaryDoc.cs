@@ -777,7 +777,7 @@ namespace IXRARIX.SubmittalGenerator
             // cols is always 1 here, so the division does not change the value.
             if (cols > 0) colWidth = (colWidth / cols);
             if (colWidth < 0.7) colWidth = 0.7;
-            var colWidthString = string.Format("{0}in", colWidth);
+            var colWidthString = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}in", colWidth);
             return new BomCol[]
             {
                 new BomCol("Label","1in", includeLabelColumn),
@@ -800,14 +800,14 @@ namespace IXRARIX.SubmittalGenerator
             List<DrawingEntity> returnVal = new List<DrawingEntity>();
 
             List<DrawingEntity> others = new List<DrawingEntity>();
-            // With the ID column shown, networked products are ordered by display ID. An ID shared
-            // by two items keeps only the last one, so the earlier one is dropped from the table.
+            // With the ID column shown, networked products are ordered by display ID. Items that
+            // share an ID are all kept, in their original order.
             // Without the ID column, networked products are grouped by catalog. In both cases
             // non-networked products follow in their original order.
             bool sortByNLIGHT = this.localincludeIDColumn;
             if (sortByNLIGHT)
             {
-                var idMap = new Dictionary<int, DrawingEntity>();
+                var idMap = new Dictionary<int, List<DrawingEntity>>();
                 foreach (var item in items)
                 {
                     ProductInsert ins = item.Ent as ProductInsert;
@@ -819,7 +819,8 @@ namespace IXRARIX.SubmittalGenerator
                         if (p.IsnLightEnabled() || p.IsnLightAir())
                         {
                             int disp_id = Project.Project.Instance.DisplayIDManager.GetID(item.DrawingID, item.EntityID);
-                            idMap[disp_id] = item;
+                            if (!idMap.ContainsKey(disp_id)) { idMap[disp_id] = new List<DrawingEntity>(); }
+                            idMap[disp_id].Add(item);
                         }
                         else
                         {
@@ -831,7 +832,7 @@ namespace IXRARIX.SubmittalGenerator
                 idList.Sort();
                 foreach(var id in idList)
                 {
-                    returnVal.Add(idMap[id]);
+                    returnVal.AddRange(idMap[id]);
                 }
                 returnVal.AddRange(others);
                 return returnVal;
