@@ -278,11 +278,10 @@ namespace IXRARIX.SubmittalGenerator
                 }
                 else {
                     minSize = group.minWidth * ScaleFactor;
-                    // extraSize has already been multiplied by ScaleFactor, and the per-column
-                    // width below scales it a second time, so the columns can sum to less than
-                    // minSize. Changing one of these lines without the other changes every column
-                    // width.
-                    extraSize = (group.minWidth - group.visibleColumnMinWidthSum) * ScaleFactor / group.visbleColumnCount;
+                    // extraSize is kept unscaled, and the per-column width below applies
+                    // ScaleFactor once, so the columns sum to minSize. Changing one of these lines
+                    // without the other changes every column width.
+                    extraSize = (group.minWidth - group.visibleColumnMinWidthSum) / (double)group.visbleColumnCount;
                 }
 
                 foreach (Project.SOO2Column column in group.GetAllVisibleColumns()) {
