@@ -180,7 +180,7 @@ namespace IXRARIX.SubmittalGenerator
 						//found everything we need?
 						if(packages.Count == 0)
 						{
-							break;
+							continue;
 						}
 					}
 				}
@@ -996,9 +996,9 @@ namespace IXRARIX.SubmittalGenerator
 								{
 									index = 0;
 								}
-								if (result.Sections.Count > (index + 1) && (index + 1) >= 0)
+								if (result.Sections.IndexOf(section) >= 0)
 								{
-									result.Sections.RemoveAt(index + 1);
+									result.Sections.RemoveAt(index);
 								}
 							}
 							else if (section is SOO2DescriptionDoc)
