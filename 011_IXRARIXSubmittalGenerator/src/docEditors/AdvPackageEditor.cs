@@ -239,7 +239,7 @@ namespace IXRARIX.SubmittalGenerator.docEditors {
             // otherwise NodeClick does it, so each click raises SectionSelected at most once.
             if (this.ShowCheckBoxes) {
                 var cell = advTree1.GetCellAt(e.X, e.Y);
-                if (cell != null && cell.Tag != null) {
+                if (cell != null && cell.Parent != null && cell.Parent.Tag != null) {
                     var pg = (cell.Parent.Tag as BaseSubmittalSection);
                     if (pg != null) {
                         OnSectionSelected(new SectionSelectedEventArgs(pg));
