@@ -316,14 +316,16 @@ namespace IXRARIX.SubmittalGenerator.docEditors
             // Restarting the timer delays the rebuild until the selection has stayed put for 300
             // ms, so stepping through the dropdown rebuilds the list only once.
             drpTimer.Stop();
+            if (PauseUpdates) return;
             drpTimer.Start();
         }
 
         private void DrpTimer_Tick(object sender, EventArgs e)
         {
             // ReadForm must run before the rebuild so that the new Grouping is stored and
-            // SetIncludedGroupsList branches on it. The old list's picks are then dropped, so
-            // every group of the new kind starts checked.
+            // SetIncludedGroupsList branches on it. The old list is cleared first, so its picks
+            // are dropped, the announced filter is null, and every group of the new kind starts checked.
+            listBoxAdv1.Items.Clear();
             ReadForm();
             scheduleSettings.IncludedGroups = null;
             SetIncludedGroupsList();
