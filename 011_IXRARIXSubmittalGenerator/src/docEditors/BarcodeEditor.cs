@@ -92,7 +92,7 @@ namespace IXRARIX.SubmittalGenerator.docEditors
             {
                 // Row 0 is always the All row with a null tag.
                 // IncludeDropdownPopup_LabelCheckChanged finds it by that null tag and by index 0,
-                // and ApplySelection by the "All" label prefix.
+                // and ApplySelection by the null tag.
                 items.Add(new Tuple<string, bool, object>("All Designs", selectAll, null));
 
                 List<string> designItems = IXRARIX.Project.Project.Instance.Designs
@@ -340,9 +340,9 @@ namespace IXRARIX.SubmittalGenerator.docEditors
             if (values.Count == 0)
                 return;
 
-            // Any checked row whose label starts with "All" counts as select-all, whatever the
+            // A checked All row, the one with a null tag, counts as select-all, whatever the
             // other rows show.
-            bool isAllChecked = values.Any(v => v.Item1.StartsWith("All") && v.Item2);
+            bool isAllChecked = values.Any(v => v.Item3 == null && v.Item2);
 
             // -------------------------
             //  CASE 1: "All" is checked
