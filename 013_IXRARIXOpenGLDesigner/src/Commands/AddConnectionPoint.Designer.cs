@@ -115,6 +115,13 @@ namespace IXRARIX.OpenGLDesigner.Commands
         /// </summary>
         protected override void StepCompleted()
         {
+            //Allow only one connection point in a drawing
+            if (designer.EntManager.GetAllEntities().Any(e => e is ConnectionPoint))
+            {
+                designer.UI.ShowNotificationBar("Cannot have more than one connection point in a drawing.", IXRARIX.BaseDesigner.AppUIController.NotificationType.Help, 7000, true);
+                return;
+            }
+
             var cp = designer.EntManager.AddConnectionPoint(new Vector3(basepoint.Location.X, basepoint.Location.Y, 255));
             created.Add(cp);
             OGdesigner.SceneAdd(new Entity[] { cp }, true);
