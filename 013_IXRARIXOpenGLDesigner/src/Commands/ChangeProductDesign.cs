@@ -157,13 +157,18 @@ namespace IXRARIX.OpenGLDesigner.Commands
                             // read the drawing ID and product from the node.
                             n.DrawingID = currentData.ID;
                             n.Product=Pi;
-                            NodeDrawingLogic(n, (OpenGLDesigner)currentDesigner, source);
+                            OpenGLDesigner glDesigner = currentDesigner as OpenGLDesigner;
+                            if (glDesigner == null)
+                            {
+                                continue;
+                            }
+                            NodeDrawingLogic(n, glDesigner, source);
                             foreach (ConnectionNode child in n.Children )
                             {
                                 // A child's graphics are looked up in the child's own drawing,
                                 // which may be neither the source nor the destination.
                                 BaseDesignerData d = Project.Project.Instance.GetDrawingData(child.DrawingID);
-                                ChildDrawingLogic(child, (OpenGLDesigner)currentDesigner, d);
+                                ChildDrawingLogic(child, glDesigner, d);
                             }
                         }
 
