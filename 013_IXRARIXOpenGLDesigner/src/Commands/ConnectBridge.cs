@@ -288,10 +288,13 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 BridgeProductID = productId;
             }
 
-            // The bridge must be fully identified. Cancel() is called, but the rest of Start still
-            // runs afterwards.
+            // The bridge must be fully identified. Otherwise Cancel() is called and Start
+            // returns.
             if (BridgeDrawingID <= 0 || BridgeEntID <= 0 || BridgeProductID <= 0)
+            {
                 Cancel();
+                return;
+            }
 
 
             Product bridge = Project.Project.Instance.ProductSchedule.GetProduct(BridgeProductID);
@@ -686,8 +689,9 @@ namespace IXRARIX.OpenGLDesigner.Commands
             BaseDesignerData otherDesignerData = Project.Project.Instance.GetDrawingData(subInsertDrawingID);
 
             // Selects or creates the wire-type layer under the connection-line system layer of the
-            // other drawing. This overwrites the wireLayer field, so later tags in this drawing
-            // use that layer ID too.
+            // other drawing. The wireLayer field is restored before returning, so later tags in
+            // this drawing keep their own layer ID.
+            int previousWireLayer = wireLayer;
             DetermineWireLayer(otherDesignerData.EntMgr, wireType);
 
             string lblStr = Connection.GetConnectionTagText(new DrawingEntity(subInsertDrawingID, subInsert), new DrawingEntity(destInsertDrawingID, destInsert), wireType.ID);
@@ -703,6 +707,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             wireSpline.ConnectionID = result.ID;
             connectionTag.ConnectionID = result.ID;
 
+            wireLayer = previousWireLayer;
             return [connectionTag, wireSpline];
         }
 
