@@ -376,12 +376,12 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
         public void QuickConnect(List<ProductInsert> toConnect, int wireID)
         {
-            // A pending settings refresh reads the default height without the feet conversion used
+            // A pending settings refresh reads the default height with the feet conversion used
             // in the constructor.
             if (RefreshWireSettings)
             {
                 RefreshWireSettings = false;
-                CurveHeight = Project.Project.Instance.settings.User.DefaultWireHeight;
+                CurveHeight = Project.Project.Instance.Units.ConvertFeetTo(Project.Project.Instance.settings.User.DefaultWireHeight, true);
                 DynamicHeight = Project.Project.Instance.settings.User.DynamicWireHeight;
             }
 
@@ -867,7 +867,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             if (RefreshWireSettings)
             {
                 RefreshWireSettings = false;
-                CurveHeight = Project.Project.Instance.settings.User.DefaultWireHeight;
+                CurveHeight = Project.Project.Instance.Units.ConvertFeetTo(Project.Project.Instance.settings.User.DefaultWireHeight, true);
                 DynamicHeight = Project.Project.Instance.settings.User.DynamicWireHeight;
             }
 
