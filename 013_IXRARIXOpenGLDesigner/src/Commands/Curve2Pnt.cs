@@ -58,6 +58,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
         {
             this.stepID = 0;
             pickPoints.Clear();
+            curvePoints.Clear();
         }
 
         public override bool HandleMouseUp(System.Windows.Forms.MouseEventArgs e)
@@ -137,9 +138,8 @@ namespace IXRARIX.OpenGLDesigner.Commands
             {
                 Vector3 dv = pickPointData[1].Point - pickPointData[0].Point;
                 double magnitude = dv.Magnitude;
-                // Two points that coincide produce no curve, and the previous curvePoints are
-                // kept.
-                if (magnitude == 0) return;
+                // Two points that coincide produce no curve, and curvePoints are cleared.
+                if (magnitude == 0) { curvePoints.Clear(); return; }
                 dv.Normalize();
 
                 curvePoints.Clear();
@@ -212,8 +212,9 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
         public override bool Execute()
         {
-            // Execute uses whatever curvePoints were last computed while hovering, and the new
-            // spline becomes the selection.
+            // Execute uses the curvePoints computed while hovering since the last Reset, and the
+            // new spline becomes the selection.
+            if (curvePoints.Count != 4) return false;
             OGdesigner.PreviewEnd();
 
             Spline spline = designer.EntManager.CreateSplinePtsAndCps(curvePoints.ToArray(), null, null);
