@@ -212,8 +212,8 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
                                     int goodCount = 0;
                                     int failCount = 0;
-                                    HashSet<string> specSheetsFound = new HashSet<string>();
-                                    // Spec sheet URLs are lowercased before going into the
+                                    HashSet<string> specSheetsFound = new HashSet<string>( StringComparer.OrdinalIgnoreCase );
+                                    // Spec sheet URLs are compared without regard to case in the
                                     // HashSet, so URLs differing only in case count as one sheet.
                                     foreach (Product product in updateLog.Keys)//Get updated products
                                     {
@@ -222,7 +222,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                             goodCount++;
                                             if (!string.IsNullOrWhiteSpace(product.SpecSheetURL))
                                             {
-                                                specSheetsFound.Add( product.SpecSheetURL.ToLower());
+                                                specSheetsFound.Add( product.SpecSheetURL );
                                             }
                                             if ( product.LinkedSpecSheetFiles != null )
                                             {
@@ -230,7 +230,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                                 {
                                                     if( aDoc != null && aDoc.URL != default )
                                                     {
-                                                        specSheetsFound.Add( aDoc.URL.ToLower() );
+                                                        specSheetsFound.Add( aDoc.URL );
                                                     }
                                                 }
                                             }
