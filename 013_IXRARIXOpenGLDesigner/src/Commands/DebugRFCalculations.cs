@@ -1323,7 +1323,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             ProductInsert radio = rfManager.GetRadio(displayedRadio);
 
             List<ProductInsert> path;
-            if (rfManager.RepeaterPaths[radio].ContainsKey(receiver))
+            if (rfManager.RepeaterPaths.ContainsKey(radio) && rfManager.RepeaterPaths[radio].ContainsKey(receiver))
             {
                 path = rfManager.RepeaterPaths[radio][receiver].ToList();
             }
@@ -1422,6 +1422,9 @@ namespace IXRARIX.OpenGLDesigner.Commands
             // Dropping the manager makes the next left-click start again from the direct
             // calculations.
             rfManager = null;
+            calcTimes.Clear();
+            changed = true;
+            stepID = 0;
             selectedEntities.Clear();
             currentStep = CalculationStep;
             currentStep.Begin();
