@@ -212,7 +212,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
                 // When the rest of the route is shorter than the chosen cable, the whole remaining
                 // route is drawn in that cable's colour.
-                if (Length(newSplitPoints.ToArray()) < neededLengths)
+                if (Length(newSplitPoints.ToArray()) <= neededLengths)
                 {
                     newColor = CableColors[neededLengths];
                     DrawLine(newSplitPoints.ToArray(), CableColors[neededLengths]);
