@@ -27,7 +27,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
         public override void Start()
         {
             // Msg is read here without a null check, so it must be set before Start.
-            if (designer.DesignerID != Msg.DrawingID)
+            if (Msg.DrawingID >= 0 && designer.DesignerID != Msg.DrawingID)
             {
                 IXRARIX.Project.Project.Instance.UI.RaiseActivateDesignerFromData(IXRARIX.Project.Project.Instance.DesignerData[Msg.DrawingID]);
             }
@@ -105,7 +105,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     }
                 }
             }
-            if (Msg.DrawingID >= 0 && Msg.Entities != null && Msg.Entities.Count > 0)
+            if (Msg.DrawingID >= 0 && Msg.DrawingID == designer.DesignerID && Msg.Entities != null && Msg.Entities.Count > 0)
             {
                 List<Entity> spIds = new List<Entity>();
                 foreach (Entity e in Msg.Entities)
