@@ -257,7 +257,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 // Compares the direction of the third point with the direction of the chord, both
                 // seen from p1. The sign of the difference decides whether p1 or p2 gives the
                 // start angle. This changes which side of the chord the arc is drawn on.
-                Vector3 centerRelStart = (Math.Atan2(v1.Y, v1.X) - Math.Atan2(v2.Y, v2.X)) * (180 / Math.PI) > 0.0 ? center1 : center2;
+                Vector3 centerRelStart = Math.IEEERemainder(Math.Atan2(v1.Y, v1.X) - Math.Atan2(v2.Y, v2.X), 2 * Math.PI) * (180 / Math.PI) > 0.0 ? center1 : center2;
                 Vector3 centerRelEnd = center1 == centerRelStart ? center2 : center1;
                 // Angles are in degrees, in the range (-180, 180], measured from the centre to
                 // each end point.
