@@ -239,7 +239,8 @@ namespace IXRARIX.OpenGLDesigner.Commands
             }
 
             // Row 1 is then given height 6.
-            rowHeights[1] = 6;
+            if (rowHeights.ContainsKey(1))
+                rowHeights[1] = 6;
         }
 
         public override void Start()
