@@ -260,7 +260,10 @@ namespace IXRARIX.OpenGLDesigner.Commands
             // Right-click finishes the command at any step.
             if (e.Button == MouseButtons.Right) // allow right-click to simulate enter.
             {
-                Execute();
+                if (start.Complete)
+                    Execute();
+                else
+                    Cancel();
             }
             else if (e.Button == MouseButtons.Left && start.Complete && end.Complete) // When mouse is left clicked, and both points selected, enter the edit mode.
             {
@@ -322,7 +325,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 // The dialog gets a copy, so changes it makes do not alter the shared font before
                 // the user confirms.
                 tc.Font = font.Clone() as System.Drawing.Font;
-                tc.OverrideSize = new Size(end.ScreenLocation.X - start.ScreenLocation.X, end.ScreenLocation.Y - start.ScreenLocation.Y);
+                tc.OverrideSize = new Size(Math.Abs(end.ScreenLocation.X - start.ScreenLocation.X), Math.Abs(end.ScreenLocation.Y - start.ScreenLocation.Y));
                 // The dialog is placed at the upper-left screen corner of the picked rectangle,
                 // whichever order the corners were clicked in.
                 tc.OverrideLocation = new System.Drawing.Point(Math.Min(start.ScreenLocation.X, end.ScreenLocation.X), Math.Min(start.ScreenLocation.Y, end.ScreenLocation.Y));
