@@ -59,8 +59,8 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         if (cmd != null)
                         {
                             // -1 stays as the result when connection data or the designer is
-                            // missing. It then shows the same message as a product that allows no
-                            // ports of this wire type.
+                            // missing. If a designer exists, it then shows the same message as a
+                            // product that allows no ports of this wire type.
                             int freePorts = -1;
                             if (Project.Project.Instance.Connections == null || command.designer == null)
                             {
@@ -74,7 +74,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                 addEntity = freePorts > 0;
                             }
 
-                            if (freePorts < 0)
+                            if (freePorts < 0 && command.designer != null)
                             {
                                 command.designer.UI.ShowNotificationBar("The selected product does not allow connections of the current wire type.", BaseDesigner.AppUIController.NotificationType.Reminder, 7000, true);
                             }
