@@ -224,10 +224,20 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
             // The file is parsed on a worker thread so the UI stays responsive during large
             // imports.
-            ents = await Task.Run(() =>
+            try
             {
-                return cad.ImportCADFile(Filename, OGdesigner.EntManager, designer, true, !smartRoomUserImport, importLayerOverrideID);
-            });
+                ents = await Task.Run(() =>
+                {
+                    return cad.ImportCADFile(Filename, OGdesigner.EntManager, designer, true, !smartRoomUserImport, importLayerOverrideID);
+                });
+            }
+            catch (Exception ex)
+            {
+                designer?.UI?.ShowProgressBar(false, 100, 100);
+                designer?.UI?.ShowToastNote(string.Format("Import of {0} failed: {1}", Path.GetFileName(Filename), ex.Message), true);
+                RaiseCommandStatusChanged(StatusTypes.Finish, string.Format("{0} - Command Finished", StatusBarName));
+                return;
+            }
 
             UpdateFilesLoadedIn(ents);
         }
