@@ -102,11 +102,12 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 TypicalName = OptionalParameter;
             }
 
-            // Cancel does not return here, so the code below still runs after a missing typical.
+            // Cancel does not return here, so the method returns after a missing typical.
             if (Project.Project.Instance.TypicalsManager.GetTypical(TypicalName) == null) //Validation
             {
                 //Typical Does not exist
                 Cancel();
+                return;
             }
 
             // Products already selected when the command starts are replaced at once, without the
