@@ -1070,6 +1070,14 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         designer.EntManager.RaiseClearRFCalcs();
                     }
                 }
+                else if (Original is BaseDesigner.Drawing.Rectangle originalRectangle)
+                {
+                    if (editRectangle == null)
+                    {
+                        designer.EntManager.RemoveEntity(editLine.ID);
+                    }
+                    OGdesigner.SceneAdd(new Entity[] { originalRectangle }, true);
+                }
                 else if (editLine != null)
                 {
                     OGdesigner.SceneAdd(new Entity[] { editLine }, true);
