@@ -279,7 +279,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             {
                 //Allow user to execute before picking objects
                 if (selectedEntities.Count == 0)
-                    Execute();
+                    return Execute();
                 // Right-click in the select step skips the repeat step and goes straight to the
                 // start point pick (index 2), with linked labels pulled into the selection first.
                 stepID = 2;
@@ -335,7 +335,8 @@ namespace IXRARIX.OpenGLDesigner.Commands
             }
             else
             {
-                if (selectedEntities.Count <= 0) //would only happen when every entity was on the page
+                RemoveImmovableWiresFromSelection();
+                if (selectedEntities.Count <= 0) //would only happen when every entity was on the page or an immovable wire
                 {
                     Cancel(); //silently end the command
                     return;
@@ -494,11 +495,10 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     designer.UI.RaiseDesignerPropsChanged(designer);
                 }
 
-                // Reset clears selectedEntities, so the group refresh below receives an empty
-                // selection and the status text reports zero objects.
+                // Reset clears selectedEntities, so the status text below reports zero objects.
+                IXRARIX.Project.Project.Instance.ProdGroupManager.SetRefreshIfRequired(this.designer.DesignerID, this.selectedEntities);
                 Reset();
                 IXRARIX.Project.Project.Instance.RiserManager.regenerationRequired = true;
-                IXRARIX.Project.Project.Instance.ProdGroupManager.SetRefreshIfRequired(this.designer.DesignerID, this.selectedEntities);
                 
                 base.RaiseCommandStatusChanged(BaseCommand.StatusTypes.CommandCompleted, String.Format("{2} - Moved {0} objects {1}", selectionCount, Distance, StatusBarName));
 
