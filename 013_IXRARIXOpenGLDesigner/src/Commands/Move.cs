@@ -404,6 +404,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             if (selectedEntities.Count <= 0)
             {
                 Cancel();
+                return;
             }
 
             quickMove = true;
