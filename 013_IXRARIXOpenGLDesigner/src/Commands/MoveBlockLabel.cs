@@ -344,6 +344,11 @@ namespace IXRARIX.OpenGLDesigner.Commands
         {
             if (e.Button == MouseButtons.Right)
             {
+                if (!(center.Complete && radius.Complete))
+                {
+                    Cancel();
+                    return true;
+                }
                 return Execute();
             }
 
