@@ -118,9 +118,9 @@ namespace IXRARIX.OpenGLDesigner.Commands
             {
                 ProductInsert[] selected = selectedEntities.OfType<ProductInsert>().ToArray();
 
-                // ToArray never returns null, so this branch runs whenever something was
-                // preselected, even if none of it are products; Execute then resets all products.
-                if (selected != null)
+                // Only preselected products are reset at once. A preselection without products
+                // starts the selection step instead.
+                if (selected.Length > 0)
                 {
                     selectedEntities = selected.ToHashSet<Entity>();
                     this.Execute();
@@ -140,8 +140,6 @@ namespace IXRARIX.OpenGLDesigner.Commands
         public override bool Execute()
         {
             OGdesigner.PreviewEnd();
-            // The undo snapshot holds the selection before the label positions change.
-            undoRedo.CreateUndo(this.selectedEntities);
             List<ProductInsert> modified = new List<ProductInsert>();
             List<Entity> manipulated = new List<Entity>();
 
@@ -154,6 +152,8 @@ namespace IXRARIX.OpenGLDesigner.Commands
             {
                 modified.AddRange(designer.EntManager.Products);
             }
+            // The undo snapshot holds the affected products before the label positions change.
+            undoRedo.CreateUndo(modified.ToHashSet<Entity>());
 
             //Iterate through the products and update their label's location
             foreach (ProductInsert p in modified)
