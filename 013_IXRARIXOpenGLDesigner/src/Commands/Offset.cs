@@ -184,10 +184,14 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
                     for (var pn = result.GetFirst(); pn != null; pn = pn.GetNext())
                     {
-                        var pts = ConvertIntPointToVector3(pn.Contour, s.Closed);
+                        var pts = ConvertIntPointToVector3(pn.Contour);
                         // Rotates the contour to start nearest the source's first vertex, so the
                         // result follows the source's vertex order.
                         pts = ReorderPts(pts, s.Vertices[0]);
+                        if (s.Closed)
+                        {
+                            pts.Add(pts[0]);
+                        }
                         if (!s.Closed)
                         {
                             // The buffer around an open line is a closed outline that runs along
