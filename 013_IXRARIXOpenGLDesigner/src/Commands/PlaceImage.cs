@@ -285,9 +285,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         }
                         catch (Exception ex)
                         {
-                            // On failure the error is shown but the method carries on. newFile may
-                            // then be null or refer to a missing copy, which makes the later file
-                            // open throw.
+                            // On failure the error is shown and the command is cancelled.
                             if (OptionalParameter != null && OptionalParameter == "pdf")
                             {
                                 designer.UI.HandleError("Cannot import pdf file.", ex, "Start()");
@@ -296,6 +294,8 @@ namespace IXRARIX.OpenGLDesigner.Commands
                             {
                                 designer.UI.HandleError("Cannot import image file.", ex, "Start()");
                             }
+                            Cancel();
+                            return;
                         }
                     }
                 }
@@ -351,6 +351,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         {
                             imgFrame.SourcePDFFile = null;
                             imgFrame.DPI = -1;
+                            throw;
                         }
 
                         //Try to trim out the pdf up to this page or at least copy the pdf in
