@@ -132,6 +132,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
         public override void Start()
         {
             int noteID = -1;
+            referencedNote = null;
             // OptionalParameter is read as a note ID; when it is missing, not a number, or not
             // found, the note is created new at Execute.
             if(!string.IsNullOrEmpty(OptionalParameter) && int.TryParse(OptionalParameter, out noteID))
