@@ -447,6 +447,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             catch (Exception err)
             {
                 designer.UI.HandleError("Unable to commit place step", err, "Commit Step");
+                Placed.Clear();
                 // Cancel ends the whole command after a failed commit, so no later clicks add to a
                 // half-committed state.
                 Cancel();
