@@ -105,17 +105,17 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                     //create a copy of the prod so it doesnt move the original while paused
                                     var prodCopy = (ProductInsert)selectedProduct.DeepCopy();
                                     prodCopy.Basepoint = coordinate;
-                                    var justAddedEnts = GetPreview(prodCopy, spline);
-                                    if (justAddedEnts == null)
-                                    {
-                                        break;
-                                    }
-
                                     // Moving onto a different wire restores the colour of the wire
                                     // that was greyed before.
                                     if (RemovedForJoin != null && spline.ID != RemovedForJoin.ID)
                                     {
                                         ResetRemoved();
+                                    }
+
+                                    var justAddedEnts = GetPreview(prodCopy, spline);
+                                    if (justAddedEnts == null)
+                                    {
+                                        break;
                                     }
 
                                     // The copy keeps the wire as it was, so ResetRemoved can put
@@ -220,10 +220,10 @@ namespace IXRARIX.OpenGLDesigner.Commands
             if (isPreview == false)
             {
                 // Make sure connection isn't to product dropping on top of it
-                if (connToWire.Product.ID == prod.ID) return false;
+                if (connToWire.Product != null && connToWire.Product.ID == prod.ID) return false;
 
                 // Make sure prod's parent product isn't the same as prod dropping on top
-                if (connToWire.Parent != null && connToWire.Parent.Product.ID == prod.ID) return false;
+                if (connToWire.Parent != null && connToWire.Parent.Product != null && connToWire.Parent.Product.ID == prod.ID) return false;
             }
 
 
