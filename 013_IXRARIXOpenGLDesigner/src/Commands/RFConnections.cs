@@ -311,6 +311,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     {
                         ShowResult(room, false);
                     }
+                    if (currentRoom != null) { ShowResult(currentRoom); }
                     break;
 
                 case DisplayMode.All:
@@ -321,6 +322,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     {
                         ShowResult(room, false);
                     }
+                    if (currentRoom != null) { ShowResult(currentRoom); }
                     break;
             }
 
@@ -577,12 +579,12 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
         public override void Start()
         {
-            // Without finished calculations the command ends at once; the rest of Start still runs
-            // after Execute.
+            // Without finished calculations the command ends at once.
             if (designer.RFManager == null || designer.RFManager.Dirty)
             {
                 designer.UI.ShowNotificationBar("Calculations must be completed first.", NotificationType.Error);
                 Execute();
+                return;
             }
 
             if (!isInturrupted)
