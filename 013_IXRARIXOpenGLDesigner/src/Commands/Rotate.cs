@@ -172,7 +172,8 @@ namespace IXRARIX.OpenGLDesigner.Commands
             double newAngle = GetAngle(basepoint.Location, point);
             // Mouse movement overrides any 90-degree button steps taken earlier.
             clockwiseRotations = 0;
-            UpdatePreview(newAngle, e);
+            angle = newAngle;
+            UpdatePreview(angle, e);
 
             RaiseCommandStatusChanged(StatusTypes.Normal, string.Format("{1} - Left-click destination point for rotation of {2} objects - Orientation: {0:N2} ", newAngle, StatusBarName, selectionCount));
 
@@ -295,6 +296,8 @@ namespace IXRARIX.OpenGLDesigner.Commands
         public override void Start()
         {
             angle = 0;
+            lastAngle = 0;
+            Labels = null;
             // With nothing preselected the command starts at selection; otherwise it skips
             // straight to the base point step.
             if (selectedEntities.Count() == 0)
