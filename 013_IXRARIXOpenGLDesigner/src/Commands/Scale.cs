@@ -242,7 +242,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
                     if (e is Room)
                     {
-                        if (designer.RFManager.Dirty == false || designer.RFManager.calcsRunning == true)
+                        if (designer.RFManager != null && (designer.RFManager.Dirty == false || designer.RFManager.calcsRunning == true))
                         {
                             designer.EntManager.RaiseClearRFCalcs();
                         }
