@@ -168,6 +168,8 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         }
                     }
                     Entity filteredObj = null;
+                    Entity frameObj = null;
+                    bool isCycle = false;
                     int lastFiltered = lastIndex;
                     if (ids != null)
                     {
@@ -188,6 +190,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         // under the cursor restarts cycling at 0.
                         if (ids.SequenceEqual(lastStack))
                         {
+                            isCycle = true;
                             cycleCount += 1;
                             OGcommand.OGdesigner.HiLiteClear();
                         }
@@ -208,12 +211,20 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                 {
                                     // ignore first image frame when image frame is over another entity type
                                     if (index == 0 && ids.Count > 1 && filteredObj.GetType() == typeof(ImageFrame))
+                                    {
+                                        frameObj = filteredObj;
                                         continue;
+                                    }
                                     // Stores the chosen index, not a count, so the next identical
                                     // click starts one past this entity.
                                     cycleCount = lastIndex;
                                     break;
                                 }
+                            }
+                            if (filteredObj == null && frameObj != null)
+                            {
+                                filteredObj = frameObj;
+                                cycleCount = lastIndex = cycleCount % ids.Count;
                             }
                             if (filteredObj == null)
                             {
@@ -233,10 +244,18 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                 {
                                     // ignore first image frame when image frame is over another entity type
                                     if (index == 0 && ids.Count > 1 && filteredObj.GetType() == typeof(ImageFrame))
+                                    {
+                                        frameObj = filteredObj;
                                         continue;
+                                    }
                                     cycleCount = lastIndex;
                                     break;
                                 }
+                            }
+                            if (filteredObj == null && frameObj != null)
+                            {
+                                filteredObj = frameObj;
+                                cycleCount = lastIndex = cycleCount % ids.Count;
                             }
                             if (filteredObj == null)
                             {
@@ -256,10 +275,18 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                 {
                                     // ignore first image frame when image frame is over another entity type
                                     if (index == 0 && ids.Count > 1 && filteredObj.GetType() == typeof(ImageFrame))
+                                    {
+                                        frameObj = filteredObj;
                                         continue;
+                                    }
                                     cycleCount = lastIndex;
                                     break;
                                 }
+                            }
+                            if (filteredObj == null && frameObj != null)
+                            {
+                                filteredObj = frameObj;
+                                cycleCount = lastIndex = cycleCount % ids.Count;
                             }
                         }
                         // Saved even when nothing passed the filters, so a repeat click still
@@ -287,7 +314,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                 // When the previous cycle's entity is the last one selected, it is
                                 // swapped out. Cycling then replaces the earlier pick instead of
                                 // piling up every object under the cursor.
-                                if (this.command.selectedEntities.Count > 0 &&
+                                if (isCycle && this.command.selectedEntities.Count > 0 &&
                                     lastFiltered < ids.Count() &&
                                     this.command.selectedEntities.Last().ID == ids[lastFiltered])
                                 {
