@@ -2862,7 +2862,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
         }
 
         /// <summary>
-        /// Recomputes a two-knot wire's arc on the opposite side from the default. Wires with hint
+        /// Recomputes a two-knot wire's arc on the opposite side from where it now sits. Wires with hint
         /// points are left alone. Unlike CreateWire, no wire-kind height modifier is applied here.
         /// </summary>
         public void FlipWire(Spline wire)
@@ -2891,6 +2891,13 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     newSplineBase.Scale(moveOriginPoint, 0.75, 0.75);
 
                     Vector3 moveVect = normVerticalVect * (DynamicHeight ? lineLength / 4 : Project.Project.Instance.Units.ConvertFeetTo(CurveHeight, true));
+                    if (wire.ControlPoints != null && wire.ControlPoints.Length > 0)
+                    {
+                        Vector3 currentSide = wire.ControlPoints[0] - moveOriginPoint;
+                        currentSide.Z = 0;
+                        if (Vector3.DotProduct(currentSide, normVerticalVect) > 0)
+                            moveVect *= -1;
+                    }
                     newSplineBase.Move(moveVect);
 
                     for (int i = 0; i < newSplineBase.Vertices.Length; i++)
