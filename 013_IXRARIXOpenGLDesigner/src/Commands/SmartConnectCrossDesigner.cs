@@ -525,8 +525,8 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
             // Find or create wireLayer to draw wire and tags on
             DetermineWireLayer(baseData1.EntMgr, wireType, prodID1, prodID2);
-            // Each call overwrites wireLayer and LayerAdded, so CreateTags sees the values left by
-            // this second call.
+            // Each call overwrites wireLayer and LayerAdded, so CreateTags sees LayerAdded from
+            // this second call and finds each drawing's layer again for its own tag.
             DetermineWireLayer(baseData2.EntMgr, wireType, prodID2, prodID1);
          
             var connecteddrawingentlist = new List<DrawingEntity>() { drawingEnt1, drawingEnt2 };
@@ -654,6 +654,8 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     }
                 }
 
+                DetermineWireLayer(eDesign.EntMgr, wireType, a.ProductID, b.ProductID);
+                layerAdded |= LayerAdded;
                 string tagA = Connection.GetConnectionTagText
                     (SubInsertA == null ?
                     new DrawingEntity(DesignerA, a) :
@@ -698,6 +700,8 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     }
                 }
 
+                DetermineWireLayer(sDesign.EntMgr, wireType, b.ProductID, a.ProductID);
+                layerAdded |= LayerAdded;
                 string tagB = Connection.GetConnectionTagText(new DrawingEntity(DesignerB, b), new DrawingEntity(DesignerA, a), wireType.ID);
                 Text PVTagB = Project.Project.Instance.GetDrawingEntities(DesignerB).CreateText(new Vector3(b.GetConnectionLoc().X, b.GetConnectionLoc().Y) + new Vector3(sx, sy), tagB, wireColor, Project.Project.Instance.GetDrawingEntities(DesignerB).ProductLabelHeight, horizontal, vertical, wireLayer, IXRARIX.BaseDesigner.EntityManager.EntityManager.Bucket.Tag);
                 PVTagB.HasWipeout = true;
