@@ -149,9 +149,9 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                     //update Designer and tell it there is now a new symbolgroup subinsert to select
                                     SmartConnectCommand.selectedSymbolGroupInsert = picked;
                                     SmartConnectCommand.savedLastMouseX = e.X;
-                                    // This assigns savedLastMouseX a second time, so the X value
-                                    // from the line above is overwritten with e.Y.
-                                    SmartConnectCommand.savedLastMouseX = e.Y;
+                                    // This saves the Y coordinate alongside the X value from the
+                                    // line above.
+                                    SmartConnectCommand.savedLastMouseY = e.Y;
                                     // The designer ends this command and later calls back with
                                     // returningFromSelectingNextSubInsert set.
                                     Project.Project.Instance.UI.RaiseActivateDesignerFromData(group.GetDrawDataForInsert(SmartConnectCommand.drawData.ID, picked.ID)); //causes Designer to finish command and call SelectNextSubInsert
@@ -198,8 +198,8 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                         //update Designer and tell it there is now a new symbolgroup subinsert to select
                                         SmartConnectCommand.selectedSymbolGroupInsert = SmartConnectCommand.nextInsert;
                                         SmartConnectCommand.savedLastMouseX = e.X;
-                                        // This also overwrites savedLastMouseX with e.Y.
-                                        SmartConnectCommand.savedLastMouseX = e.Y;
+                                        // This also saves the Y coordinate.
+                                        SmartConnectCommand.savedLastMouseY = e.Y;
                                         Project.Project.Instance.UI.RaiseActivateDesignerFromData(group.GetDrawDataForInsert(SmartConnectCommand.drawData.ID, SmartConnectCommand.nextInsert.ID)); //causes Designer to finish command and call SelectNextSubInsert
                                         // This returns early, so no wire types are checked until
                                         // the designer calls back after the subinsert pick.
