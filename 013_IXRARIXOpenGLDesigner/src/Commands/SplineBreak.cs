@@ -124,6 +124,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
         {
             stepID = 0;
             previewEntities = null;
+            selectedSpline = null;
             basepoint.Complete = false;
             OGdesigner.PreviewEnd();
         }
@@ -153,6 +154,13 @@ namespace IXRARIX.OpenGLDesigner.Commands
             {
                 if (e.Button == MouseButtons.Right)
                 {
+                    if (basepointPicked)
+                    {
+                        OGdesigner.SelectedClear();
+                        OGdesigner.PreviewEnd();
+                        OGdesigner.Draw();
+                        return true;
+                    }
                     return Execute();
                 }
                 else
