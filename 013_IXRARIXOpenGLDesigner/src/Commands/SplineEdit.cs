@@ -424,7 +424,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         Entity toswapto = OGdesigner.EntManager.FilterEntSelection((int)entids[0], filters == null ? null : filters.ToArray(), true);
 
 
-                        if (toswapto != null && entids[0] != 0 && toswapto != selectedSpline)
+                        if (toswapto != null && entids[0] != 0 && toswapto.ID != selectedSpline.ID)
                         {
                             Select selectnewcommand = new Select(OGdesigner);
                             OGdesigner.SelectedClear();
@@ -511,9 +511,9 @@ namespace IXRARIX.OpenGLDesigner.Commands
             }
             else
             {
-                // Step 3 is past the single defined step; with a preselection editing starts
-                // directly through QuickMove instead of the select step.
-                stepID = 3;
+                // Only one step is defined, so the select step begins with the preselection;
+                // editing starts through QuickMove.
+                stepID = 0;
                 OGdesigner.SelectedAdd(selectedEntities);
                 OGdesigner.Draw();
             }
@@ -536,11 +536,11 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     undoRedo.CreateUndo(selectedEntities);
                     OGdesigner.SceneRemove(selectedEntities);
 
-                    // Write-back happens only when exactly one entity is selected; the edited
+                    // Write-back goes to the selected entity with the edited copy's ID; the edited
                     // copy's arrays replace the original's.
-                    if (selectedEntities.Count == 1)
+                    Spline s = selectedEntities.FirstOrDefault(en => en.ID == selectedSpline.ID) as Spline;
+                    if (s != null)
                     {
-                        Spline s = (Spline)selectedEntities.First();
                         s.Knots = selectedSpline.Knots;
                         s.ControlPoints = selectedSpline.ControlPoints;
                         s.CombinedKnotsCps = selectedSpline.CombinedKnotsCps;
