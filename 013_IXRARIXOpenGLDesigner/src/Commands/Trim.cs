@@ -80,9 +80,10 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 }
                 else
                 {
-                    // With no boundary picked the command is cancelled, yet the step still
-                    // advances below, so BoundaryEnts may stay null.
+                    // With no boundary picked the command is cancelled and the step does not
+                    // advance.
                     Cancel();
+                    return false;
                 }
                 // Index 2 is modify; selectedEntities is cleared so boundary picks don't carry
                 // over as objects to trim.
@@ -149,9 +150,9 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     line.Closed = true;
                     return line;
                 }
-                // Any other type is cast directly; a non-polyline entity throws
-                // InvalidCastException here.
-                return (Polyline)ent;
+                // Any other type is returned as a polyline; a non-polyline entity yields null
+                // here.
+                return ent as Polyline;
             }
             return null;
         }
