@@ -204,8 +204,8 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
             this.OGdesigner.SelectedClear();
 
-            // ChainSelection is set false in the constructor, so unless it is changed elsewhere
-            // this falls through to the "Unable to find Zone" path even when the zone exists.
+            // ChainSelection is set false in the constructor; when it is false an existing zone
+            // is highlighted again and its properties shown.
             this.aZone = Project.Project.Instance.ZoneManager.GetZone(this.ZoneID);
             if (this.aZone != null)
             {
@@ -227,6 +227,11 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         this.RaiseCommandStatusChanged(StatusTypes.Step, string.Format("{0} - No Products in Zone", this.StatusBarName));
                         return true;
                     }
+                }
+                else
+                {
+                    HighlightAndShowProps();
+                    return true;
                 }
             }
 
