@@ -36,8 +36,9 @@ namespace IXRARIX.OpenGLDesigner.Commands
             else if (System.IO.File.Exists(Project.Project.Instance.Properties.CommonApplicationPath + "DisplayResources\\Images\\" + filename))
                 {
                     IntPtr ptr = LoadCursorFromFile(Project.Project.Instance.Properties.CommonApplicationPath + "DisplayResources\\Images\\" + filename);
-                    // The handle is stored so later steps requesting this file skip reloading.
-                    Project.Project.Instance.Cursors[filename] = ptr;
+                    // The handle is stored, when a cache exists, so later steps requesting this file skip reloading.
+                    if (Project.Project.Instance.Cursors != null)
+                        Project.Project.Instance.Cursors[filename] = ptr;
                     CursorIcon = new System.Windows.Forms.Cursor(ptr);
                     CursorIcon.Tag = filename;
                     SetCursor();
