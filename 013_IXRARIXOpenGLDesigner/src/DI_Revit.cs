@@ -28,9 +28,9 @@ namespace IXRARIX.OpenGLDesigner
         /// </summary>
         private void ReadR2VFile(string _fileName)
         {
-            // The file is opened read-write with no sharing flag, so a file held open by another
-            // process makes this throw.
-            using (BinaryReader reader = new BinaryReader(File.Open(_fileName, FileMode.Open)))
+            // The file is opened read-only and shared, so a file held open by another process can
+            // still be read.
+            using (BinaryReader reader = new BinaryReader(File.Open(_fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
             {
                 int numLayers, numMaterials, numTransforms;
 
