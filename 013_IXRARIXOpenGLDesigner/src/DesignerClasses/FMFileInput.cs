@@ -38,7 +38,9 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
                 }
                 EnableEvents = true;
             } else {
-                txtInput.Text = InitialValue.ToString();
+                if(InitialValue != null) {
+                    txtInput.Text = InitialValue.ToString();
+                }
                 txtInput.ReadOnly = true;
                 btnBrowse.Enabled = false;
             }
