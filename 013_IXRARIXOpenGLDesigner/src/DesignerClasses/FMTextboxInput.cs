@@ -46,7 +46,7 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses {
                 // box never reports a value.
                 EnableEvents = true;
             } else {
-                txtInput.Text = InitialValue.ToString();
+                txtInput.Text = InitialValue?.ToString() ?? "";
                 txtInput.ReadOnly = true;
             }
         }
