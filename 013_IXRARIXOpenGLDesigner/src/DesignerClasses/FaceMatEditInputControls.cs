@@ -248,18 +248,21 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
 
                 // A failed parse leaves 0, and each value is clamped to its slider's range, e.g.
                 // 300 becomes 255 for a colour, which keeps Color.FromArgb within 0 to 255.
-                int rVal = 0;
-                int.TryParse(txtR.Text, out rVal);
+                float rF = 0;
+                float.TryParse(txtR.Text, out rF);
+                int rVal = (int)Math.Round(rF);
                 if (rVal > sldrR.Maximum) rVal = sldrR.Maximum;
                 else if (rVal < sldrR.Minimum) rVal = sldrR.Minimum;
                 sldrR.Value = rVal;
-                int gVal = 0;
-                int.TryParse(txtG.Text, out gVal);
+                float gF = 0;
+                float.TryParse(txtG.Text, out gF);
+                int gVal = (int)Math.Round(gF);
                 if (gVal > sldrG.Maximum) gVal = sldrG.Maximum;
                 else if (gVal < sldrG.Minimum) gVal = sldrG.Minimum;
                 sldrG.Value = gVal;
-                int bVal = 0;
-                int.TryParse(txtB.Text, out bVal);
+                float bF = 0;
+                float.TryParse(txtB.Text, out bF);
+                int bVal = (int)Math.Round(bF);
                 if (bVal > sldrB.Maximum) bVal = sldrB.Maximum;
                 else if (bVal < sldrB.Minimum) bVal = sldrB.Minimum;
                 sldrB.Value = bVal;
@@ -273,7 +276,7 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
                 }
                 else if(prop.type == typeof(Vector3))
                 {
-                    owner.UpdateValue(prop, new Vector3(rVal,gVal,bVal));
+                    owner.UpdateValue(prop, new Vector3(rF,gF,bF));
                 }
             }
         }
