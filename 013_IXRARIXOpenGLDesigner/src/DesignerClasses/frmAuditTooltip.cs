@@ -1109,7 +1109,8 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
 
                 // The PDM refresh, the attribute update and the symbol regeneration run as chained
                 // continuations in that order. The await below waits for all three.
-                Task task = sc.RefreshProductsFromPDMAsync(product, aProgress, true, true, false, true).ContinueWith(x => Project.Project.Instance.ProductSchedule.PdmAttributes?.SetProductAttributes(product));
+                Task<bool> load = sc.RefreshProductsFromPDMAsync(product, aProgress, true, true, false, true);
+                Task task = load.ContinueWith(x => { x.GetAwaiter().GetResult(); Project.Project.Instance.ProductSchedule.PdmAttributes?.SetProductAttributes(product); });
                 await task.ContinueWith(t => { this.RegenerateProductSymbols(Project.Project.Instance.ProductSchedule, product); });
                 ConnectivityProperties conn = product.GetProperty<ConnectivityProperties>();
                 if (conn != null)
@@ -1117,7 +1118,8 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
                     conn.InitializeBusPowerRules(product);
                 }
                 sc.RefreshPDFsTask(new List<Product>() { product });
-                return task.IsCompleted;
+                // The load reports a catalog it could not fetch as false rather than as a fault.
+                return task.Status == TaskStatus.RanToCompletion && load.Result;
             }
             finally
             {
