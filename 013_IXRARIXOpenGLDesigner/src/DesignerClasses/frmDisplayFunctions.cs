@@ -878,6 +878,14 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
 
             if (projExplorer != null)
             {
+                if (Project.Project.Instance.ActiveDesigner is OpenGLDesigner ogd)
+                {
+                    var rw = ogd.RenderWindow;
+
+                    projExplorer.Clear(rw);
+                    rw.Draw();
+                }
+
                 projExplorer.Dispose();
                 projExplorer = null;
             }
