@@ -30,7 +30,7 @@ namespace IXRARIX.OpenGLDesigner
             double distanceP = p.Length;
             double pDotQ = Vector2.Dot(Vector2.Normalize(linePoint2 - linePoint1), Vector2.Normalize(p));
             double distanceCos = distanceP * pDotQ;
-            double distance = System.Math.Sqrt(distanceP * distanceP - distanceCos * distanceCos);
+            double distance = System.Math.Sqrt(System.Math.Max(0.0, distanceP * distanceP - distanceCos * distanceCos));
             return distance;
         }
 
