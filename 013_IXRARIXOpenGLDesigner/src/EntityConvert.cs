@@ -117,11 +117,11 @@ namespace IXRARIX.OpenGLDesigner
 
                     if (dbLine.FillPaths != null)
                     {
-                        // Each path still tessellates the whole room outline, so every path adds
-                        // the same fill shape.
+                        // Each path is tessellated on its own, so every path adds its own fill
+                        // shape.
                         foreach (var path in dbLine.FillPaths)
                         {
-                            List<IXRARIX.BaseDesigner.Drawing.Vector3> fillverts = GeometryUtilities.Tesselate(dbLine);
+                            List<IXRARIX.BaseDesigner.Drawing.Vector3> fillverts = GeometryUtilities.Tesselate(new Polyline(dbLine.ID, path.ToArray(), true));
                             result.Add(new Display.Entities.Fill(dbLine.ID, toVector(fillverts), toFillAt(dbLine.Fill)));
                         }
                     }
