@@ -83,7 +83,7 @@ namespace IXRARIX.OpenGLDesigner
                 onFloor.Z = 0;
 
                 // if zero then there is no and its two points that have difference direction
-                if (normal.X + normal.Y + normal.Z != 0)
+                if (normal.Length > 0)
                 {
                     // The perpendicular line is anchored at the last point. It is the only line
                     // added with isPerpendicular set to true.
@@ -94,7 +94,7 @@ namespace IXRARIX.OpenGLDesigner
 
                 // The previous direction is anchored at the first point, so a path can close back
                 // parallel to its last segment. Perpendicular-only snapping skips it.
-                if (!PointPickSnapPerpendicular && previousDirection.X + previousDirection.Y + previousDirection.Z != 0)
+                if (!PointPickSnapPerpendicular && previousDirection.Length > 0)
                 {
                     int idx = 0;
                     TestLine(idx, points[idx], previousDirection, false, onFloor,
@@ -198,12 +198,14 @@ namespace IXRARIX.OpenGLDesigner
                         if ((basePoint - points[DirectionMatches[i].PointId]).Length < minDistance)
                         {
                             match1 = DirectionMatches[i];
+                            minDistance = (basePoint - points[DirectionMatches[i].PointId]).Length;
                         }
                     }
 
                     // The second alignment is intersected with the first. The snap point becomes
                     // where the two alignment lines cross.
                     DirectionMatch match2 = new DirectionMatch();
+                    minDistance = double.PositiveInfinity;
 
                     for (int i = 0; i < DirectionMatches.Count; i++)
                     {
@@ -211,6 +213,7 @@ namespace IXRARIX.OpenGLDesigner
                             (basePoint - points[DirectionMatches[i].PointId]).Length < minDistance)
                         {
                             match2 = DirectionMatches[i];
+                            minDistance = (basePoint - points[DirectionMatches[i].PointId]).Length;
                         }
                     }
 
@@ -627,10 +630,12 @@ namespace IXRARIX.OpenGLDesigner
                         && BlkDefSize[def.ID] != def.Symbol.Length)
                     {
                         // SceneRemove calls RemoveDefInstance with the definition id. That can
-                        // drop the lookup entry for this definition before the Add on the next
-                        // line, so the entry must still exist for the Add to succeed.
+                        // drop the lookup entry for this definition, so the instance set is kept
+                        // and put back before the Add.
+                        HashSet<int> instances = SceneBlockDefLookup[def.ID];
                         SceneRemove((uint)def.ID);
-                        SceneBlockDefLookup[def.ID].Add(instanceID);
+                        SceneBlockDefLookup[def.ID] = instances;
+                        instances.Add(instanceID);
 
                         if (def.Symbol != null)
                         {
