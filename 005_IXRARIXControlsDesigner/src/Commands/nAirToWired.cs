@@ -659,7 +659,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             GetNAirGroups();
 
             // One set of entities to delete per layout or symbol drawing. Deletion is deferred
-            // because groups are swapped in parallel.
+            // until all groups are swapped.
             toDelete = new ConcurrentDictionary<int, Common.ConcurrentHashSet<Entity>>();
             foreach (BaseDesignerData data in Project.Project.Instance.GetLayoutOrSymbolGroupDesignerData())
             {
@@ -668,11 +668,12 @@ namespace IXRARIX.ControlsDesigner.Commands
 
             RaiseCommandStatusChanged(StatusTypes.Busy, "Swapping groups...");
             insertsToConnect = new ConcurrentBag<Tuple<BaseDesignerData, HashSet<ProductInsert>>>();
-            // Groups are swapped concurrently, and everything they share is a concurrent
-            // collection.
-            Parallel.ForEach(groups, (grp) => {
+            // Groups are swapped one at a time, because they share entity managers and the
+            // schedule.
+            foreach (ProdInsertGroup grp in groups)
+            {
                 SwapGroup(grp);
-            });
+            }
 
             RaiseCommandStatusChanged(StatusTypes.Busy, "Deleting Inserts...");
             foreach (int drawID in toDelete.Keys)
@@ -1197,7 +1198,6 @@ namespace IXRARIX.ControlsDesigner.Commands
                 }
             }
 
-            // Keys are copied first because other threads may be adding to this drawing's cache.
             int[] ids = productInsertVerts[drawData.ID].Keys.ToArray();
             Vector3[] verts;
             productInsertVerts[drawData.ID].TryGetValue(insert.ID, out verts);
@@ -1438,8 +1438,8 @@ namespace IXRARIX.ControlsDesigner.Commands
         }
 
         /// <summary>
-        /// Calls GetBusPower once on every switch and luminaire before the parallel swap and
-        /// ignores the results, so the values are ready before groups are swapped in parallel.
+        /// Calls GetBusPower once on every switch and luminaire before the swap and ignores the
+        /// results, so the values are ready before groups are swapped.
         /// </summary>
         private void InitializeBusPower()
         {
