@@ -78,7 +78,10 @@ namespace IXRARIX.ControlsDesigner.Commands
             if(!string.IsNullOrEmpty(OptionalParameter))
                 ListKey = OptionalParameter;
             else
+            {
                 Cancel();
+                return;
+            }
 
             if (selectedEntities.Count() > 0)
             {
