@@ -165,6 +165,26 @@ namespace IXRARIX.Tests
             Assert.DoesNotContain(WindowThread.Run(() => Project.Instance.ProductSchedule.Items), p => p.Label == "ERROR");
         }
 
+        // The settings page filled a second time (as Restore Defaults fills it again) disposes every
+        // panel of the first fill.
+        [Fact]
+        public void SettingsFilledAgainDisposeEveryPanelOfTheFirstFill()
+        {
+            var form = StartTests.MainWindow();
+            WindowThread.Run(() =>
+            {
+                var flow = (Control)typeof(VisualControls.frmMain).GetField("flowSettingsApplication", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                var fill = typeof(VisualControls.frmMain).GetMethod("FillProperties", BindingFlags.NonPublic | BindingFlags.Instance);
+                fill.Invoke(form, null);
+                var first = flow.Controls.Cast<Control>().ToList();
+                Assert.True(first.Count > 1);
+
+                fill.Invoke(form, null);
+
+                Assert.All(first, c => Assert.True(c.IsDisposed));
+            });
+        }
+
         [Fact]
         public void RecentFileThatNoLongerExistsIsNotOpenedAndCanBeDroppedFromTheList()
         {
