@@ -593,14 +593,14 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
             {
                 this.editWord = null;
 
-                // The word around the click is found by scanning back to the previous whitespace
-                // and forward over letters. For example, clicking inside "helo," selects "helo".
+                // The word around the click is found by scanning back and forward over letters.
+                // For example, clicking inside "(helo," selects "helo".
                 var charStart = this.textBoxX1.GetCharIndexFromPosition(e.Location);
                 var charEnd = charStart;
                 var chars = this.textBoxX1.Text.ToCharArray();
                 if (chars.Length > 0 && charStart > -1 && charEnd > -1)
                 {
-                    while (char.IsWhiteSpace(chars[charStart]) == false)
+                    while (char.IsLetter(chars[charStart]))
                     {
                         if (charStart <= 0)
                         {
@@ -608,7 +608,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
                         }
 
                         charStart -= 1;
-                        if (char.IsWhiteSpace(chars[charStart]))
+                        if (char.IsLetter(chars[charStart]) == false)
                         {
                             charStart += 1;
                             break;
