@@ -167,7 +167,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
 
                     if (DropdownFlowPanel != null)
                     {
-                        foreach (var c in DropdownFlowPanel.Controls)
+                        foreach (var c in DropdownFlowPanel.Controls.Cast<object>().ToList())
                         {
                             if (c is Control control)
                             {
@@ -792,7 +792,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
                 return;
             }
 
-            foreach (var c in DropdownFlowPanel.Controls)
+            foreach (var c in DropdownFlowPanel.Controls.Cast<object>().ToList())
             {
                 if (c is Control cp)
                 {
@@ -894,7 +894,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
                 return;
             }
 
-            foreach (var c in DropdownFlowPanel.Controls)
+            foreach (var c in DropdownFlowPanel.Controls.Cast<object>().ToList())
             {
                 if (c is Control control)
                 {
