@@ -410,7 +410,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
             // replace flowSolutions.Controls with what is in BaseSmartRoomPanel.solutionTypes
             if (!roomTypesOnly)
             {
-                foreach (Control c in flowSolutions.Controls)
+                foreach (Control c in flowSolutions.Controls.Cast<Control>().ToList())
                 {
                     RadioButton r = c as RadioButton;
                     if (r != null)
