@@ -17,6 +17,7 @@ namespace IXRARIX.Tests
     using Product = IXRARIX.BaseDesigner.Information.Product;
     using Project = IXRARIX.Project.Project;
     using ProjectProperties = IXRARIX.Project.ProjectProperties;
+    using TimeOfDayEntry = IXRARIX.Project.SOO2DataManager.TimeOfDayEntry;
 
     // The controls designer (005): Smart Room and Smart Connect in the layout designer, panel
     // schedules, the SOO table and the BOM schedule, as the main window opens them. The rule files
@@ -521,6 +522,80 @@ namespace IXRARIX.Tests
                 Assert.Equal(new[] { "Corridor" }, mgr.GetAllConfigurations().Where(c => c != row).SelectMany(c => mgr.GetAssignedRooms(c)).Select(r => r.Label));
             });
         }
+
+        // Two neighbouring SOO cells cut and pasted one column over keep both values; the cut
+        // cell left behind takes its default.
+        [Fact]
+        public void SOOCellsCutAndPastedOneColumnOverKeepBothValues() => WindowThread.Run(() =>
+        {
+            var layout = OpenLayout();
+            layout.EntManager.CreateRoom(Square(0, 0, 10), "Storage");
+            layout.EntManager.AddProductLocation(new Vector3(5, 5, 0), Switch("SWITCH-ONOFF", "On/Off Switch"));
+            var soo = new IXRARIX.ControlsDesigner.SOO2Designer("SOO Table", "", -1, null);
+            soo.ActivateDesigner();
+            try
+            {
+                ((DevComponents.DotNetBar.ButtonItem)Item(soo, "btnGenerateSOOByRoom")).RaiseClick();
+                var config = Project.Instance.SOO2Manager.GetAllConfigurations().Single();
+                var ui = (SOO2SpaceConfigurationUI)soo.GetType().GetField("sooSpaceConfigurationUI", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(soo);
+                var grid = ((DevComponents.DotNetBar.SuperGrid.SuperGridControl)typeof(SOO2SpaceConfigurationUI).GetField("mainGrid", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui)).PrimaryGrid;
+                var row = grid.Rows.Cast<DevComponents.DotNetBar.SuperGrid.GridRow>().Single(r => r.Tag is int id && id == config.ID);
+                DevComponents.DotNetBar.SuperGrid.GridCell Cell(string column) =>
+                    row.Cells.Cast<DevComponents.DotNetBar.SuperGrid.GridCell>().Single(c => c.GridColumn.Tag as string == column);
+                string[] columns = { "manual_onoff", "manual_dimming", "key_switch" };
+                Assert.Equal(new object[] { true, false, false }, columns.Select(c => config.GetCellValue(c)));
+
+                grid.Select(Cell("manual_onoff"));
+                grid.Select(Cell("manual_dimming"));
+                ui.CutSelectedCells();
+                grid.Select(Cell("manual_dimming"));
+                ui.PasteSelectedCells();
+
+                Assert.Equal(new object[] { false, true, false }, columns.Select(c => config.GetCellValue(c)));
+            }
+            finally
+            {
+                soo.DeActivateDesigner();
+            }
+        });
+
+        // The SOO time dialog gives back, on OK, the time it was opened with: noon, midnight
+        // (stored as hour 24) and a time not set.
+        [Fact]
+        public void SOOTimeDialogGivesBackTheTimeItWasOpenedWith() => WindowThread.Run(() =>
+        {
+            OpenLayout();
+            foreach (var time in new[] { new TimeOfDayEntry(12, 0), new TimeOfDayEntry(24, 0), new TimeOfDayEntry(true) })
+            {
+                using (var dlg = new frmSOO2EditTimeOfDay())
+                {
+                    dlg.InitializeBeforeShow(Project.Instance.SOO2Manager, time);
+                    typeof(frmSOO2EditTimeOfDay).GetMethod("btnOK_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dlg, new object[] { null, EventArgs.Empty });
+                    Assert.Equal(time.ToString(), dlg.timeEntry.ToString());
+                }
+            }
+        });
+
+        // The Auto Generate Panel Schedules dialog opens on the voltage chosen last time.
+        [Fact]
+        public void AutoGenPanelSchedulesDialogOpensOnTheLastVoltage() => WindowThread.Run(() =>
+        {
+            OpenLayout();
+            object panel = frmAutoGenPanelSchedules.PreferredPanel;
+            string voltage = frmAutoGenPanelSchedules.PreferredVoltage;
+            try
+            {
+                frmAutoGenPanelSchedules.PreferredPanel = false;
+                frmAutoGenPanelSchedules.PreferredVoltage = "CNDV";
+                using (var dlg = new frmAutoGenPanelSchedules())
+                    Assert.Equal("CNDV, 120/277/347V (Always)", ((ComboBox)dlg.Controls.Find("cmboVoltage", true).Single()).SelectedItem);
+            }
+            finally
+            {
+                frmAutoGenPanelSchedules.PreferredPanel = panel;
+                frmAutoGenPanelSchedules.PreferredVoltage = voltage;
+            }
+        });
 
         [Fact]
         public void BOMScheduleIsExportedToExcel()
