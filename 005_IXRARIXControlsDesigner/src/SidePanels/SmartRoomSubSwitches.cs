@@ -154,8 +154,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
 
         public void UpdateRequirementsGrid()
         {
-            // With no requirement rows this whole check is skipped, so allComplete and NextStatus
-            // keep whatever they had before.
+            // With no requirement rows there is nothing to check, so the room counts as complete.
             if (gridRequirements.PrimaryGrid.Rows.Count > 0)
             {
                 // This early return also leaves allComplete unchanged.
@@ -201,6 +200,12 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                 parent.NextStatus(!allComplete);
 
                 simple.DeleteManager();
+            }
+            else
+            {
+                allComplete = true;
+                if (parent != null)
+                    parent.NextStatus(false);
             }
         }
 
