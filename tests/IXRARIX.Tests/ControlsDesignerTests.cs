@@ -652,6 +652,28 @@ namespace IXRARIX.Tests
             });
         }
 
+        // The schedule's refresh-conflict dialog for a catalog the catalog service does not know:
+        // with nothing found, Enter skips the product instead of taking the "No Search Results!"
+        // row as its new catalog.
+        [Fact]
+        public void RefreshConflictEnterWithoutResultsSkipsTheProduct() => WindowThread.Run(() =>
+        {
+            OpenLayout();
+            Product unknown = Control("QQX 77");
+            using (var dlg = new IXRARIX.ControlsDesigner.Schedule.frmRefreshConflict { Unmatched = new List<Product> { unknown } })
+            {
+                var results = (ListBox)dlg.Controls.Find("listResults", true).Single();
+                dlg.Show();
+                Assert.True(WindowThread.WaitFor(() => results.Items.Count > 0), "no search finished");
+                typeof(IXRARIX.ControlsDesigner.Schedule.frmRefreshConflict).GetMethod("frmRefreshConflict_KeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(dlg, new object[] { dlg, new KeyEventArgs(Keys.Return) });
+
+                Assert.True(WindowThread.WaitFor(() => dlg.DialogResult == DialogResult.OK), "the dialog did not finish");
+                Assert.Empty(dlg.ToRefresh);
+                Assert.Equal("QQX 77", unknown.Catalog);
+            }
+        });
+
         // Place PDF Packet as its ribbon button runs it (all pages of the chosen file): each page of a
         // 2-page PDF becomes the background of its own design, the first in the open empty one; the
         // pages are split into one-page PDFs or, with KeepSourcePDFs off, rasterized from the packet.

@@ -170,6 +170,41 @@ namespace IXRARIX.Tests
             });
         }
 
+        // Device types that the group sheet (DeviceTypeGroup.xlsx in the common products folder)
+        // does not list are offered under "Other", after the sheet's own groups.
+        [Fact]
+        public void DeviceTypesTheGroupSheetDoesNotListAreOfferedUnderOther()
+        {
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "groups_" + Guid.NewGuid().ToString("N")) + System.IO.Path.DirectorySeparatorChar;
+            System.IO.Directory.CreateDirectory(folder);
+            using (var excel = new OfficeOpenXml.ExcelPackage(new System.IO.FileInfo(folder + "DeviceTypeGroup.xlsx")))
+            {
+                var sheet = excel.Workbook.Worksheets.Add("Groups");
+                sheet.Cells[1, 1].Value = "Type";
+                sheet.Cells[1, 2].Value = "Group";
+                sheet.Cells[2, 1].Value = "Wall Switch";
+                sheet.Cells[2, 2].Value = "Switches";
+                excel.Save();
+            }
+            var properties = IXRARIX.Project.Project.Instance.Properties;
+            string common = properties.CommonProductsPath;
+            var filters = new FilterManager();
+            try
+            {
+                properties.CommonProductsPath = folder;
+                filters.LoadGroups();
+            }
+            finally
+            {
+                properties.CommonProductsPath = common;
+                System.IO.Directory.Delete(folder, true);
+            }
+            filters.AddToLookup(101, new[] { new attributeWithValues { Name = "Control Device Type", Values = new[] { "Wall Switch", "Occupancy Sensor" } } }, "Northwind Controls", "NWS");
+
+            Assert.Equal(new[] { "Switches: Wall Switch", "Other: Occupancy Sensor" },
+                filters.GetFilterValues().Select(f => f.Group + ": " + string.Join(", ", f.Filters)));
+        }
+
         [Fact]
         public void UnreachableServiceReportsTheConnectionFailure()
         {

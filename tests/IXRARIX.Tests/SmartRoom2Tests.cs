@@ -17,6 +17,31 @@ namespace IXRARIX.Tests
     [Collection("Main window")]
     public class SmartRoom2Tests : IClassFixture<CatalogServiceFixture>
     {
+        // The room type step: a room type of the project's SOO lets the user go on, and going back
+        // to the "Select a Type" row blocks Next again.
+        [Fact]
+        public void RoomTypeStepBlocksNextOnlyWithoutARoomType()
+        {
+            StartTests.MainWindow();
+            var layout = WindowThread.Run(() => (LayoutDesigner)Project.Instance.ActiveDesigner);
+            var next = WindowThread.Run(() =>
+            {
+                var office = Project.Instance.SOO2Manager.CreateConfiguration("Test Office");
+                layout.StartCommand(new IXRARIX.ControlsDesigner.Commands.SmartRoom2(layout));
+                var panel = layout.SmartRoomPanel;
+                var types = (ComboBox)typeof(SmartRoomSubDefine).GetField("cmboRoomType", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(((SmartRoomPanel)panel).currentSubControl);
+                var button = (Control)typeof(BaseSmartRoomPanel).GetField("btnNext", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
+                types.SelectedIndex = types.Items.Cast<IXRARIX.Common.WindowsControls.ComboboxItem>().ToList().FindIndex(i => i.Text == "Test Office");
+                bool withType = button.Enabled;
+                types.SelectedIndex = 0;
+                bool withoutType = button.Enabled;
+                panel.Cancel();
+                Project.Instance.SOO2Manager.RemoveConfiguration(office);
+                return new[] { withType, withoutType };
+            });
+            Assert.Equal(new[] { true, false }, next);
+        }
+
         // A zone added with the zone dialog's defaults (no dimming) gets the shipped power pack for
         // them from the catalog service, and the placed pack joins the zone.
         [Fact]
