@@ -109,6 +109,35 @@ namespace IXRARIX.Tests
         }
 
         [Fact]
+        public void ExportedRectangleKeepsItsLayer()
+        {
+            var em = new EntityManager();
+            var layer = em.Layers.AddLayer("Walls", Color.Red, Layer.ColorModes.ByLayer, Layer.Modes.Editable);
+            em.CreateRectangle(new Vector3(5, 5, 0), 10, 4, Color.Red, null, layer.ID);
+            string dxf = Path.Combine(dir, "rect.dxf");
+
+            Assert.True(new RealDWGExport().RealDWGExportFile(dxf, em, null));
+
+            var back = new EntityManager();
+            var line = new RealDWGImport().RealDWGImportFile(dxf, back, null).OfType<Polyline>().Single();
+            Assert.Equal("Walls", back.Layers.FindLayer(line.Layer).Name);
+        }
+
+        [Fact]
+        public void ImportOntoAChosenLayerPutsTheLinesOnIt()
+        {
+            string dxf = Dxf("plan.dxf", new[] { "0", "SECTION", "2", "ENTITIES" }
+                .Concat(Line("Walls", 0, 0, 10, 0)).Concat(new[] { "0", "ENDSEC", "0", "EOF" }).ToArray());
+            var em = new EntityManager();
+            var layer = em.Layers.AddLayer("Imports", Color.Blue, Layer.ColorModes.ByLayer, Layer.Modes.Editable);
+
+            var line = new RealDWGImport().RealDWGImportFile(dxf, em, null, importLayerOverrideID: layer.ID).OfType<Polyline>().Single();
+
+            Assert.Equal(layer.ID, line.Layer);
+            Assert.Null(em.Layers.FindLayer("plan.dxf"));
+        }
+
+        [Fact]
         public async Task MissingDrawingGivesNoEntities()
         {
             var import = Task.Run(() => new RealDWGImport().RealDWGImportFile(Path.Combine(dir, "missing.dxf"), new EntityManager(), null));
