@@ -263,6 +263,44 @@ namespace IXRARIX.Tests
             });
         }
 
+        [Fact]
+        public void PropertiesFollowTheSelectionBackToAnEarlierItem()
+        {
+            WindowThread.Run(() =>
+            {
+                PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
+                LayoutDrawingPageItem view = PlaceLayout(designer, layout);
+                var note = new NotePageItem(designer.PageItems) { Title = "General Notes", Body = "All devices by others." };
+                designer.PageItems.AddPageItemToController(note);
+
+                designer.PrintProperties.SetPageItemProperties(new BasePageItem[] { view });
+                designer.PrintProperties.SetPageItemProperties(new BasePageItem[] { note });
+                designer.PrintProperties.SetPageItemProperties(new BasePageItem[] { view });
+
+                Assert.Same(view, Assert.Single(designer.PrintProperties.SelectedObjects));
+            });
+        }
+
+        [Fact]
+        public void RoomViewLeavesTheDrawingItsOwnLayers()
+        {
+            WindowThread.Run(() =>
+            {
+                PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
+                Room room = layout.EntMgr.CreateRoom(new[] { new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(10, 8, 0), new Vector3(0, 8, 0) }, "Office");
+                var layers = layout.EntMgr.Layers;
+                var item = new RoomLayoutItem(designer.PageItems) { DrawingID = layout.ID, RoomID = room.ID, BoundsPt1 = new Vector3(1, 8, 0), BoundsPt2 = new Vector3(6, 4, 0) };
+                designer.PageItems.AddPageItemToController(item);
+
+                item.Update();
+
+                Assert.NotNull(item.BlockInstance);
+                // The view renders with its own copy; the drawing keeps the manager it had.
+                Assert.Same(layers, layout.EntMgr.Layers);
+                Assert.NotSame(item.LayerMgr, layout.EntMgr.Layers);
+            });
+        }
+
         [Theory]
         [InlineData("1/4\"", 1, 4, 0.25)]
         [InlineData("3/32", 3, 32, 0.09375)]
