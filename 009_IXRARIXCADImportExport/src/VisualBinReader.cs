@@ -44,7 +44,7 @@ namespace IXRARIX.CADImportExport
         {
             if (File.Exists(filePath))
             {
-                using (var br = new BinaryReader(File.Open(filePath, FileMode.Open)))
+                using (var br = new BinaryReader(File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
                 {
                     int majorVersion = BinaryFileReader.ReadLong(br);
                     int minorrVersion = BinaryFileReader.ReadLong(br);
