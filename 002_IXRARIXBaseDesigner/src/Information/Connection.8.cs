@@ -749,9 +749,13 @@ namespace IXRARIX.BaseDesigner.Information
                     {
                         foreach (ProductInsert linkedInstance in linkedProds)
                         {
-                            // The indexer throws KeyNotFoundException if a linked product is not
-                            // an electrical or luminaire product that has connectivity properties.
-                            downstreamDeviceCount += prodNetworkSize[linkedInstance.ProductID];
+                            // A linked product that is not an electrical or luminaire product
+                            // with connectivity properties has no network size and is skipped.
+                            int networkSize;
+                            if (prodNetworkSize.TryGetValue(linkedInstance.ProductID, out networkSize))
+                            {
+                                downstreamDeviceCount += networkSize;
+                            }
                         }
                     }
                 }
@@ -775,7 +779,11 @@ namespace IXRARIX.BaseDesigner.Information
                                 {
                                     foreach (ProductInsert linkedInstance in linkedProds)
                                     {
-                                        downstreamDeviceCount += prodNetworkSize[linkedInstance.ProductID];
+                                        int networkSize;
+                                        if (prodNetworkSize.TryGetValue(linkedInstance.ProductID, out networkSize))
+                                        {
+                                            downstreamDeviceCount += networkSize;
+                                        }
                                     }
                                 }
                             }
