@@ -128,7 +128,7 @@ namespace IXRARIX.SubmittalGenerator
             // When many columns are on, the share can go to zero or below. The 0.7in floor keeps
             // each shared column readable, even though the table may then be wider than the page.
             if (labelWid < 0.7) labelWid = 0.7;
-            string numberColumnWidth = $"{labelWid}in";
+            string numberColumnWidth = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}in", labelWid);
 
             //Adjust the size of the other columns
             return new BomCol[]
@@ -391,14 +391,14 @@ namespace IXRARIX.SubmittalGenerator
                     }
 
                     //Calculate Height rule for this row/instance
-                    row.Height = $"{lines * 0.2025 + 0.1}in";
+                    row.Height = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}in", lines * 0.2025 + 0.1);
 
                     //Add an extra Row for Lumens with Sensor
                     if (AddRowForLumWithSensor(pDef))
                     {
                         row = table.AddRow();
                         row.HeightRule = MigraDocCore.DocumentObjectModel.Tables.RowHeightRule.Exactly; //Modified in v1.8.0.36
-                        row.Height = $"{lines * 0.2025 + 0.1}in";
+                        row.Height = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}in", lines * 0.2025 + 0.1);
                         colIndex = 0;
 
                         //Loop Through Columns
