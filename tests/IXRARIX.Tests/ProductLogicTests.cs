@@ -134,6 +134,18 @@ namespace IXRARIX.Tests
         }
 
         [Fact]
+        public void Buspower_ConsumerAfterCappedProvidersStillDrawsPower()
+        {
+            var fixture = Def(ProductDefinition.ProductType.Luminaire, "LUM 2X4");
+            var sensor = Def(ProductDefinition.ProductType.Control, "NWSXA LV");
+
+            // Five sensors give 50, capped at 40; fourteen fixtures draw 42.
+            var data = Run(Enumerable.Repeat(sensor, 5).Concat(Enumerable.Repeat(fixture, 14)).ToArray());
+            var msg = Assert.Single(From(Factory.CreateAuditProvider(rulesDir).PerformAudit(data), BuspowerAudit));
+            Assert.Equal("Low Power", msg.Title);
+        }
+
+        [Fact]
         public void FrescoBuspower_FlagsTheDeviceThatIsOnlyPartlyPowered()
         {
             File.WriteAllText(Path.Combine(rulesDir, "frescoBusPower.json"), "[{StartsWith:'fsup',PowerAdded:'10'},{StartsWith:'flum',PowerUsed:'-4'}]");
@@ -181,6 +193,58 @@ namespace IXRARIX.Tests
             Connect(at[1], at[2], ethernet);
             var msg = Assert.Single(From(Factory.CreateAuditProvider(rulesDir).PerformAudit(data), "Ethernet/PoE Loop Audit"));
             Assert.Equal(AuditMessage.MessageType.Warning, msg.Type);
+        }
+
+        [Fact]
+        public void NecyDaisyChain_FlagsOverTwentyBeforeALanCloud()
+        {
+            File.WriteAllText(Path.Combine(rulesDir, "prodTypeRules.json"),
+                "[{Key:'IsGateway',CatalogRules:[{StartsWith:'necy'}]},{Key:'IsLANCloud',CatalogRules:[{StartsWith:'lan'}]}]");
+            // Run() gives the CAT5 control wire that the other gateway audits look up.
+            var data = Run();
+            var wire = Def(ProductDefinition.ProductType.Wire, "CAT6");
+            var gateway = Def(ProductDefinition.ProductType.Control, "NECY MVOLT");
+            var cloud = Def(ProductDefinition.ProductType.Control, "LAN CLOUD");
+            data.ProductDefinitions.AddRange(new[] { wire, gateway, cloud });
+            data.DeviceProperties[wire.ID] = new ConnectivityProperties
+            {
+                WireConnectionRules = new Dictionary<WireConnectionRule.ConnectionWire, WireConnectionRule> { { WireConnectionRule.ConnectionWire.CAT5Ethernet, new WireConnectionRule(1) } }
+            };
+            data.DeviceProperties[gateway.ID] = new ConnectivityProperties { IsnLight = true, IsNetworkLevel = true };
+            data.ProductCounts[gateway.ID] = 22;
+            data.ProductCounts[cloud.ID] = 1;
+
+            // 21 gateways, the LAN cloud, then one more gateway.
+            var chain = Enumerable.Repeat(gateway, 21).Append(cloud).Append(gateway)
+                .Select((d, i) => new ProductLocation { ID = Guid.NewGuid(), ProductID = d.ID, Position = new Vector3(5 * i, 0, 8) }).ToList();
+            data.ProductLocations.AddRange(chain);
+            for (int i = 1; i < chain.Count; i++)
+                data.Connections.Add(new Edge { ID = Guid.NewGuid(), From = chain[i - 1], To = chain[i], WireDefinition = wire.ID, Wire = new Entity { ID = Guid.NewGuid() } });
+
+            var msg = Assert.Single(From(Factory.CreateAuditProvider(rulesDir).PerformAudit(data), "nECY Daisy Chain Limit Audit"));
+            Assert.Equal(AuditMessage.MessageType.Error, msg.Type);
+        }
+
+        [Fact]
+        public void AirRoomLimit_FlagsAFewHeavilyWeightedDevices()
+        {
+            var room = new Room
+            {
+                ID = Guid.NewGuid(), Name = "Office", CeilingHeight = 9,
+                Verticies = new[] { new Vector3(0, 0, 0), new Vector3(20, 0, 0), new Vector3(20, 20, 0), new Vector3(0, 20, 0) }
+            };
+            var data = new AuditData { Rooms = { room } };
+            var device = Def(ProductDefinition.ProductType.Control, "AIR HUB");
+            data.ProductDefinitions.Add(device);
+            data.DeviceProperties[device.ID] = new ConnectivityProperties { IsnLightAir = true, NetworkSize = 64 };
+            data.ProductCounts[device.ID] = 3;
+            var at = Enumerable.Range(0, 3).Select(i => new ProductLocation { ID = Guid.NewGuid(), ProductID = device.ID, Position = new Vector3(5 * i + 2, 2, 8) }).ToList();
+            data.ProductLocations.AddRange(at);
+            data.RoomProducts[room.ID] = at.Select(l => l.ID).ToList();
+
+            // Three devices of network size 64 make 192, over the limit of 128.
+            var msg = Assert.Single(From(Factory.CreateAuditProvider(rulesDir).PerformAudit(data), "nLight AIR Devices Room Limit"));
+            Assert.Equal(new Entity[] { room }, msg.Entities);
         }
 
         [Fact]

@@ -135,6 +135,19 @@ namespace IXRARIX.Tests
         }
 
         [Fact]
+        public void NoteRules_HideANoteWhoseOnlyMatchHasAnExcludedTerm()
+        {
+            var notes = new NoteDoc("Notes", true);
+            var note = new NoteDoc.SubmittalNote { CatalogContainsAny = "nCM", CatalogDoesNotContainAny = "pdt" };
+            notes.Notes.Add(note);
+
+            notes.ApplyRulesToNotes(new List<string> { "nCM PDT 9", "NWSX LV" });
+            Assert.False(note.Visible);
+            notes.ApplyRulesToNotes(new List<string> { "nCM 9" });
+            Assert.True(note.Visible);
+        }
+
+        [Fact]
         public async Task PrintPages_LeavesOutASectionThatIsSwitchedOff()
         {
             string file = Path.Combine(root, "package.pdf");
