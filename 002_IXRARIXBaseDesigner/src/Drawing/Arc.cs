@@ -225,7 +225,7 @@ namespace IXRARIX.BaseDesigner.Drawing
             Vector3 checkVectorV2 = endVector - startVector;
             Vector3 angleEndVector;
             // The factor converts radians to degrees. Only the sign of the product is used.
-            if (0 < (Math.Atan2(checkVectorV1.Y, checkVectorV1.X) - Math.Atan2(checkVectorV2.Y, checkVectorV2.X)) * 57.29577951308232)
+            if (0 < Math.IEEERemainder(Math.Atan2(checkVectorV1.Y, checkVectorV1.X) - Math.Atan2(checkVectorV2.Y, checkVectorV2.X), 2 * Math.PI) * 57.29577951308232)
             {
                 angleEndVector = startVectorPrime;
             }
