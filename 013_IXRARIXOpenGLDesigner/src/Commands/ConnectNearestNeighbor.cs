@@ -52,7 +52,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             LineColor = Color.FromArgb(76, 174, 76);
             lineStyle = new LineStyle(1, 0);
             // Arc height defaults come from the user settings each time the command is built.
-            CurveHeight = IXRARIX.Project.Project.Instance.settings.User.DefaultWireHeight;
+            CurveHeight = IXRARIX.Project.Project.Instance.Units.ConvertFeetTo(IXRARIX.Project.Project.Instance.settings.User.DefaultWireHeight, true);
             DynamicHeight = IXRARIX.Project.Project.Instance.settings.User.DynamicWireHeight;
         }
         #endregion
