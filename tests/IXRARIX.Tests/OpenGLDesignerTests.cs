@@ -224,6 +224,53 @@ namespace IXRARIX.Tests
         }
 
         [Fact]
+        public void Arc_BowsTheSameWayForThirdPointsOnOneSideOfItsChord()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                // The chord runs from (0, 0) up to (10, 30); both third points lie left of it, one a
+                // little above the start and one a little below.
+                foreach (double y in new[] { 5.0, -5.0 })
+                {
+                    Run(designer, "Arc");
+                    Click(designer, 0, 0);
+                    Click(designer, 10, 30);
+                    Click(designer, -20, y);
+                }
+                Arc[] arcs = designer.EntManager.GetAllEntities().OfType<Arc>().ToArray();
+                Assert.Equal(2, arcs.Length);
+                // Both arcs bow right of the chord, where 10 * y - 30 * x is negative.
+                Assert.All(arcs, a =>
+                {
+                    Vector3[] v = a.GetVertices();
+                    Vector3 middle = v[v.Length / 2];
+                    Assert.True(10 * middle.Y - 30 * middle.X < 0, $"arc middle at ({middle.X:0.#}, {middle.Y:0.#})");
+                });
+            });
+        }
+
+        [Fact]
+        public void DrawSchedule_ListsTheOneProductOfTheDesign()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                var product = Project.Instance.ProductSchedule.AddNewCustomControl(null, false);
+                product.Catalog = "NPP16";
+                var place = (IXRARIX.OpenGLDesigner.Commands.PlaceProduct)designer.CMDController.GetCMDByName("Place");
+                place.product = product;
+                designer.StartCommand(place);
+                Click(designer, 0, 0);
+                Click(designer, 0, 0, MouseButtons.Right);
+
+                Run(designer, "DrawSchedule");
+                Click(designer, 30, 0);
+                Assert.Contains(designer.EntManager.GetAllEntities().OfType<Text>(), t => t.Content == "NPP16");
+            });
+        }
+
+        [Fact]
         public void EraseRemovesACloudWhoseIDIsLinkedOnlyOnAnotherDrawing()
         {
             WindowThread.Run(() =>

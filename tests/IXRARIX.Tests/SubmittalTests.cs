@@ -159,6 +159,19 @@ namespace IXRARIX.Tests
             Assert.Equal(2, pages);
             Assert.DoesNotContain("nCM PDT 9", Run("pdftotext", "\"" + file + "\" -"));
         }
+
+        [Fact]
+        public void Open_DropsAnOldSooDescriptionSectionAndKeepsTheOneAfterIt()
+        {
+            var saved = new SubmittalSettings { Sections = new List<BaseSubmittalSection>() };
+            saved.Sections.Add(new SOODiscriptionDoc("SOO Descriptions", true));
+            saved.Sections.Add(new NoteDoc("Site Notes", true));
+            saved.Save(ProjectModel.Instance.Properties.ProjectDataPath);
+
+            List<BaseSubmittalSection> opened = SubmittalSettings.Open().Sections;
+            Assert.DoesNotContain(opened, s => s is SOODiscriptionDoc);
+            Assert.Contains(opened, s => s is NoteDoc && s.Name == "Site Notes");
+        }
     }
 
     /// <summary>
