@@ -101,11 +101,11 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 DesiredProductID = productId;
             }
 
-            // Cancel does not return, so an existing selection can still reach Execute, which
-            // checks the ID again.
+            // Cancel does not return here, so the method returns after an invalid ID.
             if(DesiredProductID <= 0) //Validation
             {
                 Cancel();
+                return;
             }
 
             if (SelectedProducts.Count > 0)
