@@ -271,6 +271,79 @@ namespace IXRARIX.Tests
         }
 
         [Fact]
+        public void LineEditEndedWithoutAnEdit_LeavesTheRectangleShownAndNoLine()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                var rect = designer.EntManager.CreateRectangle(new Vector3(5, 5, 0), 10, 10);
+                designer.SceneAdd(new Entity[] { rect }, true);
+
+                // Pick the rectangle's right edge, then right-click to end with nothing changed.
+                Run(designer, "LineEdit");
+                Click(designer, 10, 5);
+                Click(designer, 10, 5, MouseButtons.Right);
+
+                Assert.Empty(Lines(designer));
+                var px = designer.RenderWindow.ModelLocationTo2D(new Display.Math.Vector3(10, 5, 0));
+                Assert.Contains((uint)rect.ID, designer.PickGetEntityIds((int)Math.Round(px.X), (int)Math.Round(px.Y)));
+            });
+        }
+
+        [Fact]
+        public void OffsetOfAClosedLine_ClosesTheCopyAtItsEnd()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                Polyline square = designer.EntManager.CreateLine(new[] { new Vector3(10, 10, 0), new Vector3(10, 0, 0), new Vector3(0, 0, 0), new Vector3(0, 10, 0), new Vector3(10, 10, 0) });
+                square.Closed = true;
+                designer.SceneAdd(new Entity[] { square }, true);
+
+                // Started on the selected square: a base point, then a destination to its right.
+                designer.StartCommand(designer.CMDController.GetCMDByName("Offset"), new List<Entity> { square });
+                Click(designer, 20, 5);
+                Click(designer, 30, 5);
+
+                // The copy is one unit outside: its four corners from the one nearest the square's
+                // first, then that corner again.
+                Polyline copy = Lines(designer).Single(l => l.ID != square.ID);
+                AssertPoints(copy, 11, 11, -1, 11, -1, -1, 11, -1, 11, 11);
+            });
+        }
+
+        [Fact]
+        public void NGonEndedBeforeItsPoints_DrawsNothing()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                Run(designer, "nGon");
+                Click(designer, 0, 0, MouseButtons.Right);
+                Assert.Empty(Lines(designer));
+                Assert.NotEqual("nGon", designer.currentCommand?.Name);
+            });
+        }
+
+        [Fact]
+        public void ResetLabelStartedOnALine_LeavesTheProductsLabelsAlone()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                var product = Project.Instance.ProductSchedule.AddNewCustomControl(null, false);
+                ProductInsert insert = designer.EntManager.AddProductLocation(new Vector3(20, 0, 0), product);
+                Assert.NotEmpty(insert.Attributes.Values);
+                foreach (var attribute in insert.Attributes.Values)
+                    attribute.UserMoved = true;
+                Polyline line = designer.EntManager.CreateLine(new[] { new Vector3(0, 0, 0), new Vector3(10, 0, 0) });
+
+                designer.StartCommand(designer.CMDController.GetCMDByName("ResetLabel"), new List<Entity> { line });
+                Assert.All(insert.Attributes.Values, a => Assert.True(a.UserMoved));
+            });
+        }
+
+        [Fact]
         public void EraseRemovesACloudWhoseIDIsLinkedOnlyOnAnotherDrawing()
         {
             WindowThread.Run(() =>
