@@ -387,6 +387,73 @@ namespace IXRARIX.Tests
             });
         }
 
+        [Fact]
+        public void LineBreak_ARightClickAfterTheBreakAddsNoSecondBreak()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                Spline spline = designer.EntManager.CreateSplinePtsAndCps(new[]
+                {
+                    new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(20, 0, 0), new Vector3(30, 0, 0),
+                });
+
+                designer.StartCommand(designer.CMDController.GetCMDByName("SplineBreak"), new List<Entity> { spline });
+                Click(designer, 5, 0, MouseButtons.Right);
+                Click(designer, 15, 0);
+                Click(designer, 15, 0, MouseButtons.Right);
+
+                Assert.Single(spline.Breaks);
+            });
+        }
+
+        [Fact]
+        public void SplineEdit_StartsOnAPreselectedSplineAndKeepsItWhenItIsClicked()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                Spline spline = designer.EntManager.CreateSplinePtsAndCps(new[]
+                {
+                    new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(20, 0, 0), new Vector3(30, 0, 0),
+                });
+                designer.SceneAdd(new Entity[] { spline }, true);
+
+                // The first click takes up the spline; the second lands on it away from its handles.
+                BaseCommand edit = designer.CMDController.GetCMDByName("SplineEdit");
+                designer.StartCommand(edit, new List<Entity> { spline });
+                Click(designer, 5, 0);
+                Click(designer, 5, 0);
+
+                Assert.Same(edit, designer.currentCommand);
+            });
+        }
+
+        [Fact]
+        public void Trim_ASplineBoundaryTrimsNothing()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                Run(designer, "Line");
+                Clicks(designer, 0, 20, 30, 20);
+                Spline spline = designer.EntManager.CreateSplinePtsAndCps(new[]
+                {
+                    new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(20, 0, 0), new Vector3(30, 0, 0),
+                });
+                designer.SceneAdd(new Entity[] { spline }, true);
+
+                // The spline is picked as the boundary and the line as the object to trim.
+                Run(designer, "Trim");
+                Click(designer, 5, 0);
+                Click(designer, 5, 0, MouseButtons.Right);
+                Click(designer, 15, 20);
+                Click(designer, 15, 20, MouseButtons.Right);
+
+                AssertPoints(Lines(designer).Single(), 0, 20, 30, 20);
+            });
+        }
+
         /// <summary>The model point under the view pixel a click at (x, y) lands on.</summary>
         static Display.Math.Vector3 Picked(GLDesigner designer, double x, double y)
         {
@@ -438,6 +505,28 @@ namespace IXRARIX.Tests
                 var xs = inserts.Select(i => i.Basepoint.X).OrderBy(x => x).ToArray();
                 Assert.InRange(xs[0], -0.5, 0.5);
                 Assert.InRange(xs[1], 19.5, 20.5);
+            });
+        }
+
+        [Fact]
+        public void Place_RedrawsAProductWhoseSymbolChanged()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                var product = Project.Instance.ProductSchedule.AddNewCustomControl(null, false);
+                product.Catalog = "NPP16";
+                var place = (IXRARIX.OpenGLDesigner.Commands.PlaceProduct)designer.CMDController.GetCMDByName("Place");
+                place.product = product;
+                designer.StartCommand(place);
+                Click(designer, 0, 0);
+                Click(designer, 0, 0, MouseButtons.Right);
+
+                // The symbol gains a line, as a regenerated symbol may, and the insert is drawn again.
+                var insert = designer.EntManager.GetAllProducts().Single();
+                var def = insert.BlockReference;
+                def.Symbol = def.Symbol.Concat(new Entity[] { new Polyline(-1, new[] { new Vector3(0, 0, 0), new Vector3(1, 0, 0) }) }).ToArray();
+                designer.SceneAdd(new Entity[] { insert }, true);
             });
         }
 
