@@ -391,14 +391,14 @@ namespace IXRARIX.SubmittalGenerator
                     }
 
                     //Calculate Height rule for this row/instance
-                    row.Height = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}in", lines * 0.2025 + 0.1);
+                    row.Height = Unit.FromInch(lines * 0.2025 + 0.1);
 
                     //Add an extra Row for Lumens with Sensor
                     if (AddRowForLumWithSensor(pDef))
                     {
                         row = table.AddRow();
                         row.HeightRule = MigraDocCore.DocumentObjectModel.Tables.RowHeightRule.Exactly; //Modified in v1.8.0.36
-                        row.Height = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}in", lines * 0.2025 + 0.1);
+                        row.Height = Unit.FromInch(lines * 0.2025 + 0.1);
                         colIndex = 0;
 
                         //Loop Through Columns

@@ -197,7 +197,7 @@ namespace IXRARIX.SubmittalGenerator
 				section.PageSetup.PageWidth = "11in";
 				// Past 16in there is no fixed sheet. The long side is the widest table plus 1in,
 				// which covers the two 0.5in side margins.
-				section.PageSetup.PageHeight = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}in", calculatedPageWidthInches + 1);
+				section.PageSetup.PageHeight = Unit.FromInch(calculatedPageWidthInches + 1);
 				sheetWidth = calculatedPageWidthInches;
 			}
 

@@ -159,7 +159,7 @@ namespace IXRARIX.SubmittalGenerator {
          // the 17in page width less the two 0.5in margins.
          for (int i = 0; i < 4; i++) {
             table.AddColumn($"{1.0}in");
-            table.AddColumn(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}in", 2.5));
+            table.AddColumn(Unit.FromInch(2.5));
          }
          Row row = table.AddRow();
          row.HeadingFormat = true;
@@ -431,7 +431,7 @@ namespace IXRARIX.SubmittalGenerator {
          table.Borders.Color = Colors.LightGray;
 
          for (int i = 0; i < cols.Count; i++) {
-            table.AddColumn(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}in", colWidths[i]));
+            table.AddColumn(Unit.FromInch(colWidths[i]));
          }
          Row row = table.AddRow();
          row.HeadingFormat = true;

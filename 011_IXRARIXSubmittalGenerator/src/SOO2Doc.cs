@@ -314,25 +314,25 @@ namespace IXRARIX.SubmittalGenerator
             if (colSooTypeVisible) {
                 if (Project.Project.Instance.SOO2Manager.columnLabelVisible) {
                     // The label column is fixed at 0.2in and takes no share of the leftover width.
-                    table.AddColumn(String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}in", lblColumnSize));
+                    table.AddColumn(Unit.FromInch(lblColumnSize));
                 }
-                table.AddColumn(String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}in", minNameColumnSize + remaining));
+                table.AddColumn(Unit.FromInch(minNameColumnSize + remaining));
             }
 
             if (colDesignVisible) {
-                table.AddColumn(String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}in", minNameColumnSize + remaining));
+                table.AddColumn(Unit.FromInch(minNameColumnSize + remaining));
             }
 
             if (colRoomsVisible) {
-                table.AddColumn(String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}in", minNameColumnSize + remaining));
+                table.AddColumn(Unit.FromInch(minNameColumnSize + remaining));
             }
 
             for (int i = 0; i < sortedVisibleColumns.Count; i++) {
-                table.AddColumn(String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}in", colSizes[i]));
+                table.AddColumn(Unit.FromInch(colSizes[i]));
             }
 
             if (sooMgr.columnNotesVisible) {
-                table.AddColumn(String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}in", notesWidth));
+                table.AddColumn(Unit.FromInch(notesWidth));
             }
 
             #region Add headers

@@ -172,7 +172,7 @@ namespace IXRARIX.SubmittalGenerator
 
             foreach (double width in widths)
             {
-                table.AddColumn(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}in", width + fixup_width));
+                table.AddColumn(Unit.FromInch(width + fixup_width));
             }
 
             Row header = table.AddRow();
@@ -269,7 +269,7 @@ namespace IXRARIX.SubmittalGenerator
 
             foreach (double width in widths)
             {
-                table.AddColumn(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}in", width + fixup_width));
+                table.AddColumn(Unit.FromInch(width + fixup_width));
             }
 
             Row header = table.AddRow();
