@@ -147,6 +147,23 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                 configLabelWidth = 0;
             }
 
+            // The label column grows to fit the widest label, whether or not notes are shown.
+            foreach (SOO2Configuration config in configs)
+            {
+                if (config != null)
+                {
+                    // Temporary text is created only to be measured and is removed straight
+                    // away, so it never reaches the block.
+                    Text tempText = (Text)CreateText(TextHeight, config.displayText, 0, new Vector3(0, 0, 0));
+                    double labelWidth = Project.Project.Instance.TextBoundsHelper.GetTextBounds(tempText).Width + (margin * 2);
+                    if (labelWidth > minLabelWidth)
+                    {
+                        minLabelWidth = labelWidth;
+                    }
+                    controller.data.EntMgr.RemoveEntity(tempText, true);
+                }
+            }
+
             if (Project.Project.Instance.SOO2Manager.columnNotesVisible)
             {
                 // The notes column grows to fit the widest note, but never past about 64 text
@@ -156,20 +173,10 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                 {
                     if (config != null)
                     {
-                        // Temporary text is created only to be measured and is removed straight
-                        // away, so it never reaches the block.
-                        Text tempText = (Text)CreateText(TextHeight, config.displayText, 0, new Vector3(0, 0, 0));
-                        double noteWidth = Project.Project.Instance.TextBoundsHelper.GetTextBounds(tempText).Width + (margin * 2);
-                        if (noteWidth > minLabelWidth)
-                        {
-                            minLabelWidth = noteWidth;
-                        }
-                        controller.data.EntMgr.RemoveEntity(tempText, true);
-
                         if (!string.IsNullOrWhiteSpace(config.configurationNote))
                         {
-                            tempText = (Text)CreateText(TextHeight, config.configurationNote, 0, new Vector3(0, 0, 0));
-                            noteWidth = Project.Project.Instance.TextBoundsHelper.GetTextBounds(tempText).Width + (margin * 2);
+                            Text tempText = (Text)CreateText(TextHeight, config.configurationNote, 0, new Vector3(0, 0, 0));
+                            double noteWidth = Project.Project.Instance.TextBoundsHelper.GetTextBounds(tempText).Width + (margin * 2);
                             if (noteWidth > minNoteWidth)
                             {
                                 minNoteWidth = noteWidth;
@@ -186,19 +193,6 @@ namespace IXRARIX.PrintPageDesigner.PageItems
             else
             {
                 minNoteWidth = 0;
-                foreach (SOO2Configuration config in configs)
-                {
-                    if (config != null)
-                    {
-                        Text tempText = (Text)CreateText(TextHeight, config.displayText, 0, new Vector3(0, 0, 0));
-                        double labelWidth = Project.Project.Instance.TextBoundsHelper.GetTextBounds(tempText).Width + (margin * 2);
-                        if (labelWidth > minLabelWidth)
-                        {
-                            minLabelWidth = labelWidth;
-                        }
-                        controller.data.EntMgr.RemoveEntity(tempText, true);
-                    }
-                }
             }
 
             double combinedMinWidth = 0;
