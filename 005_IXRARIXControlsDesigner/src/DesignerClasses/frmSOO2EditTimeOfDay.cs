@@ -53,6 +53,17 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
             this.Shown += frmSOO2EditTimeOfDay_Shown;
         }
 
+        /// <summary>Empties and disables the hour, minute and AM/PM fields.</summary>
+        private void ClearTimeFields()
+        {
+            txtHours.Text = "";
+            txtHours.Enabled = false;
+            txtMinutes.Text = "";
+            txtMinutes.Enabled = false;
+            comboAM_PM.Text = "";
+            comboAM_PM.Enabled = false;
+        }
+
         /// <summary>
         /// Stores the manager and entry before the null check, so a null manager leaves every field
         /// at its designer text and btnOK_Click later cancels.
@@ -70,23 +81,13 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
             if (timeEntry.IsBlank)
             {
                 chkBoxNotSet.Checked = true;
-                txtHours.Text = "";
-                txtHours.Enabled = false;
-                txtMinutes.Text = "";
-                txtMinutes.Enabled = false;
-                comboAM_PM.Text = "";
-                comboAM_PM.Enabled = false;
+                ClearTimeFields();
             }
             else if (timeEntry.IsText && timeEntry.TextVal != null &&
                      (timeEntry.TextVal.ToLower() == "dawn" || timeEntry.TextVal.ToLower() == "dusk"))
             {
                 chkDawnDusk.Checked = true;
-                txtHours.Text = "";
-                txtHours.Enabled = false;
-                txtMinutes.Text = "";
-                txtMinutes.Enabled = false;
-                comboAM_PM.Text = "";
-                comboAM_PM.Enabled = false;
+                ClearTimeFields();
             }
             else
             {
@@ -205,12 +206,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                 // branch would re-enable the fields and set them back to 12:00 AM.
                 chkDawnDusk.CheckValueChanged -= chkDawnDusk_CheckValueChanged;
                 chkDawnDusk.Checked = false;
-                txtHours.Text = "";
-                txtHours.Enabled = false;
-                txtMinutes.Text = "";
-                txtMinutes.Enabled = false;
-                comboAM_PM.Text = "";
-                comboAM_PM.Enabled = false;
+                ClearTimeFields();
                 btnOK.Focus();
                 chkDawnDusk.CheckValueChanged += chkDawnDusk_CheckValueChanged;
                 return;
@@ -233,12 +229,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                 // disabled, empty fields.
                 chkBoxNotSet.CheckValueChanged -= chkBoxNotSet_CheckValueChanged;
                 chkBoxNotSet.Checked = false;
-                txtHours.Text = "";
-                txtHours.Enabled = false;
-                txtMinutes.Text = "";
-                txtMinutes.Enabled = false;
-                comboAM_PM.Text = "";
-                comboAM_PM.Enabled = false;
+                ClearTimeFields();
                 btnOK.Focus();
                 chkBoxNotSet.CheckValueChanged += chkBoxNotSet_CheckValueChanged;
                 return;
