@@ -255,7 +255,7 @@ namespace IXRARIX.OpenGLDesigner
             CMDController.RegisterCMD(new SelectCustomLegendImage(this), CommandCategory.OptionsControl, "SelectCustomLegendImage");
 
             // Unlike its neighbours, this one is registered under the Debug category.
-            CMDController.RegisterCMD(new DebugPrintSmartRoomData(this), CommandCategory.Debug, "SelectCustomLegendImage");
+            CMDController.RegisterCMD(new DebugPrintSmartRoomData(this), CommandCategory.Debug, "DebugPrintSmartRoomData");
 
             CMDController.RegisterCMD(new ShowDisplayFunctions(this), CommandCategory.Debug, "ShowDisplayFunctions");
 
