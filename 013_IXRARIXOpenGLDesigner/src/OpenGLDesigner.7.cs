@@ -629,17 +629,17 @@ namespace IXRARIX.OpenGLDesigner
         }
         public void SetSelectionFilter(bool on)
         {
-            // ReadFilterBtns returns an empty array while the project has filters off. Turning
-            // filters on from that state leaves every filter unchecked.
-            var setting = ReadFilterBtns();
+            // ReadFilterBtns returns an empty array while the project has filters off, so the
+            // stored filter list is used in that state.
+            var setting = Project.Project.Instance.settings.UseSelectionFilters ? ReadFilterBtns() : Project.Project.Instance.settings.SelectionFilter;
             SetFilterBtns(setting, on);
         }
         public void SetObjectSnap(bool on)
         {
             if (on)
             {
-                var setting = this.ReadSnapBtns();
-                SetSnapBtns(setting, on);
+                var setting = LocalUseSnap ? this.ReadSnapBtns() : this.LocalSnapSetting;
+                ForceSnapSettings(setting, on);
             }
             else
             {
