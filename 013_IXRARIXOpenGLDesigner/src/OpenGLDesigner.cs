@@ -217,10 +217,13 @@ namespace IXRARIX.OpenGLDesigner
             Bitmap bm = new Bitmap(width2, height2, PixelFormat.Format24bppRgb);
             BitmapData bmData = bm.LockBits(new System.Drawing.Rectangle(0, 0, bm.Width, bm.Height), ImageLockMode.WriteOnly, bm.PixelFormat);
 
-            // Marshal.Copy writes the whole buffer from Scan0 and takes no account of Stride. This
-            // only lines up when each row of width2 * 3 bytes is already a multiple of 4, as it is
-            // for a width of 8 but not 7.
-            Marshal.Copy(tempBuffer, 0, bmData.Scan0, tempBuffer.Length);
+            // Each row of width2 * 3 bytes is copied to the start of its own bitmap row, so any
+            // Stride padding, as for a width of 7, is skipped.
+            int rowBytes = width2 * 3;
+            for (int y = 0; y < height2; y++)
+            {
+                Marshal.Copy(tempBuffer, y * rowBytes, IntPtr.Add(bmData.Scan0, y * bmData.Stride), rowBytes);
+            }
 
             bm.UnlockBits(bmData);
             return bm;
