@@ -1632,6 +1632,10 @@ namespace IXRARIX.OpenGLDesigner.SidePanels
                     }
                 }
                 undoRedo.CreateRedo(null);
+                if (createUndo)
+                {
+                    CreateUndoItem();
+                }
                 UpdateTabText();
                 EnableEvents(holdEvents);
             }
@@ -1661,7 +1665,7 @@ namespace IXRARIX.OpenGLDesigner.SidePanels
                 {
                     if (item.FullPath.Contains(designer.Title) && item.Expanded)
                     {
-                        expandedNodes.Add(System.Text.RegularExpressions.Regex.Replace(item.FullPath, @"\(\d+\)", ""), item.Level);
+                        expandedNodes[System.Text.RegularExpressions.Regex.Replace(item.FullPath, @"\(\d+\)", "")] = item.Level;
                     }
                 }
 
