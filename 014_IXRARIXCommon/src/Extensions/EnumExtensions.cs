@@ -11,8 +11,12 @@ namespace IXRARIX.Common.Extensions
     /// </summary>
     public static T GetAttribute<T>(this Enum value) where T : Attribute
     {
-      var attributes = value.GetType()
-                         .GetMember(value.ToString())[0]
+      var members = value.GetType()
+                         .GetMember(value.ToString());
+
+      if (members.Length == 0) { return default(T); }
+
+      var attributes = members[0]
                          .GetCustomAttributes(typeof(T), false);
 
       if (attributes.Length == 0) { return default(T); }
