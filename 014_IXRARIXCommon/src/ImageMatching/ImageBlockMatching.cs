@@ -196,11 +196,10 @@ namespace IXRARIX.Common.ImageMatching
       int progressMax = background.Width * background.Height;
       if (search.Width < background.Width)
       {
-        // Columns run in parallel; the upper bound is exclusive, so the last column and row offset
-        // are never tried.
-        Parallel.For(0, background.Width - search.Width, (x, loopState) =>
+        // Columns run in parallel; the bounds include the last column and row offset.
+        Parallel.For(0, background.Width - search.Width + 1, (x, loopState) =>
           {
-            for (int y = 0; y < background.Height - search.Height; y++)
+            for (int y = 0; y <= background.Height - search.Height; y++)
             {
               bool AllWhiteSpace = true;
               int difference = 0;
@@ -337,9 +336,9 @@ namespace IXRARIX.Common.ImageMatching
       int progressMax = background.Width * background.Height;
       if (search.Width < background.Width)
       {
-        Parallel.For(0, background.Width - search.Width, (x, loopState) =>
+        Parallel.For(0, background.Width - search.Width + 1, (x, loopState) =>
         {
-          for (int y = 0; y < background.Height - search.Height; y++)
+          for (int y = 0; y <= background.Height - search.Height; y++)
           {
             bool AllWhiteSpace = true;
             int difference = 0;
