@@ -211,16 +211,16 @@ namespace IXRARIX.Common
             // Duplicates are dropped so each page is split and rendered once.
             var pagesHash = new HashSet<int>();
             foreach (int p in pages) { pagesHash.Add(p); }
-            SplitPDF(sourceFile, tempFolder, pagesHash.ToList());
+            var splitFiles = SplitPDF(sourceFile, tempFolder, pagesHash.ToList());
 
             DirectoryInfo di = new DirectoryInfo(tempFolder);
             FileInfo[] Files = di.GetFiles();
 
             // Entry i is paired with the i-th smallest page number. The ordering must therefore
             // put the split files (base_1.pdf, base_2.pdf, base_10.pdf…) in ascending page order,
-            // and there must be one file per requested page.
+            // and only the pages that were actually split are paired.
             string[] bypagenumber = Files.Select(x => x.FullName).OrderBy(x => x, new CompoundStringCompare()).ToArray();
-            int[] orderedPageNums = pagesHash.OrderBy(x => x).ToArray();
+            int[] orderedPageNums = splitFiles.Keys.OrderBy(x => x).ToArray();
 
             var result = new Dictionary<int, string>();
             Parallel.For(0, bypagenumber.Length, (i) =>
