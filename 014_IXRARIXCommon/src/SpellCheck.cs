@@ -28,7 +28,7 @@ namespace IXRARIX.Common
             // Standard entries go in first, then user entries, stored exactly as read with no
             // trimming, lowercasing or duplicate removal. Since CorrectionOptions ranks by list
             // index, standard words come before user words. Missing files are skipped.
-            wordList = new List<string>();
+            var loaded = new List<string>();
             if (File.Exists(standard_dictionary_path))
             {
                 using (var fs = File.OpenRead(standard_dictionary_path))
@@ -37,7 +37,7 @@ namespace IXRARIX.Common
                     string line;
                     while ((line = sr.ReadLine()) != null)
                     {
-                        wordList.Add(line);
+                        loaded.Add(line);
                     }
                 }
             }
@@ -49,10 +49,11 @@ namespace IXRARIX.Common
                     string line;
                     while ((line = sr.ReadLine()) != null)
                     {
-                        wordList.Add(line);
+                        loaded.Add(line);
                     }
                 }
             }
+            wordList = loaded;
         }
 
         /// <summary>
@@ -372,7 +373,7 @@ namespace IXRARIX.Common
                             }
                             var text2 = new String(array, 0, i1) + replacement + new String(array, i2, array.Length - i2);
                             // Recurses on the new text so that later matches are also replaced.
-                            return ReplaceMisspelling(text2, misspelled, correction, i);
+                            return ReplaceMisspelling(text2, misspelled, correction, i1 + replacement.Length);
                         }
                         else
                         {
@@ -392,7 +393,7 @@ namespace IXRARIX.Common
         {
             word = word.Trim().ToLower();
 
-            if (wordList.Contains(word))
+            if (wordList != null && wordList.Contains(word))
             {
                 wordList.Remove(word);
             }
@@ -405,7 +406,7 @@ namespace IXRARIX.Common
 
             // Uses invariant lowercasing, while the other lookups use the current culture.
             word = word.Trim().ToLowerInvariant();
-            return wordList.Contains(word);
+            return wordList != null && wordList.Contains(word);
         }
     }
 }
