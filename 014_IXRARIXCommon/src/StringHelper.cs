@@ -364,7 +364,7 @@ namespace IXRARIX.Common
             if (string.IsNullOrEmpty(cell)) { return ""; }
 
             //strings that contain commas need to be wrapped in quotation marks.
-            bool wrap = cell.Contains(',');
+            bool wrap = cell.Contains(',') || cell.Contains('\n') || cell.Contains('\r');
 
             //strings with quotation marks need to escape them with a second quotation mark and wrap the string
             if (!wrap) {wrap = cell.Contains('"');}
@@ -721,8 +721,8 @@ namespace IXRARIX.Common
         }
         /// <summary>
         /// Groups by the raw member value, compared with that value's own equality. A readable
-        /// public property wins over a public field of the same name. Null items are skipped, and
-        /// an unknown name gives an empty dictionary.
+        /// public property wins over a public field of the same name. Null items are skipped, a null
+        /// value is grouped under DBNull.Value, and an unknown name gives an empty dictionary.
         /// </summary>
         public static Dictionary<object, List<T1>> groupCollectionByProperty<T1>(this ICollection<T1> ungrouped, string propName)
         {
@@ -749,7 +749,7 @@ namespace IXRARIX.Common
                 {
                     if (item != null)
                     {
-                        var holdKey = prop.GetValue(item);
+                        var holdKey = prop.GetValue(item) ?? DBNull.Value;
                         if (!rtn.ContainsKey(holdKey))
                         {
                             rtn.Add(holdKey, new List<T1>());
@@ -780,7 +780,7 @@ namespace IXRARIX.Common
             {
                 if (item != null)
                 {
-                    var holdKey = field.GetValue(item);
+                    var holdKey = field.GetValue(item) ?? DBNull.Value;
                     if (!rtn.ContainsKey(holdKey))
                     {
                         rtn.Add(holdKey, new List<T1>());
@@ -821,24 +821,23 @@ namespace IXRARIX.Common
                 // A copy is made, so every sibling group recurses with the same remaining names.
                 rem2.RemoveAt(0);
                 var hashSorted = new HashSet<string>();
-                Dictionary<string, object> strToObject = new Dictionary<string, object>();
                 foreach (var key in grps1.Keys)
                 {
                     if (key == null)
                     {
                         hashSorted.Add("");
-                        strToObject[""] = null;
                     }
                     else
                     {
                         hashSorted.Add(key.ToString());
-                        strToObject[key.ToString()] = key;
                     }
                 }
                 foreach (string str in hashSorted.OrderBy(x => x, new CompoundStringCompare()))
                 {
-                    var keyObj = strToObject[str];
-                    sortCollectionByPropertiesWalk<T>(grps1[keyObj], ref sorted, rem2);
+                    foreach (var keyObj in grps1.Keys.Where(k => (k == null ? "" : k.ToString()) == str).ToList())
+                    {
+                        sortCollectionByPropertiesWalk<T>(grps1[keyObj], ref sorted, rem2);
+                    }
                 }
             }
         }
