@@ -106,9 +106,10 @@ namespace IXRARIX.Common
                         string proxyURI = proxy.GetProxy(request.RequestUri).ToString();
                         errorSrc = "update proxy";
                         request.UseDefaultCredentials = true;
-                        request.Proxy = new System.Net.WebProxy(proxyURI, false);
+                        // A bypassed proxy gives back the request's own address, which is no proxy to
+                        // send the request through.
+                        request.Proxy = proxy.IsBypassed(request.RequestUri) ? proxy : new System.Net.WebProxy(proxyURI, false);
                         request.Proxy.Credentials = System.Net.CredentialCache.DefaultCredentials;
-                        request.Proxy = proxy;
                     }
 
                     CookieContainer cookieJar;
