@@ -30,6 +30,8 @@ namespace IXRARIX.Common.WindowsControls
 
 		public void SetImage(Image image)
 		{
+			if (this.image != null && this.image != image)
+				this.image.Dispose();
 			this.image = image;
 			pictureBox1.SizeMode = PictureBoxSizeMode.Normal;
 			//initialize the timer
@@ -157,7 +159,7 @@ namespace IXRARIX.Common.WindowsControls
 
 		private Image ProcessFrame()
 		{
-			if (image != null)
+			if (image != null && pictureBox1.Width > 0 && pictureBox1.Height > 0)
 			{
 				float aspect = (float)image.Height / (float)image.Width;
 
