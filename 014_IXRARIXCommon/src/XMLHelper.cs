@@ -409,7 +409,7 @@ namespace IXRARIX.Common
 			double ret = valueIfMissing;
 			// TryParse sets ret to 0 on failure, so unparsable text gives 0 rather than
 			// valueIfMissing.
-			double.TryParse(GetStringFromChildNode(parentNode, nodeName, valueIfMissing.ToString()), NumberStyles.Any, CultureInfo.InvariantCulture, out ret);
+			double.TryParse(GetStringFromChildNode(parentNode, nodeName, valueIfMissing.ToString(CultureInfo.InvariantCulture)), NumberStyles.Any, CultureInfo.InvariantCulture, out ret);
 			return ret;
 		}
 		#endregion
@@ -480,13 +480,14 @@ namespace IXRARIX.Common
 
 		#region Special CHILD Node (String List et al)
 		/// <summary>
-		/// nodeName is compared as given, not lowercased. Every child of each matching element
+		/// nodeName is lowercased, so the match ignores case. Every child of each matching element
 		/// becomes one entry in document order, whatever its name. Duplicate matching elements are
 		/// concatenated.
 		/// </summary>
 		public static List<string> GetStringListFromChildNode(this XmlNode parentNode, string nodeName)
 		{
 			var ret = new List<string>();
+			nodeName = nodeName.ToLower();
 			foreach (XmlNode node in parentNode.ChildNodes)
 			{
 				if (node.Name.ToLower() == nodeName)
