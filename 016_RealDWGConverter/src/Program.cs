@@ -28,13 +28,13 @@ namespace RealDWGConverter
             GetCommandLine(args);
 
             // GetCommandLine fills paths only when there are at least three arguments. With zero,
-            // one or two arguments, the user is prompted for a path and the run imports with the
-            // output path equal to the input.
+            // one or two arguments, the user is prompted for a path and the run imports. A folder
+            // is its own output path; a file's output is the same path with a .geom extension.
             if (args.Count() <= 1)
             {
                 Console.Write("Enter Input File: \n");
                 inputPath = Console.ReadLine();
-                outputPath = inputPath;
+                outputPath = File.Exists(inputPath) ? Path.ChangeExtension(inputPath, ".geom") : inputPath;
                 programMode = mode.import;
             }
 
