@@ -102,6 +102,8 @@ namespace IXRARIX.Tests
                 Assert.Null(spell.CorrectionOptions("sensor"));
                 Assert.Equal("The cat, the.", SpellCheck.ReplaceMisspelling("Teh cat, teh.", "teh", "the"));
                 Assert.Equal("SWITCH on", SpellCheck.ReplaceMisspelling("SWICH on", "SWICH", "switch"));
+                // A shorter correction: the search goes on right after it, and so finds the next word whole.
+                Assert.Equal("dimming dimming", SpellCheck.ReplaceMisspelling("dimmmmming dimmmmming", "dimmmmming", "dimming"));
             }
             finally
             {
@@ -130,6 +132,17 @@ namespace IXRARIX.Tests
             // Missing values fall back to the given defaults.
             Assert.Equal(3, XMLHelper.GetIntFromChildNode(node, "Missing", 3));
             Assert.Equal(Color.Red, XMLHelper.GetColorFromChildNode(node, "Missing", Color.Red));
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                // A decimal comma in the user's culture does not change a fractional default.
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                Assert.Equal(0.5, XMLHelper.GetDoubleFromChildNode(node, "Missing", 0.5));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -152,6 +165,9 @@ namespace IXRARIX.Tests
             var rooms = new[] { "Room 10", "Room 2", "21d", "1e", "room 1" }.Select(n => new Room { Name = n }).ToList();
             var sorted = StringHelper.sortCollectionByProperty(rooms, "Name").Select(r => r.Name).ToArray();
             Assert.Equal(new[] { "1e", "21d", "room 1", "Room 2", "Room 10" }, sorted);
+            // A room without a name sorts first when sorting by several properties.
+            rooms.Add(new Room());
+            Assert.Equal(new[] { null, "1e" }, StringHelper.sortCollectionByProperties(rooms, new List<string> { "Name" }).Take(2).Select(r => r.Name));
         }
 
         [Fact]
@@ -184,6 +200,9 @@ namespace IXRARIX.Tests
                     var matches = new ImageBlockMatching().FindAllMatches(background, search, 0.99f);
                     Assert.Contains(matches, m => m.Bounds.Location == new Point(50, 30));
                 }
+                // A patch in the bottom-right corner is found too.
+                using (var search = background.Clone(new Rectangle(90, 60, 30, 20), background.PixelFormat))
+                    Assert.Contains(new ImageBlockMatching().FindAllMatches(background, search, 0.99f), m => m.Bounds.Location == new Point(90, 60));
             }
         }
 

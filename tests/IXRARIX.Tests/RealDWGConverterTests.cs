@@ -64,5 +64,26 @@ namespace IXRARIX.Tests
                 Assert.Equal((0, 0), (br.ReadInt32(), br.ReadInt32())); // texts, mtexts
             }
         }
+
+        [Fact]
+        public void ImportOfAPathEnteredAtThePrompt_KeepsTheDrawingAndWritesItsGeometryBesideIt()
+        {
+            string dxf = Path.Combine(dir, "plan.dxf");
+            File.WriteAllText(dxf, Dxf("0", "SECTION", "2", "ENTITIES",
+                "0", "LINE", "8", "0", "10", "0", "20", "0", "30", "0", "11", "10", "21", "0", "31", "0", "0", "ENDSEC", "0", "EOF"));
+
+            var start = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RealDWGConverter.exe"))
+                { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
+            using (var converter = Process.Start(start))
+            {
+                converter.StandardInput.WriteLine(dxf);
+                bool done = converter.WaitForExit(60000);
+                if (!done) converter.Kill();
+                Assert.True(done);
+            }
+
+            Assert.True(File.Exists(dxf));
+            Assert.True(new FileInfo(Path.Combine(dir, "plan.geom")).Length > 0);
+        }
     }
 }
