@@ -11,8 +11,15 @@ if [ -e "$crt" ]; then
 fi
 dir=$(mktemp -d)
 trap 'rm -rf "$dir"' EXIT
-openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj /CN=127.0.0.1 -addext subjectAltName=IP:127.0.0.1 \
-  -keyout "$dir/key.pem" -out "$dir/cert.pem" 2>/dev/null
+# Mono's TLS takes the key only when each of its numbers has its full length (about one key in
+# thirty has a shorter one, and the listener then drops every connection), so such a key is made again.
+for attempt in $(seq 20); do
+  openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj /CN=127.0.0.1 -addext subjectAltName=IP:127.0.0.1 \
+    -keyout "$dir/key.pem" -out "$dir/cert.pem" 2>/dev/null
+  lengths=$(openssl rsa -in "$dir/key.pem" -traditional -outform DER 2>/dev/null | openssl asn1parse -inform DER |
+    awk -F: '/INTEGER/ { printf "%d ", length($NF) }' || true)
+  [ "$lengths" = "2 512 6 512 256 256 256 256 256 " ] && break
+done
 # Mono reads PKCS#12 files with the older ciphers only.
 openssl pkcs12 -export -in "$dir/cert.pem" -inkey "$dir/key.pem" -out "$dir/cert.pfx" -passout pass:stand-in \
   -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1
