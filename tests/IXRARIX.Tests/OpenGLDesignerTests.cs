@@ -92,6 +92,18 @@ namespace IXRARIX.Tests
             return cmd;
         }
 
+        /// <summary>Places one custom NPP16 control at the origin with the Place command, as the toolbox starts it.</summary>
+        static void PlaceOneControl(GLDesigner designer)
+        {
+            var product = Project.Instance.ProductSchedule.AddNewCustomControl(null, false);
+            product.Catalog = "NPP16";
+            var place = (IXRARIX.OpenGLDesigner.Commands.PlaceProduct)designer.CMDController.GetCMDByName("Place");
+            place.product = product;
+            designer.StartCommand(place);
+            Click(designer, 0, 0);
+            Click(designer, 0, 0, MouseButtons.Right);
+        }
+
         /// <summary>Left-clicks each (x, y) pair, then right-clicks to finish.</summary>
         static void Clicks(GLDesigner designer, params double[] xy)
         {
@@ -256,13 +268,7 @@ namespace IXRARIX.Tests
             WindowThread.Run(() =>
             {
                 GLDesigner designer = OpenLayout();
-                var product = Project.Instance.ProductSchedule.AddNewCustomControl(null, false);
-                product.Catalog = "NPP16";
-                var place = (IXRARIX.OpenGLDesigner.Commands.PlaceProduct)designer.CMDController.GetCMDByName("Place");
-                place.product = product;
-                designer.StartCommand(place);
-                Click(designer, 0, 0);
-                Click(designer, 0, 0, MouseButtons.Right);
+                PlaceOneControl(designer);
 
                 Run(designer, "DrawSchedule");
                 Click(designer, 30, 0);
@@ -514,13 +520,7 @@ namespace IXRARIX.Tests
             WindowThread.Run(() =>
             {
                 GLDesigner designer = OpenLayout();
-                var product = Project.Instance.ProductSchedule.AddNewCustomControl(null, false);
-                product.Catalog = "NPP16";
-                var place = (IXRARIX.OpenGLDesigner.Commands.PlaceProduct)designer.CMDController.GetCMDByName("Place");
-                place.product = product;
-                designer.StartCommand(place);
-                Click(designer, 0, 0);
-                Click(designer, 0, 0, MouseButtons.Right);
+                PlaceOneControl(designer);
 
                 // The symbol gains a line, as a regenerated symbol may, and the insert is drawn again.
                 var insert = designer.EntManager.GetAllProducts().Single();

@@ -16,6 +16,21 @@ namespace IXRARIX.Tests
 
         static string Dxf(params string[] pairs) => string.Join("\n", pairs) + "\n";
 
+        /// <summary>Runs the converter with these arguments, typing the given line at its prompt, and waits for it to end.</summary>
+        static void RunConverter(string arguments, string typed = null)
+        {
+            var start = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RealDWGConverter.exe"), arguments)
+                { UseShellExecute = false, RedirectStandardInput = typed != null };
+            using (var converter = Process.Start(start))
+            {
+                if (typed != null) converter.StandardInput.WriteLine(typed);
+                // A failing run waits on its message box; end it rather than leave it behind.
+                bool done = converter.WaitForExit(60000);
+                if (!done) converter.Kill();
+                Assert.True(done);
+            }
+        }
+
         [Fact]
         public void Import_WritesTheGeometryFileWithLayersAndLines()
         {
@@ -28,15 +43,7 @@ namespace IXRARIX.Tests
                 "0", "LINE", "8", "Walls", "10", "0", "20", "0", "30", "0", "11", "10", "21", "0", "31", "0",
                 "0", "ENDSEC", "0", "EOF"));
 
-            var start = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RealDWGConverter.exe"),
-                "-import \"" + dxf + "\" \"" + geom + "\" -explode") { UseShellExecute = false };
-            using (var converter = Process.Start(start))
-            {
-                // A failing run waits on its message box; end it rather than leave it behind.
-                bool done = converter.WaitForExit(60000);
-                if (!done) converter.Kill();
-                Assert.True(done);
-            }
+            RunConverter("-import \"" + dxf + "\" \"" + geom + "\" -explode");
 
             using (var br = new BinaryReader(File.OpenRead(geom)))
             {
@@ -72,15 +79,7 @@ namespace IXRARIX.Tests
             File.WriteAllText(dxf, Dxf("0", "SECTION", "2", "ENTITIES",
                 "0", "LINE", "8", "0", "10", "0", "20", "0", "30", "0", "11", "10", "21", "0", "31", "0", "0", "ENDSEC", "0", "EOF"));
 
-            var start = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RealDWGConverter.exe"))
-                { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
-            using (var converter = Process.Start(start))
-            {
-                converter.StandardInput.WriteLine(dxf);
-                bool done = converter.WaitForExit(60000);
-                if (!done) converter.Kill();
-                Assert.True(done);
-            }
+            RunConverter("", dxf);
 
             Assert.True(File.Exists(dxf));
             Assert.True(new FileInfo(Path.Combine(dir, "plan.geom")).Length > 0);
