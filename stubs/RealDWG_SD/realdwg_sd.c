@@ -1,8 +1,8 @@
-/* Stand-in for the native CAD library RealDWG_SD.dll that the converter (016_RealDWGConverter) calls.
+/* Stand-in for the native CAD library RealDWG_SD.dll that the converter (RealDWGConverter) calls.
  * The real library wraps a CAD system that is not rebuilt here. This plain replacement reads the
  * open DXF format's basic entities (layers, lines, polylines, arcs, circles, text) and writes the
- * binary geometry file that 009's RealDWGImport reads; Export reads the intermediate file that
- * 009's RealDWGExport writes and writes it out as DXF. It reads no DWG: a DWG input gets an error
+ * binary geometry file that IXRARIX.CADImportExport's RealDWGImport reads; Export reads the intermediate file that
+ * IXRARIX.CADImportExport's RealDWGExport writes and writes it out as DXF. It reads no DWG: a DWG input gets an error
  * code. Return codes as the converter reports them: 0 done, 33 input cannot be opened (the
  * converter retries on a copy), 123 not a .dxf/.dwg file, 1 anything else that failed. Like the
  * Windows library, it takes '\' in a path as a folder separator. */

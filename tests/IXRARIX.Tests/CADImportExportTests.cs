@@ -18,7 +18,7 @@ namespace IXRARIX.Tests
     [CollectionDefinition("Project singleton", DisableParallelization = true)]
     public class ProjectSingletonCollection { }
 
-    // 009: drawings read and written through the converter program (016) and its native stand-in,
+    // IXRARIX.CADImportExport: drawings read and written through the converter program (RealDWGConverter) and its native stand-in,
     // as the import and export commands run them.
     [Collection("Project singleton")]
     public class CADImportExportTests : IDisposable

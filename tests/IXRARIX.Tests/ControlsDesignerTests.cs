@@ -19,7 +19,7 @@ namespace IXRARIX.Tests
     using ProjectProperties = IXRARIX.Project.ProjectProperties;
     using TimeOfDayEntry = IXRARIX.Project.SOO2DataManager.TimeOfDayEntry;
 
-    // The controls designer (005): Smart Room and Smart Connect in the layout designer, panel
+    // The controls designer (IXRARIX.ControlsDesigner): Smart Room and Smart Connect in the layout designer, panel
     // schedules, the SOO table and the BOM schedule, as the main window opens them. The rule files
     // are the ones shipped in data/Common/Products.
     [Collection("Project singleton")]

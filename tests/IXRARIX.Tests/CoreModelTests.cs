@@ -12,7 +12,7 @@ namespace IXRARIX.Tests
 {
     using Project = IXRARIX.Project.Project;
 
-    // The core model (002): a design built through the entity manager and kept by the project's
+    // The core model (IXRARIX.BaseDesigner): a design built through the entity manager and kept by the project's
     // save and open, an audit run through the audit manager, the undo history of an entity change, and
     // the settings file with its protected user fields, and the schedule's counts of a design by room.
     [Collection("Project singleton")]

@@ -8,7 +8,7 @@ namespace IXRARIX.Tests
 {
     using Project = IXRARIX.Project.Project;
 
-    // The designer's UI (002): ribbons read from the ribbon XML files into a designer. Windows run
+    // The designer's UI (IXRARIX.BaseDesigner): ribbons read from the ribbon XML files into a designer. Windows run
     // under Xvfb when there is no display.
     [Collection("Project singleton")]
     public class DesignerUITests : IDisposable

@@ -16,7 +16,7 @@ namespace IXRARIX.Tests
     using Project = IXRARIX.Project.Project;
     using ProjectProperties = IXRARIX.Project.ProjectProperties;
 
-    // The drawing designer (013) as the main window opens it: the layout designer on a layout
+    // The drawing designer (IXRARIX.OpenGLDesigner) as the main window opens it: the layout designer on a layout
     // drawing, activated on the renderer stand-in. Commands are started by name, as the ribbon
     // and the shortcuts start them, and points reach them as the user's clicks in the view.
     [Collection("Project singleton")]

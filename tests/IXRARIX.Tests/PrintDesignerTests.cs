@@ -367,7 +367,7 @@ namespace IXRARIX.Tests
     }
 
     /// <summary>
-    /// Backstage Print in the running main window (004 BackStagePrint): the project's print pages in
+    /// Backstage Print in the running main window (VisualControls BackStagePrint): the project's print pages in
     /// its list, the page-size list, and "To PDF" answered through the save dialog.
     /// </summary>
     [Collection("Main window")]

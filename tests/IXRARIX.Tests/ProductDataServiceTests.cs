@@ -12,7 +12,7 @@ namespace IXRARIX.Tests
 {
     using Project = IXRARIX.Project.Project;
 
-    // The product-data service (002's VPDService client) answered by its stand-in on 127.0.0.1.
+    // The product-data service (IXRARIX.BaseDesigner's VPDService client) answered by its stand-in on 127.0.0.1.
     [Collection("Project singleton")]
     public class ProductDataServiceTests
     {

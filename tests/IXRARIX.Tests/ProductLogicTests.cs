@@ -8,7 +8,7 @@ using Xunit;
 
 namespace IXRARIX.Tests
 {
-    // Product logic (010) through the factory (012) the designer uses, on shared data (015).
+    // Product logic (IXRARIX.ProductLogic) through the factory (IXRARIX.ProductLogicFactory) the designer uses, on shared data (IXRARIX.SharedData).
     public class ProductLogicTests : IDisposable
     {
         const string BuspowerAudit = "nLight Buspower Audit";

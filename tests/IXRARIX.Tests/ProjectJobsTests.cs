@@ -15,7 +15,7 @@ namespace IXRARIX.Tests
     using Project = IXRARIX.Project.Project;
     using Vector3 = IXRARIX.BaseDesigner.Drawing.Vector3;
 
-    // Projects in one run of the program (004 with 002): the main window's Start list, drawing,
+    // Projects in one run of the program (VisualControls with IXRARIX.BaseDesigner): the main window's Start list, drawing,
     // the save prompt's flag, Save, the recent files list, and the explorer's DC hub pages, as a user reaches them.
     [Collection("Main window")]
     public class ProjectJobsTests : IClassFixture<CatalogServiceFixture>

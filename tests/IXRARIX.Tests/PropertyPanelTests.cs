@@ -11,7 +11,7 @@ namespace IXRARIX.Tests
     using GLDesigner = IXRARIX.OpenGLDesigner.OpenGLDesigner;
     using Project = IXRARIX.Project.Project;
 
-    // The layout designer's properties panel (002's base, 005's layout panel) as the program
+    // The layout designer's properties panel (IXRARIX.BaseDesigner's base, IXRARIX.ControlsDesigner's layout panel) as the program
     // joins them: the Select command hands the picked entities' property sheets to the panel,
     // whose rows write the user's edits back to them.
     [Collection("Project singleton")]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace IXRARIX.Tests
 {
-    // The converter program (016) run as the CAD import runs it, on a small DXF.
+    // The converter program (RealDWGConverter) run as the CAD import runs it, on a small DXF.
     public class RealDWGConverterTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "ixrarix-dwg-" + Guid.NewGuid().ToString("N"));

@@ -9,7 +9,7 @@ namespace IXRARIX.Tests
 {
     using Project = IXRARIX.Project.Project;
 
-    // The riser settings dialog (004) as the main window opens it: modal, on the test run's window
+    // The riser settings dialog (VisualControls) as the main window opens it: modal, on the test run's window
     // thread; its "Included Wire Types" drop-down lists the wire types to choose from.
     [Collection("Project singleton")]
     public class RiserSettingsTests

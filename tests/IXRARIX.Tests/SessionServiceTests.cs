@@ -9,7 +9,7 @@ namespace IXRARIX.Tests
 {
     using Project = IXRARIX.Project.Project;
 
-    // The session/log service (004's ApplicationCloudState) reached over https at its stand-in
+    // The session/log service (VisualControls' ApplicationCloudState) reached over https at its stand-in
     // (stubs/VisualServices), started as its own program on the address of the client's config.
     [Collection("Main window")]
     public class SessionServiceTests

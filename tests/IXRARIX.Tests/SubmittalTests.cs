@@ -175,7 +175,7 @@ namespace IXRARIX.Tests
     }
 
     /// <summary>
-    /// Backstage Submittal in the running main window (004 BackStageSubmittal, 011 AdvPackageEditor
+    /// Backstage Submittal in the running main window (VisualControls BackStageSubmittal, IXRARIX.SubmittalGenerator AdvPackageEditor
     /// and PrintPageEditor2): a click on the supplemental print-page section lists the project's
     /// print pages, Select All puts them in the section, and Create writes them after the BOM.
     /// </summary>

@@ -1,4 +1,4 @@
-// The images of 006's resource file, which is not in the tree: blank placeholders of the sizes the
+// The images of IXRARIX.ProductSelection's resource file, which is not in the tree: blank placeholders of the sizes the
 // names give (96 pixels, 16-pixel tree icons).
 namespace IXRARIX.ProductSelection.Properties
 {
