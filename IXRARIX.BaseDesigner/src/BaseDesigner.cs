@@ -955,7 +955,6 @@ namespace IXRARIX.BaseDesigner
         /// <param name="userNotification">Notification to send to the user</param>
         public void CurrentCommand_OnCommandStatusChanged(object sender, Commands.BaseCommand.StatusTypes status, string userNotification)
         {
-            //defect 7316
             if (!string.IsNullOrEmpty(userNotification))
             {
                 UI.RaiseUpdateUIStatus1(userNotification);

@@ -265,7 +265,7 @@ namespace IXRARIX.BaseDesigner.Information
         [System.ComponentModel.Browsable(true)]
         public List<DeviceProperties> Properties { get; set; }
 
-        //BV-2288 Add COSS DE Integration 
+        //Added for the COSS DE integration
         [System.ComponentModel.Browsable(false)]
         public SOOProperties SOOAttributes { get; set; }
 
@@ -378,7 +378,7 @@ namespace IXRARIX.BaseDesigner.Information
             //Labels: Note ID is the same as for the module handling the information
             get
             {
-                //BV-1011: remove the line break when the label is inserted in a symbol for the product.
+                //Remove the line break when the label is inserted in a symbol for the product.
                 if((Project.Project.Instance.ProductSchedule != null) && Project.Project.Instance.ProductSchedule.RemoveTextFromSymbols)
                 {
                     return IXRARIX.Common.StringHelper.RemoveLineBreaks(Label);
@@ -728,11 +728,11 @@ namespace IXRARIX.BaseDesigner.Information
             {
                 return false;
             }
-            //BV-1123 Added back for G22 to display extra connectivity options
+            //Added back for G22 to display extra connectivity options
             return Project.Project.Instance.JsonRuleLookup.ProdIsType("IsDaliController", this);
         }
 
-        public bool IsAirAndWired() //BV-1123
+        public bool IsAirAndWired()
         {
             if (Project.Project.Instance.JsonRuleLookup == null)
             {
@@ -873,7 +873,6 @@ namespace IXRARIX.BaseDesigner.Information
             return Project.Project.Instance.JsonRuleLookup.ProdIsType("IsPS150", this);
         }
 
-        //BV-816
         public bool IsPlugLoadController()
         {
             if (Project.Project.Instance.JsonRuleLookup == null)
@@ -1067,7 +1066,7 @@ namespace IXRARIX.BaseDesigner.Information
         }
 
         /// <summary>
-        /// NSW BV-1304 added
+        /// NSW: whether the product matches the "IsShunt" rule.
         /// </summary>
         /// <returns></returns>
         public bool IsShunt()
@@ -1152,7 +1151,6 @@ namespace IXRARIX.BaseDesigner.Information
             return Project.Project.Instance.JsonRuleLookup.ProdIsType("IsNComKit", this);
         }
 
-        //BV-1359 Added
         public bool IsSensorSwitch()
         {
             if (Manufacturer != null)
@@ -1480,7 +1478,7 @@ namespace IXRARIX.BaseDesigner.Information
         {
             // Checks run in order: critical, then not Air or battery powered, then emergency, then
             // luminaire. Only the last case reaches the rule lookup, which must not be null there.
-            if (IsCritical)                                     //BV-1704: Disable critical lighting from receiving Service Pack
+            if (IsCritical)                                     //Disable critical lighting from receiving Service Pack
                 return false;
 
             if (!IsnLightAir() || IsBatteryPowered())          //Disable if not AIR capable or battery powered
@@ -1496,7 +1494,7 @@ namespace IXRARIX.BaseDesigner.Information
         }
 
         /// <summary>
-        /// BV-1316 SNW_AIR EM device isn't appearing in list of devices (BOM)
+        /// Whether the product is an nLight Air emergency device, so it appears in the list of devices (BOM).
         /// </summary>
         /// <returns></returns>
         public bool IsnAirEMDevice()
@@ -1517,7 +1515,7 @@ namespace IXRARIX.BaseDesigner.Information
                 }
                 else if (Type == ObjectType.Luminaire)
                 {
-                    // BV-476: Luminaires with internal battery devices dont contain battery packs so they wont be sent batteries
+                    // Luminaires with internal battery devices dont contain battery packs so they wont be sent batteries
                     return !(IsBatteryPowered());
                 }
             }

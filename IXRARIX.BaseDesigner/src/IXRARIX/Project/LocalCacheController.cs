@@ -139,8 +139,7 @@ namespace IXRARIX.Project
             // null, which matches none of the names below.
             string manufacturer = product?.Manufacturer;
             //Ensure this is a design tools product.
-            //ext //EES-207 Also cache SensorSwitch products
-            //ext //EES-207a Also cache Fresco linear products
+            //Also cache SensorSwitch products and Fresco linear products.
             if (string.Equals(manufacturer, "nlight", StringComparison.OrdinalIgnoreCase)
                 || string.Equals(manufacturer, "nlight air", StringComparison.OrdinalIgnoreCase)
                 || string.Equals(manufacturer, "nlightair", StringComparison.OrdinalIgnoreCase)

@@ -38,7 +38,6 @@ namespace IXRARIX.BaseDesigner
             {
                 IXRARIX.Project.Project.Instance.PhaseManager.UpdateExistingInsertsLookup();
             }
-            //Fix for issue #8872 origin issue similar to 10447
             if (!DesignsHaveOriginalConnectionConditions(changeFrom))
             {
                 // When the designs do not meet the original connection conditions, the memento is
@@ -389,7 +388,7 @@ namespace IXRARIX.BaseDesigner
                         // fromlayers non-null, and all of its layers are removed.
                         layersRemove.AddRange(fromlayers.GetAllLayers());
                     }
-                    //Fix for Issue 8469 Layer are not create if they dont exist all ready.
+                    //Layers are created if they dont exist already.
                     if (toMemento.Ents != null && tolayers != null)
                     {
                         // A layer used by a restored entity is also added when this design lacks
