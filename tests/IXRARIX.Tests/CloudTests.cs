@@ -21,7 +21,7 @@ namespace IXRARIX.Tests
     using Project = IXRARIX.Project.Project;
 
     /// <summary>
-    /// The design cloud jobs against the cloud server replacement (stubs/CloudServer), run in
+    /// The design cloud operations against the cloud server replacement (stubs/CloudServer), run in
     /// this process on a free port of 127.0.0.1.
     /// </summary>
     [Collection("Project singleton")]

@@ -66,10 +66,10 @@ namespace IXRARIX.Tests
                 typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid,
                     new object[] { new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0) });
             });
-            ProjectJobsTests.Answer("Control Zone", dialog => ((Button)dialog.Controls.Find("btnOK", true).Single()).PerformClick());
+            ProjectTests.Answer("Control Zone", dialog => ((Button)dialog.Controls.Find("btnOK", true).Single()).PerformClick());
             Assert.True(WindowThread.WaitFor(() => layout.currentCommand is IXRARIX.OpenGLDesigner.Commands.PlaceOrientProduct), "the power pack is not being placed");
-            WindowThread.Run(() => ProjectJobsTests.Click(layout, 60, 60));
-            WindowThread.Run(() => ProjectJobsTests.Click(layout, 70, 60, MouseButtons.Right));
+            WindowThread.Run(() => ProjectTests.Click(layout, 60, 60));
+            WindowThread.Run(() => ProjectTests.Click(layout, 70, 60, MouseButtons.Right));
 
             var zone = SmartRoomSubPowerPacks.insertIDsForZones.Single();
             var pack = Project.Instance.ProductSchedule.GetProduct(((ProductInsert)layout.EntManager.GetEntity(zone.Value.Single())).ProductID);

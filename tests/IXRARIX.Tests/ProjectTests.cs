@@ -18,11 +18,11 @@ namespace IXRARIX.Tests
     // Projects in one run of the program (VisualControls with IXRARIX.BaseDesigner): the main window's Start list, drawing,
     // the save prompt's flag, Save, the recent files list, and the explorer's DC hub pages, as a user reaches them.
     [Collection("Main window")]
-    public class ProjectJobsTests : IClassFixture<CatalogServiceFixture>
+    public class ProjectTests : IClassFixture<CatalogServiceFixture>
     {
         static string Temp(string name)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "ixrarix-projectjobs");
+            string dir = Path.Combine(Path.GetTempPath(), "ixrarix-projects");
             Directory.CreateDirectory(dir);
             string path = Path.Combine(dir, name);
             File.Delete(path);
@@ -382,7 +382,7 @@ namespace IXRARIX.Tests
         {
             var form = StartTests.MainWindow();
             string saved = Temp("linked.vsp");
-            string cache = Path.Combine(Path.GetTempPath(), "ixrarix-projectjobs", "cloud");
+            string cache = Path.Combine(Path.GetTempPath(), "ixrarix-projects", "cloud");
             var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
             probe.Start();
             int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
