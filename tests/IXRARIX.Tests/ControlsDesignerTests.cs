@@ -361,7 +361,7 @@ namespace IXRARIX.Tests
         }
 
         static string[][] Cells(IXRARIX.BaseDesigner.Grid.EGrid g) =>
-            Enumerable.Range(0, g.RowsCount()).Select(r => Enumerable.Range(0, (int)g.ColumnsCount())
+            Enumerable.Range(0, g.RowsCount()).Select(r => Enumerable.Range(0, g.ColumnsCount())
                 .Select(c => g.GetCell((uint)c, (uint)r)?.value?.ToString() ?? "").ToArray()).ToArray();
 
         [Fact]

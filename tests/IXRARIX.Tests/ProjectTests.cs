@@ -307,7 +307,7 @@ namespace IXRARIX.Tests
         }
 
         static ButtonItem RibbonButton(VisualControls.frmMain form, string command) =>
-            StartTests.Buttons(StartTests.Bars(form).Concat(StartTests.Bars((Control)Project.Instance.ActiveDesigner)).SelectMany(b => b.Items.Cast<BaseItem>()))
+            StartTests.Buttons(StartTests.Bars(form).Concat(StartTests.Bars(Project.Instance.ActiveDesigner)).SelectMany(b => b.Items.Cast<BaseItem>()))
                 .First(b => (b.CommandParameter as string) == command);
 
         static Product Control(string catalog)

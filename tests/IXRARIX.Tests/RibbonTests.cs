@@ -46,7 +46,7 @@ namespace IXRARIX.Tests
                     .First(b => (b.CommandParameter as string) == "OpenSwitchSchedule").RaiseClick();
             });
             Assert.True(WindowThread.WaitFor(() => Project.Instance.ActiveDesigner is SwitchDesigner s && s.Visible, 20), "the switch designer did not open");
-            var listed = WindowThread.Run(() => BackstagePrintTests.All((Control)Project.Instance.ActiveDesigner).OfType<DataGridView>()
+            var listed = WindowThread.Run(() => BackstagePrintTests.All(Project.Instance.ActiveDesigner).OfType<DataGridView>()
                 .Single(g => g.Columns.Contains("Catalog")).Rows.Cast<DataGridViewRow>().Where(r => (string)r.Cells["Catalog"].Value == "SWITCH-SCHEDULED")
                 .Select(r => r.Cells["Plate"].Value).ToArray());
             WindowThread.Run(() => form.tabStrip1.SelectedTab = form.tabStrip1.Tabs.Cast<TabItem>().First(t => t.Tag is IXRARIX.BaseDesigner.Project.BaseDesignerData));
