@@ -115,8 +115,7 @@ namespace IXRARIX.ControlsDesigner
 				orderby x.rowIndex
 				select x).ToArray();
 			HashSet<CellInfo> updatedCells = new HashSet<CellInfo>();
-			CellInfo[] array = ci;
-			foreach (CellInfo c in array)
+			foreach (CellInfo c in ci)
 			{
 				// Only cells whose stored value actually changed are written back to the grid.
 				if (eg.ClearCellValue(c.colIndex, c.rowIndex, replaceDefaultWithNA: false))

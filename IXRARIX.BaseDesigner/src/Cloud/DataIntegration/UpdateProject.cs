@@ -234,8 +234,7 @@ namespace IXRARIX.BaseDesigner.Cloud.DataIntegration
                         }
                         else if (entitiesByConnectionID.Count() == 2)
                         {
-                            Entity[] array = entitiesByConnectionID;
-                            foreach (Entity entity in array)
+                            foreach (Entity entity in entitiesByConnectionID)
                             {
                                 if (entity is Spline)
                                 {
@@ -263,8 +262,7 @@ namespace IXRARIX.BaseDesigner.Cloud.DataIntegration
                                 Entity[] entitiesByConnectionID2 = drawingEntities.GetEntitiesByConnectionID(connectionNode.ID);
                                 if (entitiesByConnectionID2 != null)
                                 {
-                                    Entity[] array2 = entitiesByConnectionID2;
-                                    foreach (Entity entity2 in array2)
+                                    foreach (Entity entity2 in entitiesByConnectionID2)
                                     {
                                         if (entity2 is Spline)
                                         {

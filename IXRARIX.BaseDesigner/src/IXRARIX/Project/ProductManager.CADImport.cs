@@ -215,16 +215,14 @@ namespace IXRARIX.Project
 				}
 				foreach (Entity[] value3 in dictionary.Values)
 				{
-					Entity[] array3 = value3;
-					foreach (Entity entity4 in array3)
+					foreach (Entity entity4 in value3)
 					{
 						entity4.Move(-bounds3.Basepoint);
 					}
 				}
 				foreach (Entity[] value4 in dictionary2.Values)
 				{
-					Entity[] array3 = value4;
-					foreach (Entity entity5 in array3)
+					foreach (Entity entity5 in value4)
 					{
 						entity5.Move(-bounds3.Basepoint);
 					}
@@ -414,8 +412,7 @@ namespace IXRARIX.Project
 					text = text.Trim();
 					Entity[] entitiesByLayer = entityManager.GetEntitiesByLayer(list[i].ID);
 					bool flag = false;
-					Entity[] array = entitiesByLayer;
-					foreach (Entity entity in array)
+					foreach (Entity entity in entitiesByLayer)
 					{
 						if (!(entity is Text))
 						{
