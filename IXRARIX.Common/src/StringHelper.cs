@@ -70,7 +70,7 @@ namespace IXRARIX.Common
             {
                 // The char cast truncates any fraction left over from the division below, so only
                 // the whole part picks the letter.
-                res = ((char)(ushort)(65 + (value % 26))) + res;
+                res = ((char)(65 + (value % 26))) + res;
                 value = value / 26;
             }
             return res;
