@@ -117,8 +117,8 @@ namespace Display
         /// </summary>
         public unsafe void SetGridType(Display.Enum.GridMode mode)
         {
-            // Mode 0 is treated as "no grid", so GridMode value 0 must keep that meaning.
-            if ((int)mode == 0)
+            // OFF is treated as "no grid".
+            if (mode == Display.Enum.GridMode.OFF)
             {
                 Module1.juj(this.m_Instance, false);
             }
