@@ -1118,7 +1118,7 @@ namespace IXRARIX.BaseDesigner.Information
             // Looks back at most two rows (MaxPoles - 1) for a multi-pole row whose span reaches
             // rowIndex. For example, row 5 with Poles=2 covers rows 5 and 6, so row 6 is a
             // sub-pole row.
-            for (int i = Math.Max(0, ((int)rowIndex - 3) + 1); i < rowIndex; i++)
+            for (int i = Math.Max(0, ((int)rowIndex - MaxPoles) + 1); i < rowIndex; i++)
             {
                 // Near the top of the grid the window starts at row 0. For rowIndex 0 the loop
                 // does not run.

@@ -1085,7 +1085,7 @@ namespace IXRARIX.BaseDesigner.SidePanels
                         // Each visible header contributes its width, the control's left padding
                         // (right padding when the flow direction is not left-to-right) and its
                         // margin on both sides.
-                        totalWidth = totalWidth + this.tabLabels[tabName].Size.Width + ((int)this.tabFlow.FlowDirection == 0 ? this.Padding.Left : this.Padding.Right) + (2 * this.tabLabelMargin);
+                        totalWidth = totalWidth + this.tabLabels[tabName].Size.Width + (this.tabFlow.FlowDirection == FlowDirection.LeftToRight ? this.Padding.Left : this.Padding.Right) + (2 * this.tabLabelMargin);
                         totalTabs++;
                         if (tabLabels[tabName].Visible)
                             totalAdjustableTabs++;
@@ -1099,7 +1099,7 @@ namespace IXRARIX.BaseDesigner.SidePanels
                 if (totalWidth > tabFlow.Width - tabFlow.Margin.Left + tabFlow.Margin.Right)
                 {
                     double borders = 2 * tabLabelMargin * totalTabs;
-                    double paddings = ((int)this.tabFlow.FlowDirection == 0 ? this.Padding.Left : this.Padding.Right) * totalTabs;
+                    double paddings = (this.tabFlow.FlowDirection == FlowDirection.LeftToRight ? this.Padding.Left : this.Padding.Right) * totalTabs;
                     override_width = (int)Math.Round(((double)(tabFlow.Width - borders - paddings)) / totalTabs);
                     if (override_width < minTabLabelWidth)
                         override_width = minTabLabelWidth;
