@@ -343,17 +343,17 @@ namespace LANVATIA.Cloud.UI
             {
                 case "United States":
                     // This accepts "12345", "12345-6789" and "12345 6789".
-                    return Valid(zip, "^\\d{5}(?:[-\\s]\\d{4})?$", 2, 50);
+                    return Valid(zip, "^\\d{5}(?:[-\\s]\\d{4})?$", minZip, maxZip);
                 case "Mexico":
-                    return Valid(zip, "^\\d{5}(?:[-\\s]\\d{4})?$", 2, 50);
+                    return Valid(zip, "^\\d{5}(?:[-\\s]\\d{4})?$", minZip, maxZip);
                 case "Canada":
                     // Letters must be uppercase, with exactly one space in the middle, for example
                     // "K1A 0B1". Lowercase input fails.
-                    return Valid(zip, "^[ABCEGHJKLMNPRSTVXY]\\d[A-Z] \\d[A-Z]\\d$", 2, 50);
+                    return Valid(zip, "^[ABCEGHJKLMNPRSTVXY]\\d[A-Z] \\d[A-Z]\\d$", minZip, maxZip);
 
                 default:
                     // Any other country gets only the length check of 2 to 50 characters.
-                    return Valid(zip, 2, 50);
+                    return Valid(zip, minZip, maxZip);
             }
         }
 
