@@ -177,7 +177,7 @@ namespace IXRARIX.ControlsDesigner
             success = ImportRibbon(Project.Project.Instance.Properties.CommonApplicationPath + "Ribbons\\HomeRibbon.xml");
             if (!success) success = ImportRibbon(Project.Project.Instance.Properties.CommonApplicationPath + "Ribbons\\DefaultHomeRibbon.xml");
             if (!success)
-                UI.ShowNotificationBar("Failed to load home ribbon!", AppUIController.NotificationType.Error, 7000, true);
+                UI.ShowNotificationBar("Failed to load home ribbon!", AppUIController.NotificationType.Error, AppUIController.StandardNotificationTime, true);
         }
 
         /// <summary>
@@ -1675,7 +1675,7 @@ namespace IXRARIX.ControlsDesigner
                         }
                         else if(mouseOverGrouplessPartOfRibbon)
                         {
-                            UI.ShowNotificationBar("Buttons cannot be placed outside of a group.", AppUIController.NotificationType.Warning, 7000, true);
+                            UI.ShowNotificationBar("Buttons cannot be placed outside of a group.", AppUIController.NotificationType.Warning, AppUIController.StandardNotificationTime, true);
                         }
                         //If mouse isn't moving anything and mouse wasn't over the toolbox then it put the button back in the same spot it was before
                     }
@@ -2785,7 +2785,7 @@ namespace IXRARIX.ControlsDesigner
 
             if (!success)
             {
-                UI.ShowNotificationBar("Failed to load default home ribbon!", AppUIController.NotificationType.Error, 7000, true);
+                UI.ShowNotificationBar("Failed to load default home ribbon!", AppUIController.NotificationType.Error, AppUIController.StandardNotificationTime, true);
             }
         }
 
@@ -2800,7 +2800,7 @@ namespace IXRARIX.ControlsDesigner
                 if (opn.ShowDialog(this) == System.Windows.Forms.DialogResult.OK)
                 {
                     if(!ImportRibbon(opn.FileName))
-                        UI.ShowNotificationBar("Failed to load ribbon!", AppUIController.NotificationType.Error, 7000, true);
+                        UI.ShowNotificationBar("Failed to load ribbon!", AppUIController.NotificationType.Error, AppUIController.StandardNotificationTime, true);
                 }
             }
         }
@@ -3000,12 +3000,12 @@ namespace IXRARIX.ControlsDesigner
             {
                 newDoc.Save(filename);
                 if(showNotifications)
-                    UI.ShowNotificationBar("Successfully exported ribbon.", AppUIController.NotificationType.Default, 7000, true);
+                    UI.ShowNotificationBar("Successfully exported ribbon.", AppUIController.NotificationType.Default, AppUIController.StandardNotificationTime, true);
             }
             catch
             {
                 if (showNotifications)
-                    UI.ShowNotificationBar("Failed to save xml file!", AppUIController.NotificationType.Error, 7000, true);
+                    UI.ShowNotificationBar("Failed to save xml file!", AppUIController.NotificationType.Error, AppUIController.StandardNotificationTime, true);
             }
         }
 

@@ -444,7 +444,7 @@ namespace IXRARIX.ControlsDesigner
                 theGrid = gridR;
                 if (selectedCells.Count <= 0)
                 {
-                    UI.ShowNotificationBar("Could not clear, no cells selected", NotificationType.Error, 7000, true);
+                    UI.ShowNotificationBar("Could not clear, no cells selected", NotificationType.Error, StandardNotificationTime, true);
                     theGrid.PrimaryGrid.AllowEdit = false;
                     if (preventEditGrid != null) preventEditGrid.AllowEdit = true;
                     preventEditGrid = theGrid.PrimaryGrid;
@@ -487,7 +487,7 @@ namespace IXRARIX.ControlsDesigner
                 theGrid = gridR;
                 if (selectedCells.Count <= 0)
                 {
-                    UI.ShowNotificationBar("Could not paste, no cells selected", NotificationType.Error, 7000, true);
+                    UI.ShowNotificationBar("Could not paste, no cells selected", NotificationType.Error, StandardNotificationTime, true);
                     theGrid.PrimaryGrid.AllowEdit = false;
                     if (preventEditGrid != null) preventEditGrid.AllowEdit = true;
                     preventEditGrid = theGrid.PrimaryGrid;
@@ -502,7 +502,7 @@ namespace IXRARIX.ControlsDesigner
                 // and checked for pole updates.
                 if (!eg.PasteFromClipboard((ICollection<CellInfo>)selectedCells, out HashSet<CellInfo> changedCells, false, false, false))
                 {
-                    UI.ShowNotificationBar("Could not paste", NotificationType.Error, 7000, true);
+                    UI.ShowNotificationBar("Could not paste", NotificationType.Error, StandardNotificationTime, true);
                     theGrid.PrimaryGrid.AllowEdit = false;
                     if (preventEditGrid != null) preventEditGrid.AllowEdit = true;
                     preventEditGrid = theGrid.PrimaryGrid;
@@ -568,7 +568,7 @@ namespace IXRARIX.ControlsDesigner
                 theGrid = gridR;
                 if (selectedCells.Count <= 0)
                 {
-                    UI.ShowNotificationBar("Could not copy, no cells selected", NotificationType.Error, 7000, true);
+                    UI.ShowNotificationBar("Could not copy, no cells selected", NotificationType.Error, StandardNotificationTime, true);
                     theGrid.PrimaryGrid.AllowEdit = false;
                     if (preventEditGrid != null) preventEditGrid.AllowEdit = true;
                     preventEditGrid = theGrid.PrimaryGrid;
@@ -584,7 +584,7 @@ namespace IXRARIX.ControlsDesigner
                 // height also counts as no block.
                 if (!sci.isRectangle || sci.multipleGroups || sci.width < 1 || sci.height < 1)
                 {
-                    UI.ShowNotificationBar("Could not copy, selection must be a rectangle and not contain voltage barriers", NotificationType.Error, 7000, true);
+                    UI.ShowNotificationBar("Could not copy, selection must be a rectangle and not contain voltage barriers", NotificationType.Error, StandardNotificationTime, true);
                     theGrid.PrimaryGrid.AllowEdit = false;
                     if (preventEditGrid != null) preventEditGrid.AllowEdit = true;
                     preventEditGrid = theGrid.PrimaryGrid;
@@ -598,7 +598,7 @@ namespace IXRARIX.ControlsDesigner
                 {
                     if (PanelSchedule.RowIsVB(eg, j))
                     {
-                        UI.ShowNotificationBar("Could not copy, cannot copy voltage barriers", NotificationType.Error, 7000, true);
+                        UI.ShowNotificationBar("Could not copy, cannot copy voltage barriers", NotificationType.Error, StandardNotificationTime, true);
                         theGrid.PrimaryGrid.AllowEdit = false;
                         if (preventEditGrid != null) preventEditGrid.AllowEdit = true;
                         preventEditGrid = theGrid.PrimaryGrid;

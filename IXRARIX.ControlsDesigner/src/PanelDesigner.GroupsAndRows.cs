@@ -40,7 +40,7 @@ namespace IXRARIX.ControlsDesigner
                                 {
                                     if ((ci.colIndex != epc.colIndex) && (ci is PolesColInfo))
                                     {
-                                        UI.ShowNotificationBar("You cannot have more than one Poles column in your panel schedule", AppUIController.NotificationType.Error, 7000, true);
+                                        UI.ShowNotificationBar("You cannot have more than one Poles column in your panel schedule", AppUIController.NotificationType.Error, AppUIController.StandardNotificationTime, true);
                                         return;
                                     }
                                 }

@@ -600,17 +600,17 @@ namespace IXRARIX.ControlsDesigner
 			}
 			if (schedule == null)
 			{
-				UI.ShowNotificationBar("You must create a panel with columns first before setting default columns for all new panels.", NotificationType.Error, 7000, true);
+				UI.ShowNotificationBar("You must create a panel with columns first before setting default columns for all new panels.", NotificationType.Error, StandardNotificationTime, true);
 				return;
 			}
 			if (schedule.LGrid == null)
 			{
-				UI.ShowNotificationBar("You must create a panel with columns first before setting default columns for all new panels.", NotificationType.Error, 7000, true);
+				UI.ShowNotificationBar("You must create a panel with columns first before setting default columns for all new panels.", NotificationType.Error, StandardNotificationTime, true);
 				return;
 			}
 			if (schedule.LGrid.ColumnsCount() < 1)
 			{
-				UI.ShowNotificationBar("You must create a panel with columns first before setting default columns for all new panels.", NotificationType.Error, 7000, true);
+				UI.ShowNotificationBar("You must create a panel with columns first before setting default columns for all new panels.", NotificationType.Error, StandardNotificationTime, true);
 				return;
 			}
 			if (UI.ShowMessageBox("Set Default Columns", "Are you sure you would like to replace the default columns for new panels\r\nwith the current columns in your panel schedule?\r\nThis cannot be undone.", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) != DialogResult.Yes)
@@ -651,7 +651,7 @@ namespace IXRARIX.ControlsDesigner
 					// discarded so no empty undo point is committed.
 					if (CreateColumn(frm) == 0)
 					{
-						UI.ShowNotificationBar("You cannot have more than one poles column in your panel schedule", NotificationType.Error, 7000, true);
+						UI.ShowNotificationBar("You cannot have more than one poles column in your panel schedule", NotificationType.Error, StandardNotificationTime, true);
 						ForgetChange(undo);
 						EnableEvents = true;
 						return;
@@ -685,7 +685,7 @@ namespace IXRARIX.ControlsDesigner
 			}
 			if (selColIdxs.Count <= 0)
 			{
-				UI.ShowNotificationBar("You must select the columns you wish to copy, cannot copy row or pole columns", NotificationType.Error, 7000, true);
+				UI.ShowNotificationBar("You must select the columns you wish to copy, cannot copy row or pole columns", NotificationType.Error, StandardNotificationTime, true);
 				return;
 			}
 			BaseDesigner.UndoRedo undo = BeforeChange();
@@ -716,12 +716,12 @@ namespace IXRARIX.ControlsDesigner
 				{
 					if (ci.colIndex == 0)
 					{
-						UI.ShowNotificationBar("Cannot copy row column", NotificationType.Error, 7000, true);
+						UI.ShowNotificationBar("Cannot copy row column", NotificationType.Error, StandardNotificationTime, true);
 						return;
 					}
 					if (ci is PolesColInfo)
 					{
-						UI.ShowNotificationBar("Cannot copy pole column", NotificationType.Error, 7000, true);
+						UI.ShowNotificationBar("Cannot copy pole column", NotificationType.Error, StandardNotificationTime, true);
 						return;
 					}
 					CopyColumn(ci.colIndex, true, true);

@@ -813,7 +813,7 @@ namespace IXRARIX.ControlsDesigner
             Project.Project.Instance.SOO2Manager.MergeConfigurations(configurations, SOO2DataManager.MergeType.CapabilitiesAndSequence);
             if (Project.Project.Instance.SOO2Manager.configurationCount == startingCount)
             {
-                UI.ShowNotificationBar("Failed to merge any rows. Rows must have matching cell values to merge.", NotificationType.Warning, 7000);
+                UI.ShowNotificationBar("Failed to merge any rows. Rows must have matching cell values to merge.", NotificationType.Warning, StandardNotificationTime);
             }
             AfterChange(undo);
             sooSpaceConfigurationUI.FillPanel();
@@ -1977,7 +1977,7 @@ namespace IXRARIX.ControlsDesigner
             // A code is built from the current rows, so at least one is needed.
             if (Project.Project.Instance.SOO2Manager.configurationCount <= 0)
             {
-                UI.ShowNotificationBar("You must have at least 1 row in order to create a smart room code from your SOO.", NotificationType.Warning, 7000);
+                UI.ShowNotificationBar("You must have at least 1 row in order to create a smart room code from your SOO.", NotificationType.Warning, StandardNotificationTime);
                 return;
             }
             string codeName = null;
@@ -1998,7 +1998,7 @@ namespace IXRARIX.ControlsDesigner
                 }
                 catch
                 {
-                    UI.ShowNotificationBar("Failed to create json directory.", NotificationType.Error, 7000);
+                    UI.ShowNotificationBar("Failed to create json directory.", NotificationType.Error, StandardNotificationTime);
                     return;
                 }
             }
@@ -2032,7 +2032,7 @@ namespace IXRARIX.ControlsDesigner
             // Any exception while naming the file leaves jsonFileName null and ends here.
             if (string.IsNullOrWhiteSpace(jsonFileName))
             {
-                UI.ShowNotificationBar("Failed to get json file name.", NotificationType.Error, 7000);
+                UI.ShowNotificationBar("Failed to get json file name.", NotificationType.Error, StandardNotificationTime);
                 return;
             }
 
@@ -2064,19 +2064,19 @@ namespace IXRARIX.ControlsDesigner
             string jsonString = ReadJsonRules.GetJsonString(dataList);
             if (string.IsNullOrWhiteSpace(jsonString))
             {
-                UI.ShowNotificationBar("Failed to generate json from SOO.", NotificationType.Error, 7000);
+                UI.ShowNotificationBar("Failed to generate json from SOO.", NotificationType.Error, StandardNotificationTime);
                 return;
             }
 
             try
             {
                 System.IO.File.WriteAllText(jsonFileName, jsonString);
-                UI.ShowNotificationBar("Successfully created json for code.", NotificationType.Information, 7000);
+                UI.ShowNotificationBar("Successfully created json for code.", NotificationType.Information, StandardNotificationTime);
                 SetupImportSmartRoomCodeBtn(btnGenerateSOO);
             }
             catch
             {
-                UI.ShowNotificationBar("Failed to save the json file.", NotificationType.Error, 7000);
+                UI.ShowNotificationBar("Failed to save the json file.", NotificationType.Error, StandardNotificationTime);
             }
         }
         #endregion

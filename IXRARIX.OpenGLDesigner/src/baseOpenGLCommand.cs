@@ -197,7 +197,7 @@ namespace IXRARIX.OpenGLDesigner
                 if(addedMessage)
                 {
                     designer.UI.ShowNotificationBar("Cannot perform this command on wires unless the products on both ends of the wire are also selected.",
-                            AppUIController.NotificationType.Warning, 7000, true);
+                            AppUIController.NotificationType.Warning, AppUIController.StandardNotificationTime, true);
                 }
             }
         }

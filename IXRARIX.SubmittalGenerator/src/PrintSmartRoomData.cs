@@ -121,7 +121,7 @@ namespace IXRARIX.SubmittalGenerator {
                PrintPDF(doc, filePath);
             });
             Project.Project.Instance.ActiveDesigner.UI.CancelNotifications();
-            Project.Project.Instance.ActiveDesigner.UI.ShowNotificationBar("Print Smart Room Data Complete!", AppUIController.NotificationType.Info, 7000, true);
+            Project.Project.Instance.ActiveDesigner.UI.ShowNotificationBar("Print Smart Room Data Complete!", AppUIController.NotificationType.Info, AppUIController.StandardNotificationTime, true);
          } catch (Exception ex) {
             Project.Project.Instance.UI.HandleError("Failed to Print Smart Room Data", ex, "PrintData()");
          } finally {

@@ -1056,7 +1056,7 @@ namespace VisualControls
                 if (oldRiserPagesFound)
                 {
                     Project.Instance.ActiveDesigner.UI.ShowNotificationBar("All old risers in this project have been converted to static linework.",
-                        AppUIController.NotificationType.Tip, 7000, true);
+                        AppUIController.NotificationType.Tip, AppUIController.StandardNotificationTime, true);
                     if (mainForm.settings.User.ShowNews)
                     {
                         string message = "We have implemented new riser generation logic as of 1.9. " + Environment.NewLine + Environment.NewLine +

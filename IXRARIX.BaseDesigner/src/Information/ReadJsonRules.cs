@@ -954,7 +954,7 @@ namespace IXRARIX.BaseDesigner.Information
                 return;
             if (string.IsNullOrWhiteSpace(p1.Catalog) || string.IsNullOrWhiteSpace(p2.Catalog) || string.IsNullOrWhiteSpace(wire.Catalog))
             {
-                Project.Project.Instance.ActiveDesigner.UI.ShowNotificationBar("Cannot remember smart connect wires for products with empty catalogs.", AppUIController.NotificationType.Warning, 7000, true);
+                Project.Project.Instance.ActiveDesigner.UI.ShowNotificationBar("Cannot remember smart connect wires for products with empty catalogs.", AppUIController.NotificationType.Warning, AppUIController.StandardNotificationTime, true);
                 return;
             }
 

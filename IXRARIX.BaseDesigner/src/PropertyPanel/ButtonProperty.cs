@@ -260,7 +260,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
       // Without a placed schedule, a warning is shown and the click does nothing more.
       if (!dchubSched.HasValue)
       {
-        designer.UI.ShowNotificationBar("DCHUB does not have a schedule place on a print page", AppUIController.NotificationType.Warning, 7000, true);
+        designer.UI.ShowNotificationBar("DCHUB does not have a schedule place on a print page", AppUIController.NotificationType.Warning, AppUIController.StandardNotificationTime, true);
         return;
       }
       BaseDesignerData did = IXRARIX.Project.Project.Instance.GetDrawingData(dchubSched.Value.DrawingID);

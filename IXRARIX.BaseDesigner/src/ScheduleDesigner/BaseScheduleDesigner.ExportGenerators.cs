@@ -330,12 +330,12 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
                     CSVHelper.WriteCSVFile(useName, values, ref errors);
                     if (!String.IsNullOrWhiteSpace(errors))
                     {
-                        designer.UI.ShowNotificationBar(errors, AppUIController.NotificationType.Warning, 15000, true);
+                        designer.UI.ShowNotificationBar(errors, AppUIController.NotificationType.Warning, AppUIController.LongNotificationTime, true);
                     }
 
                     if (priceWarning)
                     {
-                        designer.UI.ShowNotificationBar("Pricing info could not be found for all services in the schedule, please verify all prices (DSPEACH column) are correct for services in the exported file.", AppUIController.NotificationType.Warning, 15000, true);
+                        designer.UI.ShowNotificationBar("Pricing info could not be found for all services in the schedule, please verify all prices (DSPEACH column) are correct for services in the exported file.", AppUIController.NotificationType.Warning, AppUIController.LongNotificationTime, true);
                     }
                 }
                 else

@@ -92,7 +92,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             if (relayZones.Count <= 0)
             {
                 Cancel();
-                designer.UI.ShowNotificationBar(String.Format("Project does not contain any relay zones. Place zones and assign relay properties before attempting to auto generate."), AppUIController.NotificationType.Warning, 7000, true);
+                designer.UI.ShowNotificationBar(String.Format("Project does not contain any relay zones. Place zones and assign relay properties before attempting to auto generate."), AppUIController.NotificationType.Warning, AppUIController.StandardNotificationTime, true);
                 return;
             }
 
@@ -562,7 +562,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                                         }
                                         else
                                         {
-                                            designer.UI.ShowNotificationBar("Skipped generating PWSNAP panel — invalid dimming type detected", AppUIController.NotificationType.Warning, 7000, true);
+                                            designer.UI.ShowNotificationBar("Skipped generating PWSNAP panel — invalid dimming type detected", AppUIController.NotificationType.Warning, AppUIController.StandardNotificationTime, true);
                                             if (!Results.ContainsKey(PanelGenResult.ResultTypes.Warning) || Results[PanelGenResult.ResultTypes.Warning] == null)
                                             {
                                                 Results[PanelGenResult.ResultTypes.Warning] = new HashSet<PanelGenResult>();

@@ -95,7 +95,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                     if(selectedRoom == null)
                     {
                         selectedEntities.Clear();
-                        designer.UI.ShowNotificationBar("You must select a Room to use this command. Don't click on anything else.", BaseDesigner.AppUIController.NotificationType.Warn, 7000, true);
+                        designer.UI.ShowNotificationBar("You must select a Room to use this command. Don't click on anything else.", BaseDesigner.AppUIController.NotificationType.Warn, BaseDesigner.AppUIController.StandardNotificationTime, true);
                         return;
                     }
 
@@ -104,7 +104,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                 else
                 {
                     selectedEntities.Clear();
-                    designer.UI.ShowNotificationBar("You must select a Room to use this command. Don't click on anything else.", BaseDesigner.AppUIController.NotificationType.Warn, 7000, true);
+                    designer.UI.ShowNotificationBar("You must select a Room to use this command. Don't click on anything else.", BaseDesigner.AppUIController.NotificationType.Warn, BaseDesigner.AppUIController.StandardNotificationTime, true);
                 }
             }
         }
@@ -175,7 +175,7 @@ namespace IXRARIX.ControlsDesigner.Commands
 
             if (Project.Project.Instance.JsonRuleLookup.smartRoomTypes == null)
             {
-                designer.UI.ShowNotificationBar("Could not load information from JSON file.  Command has been canceled.", BaseDesigner.AppUIController.NotificationType.Error, 7000, true);
+                designer.UI.ShowNotificationBar("Could not load information from JSON file.  Command has been canceled.", BaseDesigner.AppUIController.NotificationType.Error, BaseDesigner.AppUIController.StandardNotificationTime, true);
                 Cancel();
                 return;
             }
@@ -199,7 +199,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             // This check only needs the code types. The other combos can still come out empty.
             if(codeTypes.Count <= 0)
             {
-                designer.UI.ShowNotificationBar("No code types could be loaded.  Command has been canceled.", BaseDesigner.AppUIController.NotificationType.Error, 7000, true);
+                designer.UI.ShowNotificationBar("No code types could be loaded.  Command has been canceled.", BaseDesigner.AppUIController.NotificationType.Error, BaseDesigner.AppUIController.StandardNotificationTime, true);
                 Cancel();
                 return;
             }
@@ -213,7 +213,7 @@ namespace IXRARIX.ControlsDesigner.Commands
 
             if (roomInserts.Count <= 0)
             {
-                designer.UI.ShowNotificationBar("No products found in the room.  Command has been canceled.", BaseDesigner.AppUIController.NotificationType.Error, 7000, true);
+                designer.UI.ShowNotificationBar("No products found in the room.  Command has been canceled.", BaseDesigner.AppUIController.NotificationType.Error, BaseDesigner.AppUIController.StandardNotificationTime, true);
                 Cancel();
                 return;
             }
@@ -248,7 +248,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             }
             if(foundLum)
             {
-                designer.UI.ShowNotificationBar("Cannot create a smart room that has Luminaires.  Command has been canceled.", BaseDesigner.AppUIController.NotificationType.Error, 7000, true);
+                designer.UI.ShowNotificationBar("Cannot create a smart room that has Luminaires.  Command has been canceled.", BaseDesigner.AppUIController.NotificationType.Error, BaseDesigner.AppUIController.StandardNotificationTime, true);
                 Cancel();
                 return;
             }
@@ -272,7 +272,7 @@ namespace IXRARIX.ControlsDesigner.Commands
 
                     if(tooManyConnections)
                     {
-                        designer.UI.ShowNotificationBar("Cannot create a smart room that has inserts with more than 2 connections.  Command has been canceled.", BaseDesigner.AppUIController.NotificationType.Error, 7000, true);
+                        designer.UI.ShowNotificationBar("Cannot create a smart room that has inserts with more than 2 connections.  Command has been canceled.", BaseDesigner.AppUIController.NotificationType.Error, BaseDesigner.AppUIController.StandardNotificationTime, true);
                         Cancel();
                         return;
                     }

@@ -266,7 +266,7 @@ namespace IXRARIX.ControlsDesigner.Commands
 
             if (!projectHasMainNetProducts && !projectHasnLightAirProducts)
             {
-                designer.UI.ShowNotificationBar("There are currently no nLight products in this project that can be networked.", AppUIController.NotificationType.Information, 7000, true);
+                designer.UI.ShowNotificationBar("There are currently no nLight products in this project that can be networked.", AppUIController.NotificationType.Information, AppUIController.StandardNotificationTime, true);
 
                 Cancel();
                 return;
@@ -348,7 +348,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             if (NECYProd == null)
             {
                 designer.UI.CancelNotifications();
-                designer.UI.ShowNotificationBar("NECY product could not be found.  Command Canceled.", AppUIController.NotificationType.Error, 7000, true);
+                designer.UI.ShowNotificationBar("NECY product could not be found.  Command Canceled.", AppUIController.NotificationType.Error, AppUIController.StandardNotificationTime, true);
                 Cancel();
 
                 if (needToolboxRefresh && designer.ToolBoxPanel != null)
@@ -362,7 +362,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             if (BridgeProd == null)
             {
                 designer.UI.CancelNotifications();
-                designer.UI.ShowNotificationBar("Bridge product could not be found.  Command Canceled.", AppUIController.NotificationType.Error, 7000, true);
+                designer.UI.ShowNotificationBar("Bridge product could not be found.  Command Canceled.", AppUIController.NotificationType.Error, AppUIController.StandardNotificationTime, true);
                 Cancel();
 
                 if (needToolboxRefresh && designer.ToolBoxPanel != null)
@@ -379,7 +379,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                 if (LANProd == null)
                 {
                     designer.UI.CancelNotifications();
-                    designer.UI.ShowNotificationBar("LAN cloud product could not be found.  Command Canceled.", AppUIController.NotificationType.Error, 7000, true);
+                    designer.UI.ShowNotificationBar("LAN cloud product could not be found.  Command Canceled.", AppUIController.NotificationType.Error, AppUIController.StandardNotificationTime, true);
                     Cancel();
 
                     if (needToolboxRefresh && designer.ToolBoxPanel != null)
@@ -396,7 +396,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                 if (RadioProd == null)
                 {
                     designer.UI.CancelNotifications();
-                    designer.UI.ShowNotificationBar("Radio product could not be found.  Command Canceled.", AppUIController.NotificationType.Error, 7000, true);
+                    designer.UI.ShowNotificationBar("Radio product could not be found.  Command Canceled.", AppUIController.NotificationType.Error, AppUIController.StandardNotificationTime, true);
                     Cancel();
 
                     if (needToolboxRefresh && designer.ToolBoxPanel != null)
@@ -515,7 +515,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             if (hasBadConnectProps)
             {
                 designer.UI.CancelNotifications();
-                designer.UI.ShowNotificationBar("Network products do not have proper connectivity properties.  Command Canceled.", AppUIController.NotificationType.Error, 7000, true);
+                designer.UI.ShowNotificationBar("Network products do not have proper connectivity properties.  Command Canceled.", AppUIController.NotificationType.Error, AppUIController.StandardNotificationTime, true);
                 Cancel();
 
                 if (needToolboxRefresh && designer.ToolBoxPanel != null)
@@ -740,7 +740,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             if (preNetwork.Count <= 0 && preExistingNetwork.Count <= 0 && nLightAirRooms.Count <= 0)
             {
                 designer.UI.CancelNotifications();
-                designer.UI.ShowNotificationBar("There are no products in this project that can be networked.  Command Canceled.", AppUIController.NotificationType.Information, 7000, true);
+                designer.UI.ShowNotificationBar("There are no products in this project that can be networked.  Command Canceled.", AppUIController.NotificationType.Information, AppUIController.StandardNotificationTime, true);
 
                 designer.UndoRedo.ClearAllHistory();
                 designer.UI.SetUndoUI(false);
@@ -1072,7 +1072,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             if (encounteredAnError)
             {
                 designer.UI.CancelNotifications();
-                designer.UI.ShowNotificationBar("Not all connections could be made.  The project may not be fully networked.", AppUIController.NotificationType.Warning, 7000, true);
+                designer.UI.ShowNotificationBar("Not all connections could be made.  The project may not be fully networked.", AppUIController.NotificationType.Warning, AppUIController.StandardNotificationTime, true);
 
                 // Undo history is cleared on every path after entities have been erased or placed.
                 // The changes span several designs and are not recorded as undo steps.
@@ -1128,7 +1128,7 @@ namespace IXRARIX.ControlsDesigner.Commands
         public override bool Execute()
         {
             designer.UI.CancelNotifications();
-            designer.UI.ShowNotificationBar(string.Format("Project has been successfully networked."), AppUIController.NotificationType.Information, 7000, true);
+            designer.UI.ShowNotificationBar(string.Format("Project has been successfully networked."), AppUIController.NotificationType.Information, AppUIController.StandardNotificationTime, true);
 
             designer.UndoRedo.ClearAllHistory();
             designer.UI.SetUndoUI(false);

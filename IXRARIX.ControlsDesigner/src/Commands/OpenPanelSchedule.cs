@@ -67,11 +67,11 @@ namespace IXRARIX.ControlsDesigner.Commands
                         Execute();
                         return; //more efficient
                     }
-                    designer.UI.ShowNotificationBar("You must select a Panel type product", NotificationType.Warning, 5000, true);
+                    designer.UI.ShowNotificationBar("You must select a Panel type product", NotificationType.Warning, ShortNotificationTime, true);
                 }
                 else
                 {
-                    designer.UI.ShowNotificationBar("You must select a Panel type product", NotificationType.Warning, 5000, true);
+                    designer.UI.ShowNotificationBar("You must select a Panel type product", NotificationType.Warning, ShortNotificationTime, true);
                 }
 
             }

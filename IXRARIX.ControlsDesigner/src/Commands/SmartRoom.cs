@@ -1737,7 +1737,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             designer.UI.CancelNotifications();
             if (string.IsNullOrWhiteSpace(cancelNotification) == false)
             {
-                designer.UI.ShowNotificationBar(cancelNotification, AppUIController.NotificationType.WARNING, 7000, true);
+                designer.UI.ShowNotificationBar(cancelNotification, AppUIController.NotificationType.WARNING, AppUIController.StandardNotificationTime, true);
             }
 
             // When the command drew a room, what it drew or placed is rolled back: the changes are

@@ -140,7 +140,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             //cancel if there are no nLight air products.
             if (Project.Project.Instance.ProductSchedule.Items.Where(x => x.IsnLightAir()).Count() <= 0)
             {
-                designer.UI.ShowNotificationBar("Project does not contain any nLight air products.", AppUIController.NotificationType.Warning, 7000);
+                designer.UI.ShowNotificationBar("Project does not contain any nLight air products.", AppUIController.NotificationType.Warning, AppUIController.StandardNotificationTime);
                 RaiseCommandStatusChanged(StatusTypes.Ready, "");
                 return;
             }
@@ -158,7 +158,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                     || Project.Project.Instance.JsonRuleLookup.nAirToWiredLTRules == null
                     || Project.Project.Instance.JsonRuleLookup.nAirToWiredDayLTRules == null)
                 {
-                    designer.UI.ShowNotificationBar("Failed to load product swap rules.", AppUIController.NotificationType.Error, 7000);
+                    designer.UI.ShowNotificationBar("Failed to load product swap rules.", AppUIController.NotificationType.Error, AppUIController.StandardNotificationTime);
                     RaiseCommandStatusChanged(StatusTypes.Ready, "");
                     return;
                 }
@@ -446,12 +446,12 @@ namespace IXRARIX.ControlsDesigner.Commands
             
             if (failedRunCount == 0)
             {
-                designer.UI.ShowNotificationBar(string.Format("Product swap completed, all nLight Air runs have been replaced.", failedRunCount, runCount), AppUIController.NotificationType.Notification, 7000);
+                designer.UI.ShowNotificationBar(string.Format("Product swap completed, all nLight Air runs have been replaced.", failedRunCount, runCount), AppUIController.NotificationType.Notification, AppUIController.StandardNotificationTime);
 
             }
             else
             {
-                designer.UI.ShowNotificationBar(string.Format("Product swap completed, {0} out of {1} nLight Air runs could not be swapped.", failedRunCount, runCount), AppUIController.NotificationType.Notification, 7000);
+                designer.UI.ShowNotificationBar(string.Format("Product swap completed, {0} out of {1} nLight Air runs could not be swapped.", failedRunCount, runCount), AppUIController.NotificationType.Notification, AppUIController.StandardNotificationTime);
                 swapResults = designer.UI.AddProductSwapResultsTab() as ProdSwapResultsPanel;
                 // The results panel takes the base group type, so the groups are copied into a new
                 // bag of that type.

@@ -80,7 +80,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             // not yet Air.
             if (Project.Project.Instance.ProductSchedule.Items.Where(x => x.IsnLightEnabled() && !x.IsnLightAir()).Count() <= 0)
             {
-                designer.UI.ShowNotificationBar("Project does not contain any nLight wired products.", IXRARIX.BaseDesigner.AppUIController.NotificationType.WARNING, 7000, true);
+                designer.UI.ShowNotificationBar("Project does not contain any nLight wired products.", IXRARIX.BaseDesigner.AppUIController.NotificationType.WARNING, IXRARIX.BaseDesigner.AppUIController.StandardNotificationTime, true);
                 RaiseCommandStatusChanged(StatusTypes.Ready, "");
                 return;
             }
@@ -93,7 +93,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                 Project.Project.Instance.JsonRuleLookup.ReadProductSwapRules();
                 if (Project.Project.Instance.JsonRuleLookup.nWireToAirBatRules == null || Project.Project.Instance.JsonRuleLookup.nWireToAirLineRules == null)
                 {
-                    designer.UI.ShowNotificationBar("Failed to load product swap rules.", IXRARIX.BaseDesigner.AppUIController.NotificationType.ERROR, 7000, true);
+                    designer.UI.ShowNotificationBar("Failed to load product swap rules.", IXRARIX.BaseDesigner.AppUIController.NotificationType.ERROR, IXRARIX.BaseDesigner.AppUIController.StandardNotificationTime, true);
                     RaiseCommandStatusChanged(StatusTypes.Ready, "");
                     return;
                 }
@@ -263,11 +263,11 @@ namespace IXRARIX.ControlsDesigner.Commands
 
             if (unswappedCount <= 0)
             {
-                designer.UI.ShowNotificationBar("Product swap completed, all nLight Wired runs have been replaced.", IXRARIX.BaseDesigner.AppUIController.NotificationType.INFORMATION, 7000, true);
+                designer.UI.ShowNotificationBar("Product swap completed, all nLight Wired runs have been replaced.", IXRARIX.BaseDesigner.AppUIController.NotificationType.INFORMATION, IXRARIX.BaseDesigner.AppUIController.StandardNotificationTime, true);
             }
             else
             {
-                designer.UI.ShowNotificationBar(string.Format("Product swap completed, {0} out of {1} nLight Wired runs could not be swapped.", unswappedCount, totalCount), IXRARIX.BaseDesigner.AppUIController.NotificationType.INFORMATION, 7000, true);
+                designer.UI.ShowNotificationBar(string.Format("Product swap completed, {0} out of {1} nLight Wired runs could not be swapped.", unswappedCount, totalCount), IXRARIX.BaseDesigner.AppUIController.NotificationType.INFORMATION, IXRARIX.BaseDesigner.AppUIController.StandardNotificationTime, true);
                 resultsPanel = designer.UI.AddProductSwapResultsTab() as ProdSwapResultsPanel;
                 ConcurrentBag<BaseProdInsertGroup> insertGroups = new ConcurrentBag<BaseProdInsertGroup>();
                 groups.ToList().ForEach(item => insertGroups.Add(item));

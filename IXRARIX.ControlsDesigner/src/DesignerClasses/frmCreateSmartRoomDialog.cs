@@ -484,7 +484,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
 
             if (string.IsNullOrWhiteSpace(codeType))
             {
-                designer.UI.ShowNotificationBar("You must enter a code type for this new type of smart room.", BaseDesigner.AppUIController.NotificationType.Warning, 7000, true);
+                designer.UI.ShowNotificationBar("You must enter a code type for this new type of smart room.", BaseDesigner.AppUIController.NotificationType.Warning, BaseDesigner.AppUIController.StandardNotificationTime, true);
                 actionNeeded = true;
                 redControls.Add(lblCode);
             }
@@ -496,7 +496,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                 // surrounding spaces.
                 if(codeString == "not specified")
                 {
-                    designer.UI.ShowNotificationBar("You cannot use \"Not Specified\" for the code type.", BaseDesigner.AppUIController.NotificationType.Warning, 7000, true);
+                    designer.UI.ShowNotificationBar("You cannot use \"Not Specified\" for the code type.", BaseDesigner.AppUIController.NotificationType.Warning, BaseDesigner.AppUIController.StandardNotificationTime, true);
                     actionNeeded = true;
                     codeType = "";
                     redControls.Add(lblCode);
@@ -505,7 +505,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
 
             if (string.IsNullOrWhiteSpace(familyType))
             {
-                designer.UI.ShowNotificationBar("You must enter a family type for this new type of smart room.", BaseDesigner.AppUIController.NotificationType.Warning, 7000, true);
+                designer.UI.ShowNotificationBar("You must enter a family type for this new type of smart room.", BaseDesigner.AppUIController.NotificationType.Warning, BaseDesigner.AppUIController.StandardNotificationTime, true);
                 actionNeeded = true;
                 redControls.Add(lblFamily);
             }
@@ -514,7 +514,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                 familyString = familyType.ToLower().Trim();
                 if(familyString == "any")
                 {
-                    designer.UI.ShowNotificationBar("You cannot use \"Any\" for the family type.", BaseDesigner.AppUIController.NotificationType.Warning, 7000, true);
+                    designer.UI.ShowNotificationBar("You cannot use \"Any\" for the family type.", BaseDesigner.AppUIController.NotificationType.Warning, BaseDesigner.AppUIController.StandardNotificationTime, true);
                     actionNeeded = true;
                     familyType = "";
                     redControls.Add(lblFamily);
@@ -523,7 +523,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
 
             if (string.IsNullOrWhiteSpace(dimmingType))
             {
-                designer.UI.ShowNotificationBar("You must enter a dimming type for this new type of smart room.", BaseDesigner.AppUIController.NotificationType.Warning, 7000, true);
+                designer.UI.ShowNotificationBar("You must enter a dimming type for this new type of smart room.", BaseDesigner.AppUIController.NotificationType.Warning, BaseDesigner.AppUIController.StandardNotificationTime, true);
                 actionNeeded = true;
                 redControls.Add(lblDimming);
             }
@@ -532,7 +532,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                 dimmingString = dimmingType.ToLower().Trim();
                 if (dimmingString == "any")
                 {
-                    designer.UI.ShowNotificationBar("You cannot use \"Any\" for the dimming type.", BaseDesigner.AppUIController.NotificationType.Warning, 7000, true);
+                    designer.UI.ShowNotificationBar("You cannot use \"Any\" for the dimming type.", BaseDesigner.AppUIController.NotificationType.Warning, BaseDesigner.AppUIController.StandardNotificationTime, true);
                     actionNeeded = true;
                     dimmingType = "";
                     redControls.Add(lblDimming);
@@ -541,7 +541,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
 
             if (string.IsNullOrWhiteSpace(roomName))
             {
-                designer.UI.ShowNotificationBar("You must enter a name for this new type of smart room.", BaseDesigner.AppUIController.NotificationType.Warning, 7000, true);
+                designer.UI.ShowNotificationBar("You must enter a name for this new type of smart room.", BaseDesigner.AppUIController.NotificationType.Warning, BaseDesigner.AppUIController.StandardNotificationTime, true);
                 redControls.Add(lblName);
                 actionNeeded = true;
             }
@@ -562,7 +562,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                     maxSize = -1;
                     redControls.Add(lblMin);
                     redControls.Add(lblMax);
-                    designer.UI.ShowNotificationBar("The min value cannot be greater than the max value.", BaseDesigner.AppUIController.NotificationType.Warning, 7000, true);
+                    designer.UI.ShowNotificationBar("The min value cannot be greater than the max value.", BaseDesigner.AppUIController.NotificationType.Warning, BaseDesigner.AppUIController.StandardNotificationTime, true);
                 }
                 else //(valid)
                 {
@@ -680,7 +680,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                             redControls.Add(lblMin);
                             redControls.Add(lblMax);
 
-                            designer.UI.ShowNotificationBar("The min/max values overlap with a pre-existing room type of same name, code, family and dimming type.", BaseDesigner.AppUIController.NotificationType.Warning, 15000, true);
+                            designer.UI.ShowNotificationBar("The min/max values overlap with a pre-existing room type of same name, code, family and dimming type.", BaseDesigner.AppUIController.NotificationType.Warning, BaseDesigner.AppUIController.LongNotificationTime, true);
                         }
                     }
                 }

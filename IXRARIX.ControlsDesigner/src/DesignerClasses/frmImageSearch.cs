@@ -331,7 +331,7 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                         // The dialog closes right after this, so the notification bar is the place
                         // the error stays visible.
                         if(parentCommand != null && parentCommand.designer.UI != null)
-                            parentCommand.designer.UI.ShowNotificationBar(ex.Message, IXRARIX.BaseDesigner.AppUIController.NotificationType.Warning, 7000, true); // Needs to present a message if/when fails.
+                            parentCommand.designer.UI.ShowNotificationBar(ex.Message, IXRARIX.BaseDesigner.AppUIController.NotificationType.Warning, IXRARIX.BaseDesigner.AppUIController.StandardNotificationTime, true); // Needs to present a message if/when fails.
                         UpdateStatus(ex.Message);
                         Close();
                         return;

@@ -169,7 +169,7 @@ namespace IXRARIX.ControlsDesigner.Schedule
 
 						if (export.priceWarning)
 						{
-							UI.ShowNotificationBar("Pricing info could not be found for all services in the schedule, please verify all prices (DSPEACH column) are correct for services in the exported file.", BaseDesigner.AppUIController.NotificationType.Warning, 15000);
+							UI.ShowNotificationBar("Pricing info could not be found for all services in the schedule, please verify all prices (DSPEACH column) are correct for services in the exported file.", BaseDesigner.AppUIController.NotificationType.Warning, BaseDesigner.AppUIController.LongNotificationTime);
 						}
 					}
 					else

@@ -949,7 +949,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                         if ((isDrawingInSGInserted || isDrawingSGInternalDrawing) && !IXRARIX.BaseDesigner.Project.SymbolGroupManager.CanExecuteCommand(command.Name, isDrawingInSGInserted))
                         {
                             shouldProceed = false;
-                            Designer.UI.ShowNotificationBar($"Cannot perform this command while editing a symbol group{(isDrawingInSGInserted ? " insert" : "")}.", AppUIController.NotificationType.WARNING, 7000);
+                            Designer.UI.ShowNotificationBar($"Cannot perform this command while editing a symbol group{(isDrawingInSGInserted ? " insert" : "")}.", AppUIController.NotificationType.WARNING, AppUIController.StandardNotificationTime);
                         }
                     }
 
@@ -1364,7 +1364,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                 }
                 else
                 {
-                    Designer.UI.ShowNotificationBar("Unable to load any products", AppUIController.NotificationType.WARNING, 7000, false);
+                    Designer.UI.ShowNotificationBar("Unable to load any products", AppUIController.NotificationType.WARNING, AppUIController.StandardNotificationTime, false);
                 }
             }
             catch (Exception ex)
@@ -1615,7 +1615,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                                 // so the swap stops with a warning.
                                 if (string.IsNullOrWhiteSpace(p.Catalog))
                                 {
-                                    Project.Project.Instance.ActiveDesigner.UI.ShowNotificationBar("This favorite product has no catalog.", AppUIController.NotificationType.WARNING, 7000);
+                                    Project.Project.Instance.ActiveDesigner.UI.ShowNotificationBar("This favorite product has no catalog.", AppUIController.NotificationType.WARNING, AppUIController.StandardNotificationTime);
                                     return;
                                 }
                                 singleProductChecked = true;
@@ -1633,7 +1633,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
 
                     if (favProdsDict.Keys.Count <= 0)
                     {
-                        Project.Project.Instance.ActiveDesigner.UI.ShowNotificationBar("There are no controls in the selected favorites list.", AppUIController.NotificationType.WARNING, 7000);
+                        Project.Project.Instance.ActiveDesigner.UI.ShowNotificationBar("There are no controls in the selected favorites list.", AppUIController.NotificationType.WARNING, AppUIController.StandardNotificationTime);
                         return;
                     }
                     #endregion
@@ -1657,11 +1657,11 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                     {
                         if (singleProductChecked)
                         {
-                            Project.Project.Instance.ActiveDesigner.UI.ShowNotificationBar("There are no controls in the project currently whose catalog matches the selected favorite.", AppUIController.NotificationType.WARNING, 7000);
+                            Project.Project.Instance.ActiveDesigner.UI.ShowNotificationBar("There are no controls in the project currently whose catalog matches the selected favorite.", AppUIController.NotificationType.WARNING, AppUIController.StandardNotificationTime);
                         }
                         else
                         {
-                            Project.Project.Instance.ActiveDesigner.UI.ShowNotificationBar("There are no controls in the project currently whose catalog matches with those in the selected favorites list.", AppUIController.NotificationType.WARNING, 7000);
+                            Project.Project.Instance.ActiveDesigner.UI.ShowNotificationBar("There are no controls in the project currently whose catalog matches with those in the selected favorites list.", AppUIController.NotificationType.WARNING, AppUIController.StandardNotificationTime);
                         }
                         return;
                     }
@@ -1733,11 +1733,11 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                     Project.Project.Instance.UI.SetIsDirty();
                     if (singleProductChecked)
                     {
-                        Project.Project.Instance.ActiveDesigner.UI.ShowNotificationBar(string.Format("Swapped the symbol for the selected product.", projectFavProdsDict.Keys.Count), AppUIController.NotificationType.INFO, 7000);
+                        Project.Project.Instance.ActiveDesigner.UI.ShowNotificationBar(string.Format("Swapped the symbol for the selected product.", projectFavProdsDict.Keys.Count), AppUIController.NotificationType.INFO, AppUIController.StandardNotificationTime);
                     }
                     else
                     {
-                        Project.Project.Instance.ActiveDesigner.UI.ShowNotificationBar(string.Format("Swapped the symbols for {0} products.", projectFavProdsDict.Keys.Count), AppUIController.NotificationType.INFO, 7000);
+                        Project.Project.Instance.ActiveDesigner.UI.ShowNotificationBar(string.Format("Swapped the symbols for {0} products.", projectFavProdsDict.Keys.Count), AppUIController.NotificationType.INFO, AppUIController.StandardNotificationTime);
                     }
                 }
             }

@@ -496,7 +496,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
             if (Project.Project.Instance.JsonRuleLookup.smartRoom2Types == null) { Project.Project.Instance.JsonRuleLookup.ReadJsonSmartRooms2(); }
             if (Project.Project.Instance.JsonRuleLookup.smartRoom2Types == null)
             {
-                parent.designer.UI.ShowNotificationBar("Failed to load the codes for smart rooms!", IXRARIX.BaseDesigner.AppUIController.NotificationType.Warning, 7000, true);
+                parent.designer.UI.ShowNotificationBar("Failed to load the codes for smart rooms!", IXRARIX.BaseDesigner.AppUIController.NotificationType.Warning, IXRARIX.BaseDesigner.AppUIController.StandardNotificationTime, true);
             }
             else
             {

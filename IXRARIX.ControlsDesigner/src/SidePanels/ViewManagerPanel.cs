@@ -2950,7 +2950,7 @@ namespace IXRARIX.ControlsDesigner.SidePanels
 
                 else
                 {
-                    designer.UI.ShowNotificationBar("No entities on selected layer", IXRARIX.BaseDesigner.AppUIController.NotificationType.Warning, 5000, true);
+                    designer.UI.ShowNotificationBar("No entities on selected layer", IXRARIX.BaseDesigner.AppUIController.NotificationType.Warning, IXRARIX.BaseDesigner.AppUIController.ShortNotificationTime, true);
                 }
             }
         }

@@ -41,7 +41,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             var cp = this.designer.EntManager.GetAllEntities().FirstOrDefault(e => e is ConnectionPoint);
             if (cp != null)
             {
-                designer.UI.ShowNotificationBar("Cannot have more than one connection point in a drawing.", IXRARIX.BaseDesigner.AppUIController.NotificationType.Help, 7000, true);
+                designer.UI.ShowNotificationBar("Cannot have more than one connection point in a drawing.", IXRARIX.BaseDesigner.AppUIController.NotificationType.Help, IXRARIX.BaseDesigner.AppUIController.StandardNotificationTime, true);
                 RaiseCommandStatusChanged(StatusTypes.Finished, "");
                 return;
             }
@@ -118,7 +118,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             //Allow only one connection point in a drawing
             if (designer.EntManager.GetAllEntities().Any(e => e is ConnectionPoint))
             {
-                designer.UI.ShowNotificationBar("Cannot have more than one connection point in a drawing.", IXRARIX.BaseDesigner.AppUIController.NotificationType.Help, 7000, true);
+                designer.UI.ShowNotificationBar("Cannot have more than one connection point in a drawing.", IXRARIX.BaseDesigner.AppUIController.NotificationType.Help, IXRARIX.BaseDesigner.AppUIController.StandardNotificationTime, true);
                 return;
             }
 

@@ -920,7 +920,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 {
                     OGdesigner.Draw();
                     RaiseCommandStatusChanged(StatusTypes.Info, string.Format("{0} - Command Finished", StatusBarName));
-                    designer.UI.ShowNotificationBar("Not enough products to connect", NotificationType.Error, 7000, true);
+                    designer.UI.ShowNotificationBar("Not enough products to connect", NotificationType.Error, StandardNotificationTime, true);
                     return true;
                 }
                 //create pairs of consecutive products to connect
@@ -944,7 +944,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 if (failed < pairs.Count)
                     s.Execute();
                 if (failed > 0)
-                    designer.UI.ShowNotificationBar("Not all connections could be made", NotificationType.Warning, 7000, true);
+                    designer.UI.ShowNotificationBar("Not all connections could be made", NotificationType.Warning, StandardNotificationTime, true);
             }
             OGdesigner.Draw();
             RaiseCommandStatusChanged(StatusTypes.Info, string.Format("{0} - Command Finished", StatusBarName));

@@ -226,7 +226,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     Project.Instance.UI.RaiseRemoveSelectedPageItems(this);
                     if (countBefore > selectedEntities.Count)
                     {
-                        if (showNotifications) designer.UI.ShowNotificationBar("You cannot copy objects from print pages that aren't allowed on design pages.", AppUIController.NotificationType.Warning, 7000);
+                        if (showNotifications) designer.UI.ShowNotificationBar("You cannot copy objects from print pages that aren't allowed on design pages.", AppUIController.NotificationType.Warning, AppUIController.StandardNotificationTime);
                         if (selectedEntities.Count == 0)
                         {
                             Cancel();
@@ -245,7 +245,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         }
                         if (countBefore > selectedEntities.Count)
                         {
-                            if (showNotifications) designer.UI.ShowNotificationBar("You cannot copy certain objects to symbol groups.", AppUIController.NotificationType.Warning, 7000);
+                            if (showNotifications) designer.UI.ShowNotificationBar("You cannot copy certain objects to symbol groups.", AppUIController.NotificationType.Warning, AppUIController.StandardNotificationTime);
                             if (selectedEntities.Count == 0)
                             {
                                 Cancel();
@@ -261,7 +261,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         if (countBefore > selectedEntities.Count)
                         {
                             if (showNotifications) designer.UI.ShowNotificationBar("You cannot copy certain objects to symbols.", AppUIController.NotificationType.Warning,
-                                7000);
+                                AppUIController.StandardNotificationTime);
                             if (selectedEntities.Count == 0)
                             {
                                 Cancel();

@@ -503,7 +503,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         if (selectedEntities.Count <= 0)
                         {
                             designer.UI.ShowNotificationBar("Correction clouds cannot be directly deleted, you must either complete or remove the corresponding correction.",
-                                        AppUIController.NotificationType.Information, 15000, true);
+                                        AppUIController.NotificationType.Information, AppUIController.LongNotificationTime, true);
                         }
                     }
 

@@ -76,11 +76,11 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
                             if (freePorts < 0 && command.designer != null)
                             {
-                                command.designer.UI.ShowNotificationBar("The selected product does not allow connections of the current wire type.", BaseDesigner.AppUIController.NotificationType.Reminder, 7000, true);
+                                command.designer.UI.ShowNotificationBar("The selected product does not allow connections of the current wire type.", BaseDesigner.AppUIController.NotificationType.Reminder, BaseDesigner.AppUIController.StandardNotificationTime, true);
                             }
                             else if (freePorts == 0)
                             {
-                                command.designer.UI.ShowNotificationBar("The selected product does not have anymore ports available for the current wire type.", BaseDesigner.AppUIController.NotificationType.Reminder, 7000, true);
+                                command.designer.UI.ShowNotificationBar("The selected product does not have anymore ports available for the current wire type.", BaseDesigner.AppUIController.NotificationType.Reminder, BaseDesigner.AppUIController.StandardNotificationTime, true);
                             }
                             else if (freePorts == 1 && cmd.SelectedProducts.Count > 0)
                             {

@@ -182,7 +182,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
                 if (isRadio)
                 {
-                    designer.UI.ShowNotificationBar("Can't assign devices that aren't in rooms", NotificationType.Warning, 7000);
+                    designer.UI.ShowNotificationBar("Can't assign devices that aren't in rooms", NotificationType.Warning, StandardNotificationTime);
                 }
                 else
                 {
@@ -191,7 +191,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             }
             else if (optimalRadioInsertsList == null || optimalRadioInsertsList.Count() == 0)
             {
-                designer.UI.ShowNotificationBar("No optimal radio found", NotificationType.Warning, 7000);
+                designer.UI.ShowNotificationBar("No optimal radio found", NotificationType.Warning, StandardNotificationTime);
             }
             else
             {
@@ -242,7 +242,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     // the call adding rooms to the set it was passed.
                     if (rooms.Count > 1)
                     {
-                        designer.UI.ShowNotificationBar("Additional rooms may have been assigned due to autonomous bridging requirements", NotificationType.Success, 7000);
+                        designer.UI.ShowNotificationBar("Additional rooms may have been assigned due to autonomous bridging requirements", NotificationType.Success, StandardNotificationTime);
                     }
                     designer.RefreshDesigner();
 
@@ -355,7 +355,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             }
             else if (failedCount > 0)
             {
-                designer.UI.ShowNotificationBar(failedCount + " rooms couldn't be reassigned.", NotificationType.Warning, 7000);
+                designer.UI.ShowNotificationBar(failedCount + " rooms couldn't be reassigned.", NotificationType.Warning, StandardNotificationTime);
             }
             Project.Project.Instance.Connections.AirConnectionTree.RaiseAirTreeUpdated();
 

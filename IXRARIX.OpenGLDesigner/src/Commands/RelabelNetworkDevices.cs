@@ -64,7 +64,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 {
                     // Nothing is in the schedule to relabel; the finally block below still
                     // refreshes and reports completion.
-                    designer.UI.ShowNotificationBar("There are no network products in this project to relabel", NotificationType.Warning, 7000);
+                    designer.UI.ShowNotificationBar("There are no network products in this project to relabel", NotificationType.Warning, StandardNotificationTime);
                     return true;//nothing to do
                 }
                 //next get all the inserts across project that are one of these products
@@ -100,7 +100,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 // The products exist in the schedule but none are placed on any layout.
                 if (bridges.Count <= 0 && gateways.Count <= 0 && lanClouds.Count <= 0 && radios.Count <= 0)
                 {
-                    designer.UI.ShowNotificationBar("There are no network products placed in this project to relabel", NotificationType.Warning, 7000);
+                    designer.UI.ShowNotificationBar("There are no network products placed in this project to relabel", NotificationType.Warning, StandardNotificationTime);
                     return true;//nothing to do
                 }
                 //now from this data set we can relabel each insert in sequece renaming it to {namingConvention}{number}
@@ -153,7 +153,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         labled++;
                     }
                 }
-                designer.UI.ShowNotificationBar(string.Format("Relabeled {0} devices", labled), NotificationType.Info, 7000);
+                designer.UI.ShowNotificationBar(string.Format("Relabeled {0} devices", labled), NotificationType.Info, StandardNotificationTime);
                 // Undo history is cleared because the renames are not recorded as undo steps.
                 designer.UndoRedo.ClearAllHistory();
             }

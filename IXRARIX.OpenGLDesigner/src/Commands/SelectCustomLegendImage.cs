@@ -135,7 +135,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 			// could take the image.
 			if (Project.Project.Instance.ProductSchedule == null || Project.Project.Instance.ProductSchedule.Items == null)
 			{
-				designer.UI.ShowNotificationBar("There are no products in this project to choose a legend image for", AppUIController.NotificationType.Error, 7000);
+				designer.UI.ShowNotificationBar("There are no products in this project to choose a legend image for", AppUIController.NotificationType.Error, AppUIController.StandardNotificationTime);
 				return;
 			}
 			else
@@ -151,7 +151,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 				}
 				if (!hasProducts)
 				{
-					designer.UI.ShowNotificationBar("There are no products in this project to choose a legend image for", AppUIController.NotificationType.Error, 7000);
+					designer.UI.ShowNotificationBar("There are no products in this project to choose a legend image for", AppUIController.NotificationType.Error, AppUIController.StandardNotificationTime);
 					return;
 				}
 			}
@@ -188,7 +188,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 				// Matching X or Y gives a zero-area crop, so it is refused.
 				if (pt1.Location.X == pt2.Location.X || pt1.Location.Y == pt2.Location.Y)
 				{
-					designer.UI.ShowNotificationBar("Cannot choose same X or Y values for both points", AppUIController.NotificationType.Error, 7000);
+					designer.UI.ShowNotificationBar("Cannot choose same X or Y values for both points", AppUIController.NotificationType.Error, AppUIController.StandardNotificationTime);
 					Cancel();
 					return true;
 				}
@@ -200,7 +200,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 				//figure out if the user selected corners fit in the image
 				if (!GeometryUtilities.IsPointInPolygon(imgVertices, pt1.Location) || !GeometryUtilities.IsPointInPolygon(imgVertices, pt2.Location))
 				{
-					designer.UI.ShowNotificationBar("Search image must be within background image", AppUIController.NotificationType.Error, 7000);
+					designer.UI.ShowNotificationBar("Search image must be within background image", AppUIController.NotificationType.Error, AppUIController.StandardNotificationTime);
 					Cancel();
 					return true;
 				}
@@ -246,7 +246,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 				//check to make sure the crop worked and didn't produce a null image
 				if (croppedBMP == null)
 				{
-					designer.UI.ShowNotificationBar("Failed to update product image due to error cropping image", AppUIController.NotificationType.Warning, 7000);
+					designer.UI.ShowNotificationBar("Failed to update product image due to error cropping image", AppUIController.NotificationType.Warning, AppUIController.StandardNotificationTime);
 					Cancel();
 					return true;
 				}
@@ -286,14 +286,14 @@ namespace IXRARIX.OpenGLDesigner.Commands
 				}
 				catch
 				{
-					designer.UI.ShowNotificationBar("Failed to update product image due to error saving file", AppUIController.NotificationType.Warning, 7000);
+					designer.UI.ShowNotificationBar("Failed to update product image due to error saving file", AppUIController.NotificationType.Warning, AppUIController.StandardNotificationTime);
 					Cancel();
 					return true;
 				}
 
 
 				//now that everything is saved, we need to alert the user
-				designer.UI.ShowNotificationBar("Custom legend image set for product.", AppUIController.NotificationType.Success, 5000);
+				designer.UI.ShowNotificationBar("Custom legend image set for product.", AppUIController.NotificationType.Success, AppUIController.ShortNotificationTime);
 
 				RaiseCommandStatusChanged(StatusTypes.Success, string.Format("{0} - Custom legend image selected for product", StatusBarName));
 				return true;

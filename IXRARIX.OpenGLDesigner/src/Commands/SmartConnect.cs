@@ -308,7 +308,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     if(wire != null)
                     {
                         designer.UI.ShowNotificationBar(string.Format("Showing connection numbers for {0} wire.", wire.Catalog),
-                            IXRARIX.BaseDesigner.AppUIController.NotificationType.Status, 5000, true);
+                            IXRARIX.BaseDesigner.AppUIController.NotificationType.Status, IXRARIX.BaseDesigner.AppUIController.ShortNotificationTime, true);
                     }
                     else
                     {
@@ -318,7 +318,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 else
                 {
                     designer.UI.ShowNotificationBar("Showing connection numbers depending on selected products.",
-                        IXRARIX.BaseDesigner.AppUIController.NotificationType.Status, 5000, true);
+                        IXRARIX.BaseDesigner.AppUIController.NotificationType.Status, IXRARIX.BaseDesigner.AppUIController.ShortNotificationTime, true);
                 }
 
                 UpdatePreview();

@@ -214,7 +214,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                         // An empty list only shows a notice. Execution goes on, and the Control
                         // path can still open an empty dialog.
                         if (types.Count == 0)
-                            command.designer.UI.ShowNotificationBar("Not enough ports are available to connect the devices.", NotificationType.Error, 5000);
+                            command.designer.UI.ShowNotificationBar("Not enough ports are available to connect the devices.", NotificationType.Error, ShortNotificationTime);
 
                         if (shiftHeld)
                         {
@@ -265,7 +265,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                                 success = SmartConnectCommand.AttemptToConnect(types[0], ref finished, ref error);
                                 if (!success)
                                 {
-                                    command.designer.UI.ShowNotificationBar("Failed to connect the devices: " + error, NotificationType.Error, 5000);
+                                    command.designer.UI.ShowNotificationBar("Failed to connect the devices: " + error, NotificationType.Error, ShortNotificationTime);
                                 }
                                 else
                                 {
@@ -431,7 +431,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 }
                 else
                 {
-                    command.designer.UI.ShowNotificationBar("Failed to connect the devices: " + error, NotificationType.Error, 7000);
+                    command.designer.UI.ShowNotificationBar("Failed to connect the devices: " + error, NotificationType.Error, StandardNotificationTime);
                 }
             }
             // This runs when there is no selection, on failure, or when the connection is not

@@ -343,7 +343,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 				// created and the user is told why.
 				if (selectedEntities.Count <= 0)
 				{
-					designer.UI.ShowNotificationBar ("None of the selected entities are allowed in a symbol group.", AppUIController.NotificationType.Error, 7000);
+					designer.UI.ShowNotificationBar ("None of the selected entities are allowed in a symbol group.", AppUIController.NotificationType.Error, AppUIController.StandardNotificationTime);
 					RaiseCommandStatusChanged(StatusTypes.Complete, string.Format("{1} - {0}", selectionCount, StatusBarName));
 					return true;
 				}
@@ -439,7 +439,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
 					CreateUndoItem (null);
 
 					if (notifyUser)
-						designer.UI.ShowNotificationBar ("Not all of the selected entities are allowed within a symbol group.", AppUIController.NotificationType.Error, 7000);
+						designer.UI.ShowNotificationBar ("Not all of the selected entities are allowed within a symbol group.", AppUIController.NotificationType.Error, AppUIController.StandardNotificationTime);
 
 					RaiseCommandStatusChanged(StatusTypes.Complete, string.Format("{1} - {0}", selectionCount, StatusBarName));
 				}

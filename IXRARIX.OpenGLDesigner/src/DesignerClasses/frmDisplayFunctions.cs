@@ -341,7 +341,7 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
                 {
                     Project.Project.Instance.ActiveDesigner.UI.ShowNotificationBar(
                         "Selected Directory has errors! Refer to new ProjectExplorerLog.txt file in the selected directory for details.",
-                        IXRARIX.BaseDesigner.AppUIController.NotificationType.Error, 15000, true);
+                        IXRARIX.BaseDesigner.AppUIController.NotificationType.Error, IXRARIX.BaseDesigner.AppUIController.LongNotificationTime, true);
                 }
             }
             catch
@@ -349,7 +349,7 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
                 projExplorer = null;
                 Project.Project.Instance.ActiveDesigner.UI.ShowNotificationBar(
                         "Failed to load selected directory!",
-                        IXRARIX.BaseDesigner.AppUIController.NotificationType.Error, 7000, true);
+                        IXRARIX.BaseDesigner.AppUIController.NotificationType.Error, IXRARIX.BaseDesigner.AppUIController.StandardNotificationTime, true);
 
                 return;
             }

@@ -1764,7 +1764,7 @@ namespace IXRARIX.PrintPageDesigner
                         if (command.selectedEntities.RemoveWhere(x => pageItemIDs.Contains(x.ID)) > 0)
                         {
                             Project.Project.Instance.ActiveDesigner.UI.ShowNotificationBar(
-                                "Not all entities selected can be modified with this command.", AppUIController.NotificationType.Warning, 7000);
+                                "Not all entities selected can be modified with this command.", AppUIController.NotificationType.Warning, AppUIController.StandardNotificationTime);
                         }
                     }
                 }

@@ -633,7 +633,7 @@ namespace IXRARIX.BaseDesigner
                         if (UI != null)
                         {
                             UI.ShowNotificationBar($"Cannot perform this command while editing a symbol group{(IsSymbolGroupInsertDrawing ? " insert" : string.Empty)}.",
-                                AppUIController.NotificationType.Warning, 7000, true);
+                                AppUIController.NotificationType.Warning, AppUIController.StandardNotificationTime, true);
                         }
                         cmd = new Select(this);
                     }

@@ -723,7 +723,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 EntityManager mgr = Project.Project.Instance.GetDrawingEntities(this.layoutID);
                 if (mgr == null)
                 {
-                    designer.UI.ShowNotificationBar("Cannot place drawing, failed to get entities.", BaseDesigner.AppUIController.NotificationType.Error, 7000);
+                    designer.UI.ShowNotificationBar("Cannot place drawing, failed to get entities.", BaseDesigner.AppUIController.NotificationType.Error, BaseDesigner.AppUIController.StandardNotificationTime);
                     this.Cancel();
                     return;
                 }
@@ -732,7 +732,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     BaseDesigner.Drawing.Entity[] ents = mgr.GetAllVisibileEnts(null);
                     if (ents == null || ents.Length == 0)
                     {
-                        designer.UI.ShowNotificationBar("Cannot place drawing, no visible entities on the drawing.", BaseDesigner.AppUIController.NotificationType.Error, 7000);
+                        designer.UI.ShowNotificationBar("Cannot place drawing, no visible entities on the drawing.", BaseDesigner.AppUIController.NotificationType.Error, BaseDesigner.AppUIController.StandardNotificationTime);
                         this.Cancel();
 
                         return;
@@ -741,7 +741,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             }
             else
             {
-                designer.UI.ShowNotificationBar("Cannot place drawing, invalid id.", BaseDesigner.AppUIController.NotificationType.Error, 7000);
+                designer.UI.ShowNotificationBar("Cannot place drawing, invalid id.", BaseDesigner.AppUIController.NotificationType.Error, BaseDesigner.AppUIController.StandardNotificationTime);
                 this.Cancel();
 
                 return;

@@ -175,7 +175,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     Erase.RemoveCorrectionCloudsFromList(ref selectedEntities, designer.DesignerID);
                     if (selectedEntities.Count <= 0)
                     {
-                        designer.UI.ShowNotificationBar("Correction clouds cannot be directly deleted, you must either complete or remove the corresponding correction.", NotificationType.ERROR, 15000);
+                        designer.UI.ShowNotificationBar("Correction clouds cannot be directly deleted, you must either complete or remove the corresponding correction.", NotificationType.ERROR, LongNotificationTime);
                         OGdesigner.HiLiteClear();
                         OGdesigner.Draw();
                         RaiseCommandStatusChanged(StatusTypes.Selecting, string.Format("{1} - Selected {0} objects", selectionCount, StatusBarName));

@@ -113,7 +113,7 @@ namespace IXRARIX.PrintPageDesigner.Commands
                 var room = Project.Project.Instance.GetLayoutDesignerData().First().EntMgr.GetRooms().FirstOrDefault();
                 if (room == null)
                 {
-                    designer.UI.ShowNotificationBar("Cannot place room drawing, the layout has no rooms.", IXRARIX.BaseDesigner.AppUIController.NotificationType.Error, 7000);
+                    designer.UI.ShowNotificationBar("Cannot place room drawing, the layout has no rooms.", IXRARIX.BaseDesigner.AppUIController.NotificationType.Error, IXRARIX.BaseDesigner.AppUIController.StandardNotificationTime);
                     Cancel();
                     return;
                 }

@@ -144,7 +144,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             // cancels early and clears its property panel.
             if (cc == 0)
             {
-                designer.UI.ShowNotificationBar("Add " + aType.ToString() + " to project first!", BaseDesigner.AppUIController.NotificationType.Message, 7000, true);
+                designer.UI.ShowNotificationBar("Add " + aType.ToString() + " to project first!", BaseDesigner.AppUIController.NotificationType.Message, BaseDesigner.AppUIController.StandardNotificationTime, true);
                 designer.PropertyPanel.SetCommandProperties(null);
                 Cancel();
                 return;

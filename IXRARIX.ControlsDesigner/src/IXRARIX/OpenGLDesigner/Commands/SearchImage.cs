@@ -144,7 +144,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             // command cancels and returns.
             if (IXRARIX.Project.Project.Instance.ProductSchedule.GetSchedule(aType).Length == 0)
             {
-                designer.UI.ShowNotificationBar("Add " + (aType).ToString() + " to project first!", BaseDesigner.AppUIController.NotificationType.Information, 7000);
+                designer.UI.ShowNotificationBar("Add " + (aType).ToString() + " to project first!", BaseDesigner.AppUIController.NotificationType.Information, BaseDesigner.AppUIController.StandardNotificationTime);
                 designer.PropertyPanel.SetCommandProperties(null);
                 Cancel();
                 return;
@@ -201,7 +201,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 if (!GeometryUtilities.IsPointInPolygon(imgPts, pt1.Location) || !GeometryUtilities.IsPointInPolygon(imgPts, pt2.Location))
                 {
                     OGdesigner.HiLiteClear();
-                    designer.UI.ShowNotificationBar("Search image must be within background image", BaseDesigner.AppUIController.NotificationType.Information, 7000);
+                    designer.UI.ShowNotificationBar("Search image must be within background image", BaseDesigner.AppUIController.NotificationType.Information, BaseDesigner.AppUIController.StandardNotificationTime);
                     OGdesigner.PreviewEnd();
                     OGdesigner.Draw();
                     RaiseCommandStatusChanged(StatusTypes.Success, string.Format("{0} - Command Canceled", StatusBarName));
