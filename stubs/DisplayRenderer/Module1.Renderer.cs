@@ -39,7 +39,7 @@ internal unsafe partial class Module1
         return New(new RS { data = Handle.Of(s) });
     }
 
-    internal static void jsz(RS* rs) => rs->data.Free();
+    internal static void RenderService_Destructor(RS* rs) => rs->data.Free();
 
     internal static Entity* Entity_New(EntityData data) => New(new Entity { data = Handle.Of(data) });
 
@@ -55,50 +55,50 @@ internal unsafe partial class Module1
 
     // ---- scene, preview, pick points, selection ----
 
-    internal static void jta(RS* rs, Entity* e) => rs->State.AddToScene(e->Data);
-    internal static void jtb(RS* rs) => rs->State.ClearScene();
-    internal static void jur(RS* rs, uint appId) => rs->State.RemoveFromScene(appId);
+    internal static void Scene_Add(RS* rs, Entity* e) => rs->State.AddToScene(e->Data);
+    internal static void Scene_Clear(RS* rs) => rs->State.ClearScene();
+    internal static void Scene_Remove(RS* rs, uint appId) => rs->State.RemoveFromScene(appId);
 
-    internal static void jsw(RS* rs, Entity* e) => rs->State.Preview.Add(e->Data);
-    internal static void jsx(RS* rs) => rs->State.Preview.Clear();
-    internal static void jsy(RS* rs, uint appId) => rs->State.Preview.RemoveAll(d => d.AppId == appId);
+    internal static void Preview_Add(RS* rs, Entity* e) => rs->State.Preview.Add(e->Data);
+    internal static void Preview_Clear(RS* rs) => rs->State.Preview.Clear();
+    internal static void Preview_Remove(RS* rs, uint appId) => rs->State.Preview.RemoveAll(d => d.AppId == appId);
 
-    internal static void jsu(RS* rs, Entity* e) => rs->State.PickPoints.Add(e->Data);
-    internal static void jsv(RS* rs) => rs->State.PickPoints.Clear();
+    internal static void PickPoint_Add(RS* rs, Entity* e) => rs->State.PickPoints.Add(e->Data);
+    internal static void PickPoint_Clear(RS* rs) => rs->State.PickPoints.Clear();
 
-    internal static void jus(RS* rs, uint appId) => rs->State.Selected.Add(appId);
-    internal static void jut(RS* rs) => rs->State.Selected.Clear();
+    internal static void Selected_Add(RS* rs, uint appId) => rs->State.Selected.Add(appId);
+    internal static void Selected_Clear(RS* rs) => rs->State.Selected.Clear();
 
     // ---- view ----
 
-    internal static void jva(RS* rs, double dx, double dy) => rs->State.Pan(dx, dy);
-    internal static void jvb(RS* rs, float ax, float ay) { rs->State.Camera.angleX += ax; rs->State.Camera.angleY += ay; }
-    internal static void jvc(RS* rs, float ax, float ay) => jvb(rs, ax, ay);
-    internal static void jve(RS* rs, double h, double v) { rs->State.Camera.angleX = h; rs->State.Camera.angleY = v; }
-    internal static void jvg(RS* rs, BoundingBox* box) { rs->State.ZoomTo(*box); jtr(rs); }
-    internal static void jvg(RS* rs, double delta) { rs->State.Zoom(delta, rs->State.Width / 2.0, rs->State.Height / 2.0); jtr(rs); }
-    internal static void jvh(RS* rs, BoundingBox* box) => rs->State.ZoomTo(*box);
-    internal static void jvi(RS* rs) { jvk(rs); jtr(rs); }
-    internal static void jvj(RS* rs) => jvi(rs);
-    internal static void jvk(RS* rs) => rs->State.ZoomTo(rs->State.SceneBounds());
-    internal static void jvl(RS* rs, double delta, Vector2 pixel) { rs->State.Zoom(delta, pixel.x, pixel.y); jtr(rs); }
-    internal static void jvm(RS* rs)
+    internal static void View_Pan(RS* rs, double dx, double dy) => rs->State.Pan(dx, dy);
+    internal static void View_Rotate(RS* rs, float ax, float ay) { rs->State.Camera.angleX += ax; rs->State.Camera.angleY += ay; }
+    internal static void View_RotateCamera(RS* rs, float ax, float ay) => View_Rotate(rs, ax, ay);
+    internal static void View_ViewByAngle(RS* rs, double h, double v) { rs->State.Camera.angleX = h; rs->State.Camera.angleY = v; }
+    internal static void View_Zoom(RS* rs, BoundingBox* box) { rs->State.ZoomTo(*box); Draw(rs); }
+    internal static void View_Zoom(RS* rs, double delta) { rs->State.Zoom(delta, rs->State.Width / 2.0, rs->State.Height / 2.0); Draw(rs); }
+    internal static void View_Zoom_NoDraw(RS* rs, BoundingBox* box) => rs->State.ZoomTo(*box);
+    internal static void View_ZoomAll(RS* rs) { View_ZoomAll_NoDraw(rs); Draw(rs); }
+    internal static void View_ZoomAll_Animate(RS* rs) => View_ZoomAll(rs);
+    internal static void View_ZoomAll_NoDraw(RS* rs) => rs->State.ZoomTo(rs->State.SceneBounds());
+    internal static void View_ZoomAt(RS* rs, double delta, Vector2 pixel) { rs->State.Zoom(delta, pixel.x, pixel.y); Draw(rs); }
+    internal static void View_ZoomToCenter(RS* rs)
     {
         BoundingBox b = rs->State.SceneBounds();
         if (b.count > 0) rs->State.Camera.origin = 0.5 * (b.min + b.max);
     }
-    internal static void jtj(RS* rs, double extents) { if (extents > 0) rs->State.Extents = extents; }
+    internal static void SetExtents(RS* rs, double extents) { if (extents > 0) rs->State.Extents = extents; }
 
-    internal static double jtd(RS* rs) => rs->State.Extents;
-    internal static double jte(RS* rs) => rs->State.ExtentsX;
-    internal static double jtf(RS* rs) => rs->State.ExtentsY;
-    internal static double jth(RS* rs) => rs->State.UnitsPerPixel;
-    internal static double jti(RS* rs) => rs->State.UnitsPerPixel;
+    internal static double GetExtents(RS* rs) => rs->State.Extents;
+    internal static double GetExtentsX(RS* rs) => rs->State.ExtentsX;
+    internal static double GetExtentsY(RS* rs) => rs->State.ExtentsY;
+    internal static double GetUnitsToPixelRatioX(RS* rs) => rs->State.UnitsPerPixel;
+    internal static double GetUnitsToPixelRatioY(RS* rs) => rs->State.UnitsPerPixel;
 
     // ---- window ----
 
     /// <summary>Draws the scene into the window when the window can be drawn into; a stand-in has no OpenGL.</summary>
-    internal static void jtr(RS* rs)
+    internal static void Draw(RS* rs)
     {
         RendererState s = rs->State;
         if (s.WindowHandle == IntPtr.Zero) return;
@@ -118,30 +118,30 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static int jtt(RS* rs, int numberOfDraws)
+    internal static int DrawSpeedTest(RS* rs, int numberOfDraws)
     {
         Stopwatch sw = Stopwatch.StartNew();
-        for (int i = 0; i < numberOfDraws; i++) jtr(rs);
+        for (int i = 0; i < numberOfDraws; i++) Draw(rs);
         return (int)sw.ElapsedMilliseconds;
     }
 
-    internal static void jtw(RS* rs, int width, int height) { rs->State.Width = Math.Max(1, width); rs->State.Height = Math.Max(1, height); }
-    internal static void jtx(RS* rs) => Set(rs, "DepthBufferSaved", true);
-    internal static void jtz(RS* rs) => Set(rs, "FontMapSaved", true);
-    internal static void juc(RS* rs, int size) => rs->State.Aperture = size;
-    internal static void jtm(RS* rs, int value) => Set(rs, "NumberClipPlanes", value);
-    internal static void jtn(RS* rs, double xMin, double xMax, double yMin, double yMax, double zMin, double zMax) => Set(rs, "ClipValues", new[] { xMin, xMax, yMin, yMax, zMin, zMax });
-    internal static void jug(RS* rs, SelmeVex.View.FaceDisplayMode mode) => Set(rs, "DisplayMode", mode);
-    internal static void jue(RS* rs, bool value) => Set(rs, "DollHouse", value);
-    internal static void juf(RS* rs, SelmeVex.View.EdgeDisplayMode mode) => Set(rs, "EdgeDisplayMode", mode);
-    internal static void juj(RS* rs, bool value) => Set(rs, "GridDisplay", value);
-    internal static void jui(RS* rs, bool value) => Set(rs, "GridOriginDisplay", value);
-    internal static void juk(RS* rs, SelmeVex.AB_Attributes.GridStyle style) => Set(rs, "GridStyle", style);
-    internal static void jul(RS* rs, bool value) => Set(rs, "IsPage", value);
-    internal static void jun(RS* rs, bool value) => Set(rs, "Perspective", value);
-    internal static void jub(RS* rs, bool value) => Set(rs, "SelectionWindowDisplay", value);
-    internal static void juo(RS* rs, bool value) => Set(rs, "TriadDisplay", value);
-    internal static void jtl(RS* rs, bool value) => Set(rs, "TessellateWireframe", value);
+    internal static void Resize(RS* rs, int width, int height) { rs->State.Width = Math.Max(1, width); rs->State.Height = Math.Max(1, height); }
+    internal static void SaveDepthBuffer(RS* rs) => Set(rs, "DepthBufferSaved", true);
+    internal static void SaveFontMap(RS* rs) => Set(rs, "FontMapSaved", true);
+    internal static void SetApertureSize(RS* rs, int size) => rs->State.Aperture = size;
+    internal static void SetNumberClipPlanes(RS* rs, int value) => Set(rs, "NumberClipPlanes", value);
+    internal static void SetClipValues(RS* rs, double xMin, double xMax, double yMin, double yMax, double zMin, double zMax) => Set(rs, "ClipValues", new[] { xMin, xMax, yMin, yMax, zMin, zMax });
+    internal static void SetDisplayMode(RS* rs, SelmeVex.View.FaceDisplayMode mode) => Set(rs, "DisplayMode", mode);
+    internal static void SetDollHouse(RS* rs, bool value) => Set(rs, "DollHouse", value);
+    internal static void SetEdgeDisplayMode(RS* rs, SelmeVex.View.EdgeDisplayMode mode) => Set(rs, "EdgeDisplayMode", mode);
+    internal static void SetGridDisplay(RS* rs, bool value) => Set(rs, "GridDisplay", value);
+    internal static void SetGridOriginDisplay(RS* rs, bool value) => Set(rs, "GridOriginDisplay", value);
+    internal static void SetGridStyle(RS* rs, SelmeVex.AB_Attributes.GridStyle style) => Set(rs, "GridStyle", style);
+    internal static void SetIsPage(RS* rs, bool value) => Set(rs, "IsPage", value);
+    internal static void SetPerspective(RS* rs, bool value) => Set(rs, "Perspective", value);
+    internal static void SetSelectionWindowDisplay(RS* rs, bool value) => Set(rs, "SelectionWindowDisplay", value);
+    internal static void SetTriadDisplay(RS* rs, bool value) => Set(rs, "TriadDisplay", value);
+    internal static void TessellateWireframe(RS* rs, bool value) => Set(rs, "TessellateWireframe", value);
 
     internal static void Set(RS* rs, string name, object value) => rs->State.Settings[name] = value;
 
@@ -153,20 +153,20 @@ internal unsafe partial class Module1
         return New(new SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer { data = Handle.Of(d) });
     }
 
-    internal static void hkx(SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* p) => p->data.Free();
-    internal static void hqi(SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* p) => p->Data.Shown.Clear();
+    internal static void ProjectExplorer_Destructor(SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* p) => p->data.Free();
+    internal static void ProjectExplorer_Clear(SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* p) => p->Data.Shown.Clear();
 
     /// <summary>Records what was shown; the stand-in holds no surfaces, so it adds no entities.</summary>
     internal static void ProjectExplorer_Display(SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* p, RS* rs, string what, params int[] args)
         => p->Data.Shown.Add(what + "(" + string.Join(",", args) + ")");
-    internal static void hqm(SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* p) { }
-    internal static ulong hsa(SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* p, int mode) => 0;
-    internal static ulong hsb(SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* p) => 0;
-    internal static ulong hsc(SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* p) => 0;
-    internal static ulong hsd(SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* p) => 0;
-    internal static ulong hse(SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* p) => 0;
-    internal static ulong hsf(SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* p) => 0;
-    internal static bool hsg(SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* p) => p->Data.ReadErrors;
+    internal static void ProjectExplorer_LoadAuxiliaryData(SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* p) { }
+    internal static ulong ProjectExplorer_NumberOfCalcPlanes(SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* p, int mode) => 0;
+    internal static ulong ProjectExplorer_NumberOfBlockerFaces(SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* p) => 0;
+    internal static ulong ProjectExplorer_NumberOfDiscFaces(SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* p) => 0;
+    internal static ulong ProjectExplorer_NumberOfLumsFaces(SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* p) => 0;
+    internal static ulong ProjectExplorer_NumberOfMotherFaces(SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* p) => 0;
+    internal static ulong ProjectExplorer_NumberOfUserFaces(SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* p) => 0;
+    internal static bool ProjectExplorer_FileReadErrors(SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* p) => p->Data.ReadErrors;
 }
 
 internal unsafe partial class Module1

@@ -10,7 +10,7 @@ public class PickPoint
 		SelmeVex.Entities.Entity* m_Instance = entity.m_Instance;
 		if (m_Instance != null)
 		{
-			Module1.jsu(renderService, m_Instance);
+			Module1.PickPoint_Add(renderService, m_Instance);
 			// Once the entity is handed to the engine, its own handle must not free the native
 			// instance; this flag makes its release a no-op.
 			entity.ownedByDisplay = true;
@@ -21,7 +21,7 @@ public class PickPoint
 	}
 	public unsafe void Clear()
 	{
-		Module1.jsv(renderService);
+		Module1.PickPoint_Clear(renderService);
 		GC.KeepAlive(this);
 	}
 	internal unsafe PickPoint(SelmeVex.RenderService.RenderService* renderService)

@@ -10,7 +10,7 @@ public class Preview
 		SelmeVex.Entities.Entity* m_Instance = entity.m_Instance;
 		if (m_Instance != null)
 		{
-			Module1.jsw(renderService, m_Instance);
+			Module1.Preview_Add(renderService, m_Instance);
 			// The engine now holds the entity, so the managed handle gives up deleting it.
 			entity.ownedByDisplay = true;
 		}
@@ -18,12 +18,12 @@ public class Preview
 	}
 	public unsafe void Clear()
 	{
-		Module1.jsx(renderService);
+		Module1.Preview_Clear(renderService);
 		GC.KeepAlive(this);
 	}
 	public unsafe void Remove(uint appId)
 	{
-		Module1.jsy(renderService, appId);
+		Module1.Preview_Remove(renderService, appId);
 		GC.KeepAlive(this);
 	}
 	internal unsafe Preview(SelmeVex.RenderService.RenderService* renderService)

@@ -107,20 +107,20 @@ public unsafe class ProjectExplorer : NativeHandle
 	/// </summary>
 	public void Clear(RenderWindow renderWindow)
 	{
-		Module1.jtb(renderWindow.m_Instance);
-		Module1.hqi(m_Instance);
+		Module1.Scene_Clear(renderWindow.m_Instance);
+		Module1.ProjectExplorer_Clear(m_Instance);
 		GC.KeepAlive(this);
 	}
 
 	public void LoadAuxiliaryData(RenderWindow renderWindow)
 	{
-		Module1.hqm(m_Instance);
+		Module1.ProjectExplorer_LoadAuxiliaryData(m_Instance);
 		GC.KeepAlive(this);
 	}
 
 	public int NumberOfCalcPlanes(int mode)
 	{
-		ulong num = Module1.hsa(m_Instance, mode);
+		ulong num = Module1.ProjectExplorer_NumberOfCalcPlanes(m_Instance, mode);
 		if (num > int.MaxValue)
 		{
 			// Message text differs from the other counts but the limit checked is the same
@@ -133,7 +133,7 @@ public unsafe class ProjectExplorer : NativeHandle
 
 	public int NumberOfBlockerFaces()
 	{
-		ulong num = Module1.hsb(m_Instance);
+		ulong num = Module1.ProjectExplorer_NumberOfBlockerFaces(m_Instance);
 		if (num > int.MaxValue)
 		{
 			throw new SystemException("data is larger than INT_MAX");
@@ -144,7 +144,7 @@ public unsafe class ProjectExplorer : NativeHandle
 
 	public int NumberOfDiscFaces()
 	{
-		ulong num = Module1.hsc(m_Instance);
+		ulong num = Module1.ProjectExplorer_NumberOfDiscFaces(m_Instance);
 		if (num > int.MaxValue)
 		{
 			throw new SystemException("data is larger than INT_MAX");
@@ -155,7 +155,7 @@ public unsafe class ProjectExplorer : NativeHandle
 
 	public int NumberOfLumsFaces()
 	{
-		ulong num = Module1.hsd(m_Instance);
+		ulong num = Module1.ProjectExplorer_NumberOfLumsFaces(m_Instance);
 		if (num > int.MaxValue)
 		{
 			throw new SystemException("data is larger than INT_MAX");
@@ -166,7 +166,7 @@ public unsafe class ProjectExplorer : NativeHandle
 
 	public int NumberOfMotherFaces()
 	{
-		ulong num = Module1.hse(m_Instance);
+		ulong num = Module1.ProjectExplorer_NumberOfMotherFaces(m_Instance);
 		if (num > int.MaxValue)
 		{
 			throw new SystemException("data is larger than INT_MAX");
@@ -177,7 +177,7 @@ public unsafe class ProjectExplorer : NativeHandle
 
 	public int NumberOfUserFaces()
 	{
-		ulong num = Module1.hsf(m_Instance);
+		ulong num = Module1.ProjectExplorer_NumberOfUserFaces(m_Instance);
 		if (num > int.MaxValue)
 		{
 			throw new SystemException("data is larger than INT_MAX");
@@ -189,7 +189,7 @@ public unsafe class ProjectExplorer : NativeHandle
 	[return: MarshalAs(UnmanagedType.U1)]
 	public bool FileReadErrors()
 	{
-		bool result = Module1.hsg(m_Instance);
+		bool result = Module1.ProjectExplorer_FileReadErrors(m_Instance);
 		GC.KeepAlive(this);
 		return result;
 	}

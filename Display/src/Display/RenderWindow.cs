@@ -32,7 +32,7 @@ namespace Display
         public View View;
         public unsafe void Draw()
         {
-            Module1.jtr(this.m_Instance);
+            Module1.Draw(this.m_Instance);
             GC.KeepAlive(this);
         }
         /// <summary>
@@ -41,38 +41,38 @@ namespace Display
         /// </summary>
         public unsafe int DrawSpeedTest(int numberOfDraw)
         {
-            int nint = Module1.jtt(this.m_Instance, numberOfDraw);
+            int nint = Module1.DrawSpeedTest(this.m_Instance, numberOfDraw);
             GC.KeepAlive(this);
             return nint;
         }
         public unsafe void Resize(int width, int height)
         {
-            Module1.jtw(this.m_Instance, width, height);
+            Module1.Resize(this.m_Instance, width, height);
             GC.KeepAlive(this);
         }
         public unsafe void SaveDepthBuffer()
         {
-            Module1.jtx(this.m_Instance);
+            Module1.SaveDepthBuffer(this.m_Instance);
             GC.KeepAlive(this);
         }
         public unsafe void SaveFontMap()
         {
-            Module1.jtz(this.m_Instance);
+            Module1.SaveFontMap(this.m_Instance);
             GC.KeepAlive(this);
         }
         public unsafe void SetApertureSize(int size)
         {
-            Module1.juc(this.m_Instance, size);
+            Module1.SetApertureSize(this.m_Instance, size);
             GC.KeepAlive(this);
         }
         public unsafe void SetNumberClipPlanes(int value)
         {
-            Module1.jtm(this.m_Instance, value);
+            Module1.SetNumberClipPlanes(this.m_Instance, value);
             GC.KeepAlive(this);
         }
         public unsafe void SetClipValues(double xMin, double xMax, double yMin, double yMax, double zMin, double zMax)
         {
-            Module1.jtn(this.m_Instance, xMin, xMax, yMin, yMax, zMin, zMax);
+            Module1.SetClipValues(this.m_Instance, xMin, xMax, yMin, yMax, zMin, zMax);
             GC.KeepAlive(this);
         }
         /// <summary>
@@ -81,12 +81,12 @@ namespace Display
         /// </summary>
         public unsafe void SetDisplayMode(Display.Enum.DisplayMode mode)
         {
-            Module1.jug(this.m_Instance, (SelmeVex.View.FaceDisplayMode)mode);
+            Module1.SetDisplayMode(this.m_Instance, (SelmeVex.View.FaceDisplayMode)mode);
             GC.KeepAlive(this);
         }
         public unsafe void SetDollHouse([MarshalAs(UnmanagedType.U1)] bool value)
         {
-            Module1.jue(this.m_Instance, value);
+            Module1.SetDollHouse(this.m_Instance, value);
             GC.KeepAlive(this);
         }
         /// <summary>
@@ -95,7 +95,7 @@ namespace Display
         /// </summary>
         public unsafe void SetEdgeDisplayMode(Display.Enum.EdgeDisplayMode mode)
         {
-            Module1.juf(this.m_Instance, (SelmeVex.View.EdgeDisplayMode)mode);
+            Module1.SetEdgeDisplayMode(this.m_Instance, (SelmeVex.View.EdgeDisplayMode)mode);
             GC.KeepAlive(this);
         }
         /// <summary>
@@ -104,12 +104,12 @@ namespace Display
         /// </summary>
         public unsafe void SetGridDisplay([MarshalAs(UnmanagedType.U1)] bool value)
         {
-            Module1.juj(this.m_Instance, value);
+            Module1.SetGridDisplay(this.m_Instance, value);
             GC.KeepAlive(this);
         }
         public unsafe void SetGridOriginDisplay([MarshalAs(UnmanagedType.U1)] bool value)
         {
-            Module1.jui(this.m_Instance, value);
+            Module1.SetGridOriginDisplay(this.m_Instance, value);
             GC.KeepAlive(this);
         }
         /// <summary>
@@ -120,20 +120,20 @@ namespace Display
             // OFF is treated as "no grid".
             if (mode == Display.Enum.GridMode.OFF)
             {
-                Module1.juj(this.m_Instance, false);
+                Module1.SetGridDisplay(this.m_Instance, false);
             }
             else
             {
                 // The grid is switched on before its style is set. The cast relies on nonzero
                 // GridMode values matching GridStyle numerically.
-                Module1.juj(this.m_Instance, true);
-                Module1.juk(this.m_Instance, (SelmeVex.AB_Attributes.GridStyle)mode);
+                Module1.SetGridDisplay(this.m_Instance, true);
+                Module1.SetGridStyle(this.m_Instance, (SelmeVex.AB_Attributes.GridStyle)mode);
             }
             GC.KeepAlive(this);
         }
         public unsafe void SetIsPage([MarshalAs(UnmanagedType.U1)] bool value)
         {
-            Module1.jul(this.m_Instance, value);
+            Module1.SetIsPage(this.m_Instance, value);
             GC.KeepAlive(this);
         }
         public void SetMouseDisplay([MarshalAs(UnmanagedType.U1)] bool value)
@@ -144,17 +144,17 @@ namespace Display
         }
         public unsafe void SetPerspective([MarshalAs(UnmanagedType.U1)] bool value)
         {
-            Module1.jun(this.m_Instance, value);
+            Module1.SetPerspective(this.m_Instance, value);
             GC.KeepAlive(this);
         }
         public unsafe void SetSelectionWindowDisplay([MarshalAs(UnmanagedType.U1)] bool value)
         {
-            Module1.jub(this.m_Instance, value);
+            Module1.SetSelectionWindowDisplay(this.m_Instance, value);
             GC.KeepAlive(this);
         }
         public unsafe void SetTriadDisplay([MarshalAs(UnmanagedType.U1)] bool value)
         {
-            Module1.juo(this.m_Instance, value);
+            Module1.SetTriadDisplay(this.m_Instance, value);
             GC.KeepAlive(this);
         }
         public void SetWorkPlane(Display.Entities.Data.Plane plane)
@@ -162,7 +162,7 @@ namespace Display
         }
         public unsafe void TessellateWireframe([MarshalAs(UnmanagedType.U1)] bool value)
         {
-            Module1.jtl(this.m_Instance, value);
+            Module1.TessellateWireframe(this.m_Instance, value);
             GC.KeepAlive(this);
         }
         /// <summary>
@@ -173,13 +173,13 @@ namespace Display
         {
             get
             {
-                double num = Module1.jtd(this.m_Instance);
+                double num = Module1.GetExtents(this.m_Instance);
                 GC.KeepAlive(this);
                 return num;
             }
             set
             {
-                Module1.jtj(this.m_Instance, value);
+                Module1.SetExtents(this.m_Instance, value);
                 GC.KeepAlive(this);
             }
         }
@@ -187,7 +187,7 @@ namespace Display
         {
             get
             {
-                double num = Module1.jte(this.m_Instance);
+                double num = Module1.GetExtentsX(this.m_Instance);
                 GC.KeepAlive(this);
                 return num;
             }
@@ -196,7 +196,7 @@ namespace Display
         {
             get
             {
-                double num = Module1.jtf(this.m_Instance);
+                double num = Module1.GetExtentsY(this.m_Instance);
                 GC.KeepAlive(this);
                 return num;
             }
@@ -208,7 +208,7 @@ namespace Display
         {
             get
             {
-                double num = Module1.jth(this.m_Instance);
+                double num = Module1.GetUnitsToPixelRatioX(this.m_Instance);
                 GC.KeepAlive(this);
                 return num;
             }
@@ -217,7 +217,7 @@ namespace Display
         {
             get
             {
-                double num = Module1.jti(this.m_Instance);
+                double num = Module1.GetUnitsToPixelRatioY(this.m_Instance);
                 GC.KeepAlive(this);
                 return num;
             }

@@ -10,7 +10,7 @@ public class Scene
 		SelmeVex.Entities.Entity* m_Instance = entity.m_Instance;
 		if (m_Instance != null)
 		{
-			Module1.jta(renderService, m_Instance);
+			Module1.Scene_Add(renderService, m_Instance);
 			// The scene now owns the native entity; the entity handle must not delete it.
 			entity.ownedByDisplay = true;
 			GC.KeepAlive(this);
@@ -20,12 +20,12 @@ public class Scene
 	}
 	public unsafe void Clear()
 	{
-		Module1.jtb(renderService);
+		Module1.Scene_Clear(renderService);
 		GC.KeepAlive(this);
 	}
 	public unsafe void Remove(uint appId)
 	{
-		Module1.jur(renderService, appId);
+		Module1.Scene_Remove(renderService, appId);
 		GC.KeepAlive(this);
 	}
 	public void Remove(System.Collections.Generic.IEnumerable<uint> appIds)

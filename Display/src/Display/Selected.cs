@@ -7,12 +7,12 @@ public class Selected
 	private unsafe SelmeVex.RenderService.RenderService* renderService;
 	public unsafe void Add(uint appId)
 	{
-		Module1.jus(renderService, appId);
+		Module1.Selected_Add(renderService, appId);
 		GC.KeepAlive(this);
 	}
 	public unsafe void Clear()
 	{
-		Module1.jut(renderService);
+		Module1.Selected_Clear(renderService);
 		GC.KeepAlive(this);
 	}
 	public void Add(System.Collections.Generic.IEnumerable<uint> appIds)

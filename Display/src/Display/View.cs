@@ -9,70 +9,70 @@ public class View
 	private unsafe SelmeVex.RenderService.RenderService* renderService;
 	public unsafe void Pan(double deltaX, double deltaY)
 	{
-		Module1.jva(renderService, deltaX, deltaY);
+		Module1.View_Pan(renderService, deltaX, deltaY);
 		GC.KeepAlive(this);
 	}
 	public unsafe void Rotate(float angleX, float angleY)
 	{
-		Module1.jvb(renderService, angleX, angleY);
+		Module1.View_Rotate(renderService, angleX, angleY);
 		GC.KeepAlive(this);
 	}
 	public unsafe void RotateCamera(float angleX, float angleY)
 	{
-		Module1.jvc(renderService, angleX, angleY);
+		Module1.View_RotateCamera(renderService, angleX, angleY);
 		GC.KeepAlive(this);
 	}
 	public unsafe void ViewByAngle(double horizontalAngle, double verticalAngle)
 	{
-		Module1.jve(renderService, horizontalAngle, verticalAngle);
+		Module1.View_ViewByAngle(renderService, horizontalAngle, verticalAngle);
 		GC.KeepAlive(this);
 	}
 	public unsafe void Zoom(BoundingBox box)
 	{
 		// Both Zoom overloads with a box and a float share one native entry point, distinguished
 		// by argument type.
-		Module1.jvg(renderService, box.m_Instance);
+		Module1.View_Zoom(renderService, box.m_Instance);
 		GC.KeepAlive(this);
 	}
 	public unsafe void Zoom(double delta, Vector2 origin)
 	{
-		Module1.jvl(renderService, delta, origin.m_Instance);
+		Module1.View_ZoomAt(renderService, delta, origin.m_Instance);
 		GC.KeepAlive(this);
 	}
 	public unsafe void Zoom(float delta)
 	{
 		// The float delta is widened to double for the native call.
-		Module1.jvg(renderService, (double)delta);
+		Module1.View_Zoom(renderService, (double)delta);
 		GC.KeepAlive(this);
 	}
 	public unsafe void Zoom_NoDraw(BoundingBox box)
 	{
-		Module1.jvh(renderService, box.m_Instance);
+		Module1.View_Zoom_NoDraw(renderService, box.m_Instance);
 		GC.KeepAlive(this);
 	}
 	public unsafe void ZoomAll()
 	{
-		Module1.jvi(renderService);
+		Module1.View_ZoomAll(renderService);
 		GC.KeepAlive(this);
 	}
 	public unsafe void ZoomAll_Animate()
 	{
-		Module1.jvj(renderService);
+		Module1.View_ZoomAll_Animate(renderService);
 		GC.KeepAlive(this);
 	}
 	public unsafe void ZoomAll_NoDraw()
 	{
-		Module1.jvk(renderService);
+		Module1.View_ZoomAll_NoDraw(renderService);
 		GC.KeepAlive(this);
 	}
 	public unsafe void ZoomExtents(double extents)
 	{
-		Module1.jtj(renderService, extents);
+		Module1.SetExtents(renderService, extents);
 		GC.KeepAlive(this);
 	}
 	public unsafe void ZoomToCenter()
 	{
-		Module1.jvm(renderService);
+		Module1.View_ZoomToCenter(renderService);
 		GC.KeepAlive(this);
 	}
 	/// <summary>A copy of the current camera on each read; setting it copies the given camera in.</summary>
@@ -94,8 +94,8 @@ public class View
 	public unsafe void ViewChangeAnimate(Camera before, double beforeExtents, Camera after, double afterExtents)
 	{
 		Camera = after;
-		Module1.jtj(renderService, afterExtents);
-		Module1.jtr(renderService);
+		Module1.SetExtents(renderService, afterExtents);
+		Module1.Draw(renderService);
 		GC.KeepAlive(this);
 	}
 	/// <summary>Shows the plan rectangle between two window corners, in pixels as the zoom window's clicks give them.</summary>

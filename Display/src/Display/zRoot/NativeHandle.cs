@@ -35,7 +35,7 @@ namespace Display.zRoot
                 controllerPtr = ptr2;
                 // This runs on the instance before delete frees its memory, and both calls need
                 // the pointer still valid.
-                Module1.hkx(controllerPtr);
+                Module1.ProjectExplorer_Destructor(controllerPtr);
                 Module1.delete(controllerPtr, 0x178L);
                 m_Instance = (SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer*)0L;
             }
@@ -48,7 +48,7 @@ namespace Display.zRoot
             if ((ptr2 != null) && !ownedByDisplay)
             {
                 controllerPtr = ptr2;
-                Module1.hkx(controllerPtr);
+                Module1.ProjectExplorer_Destructor(controllerPtr);
                 Module1.delete(controllerPtr, 0x178L);
                 m_Instance = (SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer*)0L;
             }

@@ -16,7 +16,7 @@ public class RenderServiceHandle : IDisposable
 			SelmeVex.RenderService.RenderService* ptr = m_Instance;
 			// Native cleanup runs before the memory is freed; reversing the order would operate on
 			// deleted memory.
-			Module1.jsz(ptr);
+			Module1.RenderService_Destructor(ptr);
 			// 656 is the native object size expected by the matching delete.
 			Module1.delete(ptr, 656uL);
 			this.m_Instance = null;
@@ -28,7 +28,7 @@ public class RenderServiceHandle : IDisposable
 		if (m_Instance != null && !ownedByDisplay)
 		{
 			SelmeVex.RenderService.RenderService* ptr = m_Instance;
-			Module1.jsz(ptr);
+			Module1.RenderService_Destructor(ptr);
 			Module1.delete(ptr, 656uL);
 			this.m_Instance = null;
 		}
