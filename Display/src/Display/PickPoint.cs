@@ -7,10 +7,10 @@ public class PickPoint
 	private unsafe SelmeVex.RenderService.RenderService* renderService;
 	public unsafe void Add(Display.Entities.Entity entity)
 	{
-		SelmeVex.Entities.Entity* m_Instance = entity.m_Instance;
-		if (m_Instance != null)
+		SelmeVex.Entities.Entity* instance = entity.m_Instance;
+		if (instance != null)
 		{
-			Module1.PickPoint_Add(renderService, m_Instance);
+			Module1.PickPoint_Add(renderService, instance);
 			// Once the entity is handed to the engine, its own handle must not free the native
 			// instance; this flag makes its release a no-op.
 			entity.ownedByDisplay = true;

@@ -7,10 +7,10 @@ public class Preview
 	private unsafe SelmeVex.RenderService.RenderService* renderService;
 	public unsafe void Add(Display.Entities.Entity entity)
 	{
-		SelmeVex.Entities.Entity* m_Instance = entity.m_Instance;
-		if (m_Instance != null)
+		SelmeVex.Entities.Entity* instance = entity.m_Instance;
+		if (instance != null)
 		{
-			Module1.Preview_Add(renderService, m_Instance);
+			Module1.Preview_Add(renderService, instance);
 			// The engine now holds the entity, so the managed handle gives up deleting it.
 			entity.ownedByDisplay = true;
 		}

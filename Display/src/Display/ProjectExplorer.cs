@@ -120,70 +120,70 @@ public unsafe class ProjectExplorer : NativeHandle
 
 	public int NumberOfCalcPlanes(int mode)
 	{
-		ulong num = Module1.ProjectExplorer_NumberOfCalcPlanes(m_Instance, mode);
-		if (num > int.MaxValue)
+		ulong count = Module1.ProjectExplorer_NumberOfCalcPlanes(m_Instance, mode);
+		if (count > int.MaxValue)
 		{
 			// Message text differs from the other counts but the limit checked is the same
 			// int.MaxValue.
 			throw new SystemException("data is larger than UNT_MAX");
 		}
 		GC.KeepAlive(this);
-		return (int)num;
+		return (int)count;
 	}
 
 	public int NumberOfBlockerFaces()
 	{
-		ulong num = Module1.ProjectExplorer_NumberOfBlockerFaces(m_Instance);
-		if (num > int.MaxValue)
+		ulong count = Module1.ProjectExplorer_NumberOfBlockerFaces(m_Instance);
+		if (count > int.MaxValue)
 		{
 			throw new SystemException("data is larger than INT_MAX");
 		}
 		GC.KeepAlive(this);
-		return (int)num;
+		return (int)count;
 	}
 
 	public int NumberOfDiscFaces()
 	{
-		ulong num = Module1.ProjectExplorer_NumberOfDiscFaces(m_Instance);
-		if (num > int.MaxValue)
+		ulong count = Module1.ProjectExplorer_NumberOfDiscFaces(m_Instance);
+		if (count > int.MaxValue)
 		{
 			throw new SystemException("data is larger than INT_MAX");
 		}
 		GC.KeepAlive(this);
-		return (int)num;
+		return (int)count;
 	}
 
 	public int NumberOfLumsFaces()
 	{
-		ulong num = Module1.ProjectExplorer_NumberOfLumsFaces(m_Instance);
-		if (num > int.MaxValue)
+		ulong count = Module1.ProjectExplorer_NumberOfLumsFaces(m_Instance);
+		if (count > int.MaxValue)
 		{
 			throw new SystemException("data is larger than INT_MAX");
 		}
 		GC.KeepAlive(this);
-		return (int)num;
+		return (int)count;
 	}
 
 	public int NumberOfMotherFaces()
 	{
-		ulong num = Module1.ProjectExplorer_NumberOfMotherFaces(m_Instance);
-		if (num > int.MaxValue)
+		ulong count = Module1.ProjectExplorer_NumberOfMotherFaces(m_Instance);
+		if (count > int.MaxValue)
 		{
 			throw new SystemException("data is larger than INT_MAX");
 		}
 		GC.KeepAlive(this);
-		return (int)num;
+		return (int)count;
 	}
 
 	public int NumberOfUserFaces()
 	{
-		ulong num = Module1.ProjectExplorer_NumberOfUserFaces(m_Instance);
-		if (num > int.MaxValue)
+		ulong count = Module1.ProjectExplorer_NumberOfUserFaces(m_Instance);
+		if (count > int.MaxValue)
 		{
 			throw new SystemException("data is larger than INT_MAX");
 		}
 		GC.KeepAlive(this);
-		return (int)num;
+		return (int)count;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]

@@ -41,9 +41,9 @@ namespace Display
         /// </summary>
         public unsafe int DrawSpeedTest(int numberOfDraw)
         {
-            int nint = Module1.DrawSpeedTest(this.m_Instance, numberOfDraw);
+            int result = Module1.DrawSpeedTest(this.m_Instance, numberOfDraw);
             GC.KeepAlive(this);
-            return nint;
+            return result;
         }
         public unsafe void Resize(int width, int height)
         {
@@ -173,9 +173,9 @@ namespace Display
         {
             get
             {
-                double num = Module1.GetExtents(this.m_Instance);
+                double extents = Module1.GetExtents(this.m_Instance);
                 GC.KeepAlive(this);
-                return num;
+                return extents;
             }
             set
             {
@@ -187,18 +187,18 @@ namespace Display
         {
             get
             {
-                double num = Module1.GetExtentsX(this.m_Instance);
+                double extentsX = Module1.GetExtentsX(this.m_Instance);
                 GC.KeepAlive(this);
-                return num;
+                return extentsX;
             }
         }
         public unsafe double ExtentsY
         {
             get
             {
-                double num = Module1.GetExtentsY(this.m_Instance);
+                double extentsY = Module1.GetExtentsY(this.m_Instance);
                 GC.KeepAlive(this);
-                return num;
+                return extentsY;
             }
         }
         /// <summary>
@@ -208,18 +208,18 @@ namespace Display
         {
             get
             {
-                double num = Module1.GetUnitsToPixelRatioX(this.m_Instance);
+                double ratio = Module1.GetUnitsToPixelRatioX(this.m_Instance);
                 GC.KeepAlive(this);
-                return num;
+                return ratio;
             }
         }
         public unsafe double UnitsToPixelRatioY
         {
             get
             {
-                double num = Module1.GetUnitsToPixelRatioY(this.m_Instance);
+                double ratio = Module1.GetUnitsToPixelRatioY(this.m_Instance);
                 GC.KeepAlive(this);
-                return num;
+                return ratio;
             }
         }
     } 

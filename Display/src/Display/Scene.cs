@@ -7,10 +7,10 @@ public class Scene
 	private unsafe SelmeVex.RenderService.RenderService* renderService;
 	public unsafe void Add(Display.Entities.Entity entity)
 	{
-		SelmeVex.Entities.Entity* m_Instance = entity.m_Instance;
-		if (m_Instance != null)
+		SelmeVex.Entities.Entity* instance = entity.m_Instance;
+		if (instance != null)
 		{
-			Module1.Scene_Add(renderService, m_Instance);
+			Module1.Scene_Add(renderService, instance);
 			// The scene now owns the native entity; the entity handle must not delete it.
 			entity.ownedByDisplay = true;
 			GC.KeepAlive(this);

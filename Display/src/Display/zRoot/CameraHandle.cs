@@ -10,21 +10,21 @@ public class CameraHandle : IDisposable
 	internal bool ownedByDisplay;
 	private unsafe void ReleaseInstance()
 	{
-		SelmeVex.View.Camera* m_Instance = this.m_Instance;
-		if (m_Instance != null && !ownedByDisplay)
+		SelmeVex.View.Camera* instance = this.m_Instance;
+		if (instance != null && !ownedByDisplay)
 		{
 			// The size passed must match the native object size; 96 bytes here.
-			Module1.delete(m_Instance, 96uL);
+			Module1.delete(instance, 96uL);
 			// Nulling the pointer makes a second Dispose or a later finalize do nothing.
 			this.m_Instance = null;
 		}
 	}
 	private unsafe void ReleaseInstanceOnFinalize()
 	{
-		SelmeVex.View.Camera* m_Instance = this.m_Instance;
-		if (m_Instance != null && !ownedByDisplay)
+		SelmeVex.View.Camera* instance = this.m_Instance;
+		if (instance != null && !ownedByDisplay)
 		{
-			Module1.delete(m_Instance, 96uL);
+			Module1.delete(instance, 96uL);
 			this.m_Instance = null;
 		}
 	}

@@ -27,29 +27,29 @@ namespace Display.zRoot
 
         private unsafe void DisposeInstance()
         {
-            SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* controllerPtr;
-            SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* ptr2 = m_Instance;
+            SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* explorer;
+            SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* instance = m_Instance;
             // Clearing m_Instance afterwards makes a second Dispose do nothing.
-            if ((ptr2 != null) && !ownedByDisplay)
+            if ((instance != null) && !ownedByDisplay)
             {
-                controllerPtr = ptr2;
+                explorer = instance;
                 // This runs on the instance before delete frees its memory, and both calls need
                 // the pointer still valid.
-                Module1.ProjectExplorer_Destructor(controllerPtr);
-                Module1.delete(controllerPtr, 0x178L);
+                Module1.ProjectExplorer_Destructor(explorer);
+                Module1.delete(explorer, 0x178L);
                 m_Instance = (SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer*)0L;
             }
         }
 
         private unsafe void FinalizeInstance()
         {
-            SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* controllerPtr;
-            SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* ptr2 = m_Instance;
-            if ((ptr2 != null) && !ownedByDisplay)
+            SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* explorer;
+            SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer* instance = m_Instance;
+            if ((instance != null) && !ownedByDisplay)
             {
-                controllerPtr = ptr2;
-                Module1.ProjectExplorer_Destructor(controllerPtr);
-                Module1.delete(controllerPtr, 0x178L);
+                explorer = instance;
+                Module1.ProjectExplorer_Destructor(explorer);
+                Module1.delete(explorer, 0x178L);
                 m_Instance = (SelmeVex.AB_Convert_ProjectExplorer_NET.ProjectExplorer*)0L;
             }
         }

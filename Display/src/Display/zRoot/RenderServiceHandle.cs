@@ -10,10 +10,10 @@ public class RenderServiceHandle : IDisposable
 	internal bool ownedByDisplay;
 	private unsafe void ReleaseInstance()
 	{
-		SelmeVex.RenderService.RenderService* m_Instance = this.m_Instance;
-		if (m_Instance != null && !ownedByDisplay)
+		SelmeVex.RenderService.RenderService* instance = this.m_Instance;
+		if (instance != null && !ownedByDisplay)
 		{
-			SelmeVex.RenderService.RenderService* ptr = m_Instance;
+			SelmeVex.RenderService.RenderService* ptr = instance;
 			// Native cleanup runs before the memory is freed; reversing the order would operate on
 			// deleted memory.
 			Module1.RenderService_Destructor(ptr);
@@ -24,10 +24,10 @@ public class RenderServiceHandle : IDisposable
 	}
 	private unsafe void ReleaseInstanceOnFinalize()
 	{
-		SelmeVex.RenderService.RenderService* m_Instance = this.m_Instance;
-		if (m_Instance != null && !ownedByDisplay)
+		SelmeVex.RenderService.RenderService* instance = this.m_Instance;
+		if (instance != null && !ownedByDisplay)
 		{
-			SelmeVex.RenderService.RenderService* ptr = m_Instance;
+			SelmeVex.RenderService.RenderService* ptr = instance;
 			Module1.RenderService_Destructor(ptr);
 			Module1.delete(ptr, 656uL);
 			this.m_Instance = null;
