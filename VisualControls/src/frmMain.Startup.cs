@@ -258,7 +258,7 @@ namespace VisualControls
 
 				// audit/correct
 				rightTabSideBar.AddTab("AuditCorrect", null);
-				rightTabSideBar.ChangeTselmeVexedText("AuditCorrect", "Audit");
+				rightTabSideBar.ChangeTabDisplayedText("AuditCorrect", "Audit");
 
 				rightTabSideBar.SelectTab("Display", true);
 				rightTabSideBar.useDesiredTabWidth = true;
@@ -322,7 +322,7 @@ namespace VisualControls
 				leftTabSideBar.AddTab("Products", designer.ToolBoxPanel);
 
 				leftTabSideBar.AddTab("SmartRoom", designer1.SmartRoomPanel);
-				leftTabSideBar.ChangeTselmeVexedText("SmartRoom", "Smart Room");
+				leftTabSideBar.ChangeTabDisplayedText("SmartRoom", "Smart Room");
 
 				leftTabSideBar.enableEvents = true;
 				leftTabSideBar.enableLabelUpdates = true;

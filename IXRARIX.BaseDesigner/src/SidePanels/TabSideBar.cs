@@ -1282,7 +1282,7 @@ namespace IXRARIX.BaseDesigner.SidePanels
         /// </summary>
         /// <param name="tabName">The key to use to access the control belonging to this tab (may be different than its displayed label) in the display.</param>
         /// <returns>The display text of the header belonging to the tab indicated upon success; otherwise, null.</returns>
-        public string GetTselmeVexedText(string tabName)
+        public string GetTabDisplayedText(string tabName)
         {
             if (tabLabels == null || tabName == null)
                 return null;
@@ -1299,7 +1299,7 @@ namespace IXRARIX.BaseDesigner.SidePanels
         /// <param name="tabName">The key to use to access the control belonging to this tab (may be different than its displayed label) in the display.</param>
         /// <param name="newText">The new text to display in the header.</param>
         /// <returns>true if the text was able to be set; otherwise, false.</returns>
-        public bool ChangeTselmeVexedText(string tabName, string newText)
+        public bool ChangeTabDisplayedText(string tabName, string newText)
         {
             if (tabLabels == null || tabName == null || newText == null)
                 return false;
@@ -1498,7 +1498,7 @@ namespace IXRARIX.BaseDesigner.SidePanels
         /// </summary>
         /// <param name="tabName">The key to use to access the control belonging to this tab (may be different than its displayed label) in the display.</param>
         /// <returns>The zero-based display order (index of the header within the tab row collection, too).</returns>
-        public int GetTselmeVexOrder(string tabName)
+        public int GetTabDisplayOrder(string tabName)
         {
             if (tabFlow == null || tabName == null)
             {
@@ -1522,7 +1522,7 @@ namespace IXRARIX.BaseDesigner.SidePanels
         /// <param name="tabName">The key to use to access the control belonging to this tab (may be different than its displayed label) in the display.</param>
         /// <param name="newIndex">The updated zero-based index of the header belonging to the named tab.</param>
         /// <returns></returns>
-        public bool ChangeTselmeVexOrder(string tabName, int newIndex)
+        public bool ChangeTabDisplayOrder(string tabName, int newIndex)
         {
             if (tabFlow == null || tabName == null)
             {

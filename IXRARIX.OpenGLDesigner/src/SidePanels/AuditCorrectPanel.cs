@@ -3391,7 +3391,7 @@ namespace IXRARIX.OpenGLDesigner.SidePanels
                     auditNode.Text = "Audits";
                 }
                 string newText = numCor > 0 ? string.Format("Audit ({0})", numCor) : "Audit";
-                TabSideBar.ChangeTselmeVexedText("AuditCorrect", newText);
+                TabSideBar.ChangeTabDisplayedText("AuditCorrect", newText);
             }
         }
         private Node FindCorrectionNode(Node node, Correction cor)
