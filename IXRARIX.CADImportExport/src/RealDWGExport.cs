@@ -1316,16 +1316,16 @@ namespace IXRARIX.CADImportExport
             if (blk.Attributes == null) { BinaryFileWriter.WriteInt(bw, 0); return; }
             BinaryFileWriter.WriteInt(bw, blk.Attributes.Count()); //Int indicating how many attributes are stored
 
-            foreach (var ixnotia in blk.Attributes.Keys)
+            foreach (var attribute in blk.Attributes.Keys)
             {
                 //Write out the attribute value as text
-                var mtext = new Text(-1, blk.Attributes[ixnotia].Value);
+                var mtext = new Text(-1, blk.Attributes[attribute].Value);
 
-                mtext.HorizontalAlignment = blk.Attributes[ixnotia].HorizontalAlignment;
-                mtext.VerticalAlignment = blk.Attributes[ixnotia].VerticalAlignment;
-                mtext.Basepoint = blk.Attributes[ixnotia].Basepoint;
+                mtext.HorizontalAlignment = blk.Attributes[attribute].HorizontalAlignment;
+                mtext.VerticalAlignment = blk.Attributes[attribute].VerticalAlignment;
+                mtext.Basepoint = blk.Attributes[attribute].Basepoint;
                 // This size sets the font height, not the cap or letter height.
-                mtext.Font = new System.Drawing.Font("Arial", blk.Attributes[ixnotia].TextHeight); //Note, this is FONT Height, not LETTER height
+                mtext.Font = new System.Drawing.Font("Arial", blk.Attributes[attribute].TextHeight); //Note, this is FONT Height, not LETTER height
                 // Block color takes precedence. Otherwise the color comes from the block's layer,
                 // but only when that layer is in Color mode.
                 if (blk.Color != System.Drawing.Color.Empty)
@@ -1350,7 +1350,7 @@ namespace IXRARIX.CADImportExport
                     foreach (var insert in fileBlocks[blkdef])
                     {
                         var prodInsert = insert as ProductInsert;
-                        if (prodInsert != null && prodInsert.Attributes.ContainsKey(ixnotia) && prodInsert.Attributes[ixnotia].Visible)
+                        if (prodInsert != null && prodInsert.Attributes.ContainsKey(attribute) && prodInsert.Attributes[attribute].Visible)
                         {
                             invisible = false;
                             break;
@@ -1362,7 +1362,7 @@ namespace IXRARIX.CADImportExport
                 WriteSingleText(bw, mtext, blk, false);
 
                 //Write Out Extra Stuff
-                BinaryFileWriter.WriteRLEString(bw, blk.Attributes[ixnotia].Label); //Tag
+                BinaryFileWriter.WriteRLEString(bw, blk.Attributes[attribute].Label); //Tag
                 BinaryFileWriter.WriteRLEString(bw, ""); //Just make the prompt a blank string
                 BinaryFileWriter.WriteInt(bw, invisible ? 1 : 0); //Invisible
                 BinaryFileWriter.WriteInt(bw, 0); //Unknown

@@ -40,19 +40,19 @@ namespace IXRARIX.OpenGLDesigner
                 // and scale are not passed on to ConvertAttribute.
                 Plane volDispMat = toPlane(dbBlockInsert.Basepoint, dbBlockInsert.RotationMaxtrix, dbBlockInsert.ShapeScale);
                 List<Display.Entities.Entity> atts = new List<Display.Entities.Entity>();
-                foreach (BlockAttribute ixnotia in dbBlockInsert.Attributes.Values)
+                foreach (BlockAttribute attribute in dbBlockInsert.Attributes.Values)
                 {
                     // Concatenating the two strings lets an attribute pass when either the value
                     // or the default is non-empty. Hidden attributes are dropped even if they hold
                     // text.
-                    if (ixnotia.Visible && !string.IsNullOrEmpty(ixnotia.Value + ixnotia.DefaultValue))
+                    if (attribute.Visible && !string.IsNullOrEmpty(attribute.Value + attribute.DefaultValue))
                     {
                         // A fully transparent insert colour (alpha 0) would make the attribute
                         // text invisible, so black is used in that case.
-                        IXRARIX.BaseDesigner.Drawing.Text ixnotiaText = ConvertAttribute(dbBlockInsert.ID, ixnotia, volDispMat, dbBlockInsert.Color.A > 0 ? dbBlockInsert.Color : Color.Black);
-                        if (ixnotiaText != null)
+                        IXRARIX.BaseDesigner.Drawing.Text attributeText = ConvertAttribute(dbBlockInsert.ID, attribute, volDispMat, dbBlockInsert.Color.A > 0 ? dbBlockInsert.Color : Color.Black);
+                        if (attributeText != null)
                         {
-                            List<Display.Entities.Entity> conv = toDispEntity(ixnotiaText, null);
+                            List<Display.Entities.Entity> conv = toDispEntity(attributeText, null);
                             if (conv != null)
                                 atts.AddRange(conv);
                         }
@@ -87,9 +87,9 @@ namespace IXRARIX.OpenGLDesigner
             /// Only the plane origin is forwarded to BlockAttribute.ConvertAttribute. The plane's
             /// axes and scale take no part in this call.
             /// </summary>
-            public static IXRARIX.BaseDesigner.Drawing.Text ConvertAttribute(int id, BlockAttribute ixnotia, Plane blockPlane, System.Drawing.Color? symbolColor)
+            public static IXRARIX.BaseDesigner.Drawing.Text ConvertAttribute(int id, BlockAttribute attribute, Plane blockPlane, System.Drawing.Color? symbolColor)
             {
-                return BlockAttribute.ConvertAttribute(id, ixnotia, new IXRARIX.BaseDesigner.Drawing.Vector3(blockPlane.Origin.X, blockPlane.Origin.Y, blockPlane.Origin.Z), symbolColor);
+                return BlockAttribute.ConvertAttribute(id, attribute, new IXRARIX.BaseDesigner.Drawing.Vector3(blockPlane.Origin.X, blockPlane.Origin.Y, blockPlane.Origin.Z), symbolColor);
             }
             /// <summary>
             /// Converts a block insert to a single BlockInstance. A non-empty clipping path becomes
@@ -134,11 +134,11 @@ namespace IXRARIX.OpenGLDesigner
             }
             /// <summary>
             /// Forwards to the overload chosen for the runtime-declared type of Ent. The
-            /// includeIxnotiaPoints flag is passed through unchanged.
+            /// includeAttributePoints flag is passed through unchanged.
             /// </summary>
-            public static List<Display.Entities.Entity> toDispEntity(BaseInstanceInfo dbInstanceInfo, System.Drawing.Color? color, bool includeIxnotiaPoints)
+            public static List<Display.Entities.Entity> toDispEntity(BaseInstanceInfo dbInstanceInfo, System.Drawing.Color? color, bool includeAttributePoints)
             {
-                return toDispEntity(dbInstanceInfo.Ent, color, includeIxnotiaPoints);
+                return toDispEntity(dbInstanceInfo.Ent, color, includeAttributePoints);
             }
             // Vectors
             /// <summary>

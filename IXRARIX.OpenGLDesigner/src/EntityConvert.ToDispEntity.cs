@@ -10,11 +10,11 @@ namespace IXRARIX.OpenGLDesigner {
 		public partial class EntityConvert {
 			#region toDispEntity
 			// converter function
-			public static List<Display.Entities.Entity> toDispEntity(IXRARIX.BaseDesigner.Drawing.Entity entity, Nullable<Color> color, bool includeIxnotiaPoints) {
+			public static List<Display.Entities.Entity> toDispEntity(IXRARIX.BaseDesigner.Drawing.Entity entity, Nullable<Color> color, bool includeAttributePoints) {
 				// When attribute points are excluded, every AttributePoint, including sensor and
 				// connection points, yields an empty list before any other check runs.
 				if (entity is IXRARIX.BaseDesigner.Drawing.AttributePoint) {
-					if (!includeIxnotiaPoints) {
+					if (!includeAttributePoints) {
 						return new List<Display.Entities.Entity>();
 					}
 				}
@@ -60,9 +60,9 @@ namespace IXRARIX.OpenGLDesigner {
 					return toDispEntity(entity as IXRARIX.BaseDesigner.Drawing.Point, color);
 				}
 				if (entity is IXRARIX.BaseDesigner.Drawing.BlockDefinition) {
-					// Only block definitions pass includeIxnotiaPoints on; every other overload is
+					// Only block definitions pass includeAttributePoints on; every other overload is
 					// called without it.
-					return toDispEntity(entity as BlockDefinition, color, includeIxnotiaPoints);
+					return toDispEntity(entity as BlockDefinition, color, includeAttributePoints);
 				}
 				if (entity is IXRARIX.BaseDesigner.Drawing.BlockInsert) {
 					return toDispEntity(entity as BlockInsert, color);

@@ -311,7 +311,7 @@ namespace IXRARIX.OpenGLDesigner
                 return result;
             }
 
-            public static List<Display.Entities.Entity> toDispEntity(BlockDefinition dbBlockDef, System.Drawing.Color? color, bool includeIxnotiaPoints = false)
+            public static List<Display.Entities.Entity> toDispEntity(BlockDefinition dbBlockDef, System.Drawing.Color? color, bool includeAttributePoints = false)
             {
                 List<Display.Entities.Entity> owner = new List<Display.Entities.Entity>();
 
@@ -333,11 +333,11 @@ namespace IXRARIX.OpenGLDesigner
                         //if color is set it overwrites all other color settings
                         if (ent.Color.A == 0)
                         {
-                            blockEnts.AddRange(toDispEntity(ent, color, includeIxnotiaPoints));
+                            blockEnts.AddRange(toDispEntity(ent, color, includeAttributePoints));
                         }
                         else
                         {
-                            blockEnts.AddRange(toDispEntity(ent, ent.Color, includeIxnotiaPoints));
+                            blockEnts.AddRange(toDispEntity(ent, ent.Color, includeAttributePoints));
                         }
 
                         var blockInsert = (BlockInsert)ent;
@@ -346,19 +346,19 @@ namespace IXRARIX.OpenGLDesigner
                         {
                             // The referenced definition is converted in addition to the insert
                             // itself, once per distinct BlockID.
-                            blockEnts.AddRange(toDispEntity(blockInsert.BlockReference, color, includeIxnotiaPoints));
+                            blockEnts.AddRange(toDispEntity(blockInsert.BlockReference, color, includeAttributePoints));
                         }
                     }
                     else if (ent is BlockDefinition)
                     {
                         if (accessedIds.Add(ent.ID))
                         {
-                            blockEnts.AddRange(toDispEntity(ent, color, includeIxnotiaPoints));
+                            blockEnts.AddRange(toDispEntity(ent, color, includeAttributePoints));
                         }
                     }
                     else
                     {
-                        blockEnts.AddRange(toDispEntity(ent, color, includeIxnotiaPoints));
+                        blockEnts.AddRange(toDispEntity(ent, color, includeAttributePoints));
                     }
                 }
 
@@ -370,7 +370,7 @@ namespace IXRARIX.OpenGLDesigner
             /// <summary>
             /// Every child keeps its own colour here; no override colour is passed down.
             /// </summary>
-            private static List<Display.Entities.Entity> toDispEntity(BlockDefinition dbBlockDef, bool includeIxnotiaPoints)
+            private static List<Display.Entities.Entity> toDispEntity(BlockDefinition dbBlockDef, bool includeAttributePoints)
             {
                 List<Display.Entities.Entity> owner = new List<Display.Entities.Entity>();
 
@@ -378,7 +378,7 @@ namespace IXRARIX.OpenGLDesigner
 
                 foreach (var ent in dbBlockDef.Symbol)
                 {
-                    blockEnts.AddRange(toDispEntity(ent, ent.Color, includeIxnotiaPoints));
+                    blockEnts.AddRange(toDispEntity(ent, ent.Color, includeAttributePoints));
                 }
 
                 owner.Add(new Display.Entities.Block(dbBlockDef.ID, blockEnts));

@@ -727,8 +727,8 @@ namespace IXRARIX.OpenGLDesigner
                 if (prop.CanRead && prop.GetCustomAttributes(typeof(System.ComponentModel.BrowsableAttribute), false).Contains(System.ComponentModel.BrowsableAttribute.Yes))
                     savedProps[prop.Name] = prop.GetValue(cmd, null);
 
-                foreach (var ixnotia in prop.GetCustomAttributes(typeof(System.ComponentModel.CategoryAttribute), false))
-                    if (((System.ComponentModel.CategoryAttribute)ixnotia).Category == "SavedIxnotia")
+                foreach (var attribute in prop.GetCustomAttributes(typeof(System.ComponentModel.CategoryAttribute), false))
+                    if (((System.ComponentModel.CategoryAttribute)attribute).Category == "SavedIxnotia")
                         savedProps[prop.Name] = prop.GetValue(cmd, null);
             }
             return savedProps;

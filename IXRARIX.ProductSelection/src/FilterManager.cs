@@ -46,20 +46,20 @@ namespace IXRARIX.ProductSelection
                 dims.BrandName = brand;
                 dims.Name = series;
                 dims.Options = OptionValueHelper.OptionValuesFromAttributes(atts);
-                foreach (attributeWithValues ixnotia in atts)
+                foreach (attributeWithValues attribute in atts)
                 {
-                    if (ixnotia != null && ixnotia.Name != null && ixnotia.Values != null && ixnotia.Values.Length > 0)
+                    if (attribute != null && attribute.Name != null && attribute.Values != null && attribute.Values.Length > 0)
                     {
-                        switch (ixnotia.Name.Trim())
+                        switch (attribute.Name.Trim())
                         {
                             case "Control Technology Brand":
-                                dims.ControlTechnologyBrand.AddRange(ixnotia.Values?.ToList());
+                                dims.ControlTechnologyBrand.AddRange(attribute.Values?.ToList());
                                 break;
                             case "Control Device Type":
-                                if (ixnotia.Values == null) { continue; }
-                                for (int i = 0; i < ixnotia.Values.Length; i++)
+                                if (attribute.Values == null) { continue; }
+                                for (int i = 0; i < attribute.Values.Length; i++)
                                 {
-                                    string device = ixnotia.Values[i];
+                                    string device = attribute.Values[i];
                                     // Device type values containing a comma are skipped, so only
                                     // single-valued entries become filters.
                                     int index = device.IndexOf(',');
@@ -74,19 +74,19 @@ namespace IXRARIX.ProductSelection
                             // description already set, and a later "Series Overview" overwrites
                             // it.
                             case "Product Short Description":
-                                if (String.IsNullOrEmpty(dims.SeriesDescription) && ixnotia.Values != null)
+                                if (String.IsNullOrEmpty(dims.SeriesDescription) && attribute.Values != null)
                                 {
-                                    dims.SeriesDescription = ixnotia.Values?.First();
+                                    dims.SeriesDescription = attribute.Values?.First();
                                 }
                                 break;
                             case "Series Overview":
-                                dims.SeriesDescription = ixnotia.Values?.First();
+                                dims.SeriesDescription = attribute.Values?.First();
                                 break;
                             case "Generic Description":
-                                dims.GenericDescription = ixnotia.Values?.First();
+                                dims.GenericDescription = attribute.Values?.First();
                                 break;
                             case "Series Image URL":
-                                dims.ImageURL = ixnotia.Values?.First();
+                                dims.ImageURL = attribute.Values?.First();
                                 break;
                             default:
                                 break;
@@ -106,13 +106,13 @@ namespace IXRARIX.ProductSelection
                 if (nomenclatures.Count() > 0)
                 {
                     var options = new List<OptionDescription>();
-                    foreach (var ixnotia in nomenclatures)
+                    foreach (var attribute in nomenclatures)
                     {
-                        if (ixnotia.Values == null || ixnotia.Values.Length < 1) { continue; }
+                        if (attribute.Values == null || attribute.Values.Length < 1) { continue; }
                         var option = new OptionDescription();
-                        option.Description = ixnotia.Values?.First();
-                        option.Nomenclature = ixnotia.Nomenclature;
-                        option.Order = ixnotia.SortOrder;
+                        option.Description = attribute.Values?.First();
+                        option.Nomenclature = attribute.Nomenclature;
+                        option.Order = attribute.SortOrder;
                         options.Add(option);
                     }
                     // The options entry is replaced only when such attributes exist, so a series

@@ -79,25 +79,25 @@ namespace IXRARIX.BaseDesigner.Drawing
         /// </summary>
         public override bool Equals(object obj)
         {
-            BlockAttribute ixnotia = obj as BlockAttribute;
-            if (ixnotia == null)
+            BlockAttribute attribute = obj as BlockAttribute;
+            if (attribute == null)
             {
                 return false;
             }
 
-            return ixnotia.Basepoint == Basepoint &&
-                ixnotia.Label == Label &&
-                ixnotia.Value == Value &&
-                ixnotia.DefaultValue == DefaultValue &&
-                ixnotia.Visible == Visible &&
-                ixnotia.Moveable == Moveable &&
-                ixnotia.TextHeight == TextHeight &&
-                ixnotia.HorizontalAlignment == HorizontalAlignment &&
-                ixnotia.VerticalAlignment == VerticalAlignment &&
-                ixnotia.Width == Width &&
-                ixnotia.Alignment == Alignment &&
-                ixnotia.Orientation == Orientation &&
-                ixnotia.Wipeout == Wipeout;
+            return attribute.Basepoint == Basepoint &&
+                attribute.Label == Label &&
+                attribute.Value == Value &&
+                attribute.DefaultValue == DefaultValue &&
+                attribute.Visible == Visible &&
+                attribute.Moveable == Moveable &&
+                attribute.TextHeight == TextHeight &&
+                attribute.HorizontalAlignment == HorizontalAlignment &&
+                attribute.VerticalAlignment == VerticalAlignment &&
+                attribute.Width == Width &&
+                attribute.Alignment == Alignment &&
+                attribute.Orientation == Orientation &&
+                attribute.Wipeout == Wipeout;
         }
 
         public void ChangeAlignment(Position aPosition)
@@ -134,35 +134,35 @@ namespace IXRARIX.BaseDesigner.Drawing
         /// <summary>
         /// Empty or whitespace values produce no Text at all, so callers must handle null.
         /// </summary>
-        public static Text ConvertAttribute(int id, BlockAttribute ixnotia, Vector3 offset = default, System.Drawing.Color? symbolColor = null)
+        public static Text ConvertAttribute(int id, BlockAttribute attribute, Vector3 offset = default, System.Drawing.Color? symbolColor = null)
         {
-            if (string.IsNullOrWhiteSpace(ixnotia.Value))
+            if (string.IsNullOrWhiteSpace(attribute.Value))
             { return null; }
             Text retVal = new Text(id);
-            retVal.Content = ixnotia.Value;
+            retVal.Content = attribute.Value;
             retVal.IsScreenLocked = false;
             // TextHeight is used directly as the font size.
-            retVal.Font = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, ixnotia.TextHeight);
-            retVal.HorizontalAlignment = ixnotia.HorizontalAlignment;
-            retVal.VerticalAlignment = ixnotia.VerticalAlignment;
-            retVal.Orientation = ixnotia.Orientation;
+            retVal.Font = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, attribute.TextHeight);
+            retVal.HorizontalAlignment = attribute.HorizontalAlignment;
+            retVal.VerticalAlignment = attribute.VerticalAlignment;
+            retVal.Orientation = attribute.Orientation;
             // Width is copied only when it is positive, so zero or negative leaves the Text's own
             // default.
-            if (ixnotia.Width > 0)
+            if (attribute.Width > 0)
             {
-                retVal.Width = ixnotia.Width;
+                retVal.Width = attribute.Width;
             }
 
             // A fresh vector is built from the offset components, so the offset is added without
             // changing the attribute's Basepoint.
-            retVal.Basepoint = ixnotia.Basepoint + new Vector3(offset.X, offset.Y, offset.Z);
+            retVal.Basepoint = attribute.Basepoint + new Vector3(offset.X, offset.Y, offset.Z);
 
             if (symbolColor.HasValue)
             {
                 retVal.Color = symbolColor.Value;
             }
 
-            retVal.HasWipeout = ixnotia.Wipeout;
+            retVal.HasWipeout = attribute.Wipeout;
 
             return retVal;
         }

@@ -167,7 +167,7 @@ namespace IXRARIX.BaseDesigner.Drawing
         /// Puts every label except the product label that the user has not dragged at the given
         /// position on the symbol's bounds.
         /// </summary>
-        public void ResetIxnotiaLocation(BlockAttribute.Position position, BlockDefinition symbol)
+        public void ResetAttributeLocation(BlockAttribute.Position position, BlockDefinition symbol)
         {
             foreach (var attribute in Attributes.Values)
             {

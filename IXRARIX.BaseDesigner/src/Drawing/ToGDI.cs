@@ -328,11 +328,11 @@ namespace IXRARIX.BaseDesigner.Drawing
                 g.ResetTransform();
             }
 
-            foreach (BlockAttribute ixnotia in prod.Attributes.Values)
+            foreach (BlockAttribute attribute in prod.Attributes.Values)
             {
                 g.TranslateTransform((float)insert.Basepoint.X * drawingScale, -(float)insert.Basepoint.Y * drawingScale);
                 g.TranslateTransform((float)(prod.Basepoint.X * drawingScale * insert.ShapeScale), -(float)(prod.Basepoint.Y * drawingScale * insert.ShapeScale));
-                AttributeToGraphics(ixnotia, (float)insert.ShapeScale * (float)prod.ShapeScale, prod.Color);
+                AttributeToGraphics(attribute, (float)insert.ShapeScale * (float)prod.ShapeScale, prod.Color);
                 g.ResetTransform();
             }
 
@@ -833,7 +833,7 @@ namespace IXRARIX.BaseDesigner.Drawing
 
                 if (ent.Fade > 0)
                 {
-                    System.Drawing.Imaging.ImageAttributes ixnotia = new System.Drawing.Imaging.ImageAttributes();
+                    System.Drawing.Imaging.ImageAttributes imageAttributes = new System.Drawing.Imaging.ImageAttributes();
                     // Only the alpha row is scaled, so Fade 0.3 draws the image at 70% opacity and
                     // leaves the colours unchanged.
                     System.Drawing.Imaging.ColorMatrix matrix =
@@ -843,11 +843,11 @@ namespace IXRARIX.BaseDesigner.Drawing
                             new float[]{0,0,1,0,0},
                             new float[]{0,0,0,(float)(1-ent.Fade),0},
                             new float[]{0,0,0,0,1}});
-                    ixnotia.SetColorMatrix(matrix, System.Drawing.Imaging.ColorMatrixFlag.Default, System.Drawing.Imaging.ColorAdjustType.Bitmap);
+                    imageAttributes.SetColorMatrix(matrix, System.Drawing.Imaging.ColorMatrixFlag.Default, System.Drawing.Imaging.ColorAdjustType.Bitmap);
 
                     g.DrawImage(orgimage, hole,
                       0, 0, orgimage.Width, orgimage.Height,
-                      System.Drawing.GraphicsUnit.Pixel, ixnotia);
+                      System.Drawing.GraphicsUnit.Pixel, imageAttributes);
                 }
                 else
                 {
@@ -922,19 +922,19 @@ namespace IXRARIX.BaseDesigner.Drawing
             g.RotateTransform(-(float)ent.Orientation);
         }
 
-        private void AttributeToGraphics(BlockAttribute ixnotia, double blockScale, Color blkColor)
+        private void AttributeToGraphics(BlockAttribute attribute, double blockScale, Color blkColor)
         {
-            if (ixnotia.Visible)
+            if (attribute.Visible)
             {
                 Text insertingAttribute = new Text(-1);
-                insertingAttribute.Content = ixnotia.Value;
+                insertingAttribute.Content = attribute.Value;
                 insertingAttribute.IsScreenLocked = false;
-                insertingAttribute.Font = new Font(FontFamily.GenericSansSerif, ixnotia.TextHeight);
-                insertingAttribute.HasWipeout = ixnotia.Wipeout;
-                insertingAttribute.HorizontalAlignment = ixnotia.HorizontalAlignment;
-                insertingAttribute.VerticalAlignment = ixnotia.VerticalAlignment;
-                insertingAttribute.Basepoint = ixnotia.Basepoint;
-                insertingAttribute.Orientation = ixnotia.Orientation;
+                insertingAttribute.Font = new Font(FontFamily.GenericSansSerif, attribute.TextHeight);
+                insertingAttribute.HasWipeout = attribute.Wipeout;
+                insertingAttribute.HorizontalAlignment = attribute.HorizontalAlignment;
+                insertingAttribute.VerticalAlignment = attribute.VerticalAlignment;
+                insertingAttribute.Basepoint = attribute.Basepoint;
+                insertingAttribute.Orientation = attribute.Orientation;
                 TextToGraphics(insertingAttribute, blockScale);
             }
         }

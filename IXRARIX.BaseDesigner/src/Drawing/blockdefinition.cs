@@ -335,15 +335,15 @@ namespace IXRARIX.BaseDesigner.Drawing
                                 {
                                     if (!IgnoreText)
                                     {
-                                        foreach (BlockAttribute ixnotia in pi.Attributes.Values)
+                                        foreach (BlockAttribute attribute in pi.Attributes.Values)
                                         {
-                                            if (ixnotia.Visible)
+                                            if (attribute.Visible)
                                             {
-                                                Text ixnotiaText = ixnotia.GetAttributeAsText();
+                                                Text attributeText = attribute.GetAttributeAsText();
                                                 // Attribute text is offset by the nested insert's
                                                 // centre so labels are measured where they sit.
-                                                ixnotiaText.Basepoint = ixnotiaText.Basepoint + ins.Basepoint;
-                                                Rectangle shapeRect = ixnotiaText.GetBounds(true);
+                                                attributeText.Basepoint = attributeText.Basepoint + ins.Basepoint;
+                                                Rectangle shapeRect = attributeText.GetBounds(true);
                                                 if (shapeRect != null)
                                                 {
                                                     Vector3[] vertices = shapeRect.GetVertices();
@@ -401,10 +401,10 @@ namespace IXRARIX.BaseDesigner.Drawing
                 Vector3 max = new Vector3(bounds.Basepoint.X - (bounds.Width / 2), bounds.Basepoint.Y - (bounds.Length / 2), 0);
                 Vector3 min = new Vector3(bounds.Basepoint.X + (bounds.Width / 2), bounds.Basepoint.Y + (bounds.Length / 2), 0);
 
-                foreach (BlockAttribute ixnotia in this.Attributes.Values)
+                foreach (BlockAttribute attribute in this.Attributes.Values)
                 {
-                    Text ixnotiaText = BlockAttribute.ConvertAttribute(-1, ixnotia, new Vector3(0, 0, 0));
-                    Rectangle shapeRect = ixnotiaText.GetBounds(true);
+                    Text attributeText = BlockAttribute.ConvertAttribute(-1, attribute, new Vector3(0, 0, 0));
+                    Rectangle shapeRect = attributeText.GetBounds(true);
                     if (shapeRect != null)
                     {
                         Vector3[] vertices = shapeRect.GetVertices();

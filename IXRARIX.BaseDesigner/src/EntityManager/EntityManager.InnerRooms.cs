@@ -647,7 +647,7 @@ namespace IXRARIX.BaseDesigner.EntityManager
 					{
 						prod.Attributes["NPS"].Visible = this.ShowNPS;
 						anyChanges = true;
-						prod.ResetIxnotiaLocation(BlockAttribute.Position.Top, SensorPatternMgr.GetProductBlockDef(prod.ProductID));
+						prod.ResetAttributeLocation(BlockAttribute.Position.Top, SensorPatternMgr.GetProductBlockDef(prod.ProductID));
 						prod.refreshSymbol = true;
 					}
 				}

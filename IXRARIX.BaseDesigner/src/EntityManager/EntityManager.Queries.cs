@@ -68,7 +68,7 @@ namespace IXRARIX.BaseDesigner.EntityManager
             {
                 insert.Attributes["SwitchZone"].Visible = ShowSwitchLabels;
                 if (!insert.Attributes["SwitchZone"].UserMoved)
-                    insert.ResetIxnotiaLocation(insert.Attributes["SwitchZone"].Alignment, SensorPatternMgr.GetProductBlockDef(insert.ProductID));
+                    insert.ResetAttributeLocation(insert.Attributes["SwitchZone"].Alignment, SensorPatternMgr.GetProductBlockDef(insert.ProductID));
             }
 
             return insert;
@@ -158,40 +158,40 @@ namespace IXRARIX.BaseDesigner.EntityManager
         }
 
         /// <summary>
-        /// Placement comes from the user's DefaultAttributePositions for ixnotiaName, or Top when there
+        /// Placement comes from the user's DefaultAttributePositions for attributeName, or Top when there
         /// is none. Passing an empty or null value keeps an existing attribute's text. An attribute
         /// is only shown when it is visible and its text is non-empty.
         /// </summary>
-        public void AddAttribue(ref ProductInsert insert, string ixnotiaName, string value, bool visible = true)
+        public void AddAttribue(ref ProductInsert insert, string attributeName, string value, bool visible = true)
         {
             var pos = BlockAttribute.Position.Top;
-            if (Project.Project.Instance.settings.User.DefaultAttributePositions != null && Project.Project.Instance.settings.User.DefaultAttributePositions.ContainsKey(ixnotiaName))
+            if (Project.Project.Instance.settings.User.DefaultAttributePositions != null && Project.Project.Instance.settings.User.DefaultAttributePositions.ContainsKey(attributeName))
             {
-                pos = Project.Project.Instance.settings.User.DefaultAttributePositions[ixnotiaName];
+                pos = Project.Project.Instance.settings.User.DefaultAttributePositions[attributeName];
             }
 
             // If the attribute already exists, it is updated even when visible is false. That lets
             // turning a display setting off hide labels that were added earlier.
-            if (insert.Attributes.ContainsKey(ixnotiaName))
+            if (insert.Attributes.ContainsKey(attributeName))
             {
-                if (insert.Attributes[ixnotiaName].Alignment != pos)
+                if (insert.Attributes[attributeName].Alignment != pos)
                 {
-                    insert.Attributes[ixnotiaName].ChangeAlignment(pos);
+                    insert.Attributes[attributeName].ChangeAlignment(pos);
                     // Attributes the user dragged keep their spot when the alignment changes.
-                    if (!insert.Attributes[ixnotiaName].UserMoved)
-                        insert.ResetIxnotiaLocation(pos, SensorPatternMgr.GetProductBlockDef(insert.ProductID));
+                    if (!insert.Attributes[attributeName].UserMoved)
+                        insert.ResetAttributeLocation(pos, SensorPatternMgr.GetProductBlockDef(insert.ProductID));
                 }
-                if (!string.IsNullOrEmpty(value) && insert.Attributes[ixnotiaName].Value != value)
+                if (!string.IsNullOrEmpty(value) && insert.Attributes[attributeName].Value != value)
                 {
-                    insert.Attributes[ixnotiaName].Value = value;
+                    insert.Attributes[attributeName].Value = value;
                 }
-                insert.Attributes[ixnotiaName].Visible = visible;
-                if (insert.Attributes[ixnotiaName].Visible)
-                    insert.Attributes[ixnotiaName].Visible = !string.IsNullOrEmpty(insert.Attributes[ixnotiaName].Value);
+                insert.Attributes[attributeName].Visible = visible;
+                if (insert.Attributes[attributeName].Visible)
+                    insert.Attributes[attributeName].Visible = !string.IsNullOrEmpty(insert.Attributes[attributeName].Value);
                 // Text height always follows the current ProductLabelHeight, so changes to the
                 // label size reach existing labels.
-                insert.Attributes[ixnotiaName].TextHeight = this.ProductLabelHeight;
-                insert.ResetIxnotiaLocation(pos, SensorPatternMgr.GetProductBlockDef(insert.ProductID));
+                insert.Attributes[attributeName].TextHeight = this.ProductLabelHeight;
+                insert.ResetAttributeLocation(pos, SensorPatternMgr.GetProductBlockDef(insert.ProductID));
                 return;
             }
             //new attribute
@@ -199,12 +199,12 @@ namespace IXRARIX.BaseDesigner.EntityManager
             {
                 var prod = Project.Project.Instance.ProductSchedule.GetProduct(insert.ProductID);
                 float height = ProductLabelHeight;
-                var ixnotia = insert.AddAttribute(ixnotiaName, value, height, pos);
-                ixnotia.ChangeAlignment(pos);
-                ixnotia.Visible = visible;
-                if (ixnotia.Visible)
-                    ixnotia.Visible = !string.IsNullOrEmpty(value);
-                insert.ResetIxnotiaLocation(pos, SensorPatternMgr.GetProductBlockDef(insert.ProductID));
+                var attribute = insert.AddAttribute(attributeName, value, height, pos);
+                attribute.ChangeAlignment(pos);
+                attribute.Visible = visible;
+                if (attribute.Visible)
+                    attribute.Visible = !string.IsNullOrEmpty(value);
+                insert.ResetAttributeLocation(pos, SensorPatternMgr.GetProductBlockDef(insert.ProductID));
             }
         }
 
@@ -491,13 +491,13 @@ namespace IXRARIX.BaseDesigner.EntityManager
                     // Any attribute a product insert carries that its block definition lacks is
                     // copied onto the definition with an empty value. This way the definition
                     // lists every attribute in use.
-                    foreach (var ixnotiaName in insert.Attributes.Keys)
+                    foreach (var attributeName in insert.Attributes.Keys)
                     {
-                        if (!insert.BlockReference.Attributes.ContainsKey(ixnotiaName))
+                        if (!insert.BlockReference.Attributes.ContainsKey(attributeName))
                         {
-                            var newIxnotia = insert.Attributes[ixnotiaName].DeepCopy();
-                            newIxnotia.Value = "";
-                            insert.BlockReference.Attributes.Add(ixnotiaName, newIxnotia);
+                            var newAttribute = insert.Attributes[attributeName].DeepCopy();
+                            newAttribute.Value = "";
+                            insert.BlockReference.Attributes.Add(attributeName, newAttribute);
                         }
                     }
 

@@ -521,10 +521,10 @@ namespace IXRARIX.BaseDesigner.EntityManager
             {
                 if (p.Attributes != null && p.Attributes.ContainsKey("SwitchLeg"))
                 {
-                    BlockAttribute ixnotia = p.Attributes["SwitchLeg"];
-                    ixnotia.Label = "SwitchZone";
+                    BlockAttribute attribute = p.Attributes["SwitchLeg"];
+                    attribute.Label = "SwitchZone";
                     p.Attributes.Remove("SwitchLeg");
-                    p.Attributes["SwitchZone"] = ixnotia;
+                    p.Attributes["SwitchZone"] = attribute;
                 }
             }
         }

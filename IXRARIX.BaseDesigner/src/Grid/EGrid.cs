@@ -256,13 +256,13 @@ namespace IXRARIX.BaseDesigner.Grid
                             {
                                 if (style.Attributes != null)
                                 {
-                                    foreach (XmlAttribute ixnotia in style.Attributes)
+                                    foreach (XmlAttribute attribute in style.Attributes)
                                     {
                                         // Only styles with an ss:ID are kept. Alignment values
                                         // that are not recognised fall back to Left or Bottom, and
                                         // fonts fall back to Segoe UI 11 when the family is
                                         // missing or the size is not positive.
-                                        if (ixnotia.Name == "ss:ID")
+                                        if (attribute.Name == "ss:ID")
                                         {
                                             CellStyleInfo styleInfo = new CellStyleInfo();
 
@@ -325,9 +325,9 @@ namespace IXRARIX.BaseDesigner.Grid
                                                 }
                                                 styleInfo.font = new Font(family, size);
                                             }
-                                            if (!styles.ContainsKey(ixnotia.Value))
+                                            if (!styles.ContainsKey(attribute.Value))
                                             {
-                                                styles.Add(ixnotia.Value, styleInfo);
+                                                styles.Add(attribute.Value, styleInfo);
                                             }
                                             break;
                                         }
@@ -383,28 +383,28 @@ namespace IXRARIX.BaseDesigner.Grid
                                     {
                                         //Determining width and height in merged cells
                                         bool styled = false;
-                                        foreach (XmlAttribute ixnotia in cell.Attributes)
+                                        foreach (XmlAttribute attribute in cell.Attributes)
                                         {
-                                            if (ixnotia.Name == "ss:MergeAcross")
+                                            if (attribute.Name == "ss:MergeAcross")
                                             {
                                                 // The Merge attributes count the extra cells, so
                                                 // MergeAcross="2" gives width 3. If parsing fails,
                                                 // the value is 0 and the width becomes 1.
-                                                uint.TryParse(ixnotia.Value, out uint width);
+                                                uint.TryParse(attribute.Value, out uint width);
                                                 cellInfo.width = width + 1;
                                             }
-                                            else if (ixnotia.Name == "ss:MergeDown")
+                                            else if (attribute.Name == "ss:MergeDown")
                                             {
-                                                uint.TryParse(ixnotia.Value, out uint height);
+                                                uint.TryParse(attribute.Value, out uint height);
                                                 cellInfo.height = height + 1;
                                             }
-                                            else if (ixnotia.Name == "ss:StyleID" && copyStyles && styles.ContainsKey(ixnotia.Value))
+                                            else if (attribute.Name == "ss:StyleID" && copyStyles && styles.ContainsKey(attribute.Value))
                                             {
                                                 styled = true;
 
-                                                cellInfo.font = styles[ixnotia.Value].font;
-                                                cellInfo.hAlign = styles[ixnotia.Value].hAlign;
-                                                cellInfo.vAlign = styles[ixnotia.Value].vAlign;
+                                                cellInfo.font = styles[attribute.Value].font;
+                                                cellInfo.hAlign = styles[attribute.Value].hAlign;
+                                                cellInfo.vAlign = styles[attribute.Value].vAlign;
                                             }
                                         }
 

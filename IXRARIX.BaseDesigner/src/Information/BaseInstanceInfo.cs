@@ -416,19 +416,19 @@ namespace IXRARIX.BaseDesigner.Information
     /// Returns the named attribute, adding an empty one when it is missing. The attribute is hidden
     /// either way, so the value is kept as a property and not drawn.
     /// </summary>
-    internal BlockAttribute AssociateIxnotiaWithProperty(ProductInsert ent, string IxnotiaName)
+    internal BlockAttribute AssociateAttributeWithProperty(ProductInsert ent, string attributeName)
     {
-      if (ent.Attributes.ContainsKey(IxnotiaName))
+      if (ent.Attributes.ContainsKey(attributeName))
       {
-        BlockAttribute ixnotia = ent.Attributes[IxnotiaName];
-        ixnotia.Visible = false;
-        return ixnotia;
+        BlockAttribute attribute = ent.Attributes[attributeName];
+        attribute.Visible = false;
+        return attribute;
       }
       else
       {
-        BlockAttribute ixnotia = ent.AddAttribute(IxnotiaName, "", 1);
-        ixnotia.Visible = false;
-        return ixnotia;
+        BlockAttribute attribute = ent.AddAttribute(attributeName, "", 1);
+        attribute.Visible = false;
+        return attribute;
       }
     }
 

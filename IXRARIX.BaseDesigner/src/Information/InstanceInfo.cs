@@ -156,7 +156,7 @@ namespace IXRARIX.BaseDesigner.Information
                         Ent.Attributes.Add("SwitchZone", new BlockAttribute("SwitchZone", value, entMgr.ProductLabelHeight, new Vector3(), Text.HAlign.Center, Text.VAlign.Bottom, BlockAttribute.Position.Top));
                         // The new SwitchZone label goes in the Top slot, so the top attributes are
                         // restacked against the product's block definition.
-                        Ent.ResetIxnotiaLocation(BlockAttribute.Position.Top, entMgr.SensorPatternMgr.GetProductBlockDef(Ent.ProductID));
+                        Ent.ResetAttributeLocation(BlockAttribute.Position.Top, entMgr.SensorPatternMgr.GetProductBlockDef(Ent.ProductID));
                         Ent.refreshSymbol = true;
                     }
                 }
@@ -426,7 +426,7 @@ namespace IXRARIX.BaseDesigner.Information
                     // if we don't already have the NPS attribute
                     if (!Ent.Attributes.ContainsKey("NPS"))
                     {
-                        BlockAttribute ixnotia = new BlockAttribute(
+                        BlockAttribute attribute = new BlockAttribute(
                             "NPS",
                             "NPS",
                             entMgr.ProductLabelHeight,
@@ -434,12 +434,12 @@ namespace IXRARIX.BaseDesigner.Information
                             Text.HAlign.Center, Text.VAlign.Bottom, BlockAttribute.Position.Top);
                         // define the visibility of the NPS attribute
                         // by default, the current showNPS flag in preferences
-                        ixnotia.Visible = entMgr.ShowNPS;
-                        Ent.Attributes.Add("NPS", ixnotia);
+                        attribute.Visible = entMgr.ShowNPS;
+                        Ent.Attributes.Add("NPS", attribute);
                         // Adding or removing any top-positioned attribute must be followed by
-                        // ResetIxnotiaLocation so the remaining top labels are restacked, then
+                        // ResetAttributeLocation so the remaining top labels are restacked, then
                         // refreshSymbol so the symbol is redrawn.
-                        Ent.ResetIxnotiaLocation(BlockAttribute.Position.Top, entMgr.SensorPatternMgr.GetProductBlockDef(Ent.ProductID));
+                        Ent.ResetAttributeLocation(BlockAttribute.Position.Top, entMgr.SensorPatternMgr.GetProductBlockDef(Ent.ProductID));
                         Ent.refreshSymbol = true;
                     }
                 }
@@ -453,14 +453,14 @@ namespace IXRARIX.BaseDesigner.Information
                         Ent.Attributes.Remove("NPS");
                         // Restack the top attributes after removal so no gap is left where the NPS
                         // marker was.
-                        Ent.ResetIxnotiaLocation(BlockAttribute.Position.Top, entMgr.SensorPatternMgr.GetProductBlockDef(Ent.ProductID));
+                        Ent.ResetAttributeLocation(BlockAttribute.Position.Top, entMgr.SensorPatternMgr.GetProductBlockDef(Ent.ProductID));
                         Ent.refreshSymbol = true;
                     }
                 }
             }
         }
 
-        const String plugLoadIxnotia = "PlugLoadController";
+        const String plugLoadAttribute = "PlugLoadController";
         /// <summary>
         /// determine whether the product controls plug loads
         /// </summary>
@@ -474,7 +474,7 @@ namespace IXRARIX.BaseDesigner.Information
             {
                 if (Ent == null) return false;
                 if (Ent.Attributes == null) return false;
-                return Ent.Attributes.ContainsKey(plugLoadIxnotia);
+                return Ent.Attributes.ContainsKey(plugLoadAttribute);
             }
 
             set
@@ -489,10 +489,10 @@ namespace IXRARIX.BaseDesigner.Information
                 if (entMgr == null) return;
 
                 // set/unset flag
-                if (value && !Ent.Attributes.ContainsKey(plugLoadIxnotia))
+                if (value && !Ent.Attributes.ContainsKey(plugLoadAttribute))
                 {
-                    BlockAttribute ixnotia = new BlockAttribute(
-                        plugLoadIxnotia,
+                    BlockAttribute attribute = new BlockAttribute(
+                        plugLoadAttribute,
                         "PL",
                         entMgr.ProductLabelHeight,
                         new Vector3(),
@@ -500,16 +500,16 @@ namespace IXRARIX.BaseDesigner.Information
 
                     // define the visibility of the plug load attribute
                     // by default, the current show plug load flag in preferences
-                    ixnotia.Visible = entMgr.ShowPlugLoad;
-                    Ent.Attributes.Add(plugLoadIxnotia, ixnotia);
-                    Ent.ResetIxnotiaLocation(BlockAttribute.Position.Top, entMgr.SensorPatternMgr.GetProductBlockDef(Ent.ProductID));
+                    attribute.Visible = entMgr.ShowPlugLoad;
+                    Ent.Attributes.Add(plugLoadAttribute, attribute);
+                    Ent.ResetAttributeLocation(BlockAttribute.Position.Top, entMgr.SensorPatternMgr.GetProductBlockDef(Ent.ProductID));
                     Ent.refreshSymbol = true;
                 }
-                else if (!value && Ent.Attributes.ContainsKey(plugLoadIxnotia))
+                else if (!value && Ent.Attributes.ContainsKey(plugLoadAttribute))
                 {
                     // remove the plug load flag
-                    Ent.Attributes.Remove(plugLoadIxnotia);
-                    Ent.ResetIxnotiaLocation(BlockAttribute.Position.Top, entMgr.SensorPatternMgr.GetProductBlockDef(Ent.ProductID));
+                    Ent.Attributes.Remove(plugLoadAttribute);
+                    Ent.ResetAttributeLocation(BlockAttribute.Position.Top, entMgr.SensorPatternMgr.GetProductBlockDef(Ent.ProductID));
                     Ent.refreshSymbol = true;
                 }
             }

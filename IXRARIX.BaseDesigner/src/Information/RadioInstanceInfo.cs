@@ -16,7 +16,7 @@ namespace IXRARIX.BaseDesigner.Information
         public RadioInstanceInfo(int drawingID, ProductInsert ent, int uid) : base(drawingID, ent, uid)
         {
 
-            range = AssociateIxnotiaWithProperty(ent, "RadioRange");
+            range = AssociateAttributeWithProperty(ent, "RadioRange");
 
             radius = -1;
             // A missing, non-numeric, zero or negative range falls back to 100, and that fallback

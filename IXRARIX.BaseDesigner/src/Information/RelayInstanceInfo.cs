@@ -15,8 +15,8 @@ namespace IXRARIX.BaseDesigner.Information
 
         public RelayInstanceInfo(int drawingID, ProductInsert ent, int uid) : base(drawingID, ent, uid)
         {
-            load = AssociateIxnotiaWithProperty(ent, "RelayLoad");
-            fixtureType = AssociateIxnotiaWithProperty(ent, "RelayFixture");
+            load = AssociateAttributeWithProperty(ent, "RelayLoad");
+            fixtureType = AssociateAttributeWithProperty(ent, "RelayFixture");
         }
 
         [Browsable(true)]

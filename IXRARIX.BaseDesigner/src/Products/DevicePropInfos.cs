@@ -182,24 +182,24 @@ namespace IXRARIX.BaseDesigner.Products
 		{
 			if (atts != null && atts.Length > 0)
 			{
-				foreach (attributetItem ixnotia in atts)
+				foreach (attributetItem attribute in atts)
 				{
 					// Any failure on one attribute skips just that attribute, so already-set
 					// fields may be partly updated.
 					try
 					{
-						string label = ixnotia.Name.Trim();
+						string label = attribute.Name.Trim();
 						switch (label)
 						{
 							case "Dimmable Range":
-								DimmableRange = ixnotia.Value;
+								DimmableRange = attribute.Value;
 								// Only parsed when a positive number is found; otherwise only the
 								// raw text is kept.
-								if (ixnotia.Value.IntFromDirtyString() > 0)
+								if (attribute.Value.IntFromDirtyString() > 0)
 								{
 									// Space-separated tokens; negative results are dropped, e.g.
 									// "10 to 100 %" gives min 10, max 100.
-									string[] tokens = ixnotia.Value.Split(' ');
+									string[] tokens = attribute.Value.Split(' ');
 									List<int> voltages = new List<int>();
 									foreach (string t in tokens)
 									{
@@ -215,18 +215,18 @@ namespace IXRARIX.BaseDesigner.Products
 								}
 								break;
 							case "Dimming Protocol Compatibility":
-								DimmingProtocolCompatibility = ixnotia.Value;
+								DimmingProtocolCompatibility = attribute.Value;
 								break;
 							case "Maximum Controlled Current":
-								MaximumControlledCurrent = ixnotia.Value;
+								MaximumControlledCurrent = attribute.Value;
 								break;
 							// Comma-separated values, e.g. "120, 277" gives VoltageMin 120 and
 							// VoltageMax 277; VoltageMin and VoltageMax are not set when no
 							// positive number is found.
 							case "Voltage Rating":
-								if (ixnotia.Value.IntFromDirtyString() > 0)
+								if (attribute.Value.IntFromDirtyString() > 0)
 								{
-									string[] tokens = ixnotia.Value.Split(',');
+									string[] tokens = attribute.Value.Split(',');
 									List<int> voltages = new List<int>();
 									foreach (string t in tokens)
 									{

@@ -629,7 +629,7 @@ namespace IXRARIX.BaseDesigner.Products
         {
             if (atts != null && atts.Length > 0)
             {
-                foreach (var ixnotia in atts)
+                foreach (var attribute in atts)
                 {
                     // Each attribute is parsed inside its own try so that one malformed entry,
                     // such as a null Name or Value, only skips that entry while the others are
@@ -637,7 +637,7 @@ namespace IXRARIX.BaseDesigner.Products
                     // values.
                     try
                     {
-                        var name = ixnotia.Name.Trim();
+                        var name = attribute.Name.Trim();
                         // Attribute names are matched exactly after trimming, so a catalogue name
                         // that differs in case or inner spacing falls to the default branch and is
                         // ignored.
@@ -645,47 +645,47 @@ namespace IXRARIX.BaseDesigner.Products
                         {
                             case "Control Device Type":
                                 {
-                                    DeviceType = StringHelper.CommaDelimitedToList(ixnotia.Value);
+                                    DeviceType = StringHelper.CommaDelimitedToList(attribute.Value);
                                 }
                                 break;
                             case "Current Sinking Capability":
                                 {
-                                    CurrentSinkingCapability = StringHelper.IntFromDirtyString(ixnotia.Value);
+                                    CurrentSinkingCapability = StringHelper.IntFromDirtyString(attribute.Value);
                                 }
                                 break;
                             case "Dimming Protocol Compatibility":
                                 {
-                                    DimmingProtocols = ParseDimming(ixnotia.Value);
+                                    DimmingProtocols = ParseDimming(attribute.Value);
                                 }
                                 break;
                             case "Environment":
                                 {
-                                    Environmnet = StringHelper.CommaDelimitedToList(ixnotia.Value);
+                                    Environmnet = StringHelper.CommaDelimitedToList(attribute.Value);
                                 }
                                 break;
                             case "Listings":
                                 {
-                                    Listings = StringHelper.CommaDelimitedToList(ixnotia.Value);
+                                    Listings = StringHelper.CommaDelimitedToList(attribute.Value);
                                 }
                                 break;
                             case "Load Voltage Rating":
                                 {
-                                    LoadVoltageRating = StringHelper.CommaDelimitedToList(ixnotia.Value);
+                                    LoadVoltageRating = StringHelper.CommaDelimitedToList(attribute.Value);
                                 }
                                 break;
                             case "Maximum Controlled Current":
                                 {
-                                    MaxCurrent = StringHelper.IntFromDirtyString(ixnotia.Value);
+                                    MaxCurrent = StringHelper.IntFromDirtyString(attribute.Value);
                                 }
                                 break;
                             case "Network Cable Type":
                                 {
-                                    NetworkCableType = StringHelper.CommaDelimitedToList(ixnotia.Value);
+                                    NetworkCableType = StringHelper.CommaDelimitedToList(attribute.Value);
                                 }
                                 break;
                             case "Occupancy Sensor Mode of Operation":
                                 {
-                                    OccupancyMode = ParseOccupancyMode(ixnotia.Value);
+                                    OccupancyMode = ParseOccupancyMode(attribute.Value);
                                     
                                 }
                                 break;
@@ -693,14 +693,14 @@ namespace IXRARIX.BaseDesigner.Products
                                 {
                                     //single PIR, dual technology
 
-                                    if(ixnotia.Value.ToLower().Contains("pir") || ixnotia.Value.ToLower().Contains("single"))
+                                    if(attribute.Value.ToLower().Contains("pir") || attribute.Value.ToLower().Contains("single"))
                                     {
                                         DetectionType = OccupancyTechnology.PIR;
                                     }
                                     // This check runs after the PIR check, so a value that
                                     // mentions both "single" or "pir" and "dual" ends as Dual. A
                                     // value matching neither leaves DetectionType at NotSet.
-                                    if(ixnotia.Value.ToLower().Contains("dual"))
+                                    if(attribute.Value.ToLower().Contains("dual"))
                                     {
                                         DetectionType = OccupancyTechnology.Dual;
                                     }
@@ -708,12 +708,12 @@ namespace IXRARIX.BaseDesigner.Products
                                 break;
                             case "Photocell Type":
                                 {
-                                    PhotoSensing = ParsePhotocellTechnology(ixnotia.Value);
+                                    PhotoSensing = ParsePhotocellTechnology(attribute.Value);
                                 }
                                 break;
                             case "Quantity of Loads Controlled":
                                 {
-                                    QuanityLoadsControlled = StringHelper.IntFromDirtyString(ixnotia.Value);
+                                    QuanityLoadsControlled = StringHelper.IntFromDirtyString(attribute.Value);
                                 }
                                 break;
                             case "Receiving Protocol":
@@ -723,40 +723,40 @@ namespace IXRARIX.BaseDesigner.Products
                                     // replacing it, so the result is the union of all entries in
                                     // the order they were read.
                                     if (ReceivingProtocol != null && ReceivingProtocol.Count > 0)
-                                        ReceivingProtocol.AddRange(ParseProtocol(ixnotia.Value));
+                                        ReceivingProtocol.AddRange(ParseProtocol(attribute.Value));
                                     else
-                                        ReceivingProtocol = ParseProtocol(ixnotia.Value);
+                                        ReceivingProtocol = ParseProtocol(attribute.Value);
                                 }
                                 break;
                             case "Sending Protocol":
                                 {
                                     if(SendingProtocol != null && SendingProtocol.Count > 0)
-                                        SendingProtocol.AddRange(ParseProtocol(ixnotia.Value));
+                                        SendingProtocol.AddRange(ParseProtocol(attribute.Value));
                                     else
-                                        SendingProtocol = ParseProtocol(ixnotia.Value);
+                                        SendingProtocol = ParseProtocol(attribute.Value);
                                 }
                                 break;
                             case "Time Schedule Capable":
                                 {
                                     // Any value containing "yes" in any case counts as capable,
                                     // and everything else leaves it false.
-                                    TimeScheduleCapable = ixnotia.Value.ToLower().Contains("yes");
+                                    TimeScheduleCapable = attribute.Value.ToLower().Contains("yes");
                                 }
                                 break;
                             // "Voltage Rating" also fills LoadVoltageRating, so whichever of this
                             // and "Load Voltage Rating" comes later in the array sets that list.
                             case "Voltage Rating":
                                 {
-                                    LoadVoltageRating = StringHelper.CommaDelimitedToList(ixnotia.Value);
+                                    LoadVoltageRating = StringHelper.CommaDelimitedToList(attribute.Value);
                                     
                                     List<int> vals = new List<int>();
 
                                     // Min and Max are set only when the whole value yields a
                                     // positive number. Otherwise both stay 0, and the checks on
                                     // VoltageRatingMax in PowerPack and DimmerSwitch see 0.
-                                    if (StringHelper.IntFromDirtyString(ixnotia.Value) > 0)
+                                    if (StringHelper.IntFromDirtyString(attribute.Value) > 0)
                                     {
-                                        var ss = ixnotia.Value.Split(',');
+                                        var ss = attribute.Value.Split(',');
 
                                         foreach (var s in ss)
                                         {
@@ -775,7 +775,7 @@ namespace IXRARIX.BaseDesigner.Products
                                 {
                                     // The catalogue gives minutes and the property holds seconds.
                                     // For example, a value of 15 becomes 900.
-                                    DefaultTimeOutSeconds = StringHelper.IntFromDirtyString(ixnotia.Value) * 60;
+                                    DefaultTimeOutSeconds = StringHelper.IntFromDirtyString(attribute.Value) * 60;
                                 }
                                 break;
                             case "Motion Sensing Distance":

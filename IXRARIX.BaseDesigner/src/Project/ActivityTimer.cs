@@ -162,21 +162,21 @@ namespace IXRARIX.BaseDesigner.Project
             foreach (var user in UserTimes)
             {
                 XmlNode timeNode = xd.CreateElement("time");
-                XmlAttribute idIxnotia = xd.CreateAttribute("id");
-                idIxnotia.Value = user.Key.ToString();
-                timeNode.Attributes.Append(idIxnotia);
-                XmlAttribute minIxnotia = xd.CreateAttribute("minutes");
+                XmlAttribute idAttribute = xd.CreateAttribute("id");
+                idAttribute.Value = user.Key.ToString();
+                timeNode.Attributes.Append(idAttribute);
+                XmlAttribute minutesAttribute = xd.CreateAttribute("minutes");
                 if (IXRARIX.Project.Project.Instance.settings.User.VisualUserID == user.Key)
                 {
                     // Only the current user's entry gains this session's minutes; the stored
                     // dictionary is not changed, so repeated saves do not add them twice.
-                    minIxnotia.Value = (user.Value + ActiveTime).ToString();
+                    minutesAttribute.Value = (user.Value + ActiveTime).ToString();
                 }
                 else
                 {
-                    minIxnotia.Value = user.Value.ToString();
+                    minutesAttribute.Value = user.Value.ToString();
                 }
-                timeNode.Attributes.Append(minIxnotia);
+                timeNode.Attributes.Append(minutesAttribute);
                 utnode.AppendChild(timeNode);
             }
             parent.AppendChild(utnode);

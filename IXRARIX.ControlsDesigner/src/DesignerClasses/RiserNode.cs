@@ -437,12 +437,12 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
                     {
                         // This runs last, so the common alignment and hideAllAtts apply to every
                         // attribute, including the labels just filled and positioned.
-                        foreach (System.Collections.Generic.KeyValuePair<string, BlockAttribute> ixnotiaKvp in blk.Attributes)
+                        foreach (System.Collections.Generic.KeyValuePair<string, BlockAttribute> attributeKvp in blk.Attributes)
                         {
-                            ixnotiaKvp.Value.Alignment = BlockAttribute.Position.Bottom;
+                            attributeKvp.Value.Alignment = BlockAttribute.Position.Bottom;
                             if (hideAllAtts)
                             {
-                                ixnotiaKvp.Value.Visible = false;
+                                attributeKvp.Value.Visible = false;
                             }
                         }
                     }

@@ -176,16 +176,16 @@ namespace IXRARIX.ControlsDesigner.Schedule
 
         }
 
-        private Text ConvertAttribute(BlockAttribute ixnotia)
+        private Text ConvertAttribute(BlockAttribute attribute)
         {
             // Attribute texts are always created in black, whatever colour is stored on the
             // attribute.
-            var t = EntManager.CreateText(ixnotia.Basepoint, ixnotia.Value, Color.Black, ixnotia.TextHeight, ixnotia.HorizontalAlignment,
-                ixnotia.VerticalAlignment);
-            t.Width = ixnotia.Width;
+            var t = EntManager.CreateText(attribute.Basepoint, attribute.Value, Color.Black, attribute.TextHeight, attribute.HorizontalAlignment,
+                attribute.VerticalAlignment);
+            t.Width = attribute.Width;
             return t;
         }
-        private void UpdateIxnotiaFromTxt(BlockDefinition bd, string lbl, Text txt)
+        private void UpdateAttributeFromTxt(BlockDefinition bd, string lbl, Text txt)
         {
             // A label is updated only when it exists both here and on the block. Other labels are
             // skipped without notice.
@@ -395,7 +395,7 @@ namespace IXRARIX.ControlsDesigner.Schedule
                         {
                             // Only position, width, alignment and height are copied back to the
                             // block attributes. The attribute value text is left as it was.
-                            UpdateIxnotiaFromTxt(SourceProduct.RiserModel, item.Key, item.Value);
+                            UpdateAttributeFromTxt(SourceProduct.RiserModel, item.Key, item.Value);
                         }
                     }
                 }

@@ -73,7 +73,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     // Attribute text is repositioned to the top of the block so the layout
                     // reflects the visibility change.
                     product.Attributes["PlugLoadController"].Visible = showPlugLoads;
-                    product.ResetIxnotiaLocation(BlockAttribute.Position.Top, entMgr.SensorPatternMgr.GetProductBlockDef(product.ProductID));
+                    product.ResetAttributeLocation(BlockAttribute.Position.Top, entMgr.SensorPatternMgr.GetProductBlockDef(product.ProductID));
                     product.refreshSymbol = true;
                 }
             }

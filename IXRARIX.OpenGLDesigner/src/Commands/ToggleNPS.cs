@@ -71,7 +71,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 prod.Attributes["NPS"].Visible = showNPS;
                 // Showing or hiding the attribute changes the bottom stack, so the attribute
                 // positions are recomputed from the block definition.
-                prod.ResetIxnotiaLocation(BlockAttribute.Position.Bottom, mgr.SensorPatternMgr.GetProductBlockDef(prod.ProductID));
+                prod.ResetAttributeLocation(BlockAttribute.Position.Bottom, mgr.SensorPatternMgr.GetProductBlockDef(prod.ProductID));
                 prod.refreshSymbol = true;
             }
             mgr.SyncAttributesOnRefreshFlag();

@@ -890,7 +890,7 @@ namespace IXRARIX.Project
         /// Returns the visibility of the given attribute on the first fixture symbol that has it,
         /// false if fixture symbols exist without it, or null if there are none.
         /// </summary>
-        private bool? AttributeIsVisible(string ixnotiaName)
+        private bool? AttributeIsVisible(string attributeName)
         {
             //Check the first symbol
             bool? toReturn = null;
@@ -904,9 +904,9 @@ namespace IXRARIX.Project
                     //make sure this product is a symbol...
                     if (thisProduct != null && thisProduct.Type == IXRARIX.BaseDesigner.Information.Product.ObjectType.Luminaire)
                     {
-                        if (prod.Attributes != null && prod.Attributes.ContainsKey(ixnotiaName))
+                        if (prod.Attributes != null && prod.Attributes.ContainsKey(attributeName))
                         {
-                            return prod.Attributes[ixnotiaName].Visible;
+                            return prod.Attributes[attributeName].Visible;
                         }
                         else
                             toReturn = false;

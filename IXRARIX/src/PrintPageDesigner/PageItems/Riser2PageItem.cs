@@ -62,7 +62,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
         HashSet<int> ddPortProducts = null;
         public int airRectangleID = -1;
 
-        private const float ixnotiaTextHeight = 0.125f;
+        private const float attributeTextHeight = 0.125f;
 
         public Riser2PageItem(PageItemController Controller, R2Identifier RiserIdentity, int PartNumber) : base(Controller)
         {
@@ -475,7 +475,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
             //Create the form of the entity
             EntityManager entMgr = new EntityManager();
             entMgr.SymbolType = Project.ProductManager.SymbolVariation.WithOutDeviceID;
-            entMgr.ProductLabelHeight = ixnotiaTextHeight;
+            entMgr.ProductLabelHeight = attributeTextHeight;
 
             //Have to do radium stuff here
             HashSet<int> productsToCheck = new HashSet<int>();
@@ -548,11 +548,11 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                         Text linkRef = entMgr.CreateText(new Vector3(X + cellSpacingX - incomingLinkLineLength - linkRefCircleRadius, Y - incomingWireYOffset, 0), (link.linkRef != null) ? link.linkRef : "?");
                         linkRef.HorizontalAlignment = Text.HAlign.Center;
                         linkRef.VerticalAlignment = Text.VAlign.Center;
-                        linkRef.Font = new Font("Arial", ixnotiaTextHeight);
+                        linkRef.Font = new Font("Arial", attributeTextHeight);
                         Text bridgeRef = entMgr.CreateText(new Vector3(X + cellSpacingX - incomingLinkLineLength - smallGapSpace - smallGapSpace - linkRefArrowLineLength, Y - incomingWireYOffset, 0), drawnTag);
                         bridgeRef.HorizontalAlignment = Text.HAlign.Right;
                         bridgeRef.VerticalAlignment = Text.VAlign.Center;
-                        bridgeRef.Font = new Font("Arial", ixnotiaTextHeight);
+                        bridgeRef.Font = new Font("Arial", attributeTextHeight);
                         // The text is cut to the room left in the cell after the line, circle and
                         // gaps: 4.375 - 1.1 - 0.22 - 0.22 - 0.22 = 2.615.
                         bridgeRef.Width = cellSpacingX - incomingLinkLineLength - smallGapSpace - smallGapSpace - linkRefArrowLineLength;
@@ -583,11 +583,11 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                             Text linkRef = entMgr.CreateText(new Vector3(X + incomingLinkLineLength + linkRefCircleRadius, Y - incomingWireYOffset, 0), (link.linkRef != null) ? link.linkRef : "?");
                             linkRef.HorizontalAlignment = Text.HAlign.Center;
                             linkRef.VerticalAlignment = Text.VAlign.Center;
-                            linkRef.Font = new Font("Arial", ixnotiaTextHeight);
+                            linkRef.Font = new Font("Arial", attributeTextHeight);
                             Text bridgeRef = entMgr.CreateText(new Vector3(X + incomingLinkLineLength + smallGapSpace + smallGapSpace + linkRefArrowLineLength, Y - incomingWireYOffset, 0), drawnTag);
                             bridgeRef.HorizontalAlignment = Text.HAlign.Left;
                             bridgeRef.VerticalAlignment = Text.VAlign.Center;
-                            bridgeRef.Font = new Font("Arial", ixnotiaTextHeight);
+                            bridgeRef.Font = new Font("Arial", attributeTextHeight);
                             bridgeRef.Width = cellSpacingX - incomingLinkLineLength - smallGapSpace - smallGapSpace - linkRefArrowLineLength;
                             Project.Project.Instance.TextBoundsHelper.TruncateTextToWidth(bridgeRef);
                         }
@@ -614,13 +614,13 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                             Text linkRef = entMgr.CreateText(new Vector3(X + 2.0 * linkRefCircleRadius, Y - incomingWireYOffset + smallGapSpace, 0), (link.linkRef != null) ? link.linkRef : "?");
                             linkRef.HorizontalAlignment = Text.HAlign.Center;
                             linkRef.VerticalAlignment = Text.VAlign.Center;
-                            linkRef.Font = new Font("Arial", ixnotiaTextHeight);
+                            linkRef.Font = new Font("Arial", attributeTextHeight);
                             linksToShiftEnts[link].Add(linkRef);
                             
                             Text bridgeRef = entMgr.CreateText(new Vector3(X + 2.0 * linkRefCircleRadius + smallGapSpace + smallGapSpace, Y - incomingWireYOffset + smallGapSpace, 0), drawnTag);
                             bridgeRef.HorizontalAlignment = Text.HAlign.Left;
                             bridgeRef.VerticalAlignment = Text.VAlign.Center;
-                            bridgeRef.Font = new Font("Arial", ixnotiaTextHeight);
+                            bridgeRef.Font = new Font("Arial", attributeTextHeight);
                             bridgeRef.Width = cellSpacingX - smallGapSpace;
                             Project.Project.Instance.TextBoundsHelper.TruncateTextToWidth(bridgeRef);
                             linksToShiftEnts[link].Add(bridgeRef);
@@ -695,7 +695,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                     Text innerHtml = entMgr.CreateText(new Vector3(X + cellSpacingX - incomingLinkLineLength - smallGapSpace, Y - incomingWireYOffset, 0), label);
                     innerHtml.HorizontalAlignment = Text.HAlign.Right;
                     innerHtml.VerticalAlignment = Text.VAlign.Center;
-                    innerHtml.Font = new Font("Arial", ixnotiaTextHeight);
+                    innerHtml.Font = new Font("Arial", attributeTextHeight);
                     innerHtml.Width = cellSpacingX - incomingLinkLineLength - smallGapSpace;
                     Project.Project.Instance.TextBoundsHelper.TruncateTextToWidth(innerHtml);
 
@@ -793,7 +793,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                                 Rectangle prodBoundingRect = null;
                                 double boxBaseX = 0;
                                 double boxBaseY = 0;
-                                prodInsert.AddAttribute("PRODUCT LABEL", prodNode.group, ixnotiaTextHeight);
+                                prodInsert.AddAttribute("PRODUCT LABEL", prodNode.group, attributeTextHeight);
                                 
                                 Layer blueLayer = product.ModelRiserLayers?.FindLayer("Product", null);
                                 if (blueLayer != null && prodInsert.BlockReference.HasLayer(blueLayer.ID))
@@ -915,7 +915,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                             {
                                 if (!prodInsert.Attributes.ContainsKey("LOWER RISER ATTRIBUTE"))
                                 {
-                                    prodInsert.AddAttribute("LOWER RISER ATTRIBUTE", displayText, ixnotiaTextHeight);
+                                    prodInsert.AddAttribute("LOWER RISER ATTRIBUTE", displayText, attributeTextHeight);
                                     prodInsert.Attributes["LOWER RISER ATTRIBUTE"].HorizontalAlignment = Text.HAlign.Center;
                                     prodInsert.Attributes["LOWER RISER ATTRIBUTE"].VerticalAlignment = Text.VAlign.Top;
                                     double txtBaseX;
@@ -1186,7 +1186,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                                 Text numPorts = entMgr.CreateText(new Vector3(portLineStart + 0.75 * smallGapSpace,                                                 r2Y - portR1Width - portR2Width - smallGapSpace, 0), maxPortNum.ToString());
                                 numPorts.HorizontalAlignment = Text.HAlign.Left;
                                 numPorts.VerticalAlignment = Text.VAlign.Center;
-                                numPorts.Font = new Font("Arial", ixnotiaTextHeight);
+                                numPorts.Font = new Font("Arial", attributeTextHeight);
                                 numPorts.HasWipeout = true;
 
                             }
@@ -1438,7 +1438,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                 }
                 else
                 {
-                    insert.AddAttribute("RISER UID", text, ixnotiaTextHeight);
+                    insert.AddAttribute("RISER UID", text, attributeTextHeight);
                     insert.Attributes["RISER UID"].HorizontalAlignment = Text.HAlign.Left;
                     insert.Attributes["RISER UID"].VerticalAlignment = Text.VAlign.Top;
                     Rectangle baseBounds = insert.BlockReference.GetBoundsWithAttributes();
@@ -1497,7 +1497,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                 }
                 else
                 {
-                    insert.AddAttribute(addressTag, text, ixnotiaTextHeight);
+                    insert.AddAttribute(addressTag, text, attributeTextHeight);
                     insert.Attributes[addressTag].HorizontalAlignment = Text.HAlign.Left;
                     insert.Attributes[addressTag].VerticalAlignment = Text.VAlign.Top;
                     Rectangle baseBounds = insert.BlockReference.GetBoundsWithAttributes();
@@ -1632,7 +1632,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
             Text portNumDisplay = entMgr.CreateText(new Vector3(portNumX, endY, 0), "[PORT " + portNum.ToString() + "]");
             portNumDisplay.HorizontalAlignment = Text.HAlign.Left;
             portNumDisplay.VerticalAlignment = Text.VAlign.Center;
-            portNumDisplay.Font = new Font("Arial", ixnotiaTextHeight);
+            portNumDisplay.Font = new Font("Arial", attributeTextHeight);
             portNumDisplay.HasWipeout = true;
 
             //Find a product in the id manager if it exists explicitly for the port num
@@ -1668,7 +1668,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
             Text portFriendlyDisplay = entMgr.CreateText(new Vector3(portNumX + (outgoingLinkLineLength + smallGapSpace), endY, 0), portFriendlyName);
             portFriendlyDisplay.HorizontalAlignment = Text.HAlign.Left;
             portFriendlyDisplay.VerticalAlignment = Text.VAlign.Center;
-            portFriendlyDisplay.Font = new Font("Arial", ixnotiaTextHeight);
+            portFriendlyDisplay.Font = new Font("Arial", attributeTextHeight);
             portFriendlyDisplay.HasWipeout = true;
             // Cell width less the line length and twice the insert offset. For a 4.375 cell that
             // is 4.375 - 1.76 - 0.66 = 1.955.
@@ -1740,7 +1740,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                                 Text portNumDisplay = entMgr.CreateText(new Vector3(portNumX, parentY - port1Offset, 0), "[PORT " + IntListToString(portNums) + "]");
                                 portNumDisplay.HorizontalAlignment = Text.HAlign.Left;
                                 portNumDisplay.VerticalAlignment = Text.VAlign.Center;
-                                portNumDisplay.Font = new Font("Arial", ixnotiaTextHeight);
+                                portNumDisplay.Font = new Font("Arial", attributeTextHeight);
                                 portNumDisplay.HasWipeout = true;
                             }
                         }
@@ -1749,7 +1749,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                             Text cableDisplay = entMgr.CreateText(new Vector3(portNumX, parentY - port1Offset, 0), StringHelper.RemoveLineBreaks(wire.Catalog));
                             cableDisplay.HorizontalAlignment = Text.HAlign.Left;
                             cableDisplay.VerticalAlignment = Text.VAlign.Center;
-                            cableDisplay.Font = new Font("Arial", ixnotiaTextHeight);
+                            cableDisplay.Font = new Font("Arial", attributeTextHeight);
                             cableDisplay.HasWipeout = true;
                         }
 
@@ -1765,7 +1765,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                             Text portNumDisplay = entMgr.CreateText(new Vector3(portNumX, childY - incomingWireYOffset + smallGapSpace + smallGapSpace, 0), "[PORT " + IntListToString(portNums) + "]");
                             portNumDisplay.HorizontalAlignment = Text.HAlign.Left;
                             portNumDisplay.VerticalAlignment = Text.VAlign.Center;
-                            portNumDisplay.Font = new Font("Arial", ixnotiaTextHeight);
+                            portNumDisplay.Font = new Font("Arial", attributeTextHeight);
                             portNumDisplay.HasWipeout = true;
                         }
                     }
@@ -1774,7 +1774,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                         Text cableDisplay = entMgr.CreateText(new Vector3(portNumX, childY - incomingWireYOffset + smallGapSpace + smallGapSpace, 0), StringHelper.RemoveLineBreaks(wire.Catalog));
                         cableDisplay.HorizontalAlignment = Text.HAlign.Left;
                         cableDisplay.VerticalAlignment = Text.VAlign.Center;
-                        cableDisplay.Font = new Font("Arial", ixnotiaTextHeight);
+                        cableDisplay.Font = new Font("Arial", attributeTextHeight);
                         cableDisplay.HasWipeout = true;
                     }
 
@@ -1884,7 +1884,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                         Text portNumDisplay = entMgr.CreateText(new Vector3(0.5f * (childX - parentX - smallGapSpace) + parentX + smallGapSpace, parentY + cellSpacingY / 2.0f, 0), "[PORT " + IntListToString(portNums) + "]");
                         portNumDisplay.HorizontalAlignment = Text.HAlign.Left;
                         portNumDisplay.VerticalAlignment = Text.VAlign.Center;
-                        portNumDisplay.Font = new Font("Arial", ixnotiaTextHeight);
+                        portNumDisplay.Font = new Font("Arial", attributeTextHeight);
                         portNumDisplay.HasWipeout = true;
                     }
                 }
@@ -1893,7 +1893,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                     Text cableDisplay = entMgr.CreateText(new Vector3(0.5f * (childX - parentX - smallGapSpace) + parentX + smallGapSpace, parentY + cellSpacingY / 2.0f, 0), StringHelper.RemoveLineBreaks(wire.Catalog));
                     cableDisplay.HorizontalAlignment = Text.HAlign.Left;
                     cableDisplay.VerticalAlignment = Text.VAlign.Center;
-                    cableDisplay.Font = new Font("Arial", ixnotiaTextHeight);
+                    cableDisplay.Font = new Font("Arial", attributeTextHeight);
                     cableDisplay.HasWipeout = true;
                 }
 
@@ -1979,7 +1979,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                         portDisplay.Orientation = 270;
                         portDisplay.HorizontalAlignment = Text.HAlign.Right;
                         portDisplay.VerticalAlignment = Text.VAlign.Center;
-                        portDisplay.Font = new Font("Arial", ixnotiaTextHeight);
+                        portDisplay.Font = new Font("Arial", attributeTextHeight);
                         portDisplay.HasWipeout = true;
                     }
                 }
@@ -2036,7 +2036,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                         Text portDisplay = entMgr.CreateText(new Vector3((0.5f * (maxCols + 1 - child.x) + child.x) * cellSpacingX, childY + smallGapSpace + cellSpacingY / 2, 0), numDisplay);
                         portDisplay.HorizontalAlignment = Text.HAlign.Left;
                         portDisplay.VerticalAlignment = Text.VAlign.Center;
-                        portDisplay.Font = new Font("Arial", ixnotiaTextHeight);
+                        portDisplay.Font = new Font("Arial", attributeTextHeight);
                         portDisplay.HasWipeout = true;
                     }
 
@@ -2117,7 +2117,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                         Text portDisplay = entMgr.CreateText(new Vector3(portNumX, childY - incomingWireYOffset, 0), numDisplay);
                         portDisplay.HorizontalAlignment = Text.HAlign.Left;
                         portDisplay.VerticalAlignment = Text.VAlign.Center;
-                        portDisplay.Font = new Font("Arial", ixnotiaTextHeight);
+                        portDisplay.Font = new Font("Arial", attributeTextHeight);
                         portDisplay.HasWipeout = true;
                     }
                     if (doubleReel && !(child is R2RiserLinkNode))
@@ -2327,7 +2327,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                     Text networkToNetTag = entMgr.CreateText(new Vector3(0.5f * (childX - parentX - smallGapSpace) + parentX + smallGapSpace, parentY + cellSpacingY / 2.0f, 0), tempText);
                     networkToNetTag.HorizontalAlignment = Text.HAlign.Center;
                     networkToNetTag.VerticalAlignment = Text.VAlign.Center;
-                    networkToNetTag.Font = new Font("Arial", ixnotiaTextHeight);
+                    networkToNetTag.Font = new Font("Arial", attributeTextHeight);
                     networkToNetTag.HasWipeout = true;
                 }
 
@@ -2418,7 +2418,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                     Text networkToNetTag = entMgr.CreateText(new Vector3((0.5f * (maxCols + 1 - child.x) + child.x) * cellSpacingX, childY + smallGapSpace + cellSpacingY / 2, 0), StringHelper.RemoveLineBreaks(wire.Catalog));
                     networkToNetTag.HorizontalAlignment = Text.HAlign.Center;
                     networkToNetTag.VerticalAlignment = Text.VAlign.Center;
-                    networkToNetTag.Font = new Font("Arial", ixnotiaTextHeight);
+                    networkToNetTag.Font = new Font("Arial", attributeTextHeight);
                     networkToNetTag.HasWipeout = true;
                 }
 
@@ -2463,7 +2463,7 @@ namespace IXRARIX.PrintPageDesigner.PageItems
                 Text note = entMgr.CreateText(new Vector3(insert.Basepoint.X - cellSpacingX * 0.13, insert.Basepoint.Y - cellSpacingY * 0.25, 0), "*SEE PRODUCT\r\nNOTES & DETAILS\r\nFOR ACCESSORY\r\nMOUNTING");
                 note.HorizontalAlignment = Text.HAlign.Left;
                 note.VerticalAlignment = Text.VAlign.Center;
-                note.Font = new Font("Arial", ixnotiaTextHeight);
+                note.Font = new Font("Arial", attributeTextHeight);
                 note.HasWipeout = true;
             }
         }
