@@ -41,85 +41,85 @@ public class RiserBlockAttributes
     /// Each port is copied only when its "PORT n" key exists, so absent ports stay empty strings;
     /// keys are matched as spelled, with a space before the digit.
     /// </summary>
-    public static pnBridge riserSetBridgeAttributes(ProductInsert gartelixBlock)
+    public static pnBridge riserSetBridgeAttributes(ProductInsert block)
     {
         pnBridge bridgeAttr = new pnBridge();
-        if (gartelixBlock.Attributes.ContainsKey("PORT 1"))
+        if (block.Attributes.ContainsKey("PORT 1"))
         {
-            bridgeAttr.Port1 = gartelixBlock.Attributes["PORT 1"].Value;
+            bridgeAttr.Port1 = block.Attributes["PORT 1"].Value;
         }
-        if (gartelixBlock.Attributes.ContainsKey("PORT 2"))
+        if (block.Attributes.ContainsKey("PORT 2"))
         {
-            bridgeAttr.Port2 = gartelixBlock.Attributes["PORT 2"].Value;
+            bridgeAttr.Port2 = block.Attributes["PORT 2"].Value;
         }
-        if (gartelixBlock.Attributes.ContainsKey("PORT 3"))
+        if (block.Attributes.ContainsKey("PORT 3"))
         {
-            bridgeAttr.Port3 = gartelixBlock.Attributes["PORT 3"].Value;
+            bridgeAttr.Port3 = block.Attributes["PORT 3"].Value;
         }
-        if (gartelixBlock.Attributes.ContainsKey("PORT 4"))
+        if (block.Attributes.ContainsKey("PORT 4"))
         {
-            bridgeAttr.Port4 = gartelixBlock.Attributes["PORT 4"].Value;
+            bridgeAttr.Port4 = block.Attributes["PORT 4"].Value;
         }
-        if (gartelixBlock.Attributes.ContainsKey("PORT 5"))
+        if (block.Attributes.ContainsKey("PORT 5"))
         {
-            bridgeAttr.Port5 = gartelixBlock.Attributes["PORT 5"].Value;
+            bridgeAttr.Port5 = block.Attributes["PORT 5"].Value;
         }
-        if (gartelixBlock.Attributes.ContainsKey("PORT 6"))
+        if (block.Attributes.ContainsKey("PORT 6"))
         {
-            bridgeAttr.Port6 = gartelixBlock.Attributes["PORT 6"].Value;
+            bridgeAttr.Port6 = block.Attributes["PORT 6"].Value;
         }
-        if (gartelixBlock.Attributes.ContainsKey("PORT 7"))
+        if (block.Attributes.ContainsKey("PORT 7"))
         {
-            bridgeAttr.Port7 = gartelixBlock.Attributes["PORT 7"].Value;
+            bridgeAttr.Port7 = block.Attributes["PORT 7"].Value;
         }
-        if (gartelixBlock.Attributes.ContainsKey("PORT 8"))
+        if (block.Attributes.ContainsKey("PORT 8"))
         {
-            bridgeAttr.Port8 = gartelixBlock.Attributes["PORT 8"].Value;
+            bridgeAttr.Port8 = block.Attributes["PORT 8"].Value;
         }
 
         return bridgeAttr;
     }
 
-    public static pnPlugAttributes riserSetPlugAttributes(ProductInsert gartelixBlock, Dictionary<string, BlockAttribute> gartelixProduct)
+    public static pnPlugAttributes riserSetPlugAttributes(ProductInsert block, Dictionary<string, BlockAttribute> productAttributes)
     {
         pnPlugAttributes plugAttr = new pnPlugAttributes();
 
         // A null dictionary means no product data, so the "LOAD" default is returned unchanged;
         // the block argument is not read.
-        if (gartelixProduct != null)
+        if (productAttributes != null)
         {
             // A non-null dictionary without a "LOAD" key keeps the "LOAD" default.
-            if (gartelixProduct.ContainsKey("LOAD")) { plugAttr.Load = gartelixProduct["LOAD"].Value; }
+            if (productAttributes.ContainsKey("LOAD")) { plugAttr.Load = productAttributes["LOAD"].Value; }
         }
 
         return plugAttr;
     }
 
-    public static pnRelay4 riserSetPanelAttributes(ProductInsert gartelixBlock, Dictionary<string, BlockAttribute> gartelixProduct)
+    public static pnRelay4 riserSetPanelAttributes(ProductInsert block, Dictionary<string, BlockAttribute> productAttributes)
     {
         pnRelay4 relayAttr = new pnRelay4();
 
-        if (gartelixProduct != null)
+        if (productAttributes != null)
         {
             // All four keys "LOAD 1" to "LOAD 4" must exist once the dictionary is non-null; one
             // missing key throws and no partial result is returned.
-            relayAttr.Relay1 = gartelixProduct["LOAD 1"].Value;
-            relayAttr.Relay2 = gartelixProduct["LOAD 2"].Value;
-            relayAttr.Relay3 = gartelixProduct["LOAD 3"].Value;
-            relayAttr.Relay4 = gartelixProduct["LOAD 4"].Value;
+            relayAttr.Relay1 = productAttributes["LOAD 1"].Value;
+            relayAttr.Relay2 = productAttributes["LOAD 2"].Value;
+            relayAttr.Relay3 = productAttributes["LOAD 3"].Value;
+            relayAttr.Relay4 = productAttributes["LOAD 4"].Value;
         }
 
         return relayAttr;
     }
 
-    public static pnLoadFixt riserSetLoadAttributes(ProductInsert gartelixBlock, Dictionary<string, BlockAttribute> gartelixProduct)
+    public static pnLoadFixt riserSetLoadAttributes(ProductInsert block, Dictionary<string, BlockAttribute> productAttributes)
     {
         pnLoadFixt loadFixtAttr = new pnLoadFixt();
 
         // Unlike the plug and relay readers, missing keys fall back to the defaults here, but a
         // null dictionary throws because there is no null check.
-        if(gartelixProduct.ContainsKey("LOAD")) { loadFixtAttr.Load = gartelixProduct["LOAD"].Value; }
-        if (gartelixProduct.ContainsKey("LUMINAIRE TYPE")) { loadFixtAttr.FixtType = gartelixProduct["LUMINAIRE TYPE"].Value; }
+        if(productAttributes.ContainsKey("LOAD")) { loadFixtAttr.Load = productAttributes["LOAD"].Value; }
+        if (productAttributes.ContainsKey("LUMINAIRE TYPE")) { loadFixtAttr.FixtType = productAttributes["LUMINAIRE TYPE"].Value; }
 
         return loadFixtAttr;
     }
