@@ -23,16 +23,16 @@ namespace IXRARIX.Project
 			{
 				return false;
 			}
-			string text = null;
-			int num = 0;
+			string name = null;
+			int ringIndex = 0;
 			// The two option properties are read once here, so the whole import uses the same
 			// settings.
 			bool removeTextFromSymbols = RemoveTextFromSymbols;
 			bool detectLabelsInSymbols = DetectLabelsInSymbols;
-			List<Text> list = new List<Text>();
-			Dictionary<int, Entity[]> dictionary = new Dictionary<int, Entity[]>();
-			Dictionary<int, Entity[]> dictionary2 = new Dictionary<int, Entity[]>();
-			List<Layer> list2 = new List<Layer>();
+			List<Text> labels = new List<Text>();
+			Dictionary<int, Entity[]> rings = new Dictionary<int, Entity[]>();
+			Dictionary<int, Entity[]> fieldsOfView = new Dictionary<int, Entity[]>();
+			List<Layer> childLayers = new List<Layer>();
 			foreach (Layer getLayer in entManager.Layers.GetLayers)
 			{
 				if (!getLayer.HasChildren)
@@ -41,86 +41,86 @@ namespace IXRARIX.Project
 				}
 				foreach (Layer getChild in getLayer.GetChildren)
 				{
-					list2.Add(getChild);
+					childLayers.Add(getChild);
 				}
 			}
 			BlockDefinition blockDefinition = new BlockDefinition(-1);
-			for (int i = 0; i < list2.Count; i++)
+			for (int i = 0; i < childLayers.Count; i++)
 			{
-				num = 0;
-				text = list2[i].Name;
-				text = text.ToUpper();
+				ringIndex = 0;
+				name = childLayers[i].Name;
+				name = name.ToUpper();
 				// "COVERAGE OUTLINE" must be tested before the plain "COVERAGE" branch. Both names
 				// contain "COVERAGE", so if the order were swapped, outline layers would be parsed
 				// for a bracketed number instead.
-				if (text.IndexOf("COVERAGE OUTLINE") >= 0)
+				if (name.IndexOf("COVERAGE OUTLINE") >= 0)
 				{
 					// The entities are taken out of the entity manager, but the layer stays in the
 					// layer list. The entities live on only in these dictionaries, so they must be
 					// moved on their own when the origin shifts below.
-					Entity[] value = entManager.RemoveLayer(list2[i].ID, true);
+					Entity[] outline = entManager.RemoveLayer(childLayers[i].ID, true);
 					// The outline layer goes in under key 0. Dictionary.Add throws
 					// ArgumentException on a duplicate key, so a second outline layer, or a
 					// "COVERAGE [0]" layer, throws. When called from Model2DFromCAD, that
 					// exception is caught there and reported.
-					dictionary.Add(0, value);
+					rings.Add(0, outline);
 				}
-				else if (text.IndexOf("COVERAGE") >= 0)
+				else if (name.IndexOf("COVERAGE") >= 0)
 				{
-					int num2 = text.IndexOf("[");
-					int num3 = text.IndexOf("]");
-					// The index is read from between the first '[' and the first ']'. num2 > 0
+					int openBracket = name.IndexOf("[");
+					int closeBracket = name.IndexOf("]");
+					// The index is read from between the first '[' and the first ']'. openBracket > 0
 					// means a '[' in the first position is not accepted. For example, "SENSOR
 					// COVERAGE [2]" gives "2", stored under key 2. Convert.ToInt32 throws a
 					// FormatException if the bracket text is not a number.
-					if (num2 > 0 && num3 > num2)
+					if (openBracket > 0 && closeBracket > openBracket)
 					{
-						text = text.Substring(num2 + 1, num3 - num2 - 1);
-						num = Convert.ToInt32(text);
-						Entity[] value2 = entManager.RemoveLayer(list2[i].ID, true);
-						dictionary.Add(num, value2);
+						name = name.Substring(openBracket + 1, closeBracket - openBracket - 1);
+						ringIndex = Convert.ToInt32(name);
+						Entity[] ring = entManager.RemoveLayer(childLayers[i].ID, true);
+						rings.Add(ringIndex, ring);
 					}
 					else
 					{
 						// An empty or null result leaves the second dictionary untouched, so it
 						// does not trigger SetOccupancySensorProperties.
-						Entity[] array = entManager.RemoveLayer(list2[i].ID, true);
-						if (array != null && array.Length != 0)
+						Entity[] coverage = entManager.RemoveLayer(childLayers[i].ID, true);
+						if (coverage != null && coverage.Length != 0)
 						{
 							// Unnumbered coverage layers go in under key 0 of the second
 							// dictionary, and sound waves under key 1. If several layers match,
 							// the last non-empty one wins.
-							dictionary2[0] = array;
+							fieldsOfView[0] = coverage;
 						}
 					}
 				}
-				else if (text.IndexOf("SOUND WAVES") >= 0)
+				else if (name.IndexOf("SOUND WAVES") >= 0)
 				{
-					Entity[] array2 = entManager.RemoveLayer(list2[i].ID, true);
-					if (array2 != null && array2.Length != 0)
+					Entity[] soundWaves = entManager.RemoveLayer(childLayers[i].ID, true);
+					if (soundWaves != null && soundWaves.Length != 0)
 					{
-						dictionary2[1] = array2;
+						fieldsOfView[1] = soundWaves;
 					}
 				}
-				else if (text.IndexOf("LABEL") >= 0)
+				else if (name.IndexOf("LABEL") >= 0)
 				{
-					Entity[] entitiesByLayer = entManager.GetEntitiesByLayer(list2[i].ID);
+					Entity[] entitiesByLayer = entManager.GetEntitiesByLayer(childLayers[i].ID);
 					foreach (Entity entity in entitiesByLayer)
 					{
 						if (entity is Text)
 						{
-							Text text2 = (Text)entity;
-							if (text2 != null)
+							Text label = (Text)entity;
+							if (label != null)
 							{
-								list.Add(text2);
-								text2.Font = new Font("Arial Narrow", text2.Font.Size, text2.Font.Style);
+								labels.Add(label);
+								label.Font = new Font("Arial Narrow", label.Font.Size, label.Font.Style);
 							}
 						}
 					}
 				}
-				else if (text.IndexOf("SSI SENSOR") >= 0)
+				else if (name.IndexOf("SSI SENSOR") >= 0)
 				{
-					Entity[] entitiesByLayer2 = entManager.GetEntitiesByLayer(list2[i].ID);
+					Entity[] entitiesByLayer2 = entManager.GetEntitiesByLayer(childLayers[i].ID);
 					foreach (Entity entity2 in entitiesByLayer2)
 					{
 						if (entity2 is ILineStylable)
@@ -129,9 +129,9 @@ namespace IXRARIX.Project
 						}
 					}
 				}
-				else if (text.IndexOf("WIPEOUT") > -1)
+				else if (name.IndexOf("WIPEOUT") > -1)
 				{
-					Entity[] entitiesByLayer3 = entManager.GetEntitiesByLayer(list2[i].ID);
+					Entity[] entitiesByLayer3 = entManager.GetEntitiesByLayer(childLayers[i].ID);
 					if (entitiesByLayer3 != null)
 					{
 						entManager.RemoveEntities(entitiesByLayer3);
@@ -139,15 +139,15 @@ namespace IXRARIX.Project
 				}
 				else
 				{
-					Entity[] entitiesByLayer4 = entManager.GetEntitiesByLayer(list2[i].ID);
+					Entity[] entitiesByLayer4 = entManager.GetEntitiesByLayer(childLayers[i].ID);
 					foreach (Entity entity3 in entitiesByLayer4)
 					{
 						if (entity3 is Text)
 						{
-							Text text3 = (Text)entity3;
-							if (string.IsNullOrEmpty(text3.Content))
+							Text textEntity = (Text)entity3;
+							if (string.IsNullOrEmpty(textEntity.Content))
 							{
-								entManager.RemoveEntity(text3.ID, true);
+								entManager.RemoveEntity(textEntity.ID, true);
 							}
 						}
 					}
@@ -161,32 +161,32 @@ namespace IXRARIX.Project
 			{
 				foreach (Entity backgroundEntity in entManager.BackgroundEntities)
 				{
-					Polyline val = backgroundEntity as Polyline;
-					if (val != null && val.Vertices.Length > 100 && val.AverageSegmentLength() < 0.015)
+					Polyline polyline = backgroundEntity as Polyline;
+					if (polyline != null && polyline.Vertices.Length > 100 && polyline.AverageSegmentLength() < 0.015)
 					{
-						entManager.RemoveEntity(val.ID, true);
+						entManager.RemoveEntity(polyline.ID, true);
 					}
 				}
 			}
-			if (detectLabelsInSymbols && list.Count > 0)
+			if (detectLabelsInSymbols && labels.Count > 0)
 			{
 				// This is a second bounds calculation, used only to test label positions, after
 				// the removals above.
 				BlockDefinition blockDefinition2 = new BlockDefinition(-1, entManager.GetAllEntities());
 				Rectangle bounds = blockDefinition2.GetBounds();
 				Polyline selectPolygon = new Polyline(-1, bounds.GetVertices());
-				string text4 = "";
+				string labelText = "";
 				// Labels are joined from top to bottom, in descending Y, with no separator. Only
 				// labels whose base point lies inside the overall drawing bounds are joined; the
 				// others get a wipeout.
-				foreach (Text item in from x in list
+				foreach (Text item in from x in labels
 					orderby x.Basepoint.Y descending
 					select x)
 				{
 					Rectangle bounds2 = item.GetBounds();
 					if (GeometryUtilities.IsPointInPolygon(selectPolygon.Vertices, bounds2.Basepoint))
 					{
-						text4 += item.Content;
+						labelText += item.Content;
 					}
 					else
 					{
@@ -195,9 +195,9 @@ namespace IXRARIX.Project
 				}
 				// An existing product label is replaced only when at least one label text was
 				// found inside the bounds.
-				if (!string.IsNullOrEmpty(text4))
+				if (!string.IsNullOrEmpty(labelText))
 				{
-					thisProduct.Label = text4;
+					thisProduct.Label = labelText;
 				}
 			}
 			// The bounds are taken after the layer and polyline removals above, so the removed
@@ -213,16 +213,16 @@ namespace IXRARIX.Project
 				{
 					allEntity.Move(-bounds3.Basepoint);
 				}
-				foreach (Entity[] value3 in dictionary.Values)
+				foreach (Entity[] ringEntities in rings.Values)
 				{
-					foreach (Entity entity4 in value3)
+					foreach (Entity entity4 in ringEntities)
 					{
 						entity4.Move(-bounds3.Basepoint);
 					}
 				}
-				foreach (Entity[] value4 in dictionary2.Values)
+				foreach (Entity[] fieldOfViewEntities in fieldsOfView.Values)
 				{
-					foreach (Entity entity5 in value4)
+					foreach (Entity entity5 in fieldOfViewEntities)
 					{
 						entity5.Move(-bounds3.Basepoint);
 					}
@@ -232,9 +232,9 @@ namespace IXRARIX.Project
 			// This means Model2DText below still receives the shifted labels.
 			if (removeTextFromSymbols)
 			{
-				foreach (Text item2 in list)
+				foreach (Text label in labels)
 				{
-					entManager.RemoveEntity(item2, true);
+					entManager.RemoveEntity(label, true);
 				}
 			}
 			// In pattern-only loading, the existing 2D symbol and its layers are kept, and only
@@ -245,13 +245,13 @@ namespace IXRARIX.Project
 				thisProduct.Model2D.Symbol = entManager.GetAllVisibileEnts(entManager.Layers);
 				thisProduct.Model2DLayers = entManager.Layers;
 			}
-			thisProduct.Model2DText = list.ToArray();
-			thisProduct.Model2dTextContent = EntityManager.GetStringFromTextEntities(list);
+			thisProduct.Model2DText = labels.ToArray();
+			thisProduct.Model2dTextContent = EntityManager.GetStringFromTextEntities(labels);
 			// The sensor properties are set only when at least one coverage or sound-wave layer
 			// was found.
-			if (dictionary.Count > 0 || dictionary2.Count > 0)
+			if (rings.Count > 0 || fieldsOfView.Count > 0)
 			{
-				thisProduct.SetOccupancySensorProperties(dictionary, dictionary2);
+				thisProduct.SetOccupancySensorProperties(rings, fieldsOfView);
 			}
 			return true;
 		}
@@ -273,8 +273,8 @@ namespace IXRARIX.Project
 			{
 				return false;
 			}
-			bool flag = false;
-			bool flag2 = false;
+			bool isSensor = false;
+			bool isLuminaire = false;
 			// The import path is chosen from the child layer names. "SSI" or "XPA" takes
 			// precedence over "LUMINAIRE", and any other drawing is handled as a generic product.
 			foreach (Layer getLayer in ent.Layers.GetLayers)
@@ -285,33 +285,33 @@ namespace IXRARIX.Project
 				}
 				foreach (Layer getChild in getLayer.GetChildren)
 				{
-					string text = getChild.Name.ToUpper();
-					int num = text.IndexOf("SSI");
-					int num2 = text.IndexOf("XPA");
-					int num3 = text.IndexOf("LUMINAIRE");
-					if (num >= 0)
+					string name = getChild.Name.ToUpper();
+					int ssiIndex = name.IndexOf("SSI");
+					int xpaIndex = name.IndexOf("XPA");
+					int luminaireIndex = name.IndexOf("LUMINAIRE");
+					if (ssiIndex >= 0)
 					{
-						flag = true;
+						isSensor = true;
 					}
-					if (num2 >= 0)
+					if (xpaIndex >= 0)
 					{
-						flag = true;
+						isSensor = true;
 					}
-					if (num3 >= 0)
+					if (luminaireIndex >= 0)
 					{
-						flag2 = true;
+						isLuminaire = true;
 					}
 				}
 			}
 			try
 			{
-				if (flag)
+				if (isSensor)
 				{
 					// The return value is not checked. Failures reach the caller only as
 					// exceptions caught below.
 					SensorFromCAD(ent, thisProduct, PatternsOnly: false);
 				}
-				else if (flag2)
+				else if (isLuminaire)
 				{
 					LuminaireFromCAD(ent, thisProduct);
 				}
@@ -377,8 +377,8 @@ namespace IXRARIX.Project
 			{
 				return false;
 			}
-			string text = null;
-			List<Layer> list = new List<Layer>();
+			string name = null;
+			List<Layer> layers = new List<Layer>();
 			foreach (Layer getLayer in entityManager.Layers.GetLayers)
 			{
 				if (!getLayer.HasChildren)
@@ -387,70 +387,70 @@ namespace IXRARIX.Project
 				}
 				foreach (Layer getChild in getLayer.GetChildren)
 				{
-					text = getChild.Name;
-					text = text.ToUpper();
-					int num = text.IndexOf("{IXNOTIA}");
-					int num2 = text.IndexOf("BOUNDINGBOX");
-					if (num >= 0 || num2 >= 0)
+					name = getChild.Name;
+					name = name.ToUpper();
+					int attributeIndex = name.IndexOf("{IXNOTIA}");
+					int boundingBoxIndex = name.IndexOf("BOUNDINGBOX");
+					if (attributeIndex >= 0 || boundingBoxIndex >= 0)
 					{
-						list.Add(getChild);
+						layers.Add(getChild);
 					}
 				}
 			}
 			BlockDefinition blockDefinition = new BlockDefinition(-1);
-			Dictionary<string, BlockAttribute> dictionary = new Dictionary<string, BlockAttribute>();
-			for (int i = 0; i < list.Count; i++)
+			Dictionary<string, BlockAttribute> attributes = new Dictionary<string, BlockAttribute>();
+			for (int i = 0; i < layers.Count; i++)
 			{
-				text = list[i].Name;
-				text = text.ToUpper();
-				if (text.IndexOf("{IXNOTIA}") >= 0)
+				name = layers[i].Name;
+				name = name.ToUpper();
+				if (name.IndexOf("{IXNOTIA}") >= 0)
 				{
 					// The attribute name is the text after the first '}', trimmed. For example,
 					// "{IXNOTIA} FIXTURE ID" gives "FIXTURE ID".
-					int num4 = text.IndexOf("}");
-					text = text.Substring(num4 + 1, text.Length - (num4 + 1));
-					text = text.Trim();
-					Entity[] entitiesByLayer = entityManager.GetEntitiesByLayer(list[i].ID);
-					bool flag = false;
+					int closeBrace = name.IndexOf("}");
+					name = name.Substring(closeBrace + 1, name.Length - (closeBrace + 1));
+					name = name.Trim();
+					Entity[] entitiesByLayer = entityManager.GetEntitiesByLayer(layers[i].ID);
+					bool added = false;
 					foreach (Entity entity in entitiesByLayer)
 					{
 						if (!(entity is Text))
 						{
 							continue;
 						}
-						Text text2 = (Text)entity;
-						if (text2 != null)
+						Text textEntity = (Text)entity;
+						if (textEntity != null)
 						{
 							// The attribute text height is fixed at 0.125, whatever the height of
 							// the source text.
-							BlockAttribute value = new BlockAttribute(text, text2.Content, 0.125f, text2.Basepoint)
+							BlockAttribute attribute = new BlockAttribute(name, textEntity.Content, 0.125f, textEntity.Basepoint)
 							{
-								HorizontalAlignment = text2.HorizontalAlignment,
-								VerticalAlignment = text2.VerticalAlignment,
+								HorizontalAlignment = textEntity.HorizontalAlignment,
+								VerticalAlignment = textEntity.VerticalAlignment,
 								TextHeight = 0.125f,
-								Orientation = text2.Orientation
+								Orientation = textEntity.Orientation
 							};
 							// Only the first text on each attribute layer becomes the attribute,
 							// but every text on the layer is removed from the symbol. Two layers
 							// with the same attribute name make Add throw, and this method does
 							// not catch that.
-							if (!flag)
+							if (!added)
 							{
-								dictionary.Add(text, value);
+								attributes.Add(name, attribute);
 							}
-							flag = true;
-							entityManager.RemoveEntity(text2.ID, true);
+							added = true;
+							entityManager.RemoveEntity(textEntity.ID, true);
 						}
 					}
 				}
-				else if (text.IndexOf("BOUNDINGBOX") >= 0)
+				else if (name.IndexOf("BOUNDINGBOX") >= 0)
 				{
 					// The bounding-box layer is dropped from the entities but kept in the layer
 					// list.
-					entityManager.RemoveLayer(list[i].ID, true);
+					entityManager.RemoveLayer(layers[i].ID, true);
 				}
 			}
-			blockDefinition.Attributes = dictionary;
+			blockDefinition.Attributes = attributes;
 			thisProduct.RiserModel = blockDefinition;
 			thisProduct.RiserModel.Symbol = entityManager.GetAllVisibileEnts(entityManager.Layers);
 			thisProduct.ModelRiserLayers = entityManager.Layers;
@@ -463,7 +463,7 @@ namespace IXRARIX.Project
 			{
 				return false;
 			}
-			List<Layer> list = new List<Layer>();
+			List<Layer> childLayers = new List<Layer>();
 			foreach (Layer getLayer in entManager.Layers.GetLayers)
 			{
 				if (!getLayer.HasChildren)
@@ -472,26 +472,26 @@ namespace IXRARIX.Project
 				}
 				foreach (Layer getChild in getLayer.GetChildren)
 				{
-					list.Add(getChild);
+					childLayers.Add(getChild);
 				}
 			}
 			BlockDefinition blockDefinition = new BlockDefinition(-1);
-			for (int i = 0; i < list.Count; i++)
+			for (int i = 0; i < childLayers.Count; i++)
 			{
 				// Only layers whose name contains "LUMINAIRE", plus the layer named exactly "0",
 				// keep their entities. The "0" check is case-sensitive, and every other child
 				// layer's entities are removed.
-				if (list[i].Name.ToUpper().IndexOf("LUMINAIRE") >= 0)
+				if (childLayers[i].Name.ToUpper().IndexOf("LUMINAIRE") >= 0)
 				{
-					entManager.GetEntitiesByLayer(list[i].ID);
+					entManager.GetEntitiesByLayer(childLayers[i].ID);
 				}
-				else if (list[i].Name == "0")
+				else if (childLayers[i].Name == "0")
 				{
-					entManager.GetEntitiesByLayer(list[i].ID);
+					entManager.GetEntitiesByLayer(childLayers[i].ID);
 				}
 				else
 				{
-					entManager.RemoveLayer(list[i].ID, true);
+					entManager.RemoveLayer(childLayers[i].ID, true);
 				}
 			}
 			thisProduct.Model2D = blockDefinition;
@@ -506,8 +506,8 @@ namespace IXRARIX.Project
 			{
 				return false;
 			}
-			bool flag = false;
-			List<Layer> list = new List<Layer>();
+			bool hasCuttingPolygon = false;
+			List<Layer> childLayers = new List<Layer>();
 			foreach (Layer getLayer in entManager.Layers.GetLayers)
 			{
 				if (!getLayer.HasChildren)
@@ -516,33 +516,33 @@ namespace IXRARIX.Project
 				}
 				foreach (Layer getChild in getLayer.GetChildren)
 				{
-					list.Add(getChild);
+					childLayers.Add(getChild);
 				}
 			}
 			BlockDefinition blockDefinition = new BlockDefinition(-1);
-			for (int i = 0; i < list.Count; i++)
+			for (int i = 0; i < childLayers.Count; i++)
 			{
 				// A cutting-polygon layer is removed from the symbol. Its presence is also what
 				// triggers the rescale below.
-				if (list[i].Name.ToUpper().IndexOf("CUTTINGPOLYGON") >= 0)
+				if (childLayers[i].Name.ToUpper().IndexOf("CUTTINGPOLYGON") >= 0)
 				{
-					flag = true;
-					entManager.RemoveLayer(list[i].ID, true);
+					hasCuttingPolygon = true;
+					entManager.RemoveLayer(childLayers[i].ID, true);
 				}
 				else
 				{
-					entManager.GetEntitiesByLayer(list[i].ID);
+					entManager.GetEntitiesByLayer(childLayers[i].ID);
 				}
 			}
-			if (flag)
+			if (hasCuttingPolygon)
 			{
 				// Every entity is scaled about the origin by 0.0833…, so a symbol 12 units wide
 				// becomes 1 unit wide. Drawings without a cutting polygon keep their size.
-				double num = 0.08333333333333333;
+				double scale = 0.08333333333333333;
 				Vector3 scalePt = new Vector3(0.0, 0.0, 0.0);
 				foreach (Entity allEntity in entManager.GetAllEntities())
 				{
-					allEntity.Scale(scalePt, num, num);
+					allEntity.Scale(scalePt, scale, scale);
 				}
 			}
 			thisProduct.Model2D = blockDefinition;
