@@ -22,8 +22,8 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
 		/// </summary>
 		private string[] GetValidPDFPaths()
 		{
-			List<string> list = new List<string>();
-			List<string> list2 = new List<string>();
+			List<string> pdfPaths = new List<string>();
+			List<string> pageUrls = new List<string>();
 			// DataPath is joined to this root by plain string concatenation, so it must already
 			// carry any separator it needs.
 			string projectProductsPath = IXRARIX.Project.Project.Instance.Properties.ProjectProductsPath;
@@ -33,21 +33,21 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
 				{
 					if (!string.IsNullOrEmpty(product.ProductPageURL))
 					{
-						foreach (string text in Directory.GetFiles(projectProductsPath + product.DataPath))
+						foreach (string file in Directory.GetFiles(projectProductsPath + product.DataPath))
 						{
 							// Only non-empty PDFs count. Once a URL is recorded, later PDFs in the
 							// same folder and in other products with that URL are skipped, so the
 							// first one enumerated wins.
-							if (text.ToLowerInvariant().EndsWith(".pdf") && new FileInfo(text).Length > 0L && !list2.Contains(product.ProductPageURL))
+							if (file.ToLowerInvariant().EndsWith(".pdf") && new FileInfo(file).Length > 0L && !pageUrls.Contains(product.ProductPageURL))
 							{
-								list.Add(text);
-								list2.Add(product.ProductPageURL);
+								pdfPaths.Add(file);
+								pageUrls.Add(product.ProductPageURL);
 							}
 						}
 					}
 				}
 			}
-			return list.ToArray();
+			return pdfPaths.ToArray();
 		}
 
 		public override void ChangedToOfflineMode()
@@ -102,23 +102,23 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
 
 		private void ChangeSelectProductsFill(Color c)
 		{
-			List<Information.Product> list = new List<Information.Product>();
+			List<Information.Product> products = new List<Information.Product>();
 			IEnumerable<GridElement> source = from x in superGridControl1.GetSelectedRows()
 				where x.AllowSelection && (!(x.Tag is ProductCount) || !((ProductCount)x.Tag).product.IsProductGroup)
 				select x;
 			foreach (GridElement element in source)
 			{
-				int num = (int)((GridRow)element).Cells[colID.ColumnIndex].Value;
-				Information.Product product = schedule.GetProduct(num);
+				int productID = (int)((GridRow)element).Cells[colID.ColumnIndex].Value;
+				Information.Product product = schedule.GetProduct(productID);
 				// The thumbnail is cleared before the null check, so it happens even when no
 				// product is found for the ID.
-				schedule.ClearThumbnail(num);
+				schedule.ClearThumbnail(productID);
 				if (product != null)
 				{
-					list.Add(product);
+					products.Add(product);
 				}
 			}
-			foreach (Information.Product p2 in list)
+			foreach (Information.Product p2 in products)
 			{
 				if (p2.Model2D != null && p2.Model2D.Symbol != null)
 				{
@@ -131,23 +131,23 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
 					}
 				}
 			}
-			if (list.Count > 0)
+			if (products.Count > 0)
 			{
 				// FillTable rebuilds the grid and loses the selection, so the same products are
 				// selected again afterwards.
 				FillTable();
-				SelectProducts(list);
+				SelectProducts(products);
 				UI.SetIsDirtyTrue();
 			}
 		}
 
 		private void ReplaceWFav_click(object sender, EventArgs e)
 		{
-			List<Information.Product> list = new List<Information.Product>();
-			int num = 0;
-			int num2 = 0;
-			string text = "";
-			int num3 = 5;
+			List<Information.Product> candidates = new List<Information.Product>();
+			int multipleMatches = 0;
+			int replaced = 0;
+			string multipleMatchList = "";
+			int maxListed = 5;
 			ButtonItem buttonItem = (ButtonItem)sender;
 			// Group, symbol-group and hidden products are never replaced.
 			IEnumerable<GridElement> enumerable = from x in superGridControl1.GetSelectedRows()
@@ -162,7 +162,7 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
 					Information.Product product = IXRARIX.Project.Project.Instance.ProductSchedule.GetProduct(productID);
 					if (product != null)
 					{
-						list.Add(product);
+						candidates.Add(product);
 					}
 				}
 			}
@@ -172,7 +172,7 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
 				{
 					if (product2.Type != Information.Product.ObjectType.Wire)
 					{
-						list.Add(product2);
+						candidates.Add(product2);
 					}
 				}
 			}
@@ -181,16 +181,16 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
 			if (IXRARIX.Project.Project.Instance.FavManager.UserFavorties.ContainsKey(buttonItem.Name))
 			{
 				ProductManager productManager = IXRARIX.Project.Project.Instance.FavManager.UserFavorties[buttonItem.Name];
-				foreach (Information.Product prod in list)
+				foreach (Information.Product prod in candidates)
 				{
 					// Favourites are matched to a product by Catalog alone.
-					List<Information.Product> list2 = (from x in productManager.Items
+					List<Information.Product> matches = (from x in productManager.Items
 						where x.Catalog == prod.Catalog
 						select x).ToList<Information.Product>();
-					if (list2.Count<Information.Product>() > 0)
+					if (matches.Count<Information.Product>() > 0)
 					{
 						// When several favourites match, the one with the lowest ID is used.
-						Information.Product product3 = (from x in list2
+						Information.Product product3 = (from x in matches
 							orderby x.ID
 							select x).First<Information.Product>();
 						prod.Model2D = product3.Model2D;
@@ -207,38 +207,38 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
 							product4.Label = prod.Label;
 						}
 						prod.Label = product3.Label;
-						num2++;
+						replaced++;
 					}
 				}
 			}
 			else if (buttonItem.Text == "All Favorites")
 			{
-				foreach (Information.Product prod in list)
+				foreach (Information.Product prod in candidates)
 				{
-					List<Information.Product> list3 = new List<Information.Product>();
+					List<Information.Product> matches = new List<Information.Product>();
 					foreach (ProductManager productManager2 in IXRARIX.Project.Project.Instance.FavManager.UserFavorties.Values)
 					{
-						list3.AddRange(from x in productManager2.Items
+						matches.AddRange(from x in productManager2.Items
 							where x.Catalog == prod.Catalog
 							select x);
 					}
-					// Products with more than one match are counted. Only the first num3 (5) are
+					// Products with more than one match are counted. Only the first maxListed (5) are
 					// listed in the message, followed by "..." after the fifth.
-					if (list3.Count<Information.Product>() > 1)
+					if (matches.Count<Information.Product>() > 1)
 					{
-						num++;
-						if (num <= num3)
+						multipleMatches++;
+						if (multipleMatches <= maxListed)
 						{
-							text = text + string.Format("{0} - {1}", prod.Label, prod.Catalog) + Environment.NewLine;
-							if (num == num3)
+							multipleMatchList = multipleMatchList + string.Format("{0} - {1}", prod.Label, prod.Catalog) + Environment.NewLine;
+							if (multipleMatches == maxListed)
 							{
-								text = text + "..." + Environment.NewLine;
+								multipleMatchList = multipleMatchList + "..." + Environment.NewLine;
 							}
 						}
 					}
-					if (list3.Count<Information.Product>() > 0)
+					if (matches.Count<Information.Product>() > 0)
 					{
-						Information.Product product5 = (from x in list3
+						Information.Product product5 = (from x in matches
 							orderby x.ID
 							select x).First<Information.Product>();
 						prod.Model2D = product5.Model2D;
@@ -255,16 +255,16 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
 							product6.Label = prod.Label;
 						}
 						prod.Label = product5.Label;
-						num2++;
+						replaced++;
 					}
 				}
 			}
 			// Any candidate without a catalog match counts as "Unable to Replace". If neither
 			// branch runs, all of them do.
-			UI.RaiseUpdateUIStatus1(string.Format("Replaced: {0}, Unable to Replace: {1} product(s)", num2, list.Count - num2));
-			if (num > 0)
+			UI.RaiseUpdateUIStatus1(string.Format("Replaced: {0}, Unable to Replace: {1} product(s)", replaced, candidates.Count - replaced));
+			if (multipleMatches > 0)
 			{
-				UI.ShowMessageBox("Multiple Matches Found For Product(s)", "Updated with lowest hotkey match:" + Environment.NewLine + text + Environment.NewLine, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+				UI.ShowMessageBox("Multiple Matches Found For Product(s)", "Updated with lowest hotkey match:" + Environment.NewLine + multipleMatchList + Environment.NewLine, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
 			}
 			UI.AddLogEntry("", "ReplaceW/Fav", buttonItem.Text);
 			// Cached images are cleared after the symbols were swapped, so the grid redraws from
@@ -280,21 +280,21 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
 
 		private void ChangeSelectProductsTextColor(Color c)
 		{
-			List<Information.Product> list = new List<Information.Product>();
+			List<Information.Product> products = new List<Information.Product>();
 			IEnumerable<GridElement> source = from x in superGridControl1.GetSelectedRows()
 				where x.AllowSelection && (!(x.Tag is ProductCount) || !((ProductCount)x.Tag).product.IsProductGroup)
 				select x;
 			foreach (GridElement element in source)
 			{
-				int num = (int)((GridRow)element).Cells[colID.ColumnIndex].Value;
-				Information.Product product = schedule.GetProduct(num);
-				schedule.ClearThumbnail(num);
+				int productID = (int)((GridRow)element).Cells[colID.ColumnIndex].Value;
+				Information.Product product = schedule.GetProduct(productID);
+				schedule.ClearThumbnail(productID);
 				if (product != null)
 				{
-					list.Add(product);
+					products.Add(product);
 				}
 			}
-			foreach (Information.Product p2 in list)
+			foreach (Information.Product p2 in products)
 			{
 				// Unlike the fill change, every selected product loses its cached layout image,
 				// wires included.
@@ -305,10 +305,10 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
 					// recoloured.
 					foreach (Drawing.Entity entity in p2.Model2D.Symbol)
 					{
-						Drawing.Text text = entity as Drawing.Text;
-						if (text != null)
+						Drawing.Text symbolText = entity as Drawing.Text;
+						if (symbolText != null)
 						{
-							text.Color = c;
+							symbolText.Color = c;
 						}
 					}
 				}
@@ -316,10 +316,10 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
 				{
 					foreach (Drawing.Entity entity2 in p2.Model2DText)
 					{
-						Drawing.Text text2 = entity2 as Drawing.Text;
-						if (text2 != null)
+						Drawing.Text modelText = entity2 as Drawing.Text;
+						if (modelText != null)
 						{
-							text2.Color = c;
+							modelText.Color = c;
 						}
 					}
 				}
@@ -341,10 +341,10 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
 					baseDesignerData.EntMgr.CheckProductsForRefreshFlag();
 				}
 			}
-			if (list.Count > 0)
+			if (products.Count > 0)
 			{
 				FillTable();
-				SelectProducts(list);
+				SelectProducts(products);
 				UI.SetIsDirtyTrue();
 			}
 		}
@@ -478,34 +478,34 @@ namespace IXRARIX.BaseDesigner.ScheduleDesigner
 			{
 				return;
 			}
-			int num = colCustomLegendImg.Width - img.Width;
-			if (num % 2 != 0)
+			int leftPadding = colCustomLegendImg.Width - img.Width;
+			if (leftPadding % 2 != 0)
 			{
-				num--;
+				leftPadding--;
 			}
-			num /= 2;
-			if (num < 0)
+			leftPadding /= 2;
+			if (leftPadding < 0)
 			{
-				num = 0;
+				leftPadding = 0;
 			}
-			row.Cells[colCustomLegendImg.ColumnIndex].CellStyles.Default.Padding.Left = num;
-			int num2 = row.RowHeight;
+			row.Cells[colCustomLegendImg.ColumnIndex].CellStyles.Default.Padding.Left = leftPadding;
+			int rowHeight = row.RowHeight;
 			// A row with no height of its own is treated as imageSize + 10 tall.
 			if (row.RowHeight <= 0)
 			{
-				num2 = imageSize + 10;
+				rowHeight = imageSize + 10;
 			}
-			int num3 = num2 - img.Height;
-			if (num3 % 2 != 0)
+			int topPadding = rowHeight - img.Height;
+			if (topPadding % 2 != 0)
 			{
-				num3--;
+				topPadding--;
 			}
-			num3 /= 2;
-			if (num3 < 0)
+			topPadding /= 2;
+			if (topPadding < 0)
 			{
-				num3 = 0;
+				topPadding = 0;
 			}
-			row.Cells[colCustomLegendImg.ColumnIndex].CellStyles.Default.Padding.Top = num3;
+			row.Cells[colCustomLegendImg.ColumnIndex].CellStyles.Default.Padding.Top = topPadding;
 		}
 
 		private void btnAddService_Click(object sender, EventArgs e)
