@@ -38,24 +38,24 @@ namespace VisualControls
                 GridRow gridRow = e.GridCell.GridRow;
                 // Stays true unless both catalogs are non-blank and the wire-type cell holds a
                 // string. Only then are the cells judged against the rules.
-                bool flag = true;
-                if (gridRow.Cells[0].Value is string text && !string.IsNullOrWhiteSpace(text))
+                bool incomplete = true;
+                if (gridRow.Cells[0].Value is string catalog1 && !string.IsNullOrWhiteSpace(catalog1))
                 {
-                    if (gridRow.Cells[1].Value is string text2 && !string.IsNullOrWhiteSpace(text2))
+                    if (gridRow.Cells[1].Value is string catalog2 && !string.IsNullOrWhiteSpace(catalog2))
                     {
-                        if (gridRow.Cells[2].Value is string text3)
+                        if (gridRow.Cells[2].Value is string wireType)
                         {
-                            flag = false;
-                            if (!string.IsNullOrWhiteSpace(text3))
+                            incomplete = false;
+                            if (!string.IsNullOrWhiteSpace(wireType))
                             {
                                 // The edit left the rule unchanged, so the duplicate check is
                                 // skipped. Otherwise the rule would find itself and be marked bad.
-                                if (smartConnectRow.P1_CatEquals == text && smartConnectRow.P2_CatEquals == text2 && smartConnectRow.DefaultWireType == text3)
+                                if (smartConnectRow.P1_CatEquals == catalog1 && smartConnectRow.P2_CatEquals == catalog2 && smartConnectRow.DefaultWireType == wireType)
                                 {
                                     gridRow.Cells[0].CellStyles.Default.TextColor = SmartConnectGoodCatalogFontColor;
                                     gridRow.Cells[1].CellStyles.Default.TextColor = SmartConnectGoodCatalogFontColor;
                                 }
-                                else if (AlreadyHasSmartConnectRule(text, text2, smartConnectRow))
+                                else if (AlreadyHasSmartConnectRule(catalog1, catalog2, smartConnectRow))
                                 {
                                     gridRow.Cells[0].CellStyles.Default.TextColor = SmartConnectBadCatalogFontColor;
                                     gridRow.Cells[1].CellStyles.Default.TextColor = SmartConnectBadCatalogFontColor;
@@ -67,12 +67,12 @@ namespace VisualControls
                                     // The rule object is updated only when the new pair is not a
                                     // duplicate. A conflicting edit shows in the warning colour
                                     // but keeps the old values.
-                                    smartConnectRow.P1_CatEquals = text;
-                                    smartConnectRow.P2_CatEquals = text2;
-                                    smartConnectRow.DefaultWireType = text3;
+                                    smartConnectRow.P1_CatEquals = catalog1;
+                                    smartConnectRow.P2_CatEquals = catalog2;
+                                    smartConnectRow.DefaultWireType = wireType;
                                 }
                             }
-                            else if (AlreadyHasSmartConnectRule(text, text2, null))
+                            else if (AlreadyHasSmartConnectRule(catalog1, catalog2, null))
                             {
                                 gridRow.Cells[0].CellStyles.Default.TextColor = SmartConnectBadCatalogFontColor;
                                 gridRow.Cells[1].CellStyles.Default.TextColor = SmartConnectBadCatalogFontColor;
@@ -86,7 +86,7 @@ namespace VisualControls
                     }
                 }
                 // An incomplete existing rule is shown in the warning colour.
-                if (flag)
+                if (incomplete)
                 {
                     gridRow.Cells[0].CellStyles.Default.TextColor = SmartConnectBadCatalogFontColor;
                     gridRow.Cells[1].CellStyles.Default.TextColor = SmartConnectBadCatalogFontColor;
@@ -94,76 +94,76 @@ namespace VisualControls
             }
             else
             {
-                GridRow gridRow2 = e.GridCell.GridRow;
-                bool flag2 = true;
-                if (gridRow2.Cells[0].Value is string text4 && !string.IsNullOrWhiteSpace(text4))
+                GridRow gridRow = e.GridCell.GridRow;
+                bool incomplete = true;
+                if (gridRow.Cells[0].Value is string catalog1 && !string.IsNullOrWhiteSpace(catalog1))
                 {
-                    if (gridRow2.Cells[1].Value is string text5 && !string.IsNullOrWhiteSpace(text5))
+                    if (gridRow.Cells[1].Value is string catalog2 && !string.IsNullOrWhiteSpace(catalog2))
                     {
-                        if (gridRow2.Cells[2].Value is string text6)
+                        if (gridRow.Cells[2].Value is string wireType)
                         {
-                            flag2 = false;
-                            if (!string.IsNullOrWhiteSpace(text6))
+                            incomplete = false;
+                            if (!string.IsNullOrWhiteSpace(wireType))
                             {
-                                if (AlreadyHasSmartConnectRule(text4, text5, null))
+                                if (AlreadyHasSmartConnectRule(catalog1, catalog2, null))
                                 {
-                                    gridRow2.Cells[0].CellStyles.Default.TextColor = SmartConnectBadCatalogFontColor;
-                                    gridRow2.Cells[1].CellStyles.Default.TextColor = SmartConnectBadCatalogFontColor;
+                                    gridRow.Cells[0].CellStyles.Default.TextColor = SmartConnectBadCatalogFontColor;
+                                    gridRow.Cells[1].CellStyles.Default.TextColor = SmartConnectBadCatalogFontColor;
                                 }
                                 else
                                 {
-                                    gridRow2.Cells[0].CellStyles.Default.TextColor = SmartConnectGoodCatalogFontColor;
-                                    gridRow2.Cells[1].CellStyles.Default.TextColor = SmartConnectGoodCatalogFontColor;
-                                    SmartConnectRow smartConnectRow2 = new SmartConnectRow();
+                                    gridRow.Cells[0].CellStyles.Default.TextColor = SmartConnectGoodCatalogFontColor;
+                                    gridRow.Cells[1].CellStyles.Default.TextColor = SmartConnectGoodCatalogFontColor;
+                                    SmartConnectRow newRule = new SmartConnectRow();
                                     // Values are stored in lower case, while edits to existing
                                     // rules at line 72 keep the case as typed.
-                                    smartConnectRow2.P1_CatEquals = text4.ToLower();
-                                    smartConnectRow2.P2_CatEquals = text5.ToLower();
-                                    smartConnectRow2.DefaultWireType = text6.ToLower();
+                                    newRule.P1_CatEquals = catalog1.ToLower();
+                                    newRule.P2_CatEquals = catalog2.ToLower();
+                                    newRule.DefaultWireType = wireType.ToLower();
                                     // New rules get the lowest priority.
-                                    smartConnectRow2.Priority = int.MaxValue;
+                                    newRule.Priority = int.MaxValue;
                                     // Tagging the row turns it into an existing rule, so later
                                     // edits go through the first branch.
-                                    gridRow2.Tag = smartConnectRow2;
+                                    gridRow.Tag = newRule;
                                     if (currentSmartConnectRules == null)
                                     {
                                         currentSmartConnectRules = new List<SmartConnectRow>();
                                     }
-                                    currentSmartConnectRules.Add(smartConnectRow2);
+                                    currentSmartConnectRules.Add(newRule);
                                     // Adds a new blank row, so there is always one untagged entry
                                     // row at the bottom.
-                                    GridRow gridRow3 = new GridRow();
+                                    GridRow blankRow = new GridRow();
                                     GridCell gridCell = new GridCell("");
                                     GridCell gridCell2 = new GridCell("");
                                     GridCell gridCell3 = new GridCell("");
-                                    gridRow3.Cells.AddRange(new GridCell[]
+                                    blankRow.Cells.AddRange(new GridCell[]
                                     {
                                 gridCell,
                                 gridCell2,
                                 gridCell3
                                     });
-                                    e.GridPanel.Rows.Add(gridRow3);
+                                    e.GridPanel.Rows.Add(blankRow);
                                 }
                             }
-                            else if (AlreadyHasSmartConnectRule(text4, text5, null))
+                            else if (AlreadyHasSmartConnectRule(catalog1, catalog2, null))
                             {
-                                gridRow2.Cells[0].CellStyles.Default.TextColor = SmartConnectBadCatalogFontColor;
-                                gridRow2.Cells[1].CellStyles.Default.TextColor = SmartConnectBadCatalogFontColor;
+                                gridRow.Cells[0].CellStyles.Default.TextColor = SmartConnectBadCatalogFontColor;
+                                gridRow.Cells[1].CellStyles.Default.TextColor = SmartConnectBadCatalogFontColor;
                             }
                             else
                             {
-                                gridRow2.Cells[0].CellStyles.Default.TextColor = SmartConnectGoodCatalogFontColor;
-                                gridRow2.Cells[1].CellStyles.Default.TextColor = SmartConnectGoodCatalogFontColor;
+                                gridRow.Cells[0].CellStyles.Default.TextColor = SmartConnectGoodCatalogFontColor;
+                                gridRow.Cells[1].CellStyles.Default.TextColor = SmartConnectGoodCatalogFontColor;
                             }
                         }
                     }
                 }
                 // An incomplete entry row is normal while typing, so it keeps the normal colour
                 // rather than the warning colour.
-                if (flag2)
+                if (incomplete)
                 {
-                    gridRow2.Cells[0].CellStyles.Default.TextColor = SmartConnectGoodCatalogFontColor;
-                    gridRow2.Cells[1].CellStyles.Default.TextColor = SmartConnectGoodCatalogFontColor;
+                    gridRow.Cells[0].CellStyles.Default.TextColor = SmartConnectGoodCatalogFontColor;
+                    gridRow.Cells[1].CellStyles.Default.TextColor = SmartConnectGoodCatalogFontColor;
                 }
             }
             EnableSmartConnectEvents = enableSmartConnectEvents;
@@ -257,56 +257,56 @@ namespace VisualControls
                     EnableSmartConnectEvents = false;
                     // Copies the current rules first, so they can be merged after the read or put
                     // back if the file yields nothing.
-                    List<SmartConnectRow> list = new List<SmartConnectRow>(currentSmartConnectRules ?? new List<SmartConnectRow>());
+                    List<SmartConnectRow> previousRules = new List<SmartConnectRow>(currentSmartConnectRules ?? new List<SmartConnectRow>());
                     currentSmartConnectRules = Project.Instance.JsonRuleLookup.ReadSmartConnectJSON(openFileDialog.FileName);
                     // Restores the previous rules when the file gives none. The grid is not
                     // refilled in that case.
                     if (currentSmartConnectRules.Count <= 0)
                     {
                         UI.ShowMessageBox("Import Smart Connect Rules", "Could not import any rules from the selected file.", MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
-                        currentSmartConnectRules = list;
+                        currentSmartConnectRules = previousRules;
                     }
                     else
                     {
                         // Appends the existing rules after the imported ones. The loop below then
                         // drops every later pair that an earlier one already covers.
-                        currentSmartConnectRules.AddRange(list);
-                        bool flag = false;
-                        // Walks from the end so RemoveAt(num) never shifts an index still to be
+                        currentSmartConnectRules.AddRange(previousRules);
+                        bool remove = false;
+                        // Walks from the end so RemoveAt(index) never shifts an index still to be
                         // visited. Index 0 is never checked, so the first rule stays even if it
                         // has a null catalog. Imported rules come first, so an imported pair wins
                         // over an existing one that matches it.
-                        for (int num = currentSmartConnectRules.Count - 1; num > 0; num--)
+                        for (int index = currentSmartConnectRules.Count - 1; index > 0; index--)
                         {
-                            flag = false;
-                            if (currentSmartConnectRules[num].P1_CatEquals == null || currentSmartConnectRules[num].P2_CatEquals == null)
+                            remove = false;
+                            if (currentSmartConnectRules[index].P1_CatEquals == null || currentSmartConnectRules[index].P2_CatEquals == null)
                             {
-                                flag = true;
+                                remove = true;
                             }
                             else
                             {
-                                string text = currentSmartConnectRules[num].P1_CatEquals.ToUpper();
-                                string text2 = currentSmartConnectRules[num].P2_CatEquals.ToUpper();
-                                for (int i = 0; i < num; i++)
+                                string catalog1 = currentSmartConnectRules[index].P1_CatEquals.ToUpper();
+                                string catalog2 = currentSmartConnectRules[index].P2_CatEquals.ToUpper();
+                                for (int i = 0; i < index; i++)
                                 {
                                     if (currentSmartConnectRules[i].P1_CatEquals != null && currentSmartConnectRules[i].P2_CatEquals != null)
                                     {
-                                        string text3 = currentSmartConnectRules[i].P1_CatEquals.ToUpper();
-                                        string text4 = currentSmartConnectRules[i].P2_CatEquals.ToUpper();
+                                        string otherCatalog1 = currentSmartConnectRules[i].P1_CatEquals.ToUpper();
+                                        string otherCatalog2 = currentSmartConnectRules[i].P2_CatEquals.ToUpper();
                                         // Pairs match in either order and without regard to case.
                                         // For example, "A"/"b" duplicates "B"/"a", so only the one
                                         // with the lower index is kept.
-                                        if ((text == text3 && text2 == text4) || (text == text4 && text2 == text3))
+                                        if ((catalog1 == otherCatalog1 && catalog2 == otherCatalog2) || (catalog1 == otherCatalog2 && catalog2 == otherCatalog1))
                                         {
-                                            flag = true;
+                                            remove = true;
                                             break;
                                         }
                                     }
                                 }
                             }
-                            if (flag)
+                            if (remove)
                             {
-                                currentSmartConnectRules.RemoveAt(num);
+                                currentSmartConnectRules.RemoveAt(index);
                             }
                         }
                         // Sorts by the first catalog only, with case kept. Rules that share a
