@@ -219,18 +219,18 @@ namespace IXRARIX.BaseDesigner.Cloud.DataIntegration
                     if (connectionNode != null)
                     {
                         Entity[] entitiesByConnectionID = aProject.GetDrawingEntities(connectionNode.DrawingID).GetEntitiesByConnectionID(connectionNode.ID);
-                        Spline spline = null;
-                        Text text = null;
-                        Spline spline2 = null;
-                        Text text2 = null;
+                        Spline startSpline = null;
+                        Text startText = null;
+                        Spline endSpline = null;
+                        Text endText = null;
                         // A jump connection has wire and text entities at both ends, which are
                         // resolved through the ids it stores.
                         if (connectionNode is ConnectionNodeJump connectionNodeJump)
                         {
-                            spline = (Spline)aProject.GetEntity(connectionNodeJump.StartWireID);
-                            text = (Text)aProject.GetEntity(connectionNodeJump.StartTextID);
-                            spline2 = (Spline)aProject.GetEntity(connectionNodeJump.EndWireID);
-                            text2 = (Text)aProject.GetEntity(connectionNodeJump.EndTextID);
+                            startSpline = (Spline)aProject.GetEntity(connectionNodeJump.StartWireID);
+                            startText = (Text)aProject.GetEntity(connectionNodeJump.StartTextID);
+                            endSpline = (Spline)aProject.GetEntity(connectionNodeJump.EndWireID);
+                            endText = (Text)aProject.GetEntity(connectionNodeJump.EndTextID);
                         }
                         else if (entitiesByConnectionID.Count() == 2)
                         {
@@ -238,19 +238,19 @@ namespace IXRARIX.BaseDesigner.Cloud.DataIntegration
                             {
                                 if (entity is Spline)
                                 {
-                                    spline = (Spline)entity;
+                                    startSpline = (Spline)entity;
                                     continue;
                                 }
                                 if (entity is Text)
                                 {
-                                    text = (Text)entity;
+                                    startText = (Text)entity;
                                     continue;
                                 }
                             }
                         }
                         else if (entitiesByConnectionID.Count() == 1)
                         {
-                            spline = (Spline)entitiesByConnectionID[0];
+                            startSpline = (Spline)entitiesByConnectionID[0];
                         }
                         // When the parent lives on another drawing, that drawing's entities become
                         // the start pair, and the ones found locally shift to the end pair.
@@ -266,19 +266,19 @@ namespace IXRARIX.BaseDesigner.Cloud.DataIntegration
                                     {
                                         if (entity2 is Spline)
                                         {
-                                            if (spline != null)
+                                            if (startSpline != null)
                                             {
-                                                spline2 = spline;
+                                                endSpline = startSpline;
                                             }
-                                            spline = (Spline)entity2;
+                                            startSpline = (Spline)entity2;
                                         }
                                         else if (entity2 is Text)
                                         {
-                                            if (text != null)
+                                            if (startText != null)
                                             {
-                                                text2 = text;
+                                                endText = startText;
                                             }
-                                            text = (Text)entity2;
+                                            startText = (Text)entity2;
                                         }
                                     }
                                 }
@@ -287,31 +287,31 @@ namespace IXRARIX.BaseDesigner.Cloud.DataIntegration
                         // Start geometry and text come from the cloud StartSpline and
                         // StartCapText, end ones from EndSpline and EndCapText. Null slots are
                         // skipped.
-                        if (spline != null)
+                        if (startSpline != null)
                         {
-                            spline.Knots = item.StartSpline.Knots;
-                            spline.ControlPoints = item.StartSpline.ControlPoints;
-                            spline.CombinedKnotsCps = item.StartSpline.CombinedKnotsCps;
+                            startSpline.Knots = item.StartSpline.Knots;
+                            startSpline.ControlPoints = item.StartSpline.ControlPoints;
+                            startSpline.CombinedKnotsCps = item.StartSpline.CombinedKnotsCps;
                         }
-                        if (text != null)
+                        if (startText != null)
                         {
-                            text.Content = item.StartCapText.Content;
-                            text.Basepoint = item.StartCapText.Basepoint;
-                            text.HorizontalAlignment = item.StartCapText.HorizontalAlignment;
-                            text.VerticalAlignment = item.StartCapText.VerticalAlignment;
+                            startText.Content = item.StartCapText.Content;
+                            startText.Basepoint = item.StartCapText.Basepoint;
+                            startText.HorizontalAlignment = item.StartCapText.HorizontalAlignment;
+                            startText.VerticalAlignment = item.StartCapText.VerticalAlignment;
                         }
-                        if (spline2 != null)
+                        if (endSpline != null)
                         {
-                            spline2.Knots = item.EndSpline.Knots;
-                            spline2.ControlPoints = item.EndSpline.ControlPoints;
-                            spline2.CombinedKnotsCps = item.EndSpline.CombinedKnotsCps;
+                            endSpline.Knots = item.EndSpline.Knots;
+                            endSpline.ControlPoints = item.EndSpline.ControlPoints;
+                            endSpline.CombinedKnotsCps = item.EndSpline.CombinedKnotsCps;
                         }
-                        if (text2 != null)
+                        if (endText != null)
                         {
-                            text2.Content = item.EndCapText.Content;
-                            text2.Basepoint = item.EndCapText.Basepoint;
-                            text2.HorizontalAlignment = item.EndCapText.HorizontalAlignment;
-                            text2.VerticalAlignment = item.EndCapText.VerticalAlignment;
+                            endText.Content = item.EndCapText.Content;
+                            endText.Basepoint = item.EndCapText.Basepoint;
+                            endText.HorizontalAlignment = item.EndCapText.HorizontalAlignment;
+                            endText.VerticalAlignment = item.EndCapText.VerticalAlignment;
                         }
                         connectionNode.ChildNumber = item.PortNumber;
                         Guid fromProductLocationId = item.FromProductLocationId;
@@ -323,7 +323,7 @@ namespace IXRARIX.BaseDesigner.Cloud.DataIntegration
                             fromProductLocationId = item.ToProductLocationId;
                             toProductLocationId = item.FromProductLocationId;
                         }
-                        bool flag = connectionNode.Parent != null && toProductLocationId != connectionNode.Parent.Product.Guid;
+                        bool toIsNotParent = connectionNode.Parent != null && toProductLocationId != connectionNode.Parent.Product.Guid;
                     }
                     else
                     {
