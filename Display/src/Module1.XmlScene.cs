@@ -19,34 +19,34 @@ internal unsafe partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool ReadBoolean(XmlNode xmlNode, std.String* name, [MarshalAs(UnmanagedType.U1)] bool defaultValue)
 	{
-		bool flag2;
-		XmlNode xmlNode2;
+		bool value;
+		XmlNode child;
 		// The node name comes from a native string and is used as an XPath expression. If the
 		// element is missing, the default is returned. Text other than "true" or "false" (any
 		// case) throws FormatException.
-		string text = new string(Module1.c_str((std.StringVal*)name));
-		xmlNode2 = xmlNode.SelectSingleNode(text);
-		bool flag = xmlNode2 != null;
-		if (flag)
+		string nodeName = new string(Module1.c_str((std.StringVal*)name));
+		child = xmlNode.SelectSingleNode(nodeName);
+		bool found = child != null;
+		if (found)
 		{
-			flag2 = Convert.ToBoolean(xmlNode2.InnerText);
+			value = Convert.ToBoolean(child.InnerText);
 		}
 		else
 		{
-			flag2 = defaultValue;
+			value = defaultValue;
 		}
-		return flag2;
+		return value;
 	}
 
 	internal static int ReadDepthLevel(XmlNode xmlNode)
 	{
 		// A missing DepthLevel element means level 0.
 		int result = 0;
-		XmlNode xmlNode2 = xmlNode.SelectSingleNode("DepthLevel");
-		bool flag = xmlNode2 != null;
-		if (flag)
+		XmlNode child = xmlNode.SelectSingleNode("DepthLevel");
+		bool found = child != null;
+		if (found)
 		{
-			result = Convert.ToInt32(xmlNode2.InnerText);
+			result = Convert.ToInt32(child.InnerText);
 		}
 		return result;
 	}
@@ -55,28 +55,28 @@ internal unsafe partial class Module1
 	{
 		// Direction and its X, Y and Z children are required; a missing one throws
 		// NullReferenceException.
-		XmlNode xmlNode2 = xmlNode.SelectSingleNode("Direction");
-		double num;
-		double num2;
-		double num3 = Convert.ToDouble(xmlNode2.SelectSingleNode("X").InnerText);
-		num2 = Convert.ToDouble(xmlNode2.SelectSingleNode("Y").InnerText);
-		num = Convert.ToDouble(xmlNode2.SelectSingleNode("Z").InnerText);
-		Module1.Set(_this, num3, num2, num);
+		XmlNode direction = xmlNode.SelectSingleNode("Direction");
+		double z;
+		double y;
+		double x = Convert.ToDouble(direction.SelectSingleNode("X").InnerText);
+		y = Convert.ToDouble(direction.SelectSingleNode("Y").InnerText);
+		z = Convert.ToDouble(direction.SelectSingleNode("Z").InnerText);
+		Module1.Set(_this, x, y, z);
 		return _this;
 	}
 
 	internal static unsafe double ReadDouble(XmlNode xmlNode, std.String* name, double defaultValue)
 	{
 		double result;
-		XmlNode xmlNode2;
-		string text = new string(Module1.c_str((std.StringVal*)name));
-		xmlNode2 = xmlNode.SelectSingleNode(text);
-		bool flag = xmlNode2 != null;
-		if (flag)
+		XmlNode child;
+		string nodeName = new string(Module1.c_str((std.StringVal*)name));
+		child = xmlNode.SelectSingleNode(nodeName);
+		bool found = child != null;
+		if (found)
 		{
 			// Parsing uses the current culture, like the Export methods, so a file round-trips
 			// only under the same decimal separator.
-			result = Convert.ToDouble(xmlNode2.InnerText);
+			result = Convert.ToDouble(child.InnerText);
 		}
 		else
 		{
@@ -93,13 +93,13 @@ internal unsafe partial class Module1
 
 	internal static unsafe SelmeVex.AB_Math.Vector3* ReadOrigin(SelmeVex.AB_Math.Vector3* _this, XmlNode xmlNode)
 	{
-		XmlNode xmlNode2 = xmlNode.SelectSingleNode("Origin");
-		double num;
-		double num2;
-		double num3 = Convert.ToDouble(xmlNode2.SelectSingleNode("X").InnerText);
-		num2 = Convert.ToDouble(xmlNode2.SelectSingleNode("Y").InnerText);
-		num = Convert.ToDouble(xmlNode2.SelectSingleNode("Z").InnerText);
-		Module1.Set(_this, num3, num2, num);
+		XmlNode origin = xmlNode.SelectSingleNode("Origin");
+		double z;
+		double y;
+		double x = Convert.ToDouble(origin.SelectSingleNode("X").InnerText);
+		y = Convert.ToDouble(origin.SelectSingleNode("Y").InnerText);
+		z = Convert.ToDouble(origin.SelectSingleNode("Z").InnerText);
+		Module1.Set(_this, x, y, z);
 		return _this;
 	}
 
@@ -141,11 +141,11 @@ internal unsafe partial class Module1
 			int height = newBitmap.Height;
 			int width = newBitmap.Width;
 			Rectangle rectangle = new Rectangle(0, 0, width, height);
-			int height2 = originalBitmap.Height;
-			int width2 = originalBitmap.Width;
+			int sourceHeight = originalBitmap.Height;
+			int sourceWidth = originalBitmap.Width;
 			// The whole source is stretched to the whole target. For example, a 100x50 source
 			// drawn into a 200x200 target is scaled 2x horizontally and 4x vertically.
-			graphics.DrawImage(originalBitmap, rectangle, 0, 0, width2, height2, GraphicsUnit.Pixel, imageAttributes);
+			graphics.DrawImage(originalBitmap, rectangle, 0, 0, sourceWidth, sourceHeight, GraphicsUnit.Pixel, imageAttributes);
 		}
 		finally
 		{
@@ -162,34 +162,34 @@ internal unsafe partial class Module1
 
 	internal static unsafe void readXMLFile(std.String* fileName, std.EntityVector* entities, std.FaceMaterialVector* faceMaterials)
 	{
-		XmlElement xmlElement;
-		XmlNode xmlNode;
-		XmlNode xmlNode2;
+		XmlElement root;
+		XmlNode scene;
+		XmlNode materials;
 		XmlDocument xmlDocument = new XmlDocument();
 		// With no resolver, loading fetches no external DTDs or entities that the file refers to.
 		xmlDocument.XmlResolver = null;
-		string text = new string(Module1.c_str((std.StringVal*)fileName));
-		xmlDocument.Load(text);
-		xmlElement = xmlDocument.DocumentElement;
+		string path = new string(Module1.c_str((std.StringVal*)fileName));
+		xmlDocument.Load(path);
+		root = xmlDocument.DocumentElement;
 		// A file without Materials leaves faceMaterials as it was; materials are read before any
 		// shape.
-		xmlNode2 = xmlElement.SelectSingleNode("Materials");
-		bool flag = xmlNode2 != null;
-		if (flag)
+		materials = root.SelectSingleNode("Materials");
+		bool hasMaterials = materials != null;
+		if (hasMaterials)
 		{
-			Module1.ReadMaterials(xmlNode2, faceMaterials);
+			Module1.ReadMaterials(materials, faceMaterials);
 		}
-		xmlNode = xmlElement.SelectSingleNode("Scene");
-		bool flag2 = xmlNode != null;
-		if (flag2)
+		scene = root.SelectSingleNode("Scene");
+		bool hasScene = scene != null;
+		if (hasScene)
 		{
-			Module1.computeElements(xmlNode, entities);
+			Module1.computeElements(scene, entities);
 		}
 		else
 		{
 			// Files without a Scene element keep their shapes directly under the root, so the root
 			// itself is searched.
-			Module1.computeElements(xmlElement, entities);
+			Module1.computeElements(root, entities);
 		}
 	}
 
