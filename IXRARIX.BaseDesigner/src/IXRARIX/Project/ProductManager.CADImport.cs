@@ -596,17 +596,17 @@ namespace IXRARIX.Project
 				{
 					continue;
 				}
-				ConnectivityProperties val = property;
+				ConnectivityProperties connectivity = property;
 				// Only network-level controls with wire rules are considered.
-				if (!val.IsNetworkLevel || val.WireConnectionRules == null)
+				if (!connectivity.IsNetworkLevel || connectivity.WireConnectionRules == null)
 				{
 					continue;
 				}
 				// The break stops a product from being added more than once when several of its
 				// wire rules allow more than one connection.
-				foreach (KeyValuePair<WireConnectionRule.ConnectionWire, WireConnectionRule> current2 in val.WireConnectionRules)
+				foreach (KeyValuePair<WireConnectionRule.ConnectionWire, WireConnectionRule> rule in connectivity.WireConnectionRules)
 				{
-					if (current2.Value.Count > 1)
+					if (rule.Value.Count > 1)
 					{
 						list.Add(item);
 						break;
@@ -653,8 +653,8 @@ namespace IXRARIX.Project
 				{
 					continue;
 				}
-				ConnectivityProperties val = property;
-				if (val.IsNetworkLevel && val.IsnLightAir)
+				ConnectivityProperties connectivity = property;
+				if (connectivity.IsNetworkLevel && connectivity.IsnLightAir)
 				{
 					list.Add(item);
 				}
