@@ -364,12 +364,12 @@ namespace IXRARIX.BaseDesigner
         private void LayoutDesigner_DragDrop(object sender, DragEventArgs e)
         {
             // The extension is lower-cased, so ".DWG" and ".dwg" are treated alike.
-            string[] array = (string[])e.Data.GetData(DataFormats.FileDrop);
-            for (int i = 0; i < array.Length; i++)
+            string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);
+            for (int i = 0; i < files.Length; i++)
             {
-                string text = array[i];
-                string text2 = System.IO.Path.GetExtension(text).ToLower();
-                switch (text2)
+                string file = files[i];
+                string extension = System.IO.Path.GetExtension(file).ToLower();
+                switch (extension)
                 {
                     case ".vlc":
                     case ".bmp":
@@ -395,8 +395,8 @@ namespace IXRARIX.BaseDesigner
                                 ComboImport designerComboImport = new ComboImport(this);
                                 SetCurrentCommand(designerComboImport);
                                 designerComboImport.OnCommandStatusChanged += new BaseCommand.CommandStatusChangedHandler(CurrentCommand_OnCommandStatusChanged);
-                                designerComboImport.QuickComboImport(text);
-                                UI.AddLogEntry("", "Drag'n'Drop", text2);
+                                designerComboImport.QuickComboImport(file);
+                                UI.AddLogEntry("", "Drag'n'Drop", extension);
 
                                 // An empty name is logged when DesignerName is null.
                                 string designerType = "";
@@ -409,7 +409,7 @@ namespace IXRARIX.BaseDesigner
                                 {
                                     {"EventName", "Drag'n'Drop"},
                                     {"DesignerName", designerType },
-                                    {"Extension", text2},
+                                    {"Extension", extension},
                                 };
 
                                 UI.AppCenterAddLogEntry("Import", attributes);
