@@ -1121,10 +1121,10 @@ namespace IXRARIX.ControlsDesigner.DesignerClasses
 			}
 
 			//Add last items
-			List<BaseItem> bituis = designer.SymbolScaleDropdownLast.Where(x => x.Name == "txtCustomScale").ToList();
-			if (bituis != null && bituis.Count > 0 && bituis[0].GetType() == typeof(TextBoxItem))
+			List<BaseItem> customScaleItems = designer.SymbolScaleDropdownLast.Where(x => x.Name == "txtCustomScale").ToList();
+			if (customScaleItems != null && customScaleItems.Count > 0 && customScaleItems[0].GetType() == typeof(TextBoxItem))
 			{
-				TextBoxItem tbi = (TextBoxItem)bituis[0];
+				TextBoxItem tbi = (TextBoxItem)customScaleItems[0];
 				tbi.Text = "";
 				if (Project.Project.Instance.Units.IsImperial)
 				{

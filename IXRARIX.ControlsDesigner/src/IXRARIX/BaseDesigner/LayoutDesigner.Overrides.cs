@@ -487,11 +487,11 @@ namespace IXRARIX.BaseDesigner
             // Entities are taken as they are, and each Product adds all of its inserts. Other
             // element types are skipped. An entity can appear twice if both it and its product are
             // listed.
-            List<object> lzit = obj as List<object>;
-            if (lzit != null)
+            List<object> elements = obj as List<object>;
+            if (elements != null)
             {
                 List<Entity> entList = new List<Entity>();
-                foreach (var z in lzit)
+                foreach (var z in elements)
                 {
                     Entity e = z as Entity;
                     if (e != null)
