@@ -87,31 +87,31 @@ namespace IXRARIX.BaseDesigner.Cloud.DataIntegration
 					product.Model2DText = productDefinition.Model2DText;
 				}
 			}
-            foreach (BaseDesignerData item2 in aProject.GetLayoutDesignerData())
+            foreach (BaseDesignerData designerData in aProject.GetLayoutDesignerData())
             {
                 // Designs are matched by Guid, while the space lookup below uses the integer
                 // designer ID.
-                DesignInfo designInfo = info.Designs.Where(x => x.Id == item2.Guid).FirstOrDefault();
+                DesignInfo designInfo = info.Designs.Where(x => x.Id == designerData.Guid).FirstOrDefault();
                 if (designInfo != null)
                 {
-                    item2.Name = designInfo.Name;
-                    Design spaceFromDesignerID = aProject.GetSpaceFromDesignerID(item2.ID);
+                    designerData.Name = designInfo.Name;
+                    Design spaceFromDesignerID = aProject.GetSpaceFromDesignerID(designerData.ID);
                     if (spaceFromDesignerID != null)
                     {
-                        spaceFromDesignerID.Title = item2.Name;
+                        spaceFromDesignerID.Title = designerData.Name;
                     }
-                    item2.EntMgr.SensorPatternMgr.BaseBlkDefScale = designInfo.SymbolScale;
+                    designerData.EntMgr.SensorPatternMgr.BaseBlkDefScale = designInfo.SymbolScale;
                 }
-                foreach (ProductLocationInfo productLocationInfo in info.DesignProductInserts.Where((x) => x.DesignId == item2.Guid))
+                foreach (ProductLocationInfo productLocationInfo in info.DesignProductInserts.Where((x) => x.DesignId == designerData.Guid))
                 {
-                    Entity entity = item2.EntMgr.GetEntity(productLocationInfo.Id);
+                    Entity entity = designerData.EntMgr.GetEntity(productLocationInfo.Id);
                     Product product2 = aProject.ProductSchedule.GetProduct(productLocationInfo.Definition);
                     // Connections are picked by their From end only, so a connection listed only
                     // as To this location is not handled here.
                     IEnumerable<ToConnectionInfo> nodes = info.Connections.Where((x) => x.FromProductLocationId == productLocationInfo.Id);
 					if (entity is ProductInsert insert1 && product2 != null)
 					{
-						UpdateLocationLogic(productLocationInfo, insert1, product2.ID, nodes, item2, aProject);
+						UpdateLocationLogic(productLocationInfo, insert1, product2.ID, nodes, designerData, aProject);
 					}
                     else if (entity == null && product2 != null)
                     {
@@ -133,9 +133,9 @@ namespace IXRARIX.BaseDesigner.Cloud.DataIntegration
                         }
                     }
                 }
-                foreach (RoomInfo roomInfo in info.DesignRooms.Where((x) => x.DesignId == item2.Guid))
+                foreach (RoomInfo roomInfo in info.DesignRooms.Where((x) => x.DesignId == designerData.Guid))
                 {
-                    Entity entity3 = item2.EntMgr.GetEntity(roomInfo.Id);
+                    Entity entity3 = designerData.EntMgr.GetEntity(roomInfo.Id);
                     if (entity3 is Room room)
                     {
                         room.Label = roomInfo.Name;
@@ -147,7 +147,7 @@ namespace IXRARIX.BaseDesigner.Cloud.DataIntegration
                         // Only the stored label is trimmed, so a cloud name with surrounding
                         // spaces never matches. A match gets only its vertices updated; otherwise
                         // a new room is created.
-                        entity3 = item2.EntMgr.GetRooms().Where((x) => x.Label.ToUpper().Trim() == roomInfo.Name.ToUpper()).FirstOrDefault();
+                        entity3 = designerData.EntMgr.GetRooms().Where((x) => x.Label.ToUpper().Trim() == roomInfo.Name.ToUpper()).FirstOrDefault();
                         if (entity3 != null)
                         {
                             if (entity3 is Room room2)
@@ -156,17 +156,17 @@ namespace IXRARIX.BaseDesigner.Cloud.DataIntegration
                                 continue;
                             }
                         }
-                        item2.EntMgr.CreateRoom(roomInfo.Vertices, roomInfo.Name, null, null);
+                        designerData.EntMgr.CreateRoom(roomInfo.Vertices, roomInfo.Name, null, null);
                     }
                 }
-                IEnumerable<DesignDrawingInfo> designBackgrounds = info.DesignBackgrounds.Where((x) => x.DesignId == item2.Guid);
+                IEnumerable<DesignDrawingInfo> designBackgrounds = info.DesignBackgrounds.Where((x) => x.DesignId == designerData.Guid);
                 // Where never returns null, so this check always passes; an empty sequence just
                 // skips the loop.
                 if (designBackgrounds != null)
                 {
                     foreach (DesignDrawingInfo designDrawingInfo in designBackgrounds)
                     {
-                        if (item2.EntMgr.GetEntity(designDrawingInfo.Id) is ImageFrame imageFrame)
+                        if (designerData.EntMgr.GetEntity(designDrawingInfo.Id) is ImageFrame imageFrame)
                         {
                             imageFrame.Basepoint = designDrawingInfo.Position;
                             imageFrame.Width = designDrawingInfo.Size.X;
