@@ -983,7 +983,7 @@ namespace IXRARIX.CADImportExport
                 // fade percent.
                 bw.Write(255); //Brightness
                 bw.Write(50); //Contrast
-                bw.Write((int)50); //Fade
+                bw.Write(50); //Fade
                 bw.Write(image.FadePercent); //From the export settings
                 bw.Write(0); //Not sure what this is
             }

@@ -491,7 +491,7 @@ namespace IXRARIX.OpenGLDesigner
                     Display.Math.Vector3 ptMinus = toVector(dbSpline.SplineLineAtTime(0.1));
                     Display.Math.Vector3 arrowDir = verts[0] - ptMinus;
                     arrowDir.Normalize();
-                    double aL = IXRARIX.Project.Project.Instance.Units.ConvertFeetTo((float)1);
+                    double aL = IXRARIX.Project.Project.Instance.Units.ConvertFeetTo(1);
                     Display.AttributeSystem.ArrowAt arrowAt = new Display.AttributeSystem.ArrowAt(dispAt.Color, Display.AttributeSystem.ArrowStyle.FilledArrow, aL, OpenGLDesigner.FlatShadedArrows);
                     Display.Entities.Arrow arrow = new Display.Entities.Arrow(dbSpline.ID, verts[0], arrowDir, arrowAt);
                     result.Add(arrow);
@@ -513,7 +513,7 @@ namespace IXRARIX.OpenGLDesigner
                     Display.Math.Vector3 ptPlus = toVector(dbSpline.SplineLineAtTime(0.9));
                     Display.Math.Vector3 arrowDir = verts[verts.Count - 1] - ptPlus;
                     arrowDir.Normalize();
-                    double aL = IXRARIX.Project.Project.Instance.Units.ConvertFeetTo((float)1);
+                    double aL = IXRARIX.Project.Project.Instance.Units.ConvertFeetTo(1);
                     Display.AttributeSystem.ArrowAt arrowAt = new Display.AttributeSystem.ArrowAt(dispAt.Color, Display.AttributeSystem.ArrowStyle.FilledArrow, aL, OpenGLDesigner.FlatShadedArrows);
                     Display.Entities.Arrow arrow = new Display.Entities.Arrow(dbSpline.ID, verts[verts.Count - 1], arrowDir, arrowAt);
                     result.Add(arrow);

@@ -141,7 +141,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
                 if (itmB != null)
                 {
                     itmB.Checked = true;
-                    itmB.Symbol = ((char)('\uF00C')).ToString();
+                    itmB.Symbol = '\uF00C'.ToString();
                     itmB.SymbolSize = 12;
                 }
             }
@@ -213,7 +213,7 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
                         if (itmB != null)
                         {
                             itmB.Checked = true;
-                            itmB.Symbol = ((char)('\uF00C')).ToString();
+                            itmB.Symbol = '\uF00C'.ToString();
                             itmB.SymbolSize = 12;
                         }
                     }

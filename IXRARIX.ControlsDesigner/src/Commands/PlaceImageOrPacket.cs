@@ -356,7 +356,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                 // / 12 factor equal 1.
                 if (scale <= 0)
                 {
-                    scale = (int)12;
+                    scale = 12;
                 }
                 size = ImageHelper.GetDimensions(destFilename);
                 designer.EntManager.SetProductScale(scale);

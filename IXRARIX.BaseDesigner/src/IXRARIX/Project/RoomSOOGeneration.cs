@@ -550,16 +550,16 @@ namespace IXRARIX.Project
                     case SOOProperties.OccupancySensorMode.AutoOn:                        
                         if (sooProperties.SwitchDevice == false)
                         {
-                            soo.SetCellValue("occupancy_mode", (bool)true);
+                            soo.SetCellValue("occupancy_mode", true);
                         }
                         else
                         {
-                            soo.SetCellValue("vacancy_mode", (bool)true); // Switches are only vacancy, light will manual on
+                            soo.SetCellValue("vacancy_mode", true); // Switches are only vacancy, light will manual on
                         }
                         break;
                     case SOOProperties.OccupancySensorMode.AutoPartial50:
-                        soo.SetCellValue("occupancy_mode", (bool)true);
-                        soo.SetCellValue("occupied_level", (int)50);
+                        soo.SetCellValue("occupancy_mode", true);
+                        soo.SetCellValue("occupied_level", 50);
                         // Partial-on modes need the occupied and unoccupied level columns shown in
                         // the grid.
                         col = SOOMgr.GetColumn("occupied_level");
@@ -575,8 +575,8 @@ namespace IXRARIX.Project
 
                         break;
                     case SOOProperties.OccupancySensorMode.AutoPartial70:
-                        soo.SetCellValue("occupancy_mode", (bool)true);
-                        soo.SetCellValue("occupied_level", (int)70);
+                        soo.SetCellValue("occupancy_mode", true);
+                        soo.SetCellValue("occupied_level", 70);
 
                         col = SOOMgr.GetColumn("occupied_level");
                         if (col != null)
@@ -590,19 +590,19 @@ namespace IXRARIX.Project
                         }
                         break;
                     case SOOProperties.OccupancySensorMode.VacancyManualOn:
-                        soo.SetCellValue("vacancy_mode", (bool)true);
+                        soo.SetCellValue("vacancy_mode", true);
                         break;
                     case SOOProperties.OccupancySensorMode.Vacancy:
-                        soo.SetCellValue("vacancy_mode", (bool)true);
+                        soo.SetCellValue("vacancy_mode", true);
                         break;
                     case SOOProperties.OccupancySensorMode.NotSet:
                         if (sooProperties.SwitchDevice == false)
                         {
-                            soo.SetCellValue("occupancy_mode", (bool)true);
+                            soo.SetCellValue("occupancy_mode", true);
                         }
                         else
                         {
-                            soo.SetCellValue("vacancy_mode", (bool)true);
+                            soo.SetCellValue("vacancy_mode", true);
                         }
                         break;
                     default:
@@ -622,7 +622,7 @@ namespace IXRARIX.Project
                 }
                 else 
                 {
-                    soo.SetCellValue("sensor_time_out", (int)10);
+                    soo.SetCellValue("sensor_time_out", 10);
                 }
             }
 
@@ -630,13 +630,13 @@ namespace IXRARIX.Project
             // 50 or 70.
             if ((int)soo.GetCellValue("occupied_level") == 0)
             {
-                soo.SetCellValue("occupied_level", (int)100);
+                soo.SetCellValue("occupied_level", 100);
             }
 
             // Technologies
             if (sooProperties.DetectionType == SOOProperties.OccupancyTechnology.Dual)
             {
-                soo.SetCellValue("dual_technology", (bool)true);
+                soo.SetCellValue("dual_technology", true);
             }
 
             // Schedule Information
@@ -663,15 +663,15 @@ namespace IXRARIX.Project
                 // dimming photocell exists, and both use a 30 target level.
                 if (sooProperties.PhotoSensing.Contains(SOOProperties.PhotocellTechnology.Dimming))
                 {
-                    soo.SetCellValue("dl_dimming", (bool)true);
-                    soo.SetCellValue("target_lighting levels", (int)30);
+                    soo.SetCellValue("dl_dimming", true);
+                    soo.SetCellValue("target_lighting levels", 30);
                 }
                 else if (sooProperties.PhotoSensing.Contains(SOOProperties.PhotocellTechnology.DualZone)
                     || sooProperties.PhotoSensing.Contains(SOOProperties.PhotocellTechnology.Inhibit)
                     || sooProperties.PhotoSensing.Contains(SOOProperties.PhotocellTechnology.OnOff))
                 {
-                    soo.SetCellValue("dl_switching", (bool)true);
-                    soo.SetCellValue("target_lighting levels", (int)30);
+                    soo.SetCellValue("dl_switching", true);
+                    soo.SetCellValue("target_lighting levels", 30);
                 }
             }
 
@@ -738,9 +738,9 @@ namespace IXRARIX.Project
                 }
             }
 
-            config.SetCellValue("wet_location", (bool)wetLocation);
-            config.SetCellValue("exterior_location", (bool)outdoor);
-            config.SetCellValue("av_interface", (bool)avInterface);
+            config.SetCellValue("wet_location", wetLocation);
+            config.SetCellValue("exterior_location", outdoor);
+            config.SetCellValue("av_interface", avInterface);
         }
 
         /// <summary>
