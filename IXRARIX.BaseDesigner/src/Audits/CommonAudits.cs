@@ -92,7 +92,9 @@ namespace IXRARIX.BaseDesigner.Audits
                     }
 
                 }
-                else if (segments[i].nextSegment != null)
+                // A segment with only critical devices also has its neighbour checked, so this is
+                // not part of the chain above; a mixed segment is already reported as not isolated.
+                if (segments[i].nextSegment != null && (segments[i].critNodes.Count == 0 || segments[i].nonCritNodes.Count == 0))
                 {
                     //if current segment and next segment dont have criticals, then ignore
                     if (segments[i].nonCritNodes.Count > 0 && segments[i].otherInsertsByDrawing.Count > 0 && segments[i].nextSegment.critNodes.Count > 0)
