@@ -204,6 +204,18 @@ namespace IXRARIX.Tests
             }
         }
 
+        // A correction's copy compares equal to it, so a hashed set of the original finds it.
+        [Fact]
+        public void CorrectionCopyIsFoundInASetOfTheOriginal()
+        {
+            Correction original = OpenProject("a").CorrectionManager.CreateCorrection();
+            original.Description = "Move the sensor";
+            Correction copy = original.DeepCopy();
+
+            Assert.True(copy == original);
+            Assert.Contains(copy, new HashSet<Correction> { original });
+        }
+
         [Fact]
         public void EntityChangeIsUndoneAndRedone()
         {

@@ -220,13 +220,9 @@ namespace IXRARIX.Project
             // Each field is mixed in with a fixed multiplier. Overflow wraps around because C#
             // arithmetic is unchecked by default.
             int hashCode = 257350251;
-            // Because ID, DrawingID and CloudID are hashed but not compared, two equal corrections
-            // can hash differently, so equality-based lookups in hashed collections may miss a
-            // match.
-            hashCode = hashCode * -1521134295 + _ID.GetHashCode();
+            // Only the properties that == compares are hashed, so ID, DrawingID and CloudID are
+            // left out and equal corrections always hash alike.
             hashCode = hashCode * -1521134295 + Done.GetHashCode();
-            hashCode = hashCode * -1521134295 + DrawingID.GetHashCode();
-            hashCode = hashCode * -1521134295 + CloudID.GetHashCode();
             // EqualityComparer handles null strings, such as an unset DeletedDesignName.
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Description);
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(CreatedBy);
