@@ -322,9 +322,10 @@ namespace IXRARIX.Tests
         {
             var form = StartTests.MainWindow();
             NewFromStartList(form);
+            IXRARIX.BaseDesigner.Drawing.ProductInsert gone = null;
             WindowThread.Run(() =>
             {
-                // An nLight AIR access point and a device it reaches, under the ceiling.
+                // An nLight AIR access point and two devices it reaches, under the ceiling.
                 var layout = ((IXRARIX.BaseDesigner.LayoutDesigner)Project.Instance.ActiveDesigner).EntManager;
                 Product radio = Control("NECYD");
                 radio.SetConnectivityProperties(2, true).IsnLightAir = true;
@@ -332,6 +333,7 @@ namespace IXRARIX.Tests
                 device.SetConnectivityProperties(1).IsnLightAir = true;
                 layout.AddProductLocation(new Vector3(5, 5, 8), radio);
                 layout.AddProductLocation(new Vector3(15, 5, 8), device);
+                gone = layout.AddProductLocation(new Vector3(25, 5, 8), device);
                 Project.Instance.settings.User.CloseRFCalcsOnComplete = false;
             });
             for (int run = 1; run <= 2; run++)
@@ -342,7 +344,11 @@ namespace IXRARIX.Tests
                     .FirstOrDefault(f => f.Visible && BackstagePrintTests.All(f).OfType<Button>().Any(b => b.Text == "Close" && b.Enabled))) != null, 60), "RF calculation " + run + " did not finish");
                 WindowThread.Run(() => Press(done, "Close"));
                 Assert.True(WindowThread.WaitFor(() => !done.Visible), "the RF window stayed open");
+                // A calculated device deleted between the runs leaves no results behind.
+                if (run == 1)
+                    WindowThread.Run(() => ((IXRARIX.BaseDesigner.LayoutDesigner)Project.Instance.ActiveDesigner).EntManager.RemoveEntity(gone));
             }
+            Assert.False(WindowThread.Run(() => ((IXRARIX.BaseDesigner.LayoutDesigner)Project.Instance.ActiveDesigner).RFManager.Radio2DeviceResults.ContainsKey(gone)));
         }
 
         // Calculate RF's first steps over two drywall rooms side by side: the straight path from

@@ -493,7 +493,8 @@ namespace IXRARIX.BaseDesigner.RadioFrequency
 
 
         /// <summary>
-        /// Only devices still queued in the recalculation sets are checked for deletion.
+        /// Devices queued in the recalculation sets or holding results from an earlier run are
+        /// checked for deletion.
         /// </summary>
         private void RemoveDeletedDevices()
         {
@@ -501,7 +502,7 @@ namespace IXRARIX.BaseDesigner.RadioFrequency
 
             // Deletions are collected first and removed afterwards, because RemoveEndDevice
             // changes the set being iterated.
-            foreach (ProductInsert device in DevicesToRecalculate)
+            foreach (ProductInsert device in DevicesToRecalculate.Union(Radio2DeviceResults.Keys))
             {
                 if (!EndDevices.Contains(device))
                 {
@@ -516,7 +517,7 @@ namespace IXRARIX.BaseDesigner.RadioFrequency
 
             deletedDevices.Clear();
 
-            foreach (ProductInsert radio in RadiosToRecalculate)
+            foreach (ProductInsert radio in RadiosToRecalculate.Union(Radio2GridResults.Keys))
             {
                 if (!Radios.Contains(radio))
                 {
