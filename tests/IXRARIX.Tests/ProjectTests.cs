@@ -383,6 +383,27 @@ namespace IXRARIX.Tests
             Assert.Equal(losses[1], losses[0], 6);
         }
 
+        // A room copied in the drawing gets RF settings of its own: editing the copy's wall
+        // material leaves the original room's alone.
+        [Fact]
+        public void CopiedRoomsWallMaterialIsItsOwn()
+        {
+            var form = StartTests.MainWindow();
+            NewFromStartList(form);
+            var walls = WindowThread.Run(() =>
+            {
+                var designer = (IXRARIX.BaseDesigner.LayoutDesigner)Project.Instance.ActiveDesigner;
+                var rfProps = Project.Instance.RFProperties;
+                var room = designer.EntManager.CreateRoom(new[] { new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(10, 10, 0), new Vector3(0, 10, 0), new Vector3(0, 0, 0) }, "Office");
+                var original = rfProps.AssignRoomProperties(designer.DesignerID, room, new IXRARIX.BaseDesigner.RadioFrequency.MaterialThickness(rfProps.GetAllMaterials().First(m => m.Name == "Drywall").ID, 5), 0);
+                var copy = designer.EntManager.CopyEntsToDictionary(new IXRARIX.BaseDesigner.Drawing.Entity[] { room })[room];
+
+                rfProps.GetRoomProperties(designer.DesignerID, copy.ID).WallDefault.Thickness = 8;
+                return original.WallDefault.Thickness;
+            });
+            Assert.Equal(5, walls);
+        }
+
         [Fact]
         public async System.Threading.Tasks.Task CloudLinkedProjectSavedOpensAgainStillLinked()
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using db = IXRARIX.BaseDesigner.Drawing;
 
@@ -91,9 +92,15 @@ namespace IXRARIX.BaseDesigner.RadioFrequency
 
         public RoomProperties DeepCopy()
         {
-            // MemberwiseClone copies references, so the copy shares WallDefault, Floor, Ceiling
-            // and the WallSegments dictionary with the original.
-            return (RoomProperties)this.MemberwiseClone();
+            // MemberwiseClone copies references, so WallDefault, Floor, Ceiling and the
+            // WallSegments dictionary are replaced by copies that the original does not share.
+            Func<MaterialThickness, MaterialThickness> copyOf = m => m == null ? null : new MaterialThickness(m.MaterialID, m.Thickness);
+            var copy = (RoomProperties)this.MemberwiseClone();
+            copy.WallDefault = copyOf(WallDefault);
+            copy.Floor = copyOf(Floor);
+            copy.Ceiling = copyOf(Ceiling);
+            copy.WallSegments = WallSegments?.ToDictionary(x => x.Key, x => copyOf(x.Value));
+            return copy;
         }
     }
 
