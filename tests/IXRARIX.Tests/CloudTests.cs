@@ -330,6 +330,15 @@ namespace IXRARIX.Tests
             Assert.Equal((posted.Id, "Check the sensor height", CommentAssociatedEntityType.ProductLocation),
                 (listed.Id, listed.Text, listed.AssociatedEntityType));
             Assert.Equal(client.UserId, listed.Metadata.CreatedBy);
+
+            // The site notes list with the device selected: cancelling the entry dialog leaves adding a comment possible.
+            var list = WindowThread.Run(() => new LANVATIA.Cloud.UI.CommentList(other, project.Properties.Id, site, Project.Instance.settings));
+            var add = Field<DevComponents.DotNetBar.ButtonItem>(list, "btnAddComment");
+            WindowThread.Run(() => list.FillCommentsUI(new[] { device }));
+            WindowThread.Post(() => add.RaiseClick());
+            ProjectTests.Answer("Add Comment", d => ((Button)d.CancelButton).PerformClick());
+            Assert.True(WindowThread.Run(() => add.Enabled));
+            WindowThread.Run(() => list.Dispose());
         }
 
         [Fact]

@@ -961,6 +961,10 @@ namespace LANVATIA.Cloud.UI
             {
                 ErrorLogging.LogException(ex, IXRARIX.Project.Project.Instance.Properties.LanvatiaErrorLogs);
             }
+            finally
+            {
+                this.SetAddCommentState(this.GetEntityIdForCommentCreation());
+            }
         }
 
         private void btnIncludeRooms_Click(object sender, EventArgs e)
