@@ -256,7 +256,8 @@ namespace IXRARIX.BaseDesigner.DesignerClasses
             // is swallowed when StringHelper reports it should be suppressed.
             char decimalSep = Project.Project.Instance.CultureNumberDecimalSeprator[0];
             char negativeSign = Project.Project.Instance.CultureNegativeSign[0];
-            bool cancel = StringHelper.SuppressTextboxKeyPressCheck(this.txtMin.Text ?? "", e.KeyChar, this.txtMin.SelectionStart, this.txtMin.SelectionLength, decimalSep, negativeSign, false, false);
+            DevComponents.DotNetBar.Controls.TextBoxX txtBoxX = sender as DevComponents.DotNetBar.Controls.TextBoxX;
+            bool cancel = StringHelper.SuppressTextboxKeyPressCheck(txtBoxX.Text ?? "", e.KeyChar, txtBoxX.SelectionStart, txtBoxX.SelectionLength, decimalSep, negativeSign, false, false);
             if(cancel == true)
             {
                 e.Handled = true;
