@@ -912,6 +912,24 @@ namespace IXRARIX.Tests
             Assert.Equal(new[] { "PWCS1" }, pathway.StationInserts.Select(p => p.Catalog));
         });
 
+        // Panel locations placed by left-clicks and finished by a right-click are one undo item;
+        // one placed after that is taken away again when the command is cancelled.
+        [Fact]
+        public void PanelLocationsOfOneRunAreOneUndoItemAndCancelRemovesAnUnfinishedOne() => WindowThread.Run(() =>
+        {
+            var designer = OpenLayout();
+            designer.StartCommand("AddPanelLoc", "");
+            Click(designer, 0, 0);
+            Click(designer, 5, 0);
+            Click(designer, 5, 0, MouseButtons.Right);
+            Click(designer, 10, 0);
+            designer.CancelCurrentCommand();
+            Assert.Equal(2, designer.EntManager.GetAllType<PanelLoc>().Count);
+
+            designer.StartCommand("Undo", "");
+            Assert.Empty(designer.EntManager.GetAllType<PanelLoc>());
+        });
+
         // Auto Generate Panel Schedules fills a DALI module (LM2B) only up to its two channels:
         // three DALI relays on one line take two modules, the second with a spare channel.
         [Fact]

@@ -113,9 +113,6 @@ namespace IXRARIX.ControlsDesigner.Commands
             OGdesigner.Draw();
             // The new location becomes a snap reference for the next click.
             basepoint.ReferencePoints.Add(basepoint.Location);
-            // Each placement is committed at once; a later right-click with nothing new placed
-            // records no undo item.
-            Execute();
         }
 
         public override void Cancel()
