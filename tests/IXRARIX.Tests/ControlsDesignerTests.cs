@@ -708,7 +708,8 @@ namespace IXRARIX.Tests
         // Replace Backgrounds as its ribbon button runs it, with Cloud Differences on, over the two
         // designs a PDF packet gave: the first row's page typed in, the next row picked after it,
         // each design gets its new background beside the old one (the differences are read from
-        // the designs' resource images, whose paths are written with '\').
+        // the designs' resource images, whose paths are written with '\'); a CAD background beside
+        // the open design's old one is hidden with it.
         [Fact]
         public void ReplaceBackgroundsWithCloudDifferencesReplacesEachDesignsBackground()
         {
@@ -717,6 +718,8 @@ namespace IXRARIX.Tests
             WindowThread.Post(() => layout.StartCommand("PlacePDFPacket", ""));
             BackstagePrintTests.SaveAs("Select PDF File To Import All Its Pages", pdf, "Open");
             Assert.True(WindowThread.WaitFor(() => Project.Instance.GetLayoutDesignerData().Count(d => d.EntMgr.GetAllType<ImageFrame>().Any()) == 2, 120), "no two designs from the packet");
+            var cad = WindowThread.Run(() => layout.EntManager.Layers.AddPdfImageLayer("CAD plan"));
+            WindowThread.Run(() => layout.EntManager.CreateLine(new[] { new Vector3(0, 0, 0), new Vector3(10, 0, 0) }, layerID: cad.ID));
 
             WindowThread.Post(() => layout.StartCommand("ReplaceBackgrounds", ""));
             BackstagePrintTests.SaveAs("Select PDF...", pdf, "Open");
@@ -740,6 +743,7 @@ namespace IXRARIX.Tests
                 Assert.Equal(2, frames.Count);
                 Assert.Contains(frames, f => d.EntMgr.Layers.GetLayer(f.Layer).Name == Path.GetFileNameWithoutExtension(pdf).Split('_')[0]);
             });
+            Assert.Equal(Layer.Modes.Hidden, cad.Mode);
         }
 
         // The schedule's Spec Sheet button on the row of a product whose spec sheet lies in the

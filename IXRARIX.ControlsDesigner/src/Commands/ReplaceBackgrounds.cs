@@ -369,7 +369,7 @@ namespace IXRARIX.ControlsDesigner.Commands
                                         if (id == designer.DesignerID)
                                         {
                                             OGdesigner.SceneRemove(ents);
-                                            OGdesigner.LayersPanel.ChangeLayerState(origin.Layer, BaseDesigner.Drawing.Layer.Modes.Hidden);
+                                            OGdesigner.LayersPanel.ChangeLayerState(child.ID, BaseDesigner.Drawing.Layer.Modes.Hidden);
                                         }
                                         else
                                         {
