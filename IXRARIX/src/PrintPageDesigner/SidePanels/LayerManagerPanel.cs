@@ -63,6 +63,7 @@ namespace IXRARIX.PrintPageDesigner.SidePanels
             designer = myDesigner;
 
             ApplyUserSettings(IXRARIX.Project.Project.Instance.settings);
+            LoadImages();
 
             if (designer.EntManager != null)
             {
@@ -80,7 +81,6 @@ namespace IXRARIX.PrintPageDesigner.SidePanels
             this.colorPickerButton2.Hide();
 
             panelEx1_Resize(null, null);
-            LoadImages();
             
         }
 
