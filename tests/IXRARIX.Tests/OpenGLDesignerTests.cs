@@ -718,5 +718,27 @@ namespace IXRARIX.Tests
                 WindowThread.Run(() => designer.DeActivateDesigner());
             }
         }
+
+        [Fact]
+        public void ScaleByReferenceOnOnePoint_LeavesTheLineShown()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                Run(designer, "Line");
+                Clicks(designer, 0, 0, 10, 0);
+
+                // Pick the line, end the selection, then one point as both reference start and end.
+                Run(designer, "ScaleByReference");
+                Click(designer, 5, 0);
+                Click(designer, 5, 0, MouseButtons.Right);
+                Click(designer, 20, 20);
+                Click(designer, 20, 20);
+
+                AssertPoints(Lines(designer).Single(), 0, 0, 10, 0);
+                var px = designer.RenderWindow.ModelLocationTo2D(new Display.Math.Vector3(5, 0, 0));
+                Assert.Contains((uint)Lines(designer).Single().ID, designer.PickGetEntityIds((int)Math.Round(px.X), (int)Math.Round(px.Y)));
+            });
+        }
     }
 }

@@ -368,10 +368,10 @@ namespace IXRARIX.OpenGLDesigner.Commands
                     // reapplies the final state.
                     undoRedo.CreateRedo(updateEntities);
                     CreateUndoItem();
-                    OGdesigner.SceneAdd(selectedAndLabels, true);
                     Project.Instance.RiserManager.regenerationRequired = true;
                     Project.Instance.ProdGroupManager.SetRefreshIfRequired(designer.DesignerID, updateEntities);
                 }
+                OGdesigner.SceneAdd(selectedAndLabels, true);
             }
             OGdesigner.Draw();
             base.RaiseCommandStatusChanged(StatusTypes.Complete, string.Format("{2} - Scaled {0} objects by {1}", selectedEntities.Count, scaleValue, StatusBarName));
