@@ -740,5 +740,24 @@ namespace IXRARIX.Tests
                 Assert.Contains((uint)Lines(designer).Single().ID, designer.PickGetEntityIds((int)Math.Round(px.X), (int)Math.Round(px.Y)));
             });
         }
+
+        [Fact]
+        public void ArrayOfAProduct_HasTheProductGroupsRefreshed()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                PlaceOneControl(designer);
+                Project.Instance.ProdGroupManager.RefreshLookups();
+
+                // The product is arrayed over a drag of 20 at the spacing of 8: copies at 8 and 16.
+                designer.StartCommand(designer.CMDController.GetCMDByName("Array"), new List<Entity> { designer.EntManager.GetAllProducts().Single() });
+                Click(designer, 0, 0);
+                Click(designer, 20, 0);
+
+                Assert.Equal(3, designer.EntManager.GetAllProducts().Count());
+                Assert.True(Project.Instance.ProdGroupManager.lookupNeedsRefresh);
+            });
+        }
     }
 }

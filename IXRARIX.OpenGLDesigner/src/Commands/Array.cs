@@ -405,7 +405,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 Project.Project.Instance.RiserManager.regenerationRequired = true;
 
                 //Refresh product groups if required.
-                Project.Project.Instance.ProdGroupManager.SetRefreshIfRequired(this.designer.DesignerID, this.selectedEntities);
+                Project.Project.Instance.ProdGroupManager.SetRefreshIfRequired(this.designer.DesignerID, blockinserts);
             }
 
             base.RaiseCommandStatusChanged(StatusTypes.Finished, string.Format("{0} - Command Finished", StatusBarName));

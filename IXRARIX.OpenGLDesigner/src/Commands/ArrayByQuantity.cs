@@ -415,7 +415,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 }
                 //since we have changed the riser layout we need to flag the regeneration flag to true
                 IXRARIX.Project.Project.Instance.RiserManager.regenerationRequired = true;
-                IXRARIX.Project.Project.Instance.ProdGroupManager.SetRefreshIfRequired(designer.DesignerID, selectedEntities);
+                IXRARIX.Project.Project.Instance.ProdGroupManager.SetRefreshIfRequired(designer.DesignerID, arrayed);
             }
             // Reports the command as finished even when the points were incomplete and nothing was
             // copied.
