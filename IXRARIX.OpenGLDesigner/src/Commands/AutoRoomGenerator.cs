@@ -39,13 +39,12 @@ namespace IXRARIX.OpenGLDesigner.Commands
             if (designer.UI.ShowMessageBox("Generate Rooms", string.Format("This will draw rooms around wired nLight runs not already in a room in your project. \r\nPro tip: Use SOO Assignment screen to rename the created rooms.\r\n\r\nThis command can not be undone. Do you want to proceed?"), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
             {
                 CreateRooms();
-            }
-            // This runs even when the user answers No, so rooms from an earlier run for this
-            // designer are added to the scene again.
-            if (created.ContainsKey(designer.DesignerID))
-            {
-                OGdesigner.SceneAdd((ICollection<Entity>)created[designer.DesignerID].ToArray(), true);
-                OGdesigner.Draw();
+                // Only the rooms of this run are added; answering No adds nothing.
+                if (created.ContainsKey(designer.DesignerID))
+                {
+                    OGdesigner.SceneAdd((ICollection<Entity>)created[designer.DesignerID].ToArray(), true);
+                    OGdesigner.Draw();
+                }
             }
             designer.UI.RaiseDesignerPropsChanged(designer);
             RaiseCommandStatusChanged(StatusTypes.Completed, string.Format("{0} - Cleared All Ents and Products", StatusBarName));
