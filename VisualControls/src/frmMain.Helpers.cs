@@ -55,8 +55,8 @@ namespace VisualControls
             continue;
           var HiddenLayers = LayoutDrawingItem.LayerMgr.GetAllLayers();
           // The old layer manager's layers are captured first because this assignment replaces it
-          // with the drawing's live layers; merging them back afterwards keeps the viewport's own
-          // view settings while picking up layers added or removed in the drawing.
+          // with a copy of the drawing's layers; merging them back afterwards keeps the viewport's
+          // own view settings while picking up layers added or removed in the drawing.
           LayoutDrawingItem.LayerMgr = LayoutDrawingData.EntMgr.Layers;
           LayoutDrawingItem.LayerMgr.TryToMergeLayerSettings(HiddenLayers);
         }

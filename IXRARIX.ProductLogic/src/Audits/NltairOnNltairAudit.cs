@@ -76,8 +76,8 @@ namespace IXRARIX.ProductLogic.Audits
                 var nodes = Edge.GetTopLevelNodes(connections, wire.ID);
                 foreach (var startNode in nodes)
                 {
-                    // The run is not self-contained, so products reached beyond the run's own
-                    // edges are counted too.
+                    // A start edge has nothing before it, so the run holds the edges after it on
+                    // this wire alone.
                     var run = Edge.GetNodeRun(startNode, connections, afterOnly: false);
                     var runProducts = Edge.GetRunProducts(run);
                     var foundAProds = runProducts.Where(x => aProducts.Contains(x.ProductID));
