@@ -564,6 +564,27 @@ namespace IXRARIX.Tests
             });
         }
 
+        [Fact]
+        public void ToggleProduct_ShowsTheProductWhileItsLayerIsShown()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                PlaceOneControl(designer);
+                int id = designer.EntManager.GetAllProducts().Single().ID;
+                var layer = designer.EntManager.Layers.GetSystemLayerByType(IXRARIX.BaseDesigner.EntityManager.LayerManager.SystemLayers.Product);
+                var px = designer.RenderWindow.ModelLocationTo2D(new Display.Math.Vector3(0, 0, 0));
+
+                // Each toggle shows or hides the product layer, and the product with it.
+                for (int i = 0; i < 2; i++)
+                {
+                    Run(designer, "ToggleProduct");
+                    bool shown = designer.PickGetEntityIds((int)Math.Round(px.X), (int)Math.Round(px.Y)).Contains((uint)id);
+                    Assert.Equal(layer.Mode != IXRARIX.BaseDesigner.Drawing.Layer.Modes.Hidden, shown);
+                }
+            });
+        }
+
         /// <summary>A key pressed in the drawing's view.</summary>
         static void Key(Keys keys) =>
             typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(View(), new object[] { new KeyEventArgs(keys) });

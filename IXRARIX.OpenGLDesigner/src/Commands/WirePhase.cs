@@ -349,7 +349,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 // The layer mode is read again after ChangeLayerState. If it is now visible, the
                 // entities are removed and then re-added so they redraw; otherwise they are only
                 // removed.
-                if (layer.Mode == Layer.Modes.Editable)
+                if (layer.Mode != Layer.Modes.Editable)
                 {
 
                     OGdesigner.SceneRemove(entities);
