@@ -637,7 +637,7 @@ namespace IXRARIX.OpenGLDesigner.DesignerClasses
                     return ProjectExplorer.DataType.FinalFlux;
 
                 case "Area":
-                    return ProjectExplorer.DataType.FormFactor;
+                    return ProjectExplorer.DataType.AREA;
 
                 default:
                     return ProjectExplorer.DataType.Invalid;
