@@ -51,5 +51,26 @@ namespace IXRARIX.Tests
                 }
             });
         }
+
+        // The spares dialog confirmed with OK in either mode hands back the other mode's values as
+        // they were passed in.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void SparesDialogConfirmedKeepsTheOtherModesValues(bool usePercent)
+        {
+            WindowThread.Run(() =>
+            {
+                using (var frm = new IXRARIX.BaseDesigner.DesignerClasses.frmEditSpares(usePercent, 12, 25, 3))
+                {
+                    frm.Show();
+                    Assert.True(WindowThread.WaitFor(() => frm.EnableEvents));
+                    ((ButtonX)typeof(IXRARIX.BaseDesigner.DesignerClasses.frmEditSpares).GetField("btnOK", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(frm)).PerformClick();
+
+                    Assert.Equal(System.Windows.Forms.DialogResult.OK, frm.DialogResult);
+                    Assert.Equal((usePercent, 12, 25, 3), (frm.usePercent, frm.absolute, frm.percent, frm.minimum));
+                }
+            });
+        }
     }
 }

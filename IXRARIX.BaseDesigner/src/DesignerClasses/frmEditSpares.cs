@@ -62,17 +62,11 @@ namespace IXRARIX.BaseDesigner.DesignerClasses
             this.percent = Percent;
             this.minimum = Min;
 
-            // Only the boxes for the active mode are filled. The other boxes keep the designer
-            // default of "0".
-            if (UsePercent)
-            {
-                this.txtPercent.Text = Percent.ToString();
-                this.txtMin.Text = Min.ToString();
-            }
-            else
-            {
-                this.txtAbsolute.Text = Absolute.ToString();
-            }
+            // All three boxes are filled, so OK hands back the values of the inactive mode
+            // unchanged.
+            this.txtPercent.Text = Percent.ToString();
+            this.txtMin.Text = Min.ToString();
+            this.txtAbsolute.Text = Absolute.ToString();
 
             // Form UI Move Code
             this.MouseDown += this.Form1_MouseDown;
