@@ -143,6 +143,32 @@ namespace IXRARIX.Tests
         }
 
         [Fact]
+        public void PanelCircuitsRowRenderedForMixedPanels_KeepsEachPanelsCircuits()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = Open();
+                var a = new PanelLoc(901, new Vector3(0, 0, 0));
+                var b = new PanelLoc(902, new Vector3(10, 0, 0));
+                a.Circuits.Add(new IXRARIX.BaseDesigner.Products.PanelCircuitInfo { Line = "A1" });
+                b.Circuits.Add(new IXRARIX.BaseDesigner.Products.PanelCircuitInfo { Line = "B1" });
+                System.ComponentModel.PropertyDescriptor pd = System.ComponentModel.TypeDescriptor.GetProperties(a)["Circuits"];
+
+                // The circuits row shows panel A's list; panel B then joins: the row is rendered mixed.
+                using (var row = new ButtonProperty(designer, pd, a, ButtonProperty.dataSources.panelCircuits, false))
+                {
+                    row.RenderPropertyValue(row.MyProperty.Value, row.AllValuesTheSame);
+                    row.AddEntityToList(pd, b);
+                    row.RenderPropertyValue(row.MyProperty.Value, row.AllValuesTheSame);
+                    row.HasPropertyChanges();
+                }
+
+                Assert.Equal(new[] { "A1" }, a.Circuits.Select(c => c.Line));
+                Assert.Equal(new[] { "B1" }, b.Circuits.Select(c => c.Line));
+            });
+        }
+
+        [Fact]
         public void ProductAndRoomSelected_ShowOnlyTheirSharedProperties()
         {
             WindowThread.Run(() =>

@@ -44,7 +44,8 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
 
   /// <summary>
   /// Each field keeps the last value of its own kind. Rendering overwrites only the field that
-  /// matches the new value's type, so the others keep what an earlier render put there.
+  /// matches the new value's type, so the others keep what an earlier render put there. The
+  /// circuit list is the exception: each render clears it, as HasPropertyChanges writes it back.
   /// </summary>
   private DrawingEntity drawEnt;
   private int intVal = 0;
@@ -122,8 +123,9 @@ namespace IXRARIX.BaseDesigner.PropertyPanel
       buttonX1.Text = "View";
     }
     // Disabled first; only a recognised value type turns it back on. A mixed selection, or a value
-    // of no known type, leaves the button disabled.
+    // of no known type, leaves the button disabled and no circuit list stored.
     buttonX1.Enabled = false;
+    circuitInfo = null;
     if (allSelectionsTheSame)
     {
       // The circuit list is tested first, before the entity, riser, int, group and drawing checks.
