@@ -254,6 +254,20 @@ namespace IXRARIX.Tests
             Assert.Equal("Edit", history.BackupUndos(-1).Single().Message);
         }
 
+        // A leader arrow turned a quarter turn with its selection points along the turned line.
+        [Fact]
+        public void RotatedArrowPointsTheTurnedWay()
+        {
+            EM em = AddLayout(OpenProject("a")).EntMgr;
+            Arrow arrow = em.CreateArrow(new Vector3(10, 0, 0), new Vector3(1, 0, 0));
+
+            arrow.Rotate(new Vector3(0, 0, 0), 90);
+
+            Assert.Equal(10, arrow.Location.Y, 6);
+            Assert.Equal(0, arrow.Direction.X, 6);
+            Assert.Equal(1, arrow.Direction.Y, 6);
+        }
+
         [Fact]
         public void SettingsKeepTheUserFieldsProtectedInTheirFile()
         {

@@ -22,8 +22,9 @@ namespace IXRARIX.BaseDesigner.Drawing
         public double Size { get; set; }
 
         /// <summary>
-        /// Only Location is transformed here and in the other overrides. Direction and Size are
-        /// left unchanged, so scaling and mirroring do not change the arrow's heading or size.
+        /// Location is transformed here and in the other overrides; rotating also turns Direction
+        /// by the same angle. Direction and Size are otherwise left unchanged, so scaling and
+        /// mirroring do not change the arrow's heading or size.
         /// </summary>
         public override void Move(Vector3 distance)
         {
@@ -38,6 +39,7 @@ namespace IXRARIX.BaseDesigner.Drawing
         public override void Rotate(Vector3 rotateAbout, double degreeAngle)
         {
             Location = RotatePoint2D(rotateAbout, Location, degreeAngle);
+            Direction = RotatePoint2D(new Vector3(), Direction, degreeAngle);
         }
 
         public override void Mirror(Vector3 mirrorStart, Vector3 mirrorEnd)
