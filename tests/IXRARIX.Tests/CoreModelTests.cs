@@ -287,6 +287,23 @@ namespace IXRARIX.Tests
             Assert.DoesNotContain("Dana Example", File.ReadAllText(file));
         }
 
+        // Products in two rows are taken row by row, the second right to left; a single row runs
+        // left to right.
+        [Fact]
+        public void ProductsInRowsAreSortedAsASerpentine()
+        {
+            var project = OpenProject("a");
+            EM em = AddLayout(project).EntMgr;
+            Product lum = project.ProductSchedule.AddNewCustomLuminaire();
+            var at = new[] { 0.0, 10.0, 20.0 }.SelectMany(x => new[] { 10.0, 0.0 }.Select(y => em.AddProductLocation(new Vector3(x, y, 0), lum))).ToList();
+
+            var sorted = IXRARIX.BaseDesigner.PathFinding.RowColumnSort.SortProductsRows(at.ToList(), true);
+            Assert.Equal(new[] { (0.0, 10.0), (10.0, 10.0), (20.0, 10.0), (20.0, 0.0), (10.0, 0.0), (0.0, 0.0) }, sorted.Select(p => (p.Basepoint.X, p.Basepoint.Y)));
+
+            sorted = IXRARIX.BaseDesigner.PathFinding.RowColumnSort.SortProductsRows(at.Where(p => p.Basepoint.Y == 0).ToList(), true);
+            Assert.Equal(new[] { 0.0, 10.0, 20.0 }, sorted.Select(p => p.Basepoint.X));
+        }
+
         [Fact]
         public void ScheduleCountsADesignsProductsByRoom()
         {

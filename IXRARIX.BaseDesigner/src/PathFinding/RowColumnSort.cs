@@ -9,9 +9,9 @@ namespace IXRARIX.BaseDesigner.PathFinding
 	public class RowColumnSort
 	{
 		/// <summary>
-		/// Row tolerance: the summed gaps between sorted distinct truncated Y values, skipping the
-		/// first and last gaps, divided by the number of rows. For example, rows 0, 10, 20, 30, 40
-		/// give (10 + 10) / 5 = 4. Fewer than four rows gives 0.
+		/// Row tolerance: the summed gaps between sorted distinct truncated Y values, divided by the
+		/// number of rows. For example, rows 0, 10, 20, 30, 40 give 40 / 5 = 8, and rows 0, 10 give
+		/// 10 / 2 = 5. A single row gives 0.
 		/// </summary>
 		private static double GetStep(List<ProductInsert> products)
 		{
@@ -34,7 +34,7 @@ namespace IXRARIX.BaseDesigner.PathFinding
 
 			double tot = 0;
 
-			for(int i = 1; i < twooV.Count - 2; i++)
+			for(int i = 0; i < twooV.Count - 1; i++)
 			{
 				tot += Math.Abs(twooV[i] - twooV[i + 1]);
 			}
@@ -77,8 +77,9 @@ namespace IXRARIX.BaseDesigner.PathFinding
 		}
 
 		/// <summary>
-		/// Starts from the top corner insert and adds every insert whose Y lies strictly within
-		/// step of it. The row is then ordered by X, ascending or descending.
+		/// Starts from the top corner insert and adds every insert whose Y lies within step of it,
+		/// so with a step of 0 the inserts at its exact Y. The row is then ordered by X, ascending
+		/// or descending.
 		/// </summary>
 		private static List<ProductInsert> GetRow(List<ProductInsert> products, double step, bool topLeft = true)
 		{
@@ -92,9 +93,9 @@ namespace IXRARIX.BaseDesigner.PathFinding
 
 			foreach(ProductInsert product in products)
 			{
-				if(product.Basepoint.Y > y - step)
+				if(product.Basepoint.Y >= y - step)
 				{
-					if(product.Basepoint.Y < y + step)
+					if(product.Basepoint.Y <= y + step)
 					{
 						row.Add(product);
 					}
