@@ -93,6 +93,24 @@ namespace IXRARIX.Tests
             Assert.Equal(b.ID, root.Children.Single().Product.ID);
         }
 
+        // In a metric project a run between two layouts gets the cross-design minimum of 100 ft, the
+        // same cable as in a project drawn in feet.
+        [Fact]
+        public void CrossDesignRunInAMetricProjectGetsTheMinimumInFeet()
+        {
+            var project = OpenProject("a");
+            project.Units.LayoutUnits = IXRARIX.BaseDesigner.Project.Units.Length.Meters;
+            EM level1 = AddLayout(project).EntMgr;
+            var level2 = new IXRARIX.BaseDesigner.Project.BaseDesignerData(3, Guid.NewGuid(), "Level 2", false, IXRARIX.BaseDesigner.Project.BaseDesignerData.Kind.Layout);
+            project.RegisterNewDesignerData(project.AddDesign("Level 2", "", 3), level2, false);
+            Product lum = project.ProductSchedule.AddNewCustomLuminaire();
+            int wire = project.ProductSchedule.GetDefaultWireType(true).ID;
+            ConnectionNode root = project.Connections.AddTopLevelNode(new DrawingEntity(2, level1.AddProductLocation(new Vector3(5, 5, 0), lum)), wire);
+            ConnectionNode leaf = project.Connections.AddChildToNode(root, new DrawingEntity(3, level2.EntMgr.AddProductLocation(new Vector3(5, 5, 0), lum)), wire);
+
+            Assert.Equal(100, project.Connections.GetWireLength(leaf));
+        }
+
         // A switch plate whose button rows were all deleted is kept by the project's save and open,
         // and reads back with no rows.
         [Fact]

@@ -721,7 +721,7 @@ namespace IXRARIX.BaseDesigner.Information
                         && IXRARIX.Project.Project.Instance.GetDrawingData(leaf.DrawingID).KindOfDesigner != IXRARIX.BaseDesigner.Project.BaseDesignerData.Kind.SymbolGroup
                         && IXRARIX.Project.Project.Instance.GetDrawingData(leaf.Parent.DrawingID).KindOfDesigner != IXRARIX.BaseDesigner.Project.BaseDesignerData.Kind.SymbolGroup)
                     {
-                        return MinimumCrossDesignLength;
+                        return IXRARIX.BaseDesigner.Project.Units.ConvertTo(MinimumCrossDesignLength, IXRARIX.BaseDesigner.Project.Units.Length.Feet, IXRARIX.Project.Project.Instance.Units.LayoutUnits);
                     }
                 }
             }
