@@ -709,7 +709,8 @@ namespace IXRARIX.Tests
         // designs a PDF packet gave: the first row's page typed in, the next row picked after it,
         // each design gets its new background beside the old one (the differences are read from
         // the designs' resource images, whose paths are written with '\'); a CAD background beside
-        // the open design's old one is hidden with it.
+        // the open design's old one is hidden with it. Undo and Redo in the open design keep the
+        // hidden old background and the CAD drawing.
         [Fact]
         public void ReplaceBackgroundsWithCloudDifferencesReplacesEachDesignsBackground()
         {
@@ -744,6 +745,13 @@ namespace IXRARIX.Tests
                 Assert.Contains(frames, f => d.EntMgr.Layers.GetLayer(f.Layer).Name == Path.GetFileNameWithoutExtension(pdf).Split('_')[0]);
             });
             Assert.Equal(Layer.Modes.Hidden, cad.Mode);
+
+            int oldFrame = layout.EntManager.GetAllType<ImageFrame>().Single(f => layout.EntManager.Layers.GetLayer(f.Layer).Mode == Layer.Modes.Hidden).ID;
+            WindowThread.Run(() => layout.UndoRedo.ApplyUndo());
+            WindowThread.Run(() => layout.UndoRedo.ApplyRedo());
+            Assert.Equal(2, layout.EntManager.GetAllType<ImageFrame>().Count);
+            Assert.Contains(layout.EntManager.GetAllType<ImageFrame>(), f => f.ID == oldFrame);
+            Assert.Single(layout.EntManager.GetEntitiesByLayer(cad.ID, false));
         }
 
         // The schedule's Spec Sheet button on the row of a product whose spec sheet lies in the

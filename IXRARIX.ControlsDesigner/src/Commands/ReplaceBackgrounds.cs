@@ -465,9 +465,13 @@ namespace IXRARIX.ControlsDesigner.Commands
 
 
                         // The after-state for this design starts from the new image. Cloud
-                        // entities are added below.
+                        // entities are added below; the background entities recorded as modified
+                        // above are kept.
                         createdEnts[id] = new List<Entity>();
-                        modifiedEnts[id] = new List<Entity>();
+                        if (!modifiedEnts.ContainsKey(id))
+                        {
+                            modifiedEnts[id] = new List<Entity>();
+                        }
                         createdEnts[id].Add(newImage);
                         // Transparency is turned on only when the designer background is white.
                         newImage.UseTransparency = Project.Project.Instance.settings.User.DesignerBackColor == System.Drawing.Color.White;
