@@ -754,6 +754,40 @@ namespace IXRARIX.Tests
             Assert.Single(layout.EntManager.GetEntitiesByLayer(cad.ID, false));
         }
 
+        // Replace Backgrounds started while new tasks are held back (an open waits for the running
+        // ones): the command cannot start its work, so it ends and leaves the window idle.
+        [Fact]
+        public void ReplaceBackgroundsThatCannotStartItsTaskLeavesTheWindowIdle()
+        {
+            var layout = WindowThread.Run(OpenLayout);
+            string pdf = CommonTests.MakePdf();
+            Project.Instance.AsyncManager.blockNewAsyncTasks = true;
+            try
+            {
+                WindowThread.Post(() => layout.StartCommand("ReplaceBackgrounds", ""));
+                BackstagePrintTests.SaveAs("Select PDF...", pdf, "Open");
+                frmReplaceBackground dlg = null;
+                Assert.True(WindowThread.WaitFor(() => (dlg = Application.OpenForms.OfType<frmReplaceBackground>().FirstOrDefault(f => f.Visible && f.selectedFilePath == pdf)) != null), "no Replace Backgrounds dialog with the PDF");
+                WindowThread.Run(() =>
+                {
+                    var grid = BackstagePrintTests.All(dlg).OfType<DevComponents.DotNetBar.SuperGrid.SuperGridControl>().Single();
+                    var editor = (ComboBox)((DevComponents.DotNetBar.SuperGrid.GridRow)grid.PrimaryGrid.Rows[0]).Cells[1].BeginEdit(true);
+                    editor.Text = "Page 1";
+                    typeof(ComboBox).GetMethod("OnTextUpdate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, new object[] { EventArgs.Empty });
+                    BackstagePrintTests.All(dlg).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                });
+                Assert.True(WindowThread.WaitFor(() => !dlg.Visible), "the dialog did not close");
+
+                Assert.False(WindowThread.Run(() => layout.UseWaitCursor), "the window is left busy");
+                Assert.NotEqual("ReplaceBackgrounds", WindowThread.Run(() => layout.currentCommand?.Name));
+            }
+            finally
+            {
+                Project.Instance.AsyncManager.blockNewAsyncTasks = false;
+                File.Delete(pdf);
+            }
+        }
+
         // The schedule's Spec Sheet button on the row of a product whose spec sheet lies in the
         // project's products folder (a path written with '\'): the file reaches the desktop's
         // opener as a path that names it, without an error. The opener is an xdg-open that writes

@@ -141,9 +141,13 @@ namespace IXRARIX.ControlsDesigner.Commands
 
         async void ImportPacket()
         {
-            // No token means the task could not be registered, and the command does nothing.
+            // No token means the task could not be registered, and the command is canceled.
             IXRARIX.BaseDesigner.Project.AsyncManager.AsyncTaskToken token = Project.Project.Instance.AsyncManager.RegisterTask("ImportPacket");
-            if (token == null) return;
+            if (token == null)
+            {
+                Cancel();
+                return;
+            }
             try
             {
                 outputDir = null;
@@ -546,6 +550,7 @@ namespace IXRARIX.ControlsDesigner.Commands
             catch (Exception e)
             {
                 designer.UI.HandleError("Unable to replace background", e);
+                Cancel();
             }
             finally
             {
