@@ -101,12 +101,11 @@ public class RiserBlockAttributes
 
         if (productAttributes != null)
         {
-            // All four keys "LOAD 1" to "LOAD 4" must exist once the dictionary is non-null; one
-            // missing key throws and no partial result is returned.
-            relayAttr.Relay1 = productAttributes["LOAD 1"].Value;
-            relayAttr.Relay2 = productAttributes["LOAD 2"].Value;
-            relayAttr.Relay3 = productAttributes["LOAD 3"].Value;
-            relayAttr.Relay4 = productAttributes["LOAD 4"].Value;
+            // A missing "LOAD n" key keeps that relay's "LOAD n" default.
+            if (productAttributes.ContainsKey("LOAD 1")) { relayAttr.Relay1 = productAttributes["LOAD 1"].Value; }
+            if (productAttributes.ContainsKey("LOAD 2")) { relayAttr.Relay2 = productAttributes["LOAD 2"].Value; }
+            if (productAttributes.ContainsKey("LOAD 3")) { relayAttr.Relay3 = productAttributes["LOAD 3"].Value; }
+            if (productAttributes.ContainsKey("LOAD 4")) { relayAttr.Relay4 = productAttributes["LOAD 4"].Value; }
         }
 
         return relayAttr;
@@ -116,7 +115,7 @@ public class RiserBlockAttributes
     {
         pnLoadFixt loadFixtAttr = new pnLoadFixt();
 
-        // Unlike the plug and relay readers, missing keys fall back to the defaults here, but a
+        // As in the plug and relay readers, missing keys fall back to the defaults here, but a
         // null dictionary throws because there is no null check.
         if(productAttributes.ContainsKey("LOAD")) { loadFixtAttr.Load = productAttributes["LOAD"].Value; }
         if (productAttributes.ContainsKey("LUMINAIRE TYPE")) { loadFixtAttr.FixtType = productAttributes["LUMINAIRE TYPE"].Value; }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using IXRARIX.BaseDesigner.Drawing;
 using IXRARIX.BaseDesigner.Products;
 using Xunit;
 
@@ -47,6 +48,18 @@ namespace IXRARIX.Tests
             {
                 WindowThread.Run(() => dialog.Close());
             }
+        }
+
+        // A relay panel's riser attributes from a product that names only some of its loads: the
+        // named loads are taken, the others keep their "LOAD n" defaults.
+        [Fact]
+        public void RelayLoadsTheProductDoesNotNameKeepTheirDefaults()
+        {
+            var attributes = new[] { "LOAD 1", "LOAD 2", "LOAD 4" }.ToDictionary(k => k, k => new BlockAttribute(k, "Hall " + k.Last(), 0.1f, new Vector3(0, 0, 0)));
+
+            RiserBlockAttributes.pnRelay4 relays = RiserBlockAttributes.riserSetPanelAttributes(null, attributes);
+
+            Assert.Equal(new[] { "Hall 1", "Hall 2", "LOAD 3", "Hall 4" }, new[] { relays.Relay1, relays.Relay2, relays.Relay3, relays.Relay4 });
         }
     }
 }
