@@ -1,6 +1,16 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using DevComponents.DotNetBar.SuperGrid;
 using IXRARIX.BaseDesigner;
 using IXRARIX.BaseDesigner.Drawing;
@@ -40,6 +50,72 @@ namespace IXRARIX.Tests
                 return new[] { withType, withoutType };
             });
             Assert.Equal(new[] { true, false }, next);
+        }
+
+        // The sensor step of a room type that asks for vacancy lists the ceiling sensor at once,
+        // while its image (the series image the catalog service names, from a web server that has
+        // not answered yet) is still coming; the image fills its row when it arrives.
+        [Fact]
+        public void SensorStepShowsItsProductsBeforeTheirImageArrives()
+        {
+            StartTests.MainWindow();
+            var layout = WindowThread.Run(() => (LayoutDesigner)Project.Instance.ActiveDesigner);
+            string saved = Project.Instance.Properties.CommonApplicationPath + @"Products\SmartRoomProdImgs\sensor-ceiling.png";
+            File.Delete(saved);
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var web = new HttpListener();
+            web.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            web.Start();
+            var release = new ManualResetEventSlim();
+            bool answered = false;
+            Task.Run(() =>
+            {
+                HttpListenerContext ctx = web.GetContext();
+                release.Wait(30000);
+                answered = true;
+                using (var png = new MemoryStream())
+                {
+                    using (var bmp = new Bitmap(80, 80))
+                        bmp.Save(png, ImageFormat.Png);
+                    ctx.Response.ContentType = "image/png";
+                    ctx.Response.OutputStream.Write(png.ToArray(), 0, (int)png.Length);
+                }
+                ctx.Response.Close();
+            });
+            var catalog = (XElement)typeof(PhotometryServiceStub.CatalogService).GetField("catalog", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(((Lazy<PhotometryServiceStub.CatalogService>)typeof(CatalogServiceFixture).GetField("service", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Value);
+            var images = new XElement("brand", new XAttribute("acronym", "NL"), new XElement("productType", new XElement("series", new XAttribute("name", "sensor-ceiling"),
+                new XElement("attribute", new XAttribute("name", "Series Image URL"), new XAttribute("value", "http://127.0.0.1:" + port + "/sensor.png")))));
+            catalog.Add(images);
+            var panel = (SmartRoomPanel)null;
+            try
+            {
+                var row = WindowThread.Run(() =>
+                {
+                    layout.StartCommand(new IXRARIX.ControlsDesigner.Commands.SmartRoom2(layout));
+                    panel = (SmartRoomPanel)layout.SmartRoomPanel;
+                    panel.selectedRoomTypeConfigValues = new Dictionary<string, string> { { "vacancy_mode", "True" } };
+                    panel.ChangeStep(BaseSmartRoomPanel.subStep.addSensors);
+                    var grid = (SuperGridControl)typeof(SmartRoomSubSensors).GetField("gridSensors", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel.currentSubControl);
+                    return grid.PrimaryGrid.Rows.Cast<GridRow>().Single();
+                });
+                Assert.False(answered, "the step waited for the image");
+                Assert.Equal("Ceiling occupancy sensor", ((GridCell)row.Cells[1]).Value);
+
+                release.Set();
+                Assert.True(WindowThread.WaitFor(() => ((GridCell)row.Cells[0]).CellStyles.Default.Image != null), "the image did not fill the row");
+            }
+            finally
+            {
+                release.Set();
+                images.Remove();
+                WindowThread.Run(() => panel?.Cancel());
+                web.Close();
+                File.Delete(saved);
+            }
         }
 
         // A zone added with the zone dialog's defaults (no dimming) gets the shipped power pack for

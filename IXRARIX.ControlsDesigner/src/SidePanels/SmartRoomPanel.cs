@@ -187,7 +187,9 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                                                             Deref();
                                                             return; // quit
                                                         }
-                                                        ((GridCell)gr.Cells[0]).CellStyles.Default.Image = ImageHelper.RoundImageCorners(img, 15);
+                                                        // The rows belong to the window thread, so the image is set there.
+                                                        Image rounded = ImageHelper.RoundImageCorners(img, 15);
+                                                        owner.BeginInvoke((Action)(() => ((GridCell)gr.Cells[0]).CellStyles.Default.Image = rounded));
                                                     }
                                                 }
                                             }
@@ -870,10 +872,10 @@ namespace IXRARIX.ControlsDesigner.SidePanels
                         if (currentImgDownloader != null)
                             currentImgDownloader.abort = true; // kill any existing download
 
-                        // The handler starts immediately on this thread, so LoadProductGrid
-                        // returns only after the downloads have finished or been aborted.
+                        // The handler runs on a worker thread, so LoadProductGrid returns at once
+                        // and a step change can abort the downloads.
                         currentImgDownloader = new ProdImageDownloadHandler(this, needImage);
-                        currentImgDownloader.Begin();
+                        Task.Run((Action)currentImgDownloader.Begin);
                     }
                 }
                     ControlHelper.EndUpdates(grid);
