@@ -530,6 +530,50 @@ namespace IXRARIX.Tests
             });
         }
 
+        /// <summary>A control with two ports on the default CAT5 wire; nLight or not, as its connectivity says.</summary>
+        static IXRARIX.BaseDesigner.Information.Product WiredControl(string catalog, bool isnLight)
+        {
+            var p = Project.Instance.ProductSchedule.AddNewCustomControl(null, false);
+            p.Catalog = catalog;
+            var cat5 = Project.Instance.ProductSchedule.GetDefaultWireType(true);
+            p.SetConnectivityProperties(2, false, isnLight).WireConnectionRules[Project.Instance.Connections.GetWireType(cat5.ID)] = new IXRARIX.BaseDesigner.Products.WireConnectionRule(2);
+            return p;
+        }
+
+        [Fact]
+        public void PlaceOrientOnAWireThatCannotTakeTheProduct_LeavesTheWireAndItsEnds()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                var cat5 = Project.Instance.ProductSchedule.GetDefaultWireType(true);
+                var src = designer.EntManager.AddProductLocation(new Vector3(0, 0, 0), WiredControl("SWITCH-DIM", true));
+                var dest = designer.EntManager.AddProductLocation(new Vector3(40, 0, 0), WiredControl("SENSOR-CEILING", true));
+                designer.SceneAdd(new Entity[] { src, dest }, true);
+                Assert.True(new IXRARIX.OpenGLDesigner.Commands.SmartConnect(designer).QuickConnect(src, dest, cat5));
+                var wire = designer.EntManager.GetAllEntities().OfType<Spline>().Single();
+                var onWire = wire.SplineLineAtTime(0.5);
+
+                // A product that is not nLight is dropped on the nLight wire with Place Orient: the
+                // wire cannot be split for it, so the source and destination stay wired.
+                var place = (IXRARIX.OpenGLDesigner.Commands.PlaceOrientProduct)designer.CMDController.GetCMDByName("PlaceOrient");
+                place.product = WiredControl("DMX-NODE", false);
+                place.DoOrient = false;
+                designer.StartCommand(place);
+                Click(designer, onWire.X, onWire.Y);
+                Click(designer, onWire.X, onWire.Y, MouseButtons.Right);
+
+                Assert.Equal(3, designer.EntManager.GetAllProducts().Count());
+                var node = Project.Instance.Connections.ConnectionTree.SelectMany(All).Single(n => n.Product.ID == dest.ID);
+                Assert.Equal(src.ID, node.Parent.Product.ID);
+                Assert.NotNull(designer.EntManager.GetEntity(node.WireID));
+                Assert.False(designer.UndoRedo.CanRedo);
+            });
+        }
+
+        static IEnumerable<IXRARIX.BaseDesigner.Information.ConnectionNode> All(IXRARIX.BaseDesigner.Information.ConnectionNode n) =>
+            new[] { n }.Concat(n.Children.SelectMany(All));
+
         [Fact]
         public void ZoomCommands_ChangeTheView()
         {

@@ -375,18 +375,23 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
                 // Erase connection between source and destination (ignores connection to X element)
                 Erase erase = new Erase((OpenGLDesigner)this.designer);
-                // The wire is erased before reconnecting. It returns true even if the reconnect
-                // fails, and the second link is made only if the first one succeeded.
+                // The wire is erased before reconnecting, and the second link is made only if the
+                // first one succeeded. When a link fails, the links made and the erase are undone,
+                // so the wire is back, the redo list is as it was and false is returned.
+                var redos = OGdesigner.UndoRedo.BackupRedos(designer.DesignerID);
                 erase.QuickErase(new List<Entity>() { wire });
 
                 // Recreate two connections - (source to X element) - (X element to destination)
                 SmartConnect sConnect = new SmartConnect((OpenGLDesigner)this.designer);
                 if (sConnect.QuickConnect(srcProdInsert, prod, wireP, true, true))
                 {
-                    sConnect.QuickConnect(prod, destProdInsert, wireP, true, true);
+                    if (sConnect.QuickConnect(prod, destProdInsert, wireP, true, true))
+                        return true;
+                    OGdesigner.UndoRedo.ApplyUndo();
                 }
-
-                return true;
+                OGdesigner.UndoRedo.ApplyUndo();
+                OGdesigner.UndoRedo.RestoreRedoBackup(designer.DesignerID, redos);
+                return false;
             }
             return false;
         }
