@@ -571,6 +571,30 @@ namespace IXRARIX.Tests
             });
         }
 
+        [Fact]
+        public void NppManyToOneWithAPanelNoLongerInTheSchedule_LeavesTheProductsAsTheyWere()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                var control = Project.Instance.ProductSchedule.AddNewCustomControl(null, false);
+                control.Catalog = "NPP16";
+                var a = designer.EntManager.AddProductLocation(new Vector3(0, 0, 0), control);
+                var b = designer.EntManager.AddProductLocation(new Vector3(20, 0, 0), control);
+                designer.SceneAdd(new Entity[] { a, b }, true);
+                // The panel the ribbon lists was taken out of the schedule since.
+                var panel = Project.Instance.ProductSchedule.AddNewCustomControl(null, false);
+                panel.Catalog = "NPANEL";
+                Project.Instance.ProductSchedule.RemoveProductFromSchedule(panel);
+
+                var cmd = designer.CMDController.GetCMDByName("nppManyToOne");
+                cmd.OptionalParameter = panel.ID.ToString();
+                designer.StartCommand(cmd, new List<Entity> { a, b });
+
+                Assert.Equal(new[] { control.ID, control.ID }, designer.EntManager.GetAllProducts().Select(i => i.ProductID));
+            });
+        }
+
         static IEnumerable<IXRARIX.BaseDesigner.Information.ConnectionNode> All(IXRARIX.BaseDesigner.Information.ConnectionNode n) =>
             new[] { n }.Concat(n.Children.SelectMany(All));
 

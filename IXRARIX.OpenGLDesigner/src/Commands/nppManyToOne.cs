@@ -133,12 +133,11 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 // Only the kept product is in the undo snapshot.
                 undoRedo.CreateUndo(new Entity[] { prod });
 
-                // The product ID is set before the schedule check, so with an unknown ID the
-                // product keeps the new ID though the command reports it canceled.
-                prod.ProductID = DesiredProductID;
-
+                // The product ID is set only after the schedule check, so with an unknown ID the
+                // product keeps its own ID and the command reports it canceled.
                 if (Project.Project.Instance.ProductSchedule.GetProduct(DesiredProductID) != null)
                 {
+                    prod.ProductID = DesiredProductID;
                     // The refresh flag makes the entity manager rebuild the symbol; the scene then
                     // swaps the removed and modified entities for the modified and added ones.
                     prod.refreshSymbol = true;
