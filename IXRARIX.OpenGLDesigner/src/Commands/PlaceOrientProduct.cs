@@ -368,6 +368,9 @@ namespace IXRARIX.OpenGLDesigner.Commands
             {
                 designer.UI.HandleError(message: "Unable to commit place and orient step", ex: ex, source: "Commit Step");
                 // Any failure during commit ends the command rather than leaving it half-placed.
+                // The failed inserts are dropped first, so the Execute that Cancel runs does not
+                // commit them again.
+                Placed.Clear();
                 Cancel();
             }
         }
