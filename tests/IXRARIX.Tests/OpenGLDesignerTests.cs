@@ -653,6 +653,30 @@ namespace IXRARIX.Tests
             });
         }
 
+        [Fact]
+        public void ToggleCatalogDisplay_LabelsTheProductsOfEveryLayout()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                PlaceOneControl(designer);
+                var product = Project.Instance.ProductSchedule.GetProduct(designer.EntManager.GetAllProducts().Single().ProductID);
+                var other = new BaseDesignerData(-1, Guid.NewGuid(), "Level 2", false, BaseDesignerData.Kind.Layout);
+                Project.Instance.RegisterNewDesignerData(Project.Instance.AddDesign("Floor 2"), other);
+                Project.Instance.FixCorruptedLayers();
+                other.EntMgr.AddProductLocation(new Vector3(10, 0, 0), product);
+
+                // Each layout's products show the catalog number afterwards, not only the active one's.
+                Run(designer, "ToggleCatalogDisplay");
+                foreach (var insert in designer.EntManager.GetAllProducts().Concat(other.EntMgr.GetAllProducts()))
+                {
+                    Assert.True(insert.Attributes.ContainsKey("Catalog"));
+                    Assert.Equal("NPP16", insert.Attributes["Catalog"].Value);
+                    Assert.True(insert.Attributes["Catalog"].Visible);
+                }
+            });
+        }
+
         /// <summary>A key pressed in the drawing's view.</summary>
         static void Key(Keys keys) =>
             typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(View(), new object[] { new KeyEventArgs(keys) });

@@ -502,9 +502,8 @@ namespace IXRARIX.OpenGLDesigner.Commands
                 data.EntMgr.SensorPatternMgr.ClearBaseSymbols();
                 data.EntMgr.ShowProductLabels = true;
                 data.EntMgr.ShowProductCatalog = true;
-                // This builds catalog labels from the active designer's products on every pass,
-                // not from those of the layout being looped over.
-                AddCatalogLable(data.EntMgr.ShowProductCatalog, data.EntMgr.ProductLabelHeight);
+                // Each layout's own products get their catalog labels from that layout's manager.
+                data.EntMgr.AddCatalogLabel(data.EntMgr.Products);
 
                 foreach (var prod in data.EntMgr.Products)
                 {
