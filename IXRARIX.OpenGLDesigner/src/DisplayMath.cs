@@ -71,9 +71,9 @@ namespace IXRARIX.OpenGLDesigner
 
             double numer = d1343 * d4321 - d1321 * d4343;
 
-            // A near-zero denominator means the lines are parallel. The threshold 0.01 is
-            // absolute, so it applies to squared lengths and is stricter for short lines.
-            if (Math.Abs(denom) < 0.01)
+            // A near-zero denominator means the lines are parallel. The threshold 0.01 is taken
+            // relative to the squared lengths, so it holds for short lines as for long ones.
+            if (Math.Abs(denom) < 0.01 * d2121 * d4343)
                 return false;
 
             double mua = numer / denom;

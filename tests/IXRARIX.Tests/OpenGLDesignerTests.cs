@@ -490,6 +490,17 @@ namespace IXRARIX.Tests
         }
 
         [Fact]
+        public void LineLine_FindsWhereTwoShortSquareLinesCross()
+        {
+            // Two lines 0.3 long, square to each other, cross at (0.15, 0.15).
+            Display.Math.Vector3 crossing;
+            Assert.True(IXRARIX.OpenGLDesigner.DisplayMath.LineLine(new Display.Math.Vector3(0, 0.15, 0), new Display.Math.Vector3(0.3, 0.15, 0),
+                new Display.Math.Vector3(0.15, 0, 0), new Display.Math.Vector3(0.15, 0.3, 0), out crossing));
+            Assert.Equal(0.15, crossing.X, 6);
+            Assert.Equal(0.15, crossing.Y, 6);
+        }
+
+        [Fact]
         public void Place_PutsProductsWhereClicked()
         {
             WindowThread.Run(() =>
