@@ -182,6 +182,10 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
             designer.EntManager.WireLengthLabels.ShowWireLabels = !designer.EntManager.WireLengthLabels.ShowWireLabels;
 
+            if (designer.EntManager.WireLengthLabels.ShownWireLabelProductIDs == null)
+            {
+                designer.EntManager.WireLengthLabels.ShownWireLabelProductIDs = new HashSet<int>();
+            }
             // When labels are switched on with no wire products chosen, the default wire type is
             // added so that something appears. If there is no default type, the set stays empty.
             if (designer.EntManager.WireLengthLabels.ShowWireLabels && designer.EntManager.WireLengthLabels.ShownWireLabelProductIDs.Count == 0)
