@@ -342,6 +342,35 @@ namespace IXRARIX.Tests
         }
 
         [Fact]
+        public async Task StatusResetWhileTheCloudIsUnreachableIsLoggedAndKept()
+        {
+            var client = await SignedInClient();
+            var site = await NewSite(client);
+            var project = SmallProject();
+            await client.UploadNewProject(site, project, cacheDir, null, new Version(1, 0));
+            var device = (await new Sync().GetCurrent(site, client, null)).GetProductLocations()[0];
+            device.StatusFlags = new System.Collections.Generic.List<ProductLocationStatusFlagDto>() { new ProductLocationStatusFlagDto() { Flag = ProductLocationStatusFlagSerialization.NeedsReview } };
+            await client.PutRecord(project.Properties.Id, "productLocations", device.Id, device);
+            var other = await SignedInClient();
+            await new Sync().GetCurrent(site, other, null);
+            Project.Instance.CreateProject();
+            Project.Instance.Properties.CommonApplicationPath = cacheDir;
+            string logs = Project.Instance.Properties.LanvatiaErrorLogs;
+
+            var list = WindowThread.Run(() => new LANVATIA.Cloud.UI.CommentList(other, project.Properties.Id, site, Project.Instance.settings));
+            var status = Field<DevComponents.DotNetBar.ButtonItem>(list, "btnStatus");
+            WindowThread.Run(() => list.FillCommentsUI(new[] { device.Id }));
+            Assert.Equal("Status: Review", WindowThread.Run(() => status.Text));
+
+            // The cloud stops answering, then Reset Status is clicked: the failure is logged and the flag stays shown.
+            server.Stop();
+            WindowThread.Post(() => Field<DevComponents.DotNetBar.ButtonItem>(list, "btnClearStatus").RaiseClick());
+            Assert.True(WindowThread.WaitFor(() => Directory.Exists(logs) && Directory.GetFiles(logs).Length > 0, 30));
+            Assert.Equal("Status: Review", WindowThread.Run(() => status.Text));
+            WindowThread.Run(() => list.Dispose());
+        }
+
+        [Fact]
         public async Task ServerErrorsArriveAsProblemDetails()
         {
             var client = await SignedInClient();

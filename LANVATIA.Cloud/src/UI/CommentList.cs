@@ -1075,17 +1075,24 @@ namespace LANVATIA.Cloud.UI
 
                     // The status is cleared first, and only then is a skipped device set back to
                     // unassigned. After that the button and the sync change summary are updated to
-                    // match the new state.
-                    await this.client.ClearDeviceStatus(id, commentId);
-                    if (IsSkipped(id))
+                    // match the new state. A failed call is logged and leaves both as they were.
+                    try
                     {
-                        await this.client.ResetInstallationStatusToUnassigned(id);
-                    }
-                    this.SetStatus(id);
+                        await this.client.ClearDeviceStatus(id, commentId);
+                        if (IsSkipped(id))
+                        {
+                            await this.client.ResetInstallationStatusToUnassigned(id);
+                        }
+                        this.SetStatus(id);
 
-                    if(IXRARIX.Project.Project.Instance.LastSync != null && IXRARIX.Project.Project.Instance.LastSync.ChangeSummary != null)
+                        if(IXRARIX.Project.Project.Instance.LastSync != null && IXRARIX.Project.Project.Instance.LastSync.ChangeSummary != null)
+                        {
+                            IXRARIX.Project.Project.Instance.LastSync.ChangeSummary.RemoveFlag(id);
+                        }
+                    }
+                    catch (Exception ex)
                     {
-                        IXRARIX.Project.Project.Instance.LastSync.ChangeSummary.RemoveFlag(id);
+                        ErrorLogging.LogException(ex, IXRARIX.Project.Project.Instance.Properties.LanvatiaErrorLogs);
                     }
                 }
             }
