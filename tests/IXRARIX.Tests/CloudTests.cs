@@ -230,6 +230,30 @@ namespace IXRARIX.Tests
             }
         }
 
+        // An update that reports five sub-steps, each from half way to done: the bar ends each step at its share.
+        [Fact]
+        public void SyncTabBarCountsEachFinishedUpdateStepOnce()
+        {
+            var shown = WindowThread.Run(() =>
+            {
+                var tab = new VisualControls.BackStage.CloudSync();
+                const System.Reflection.BindingFlags own = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                tab.GetType().GetMethod("SetProgress", own).Invoke(tab, new object[] { true, 0d, "", "" });
+                var report = tab.GetType().GetMethod("Progress_UpdateProgress", own);
+                var values = new System.Collections.Generic.List<int>();
+                for (int step = 0; step < 5; step++)
+                {
+                    report.Invoke(tab, new object[] { null, new ProgressData("Step", 0.5) });
+                    values.Add(Field<ProgressBar>(tab, "progessUpload").Value);
+                    report.Invoke(tab, new object[] { null, new ProgressData("Step", 1d) });
+                    values.Add(Field<ProgressBar>(tab, "progessUpload").Value);
+                }
+                tab.Dispose();
+                return values;
+            });
+            Assert.Equal(new[] { 10, 20, 30, 40, 50, 60, 70, 80, 90, 100 }, shown);
+        }
+
         private static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
 
         [Fact]

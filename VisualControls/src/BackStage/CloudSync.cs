@@ -542,18 +542,18 @@ namespace VisualControls.BackStage
         double currentUpdateStep = 0;
         private void Progress_UpdateProgress(object sender, ProgressData e)
         {
-            // Each report at Progress == 1 counts one sub-step as finished. Later reports are then
-            // offset by the finished count.
-            if (e.Progress == 1)
-            {
-                currentUpdateStep++;
-            }
-
             if (lblProgressStatus.Visible)
             {
                 // Overall fraction over totalUpdateSteps. Example: 2 finished steps with the
                 // current step at 0.5 gives (2 + 0.5) / 5 = 0.5, and the bar shows 50.
                 SetProgress(true, (currentUpdateStep + e.Progress) / totalUpdateSteps, e.Status, e.CompletionTime);
+            }
+
+            // Each report at Progress == 1 counts one sub-step as finished, after it is shown.
+            // Later reports are then offset by the finished count.
+            if (e.Progress == 1)
+            {
+                currentUpdateStep++;
             }
         }
 
