@@ -263,6 +263,30 @@ namespace IXRARIX.Tests
             });
         }
 
+        // Portrait keeps a bottom strip an eighth of the block high; landscape a right strip 2 wide.
+        [Fact]
+        public void TitleBlockStripFollowsThePageOrientationAtOnce()
+        {
+            WindowThread.Run(() =>
+            {
+                PrintDesigner designer = OpenSheet(out BaseDesignerData layout);
+                var settings = designer.PrintData.PrintController.Settings;
+                settings.LandScape = false;
+                var title = new TitleBlockPageItem(designer.PageItems);
+                designer.PageItems.AddPageItemToController(title);
+                title.Update();
+                Assert.Equal((false, title.Height / 8), (title.Horizontal, title.gutterSize));
+
+                settings.LandScape = true;
+                title.Update();
+                Assert.Equal((true, 2d), (title.Horizontal, title.gutterSize));
+
+                settings.LandScape = false;
+                title.Update();
+                Assert.Equal((false, title.Height / 8), (title.Horizontal, title.gutterSize));
+            });
+        }
+
         [Fact]
         public void PropertiesFollowTheSelectionBackToAnEarlierItem()
         {

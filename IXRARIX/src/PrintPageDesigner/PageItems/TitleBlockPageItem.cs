@@ -167,15 +167,11 @@ namespace IXRARIX.PrintPageDesigner.PageItems
             // inches.
             Y = Height + ((settings.MarginBottom + gutter) / inchConverter);
 
-            // This reads Horizontal before it is set from settings below, so the gutter size
-            // follows the orientation from the previous call. On the first call Horizontal is
-            // false, so the gutter is Height / 8.
-            if (Horizontal)
+            // The gutter size follows the page's current orientation, as Horizontal does below.
+            if (settings.LandScape)
                 gutterSize = 2;
             else
                 gutterSize = Height / 8;
-            // Horizontal is set only after gutterSize has been chosen; moving this line above the
-            // gutter choice changes the layout the first time a landscape page is built.
             Horizontal = settings.LandScape;
             titleFontHeight = 0.25f;
             detailFontHeight = 0.125f;
