@@ -109,6 +109,7 @@ namespace IXRARIX.Tests
             ConnectionNode leaf = project.Connections.AddChildToNode(root, new DrawingEntity(3, level2.EntMgr.AddProductLocation(new Vector3(5, 5, 0), lum)), wire);
 
             Assert.Equal(100, project.Connections.GetWireLength(leaf));
+            Assert.Equal(100, project.Connections.GetWireLength(leaf, false));
         }
 
         // A switch plate whose button rows were all deleted is kept by the project's save and open,

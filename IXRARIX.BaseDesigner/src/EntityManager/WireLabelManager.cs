@@ -383,7 +383,7 @@ namespace IXRARIX.BaseDesigner.EntityManager
 			{
 				ConnectionNode leaf = GetLeaf(sp.ConnectionID);
 				// The default wire type uses stock lengths; all other wire types show the raw
-				// length in project units.
+				// length in feet.
 				string lblstr = GetLengthString(leaf, leaf.WireTypeID == defaultWireID);
 
 				if (lblstr != null)
@@ -455,7 +455,7 @@ namespace IXRARIX.BaseDesigner.EntityManager
 					}
 					else
 					{
-						ret.Append(string.Format("{0:#.##}" + Project.Project.Instance.Units.UnitSymbol(true), nearLength));
+						ret.Append(string.Format("{0:#.##}FT", nearLength));
 					}
 
 					wireLength -= nearLength;

@@ -657,7 +657,7 @@ namespace IXRARIX.BaseDesigner.Information
                     return NearestLength(IXRARIX.Project.Project.Instance.Units.ConvertToFeet(length, true), useUserLengths);
                 }
 
-                return Math.Ceiling(length);
+                return Math.Ceiling(IXRARIX.Project.Project.Instance.Units.ConvertToFeet(length, true));
             }
             return -1;
         }
