@@ -322,10 +322,10 @@ namespace IXRARIX.Tests
         {
             var form = StartTests.MainWindow();
             NewFromStartList(form);
-            IXRARIX.BaseDesigner.Drawing.ProductInsert gone = null;
+            IXRARIX.BaseDesigner.Drawing.ProductInsert gone = null, goneRadio = null;
             WindowThread.Run(() =>
             {
-                // An nLight AIR access point and two devices it reaches, under the ceiling.
+                // Two nLight AIR access points and two devices they reach, under the ceiling.
                 var layout = ((IXRARIX.BaseDesigner.LayoutDesigner)Project.Instance.ActiveDesigner).EntManager;
                 Product radio = Control("NECYD");
                 radio.SetConnectivityProperties(2, true).IsnLightAir = true;
@@ -334,6 +334,7 @@ namespace IXRARIX.Tests
                 layout.AddProductLocation(new Vector3(5, 5, 8), radio);
                 layout.AddProductLocation(new Vector3(15, 5, 8), device);
                 gone = layout.AddProductLocation(new Vector3(25, 5, 8), device);
+                goneRadio = layout.AddProductLocation(new Vector3(35, 5, 8), radio);
                 Project.Instance.settings.User.CloseRFCalcsOnComplete = false;
             });
             for (int run = 1; run <= 2; run++)
@@ -344,11 +345,18 @@ namespace IXRARIX.Tests
                     .FirstOrDefault(f => f.Visible && BackstagePrintTests.All(f).OfType<Button>().Any(b => b.Text == "Close" && b.Enabled))) != null, 60), "RF calculation " + run + " did not finish");
                 WindowThread.Run(() => Press(done, "Close"));
                 Assert.True(WindowThread.WaitFor(() => !done.Visible), "the RF window stayed open");
-                // A calculated device deleted between the runs leaves no results behind.
+                // A calculated device and a calculated radio deleted between the runs leave no results behind.
                 if (run == 1)
-                    WindowThread.Run(() => ((IXRARIX.BaseDesigner.LayoutDesigner)Project.Instance.ActiveDesigner).EntManager.RemoveEntity(gone));
+                    WindowThread.Run(() =>
+                    {
+                        ((IXRARIX.BaseDesigner.LayoutDesigner)Project.Instance.ActiveDesigner).EntManager.RemoveEntity(gone);
+                        ((IXRARIX.BaseDesigner.LayoutDesigner)Project.Instance.ActiveDesigner).EntManager.RemoveEntity(goneRadio);
+                    });
             }
-            Assert.False(WindowThread.Run(() => ((IXRARIX.BaseDesigner.LayoutDesigner)Project.Instance.ActiveDesigner).RFManager.Radio2DeviceResults.ContainsKey(gone)));
+            var rf = WindowThread.Run(() => ((IXRARIX.BaseDesigner.LayoutDesigner)Project.Instance.ActiveDesigner).RFManager);
+            Assert.False(rf.Radio2DeviceResults.ContainsKey(gone));
+            Assert.False(rf.Radio2GridResults.ContainsKey(goneRadio));
+            Assert.DoesNotContain(rf.Radio2DeviceResults.Values, losses => losses.ContainsKey(goneRadio));
         }
 
         // Calculate RF's first steps over two drywall rooms side by side: the straight path from
