@@ -459,7 +459,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
                             // The lookup matches on the display name, so it must stay identical to
                             // the DisplayName attribute. If they differ, FirstOrDefault returns
                             // null and setting Enabled throws.
-                            designer.PropertyPanel.PropGroups[0].PropList
+                            designer.PropertyPanel.PropGroups.SelectMany(g => g.PropList)
                                 .Where(x => x.MyProperty.Name == "Show Diffraction Path")
                                 .FirstOrDefault().Enabled = false;
 
@@ -721,23 +721,23 @@ namespace IXRARIX.OpenGLDesigner.Commands
         {
             // Each lookup matches on the DisplayName text. A renamed property makes FirstOrDefault
             // return null and the assignment throw.
-            designer.PropertyPanel.PropGroups[0].PropList
+            designer.PropertyPanel.PropGroups.SelectMany(g => g.PropList)
             .Where(x => x.MyProperty.Name == "Grid Resolution")
             .FirstOrDefault().Enabled = false;
 
-            designer.PropertyPanel.PropGroups[0].PropList
+            designer.PropertyPanel.PropGroups.SelectMany(g => g.PropList)
             .Where(x => x.MyProperty.Name == "Diffraction Loss Coeff.")
             .FirstOrDefault().Enabled = false;
 
-            designer.PropertyPanel.PropGroups[0].PropList
+            designer.PropertyPanel.PropGroups.SelectMany(g => g.PropList)
             .Where(x => x.MyProperty.Name == "Diffraction Loss Const.")
             .FirstOrDefault().Enabled = false;
 
-            designer.PropertyPanel.PropGroups[0].PropList
+            designer.PropertyPanel.PropGroups.SelectMany(g => g.PropList)
             .Where(x => x.MyProperty.Name == "First Gap Factor Coeff.")
             .FirstOrDefault().Enabled = false;
 
-            designer.PropertyPanel.PropGroups[0].PropList
+            designer.PropertyPanel.PropGroups.SelectMany(g => g.PropList)
             .Where(x => x.MyProperty.Name == "Second Gap Factor Coeff.")
             .FirstOrDefault().Enabled = false;
 
