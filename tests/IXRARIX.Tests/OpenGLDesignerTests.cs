@@ -609,6 +609,41 @@ namespace IXRARIX.Tests
         static IEnumerable<IXRARIX.BaseDesigner.Information.ConnectionNode> All(IXRARIX.BaseDesigner.Information.ConnectionNode n) =>
             new[] { n }.Concat(n.Children.SelectMany(All));
 
+        // Calculate RF Signal over a room given to an nLight AIR radio: a device beyond the
+        // radio's reach is reached through a device next to it by the first left-click of the
+        // repeater step.
+        [Fact]
+        public void DebugRFCalculations_ARepeaterPassReachesAFarDeviceThroughANearOne()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                // A new project's ceiling, above the products.
+                Project.Instance.Properties.ProjectCeilingHeight = 10;
+                var rfProps = Project.Instance.RFProperties;
+                var room = designer.EntManager.CreateRoom(new[] { new Vector3(0, 0, 0), new Vector3(180, 0, 0), new Vector3(180, 10, 0), new Vector3(0, 10, 0), new Vector3(0, 0, 0) }, "Office");
+                rfProps.AssignRoomProperties(designer.DesignerID, room, new IXRARIX.BaseDesigner.RadioFrequency.MaterialThickness(rfProps.GetAllMaterials().First(m => m.Name == "Drywall").ID, 5), 0);
+                var radio = Project.Instance.ProductSchedule.AddNewCustomControl(null, false);
+                radio.Catalog = "NECYD";
+                radio.SetConnectivityProperties(2, true).IsnLightAir = true;
+                var device = Project.Instance.ProductSchedule.AddNewCustomControl(null, false);
+                device.Catalog = "RWS";
+                device.SetConnectivityProperties(1).IsnLightAir = true;
+                var ap = designer.EntManager.AddProductLocation(new Vector3(5, 5, 8), radio);
+                designer.EntManager.AddProductLocation(new Vector3(95, 5, 8), device);
+                var far = designer.EntManager.AddProductLocation(new Vector3(165, 5, 8), device);
+                Project.Instance.Connections.AirConnectionTree.AddRoomsToAccessPoint(ap.ID, designer.DesignerID, designer.DesignerID, new List<Room> { room }, true);
+
+                // All calculations, then on to the repeater step, then one repeater pass.
+                BaseCommand cmd = Run(designer, "DebugRFCalculations");
+                Click(designer, 50, 50, MouseButtons.Right);
+                Click(designer, 50, 50, MouseButtons.Right);
+                Click(designer, 50, 50);
+                var rf = (IXRARIX.BaseDesigner.RadioFrequency.RFManager)cmd.GetType().GetField("rfManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cmd);
+                Assert.True(rf.RepeatedRadio2DeviceResults.TryGetValue(far, out var losses) && losses[ap] <= rf.StrongSignalCutoff);
+            });
+        }
+
         [Fact]
         public void ZoomCommands_ChangeTheView()
         {

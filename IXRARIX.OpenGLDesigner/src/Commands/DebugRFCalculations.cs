@@ -594,7 +594,11 @@ namespace IXRARIX.OpenGLDesigner.Commands
 
                     //repeater stuff
                     remainingBadRepeaterDevicesCounts = new List<int>();
-                    int numberOfFailures = 0;
+                    // The repeater calculations work from each radio's assigned and weak devices,
+                    // so the assignments are filled in first. Every device weak from some radio is
+                    // left for the first repeater pass.
+                    rfManager.PopulateAllAssignments();
+                    int numberOfFailures = rfManager.Radio2DeviceResults.Values.Count(losses => losses.Values.Any(loss => loss > rfManager.StrongSignalCutoff));
                     foreach (ProductInsert device in rfManager.Radios)
                     {
                         if (!failedDevicesRepeaters.ContainsKey(device))
