@@ -644,6 +644,21 @@ namespace IXRARIX.Tests
             });
         }
 
+        // Calculate RF Signal on a drawing without an nLight AIR radio: the right-click that runs
+        // all calculations reports that they could not be made and the command waits for the
+        // next click.
+        [Fact]
+        public void DebugRFCalculations_RunAllWithoutARadioEndsTheClick()
+        {
+            WindowThread.Run(() =>
+            {
+                GLDesigner designer = OpenLayout();
+                BaseCommand cmd = Run(designer, "DebugRFCalculations");
+                Click(designer, 50, 50, MouseButtons.Right);
+                Assert.Same(cmd, designer.currentCommand);
+            });
+        }
+
         [Fact]
         public void ZoomCommands_ChangeTheView()
         {

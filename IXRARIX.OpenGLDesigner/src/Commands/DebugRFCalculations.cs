@@ -847,7 +847,7 @@ namespace IXRARIX.OpenGLDesigner.Commands
             }
 
             //display radio results
-            if (rfManager.Radio2GridResults.ContainsKey(radio) && rfManager.Radio2GridResults[radio].Count > 0 )
+            if (radio != null && rfManager.Radio2GridResults.ContainsKey(radio) && rfManager.Radio2GridResults[radio].Count > 0 )
             {
                 foreach (var pair in rfManager.Radio2GridResults[radio])
                 {
